@@ -1,0 +1,31 @@
+using Bralario.Business.Practice.Abstract.Projects;
+using Bralario.Data.Abstract;
+using Bralario.Models;
+using Bralario.Models.Enums;
+using Bralario.Infrastructure;
+using Bralario.Infrastructure.Abstract;
+using Bralario.Models.Projects;
+
+namespace Bralario.Business.Practice.Concrete.Projects
+{
+    public class StageStatusChangeService : IStageStatusChangeService
+    {
+        private readonly IDatabaseUnitOfWork _unitOfWork;
+
+        public StageStatusChangeService(IDatabaseUnitOfWork unitOfWork)
+        {
+            _unitOfWork = unitOfWork;
+        }
+
+        /// <summary>
+        /// Converts the date range from the server's local time to UTC before querying, and changes
+        /// the caller's criteria object in place.
+        /// </summary>
+        public IPagingList<StageStatusChange> GetPaged(long organisationId, StatusChangeCriteria criteria)
+        {
+            criteria.DateRange.From = criteria.DateRange.From.LocalMachineToUtcTime();
+            criteria.DateRange.To = criteria.DateRange.To.LocalMachineToUtcTime();
+            return _unitOfWork.StageStatusChange.GetPaged(organisationId, criteria);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Bralario.Infrastructure.Abstract;
+using Bralario.Models;
+
+namespace Bralario.Data.Abstract
+{
+    /// <summary>
+    /// Posts statistics calls as tasks and later processes them from a queue.
+    /// </summary>
+    public interface IApiTaskStatisticsRepository
+    {
+        void SetCurrentUser(ICurrentUser currentUser);
+
+        void Post(string url, object body);
+
+        void ProcessQueue();
+    }
+}

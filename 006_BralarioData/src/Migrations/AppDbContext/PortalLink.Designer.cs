@@ -1,0 +1,28 @@
+namespace Bralario.Data.Migrations.AppDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class PortalLink : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(PortalLink));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201612050445372_PortalLink"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

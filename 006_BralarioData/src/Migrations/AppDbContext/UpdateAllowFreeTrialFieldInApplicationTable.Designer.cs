@@ -1,0 +1,28 @@
+namespace Bralario.Data.Migrations.AppDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class UpdateAllowFreeTrialFieldInApplicationTable : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(UpdateAllowFreeTrialFieldInApplicationTable));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "202002170931563_UpdateAllowFreeTrialFieldInApplicationTable"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

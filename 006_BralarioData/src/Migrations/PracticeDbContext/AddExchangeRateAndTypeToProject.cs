@@ -1,0 +1,20 @@
+namespace Bralario.Data.Migrations.PracticeDbContext {
+    using System;
+    using System.Data.Entity.Migrations;
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
+    public partial class AddExchangeRateAndTypeToProject : DbMigration
+    {
+        public override void Up()
+        {
+            AddColumn("dbo.Projects", "ExchangeRateType", c => c.Int(nullable: false));
+            AddColumn("dbo.Projects", "ExchangeRate", c => c.Double());
+        }
+        
+        public override void Down()
+        {
+            DropColumn("dbo.Projects", "ExchangeRate");
+            DropColumn("dbo.Projects", "ExchangeRateType");
+        }
+    }
+}

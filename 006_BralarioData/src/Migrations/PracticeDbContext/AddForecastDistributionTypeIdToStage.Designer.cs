@@ -1,0 +1,27 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class AddForecastDistributionTypeIdToStage : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddForecastDistributionTypeIdToStage));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201808070442110_AddForecastDistributionTypeIdToStage"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

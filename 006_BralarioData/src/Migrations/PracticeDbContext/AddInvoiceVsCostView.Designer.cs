@@ -1,0 +1,24 @@
+namespace Bralario.Data.Migrations.PracticeDbContext {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class AddInvoiceVsCostView : IMigrationMetadata {
+        
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddInvoiceVsCostView));
+        
+        string IMigrationMetadata.Id {
+            get { return "201908060602080_AddInvoiceVsCostView"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

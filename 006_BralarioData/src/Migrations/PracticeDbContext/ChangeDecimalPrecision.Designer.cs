@@ -1,0 +1,28 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class ChangeDecimalPrecision : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(ChangeDecimalPrecision));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "202406161231444_ChangeDecimalPrecision"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

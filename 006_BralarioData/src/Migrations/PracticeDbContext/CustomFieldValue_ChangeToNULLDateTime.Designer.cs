@@ -1,0 +1,28 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class CustomFieldValue_ChangeToNULLDateTime : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(CustomFieldValue_ChangeToNULLDateTime));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201706260003433_CustomFieldValue_ChangeToNULLDateTime"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class InitialCreate : DbMigration, IMigrationMetadata
+    {
+        public static bool SkipInitialCreate = false;
+    }
+}

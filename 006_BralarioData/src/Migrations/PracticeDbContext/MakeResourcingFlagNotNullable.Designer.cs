@@ -1,0 +1,28 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class MakeResourcingFlagNotNullable : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(MakeResourcingFlagNotNullable));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201809232239323_MakeResourcingFlagNotNullable"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Infrastructure;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class MarkLeaveStageAsIsLeave : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(MarkLeaveStageAsIsLeave));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201903210043148_MarkLeaveStageAsIsLeave"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class MasterDatabase_CustomFields : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(MasterDatabase_CustomFields));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201709040356352_MasterDatabase_CustomFields"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class MigrationMasterDatabaseExtraContactStatus : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(MigrationMasterDatabaseExtraContactStatus));
+
+        string IMigrationMetadata.Id
+        {
+            get { return "201709221025060_MigrationMasterDatabaseExtraContactStatus"; }
+        }
+
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

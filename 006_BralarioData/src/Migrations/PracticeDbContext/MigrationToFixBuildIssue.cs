@@ -1,0 +1,18 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.Data.Entity.Migrations;
+    
+    public partial class MigrationToFixBuildIssue : DbMigration
+    {
+        /// <summary>
+        /// Makes no schema change. It only records the model snapshot held in Target.
+        /// </summary>
+        public override void Up()
+        {
+        }
+        
+        public override void Down()
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class NoteType : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(NoteType));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201704040613520_NoteType"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

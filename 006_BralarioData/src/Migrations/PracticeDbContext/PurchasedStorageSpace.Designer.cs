@@ -1,0 +1,27 @@
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class PurchasedStorageSpace : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(PurchasedStorageSpace));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201710191116197_PurchasedStorageSpace"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Bralario.Data.Migrations.PracticeDbContext {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
+    public sealed partial class UpdateInvoiceVsCostView_AddedProjNumNameStageName : IMigrationMetadata {
+        
+        private readonly ResourceManager Resources = new ResourceManager(typeof(UpdateInvoiceVsCostView_AddedProjNumNameStageName));
+        
+        string IMigrationMetadata.Id {
+            get { return "201908120422141_UpdateInvoiceVsCostView_AddedProjNumNameStageName"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+
+namespace Bralario.Data.Migrations.PracticeDbContext
+{
+    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
+    public sealed partial class reportTemplates : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(reportTemplates));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201704270115028_reportTemplates"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using Bralario.Models;
+using System.Collections.Generic;
+using System;
+using Bralario.Data.QBO.Entities;
+using Bralario.Data.QBO.Concrete;
+
+namespace Bralario.Data.QBO.Abstract
+{
+    /// <summary>
+    /// Contract for one organisation's link to QuickBooks Online, covering each user's login
+    /// profile and the company's records.
+    /// </summary>
+    public interface IQboProvider
+    {
+        void InitialiseUser(OrganisationUser organisationUser);
+        void SaveRestProfile(OrganisationUser organisationUser, RestProfile restProfile);
+        RestProfile GetRestProfile(OrganisationUser organisationUser);
+        void DeleteRestProfile(OrganisationUser organisationUser);
+        /// <summary>
+        /// The parameterless overloads here and below take no user, so the implementation chooses
+        /// whose profile applies; pass a user when that matters.
+        /// </summary>
+        bool GetQboConnectionStatus();
+        bool GetQboConnectionStatus(OrganisationUser organisationUser);
+        RestProfile GetQboConnectionProfile();
+        RestProfile GetQboConnectionProfile(OrganisationUser organisationUser);
+        void Disconnect();
+        void Disconnect(OrganisationUser organisationUser);
+
+        // Fetch
+        List<QboContact> FetchAllCustomers();
+        List<QboContact> FetchAllSuppliers();
+        List<QboItem> FetchAllItems();
+        List<QboTerm> FetchAllTerms();
+        List<QboTaxRate> FetchAllTaxRates();
+        List<QboTaxCode> FetchAllTaxCodes();
+        List<QboPaymentMethod> FetchAllPaymentMethods();
+        List<QboContact> FindContactsByDisplayName(string search);
+        QboPayment AddPayment(QboPayment Invoice);
+        List<QboPayment> AddPayments(List<QboPayment> PaymentsToAdd);
+        QboContact AddCustomer(QboContact customer);
+        List<QboContact> AddCustomers(List<QboContact> CustomersToAdd);
+        QboItem AddItem(QboItem item);
+        /// <summary>
+        /// Overload of AddItem that takes a list and returns a list, unlike the single-item form.
+        /// </summary>
+        List<QboItem> AddItem(List<QboItem> ItemsToAdd);
+        void DeleteContact(QboContact customer);
+        void DeleteContact(List<QboContact> ContactsToDelete);
+        QboItem UpdateItem(QboItem QboItem);
+        QboItem UpdateItem(List<QboItem> ItemsToDelete);
+        QboInvoice AddInvoice(QboInvoice Invoice);
+        List<QboInvoice> AddInvoice(List<QboInvoice> ItemsToAdd);
+        List<QboInvoice> FetchInvoicesFromDate(DateTime DateFrom);
+        /// <summary>
+        /// Credits come from the caller, for example from FetchCreditsFromDate, so fetch them
+        /// before this call.
+        /// </summary>
+        List<QboPayment> FetchPaymentsFromDate(DateTime DateFrom, List<QboCredit> credits);
+        List<QboAccount> FetchAllAccounts();
+        List<QboAccount> FetchAllPaymentAccounts();
+        List<QboAccount> FetchAllRevenueAccounts();
+        List<QboAccount> FetchAllExpenseAccounts();
+        List<QboClass> FetchAllClasses();
+        List<QboCredit> FetchCreditsFromDate(DateTime dateFrom);
+        List<QboInvoice> FetchInvoicesFromDateRange(DateTime dateFrom, DateTime dateTo);
+        List<QboCredit> AddCredits(List<QboCredit> ItemsToAdd);
+        List<QboBill> FetchBillsFromDate(DateTime DateFrom);
+        List<QboSupplier> AddSupplier(List<QboSupplier> suppliers);
+        List<QboBill> AddBill(List<QboBill> bills);
+        /// <summary>
+        /// First step of the QuickBooks OAuth 2.0 sign-in; the user opens this URL to authorise
+        /// access.
+        /// </summary>
+        string GetAuthorizationCodeUrl(OrganisationUser organisationUser);
+        /// <summary>
+        /// The code and realmId come back from the authorisation redirect; realmId identifies the
+        /// QuickBooks company the user chose.
+        /// </summary>
+        RestProfile GetAccessTokenUsingCode(OrganisationUser organisationUser, string code, string realmId);
+    }
+}

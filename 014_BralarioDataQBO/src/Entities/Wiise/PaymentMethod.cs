@@ -1,0 +1,16 @@
+using System;
+
+namespace Bralario.Data.QBO.Entities.Wiise
+{
+    /// <summary>
+    /// Payment method reference data.
+    /// </summary>
+    public class PaymentMethod : EndpointModelBase
+    {
+        public string Id { get; set; }
+        public string Code { get; set; }
+        public string DisplayName { get; set; }
+        public DateTime LastModifiedDateTime { get; set; }
+
+    }
+}

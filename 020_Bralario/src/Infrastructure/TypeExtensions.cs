@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+
+namespace Bralario.Infrastructure
+{
+    /// <summary>
+    /// Rate dates use the eight-digit year-month-day form, e.g. 5 March 2024 becomes "20240305" or
+    /// 20240305 as an int.
+    /// </summary>
+    public static class TypeExtensions
+    {
+        public static string ToRateFormat(this DateTime dateTime)
+        {
+            return dateTime.ToString("yyyyMMdd");
+        }
+
+        public static int ToRateIntFormat(this DateTime dateTime)
+        {
+            // Uses the current culture; still digit-only under Gregorian calendars, so int.Parse
+            // succeeds.
+            return int.Parse(dateTime.ToString("yyyyMMdd"));
+        }
+
+        public static DateTime ParseRateDate(this String dateString)
+        {
+            // Throws FormatException unless the string is exactly eight digits in that order; null
+            // throws ArgumentNullException.
+            var date =  DateTime.ParseExact(dateString, "yyyyMMdd", CultureInfo.InvariantCulture,DateTimeStyles.None);
+            return date;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Tree filter, FilterType 2. Only the selected ids are kept. The list starts empty, and
+    /// HasValue throws if it is later set to null.
+    /// </summary>
+    public class TreeSelectFilterOption : FilterOption
+    {
+        public TreeSelectFilterOption() {
+            SelectedIds = new List<long>();
+            FilterType = 2;
+        }
+
+        public TreeSelectFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) {
+            SelectedIds = new List<long>();
+            FilterType = 2;
+        }
+
+        public List<long> SelectedIds { get; set; }
+
+        public override bool HasValue
+        {
+            get
+            {
+                return SelectedIds.Count > 0;
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Numeric range filter, FilterType 7. Either bound alone makes it applied. Nothing checks that
+    /// Min is at most Max.
+    /// </summary>
+    public class ValueFilterOption : FilterOption
+    {
+        public ValueFilterOption() { FilterType = 7; }
+
+        public ValueFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = 7; }
+
+        public long? Min { get; set; }
+        public long? Max { get; set; }
+        public override bool HasValue
+        {
+            get
+            {
+                return Min.HasValue || Max.HasValue;
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+namespace Bralario.Models.Api.v3
+{
+    /// <summary>
+    /// Office entry for the forecast office lists.
+    /// </summary>
+    public class ForecastOfficeJson
+    {
+        public long Id { get; set; }
+        public string Name { get; set; }
+        public bool IsDefault { get; set; }
+        public bool IsActive { get; set; }
+
+        public static ForecastOfficeJson ConvertToJson(Office model)
+        {
+            ForecastOfficeJson result = new ForecastOfficeJson
+            {
+                Id = model.Id,
+                Name = model.Name,
+                IsDefault = model.IsDefault,
+                IsActive = model.IsActive
+            };
+
+            return result;
+        }
+    }
+}

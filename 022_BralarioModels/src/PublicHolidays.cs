@@ -1,0 +1,82 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Bralario.L10n;
+using Newtonsoft.Json;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Public Holiday belonging to a calendar 
+    /// </summary>
+    public class PublicHolidays : BasePracticeModelWithOrganisationId
+    {
+        /// <summary>
+        /// public holiday id
+        /// </summary>
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+
+        /// <summary>
+        /// organisation id
+        /// </summary>
+        [Index(IndexName = "IX_PublicHolidays_1", Order = 1)]
+        public override long OrganisationId { get; set; }
+
+        /// <summary>
+        /// organisation reference
+        /// </summary>
+        public virtual Organisation Organisation { get; set; }
+
+        /// <summary>
+        /// public Holiday calendar id
+        /// </summary>
+        public long PublicHolidayCalendarId { get; set; }
+
+        /// <summary>
+        /// reference to the public holiday calendar
+        /// </summary>
+        public virtual PublicHolidayCalendar PublicHolidayCalendar { get; set; }
+
+        /// <summary>
+        /// Name of a public holiday
+        /// </summary>
+        [StringLength(150, ErrorMessageResourceName = "XYZCannotBeLongerThanABCCharacters", ErrorMessageResourceType = typeof(Strings))]
+        [MaxLength(150)]
+        [Required]
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Date and time a public holiday starts
+        /// </summary>
+        public DateTime StartDate { get; set; }
+
+        /// <summary>
+        /// Date and time a public holiday ends
+        /// </summary>
+        public DateTime EndDate { get; set; }
+
+        /// <summary>
+        /// the user who created this model
+        /// </summary>
+        [MaxLength(100)]
+        public string CreatedBy { get; set; }
+
+        /// <summary>
+        /// the date this model was created
+        /// </summary>
+        public DateTime CreatedDate { get; set; }
+
+        /// <summary>
+        /// the user who last updated this model
+        /// </summary>
+        [MaxLength(100)]
+        public string UpdatedBy { get; set; }
+
+        /// <summary>
+        /// the date this model was last updated
+        /// </summary>
+        public DateTime UpdatedDate { get; set; }
+    }
+}
