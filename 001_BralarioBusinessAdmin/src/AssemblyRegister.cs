@@ -1,5 +1,3 @@
-using Microsoft.Practices.Unity;
-using Bralario.ComponentConfigure;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Business.Admin.Concrete;
 

@@ -2,7 +2,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.WellKnownConstants;
+using Bralario.Data.Excel.Entities;
 using Bralario.L10n;
 using Bralario.Models;
 using System;

@@ -315,7 +315,7 @@ namespace Bralario.Data.Excel.Concrete
             DocumentFormat.OpenXml.Drawing.NonVisualDrawingPropertiesExtensionList nonVisualDrawingPropertiesExtensionList1 = new DocumentFormat.OpenXml.Drawing.NonVisualDrawingPropertiesExtensionList();
 
             DocumentFormat.OpenXml.Drawing.NonVisualDrawingPropertiesExtension nonVisualDrawingPropertiesExtension1 = new DocumentFormat.OpenXml.Drawing.NonVisualDrawingPropertiesExtension() { Uri = "{FF2B5EF4-FFF2-40B4-BE49-F238E27FC236}" };
-            OpenXmlUnknownElement openXmlUnknownElement1 = OpenXmlUnknownElement.CreateOpenXmlUnknownElement("<a16:creationId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" id=\"{9C5A72A7-7C1D-4A13-A11D-2B938254A4EE}\" />");
+            OpenXmlUnknownElement openXmlUnknownElement1 = drawingsPart1.CreateUnknownElement("<a16:creationId xmlns:a16=\"http://schemas.microsoft.com/office/drawing/2014/main\" id=\"{9C5A72A7-7C1D-4A13-A11D-2B938254A4EE}\" />");
 
             nonVisualDrawingPropertiesExtension1.Append(openXmlUnknownElement1);
 

@@ -58,7 +58,7 @@ namespace Bralario.Models
         /// </summary>
         public Contact()
         {
-            ContactTypeId = (long)ContactTypes.Company;
+            ContactTypeId = (long)ContactTypeEnum.ContactCompany;
             IsStaff = false;
             IsV4ConcurrentLicenseUser = false;
             IsActive = true;
@@ -226,7 +226,7 @@ namespace Bralario.Models
             get
             {
                 // An office counts as a company too.
-                return ContactTypeId == (long)ContactTypes.Company || ContactTypeId == (long)ContactTypes.Office;
+                return ContactTypeId == (long)ContactTypeEnum.ContactCompany || ContactTypeId == (long)ContactTypeEnum.SubOffice;
             }
         }
 

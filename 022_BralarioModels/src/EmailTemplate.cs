@@ -6,7 +6,7 @@ namespace Bralario.Models
 {
     public class EmailTemplate : BasePracticeModelWithOrganisationId
     {
-        [Index(IndexName = "IX_EmailTemplate_1", Order = 2)]
+        [Index("IX_EmailTemplate_1", Order = 2)]
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
@@ -15,8 +15,8 @@ namespace Bralario.Models
         /// OrganisationId leads both indexes. IX_EmailTemplate_2 contains only this column, while
         /// IX_EmailTemplate_1 adds Id.
         /// </summary>
-        [Index(IndexName = "IX_EmailTemplate_1", Order = 1)]
-        [Index(IndexName = "IX_EmailTemplate_2", Order = 1)]
+        [Index("IX_EmailTemplate_1", Order = 1)]
+        [Index("IX_EmailTemplate_2", Order = 1)]
         public override long OrganisationId { get; set; }
 
         public virtual Organisation Organisation { get; set; }

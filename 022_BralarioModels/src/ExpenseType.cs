@@ -10,12 +10,12 @@ namespace Bralario.Models
         /// <summary>
         /// Id follows OrganisationId in IX_ExpenseType_1.
         /// </summary>
-        [Index(IndexName = "IX_ExpenseType_1", Order = 2)]
+        [Index("IX_ExpenseType_1", Order = 2)]
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
 
-        [Index(IndexName = "IX_ExpenseType_1", Order = 1)]
+        [Index("IX_ExpenseType_1", Order = 1)]
         public override long OrganisationId { get; set; }
 
         public virtual Organisation Organisation { get; set; }

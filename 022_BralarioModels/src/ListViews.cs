@@ -1,4 +1,3 @@
-using Resources;
 using System.Collections.Generic;
 
 namespace Bralario.Models

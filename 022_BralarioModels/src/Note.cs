@@ -1,4 +1,3 @@
-using Resources;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using System;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Bralario.Infrastructure.Concrete;
+using static Bralario.Infrastructure.Constants;
 
 namespace Bralario.Models
 {

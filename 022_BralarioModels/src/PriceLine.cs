@@ -4,8 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Conversion;
-using Bralario.Infrastructure.Resource;
 using Bralario.L10n;
 using Bralario.Models.Common;
 

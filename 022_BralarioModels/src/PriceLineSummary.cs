@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using Bralario.Infrastructure.Conversion;
-using Bralario.Infrastructure.Messaging;
-using Bralario.Infrastructure.Resource;
 using Bralario.L10n;
 
 namespace Bralario.Models

@@ -1,7 +1,6 @@
 using Bralario.Models.Abstract;
 using System;
 using System.ComponentModel.DataAnnotations;
-using Bralario.Infrastructure.Interfaces;
 
 namespace Bralario.Models
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Data.Entity;
 using Bralario.Infrastructure.Extensions;
-using Bralario.Infrastructure.Helpers;
 using Bralario.L10n;
 
 namespace Bralario.Models

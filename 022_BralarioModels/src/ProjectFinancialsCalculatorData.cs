@@ -16,7 +16,7 @@ namespace Bralario.Models
 
             Stages = new List<Stage>();
             ActiveStageIds = new List<long>();
-            Transactions = new List<Models.Abstract.ITransactionCostValue>();
+            Transactions = new List<Abstract.ITransactionCostValue>();
             Invoices = new List<Invoice>();
             InvoiceSummaries = new List<InvoiceStageSummary>();
             FinancialControls = new List<FinancialControl>();

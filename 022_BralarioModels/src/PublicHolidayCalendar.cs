@@ -22,7 +22,7 @@ namespace Bralario.Models
         /// <summary>
         /// organisation id
         /// </summary>
-        [Index(IndexName = "IX_PublicHolidayCalendar_1", Order = 1)]
+        [Index("IX_PublicHolidayCalendar_1", Order = 1)]
         public override long OrganisationId { get; set; }
 
         /// <summary>

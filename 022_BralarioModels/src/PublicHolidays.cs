@@ -21,7 +21,7 @@ namespace Bralario.Models
         /// <summary>
         /// organisation id
         /// </summary>
-        [Index(IndexName = "IX_PublicHolidays_1", Order = 1)]
+        [Index("IX_PublicHolidays_1", Order = 1)]
         public override long OrganisationId { get; set; }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.FunctionalExtensions;
 using System.Linq;
 
 

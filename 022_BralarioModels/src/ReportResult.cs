@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Data;
-using System.FunctionalExtensions;
 using Bralario.Infrastructure.Concrete;
 
 namespace Bralario.Models

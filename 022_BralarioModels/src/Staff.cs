@@ -1,8 +1,7 @@
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Concrete.Workflows.Tasks;
-using Bralario.Infrastructure.Models.ChangeHistories;
-using Bralario.Infrastructure.WellKnownConstants;
+using Bralario.Infrastructure.Models;
+using static Bralario.Infrastructure.WellKnownConstants;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,4 +1,3 @@
-using Bralario.Models.Constants;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -13,6 +13,16 @@ namespace Bralario.Models
 
         public long StatusId { get; set; }
 
+        /// <summary>
+        /// Units and the cost per unit, read with the totals; units times cost gives the cost of
+        /// the transaction.
+        /// </summary>
+        public decimal Units { get; set; }
+
+        public decimal StandardCost { get; set; }
+
+        public decimal ActualCost { get; set; }
+
         public decimal StandardCostTotal { get; set; }
 
         public decimal ActualCostTotal { get; set; }

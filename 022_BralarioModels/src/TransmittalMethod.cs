@@ -10,7 +10,7 @@ namespace Bralario.Models
     /// </summary>
     public class TransmittalMethod : BasePracticeModelWithOrganisationId
     {
-        [Index(IndexName = "IX_TransmittalMethod_1", Order = 2)]
+        [Index("IX_TransmittalMethod_1", Order = 2)]
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
@@ -19,7 +19,7 @@ namespace Bralario.Models
         /// OrganisationId is the leading column of IX_TransmittalMethod_1. Swapping the Order
         /// values changes which queries the index can serve.
         /// </summary>
-        [Index(IndexName = "IX_TransmittalMethod_1", Order = 1)]
+        [Index("IX_TransmittalMethod_1", Order = 1)]
         public override long OrganisationId { get; set; }
 
         public virtual Organisation Organisation { get; set; }

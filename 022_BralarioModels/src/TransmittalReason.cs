@@ -10,7 +10,7 @@ namespace Bralario.Models
     /// </summary>
     public class TransmittalReason : BasePracticeModelWithOrganisationId
     {
-        [Index(IndexName = "IX_TransmittalReason_1", Order = 2)]
+        [Index("IX_TransmittalReason_1", Order = 2)]
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
@@ -19,7 +19,7 @@ namespace Bralario.Models
         /// OrganisationId is the leading column of IX_TransmittalReason_1. Keep its Order at 1 so
         /// organisation-scoped queries can use the index.
         /// </summary>
-        [Index(IndexName = "IX_TransmittalReason_1", Order = 1)]
+        [Index("IX_TransmittalReason_1", Order = 1)]
         public override long OrganisationId { get; set; }
 
         public virtual Organisation Organisation { get; set; }

@@ -5,7 +5,6 @@ using Bralario.Data.Abstract.Legacy;
 using Bralario.Data.Abstract.Shared;
 using Bralario.Data.Concrete;
 using Bralario.Data.Concrete.Jobs;
-using Bralario.Data.StripeGateway.Model.Billing;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Models;
@@ -527,7 +526,7 @@ namespace Bralario.Business.Admin.Concrete
             }
         }
 
-        public void ProcesssNextSection(long subscriptionId, long organisationId, string section, int retryCount)
+        public void ProcesssNextSection(long subscriptionId, long organisationId, string section, int retryCount = 0)
         {
             this.migrationQueue.Push(new MigrationMessage
             {

@@ -18,6 +18,8 @@ using Bralario.Infrastructure;
 using Bralario.Models;
 using Newtonsoft.Json;
 using Subscription = Bralario.Models.Subscription;
+using Invoice = Bralario.Data.ChartMogul.Invoice;
+using Transaction = Bralario.Data.ChartMogul.Transaction;
 
 #endregion
 

@@ -6,14 +6,12 @@ namespace Bralario.Business.Admin.Concrete
     using Abstract;
     using Data.Abstract;
     using Data.Abstract.Legacy;
-    using Exceptions;
     using L10n;
     using Logging;
     using Models;
     using Models.Admin.Legacy;
     using Models.Common;
     using Models.Legacy;
-    using Models.MoneyEarned;
     using Models.Models.Legacy;
 
     public partial class LegacyAccountService : ILegacyAccountService

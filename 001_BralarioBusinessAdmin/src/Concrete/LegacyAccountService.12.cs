@@ -3,10 +3,8 @@ using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
-using Bralario.Identity.Data.Persistence;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
-using Bralario.Models.EntityRelationships;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 

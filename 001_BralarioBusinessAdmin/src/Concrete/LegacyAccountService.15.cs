@@ -1,13 +1,10 @@
 using Bralario.Business.Admin.Abstract;
 using Bralario.Infrastructure;
 using Bralario.L10n;
-using Bralario.Migration.Data.Abstract;
-using Bralario.Migration.Data.Concrete.MigrationStage;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
-using Bralario.ModelsV2.Enums;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -15,7 +12,7 @@ using System.Linq;
 
 namespace Bralario.Business.Admin.Concrete
 {
-    public class LegacyAccountService : ILegacyAccountService
+    public partial class LegacyAccountService : ILegacyAccountService
     {
         private void migrateTransactions(AccountConnection connection, long organisationId)
         {

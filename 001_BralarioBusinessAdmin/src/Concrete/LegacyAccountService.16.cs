@@ -3,25 +3,15 @@ using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
-using Bralario.Data.Abstract.Xero;
 using Bralario.Infrastructure;
 using Bralario.Models.Admin;
 using Bralario.Logging.Abstract;
-using Bralario.Infrastructure.Utility;
 using Bralario.Infrastructure.Extensions;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
-using Bralario.Models.Admin.Reports;
 using Bralario.Models.Constants;
-using Bralario.Models.Identity;
 using Bralario.Models.Models.Legacy;
-using Bralario.Models.View;
-using Bralario.Models.View.Admin;
-using Bralario.Models.View.Admin.Legacy;
-using Bralario.Models.View.PhaseGate;
-using Bralario.Models.View.Xero.ToSynergy;
-using JobTask = Bralario.Models.JobTask;
 using Bralario.Models.Legacy;
 
 
@@ -29,8 +19,6 @@ namespace Bralario.Business.Admin.Concrete
 {
     public partial class LegacyAccountService : ILegacyAccountService
     {
-        private readonly ILegacyUnitOfWork _legacyUnitOfWork;
-        private readonly IDatabaseUnitOfWork _unitOfWork;
         /// <summary>
         /// Copies each legacy invoice payment not yet migrated into the new database and attaches
         /// it to the migrated invoice. Running it requires that invoices have already been

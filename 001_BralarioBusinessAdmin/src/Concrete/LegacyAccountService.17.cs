@@ -10,7 +10,6 @@ using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
-using Bralario.Models.Settings.Branding;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -8,10 +8,7 @@ using System.IO;
 namespace Bralario.Business.Admin.Concrete
 {
     using Abstract;
-    using Business.Abstract;
-    using Business.Concrete;
     using Data.Abstract.Legacy;
-    using Identity.DomainModel;
     using Infrastructure;
     using L10n;
     using Models.Admin.Legacy;

@@ -11,6 +11,7 @@ using Bralario.Business.Admin.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Data.Concrete.Admin.Legacy;
 using Bralario.Data.Abstract;
+using Office = Bralario.Models.Admin.Legacy.Office;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -2,50 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using System.Web.Mvc;
 using System.Data;
 using System.Security.Principal;
 
-using Common.Logging;
-using Bralario.Compatibility;
-using Bralario.Components;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Data.Concrete;
 using Bralario.Models;
 using Bralario.Models.Legacy;
-using Bralario.Data.Base;
 
 using Bralario.Infrastructure.Models;
 using Bralario.Identity.Abstract;
-using Bralario.Models.BigPicture;
-using Bralario.Components.SpecialUsers;
-using Bralario.Models.ChartMogul;
-using Bralario.Business.BigPicture.Abstract;
-using Bralario.Components.InternalTasks;
-using Bralario.Components.XeroIntegration;
-using Bralario.Resources.Languages;
-using Bralario.Data.Abstract.XeroNet;
 
-using AuditObject = Bralario.Data.Concrete.AuditObject;
 
-using Bralario.Identity.Enums;
 
 using Stripe;
-using StripeSubscription = Bralario.Models.StripeSubscription;
-using Bralario.Models.Billing;
-using Bralario.Business.Billing.Abstract;
-using Bralario.Data.Base.Enums;
-using Bralario.Data.Billings.Abstract;
-using Bralario.Data.Features.Abstract;
-using Bralario.Models.Features;
-using Bralario.Models.Billing.Features;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Data.Legacy.Concrete;
 using Bralario.Models.Admin.Legacy;
-using Bralario.Components.InternalTasks.Enums;
 using Bralario.Models.Models.Legacy;
-using Bralario.Business.Admin.Enums;
 using Bralario.Data.Concrete.Legacy;
 
 namespace Bralario.Business.Admin.Concrete

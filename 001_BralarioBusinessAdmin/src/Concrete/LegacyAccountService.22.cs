@@ -3,11 +3,7 @@ using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Data;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Caching;
-using Bralario.Infrastructure.Logging;
-using Bralario.LegacyData;
 using Bralario.Models.Legacy;
-using Bralario.Models.LegacyAdmin;
 using Bralario.Models.Models.Legacy;
 using Bralario.Models;
 

@@ -7,6 +7,7 @@ using Bralario.Models.Legacy;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Office = Bralario.Models.Admin.Legacy.Office;
 
 
 

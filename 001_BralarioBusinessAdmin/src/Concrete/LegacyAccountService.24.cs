@@ -1,8 +1,5 @@
 using Newtonsoft.Json;
-using Bralario.Common;
 using Bralario.Data.Abstract.Legacy;
-using Bralario.Identity.Core;
-using Bralario.Identity.Core.DB.User;
 using Bralario.Infrastructure;
 using Bralario.Logging.Abstract;
 using Bralario.L10n;
@@ -18,9 +15,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.WindowsAzure.Storage.Blob;
-using Bralario.Business.Admin.Utils;
 using Bralario.Data.Abstract;
-using Bralario.Services;
 using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Business.Admin.Concrete

@@ -7,16 +7,11 @@ using Bralario.Data.Abstract.Legacy;
 using Bralario.Logging;
 using Bralario.Business.Common;
 using Bralario.Data.Abstract;
-using Microsoft.Practices.Unity;
-using Bralario.Data.ChartMogul.Abstract;
-using Bralario.Data.Admin.accessTokens;
 using Bralario.Models.Admin;
-using Bralario.Models.Admin.WebUsers;
 using System.Security.Cryptography;
 using Bralario.Models.Models.Legacy;
 using Bralario.L10n;
 using Bralario.Infrastructure;
-using Bralario.Data.Exceptions;
 using Bralario.Models;
 using Bralario.Business.Admin.Abstract;
 

@@ -4,29 +4,14 @@ using System.Configuration;
 using System.Linq;
 using System.Text;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Business.Exceptions;
-using Bralario.Business.Migration;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
-using Bralario.Infrastructure.Globals;
 using Bralario.L10n;
 using Bralario.Logging;
 using Bralario.Models;
 using Bralario.Models.Admin;
-using Bralario.Models.ChartMogul;
 using Bralario.Models.Legacy;
-using Bralario.Models.Legacy.Enums;
 using Bralario.Models.Projects;
-using Bralario.Models.References;
-using Bralario.Models.Serialization;
-using Bralario.Models.Transmittals;
-using Consultant = Bralario.Models.Consultant;
-using Container = Bralario.Models.Legacy.Container;
-using LegacyOrganisationAccountReference = Bralario.Models.Admin.LegacyOrganisationAccountReference;
-using ProjectUser = Bralario.Models.Legacy.ProjectUser;
-using ReviewStage = Bralario.Models.Legacy.ReviewStage;
-using SynergyDocumentReviewStatus = Bralario.Models.Legacy.Enums.SynergyDocumentReviewStatus;
-using SynergyDocumentReviewStatus5 = Bralario.Models.SynergyDocumentReviewStatus;
 
 
 namespace Bralario.Business.Admin.Concrete

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using Microsoft.WindowsAzure.Storage.Blob;
-using Bralario.Business.Abstract;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
@@ -12,7 +11,6 @@ using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Exceptions;
 using Bralario.Models.Legacy;
-using Bralario.Models.Models;
 using Bralario.Models.Models.Legacy;
 
 namespace Bralario.Business.Admin.Concrete

@@ -5,7 +5,6 @@ using Bralario.Data.Abstract.Legacy;
 using Bralario.Identity.Concrete;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Identity.Concrete.Restrictions;
 using Bralario.Models;
 using Bralario.Models.Constants;
 using Bralario.Models.Legacy;
@@ -15,7 +14,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Security;
-using Bralario.Data.Repositories;
 using LegacyTransmittal = Bralario.Models.Legacy.Transmittal;
 using Transmittal = Bralario.Models.Transmittal;
 

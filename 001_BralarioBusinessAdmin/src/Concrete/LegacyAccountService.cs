@@ -1,7 +1,6 @@
 using System.Data.Entity;
 using Microsoft.ApplicationInsights;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Business.Admin.Concrete.Legacy;
 using Bralario.Business.Common.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
@@ -11,12 +10,8 @@ using Bralario.Infrastructure;
 using Bralario.Logging;
 using Bralario.Logging.Abstract;
 using Bralario.Models.Admin;
-using Bralario.Models.Exceptions;
 using Bralario.Models.Legacy;
 using Bralario.Models.Reports;
-using Bralario.Models.Shared;
-using Bralario.Resources.Localization;
-using DataException = Bralario.Models.Exceptions.DataException;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -12,7 +12,7 @@ using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Lists;
-using Bralario.Models.EqualConditions;
+using static Bralario.Models.Tag;
 using Bralario.Data;
 using Bralario.Data.MailChimp.Entities;
 using System.ComponentModel.DataAnnotations;

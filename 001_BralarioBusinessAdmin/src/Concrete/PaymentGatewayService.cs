@@ -1,7 +1,6 @@
 using Bralario.Business.Admin.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.StripeGateway.Abstract;
-using Bralario.Infrastructure.Helpers;
 using Bralario.L10n;
 using Bralario.Logging;
 using Bralario.Models;

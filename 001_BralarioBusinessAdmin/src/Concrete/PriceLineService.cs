@@ -10,6 +10,7 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
+using IBillingCurrencyService = Bralario.Business.Common.Abstract.IBillingCurrencyService;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Bralario.Data.Concrete.Jobs;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Common.Abstract
 {

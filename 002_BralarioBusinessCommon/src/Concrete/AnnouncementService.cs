@@ -9,7 +9,6 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using Bralario.Models.Announcements;
 using Bralario.Models.Projects;
-using Bralario.Models.Workflow;
 using Bralario.Business.Common.Abstract;
 
 namespace Bralario.Business.Common.Concrete

@@ -28,7 +28,7 @@ namespace Bralario.Business.Common.Concrete
         /// Organisations are the contacts flagged as companies; the query stays deferred so callers
         /// can add filters before it runs.
         /// </summary>
-        protected IQueryable<Models.Contact> OrganisationsQuery => Context.Contacts.Where(x => x.IsCompany);
+        protected IQueryable<Bralario.Models.Contact> OrganisationsQuery => Context.Contacts.Where(x => x.IsCompany);
 
         /// <summary>
         /// Industries are not filtered by organisation, so every caller sees the same list.
@@ -81,7 +81,7 @@ namespace Bralario.Business.Common.Concrete
         {
             // Only roles of the given organisation are listed; inactive ones are dropped unless
             // activeOnly is false.
-            IQueryable<Models.Role> query = Context.Roles.Where(x => x.OrganisationId == organisationId);
+            IQueryable<Bralario.Models.Role> query = Context.Roles.Where(x => x.OrganisationId == organisationId);
 
             if (activeOnly)
             {

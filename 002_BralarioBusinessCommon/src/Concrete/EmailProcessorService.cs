@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Bralario.Business.Common.Abstract;
 using Bralario.Data.Abstract;
-using Bralario.Data.Concrete.HttpClient;
 using Bralario.Data.Concrete.Jobs;
 
 using Bralario.Identity.Abstract;

@@ -4,7 +4,7 @@ using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using Bralario.Models;
 using Bralario.Models.Notifications;
 using System;

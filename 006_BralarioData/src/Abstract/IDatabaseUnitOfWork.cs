@@ -1,5 +1,4 @@
 using Bralario.Data.Abstract.Announcements;
-using Bralario.Data.Abstract.Organisation.Project;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
 using System;

@@ -5,7 +5,6 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Models.Admin;
-using Bralario.Models.Portals.Communications;
 using Bralario.Models.Portals.Documents;
 using Bralario.Data.Office.Entities;
 using DocumentsCriteria = Bralario.Models.Portals.Documents.DocumentsCriteria;

@@ -3,6 +3,7 @@ using System.Linq;
 using Bralario.Models;
 using ExternalResources = Bralario.Resources;
 using Bralario.Resources.EmailTemplates;
+using Submittal = Bralario.Resources.EmailTemplates.Submittal;
 
 namespace Bralario.Data.Abstract
 {

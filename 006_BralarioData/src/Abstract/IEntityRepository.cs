@@ -1,5 +1,4 @@
 using Bralario.Models;
-using Bralario.Models.Geospatial;
 using Bralario.Models.Admin;
 
 namespace Bralario.Data.Abstract

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
-using Bralario.Models.Communications;
 
 namespace Bralario.Data.Abstract
 {

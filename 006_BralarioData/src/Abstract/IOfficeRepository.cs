@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 namespace Bralario.Data.Abstract
 {
+    using Office = Bralario.Models.Office;
+
     /// <summary>
     /// Offices per organisation, with one default.
     /// </summary>

@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.Practices.Unity;
+using Unity;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Validation;
 using Bralario.Models;
 using Bralario.Models.Announcements;
 using Bralario.Models.Notifications;
@@ -14,6 +13,8 @@ using Task = Bralario.Models.Task;
 
 namespace Bralario.Data.Abstract
 {
+	using Office = Bralario.Models.Office;
+
 	/// <summary>
 	/// Contract for the practice data context. Entity sets are exposed as IDbSet so callers can
 	/// query through the interface, while organisation access rules and global filters decide which

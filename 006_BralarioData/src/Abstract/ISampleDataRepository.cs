@@ -1,4 +1,3 @@
-using Bralario.Data.Sample;
 using Bralario.Models;
 using System.Collections.Generic;
 

@@ -3,6 +3,8 @@ using Bralario.Models;
 
 namespace Bralario.Data.Abstract
 {
+    using Office = Bralario.Models.Office;
+
     /// <summary>
     /// Offices assigned to a staff contact.
     /// </summary>

@@ -30,7 +30,7 @@ namespace Bralario.Data.Abstract
 		/// addToContext decides whether the new assignment is attached to the data context or only
 		/// returned.
 		/// </summary>
-		TaskRateStaff AddTaskRateStaffToContextAsTaskAssignment(long organisationId, long staffId, bool addToContext);
+		TaskRateStaff AddTaskRateStaffToContextAsTaskAssignment(long organisationId, long staffId, bool addToContext = true);
 		TaskRateStaff SetRateVariationForTaskRate(long organisationId, TaskRateStaff taskRateStaff);
 	}
 }

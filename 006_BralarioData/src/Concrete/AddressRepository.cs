@@ -1,4 +1,5 @@
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Models;
-using Bralario.Models.DomainModels;
-using Bralario.Models.ViewModels;
 namespace Bralario.Data.Concrete
 {
     /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Data.Abstract;
-using Bralario.Data.Abstract.Organisation.Communication;
 using Bralario.Models;
 
 namespace Bralario.Data.Concrete

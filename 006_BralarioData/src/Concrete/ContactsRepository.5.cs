@@ -8,7 +8,6 @@ using System.Data;
 using System.Linq;
 using System.Security.Claims;
 using System.Security.Principal;
-using Bralario.Common;
 using Bralario.L10n;
 
 namespace Bralario.Data.Concrete

@@ -1,5 +1,4 @@
 using Bralario.Data.Abstract;
-using Bralario.Data.Queries;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,10 +12,8 @@ using System.Configuration;
 
 namespace Bralario.Data.Concrete
 {
-    public class ContactsRepository : EfRepository<IPracticeDbContext, Contact>, IContactsRepository
+    public partial class ContactsRepository : EfRepository<IPracticeDbContext, Contact>, IContactsRepository
     {
-        private IDatabaseUnitOfWork _parentUnitOfWork;
-
         /// <summary>
         /// Projects contacts to headers inside the query, so only the listed columns are read.
         /// ParentId is 0 when there is no parent. Address comes from the first address of type 10,
@@ -315,5 +312,18 @@ namespace Bralario.Data.Concrete
             _parentUnitOfWork.Organisations.ResetStatistics(contact.OrganisationId);
         }
 
+        /// <summary>
+        /// The parent's sub-contacts as headers, most recently updated first; a null total returns
+        /// all of them.
+        /// </summary>
+        public IList<ContactHeader> GetRecentSubContacts(long parentContactId, int? total)
+        {
+            var query = Context.Contacts.Where(x => x.ParentContactId == parentContactId).OrderByDescending(x => x.UpdatedDate).AsQueryable();
+            if (total.HasValue)
+            {
+                query = query.Take(total.Value);
+            }
+            return SelectHeader(query).ToList();
+        }
     }
 }

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Bralario.Data.Abstract;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure.Concrete;

@@ -3,7 +3,6 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
-using Bralario.Models.Reports.Mail;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -221,5 +220,13 @@ namespace Bralario.Data.Concrete
         }
 
         #endregion
+
+        /// <summary>
+        /// Not used: onboarding seeds no custom fields (no caller asks for it).
+        /// </summary>
+        public void Onboard(long organisationId, long industryId, string country)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Data.Abstract;
-using Bralario.Infrastructure.Services;
 using Bralario.Models;
 using Bralario.Resources;
 

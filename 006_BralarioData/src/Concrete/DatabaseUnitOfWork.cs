@@ -13,16 +13,10 @@ using Bralario.Data.Abstract.Announcements;
 using Bralario.Data.Concrete.Admin;
 using Bralario.Data.Concrete.Connect;
 using Bralario.Data.Concrete.Shared;
-using Bralario.Data.ODataTypes;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Currency;
-using Bralario.Infrastructure.Quartz.Jobs;
 using Bralario.Models;
-using Bralario.Models.ODataTypes;
-using Bralario.Models.Bralario.Models.Workbreakdown;
-using Bralario.Resources.Controllers;
 
 namespace Bralario.Data.Concrete
 {
@@ -320,7 +314,7 @@ namespace Bralario.Data.Concrete
             Register<ITransmittalRepository>(ctx => new TransmittalRepository(ctx));
             Register<ITransmittalDeliveryMethodRepository>(ctx => new TransmittalDeliveryMethodRepository(ctx));
             Register<IForecastRepository>(ctx => new ForecastRepository(ctx, this, blob));
-            Register<Abstract.Organisation.Project.IResourcingConfigurationRepository>(ctx => new ResourcingConfigurationRepository(ctx, this));
+            Register<IResourcingConfigurationRepository>(ctx => new ResourcingConfigurationRepository(ctx, this));
             Register<IResourcingEstimatesRepository>(ctx => new ResourcingEstimatesRepository(ctx, this));
             Register<IUserJobQueueRepository>(ctx => new UserJobQueueRepository(ctx));
             Register<IDashboardPanelRepository>(ctx => new DashboardPanelRepository(ctx));
@@ -882,7 +876,7 @@ namespace Bralario.Data.Concrete
         public ITransmittalRepository Transmittals => Get<ITransmittalRepository>();
         public ITransmittalDeliveryMethodRepository TransmittalDeliveryMethods => Get<ITransmittalDeliveryMethodRepository>();
         public IForecastRepository Forecasts => Get<IForecastRepository>();
-        public Abstract.Organisation.Project.IResourcingConfigurationRepository ResourcingConfigurations => Get<Abstract.Organisation.Project.IResourcingConfigurationRepository>();
+        public IResourcingConfigurationRepository ResourcingConfigurations => Get<IResourcingConfigurationRepository>();
         public IResourcingEstimatesRepository ResourcingEstimates => Get<IResourcingEstimatesRepository>();
         public IUserJobQueueRepository UserJobQueue => Get<IUserJobQueueRepository>();
         public IDashboardPanelRepository DashboardPanel => Get<IDashboardPanelRepository>();

@@ -5,7 +5,6 @@ using Bralario.L10n;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Collections.Generic;
-using Bralario.Data.Abstract.EntityRepositories;
 using Bralario.Infrastructure.Abstract;
 
 namespace Bralario.Data.Concrete

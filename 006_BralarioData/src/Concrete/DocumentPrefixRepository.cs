@@ -190,5 +190,14 @@ namespace Bralario.Data.Concrete
                                                     && r.Prefix == prefix).FirstOrDefault();
             return record == null;
         }
+
+        /// <summary>
+        /// A prefix is in use while a document or a stage of the organisation refers to it.
+        /// </summary>
+        public bool IsUsed(long organisationId, long id)
+        {
+            return _context.Documents.Any(x => x.OrganisationId == organisationId && x.DocumentPrefixId == id)
+                || _context.Stages.Any(x => x.OrganisationId == organisationId && x.DocumentPrefixId == id);
+        }
     }
 }

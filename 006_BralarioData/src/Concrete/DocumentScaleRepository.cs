@@ -143,5 +143,13 @@ namespace Bralario.Data.Concrete
                                                     && r.Description == description).FirstOrDefault();
             return record == null;
         }
+
+        /// <summary>
+        /// A scale is in use while a document of the organisation refers to it.
+        /// </summary>
+        public bool IsUsed(long organisationId, long id)
+        {
+            return _context.Documents.Any(x => x.OrganisationId == organisationId && x.DocumentScaleId == id);
+        }
     }
 }

@@ -44,5 +44,15 @@ namespace Bralario.Data.Concrete
         {
             return GetQueue(message.Type.ToString()).DequeueMessage((a) => a == message.ToJsonString());
         }
+
+        public DocumentTemplateCopyQueueMessage GetMessageById(string id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DocumentTemplateCopyQueueMessage GetMessageByQueueMessage(string id)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -11,7 +11,7 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using System.Data.SqlClient;
 using System.Configuration;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Bralario.Data.Concrete
 {

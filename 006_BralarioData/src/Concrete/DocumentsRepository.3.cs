@@ -12,7 +12,7 @@ using Bralario.Models;
 
 namespace Bralario.Data.Concrete
 {
-    public class DocumentsRepository :
+    public partial class DocumentsRepository :
         EfRepository<IPracticeDbContext, Document>,
         IDocumentsRepository
     {

@@ -5,17 +5,11 @@ using System.Data.Entity;
 using System.Linq;
 using System.Globalization;
 using Bralario.Data.Abstract;
-using Bralario.Data.Config;
 using System.Security.Principal;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
-using Bralario.Infrastructure.ErrorLogging;
-using Bralario.Infrastructure.Auditing;
 using Bralario.Data.Office.Entities;
-using Bralario.Infrastructure.Configuration;
 using Bralario.Identity.Abstract;
-using Bralario.Data.Storage;
-using Bralario.Data.Storage.Entities;
 using Bralario.Infrastructure.Models;
 
 namespace Bralario.Data.Concrete

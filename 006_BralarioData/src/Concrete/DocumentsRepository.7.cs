@@ -9,7 +9,7 @@ using Bralario.Models;
 
 namespace Bralario.Data.Concrete
 {
-    public class DocumentsRepository : EfRepository<IPracticeDbContext, Document>, IDocumentsRepository
+    public partial class DocumentsRepository : EfRepository<IPracticeDbContext, Document>, IDocumentsRepository
     {
         /// <summary>
         /// Returns one row per matching share, so a document shared with several matching contacts

@@ -1,8 +1,5 @@
 using Bralario.Infrastructure;
 using Bralario.Models;
-using Bralario.Models.Core;
-using Bralario.Models.EVM;
-using Bralario.Models.FixedRate;
 using System;
 using System.Collections.Generic;
 using System.Linq;

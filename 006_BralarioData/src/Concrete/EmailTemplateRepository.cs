@@ -1,6 +1,4 @@
-using Bralario.Data.Office.Mvc.Views;
 using Bralario.Models;
-using Bralario.Models.Office;
 using Bralario.Resources.EmailTemplates;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Models.Queries;
 
 namespace Bralario.Data.Concrete
 {

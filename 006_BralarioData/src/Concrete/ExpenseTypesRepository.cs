@@ -6,7 +6,7 @@ using Bralario.Data.Abstract;
 using Bralario.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
-using Microsoft.Practices.Unity;
+using Unity;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 

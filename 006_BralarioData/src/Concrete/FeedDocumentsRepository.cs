@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure.Abstract;
+using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 
 /*This repository contains all the functions wich potents to handle operations against FeedDocument table
@@ -185,5 +188,36 @@ namespace Bralario.Data.Concrete
                                                                    eachFeedDocument.FeedItem.Type == "Transmittal")
                                             .Any();
         } //function ends - IsDocumentPartOfAnyTransmittal()
+
+        /// <summary>
+        /// One row per recipient of each feed item that shared the document, newest share first,
+        /// with the first time that recipient downloaded the shared version through that item
+        /// (null when never).
+        /// </summary>
+        public IPagingList<DocumentShareAudit> GetDownloadAudit(long organisationId, long documentId, PagingCriteria criteria)
+        {
+            var audits = from share in _context.FeedDocuments
+                         where share.OrganisationId == organisationId && share.DocumentId == documentId && share.FeedItemId != null
+                         join recipient in _context.FeedContacts on share.FeedItemId equals recipient.FeedItemId
+                         join projectContact in _context.ProjectContacts on recipient.ProjectContactId equals projectContact.Id
+                         orderby share.CreatedDate descending, share.Id, recipient.Id
+                         select new DocumentShareAudit
+                         {
+                             OrganisationId = share.OrganisationId,
+                             SharedOn = share.CreatedDate,
+                             SharedWith = projectContact.Contact,
+                             SharedBy = share.FeedItem.Contact,
+                             FeedItemSubject = share.FeedItem.Subject,
+                             FeedItemType = share.FeedItem.Type,
+                             DownloadedOn = _context.DocumentDownloads
+                                 .Where(d => d.OrganisationId == organisationId && d.DocumentVersionId == share.DocumentVersionId && d.FeedItemId == share.FeedItemId && d.ContactId == projectContact.ContactId)
+                                 .Min(d => (DateTime?)d.CreatedDate),
+                             Document = share.Document,
+                             DocumentVersion = share.DocumentVersion,
+                             FeedItemId = share.FeedItemId,
+                             FeedItemReplyId = share.FeedItemReplyId
+                         };
+            return audits.ToPagingList(criteria);
+        }
     } //class ends - FeedDocumentsRepository
 } //Namespace - Bralario.Data.Concrete

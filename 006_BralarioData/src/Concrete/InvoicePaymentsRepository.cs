@@ -5,7 +5,6 @@ using Bralario.Models;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
-using System.FunctionalExtensions;
 using System.Linq;
 using Bralario.Infrastructure;
 using Bralario.L10n;

@@ -5,11 +5,8 @@ using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Data.Abstract.Configuration;
 using Bralario.Models;
-using Bralario.Resources.App_GlobalResources;
 using System.Data.Entity;
-using Bralario.Identity.Managers;
 
 namespace Bralario.Data.Concrete
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using System.Data;
 using System.Data.Entity;
@@ -18,7 +18,7 @@ using Bralario.Data.Concrete.Common;
 
 namespace Bralario.Data.Concrete
 {
-    public class InvoicesRepository : EfRepository<IPracticeDbContext, Invoice>, IInvoicesRepository
+    public partial class InvoicesRepository : EfRepository<IPracticeDbContext, Invoice>, IInvoicesRepository
     {
         #region Private Properties
         private IPracticeDbContext _db { get; set; }

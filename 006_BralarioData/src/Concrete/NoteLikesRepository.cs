@@ -1,5 +1,4 @@
 using Bralario.Data.Abstract;
-using Bralario.Data.Abstract.EntityRepositories;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using System.Linq;

@@ -8,6 +8,8 @@ using Bralario.Models;
 
 namespace Bralario.Data.Concrete
 {
+    using Office = Bralario.Models.Office;
+
     /// <summary>
     /// Office data access per organisation. Create only stages the insert.
     /// </summary>

@@ -1,8 +1,5 @@
 using Bralario.Data.Abstract;
-using Bralario.Data.Extensions.QueryExtensions;
-using Bralario.Data.Filters;
 using Bralario.Data.Helpers;
-using Bralario.Data.Models;
 using Bralario.Identity.Concrete;
 using Bralario.Identity.Models;
 using Bralario.Infrastructure;

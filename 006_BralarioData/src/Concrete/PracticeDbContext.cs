@@ -9,9 +9,9 @@ using System.Data.Entity.Infrastructure;
 using System.Data.Entity.ModelConfiguration.Conventions;
 using System.Data.SqlClient;
 using EntityFramework.DynamicFilters;
-using Microsoft.Practices.Unity;
+using Unity;
 using Bralario.Data.Abstract;
-using Bralario.Data.Migrations.PracticeDbContext;
+using PracticeConfig = Bralario.Data.Migrations.PracticeDbContext.PracticeConfig;
 using Bralario.Identity.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
@@ -21,6 +21,8 @@ using Bralario.Models;
 
 namespace Bralario.Data.Concrete
 {
+    using Office = Bralario.Models.Office;
+
     public partial class PracticeDbContext : BaseDbContext, IPracticeDbContext
     {
         /// <summary>

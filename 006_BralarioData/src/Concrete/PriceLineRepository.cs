@@ -7,7 +7,7 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using Bralario.L10n;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Bralario.Data.Concrete {
     public class PriceLineRepository :

@@ -2,7 +2,6 @@ using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.L10n;
 using Bralario.Models;
-using Bralario.Provider;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using System.Collections.Generic;

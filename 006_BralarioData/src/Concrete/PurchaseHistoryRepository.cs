@@ -10,7 +10,6 @@ using Bralario.Infrastructure.Concrete;
 using L10n = Bralario.L10n;
 using System.Data.Entity.SqlServer;
 using Newtonsoft.Json;
-using Bralario.Infrastructure.Extentions;
 
 namespace Bralario.Data.Concrete
 {

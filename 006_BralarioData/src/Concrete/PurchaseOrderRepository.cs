@@ -6,7 +6,6 @@ using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Helpers;
 using Bralario.Models;
 using Bralario.L10n;
 
@@ -186,6 +185,37 @@ namespace Bralario.Data.Concrete
             // saves the context.
             _context.PurchaseOrders.Add(b);
             return b;
+        }
+
+        /// <summary>
+        /// Updates an existing purchase order's header from the given one; does nothing when the
+        /// order is not found in the organisation. Items are not touched.
+        /// </summary>
+        public void Update(long organisationId, PurchaseOrder purchaseOrder)
+        {
+            var result = GetPurchaseOrderById(organisationId, purchaseOrder.Id);
+            if (result != null)
+            {
+                result.SupplierId = purchaseOrder.SupplierId;
+                result.ProjectId = purchaseOrder.ProjectId;
+                result.PONumber = purchaseOrder.PONumber;
+                result.Date = purchaseOrder.Date;
+                result.DueDate = purchaseOrder.DueDate;
+                result.Notes = purchaseOrder.Notes;
+                result.StatusId = purchaseOrder.StatusId;
+                result.Tax = purchaseOrder.Tax;
+                result.SubTotal = purchaseOrder.SubTotal;
+                result.TotalIncTax = purchaseOrder.TotalIncTax;
+            }
+        }
+
+        /// <summary>
+        /// Bills are built from purchase orders by PurchaseOrderService.CreateBillFromPurchaseOrder;
+        /// this repository member is not used.
+        /// </summary>
+        public Bill CreateBillFromPurchaseOrder(long id)
+        {
+            throw new NotImplementedException();
         }
 
 

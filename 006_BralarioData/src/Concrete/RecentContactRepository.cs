@@ -1,5 +1,4 @@
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.App.Option;
 using System.Collections.Generic;
 using System.Linq;
 using Bralario.Data.Abstract;

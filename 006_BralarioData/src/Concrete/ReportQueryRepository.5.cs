@@ -1,7 +1,6 @@
 using Bralario.Data.Abstract;
 using Bralario.Models;
 using Bralario.Resources;
-using Bralario.Utilities.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,6 @@ using System.Linq;
 
 using Bralario.Models;
 using Bralario.Resources;
-using Bralario.Data.Logic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
@@ -16,7 +15,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Converters;
 using System.Data.SqlTypes;
 using System.Data.Entity;
-using System.Runtime.Caching;
 using Newtonsoft.Json;
 using Bralario.L10n;
 using Bralario.Models.Abstract;

@@ -15,8 +15,6 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Office;
 
 using Bralario.Models;
-using Bralario.Models.Office;
-using Bralario.Models.ViewModels.Office;
 
 using Bralario.Identity.Concrete;
 using Bralario.Identity.Abstract;

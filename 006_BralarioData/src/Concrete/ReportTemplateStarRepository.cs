@@ -6,7 +6,6 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 
 using Bralario.Models;
-using Bralario.Models.Lists;
 
 using Bralario.Resources;
 

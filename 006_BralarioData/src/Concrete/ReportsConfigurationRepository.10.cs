@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.FunctionalExtensions;
 using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;

@@ -4,7 +4,6 @@ using System.Data;
 using Bralario.Models;
 using Bralario.Infrastructure;
 using Bralario.L10n;
-using System.FunctionalExtensions;
 
 namespace Bralario.Data.Concrete
 {

@@ -11,9 +11,6 @@ namespace Bralario.Data.Concrete
 {
     public partial class ReportsConfigurationRepository : IReportsConfigurationRepository
     {
-        
-        private long organisationId;
-        
         /// <summary>
         /// Installs a PrepareValues hook on the column: once the invoice rows are loaded, it writes
         /// a formatted foreign-currency string into invoiceAmountForeignCurrencyColumn for each row

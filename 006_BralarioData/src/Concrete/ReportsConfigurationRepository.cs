@@ -10,10 +10,6 @@ namespace Bralario.Data.Concrete
 {
     public partial class ReportsConfigurationRepository : IReportsConfigurationRepository
     {
-        IPracticeDbContext _db;
-        long organisationId;
-        List<ReportTable> _tables;
-
         ReportTable attentionTable()
         {
             // Aliases the Contacts table as "Attention". The filter keeps only non-staff contacts.

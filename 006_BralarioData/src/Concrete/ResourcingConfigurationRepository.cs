@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data.Entity;
 using System.Data.Entity.SqlServer;
 using Bralario.Data.Abstract;
-using Bralario.Data.Abstract.Organisation.Project;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
@@ -146,6 +145,19 @@ namespace Bralario.Data.Concrete
         /// Unlike the proposal Update, a missing record throws KeyNotFoundException instead of
         /// passing null to the callback.
         /// </summary>
+        /// <summary>
+        /// Copies the given configuration's values onto the stored one with the same id; the
+        /// organisation stays the stored one's.
+        /// </summary>
+        public ResourcingConfiguration Update(long organisationId, ResourcingConfiguration resourcingConfiguration)
+        {
+            return Update(organisationId, resourcingConfiguration.Id, stored =>
+            {
+                Context.Entry(stored).CurrentValues.SetValues(resourcingConfiguration);
+                stored.OrganisationId = organisationId;
+            });
+        }
+
         public ResourcingConfiguration Update(long organisationId, long id, Action<ResourcingConfiguration> onUpdated)
         {
             var resourcingConfiguration = Context

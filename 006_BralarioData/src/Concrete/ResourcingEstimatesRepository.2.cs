@@ -6,7 +6,6 @@ namespace Bralario.Data.Concrete
     using System.Data.Entity;
     using Bralario.Data.Abstract;
     using Bralario.Infrastructure.Concrete;
-    using Bralario.Infrastructure.Helpers;
     using Bralario.Models;
     using Bralario.L10n;
 

@@ -89,5 +89,68 @@ namespace Bralario.Data.Concrete
                 .ThenBy(line => line.Week)
                 .ToList();
         }
+
+        /// <summary>
+        /// The staff member's highest weekly allocation percentage over the span, from the same
+        /// weekly summary as GetResourcingSummary; 0 when nothing is allocated.
+        /// </summary>
+        public decimal GetStaffMaxAllocation(long organisationId, long staffId, System.DateTime startDate, System.DateTime endDate)
+        {
+            return GetResourcingSummary(organisationId, startDate, endDate, new List<long> { staffId })
+                .Select(summary => summary.AllocatedPercentage)
+                .DefaultIfEmpty(0m)
+                .Max();
+        }
+
+        /// <summary>
+        /// Keyed by staff id: one summary per weekday on which the staff member has estimates on
+        /// active, non-template stages, with the hours estimated that day and the hours the staff
+        /// member can charge that day (GetHoursPerDay). Staff without estimates are left out.
+        /// </summary>
+        public Dictionary<long, List<ResourcingSummary>> GetStaffUtilisation(long organisationId, List<long> staffIds, System.DateTime startDate, System.DateTime endDate)
+        {
+            // The same weekday numbers and day rounding as GetResourcingSummary.
+            var dateList = new List<int> { 2, 3, 4, 5, 6 };
+
+            var days = (from eachLine in Context.ResourcingEstimates
+                        from eachDate in Context.DateDimensions
+                        where eachLine.OrganisationId == organisationId
+                              && eachLine.StaffHoursPerDay != null
+                              && eachLine.StaffId != null
+                              && eachDate.Date >= SqlFunctions.DateAdd("dd",
+                                  SqlFunctions.DateDiff("dd", System.DateTime.MinValue, eachLine.StartDate),
+                                  System.DateTime.MinValue)
+                              && eachDate.Date <= SqlFunctions.DateAdd("dd",
+                                  SqlFunctions.DateDiff("dd", System.DateTime.MinValue, eachLine.EndDate),
+                                  System.DateTime.MinValue)
+                              && eachLine.Stage.StatusTypeId != 50 && eachLine.Stage.StatusTypeId != 60
+                              && eachLine.Stage.IsTemplate == false
+                              && eachDate.Date >= startDate && eachDate.Date <= endDate
+                              && dateList.Contains(SqlFunctions.DatePart("WEEKDAY", eachDate.Date).Value)
+                              && staffIds.Contains(eachLine.StaffId.Value)
+                        group eachLine.StaffHoursPerDay.Value by new { StaffId = eachLine.StaffId.Value, eachDate.Date } into eachDay
+                        select new { eachDay.Key.StaffId, eachDay.Key.Date, Hours = eachDay.Sum() })
+                .OrderBy(day => day.StaffId)
+                .ThenBy(day => day.Date)
+                .ToList();
+
+            var result = new Dictionary<long, List<ResourcingSummary>>();
+            foreach (var day in days)
+            {
+                if (!result.ContainsKey(day.StaffId))
+                {
+                    result.Add(day.StaffId, new List<ResourcingSummary>());
+                }
+                result[day.StaffId].Add(new ResourcingSummary
+                {
+                    StaffId = day.StaffId,
+                    Date = day.Date,
+                    Hours = day.Hours,
+                    NumberOfWorkDays = 1,
+                    AvailableHours = GetHoursPerDay(organisationId, null, day.StaffId, day.Date)
+                });
+            }
+            return result;
+        }
     }
 }

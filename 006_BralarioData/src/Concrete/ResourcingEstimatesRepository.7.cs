@@ -4,7 +4,6 @@ using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Interfaces;
 using Bralario.L10n;
 using Bralario.Models;
 

@@ -9,6 +9,8 @@ using Bralario.Resources;
 
 namespace Bralario.Data.Concrete
 {
+    using Office = Bralario.Models.Office;
+
     /// <summary>
     /// Builds demonstration entities in memory from one organisation's default settings. Reference
     /// data comes from the context, but nothing is added to it here. Most public methods rebuild

@@ -9,6 +9,8 @@ using Bralario.Models;
 
 namespace Bralario.Data.Concrete
 {
+    using Office = Bralario.Models.Office;
+
     /// <summary>
     /// Links between staff contacts and offices.
     /// </summary>

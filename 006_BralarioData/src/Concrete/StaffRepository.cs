@@ -1,4 +1,3 @@
-using Microsoft.Practices.ObjectBuilder2;
 using Bralario.Data.Abstract;
 using Bralario.Identity;
 using Bralario.Infrastructure;

@@ -51,5 +51,20 @@ namespace Bralario.Data.Concrete
         {
             return _context.SubmittalDocuments.Add(submittalDocument);
         }
+
+        public SubmittalDocument GetById(long organisationId, long id)
+        {
+            return _context.SubmittalDocuments.Where(o => o.OrganisationId == organisationId && o.Id == id).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The documents of one submittal, in the order they were added.
+        /// </summary>
+        public IPagingList<SubmittalDocument> GetPaged(long organisationId, long submittalId, FilterCriteria criteria)
+        {
+            return _context.SubmittalDocuments.Where(o => o.OrganisationId == organisationId && o.SubmittalId == submittalId)
+                .OrderBy(o => o.Id)
+                .ToPagingList(criteria);
+        }
     }
 }

@@ -46,5 +46,20 @@ namespace Bralario.Data.Concrete
 
             return false;
         }
+
+        public SubmittalShare GetById(long organisationId, long id)
+        {
+            return _context.SubmittalShares.Where(o => o.OrganisationId == organisationId && o.Id == id).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The submittal shares of one project, in the order they were made.
+        /// </summary>
+        public IPagingList<SubmittalShare> GetPaged(long organisationId, long projectid, FilterCriteria criteria)
+        {
+            return _context.SubmittalShares.Where(o => o.OrganisationId == organisationId && o.ProjectId == projectid)
+                .OrderBy(o => o.Id)
+                .ToPagingList(criteria);
+        }
     }
 }

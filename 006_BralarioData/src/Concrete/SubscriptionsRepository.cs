@@ -980,5 +980,21 @@ DECLARE @taskcursor AS CURSOR;
             }
             return addOnList;
         }
+
+        /// <summary>
+        /// Not used: subscription contacts are not created through this repository.
+        /// </summary>
+        public Contact Create(ContactRelation synergyContactRelation, SubscriptionEntry entry)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Not used: no caller builds a company contact through this repository.
+        /// </summary>
+        public Contact CreateSynergyCompany(long ownerProfileId, string ownerEmail, List<string> adminEmails)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

@@ -5,14 +5,11 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Models.Interfaces;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Identity.Abstract;
-using Bralario.L10n.Concrete;
 using Bralario.Resources;
-using Bralario.L10n.Abstract;
 
 namespace Bralario.Data.Concrete
 {
@@ -553,6 +550,20 @@ namespace Bralario.Data.Concrete
 
             db.Transactions.Add(transaction);
             db.SaveChanges();
+        }
+
+        /// <summary>
+        /// Keyed by bill id: the units of the organisation's transactions on each of the bills,
+        /// summed in the database (the transaction side of BillItems.GetBillItemsTotalUnitsForMigration).
+        /// A bill without transactions gets no entry.
+        /// </summary>
+        public Dictionary<long, BillTotalUnitTransaction> GetBillTotalUnitTransactionForMigration(long organisationId, List<long> billIds)
+        {
+            return Context.Transactions
+                .Where(t => t.OrganisationId == organisationId && billIds.Contains(t.BillId))
+                .GroupBy(t => t.BillId)
+                .Select(group => new BillTotalUnitTransaction { BillId = group.Key, TotalUnits = group.Sum(t => t.Units) })
+                .ToDictionary(btu => btu.BillId, btu => btu);
         }
     }
 }

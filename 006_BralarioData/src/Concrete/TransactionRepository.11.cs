@@ -7,8 +7,6 @@ using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
-using Bralario.Models.Constants;
-using Bralario.Resources.Extensions;
 
 // ReSharper disable InconsistentNaming
 

@@ -14,7 +14,6 @@ using Bralario.L10n;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration.Configuration;
 using System.Data.Entity.SqlServer;
-using Bralario.Models.Filters;
 using System.Collections;
 
 namespace Bralario.Data.Concrete

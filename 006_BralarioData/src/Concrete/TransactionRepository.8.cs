@@ -6,8 +6,6 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
-using Bralario.Models.Collections;
-using Bralario.Types;
 
 using Bralario.Identity.Models;
 using Bralario.Identity.Abstract;

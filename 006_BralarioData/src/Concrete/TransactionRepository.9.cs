@@ -6,13 +6,11 @@ using System.Linq;
 using System.Linq.Expressions;
 using JetBrains.Annotations;
 using Bralario.Data.Abstract;
-using Bralario.Data.Extensions;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using Bralario.Data.Helpers;
 using Bralario.Models.Abstract;
-using Bralario.Data.Queries;
 
 namespace Bralario.Data.Concrete
 {

@@ -16,7 +16,6 @@ using TIMEV8CRITERIA = Bralario.Models.TransactionsCriteria;
 using Bralario.Resources;
 using Bralario.L10n;
 using config = System.Configuration.ConfigurationManager;
-using Email = Bralario.Resources.Email;
 
 namespace Bralario.Data.Concrete
 {

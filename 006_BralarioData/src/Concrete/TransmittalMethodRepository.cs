@@ -209,5 +209,15 @@ namespace Bralario.Data.Concrete
         {
             return _context.TransmittalMethods.AsQueryable().Where(r => r.OrganisationId == organisationId && r.Id != id && r.Description == description).FirstOrDefault() == null;
         }
+
+        /// <summary>
+        /// A method is in use while a transmittal of the organisation lists its code among its
+        /// delivery methods.
+        /// </summary>
+        public bool IsUsed(long organisationId, long id)
+        {
+            var method = _context.TransmittalMethods.SingleOrDefault(x => x.OrganisationId == organisationId && x.Id == id);
+            return method != null && _context.TransmittalDeliveryMethod.Any(x => x.OrganisationId == organisationId && x.Method == method.Code);
+        }
     }
 }

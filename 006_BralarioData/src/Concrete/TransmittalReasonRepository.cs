@@ -138,5 +138,13 @@ namespace Bralario.Data.Concrete
             // a new record so every existing row counts.
             return _context.TransmittalReasons.AsQueryable().Where(r => r.OrganisationId == organisationId && r.Id != id && r.Description == description).FirstOrDefault() == null;
         }
+
+        /// <summary>
+        /// A reason is in use while a transmittal of the organisation refers to it.
+        /// </summary>
+        public bool IsUsed(long organisationId, long id)
+        {
+            return _context.Transmittals.Any(x => x.OrganisationId == organisationId && x.TransmittalReasonId == id);
+        }
     }
 }

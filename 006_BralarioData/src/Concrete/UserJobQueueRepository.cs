@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using Bralario.Data.Abstract;
 using Bralario.Models;
 using System.Data;
-using Bralario.Models.Clients;
-using Bralario.Data.Caching;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using System.Data.SqlClient;

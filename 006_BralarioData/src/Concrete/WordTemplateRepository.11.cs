@@ -4,7 +4,6 @@ using System.Data.Entity;
 using Bralario.Data.Abstract;
 using Bralario.L10n;
 using Bralario.Models;
-using Bralario.Resources.Properties;
 
 namespace Bralario.Data.Concrete
 {

@@ -1,9 +1,7 @@
 using EntityFramework.DynamicFilters;
 using Newtonsoft.Json;
 using Bralario.Data.Abstract;
-using Bralario.Infrastructure.EntityFramework;
 using Bralario.Models;
-using Bralario.Models.DTO;
 using Bralario.Resources;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Bralario.Models;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Resources.Enums;
 using System.ComponentModel.DataAnnotations;
 using Bralario.L10n;
 using Document = Bralario.Models.Document;

@@ -6,15 +6,13 @@ using System.Linq.Expressions;
 using Bralario.Models;
 using Newtonsoft.Json;
 using Bralario.Data.Abstract;
-using Microsoft.Practices.Unity;
-using Bralario.Infrastructure.IoC;
+using Unity;
 using Bralario.Infrastructure;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System.Data;
 using System.Dynamic;
 using Bralario.Data.Office;
 using System.Text;
-using Bralario.Helpers;
 
 namespace Bralario.Data.Concrete
 {

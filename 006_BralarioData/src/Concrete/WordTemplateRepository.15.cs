@@ -12,7 +12,6 @@ using Bralario.L10n;
 using Bralario.Infrastructure;
 using System.Data.Entity.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Office.Concrete;
 
 namespace Bralario.Data.Concrete
 {

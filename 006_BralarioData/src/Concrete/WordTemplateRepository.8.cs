@@ -1,7 +1,6 @@
 using Microsoft.WindowsAzure.Storage;
 using Bralario.Data.Abstract;
 using Bralario.Data.Office;
-using Bralario.Infrastructure.Managers;
 using Bralario.Models;
 using System;
 using System.Collections.Generic;

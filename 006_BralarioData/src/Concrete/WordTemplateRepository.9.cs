@@ -7,7 +7,6 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Office;
 using Bralario.Identity;
 using Bralario.Models;
-using Bralario.Models.Enums;
     
 namespace Bralario.Data.Concrete
 {

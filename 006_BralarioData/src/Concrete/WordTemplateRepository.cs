@@ -9,7 +9,6 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Office;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Providers;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Resources;

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Bralario.Data.Office;
 using Bralario.Models;
-using Bralario.L10n.Resources;
 using Bralario.Infrastructure.Utilities;
-using Bralario.Infrastructure.CurrencyConstants;
-using Bralario.ViewModels;
-using Bralario.ViewModels.Invoices;
 
 namespace Bralario.Data.Concrete
 {

@@ -11,7 +11,7 @@ namespace Bralario.Data.Concrete
     /// invoice and stage it credits. Values are the base currency unless the placeholder ends in
     /// FOREIGN CURRENCY.
     /// </summary>
-    public class bookmarksForCredit : bookmarksBase
+    public partial class bookmarksForCredit : bookmarksBase
     {
         /// <summary>
         /// Returns one value per placeholder, in the same order as the input, so the caller can

@@ -12,7 +12,7 @@ namespace Bralario.Data.Concrete
 	/// Holds the bookmark and table templates used for invoice documents. This part contributes the
 	/// fee details table, built on the helpers inherited from bookmarksBase.
 	/// </summary>
-	public class bookmarksForInvoice : bookmarksBase
+	public partial class bookmarksForInvoice : bookmarksBase
 	{
 
 		/// <summary>

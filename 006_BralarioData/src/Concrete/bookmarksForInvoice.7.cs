@@ -5,7 +5,6 @@ using System.Linq;
 using Bralario.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Utilities;
-using Bralario.L10n.ViewModels;
 using System.Web.Hosting;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Bralario.Data.Office;

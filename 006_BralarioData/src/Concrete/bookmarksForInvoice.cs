@@ -12,7 +12,7 @@ namespace Bralario.Data.Concrete {
     /// to project placeholders. The order of these lookups decides which value wins when two
     /// sources answer to the same source name.
     /// </summary>
-    public class bookmarksForInvoice : bookmarksBase {
+    public partial class bookmarksForInvoice : bookmarksBase {
         public bookmarksForInvoice() {
             Prefix = "Invoice";
         }

@@ -6,6 +6,8 @@ using Bralario.Models;
 namespace Bralario.Data.Concrete
 
 {
+    using Office = Bralario.Models.Office;
+
     /// <summary>
     /// Supplies the "Office" merge fields for Word templates. It lists the bookmarks that can be
     /// used and resolves each one against a given office.

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Data.eWay.wsToken_Test;
+using Bralario.Data.eWay.wsToken_Live;
 using System.Configuration;
 
 namespace Bralario.Data.eWay.Concrete

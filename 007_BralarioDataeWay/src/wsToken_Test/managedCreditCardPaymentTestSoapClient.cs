@@ -1,5 +1,6 @@
 namespace Bralario.Data.eWay.wsToken_Test {
     using System.Diagnostics;
+    using Bralario.Data.eWay.wsToken_Live;
     
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]

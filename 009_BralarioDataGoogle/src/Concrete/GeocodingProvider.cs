@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Bralario.Data.Google.Entities;
@@ -16,7 +17,7 @@ namespace Bralario.Data.Google.Concrete
                 var geocodeRequest = new GeocodeRequest()
                 {
                     Address = address,
-                    Key = "YOUR_API_KEY"
+                    Key = ConfigurationManager.AppSettings["GoogleApiKey"] ?? "YOUR_API_KEY"
                 };
 
                 var client = new HttpClient();
@@ -24,7 +25,8 @@ namespace Bralario.Data.Google.Concrete
 
                 // A null address is sent as empty. Escaping keeps spaces and ampersands from
                 // splitting the query string.
-                var url = string.Format("https://maps.googleapis.com/maps/api/geocode/json?key={0}&address={1}&sensor=false", geocodeRequest.Key, Uri.EscapeDataString(geocodeRequest.Address ?? string.Empty));
+                // The service address comes from the GoogleGeocodingUrl setting when one is given.
+                var url = string.Format((ConfigurationManager.AppSettings["GoogleGeocodingUrl"] ?? "https://maps.googleapis.com/maps/api/geocode/json") + "?key={0}&address={1}&sensor=false", geocodeRequest.Key, Uri.EscapeDataString(geocodeRequest.Address ?? string.Empty));
 
                 var geocodeResponse = JsonConvert.DeserializeObject<GeocodeResponse>(new System.Net.WebClient().DownloadString(url));
 

@@ -1,8 +1,6 @@
 using MYOB.AccountRight.SDK;
 using MYOB.AccountRight.SDK.Contracts;
-using MYOB.AccountRight.SDK.Converters;
 using MYOB.AccountRight.SDK.Services;
-using MYOB.AccountRight.SDK.Services.Config;
 using Newtonsoft.Json;
 using Bralario.Data.MyobArl.Entities;
 using Bralario.Infrastructure;

@@ -1,6 +1,5 @@
 using MYOB.AccountRight.SDK;
 using MYOB.AccountRight.SDK.Contracts;
-using MYOB.AccountRight.SDK.OAuth;
 using Bralario.Data.MyobArl.Concrete;
 
 namespace Bralario.Data.MyobArl.Entities

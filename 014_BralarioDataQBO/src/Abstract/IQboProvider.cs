@@ -3,6 +3,19 @@ using System.Collections.Generic;
 using System;
 using Bralario.Data.QBO.Entities;
 using Bralario.Data.QBO.Concrete;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboBill = Bralario.Data.QBO.Entities.StdConnectBill;
+using QboClass = Bralario.Data.QBO.Entities.StdConnectClass;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboCredit = Bralario.Data.QBO.Entities.StdConnectCredit;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
+using QboPaymentMethod = Bralario.Data.QBO.Entities.StdConnectPaymentMethod;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
+using QboTaxCode = Bralario.Data.QBO.Entities.StdConnectTaxCode;
+using QboTaxRate = Bralario.Data.QBO.Entities.StdConnectTaxRate;
+using QboTerm = Bralario.Data.QBO.Entities.StdConnectTerm;
 
 namespace Bralario.Data.QBO.Abstract
 {
@@ -36,15 +49,15 @@ namespace Bralario.Data.QBO.Abstract
         List<QboTaxCode> FetchAllTaxCodes();
         List<QboPaymentMethod> FetchAllPaymentMethods();
         List<QboContact> FindContactsByDisplayName(string search);
-        QboPayment AddPayment(QboPayment Invoice);
-        List<QboPayment> AddPayments(List<QboPayment> PaymentsToAdd);
+        QboPayment AddPayment(QboPayment Invoice, string cusPaymentJournalId = "");
+        List<QboPayment> AddPayments(List<QboPayment> PaymentsToAdd, string cusPaymentJournalId = "");
         QboContact AddCustomer(QboContact customer);
         List<QboContact> AddCustomers(List<QboContact> CustomersToAdd);
-        QboItem AddItem(QboItem item);
+        QboItem AddLineItems(QboItem item);
         /// <summary>
-        /// Overload of AddItem that takes a list and returns a list, unlike the single-item form.
+        /// Overload of AddLineItems that takes a list and returns a list, unlike the single-item form.
         /// </summary>
-        List<QboItem> AddItem(List<QboItem> ItemsToAdd);
+        List<QboItem> AddLineItems(List<QboItem> ItemsToAdd);
         void DeleteContact(QboContact customer);
         void DeleteContact(List<QboContact> ContactsToDelete);
         QboItem UpdateItem(QboItem QboItem);
@@ -56,12 +69,12 @@ namespace Bralario.Data.QBO.Abstract
         /// Credits come from the caller, for example from FetchCreditsFromDate, so fetch them
         /// before this call.
         /// </summary>
-        List<QboPayment> FetchPaymentsFromDate(DateTime DateFrom, List<QboCredit> credits);
+        List<QboPayment> FetchPaymentsFromDate(DateTime DateFrom, List<QboCredit> credits, string cusPaymentJournalId = "");
         List<QboAccount> FetchAllAccounts();
         List<QboAccount> FetchAllPaymentAccounts();
         List<QboAccount> FetchAllRevenueAccounts();
         List<QboAccount> FetchAllExpenseAccounts();
-        List<QboClass> FetchAllClasses();
+        List<QboClass> FetchAllCategories();
         List<QboCredit> FetchCreditsFromDate(DateTime dateFrom);
         List<QboInvoice> FetchInvoicesFromDateRange(DateTime dateFrom, DateTime dateTo);
         List<QboCredit> AddCredits(List<QboCredit> ItemsToAdd);

@@ -1,9 +1,11 @@
 using Intuit.Ipp.Data;
+using Invoice = Intuit.Ipp.Data.Invoice;
 using Intuit.Ipp.DataService;
 using Intuit.Ipp.Exception;
 using Intuit.Ipp.QueryFilter;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
+using Bralario.Data.QBO.Helpers;
 using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
@@ -21,6 +23,15 @@ namespace Bralario.Data.QBO.Concrete
             AccountTypeEnum[] AccountTypes = { AccountTypeEnum.Revenue };
 
             // Only Revenue accounts are kept, sorted by name after conversion.
+            return QboAccounts.Where(a => AccountTypes.Contains(a.AccountType)).Select(a => a.IntuitAccountTostdConnectAccount()).OrderBy(y => y.AccountName).ToList();
+        }
+
+        public List<StdConnectAccount> FetchAllExpenseAccounts()
+        {
+            AccountTypeEnum[] AccountTypes = { AccountTypeEnum.Expense, AccountTypeEnum.OtherExpense, AccountTypeEnum.CostofGoodsSold };
+
+            // Expense, other expense and cost of sales accounts are kept, sorted by name after
+            // conversion.
             return QboAccounts.Where(a => AccountTypes.Contains(a.AccountType)).Select(a => a.IntuitAccountTostdConnectAccount()).OrderBy(y => y.AccountName).ToList();
         }
 
@@ -49,7 +60,7 @@ namespace Bralario.Data.QBO.Concrete
             // The name is matched anywhere in DisplayName, so "co" finds every customer whose
             // display name contains it.
             string whereString = "WHERE DisplayName like '%" + EscapeQueryValue(name) + "%'";
-            string queryString = "SELECT * FROM Customer ";
+            string queryString = "SELECT * FROM Customer " + whereString;
             return FindContacts(queryString, whereString);
         }
         private List<StdConnectContact> FindContacts(string queryString, string whereString)
@@ -61,9 +72,6 @@ namespace Bralario.Data.QBO.Concrete
             var retryHandler = new QBOConnectRetry(_organisationUser.Id);
             retryHandler.UpdateTableCount("Get customer count", () =>
             {
-                // The count uses whereString, but at line 64 queryString has no WHERE clause, so
-                // the pages read all customers while the count covers only matching names. The
-                // number of pages read may not match the rows that come back.
                 return GetQueryService<Intuit.Ipp.Data.Customer>().ExecuteIdsQuery(retryHandler.GetCountQuery("Customer") + " " + whereString, QueryOperationType.select).Count();
             });
             retryHandler.QueryAllData("Get all customers", (page) =>
@@ -82,8 +90,8 @@ namespace Bralario.Data.QBO.Concrete
         public List<StdConnectContact> FindVendorsByDisplayName(string name)
         {
             string whereString = "WHERE DisplayName like '%" + EscapeQueryValue(name) + "%'";
-            // Here, unlike customers, the filter is part of queryString itself, so the count query
-            // and the paged query select the same rows.
+            // The filter is part of queryString itself, so the count query and the paged query
+            // select the same rows.
             string queryString = "SELECT * FROM Vendor " + whereString;
             return FindVendors(queryString, whereString);
         }
@@ -195,6 +203,13 @@ namespace Bralario.Data.QBO.Concrete
             QboInvoices = allInvoices.ToList();
 
             return formattedInvoices;
+        }
+
+        public StdConnectInvoice FetchInvoiceByNumberAndDate(string number, DateTime invoiceDate)
+        {
+            // Looks in the cached invoices first, then asks the service; null when neither has it.
+            Invoice invoice = FindInvoiceByNameAndDate(number, invoiceDate);
+            return invoice == null ? null : InvoiceToQboInvoice(invoice);
         }
 
         public List<StdConnectCredit> FetchCreditsFromDate(DateTime dateFrom)

@@ -1,5 +1,6 @@
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Data;
+using Item = Intuit.Ipp.Data.Item;
 using Intuit.Ipp.DataService;
 using Intuit.Ipp.Exception;
 using Intuit.Ipp.OAuth2PlatformClient;
@@ -310,12 +311,12 @@ namespace Bralario.Data.QBO.Concrete
             QBOConnectRetry.QueryAllData("Get all entries from " + table,
                 (page) =>
                 {
-                    // Each page is appended to allObjects. The running total returned here is what
-                    // QueryAllData receives after each page.
+                    // Each page is appended to allObjects; QueryAllData receives the number of rows
+                    // this page brought.
                     var QboObjects = GetQueryService<T>().ExecuteIdsQuery(QBOConnectRetry.GetSelectAllQuery(table) + "  " + QBOConnectRetry.GetPagingQuery(page)).ToList();
                     allObjects.AddRange(QboObjects);
 
-                    return allObjects.Count();
+                    return QboObjects.Count();
                 });
 
             return allObjects;
@@ -537,7 +538,7 @@ namespace Bralario.Data.QBO.Concrete
         #endregion Qbo Methods
 
 
-        private StdConnectContact AddCustomer(StdConnectContact customer)
+        public StdConnectContact AddCustomer(StdConnectContact customer)
         {
             var customerList = new List<StdConnectContact>() { customer };
             customer = AddCustomers(customerList).FirstOrDefault();

@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Intuit.Ipp.Data;
+using Customer = Intuit.Ipp.Data.Customer;
+using Vendor = Intuit.Ipp.Data.Vendor;
 using Intuit.Ipp.DataService;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
 using Bralario.Data.QBO.Entities.Wiise;
 using Bralario.Data.QBO.Helpers;
-using Bralario.Infrastructure.ExtensionMethods;
 using Bralario.Models;
 using Bralario.Models.Abstract;
 
@@ -54,7 +55,7 @@ namespace Bralario.Data.QBO.Concrete
                     for (var i = 0; i < iterations; i ++)
                     {
                         // Each batch holds at most 20 entities, sent in list order.
-                        var addQboManagers = AddQboObjects(customersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.CREATE);
+                        var addQboManagers = AddQboObjects(customersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
                         returnedAddCustomers.AddRange(addQboManagers);
                     }
                 }
@@ -97,7 +98,7 @@ namespace Bralario.Data.QBO.Concrete
                 {
                     for (var i = 0; i < iterations; i++)
                     {
-                        var addQboManagers = AddQboObjects(customersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.UPDATE);
+                        var addQboManagers = AddQboObjects(customersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.update);
                         returnedUpdateCustomers.AddRange(addQboManagers);
                     }
                 }
@@ -174,7 +175,7 @@ namespace Bralario.Data.QBO.Concrete
                 {
                     for (var i = 0; i < iterations; i++)
                     {
-                        var addQboManagers = AddQboObjects(suppliersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.CREATE);
+                        var addQboManagers = AddQboObjects(suppliersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
                         returnedAddVendors.AddRange(addQboManagers);
                     }
                 }
@@ -212,7 +213,7 @@ namespace Bralario.Data.QBO.Concrete
                 {
                     for (var i = 0; i < iterations; i++)
                     {
-                        var addQboManagers = AddQboObjects(suppliersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.UPDATE);
+                        var addQboManagers = AddQboObjects(suppliersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.update);
                         returnedUpdateVendors.AddRange(addQboManagers);
                     }
                 }
@@ -291,7 +292,7 @@ namespace Bralario.Data.QBO.Concrete
             {
                 for (var i = 0; i < iterations; i++)
                 {
-                    var addQboManagers = AddQboObjects(InvoicesToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.CREATE);
+                    var addQboManagers = AddQboObjects(InvoicesToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
                     returnedAddInvoices.AddRange(addQboManagers);
                 }
             }
@@ -368,7 +369,7 @@ namespace Bralario.Data.QBO.Concrete
             {
                 for (var i = 0; i < iterations; i++)
                 {
-                    var addQboManagers = AddQboObjects(CreditsToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.CREATE);
+                    var addQboManagers = AddQboObjects(CreditsToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
                     returnedAddCredits.AddRange(addQboManagers);
                 }
             }
@@ -444,7 +445,7 @@ namespace Bralario.Data.QBO.Concrete
             {
                 for (var i = 0; i < iterations; i++)
                 {
-                    var addQboManagers = AddQboObjects(PaymentsToAddList.Skip(i * 20).Take(20).ToList(), OperationEnum.CREATE);
+                    var addQboManagers = AddQboObjects(PaymentsToAddList.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
                     returnedAddPayments.AddRange(addQboManagers);
                 }
             }

@@ -5,35 +5,18 @@ namespace Bralario.Data.QBO.Concrete
     using System.Linq;
     using Intuit.Ipp.Core;
     using Intuit.Ipp.Data;
+    using Item = Intuit.Ipp.Data.Item;
+    using Bill = Intuit.Ipp.Data.Bill;
     using Intuit.Ipp.DataService;
     using Intuit.Ipp.Exception;
     using Intuit.Ipp.QueryFilter;
     using Abstract;
-    using Agnostics.Models;
     using Entities;
     using Infrastructure;
     using Infrastructure.Utilities;
     using Newtonsoft.Json.Linq;
-    using Bralario.Data.Enum;
-    using Bralario.L10n.Resources;
     using Bralario.Models;
     using Bralario.Models.Abstract;
-    using Bralario.Models.Rest;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Common.Abstract.SDK;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Common.Enum;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Common.SDK;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.InvoiceTransactions.Entities.Abstract;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.InvoiceTransactions.Entities.Concrete;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.InvoiceTransactions.Entities.SDK;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.InvoiceTransactions.Enum;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.PaymentTransactions.Abstract;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.PaymentTransactions.Concrete;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.PaymentTransactions.Enum;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.Supplier.Entities.Abstract;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.Supplier.Entities.Concrete;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.User.Abstract;
-    using Bralario.Models.Sync.Legacy.Synergy.Financial.Records.User.Concrete;
-    using Wiise;
     using Exception = System.Exception;
 
     public partial class QboProvider : IStdConnectProvider,

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using System.Web;
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Data;
+using Vendor = Intuit.Ipp.Data.Vendor;
+using PaymentMethod = Intuit.Ipp.Data.PaymentMethod;
 using Intuit.Ipp.DataService;
 using Intuit.Ipp.OAuth2PlatformClient;
 using Intuit.Ipp.QueryFilter;
@@ -13,11 +15,7 @@ using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Configuration;
 using Bralario.Data.QBO.Entities;
 using Bralario.Data.QBO.Entities.Wiise;
-using Bralario.Data.QBO.Enums;
-using Bralario.Infrastructure.Configurations;
-using Bralario.Infrastructure.QueryParams;
 using Bralario.Models.Abstract;
-using Bralario.Models.Enums;
 
 using OAuth2Client = Intuit.Ipp.OAuth2PlatformClient.OAuth2Client;
 

@@ -8,24 +8,24 @@ using System.Web;
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Core.Configuration;
 using Intuit.Ipp.Data;
+using Invoice = Intuit.Ipp.Data.Invoice;
+using Bill = Intuit.Ipp.Data.Bill;
 using Intuit.Ipp.DataService;
 using Intuit.Ipp.Exception;
 using Intuit.Ipp.OAuth2PlatformClient;
 using Intuit.Ipp.QueryFilter;
 using Intuit.Ipp.Security;
 using RestSharp;
-using Bralario.Core.Data.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.QBO.Abstract;
+using Bralario.Data.QBO.Configuration;
 using Bralario.Data.QBO.Entities;
+using Bralario.Data.QBO.Helpers;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Models.Abstract;
 using Bralario.Models.Abstract.Connect;
-using Bralario.Models.Core;
 using Bralario.Models.Common;
-using Bralario.Models.Views;
-using Bralario.Services;
 using Bralario.Connect.DTOs;
 using Newtonsoft.Json;
 
@@ -34,7 +34,7 @@ namespace Bralario.Data.QBO.Concrete
     /// <summary>
     /// The QBO provider which implements the standard connect provider interface
     /// </summary>
-    public partial class QboProvider : IStdConnectProvider
+    public partial class QboProvider : IStdConnectProvider, IQboProvider
     {
         private IDatabaseUnitOfWork _db;
 
@@ -341,7 +341,7 @@ namespace Bralario.Data.QBO.Concrete
             // After the database save, both the per-instance cache and the session copy are
             // replaced, so later reads in this request and in this session see the new tokens.
             var sessionDetails = JsonConvert.SerializeObject(restProfile);
-            _db.ConnectSessionDetails.AddOrUpdate(organisationUser.Id, organisationUser.Username, (int)ConnectEnum.Qbo, sessionDetails);
+            _db.ConnectSessionDetails.AddOrUpdate(organisationUser.Id, organisationUser.Username, (int)StdConnectProvider.QuickBooksOnline, sessionDetails);
             _db.SaveChanges();
             _currentQboRestProfile = restProfile;
             CurrentQboRestProfile = restProfile;
@@ -349,7 +349,7 @@ namespace Bralario.Data.QBO.Concrete
 
         private RestProfile RestoreRestProfile(OrganisationUser organisationUser)
         {
-            var sessionDetails = _db.ConnectSessionDetails.Get(organisationUser.Id, organisationUser.Username, (int)ConnectEnum.Qbo);
+            var sessionDetails = _db.ConnectSessionDetails.Get(organisationUser.Id, organisationUser.Username, (int)StdConnectProvider.QuickBooksOnline);
             if (sessionDetails != null) {
                 // The cache is set only when a stored row exists. With no row, a fresh empty
                 // RestProfile is returned and the cache stays null, so the next GetRestProfile
@@ -374,7 +374,7 @@ namespace Bralario.Data.QBO.Concrete
 
         public void DeleteRestProfile(OrganisationUser organisationUser)
         {
-            _db.ConnectSessionDetails.Delete(organisationUser.Id, organisationUser.Username, (int)ConnectEnum.Qbo);
+            _db.ConnectSessionDetails.Delete(organisationUser.Id, organisationUser.Username, (int)StdConnectProvider.QuickBooksOnline);
             _db.SaveChanges();
         }
 
@@ -573,7 +573,7 @@ namespace Bralario.Data.QBO.Concrete
 
         public List<StdConnectAccount> FetchAllAccounts()
         {
-            return QboAccounts.Select(a => QboAccountToQboAccount(a)).OrderBy(y => y.AccountName).ToList();
+            return QboAccounts.Select(a => a.IntuitAccountTostdConnectAccount()).OrderBy(y => y.AccountName).ToList();
         }
 
         public string GetPaymentAccount()
@@ -589,7 +589,7 @@ namespace Bralario.Data.QBO.Concrete
             // Fixed asset accounts are listed as payment accounts alongside bank accounts, but
             // GetPaymentAccount picks only from the Bank ones.
             AccountTypeEnum[] AccountTypes = { AccountTypeEnum.Bank, AccountTypeEnum.FixedAsset };
-            return QboAccounts.Where(a => AccountTypes.Contains(a.AccountType)).Select(a => QboAccountToQboAccount(a)).OrderBy(y => y.AccountName).ToList();
+            return QboAccounts.Where(a => AccountTypes.Contains(a.AccountType)).Select(a => a.IntuitAccountTostdConnectAccount()).OrderBy(y => y.AccountName).ToList();
         }
     }
 }

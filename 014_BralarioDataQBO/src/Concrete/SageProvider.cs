@@ -9,21 +9,22 @@ using Bralario.Data.QBO.Entities.Wiise;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Models.Abstract;
+using Bralario.Models.Abstract.Connect;
 using Bralario.Models.Connect;
-using Bralario.Models.Enums;
 using BralarioRequests;
-using DevDefined.OAuth.Framework;
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Data;
+using Bill = Intuit.Ipp.Data.Bill;
+using Invoice = Intuit.Ipp.Data.Invoice;
+using Item = Intuit.Ipp.Data.Item;
+using TaxCode = Intuit.Ipp.Data.TaxCode;
 using Intuit.Ipp.DataService;
 using Intuit.Ipp.OAuth2PlatformClient;
 using Intuit.Ipp.QueryFilter;
 using Intuit.Ipp.Security;
 using Newtonsoft.Json;
 using Bralario.Connect.DTOs;
-using Bralario.Data.QBO.Entities.Common;
 using Bralario.Models.Common;
-using Bralario.Models.Document;
 
 namespace Bralario.Data.QBO.Concrete
 {
@@ -32,13 +33,13 @@ namespace Bralario.Data.QBO.Concrete
     /// so a fresh instance sees fresh data and a long-lived one keeps serving what it fetched
     /// first.
     /// </summary>
-    public class SageProvider : IStdConnectProvider
+    public class SageProvider : IStdConnectProvider, ISageProvider
     {
         #region Private Fields
         //Database Unit of Work
         private IDatabaseUnitOfWork _db;
 
-        private static string brokerUrl = "https://connect-service.example";
+        private static string brokerUrl = System.Configuration.ConfigurationManager.AppSettings["BROKER_URL"];
 
         private OrganisationUser _organisationUser;
         private RestProfile _currentQboRestProfile;
@@ -633,6 +634,18 @@ namespace Bralario.Data.QBO.Concrete
             QboInvoices = FetchSageObjects<StdConnectInvoice>(SageRequestedData.GetSageCustomerInvoice, dateFrom, dateTo);
 
             return QboInvoices;
+        }
+
+        public StdConnectInvoice FetchInvoiceByNumberAndDate(string number, DateTime invoiceDate)
+        {
+            // Looks in the invoices read by the last fetch first; otherwise that day's invoices
+            // are read from the broker, which replaces the invoice cache.
+            var invoice = QboInvoices.Find(inv => inv.DocNumber == number && inv.TxnDate.Date == invoiceDate.Date);
+            if (invoice == null)
+            {
+                invoice = FetchInvoicesFromDateRange(invoiceDate.Date, invoiceDate.Date).Find(inv => inv.DocNumber == number);
+            }
+            return invoice;
         }
 
         public List<StdConnectCredit> FetchCreditsFromDate(DateTime dateFrom)

@@ -18,10 +18,10 @@ using Bralario.Models.Common;
 using Customer = Bralario.Data.QBO.Entities.Wiise.Customer;
 namespace Bralario.Data.QBO.Concrete
 {
-	public class WiiseProvider : IStdConnectProvider
+	public class WiiseProvider : IStdConnectProvider, IWiiseProvider
 	{
 		private IDatabaseUnitOfWork _db;
-		private static string brokerUrl = "https://connect-relay.example";
+		private static string brokerUrl = System.Configuration.ConfigurationManager.AppSettings["BROKER_URL"];
 		private string Slug = "";
 		private OrganisationUser _organisationUser;
 		private RestProfile _currentRestProfile = null;

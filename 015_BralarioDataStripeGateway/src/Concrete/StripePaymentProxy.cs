@@ -6,6 +6,10 @@ using Bralario.L10n;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Customer = Bralario.Data.StripeGateway.Entities.Customer;
+using PaymentIntent = Bralario.Data.StripeGateway.Entities.PaymentIntent;
+using PaymentMethodCard = Bralario.Data.StripeGateway.Entities.PaymentMethodCard;
+using Payout = Bralario.Data.StripeGateway.Entities.Payout;
 
 namespace Bralario.Data.StripeGateway.Concrete
 {
@@ -41,6 +45,8 @@ namespace Bralario.Data.StripeGateway.Concrete
         public void SetKey(string apiKey)
         {
             StripeConfiguration.ApiKey = apiKey;
+            // The StripeApiBase setting, when given, sends the calls to another address.
+            StripeConfiguration.StripeClient = new StripeClient(apiKey, apiBase: System.Configuration.ConfigurationManager.AppSettings["StripeApiBase"]);
 
             customerService = new CustomerService();
             chargeService = new ChargeService();
@@ -52,7 +58,7 @@ namespace Bralario.Data.StripeGateway.Concrete
         {
             // Only the first page that List returns is converted, and convertCustomer may make one
             // extra call per customer with a default payment method.
-            return customerService.List().ToList().Select(c => convertCustomer(c)).OrderBy(c => c.Description).ToList();
+            return customerService.List(new CustomerListOptions { Expand = new List<string> { "data.sources" } }).ToList().Select(c => convertCustomer(c)).OrderBy(c => c.Description).ToList();
         }
 
         /// <summary>
@@ -62,7 +68,7 @@ namespace Bralario.Data.StripeGateway.Concrete
         {
             try
             {
-                return convertCustomer(customerService.Get(id));
+                return convertCustomer(customerService.Get(id, new CustomerGetOptions { Expand = new List<string> { "sources" } }));
             }
             catch (Exception)
             {
@@ -85,6 +91,7 @@ namespace Bralario.Data.StripeGateway.Concrete
                     customerOption.Description = customer.Description;
 
                     customerOption.InvoiceSettings = new CustomerInvoiceSettingsOptions();
+                    customerOption.Expand = new List<string> { "sources" };
 
                     // New customers must never send raw card numbers; only tokens or payment
                     // methods are accepted.
@@ -100,8 +107,8 @@ namespace Bralario.Data.StripeGateway.Concrete
 
                     if (!string.IsNullOrEmpty(customer.PaymentMethodId))
                     {
-                        customerOption.PaymentMethodId = customer.PaymentMethodId;
-                        customerOption.InvoiceSettings.DefaultPaymentMethodId = customer.PaymentMethodId;
+                        customerOption.PaymentMethod = customer.PaymentMethodId;
+                        customerOption.InvoiceSettings.DefaultPaymentMethod = customer.PaymentMethodId;
                     }
 
                     Customer = customerService.Create(customerOption);
@@ -120,6 +127,7 @@ namespace Bralario.Data.StripeGateway.Concrete
                     option.Description = customer.Description;
                     option.Email = customer.Email;
                     option.InvoiceSettings = new CustomerInvoiceSettingsOptions();
+                    option.Expand = new List<string> { "sources" };
 
                     // A CardNumber starting with "X" is the masked value from convertCustomer and
                     // means the card was left unchanged.
@@ -135,7 +143,7 @@ namespace Bralario.Data.StripeGateway.Concrete
                             option.Source = customer.TokenID;
 
                             // The token is also set as the default payment method for invoices.
-                            option.InvoiceSettings.DefaultPaymentMethodId = customer.TokenID;
+                            option.InvoiceSettings.DefaultPaymentMethod = customer.TokenID;
                         }
                     }
 
@@ -144,10 +152,10 @@ namespace Bralario.Data.StripeGateway.Concrete
                         // The payment method must be attached to the customer before it can become
                         // the invoice default.
                         var attachOptions = new PaymentMethodAttachOptions();
-                        attachOptions.CustomerId = customer.Id;
+                        attachOptions.Customer = customer.Id;
                         paymentMethodService.Attach(customer.PaymentMethodId, attachOptions);
 
-                        option.InvoiceSettings.DefaultPaymentMethodId = customer.PaymentMethodId;
+                        option.InvoiceSettings.DefaultPaymentMethod = customer.PaymentMethodId;
                     }
 
                     Customer = customerService.Update(customer.Id, option);
@@ -216,8 +224,8 @@ namespace Bralario.Data.StripeGateway.Concrete
             try
             {
                 var option = new PaymentIntentCreateOptions();
-                option.PaymentMethodId = paymentMethodId;
-                option.CustomerId = customerId;
+                option.PaymentMethod = paymentMethodId;
+                option.Customer = customerId;
                 option.Amount = payment.AmountInCents;
                 option.Currency = payment.Currency;
                 option.ConfirmationMethod = "manual";
@@ -315,7 +323,7 @@ namespace Bralario.Data.StripeGateway.Concrete
                 Id = c.Id,
                 Description = c.Description,
                 Email = c.Email,
-                Amount = (decimal)c.AccountBalance/ 100
+                Amount = (decimal)c.Balance/ 100
             };
 
             if (c.InvoiceSettings.DefaultPaymentMethodId != null)
@@ -359,9 +367,7 @@ namespace Bralario.Data.StripeGateway.Concrete
             {
                 // Expanding the balance transaction is what gives the converted amount and fees;
                 // without it they mirror the charge.
-                chargeService.ExpandBalanceTransaction = true;
-
-                var model = chargeService.Get(id);
+                var model = chargeService.Get(id, new ChargeGetOptions { Expand = new List<string> { "balance_transaction" } });
 
                 var result = new Payment();
 
@@ -426,10 +432,10 @@ namespace Bralario.Data.StripeGateway.Concrete
 
                     // Expanding the source makes the charge amount, currency and intent id
                     // available in Payment.ConvertFromModel.
-                    balanceTransactionService.ExpandSource = true;
                     var stripeBalanceTransactions = balanceTransactionService.List(new BalanceTransactionListOptions()
                     {
-                        PayoutId = payout.Id,
+                        Payout = payout.Id,
+                        Expand = new List<string> { "data.source" },
                         Limit = 100,
                         Type = "charge"
                     });
@@ -444,7 +450,8 @@ namespace Bralario.Data.StripeGateway.Concrete
                     {
                         stripeBalanceTransactions = balanceTransactionService.List(new BalanceTransactionListOptions()
                         {
-                            PayoutId = payout.Id,
+                            Payout = payout.Id,
+                            Expand = new List<string> { "data.source" },
                             Limit = 100,
                             Type = "charge",
                             StartingAfter = finalStripeBalanceTransactions

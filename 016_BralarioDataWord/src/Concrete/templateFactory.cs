@@ -9,6 +9,7 @@ using System.Linq;
 using A = global::DocumentFormat.OpenXml.Drawing;
 using DW = global::DocumentFormat.OpenXml.Drawing.Wordprocessing;
 using PIC = global::DocumentFormat.OpenXml.Drawing.Pictures;
+using Table = DocumentFormat.OpenXml.Wordprocessing.Table;
 
 namespace Bralario.Data.Word.Concrete
 {

@@ -5,9 +5,7 @@ namespace Bralario.Data.Xero_Net.Concrete
     using Xero.Api.Infrastructure.OAuth;
     using Xero.Api.Core;
     using Xero.Api.Example.Applications.Private;
-    using Xero.Api.Example.Security;
     using Xero.Api.Infrastructure.Interfaces;
-    using Xero.Api.Example.TokenStores;
 
     /// <summary>
     /// Holds the state of one accounting-service connection. Nothing here sets or checks a value,

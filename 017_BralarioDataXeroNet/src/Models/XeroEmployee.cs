@@ -32,7 +32,7 @@ namespace Bralario.Data.Xero_Net.Models
                 TwitterUserName = model.TwitterUserName
             };
 
-            xe.ValidationStatus = model.ValidationStatus;
+            xe.ValidationStatus = (XeroValidationStatus)model.ValidationStatus;
             // Errors and warnings may be null on the service model; a null list means nothing is
             // added.
             if(model.Errors != null)

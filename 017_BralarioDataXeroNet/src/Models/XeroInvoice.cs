@@ -85,7 +85,7 @@ namespace Bralario.Data.Xero_Net.Models
                 }
             }
 
-            xi.ValidationStatus = model.ValidationStatus;
+            xi.ValidationStatus = (XeroValidationStatus)model.ValidationStatus;
             if(model.Errors != null)
             {
                 foreach(var e in model.Errors)

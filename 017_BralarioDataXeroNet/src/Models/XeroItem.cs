@@ -30,7 +30,7 @@ namespace Bralario.Data.Xero_Net.Models
                 QuantityOnHand = model.QuantityOnHand,
                 TotalCostPool = model.TotalCostPool
             };
-            xi.ValidationStatus = model.ValidationStatus;
+            xi.ValidationStatus = (XeroValidationStatus)model.ValidationStatus;
             // Null errors or warnings from the service mean nothing is added.
             if (model.Errors != null)
             {

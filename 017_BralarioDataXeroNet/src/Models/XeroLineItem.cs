@@ -41,7 +41,7 @@ namespace Bralario.Data.Xero_Net.Models
             };
             // Errors, warnings and tracking may each be null on the service model; null means
             // nothing is added.
-            xli.ValidationStatus = model.ValidationStatus;
+            xli.ValidationStatus = (XeroValidationStatus)model.ValidationStatus;
             if (model.Errors != null)
             {
                 foreach (var e in model.Errors)

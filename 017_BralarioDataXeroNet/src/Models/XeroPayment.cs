@@ -47,7 +47,7 @@ namespace Bralario.Data.Xero_Net.Models
             {
                 xp.Account = XeroAccount.ConvertFromModel(model.Account);
             }
-            xp.ValidationStatus = model.ValidationStatus;
+            xp.ValidationStatus = (XeroValidationStatus)model.ValidationStatus;
             if(model.Errors != null)
             {
                 foreach(var e in model.Errors)

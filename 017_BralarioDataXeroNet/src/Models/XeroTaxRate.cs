@@ -38,7 +38,7 @@ namespace Bralario.Data.Xero_Net.Models
                     xtr.TaxComponents.Add(XeroTaxComponent.ConvertFromModel(c));
                 }
             }
-            xtr.ValidationStatus = model.ValidationStatus;
+            xtr.ValidationStatus = (XeroValidationStatus)model.ValidationStatus;
             if(model.Errors != null)
             {
                 foreach(var e in model.Errors)

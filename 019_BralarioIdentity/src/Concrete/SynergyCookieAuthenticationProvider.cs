@@ -1,5 +1,4 @@
 using Microsoft.Owin.Security.Cookies;
-using Microsoft.Owin.Security;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;

@@ -43,7 +43,7 @@ namespace Bralario.Infrastructure
                         else
                         {
                             TraceLogger.LogTrace("Using standard redis cache");
-                            _cache = new ApplicationCacheRedisAdapter();
+                            _cache = new ApplicationCacheRedisAdapter("Bralario");
                         }
                     }
                     return _cache;

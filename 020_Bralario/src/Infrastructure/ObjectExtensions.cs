@@ -134,7 +134,7 @@ namespace Bralario.Infrastructure
         /// except is matched by exact name; when the destination property is read-only, the inner
         /// loop keeps scanning instead of breaking.
         /// </summary>
-        public static void CopyPropertiesToExcept(this object value, object destination, string[] except)
+        public static void CopyPropertiesToExcept(this object value, object destination, params string[] except)
         {
 
             System.Reflection.PropertyInfo[] destinationProperties = destination.GetType().GetProperties();

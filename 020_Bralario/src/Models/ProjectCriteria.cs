@@ -1,6 +1,5 @@
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Infrastructure;
 using Bralario.Infrastructure.Models;
 using NodaTime;
 using System;

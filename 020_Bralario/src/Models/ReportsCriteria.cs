@@ -1,7 +1,5 @@
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Infrastructure;
-using Bralario.Infrastructure.Models.Filters;
 using NodaTime;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Bralario.Models.Abstract.Connect;
 using System.Collections.Generic;
 
 namespace Bralario.Models.Abstract

@@ -17,7 +17,7 @@ namespace Bralario.Models.Outlook
         /// Maps a project to the add-in model and marks it selected only when its id equals
         /// autoSelectId.
         /// </summary>
-        public static Project CopyToJson(Models.Project model, long autoSelectId)
+        public static Project CopyToJson(Bralario.Models.Project model, long autoSelectId)
         {
             Project projectJson = new Project()
             {

@@ -2,7 +2,6 @@ using System;
 
 using Bralario.Infrastructure;
 using Bralario.Models;
-using Bralario.Models.Enumerations;
 
 namespace Bralario.Models.Test
 {

@@ -3,9 +3,13 @@ using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using Item = Bralario.Models.Admin.Legacy.Item;
+using Overtime = Bralario.Models.Admin.Legacy.Overtime;
+using PersonnelHistory = Bralario.Models.Admin.Legacy.PersonnelHistory;
 
 namespace Bralario.Data.Abstract.Legacy
 {
+    using Office = Bralario.Models.Admin.Legacy.Office;
+
     /// <summary>
     /// Groups the legacy repositories and lookups for one migration, all reading through the
     /// connection set on it.

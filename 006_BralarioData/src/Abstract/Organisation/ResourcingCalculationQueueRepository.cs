@@ -6,7 +6,7 @@ using System.Data.Entity;
 using System;
 using Bralario.Data.Concrete.Jobs;
 
-namespace Bralario.Data.Abstract.Organisation
+namespace Bralario.Data.Abstract
 {
     /// <summary>
     /// Stores recalculation messages in queues named after the message type.
@@ -40,6 +40,16 @@ namespace Bralario.Data.Abstract.Organisation
         public IQueueSet GetQueue(string name)
         {
             return _context.QueueSet(name);
+        }
+
+        public ResourceCalculationQueueMessage GetMessageById(string id)
+        {
+            throw new NotImplementedException();
+        }
+
+        public ResourceCalculationQueueMessage GetMessageByQueueMessage(string id)
+        {
+            throw new NotImplementedException();
         }
     }
 }

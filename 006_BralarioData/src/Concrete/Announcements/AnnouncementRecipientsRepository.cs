@@ -1,5 +1,4 @@
 using Bralario.Infrastructure.Abstract;
-using Bralario.Infrastructure.Resources;
 using Bralario.Models;
 using Bralario.Resources;
 using Bralario.Data.Abstract;
@@ -10,7 +9,6 @@ using Bralario.Identity.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure;
 using System.Data.Entity;
-using Bralario.Infrastructure.AzureStorage;
 using Bralario.L10n;
 using Bralario.Data.Office;
 

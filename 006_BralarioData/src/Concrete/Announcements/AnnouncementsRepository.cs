@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Infrastructure.Resources;
 using Bralario.Models;
 using Bralario.Resources;
 using Bralario.Data.Abstract;
@@ -13,7 +12,6 @@ using Bralario.Identity.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure;
 using System.Data.Entity;
-using Bralario.Infrastructure.AzureStorage;
 using Bralario.L10n;
 using Bralario.Data.Office;
 

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete.Jobs
 {

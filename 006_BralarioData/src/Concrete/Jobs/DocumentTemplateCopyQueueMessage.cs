@@ -1,4 +1,4 @@
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using System;
 using Newtonsoft.Json;
 

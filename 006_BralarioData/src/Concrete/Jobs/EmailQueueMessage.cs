@@ -1,4 +1,4 @@
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;

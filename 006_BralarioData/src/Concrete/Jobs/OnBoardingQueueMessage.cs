@@ -1,6 +1,6 @@
 using Bralario.Infrastructure;
 using Newtonsoft.Json;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete.Jobs
 {

@@ -1,4 +1,4 @@
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using Newtonsoft.Json;
 
 namespace Bralario.Data.Concrete.Jobs

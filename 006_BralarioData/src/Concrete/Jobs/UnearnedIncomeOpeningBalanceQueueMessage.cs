@@ -1,7 +1,7 @@
 using Bralario.Infrastructure;
 using Newtonsoft.Json;
 using System;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete.Jobs
 {

@@ -2,7 +2,6 @@ using Microsoft.WindowsAzure.Storage.Table;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Repositories;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using System;

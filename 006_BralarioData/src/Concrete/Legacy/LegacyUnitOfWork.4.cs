@@ -7,7 +7,6 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
-using Bralario.Resources.Concrete.Legacy;
 
 namespace Bralario.Data.Concrete.Legacy
 {

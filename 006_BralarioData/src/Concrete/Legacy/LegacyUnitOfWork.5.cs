@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data;
-using System.FunctionalExtensions;
 using System.Linq;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
@@ -9,11 +8,10 @@ using Bralario.Models.Legacy;
 
 namespace Bralario.Data.Concrete.Legacy
 {
-    public class LegacyUnitOfWork : Bralario.Infrastructure.Concrete.TableStorageContext, ILegacyUnitOfWork
-    {
-        private Models.Legacy.AccountConnection _connection;
-        public ILegacyProjectsRepository Projects { get; set; }
+    using Office = Bralario.Models.Admin.Legacy.Office;
 
+    public partial class LegacyUnitOfWork : Bralario.Infrastructure.Concrete.TableStorageContext, ILegacyUnitOfWork
+    {
         public List<Stage> Stages()
         {
             // One Stage is built per query row, in project and sort order, and the rows are mapped

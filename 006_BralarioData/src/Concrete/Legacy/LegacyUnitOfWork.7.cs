@@ -6,36 +6,11 @@ namespace Bralario.Data.Concrete.Legacy
     using System.Collections.Generic;
     using System.Linq;
     using Abstract.Legacy;
-    using Analytics.Field;
-    using Analytics.Universe;
     using Admin;
-    using Admin.Compliance;
-    using Admin.Compliance.Kpi;
-    using Analytics.Design;
-    using Analytics.FieldGrouping;
-    using Analytics.Universe.Filters;
-    using Analytics.Views;
-    using Dashboard;
     using Infrastructure;
     using Infrastructure.Concrete;
     using Models.Admin;
-    using Models.Admin.Compliance;
-    using Models.Admin.Compliance.Kpi;
-    using Models.Analytics.Design;
-    using Models.Analytics.Field;
-    using Models.Analytics.FieldGrouping;
-    using Models.Analytics.Universe;
-    using Models.Analytics.Universe.Filters;
-    using Models.Analytics.Views;
-    using Models.Dashboard;
-    using Models.ExternalCommunicator;
     using Models.Legacy;
-    using Models.Legacy.Admin;
-    using Models.Legacy.Analytics.Universe;
-    using Models.Legacy.Company;
-    using Models.Legacy.Supplier;
-    using Models.Legacy.Supplier.Rate;
-    using UserManagement;
 
     #endregion
 

@@ -1,11 +1,8 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
-using Bralario.Data.Abstract.StoredProcedures.Legacy;
 using Bralario.Data.Concrete.Admin;
 using Bralario.Data.Concrete.Admin.Legacy;
-using Bralario.Data.Concrete.Admin.Stats;
-using Bralario.Data.Concrete.Admin.StoredProcedures.Legacy;
 using Bralario.Identity;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;

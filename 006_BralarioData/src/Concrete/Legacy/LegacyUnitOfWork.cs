@@ -1,4 +1,3 @@
-using Bralario.Data.Abstract.Admin;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Data.Concrete.Admin.Legacy;
 using Bralario.Infrastructure;

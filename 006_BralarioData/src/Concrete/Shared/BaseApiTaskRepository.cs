@@ -3,7 +3,7 @@ using Bralario.Data.Concrete.Jobs;
 using Bralario.Identity.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using Bralario.Models;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Shared;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete.Shared
 {

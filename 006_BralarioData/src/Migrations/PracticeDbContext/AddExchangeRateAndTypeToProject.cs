@@ -2,7 +2,6 @@ namespace Bralario.Data.Migrations.PracticeDbContext {
     using System;
     using System.Data.Entity.Migrations;
     
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.2.0-61023")]
     public partial class AddExchangeRateAndTypeToProject : DbMigration
     {
         public override void Up()

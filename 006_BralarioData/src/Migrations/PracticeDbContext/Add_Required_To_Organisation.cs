@@ -5,7 +5,6 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     using System.Data.Entity.Migrations;
     using System.Data.Entity.Migrations.Infrastructure;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class Add_Required_To_Organisation : DbMigration, IMigrationMetadata
     {
         public override void Up()

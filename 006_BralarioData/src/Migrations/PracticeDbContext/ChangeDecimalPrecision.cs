@@ -3,7 +3,6 @@ using System.Data.Entity.Migrations;
 
 namespace Bralario.Data.Migrations.PracticeDbContext
 {
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class ChangeDecimalPrecision : DbMigration
     {
         public override void Up()

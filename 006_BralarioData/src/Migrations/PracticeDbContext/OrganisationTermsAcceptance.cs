@@ -6,7 +6,6 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     using System.Data.Entity.Migrations.Infrastructure;
     using System.Linq;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class OrganisationTermsAcceptance : DbMigration, IMigrationMetadata
     {
         public override void Up()

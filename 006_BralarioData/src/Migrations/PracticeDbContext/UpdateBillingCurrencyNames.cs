@@ -4,7 +4,6 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     using System.Data.Entity.Migrations;
     using System.Data.Entity.Migrations.Infrastructure;
     
-    [GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class UpdateBillingCurrencyNames : DbMigration, IMigrationMetadata
     {
         public override void Up()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net.Mail;
 using System.Threading.Tasks;
 using Bralario.Infrastructure.Models;
+using Bralario.Models;
 
 namespace Bralario.Infrastructure.Abstract
 {
@@ -26,7 +27,11 @@ namespace Bralario.Infrastructure.Abstract
         /// Attachments here are System.Net.Mail attachments, not Mandrill ones, and bcc is a single
         /// address.
         /// </summary>
-        void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, EmailBodyDetails bodyDetails, List<System.Net.Mail.Attachment> attachments, List<string> cc = null, string bcc = null, List<string> replyTo = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null);
+        void SendHTML(long userId, string organisationSlug, List<string> toAddresses, string subject, EmailBodyDetails message, List<System.Net.Mail.Attachment> attachments, List<string> cc = null, string bcc = null, List<string> replyTo = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null);
+        /// <summary>
+        /// Several visible recipients, no attachments.
+        /// </summary>
+        void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, EmailBodyDetails bodyDetails, List<string> replyTo = null, List<string> cc = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null);
         /// <summary>
         /// Sends the body as given with no template lookup; internetHeaders become extra message
         /// headers.

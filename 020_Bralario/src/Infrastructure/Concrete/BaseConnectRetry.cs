@@ -23,7 +23,7 @@ namespace Bralario.Infrastructure.Concrete
             {
                 TableCount = queryCountOperation();
                 var caller = this.GetType();
-                TraceLogger.LogTrace($@"ConnectRetry OrgId:{OrganisationId} -> Connect UpdateTableCount -> [TableCount:{TableCount}][TraceInfo:{traceInfo}][Class:{caller}]", track: false);
+                TraceLogger.LogTrace($@"ConnectRetry OrgId:{OrganisationId} -> Connect UpdateTableCount -> [TableCount:{TableCount}][TraceInfo:{traceInfo}][Class:{caller}]", filterTrace: false);
 
                 if (TableCount > 5000)
                 {
@@ -37,6 +37,48 @@ namespace Bralario.Infrastructure.Concrete
         }
 
         protected virtual bool ShouldRetry(ProviderException pe) => true;
+
+        /// <summary>
+        /// Reads page 1, 2, … through queryPage, which returns how many rows its page brought,
+        /// until IsFinished says the last page was read. A page refused with a provider error that
+        /// ShouldRetry accepts is asked again after InitialDelay, 2 × InitialDelay, … milliseconds;
+        /// after MaxAttempts refusals GetException() is thrown. Other errors go to the caller.
+        /// </summary>
+        public void QueryAllData(string traceInfo, Func<int, int> queryPage)
+        {
+            _wasQueryUsed = true;
+            QueriedTotalCount = 0;
+            for (int page = 1; ; page++)
+            {
+                int received = QueryPageWithRetry(traceInfo, page, queryPage);
+                QueriedTotalCount += received;
+                if (IsFinished(received))
+                {
+                    break;
+                }
+            }
+            TraceLogger.LogTrace($@"ConnectRetry OrgId:{OrganisationId} -> Connect QueryAllData -> [QueriedTotalCount:{QueriedTotalCount}][TableCount:{TableCount}][TraceInfo:{traceInfo}][Class:{this.GetType()}]", filterTrace: false);
+        }
+
+        private int QueryPageWithRetry(string traceInfo, int page, Func<int, int> queryPage)
+        {
+            for (int attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    return queryPage(page);
+                }
+                catch (ProviderException pe) when (ShouldRetry(pe))
+                {
+                    if (attempt >= MaxAttempts)
+                    {
+                        throw GetException();
+                    }
+                    TraceLogger.LogTrace($@"ConnectRetry OrgId:{OrganisationId} -> Connect retry {attempt} of page {page} -> [TraceInfo:{traceInfo}][Exception:{pe.Message}]", filterTrace: false);
+                    System.Threading.Thread.Sleep(InitialDelay * attempt);
+                }
+            }
+        }
 
         protected virtual bool IsFinished(int receivedQueryCountPerPage)
         {

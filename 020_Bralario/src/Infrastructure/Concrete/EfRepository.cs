@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.Dynamic;
 using System.Linq;
 using System.Linq.Expressions;
-using Bralario.Core.Extensions;
 using Bralario.Infrastructure.Abstract;
 
 namespace Bralario.Infrastructure.Concrete

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Bralario.Core.Extensions;
 using Bralario.Infrastructure.Abstract;
 
 namespace Bralario.Infrastructure.Concrete

@@ -2,7 +2,6 @@ using Microsoft.WindowsAzure.Storage.File;
 using Nito.AsyncEx;
 using Bralario.Infrastructure.Models;
 using Bralario.Infrastructure.Models.Common;
-using Bralario.Infrastructure.Resources;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Web;

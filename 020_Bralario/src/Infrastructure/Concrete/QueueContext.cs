@@ -1,9 +1,4 @@
 using Nito.AsyncEx;
-using Bralario.Infrastructure.Models.Entities;
-using Bralario.Infrastructure.Models.Entities.BackgroundTask;
-using Bralario.Infrastructure.Models.Entities.Notificument;
-using Bralario.Infrastructure.Models.Entities.Subscription;
-using Bralario.Latitude;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Queue;
 using System;
@@ -12,7 +7,6 @@ using System.Configuration;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Infrastructure.Models.Entities.ESB;
 
 namespace Bralario.Infrastructure.Concrete
 {

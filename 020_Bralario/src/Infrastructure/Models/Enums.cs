@@ -32,6 +32,13 @@ namespace Bralario.Infrastructure.Models
         ContactVolunteer = 26,
         SubOffice = 30,
         Personnel = 31,
+        // Short names of the same stored values.
+        NotSet = Top,
+        Employee = ContactEmployee,
+        Organisation = ContactCompany,
+        Individual = ContactIndivisual,
+        Contractor = ContactContractor,
+        Volunteer = ContactVolunteer,
     }
 
     /// <summary>

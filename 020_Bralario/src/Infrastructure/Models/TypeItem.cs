@@ -5,7 +5,7 @@ namespace Bralario.Infrastructure.Models
     /// </summary>
     public class TypeItem
     {
-        public int Id { get; set; }
+        public long Id { get; set; }
 
         public string Name { get; set; }
 

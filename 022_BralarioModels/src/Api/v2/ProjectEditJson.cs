@@ -70,7 +70,7 @@ namespace Bralario.Models.Api.v2
         /// CopyToNew fills same-named properties; the lines below cover fields whose names differ
         /// between model and JSON.
         /// </summary>
-        public static ProjectEditJson CopyFromModel(Project model)
+        public static ProjectEditJson CopyFromModel(Bralario.Models.Project model)
         {
             var response = model.CopyToNew<ProjectEditJson>();
             // ProjectNumber carries the model's full number while Number carries only its
@@ -112,7 +112,7 @@ namespace Bralario.Models.Api.v2
         /// Writes only editable fields; identity, created/updated dates and DefaultRateGroupId are
         /// never taken from the client.
         /// </summary>
-        public static void CopyFromJson(ProjectEditJson json, Project project)
+        public static void CopyFromJson(ProjectEditJson json, Bralario.Models.Project project)
         {
             project.Name = json.Name;
             project.ReferenceName = json.ExternalName;

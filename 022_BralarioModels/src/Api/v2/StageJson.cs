@@ -151,7 +151,7 @@ namespace Bralario.Models.Api.v2
         /// are always sent. Project, Phase, CostCentre, Discipline, TaxRule, Status, Tasks, Notes
         /// and TaskRateStaffs may each be null.
         /// </summary>
-        public static StageJson CopyFromStage(Models.Common.Stage model, bool showActualCosts = false)
+        public static StageJson CopyFromStage(Stage model, bool showActualCosts = false)
         {
             var result = new StageJson
             {
@@ -284,7 +284,7 @@ namespace Bralario.Models.Api.v2
         /// here instead of from the sub-managers, and RevenueForecast is masked, unlike in the full
         /// copy.
         /// </summary>
-        public static StageJson CopyFromStageSlim(Models.Common.Stage model, bool showFinancials = false)
+        public static StageJson CopyFromStageSlim(Stage model, bool showFinancials = false)
         {
             string stageNo = model.Position.ToString();
 
@@ -358,7 +358,7 @@ namespace Bralario.Models.Api.v2
         /// Applies an edit from the full form. Dates, status and position are not touched here, and
         /// they are only written by the slim update.
         /// </summary>
-        public static void UpdateFromStageJson(Models.Common.Stage stage, StageJson stageJson)
+        public static void UpdateFromStageJson(Stage stage, StageJson stageJson)
         {
             stage.Name = stageJson.Name;
             stage.Note = stageJson.Note;
@@ -403,7 +403,7 @@ namespace Bralario.Models.Api.v2
         }
 
 
-        public static void UpdateFromJsonSlim(Models.Common.Stage stage, StageJson stageJson)
+        public static void UpdateFromJsonSlim(Stage stage, StageJson stageJson)
         {
             // Every field is copied as given, zero and null included, so a partial request clears
             // CostCentreId, DisciplineId, TaxRuleId, StatusId and the dates. Id is also

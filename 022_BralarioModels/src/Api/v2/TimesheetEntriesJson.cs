@@ -1,5 +1,4 @@
 using Bralario.Infrastructure;
-using Bralario.Security.DataModel.Entities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -54,7 +54,7 @@ namespace Bralario.Models.Api.v3
             ForecastBudgetData = new ForecastBudgetDataJson();
         }
 
-        public static ForecastPhaseJson ConvertToJson(ForecastPhase model, Configuration configuration, string timezoneId, bool isRevenueForecasting = false)
+        public static ForecastPhaseJson ConvertToJson(ForecastPhase model, Bralario.Models.Configuration configuration, string timezoneId, bool isRevenueForecasting = false)
         {
             // A phase with no stages falls back to a range from now to one month on, so the dates
             // are always set. Min and Max would throw on an empty list.
@@ -192,7 +192,7 @@ namespace Bralario.Models.Api.v3
         /// <summary>
         /// Converts each phase in list order with the same configuration and timezone.
         /// </summary>
-        public static List<ForecastPhaseJson> ConvertToJson(List<ForecastPhase> model, Configuration configuration, string timezoneId, bool isRevenueForecasting = false)
+        public static List<ForecastPhaseJson> ConvertToJson(List<ForecastPhase> model, Bralario.Models.Configuration configuration, string timezoneId, bool isRevenueForecasting = false)
         {
             List<ForecastPhaseJson> result = new List<ForecastPhaseJson>();
             

@@ -173,7 +173,7 @@ namespace Bralario.Models.Api.v3
         /// Builds the screen model from a forecast header. The month list and weekly hours are only
         /// filled when the matching source collections exist and the project has an end date.
         /// </summary>
-        public static ForecastProjectJson ConvertToJson(ProjectForecastHeader model, Configuration configuration,
+        public static ForecastProjectJson ConvertToJson(ProjectForecastHeader model, Bralario.Models.Configuration configuration,
             string defaultOrSpecifiedTimezone = "AUS Eastern Standard Time")
         {
             var forecastJson = new ForecastProjectJson

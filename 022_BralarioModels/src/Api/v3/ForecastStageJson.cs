@@ -408,7 +408,7 @@ namespace Bralario.Models.Api.v3
         /// <param name="configuration">A <see cref="Configuration"/> instance</param>
         /// <param name="timezoneId"></param>
         /// <returns>Returns an instance of <see cref="ForecastStageJson"/> with the associated properties of the <see cref="ForecastStage"/> model object</returns>
-        public static ForecastStageJson ConvertToJson(ForecastStage model, Configuration configuration, string timezoneId)
+        public static ForecastStageJson ConvertToJson(ForecastStage model, Bralario.Models.Configuration configuration, string timezoneId)
         {
             // ActualStartDate and ActualEndDate are copied from the same model dates as StartDate
             // and EndDate, and NoDates is true when either date is missing.
@@ -594,7 +594,7 @@ namespace Bralario.Models.Api.v3
             }
 
             //Set forecast Dependencies
-            json.Dependencies = DependencyJson.ConvertToJson(model.Dependencies, model.Id, WellKnownConstants.DependencyType.Stage);
+            json.Dependencies = DependencyJson.ConvertToJson(model.Dependencies, model.Id, (int)WellKnownConstants.DependencyType.Stage);
 
             return json;
         }

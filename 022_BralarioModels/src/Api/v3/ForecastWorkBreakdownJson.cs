@@ -57,7 +57,7 @@ namespace Bralario.Models.Api.v3
         /// <param name="timezoneId"></param>
         /// <param name="isRevenueForecasting"></param>
         /// <returns>Returns an instance of <see cref="ForecastWorkBreakdownJson"/> with the associated properties of a <see cref="ForecastWorkBreakdownJson"/></returns>
-        public static ForecastWorkBreakdownJson ConvertToJson(ForecastWorkBreakdown model, Configuration configuration, string timezoneId = null, bool isRevenueForecasting = false)
+        public static ForecastWorkBreakdownJson ConvertToJson(ForecastWorkBreakdown model, Bralario.Models.Configuration configuration, string timezoneId = null, bool isRevenueForecasting = false)
         {
             // Only phases and the stage dependency id lists are filled. StaffId, RateId,
             // ProjectId, InternalProject and OverutilisedThreshold stay at their defaults.

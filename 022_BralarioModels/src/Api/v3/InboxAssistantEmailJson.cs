@@ -1,5 +1,5 @@
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using System;
 using System.Collections.Generic;
 

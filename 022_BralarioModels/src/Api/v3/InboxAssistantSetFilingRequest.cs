@@ -1,4 +1,4 @@
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using System.Collections.Generic;
 
 namespace Bralario.Models.Api.v3

@@ -210,7 +210,7 @@ namespace Bralario.Models.Api.v3
         /// <param name="model">A <see cref="Leave"/> instance</param>
         /// <param name="cultureInfo">The culture info</param> 
         /// <returns>An instance of the <see cref="LeaveJson"/> class with the <see cref="Leave"/> model properties</returns>
-        public static LeaveJson ConvertToJson(Leave model, CultureInfo cultureInfo = null)
+        public static LeaveJson ConvertToJson(Bralario.Models.Leave model, CultureInfo cultureInfo = null)
         {
             if (cultureInfo == null)
             {
@@ -248,11 +248,11 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         /// <param name="from">A <see cref="LeaveJson"/> instance</param>
         /// <returns>An instance of the <see cref="Leave"/> class with the <see cref="LeaveJson"/> model properties</returns>
-        public static Leave ConvertFromJson(LeaveJson from)
+        public static Bralario.Models.Leave ConvertFromJson(LeaveJson from)
         {
             // Only the integer dates are read here, so StartDate and EndDate sent as DateTime are
             // ignored, and display text and permissions are not stored.
-            var result = new Leave
+            var result = new Bralario.Models.Leave
             {
                 Id = from.Id,
                 OrganisationId = from.OrganisationId,

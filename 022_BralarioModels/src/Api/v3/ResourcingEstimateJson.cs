@@ -107,7 +107,7 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         /// <param name="resourceEstimate">Estimate from DB</param>
         /// <returns>Json object</returns>
-        public static List<ResourcingEstimateJson> ConvertToJson(ResourcingEstimateByRate resourceEstimate, Configuration configuration)
+        public static List<ResourcingEstimateJson> ConvertToJson(ResourcingEstimateByRate resourceEstimate, Bralario.Models.Configuration configuration)
         {
             List<ResourcingEstimateJson> output = new List<ResourcingEstimateJson>();
 

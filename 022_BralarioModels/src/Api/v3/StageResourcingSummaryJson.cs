@@ -75,7 +75,7 @@
             /// with matching Id and SplitId, then orders by rate value descending, rate name,
             /// staff, name and Id.
             /// </summary>
-            public static List<StageResourcingSummaryJson> ConvertToJson (IList<StageResourceSummaryDTO> stageResourceSummaries, Configuration configuration, List<Leave> staffNextUnavailability = null, CultureInfo cultureInfo = null)
+            public static List<StageResourcingSummaryJson> ConvertToJson (IList<StageResourceSummaryDTO> stageResourceSummaries, Bralario.Models.Configuration configuration, List<Bralario.Models.Leave> staffNextUnavailability = null, CultureInfo cultureInfo = null)
             {
                 var estimates = new List<StageResourcingSummaryJson> ();
 

@@ -42,7 +42,7 @@
             /// TeamStaff stays null unless IsTeamStaffIncluded is true and the team has staff; in
             /// that case only active contacts are listed.
             /// </summary>
-            public static TeamJson ConvertToJson(Bralario.Models.Team model, bool IsTeamStaffIncluded = false, List<Leave> staffNextUnavailability = null, CultureInfo cultureInfo = null)
+            public static TeamJson ConvertToJson(Bralario.Models.Team model, bool IsTeamStaffIncluded = false, List<Bralario.Models.Leave> staffNextUnavailability = null, CultureInfo cultureInfo = null)
             {
                 var team = new TeamJson
                 {

@@ -114,8 +114,8 @@ namespace Bralario.Connect.OnPremise
 
             // Applies to every HttpWebRequest made later in this process.
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-            // Always uses the broker field, not the brokerUrl read from settings.
-            AgentUtils agentUtils = new AgentUtils(this.broker);
+            // The broker address is the BROKER_URL setting, read into the configuration.
+            AgentUtils agentUtils = new AgentUtils(this._config.brokerUrl);
             
             var identifier = _config.Guid.ToString().ToLower();
             Logger.Info($"Using identifier {identifier}");
@@ -129,7 +129,7 @@ namespace Bralario.Connect.OnPremise
                     Logger.Info("Waiting for next request");
                     // A new client and handler on each pass keep state from leaking between
                     // requests.
-                    agentUtils = new AgentUtils(this.broker);
+                    agentUtils = new AgentUtils(this._config.brokerUrl);
                     var request = agentUtils.PullRequest(identifier);
                     SageHandler sageHandler = new SageHandler(this._config.BasePath, this._config.UserName, this._config.Password, this._config.SelectedCompanyPath,ParseSageVersion(this._config.SageVersion));
                     // Only a request with a payload resets the timer, so empty polls leave the

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Collections;
 using Bralario.Models;
-using Bralario.Models.Dtos;
 
-namespace Bralario.Data.Abstract.Organisation.Communication
+namespace Bralario.Data.Abstract
 {
     /// <summary>
     /// Communication documents are scoped by organisation, project and communication.

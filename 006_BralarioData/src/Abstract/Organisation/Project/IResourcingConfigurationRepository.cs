@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bralario.Models;
 
-namespace Bralario.Data.Abstract.Organisation.Project
+namespace Bralario.Data.Abstract
 {
     /// <summary>
     /// Resourcing settings are kept per organisation, and some are tied to a rate and a date.

@@ -72,7 +72,7 @@ namespace Bralario.Models.Api.v3.Invoices
 
             // When the attention contact is the company itself, the company's own name is swapped
             // for the localised "the manager" label.
-            if (invoice.Contact.ContactTypeId == (int)ContactType.Company && invoice.Attention.Id == invoice.Contact.Id)
+            if (invoice.Contact.ContactTypeId == (int)Bralario.Infrastructure.Models.ContactTypeEnum.ContactCompany && invoice.Attention.Id == invoice.Contact.Id)
             {
                 j.Attention.Contact = Strings.TheManager;
             }

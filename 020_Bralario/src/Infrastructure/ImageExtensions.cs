@@ -7,7 +7,7 @@ namespace Bralario.Infrastructure
     /// <summary>
     /// Classifies file names by extension only, not by content.
     /// </summary>
-    public static class FileExtensions
+    public static class ImageExtensions
     {
         /// <summary>
         /// List of valid image types

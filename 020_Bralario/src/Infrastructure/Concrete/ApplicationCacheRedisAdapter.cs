@@ -27,7 +27,7 @@ namespace Bralario.Infrastructure.Concrete
     /// this process's memory or in one Redis entry holding a '|'-joined list, as chosen by
     /// GetUseKeyOfKeys.
     /// </summary>
-    public class InternanApplicationCacheRedisAdapter : IApplicationCache
+    public class ApplicationCacheRedisAdapter : IApplicationCache
     {
         public enum KeyOfKeysUsage { None, RedisKeyOfKeys, InMemory }
         private static string RedisCacheConnectionString = "RedisCacheConnectionString";
@@ -52,7 +52,7 @@ namespace Bralario.Infrastructure.Concrete
         private static ConcurrentDictionary<string, DateTime> keyDictionary = new ConcurrentDictionary<string, DateTime>();
         private long keyDictionaryUsage = 0;
 
-        public InternanApplicationCacheRedisAdapter(string applicationName)
+        public ApplicationCacheRedisAdapter(string applicationName)
         {
             _applicationName = applicationName;
             _applicationNameLength = _applicationName.Length;

@@ -1,0 +1,105 @@
+namespace Bralario.Infrastructure
+{
+    /// <summary>
+    /// What a custom field belongs to; the number is stored on the field.
+    /// </summary>
+    public enum CustomFieldParentType
+    {
+        None = 0,
+        Contact = 1,
+        Personnel = 2,
+        Project = 3,
+        Staff = 4,
+        StaffPrivate = 5,
+        Stage = 6
+    }
+
+    /// <summary>
+    /// Data type ids of custom fields. Several names stand for one type (TextLine is Text, Numeric
+    /// is Number, Dollar is Currency, Select and DropDown are Option, CheckboxList is List).
+    /// </summary>
+    public static class CustomFieldDataTypes
+    {
+        public const int Text = 1;
+        public const int TextLine = Text;
+        public const int Memo = 2;
+        public const int Number = 3;
+        public const int Numeric = Number;
+        public const int Decimal = 4;
+        public const int Currency = 5;
+        public const int Dollar = Currency;
+        public const int Date = 6;
+        public const int Yes = 7;
+        public const int Option = 8;
+        public const int Select = Option;
+        public const int DropDown = Option;
+        public const int List = 9;
+        public const int CheckboxList = List;
+    }
+
+    /// <summary>
+    /// Project status type ids, as WellKnownConstants.ProjectStatusTypes names them.
+    /// </summary>
+    public enum EProjectStatusType
+    {
+        Stage = 20,
+        Job = 30,
+        WorkinProgressIncomplete = 40,
+        OnHold = 50,
+        CompleteAndPaid = 60,
+        Dropped = 70
+    }
+
+    /// <summary>
+    /// Stage status types that the revenue forecast leaves out of its budget totals.
+    /// </summary>
+    public enum RevenueForecastStatusType
+    {
+        Excluded = 80,
+        Exception = 90
+    }
+
+    /// <summary>
+    /// Filter entity types of the planning boards; WellKnownConstants.FilterEntityNames names each.
+    /// </summary>
+    public enum ProjectFilterTypes
+    {
+        PersonStaff = 60,
+        PersonZone = 61,
+        PersonRole = 62,
+        PersonDepartment = 63,
+        ProjectName = 64,
+        ProjectOffice = 65,
+        ProjectDepartment = 66,
+        ProjectPartner = 67,
+        ProjectStatus = 68,
+        ProjectType = 69,
+        ProjectTagged = 70,
+        ProjectContract = 71,
+        ProjectDate = 72,
+        ContactOffice = 73,
+        ContactCurrency = 74,
+        ProductService = 75
+    }
+
+    /// <summary>
+    /// The minimum product level from which a planning-board filter is offered.
+    /// </summary>
+    public enum FilterPriority
+    {
+        High = 300,
+        Medium = 400
+    }
+
+    /// <summary>
+    /// The kind of criteria a list screen keeps (FilterCriteria.CriteriaType).
+    /// </summary>
+    public enum CriteriaTypes
+    {
+        ProjectPlanning = 1,
+        ProjectSchedule = 2,
+        ResourcePlanning = 3,
+        RevenueForecasting = 4,
+        LeaveCalendar = 5
+    }
+}

@@ -1,0 +1,19 @@
+namespace Bralario.Infrastructure
+{
+    /// <summary>
+    /// Transaction status ids, the same numbers as WellKnownConstants.TransactionStatus: 20 is
+    /// work in progress ready to invoice, 55 is locked on a draft invoice line, 60 is invoiced and
+    /// 50 is written off.
+    /// </summary>
+    public enum TransactionStatusType
+    {
+        Submitted = 10,
+        WIP = 20,
+        ReadyToInvoice = 20,
+        WriteOff = 50,
+        Invoiceline = 55,
+        LockedOnDraftInvoice = 55,
+        Preinvoiced = 58,
+        Invoiced = 60
+    }
+}

@@ -1,0 +1,9 @@
+namespace Bralario.Models.Abstract
+{
+    /// <summary>
+    /// The fields of an invoice payment that the invoice calculator reads.
+    /// </summary>
+    public interface IInvoicePaymentCalculation
+    {
+    }
+}

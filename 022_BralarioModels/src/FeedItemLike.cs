@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one feed item like row.
+    /// </summary>
+    public class FeedItemLike : BasePracticeModelWithOrganisationId
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public override long OrganisationId { get; set; }
+        public long ProjectId { get; set; }
+        public long? FeedItemId { get; set; }
+        public long? FeedItemReplyId { get; set; }
+        public long ContactId { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        public virtual Contact Contact { get; set; }
+        public virtual FeedItem FeedItem { get; set; }
+        public virtual FeedItemReply FeedItemReply { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one note notification row.
+    /// </summary>
+    public class NoteNotification : BasePracticeModelWithOrganisationId
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public override long OrganisationId { get; set; }
+        public long NoteId { get; set; }
+        public long ContactId { get; set; }
+        public bool IsActive { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        [NotMapped]
+        public string Contact { get; set; }
+    }
+}

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one project row.
+    /// </summary>
+    public class Project : BasePracticeModelWithOrganisationId
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public override long OrganisationId { get; set; }
+        public long? OfficeId { get; set; }
+        public bool IsOfficeProject { get; set; }
+        public bool IsDefault { get; set; }
+        public bool EnablePhases { get; set; }
+        public bool IsFlat { get; set; }
+        public string Number { get; set; }
+        public long NumberingId { get; set; }
+        public string Prefix { get; set; }
+        public long PrefixNumber { get; set; }
+        public string NumberFormatted { get; set; }
+        public string Suffix { get; set; }
+        public string Name { get; set; }
+        public string ReferenceName { get; set; }
+        public string ClientRefNumber { get; set; }
+        public string Scope { get; set; }
+        public long StatusTypeId { get; set; }
+        public long StatusId { get; set; }
+        public long ProjectTypeId { get; set; }
+        public long CurrencyId { get; set; }
+        public long AddressId { get; set; }
+        public long DefaultRateGroupId { get; set; }
+        public DateTime? RateDate { get; set; }
+        public DateTime? StartDate { get; set; }
+        public DateTime? EndDate { get; set; }
+        public string LastViewed { get; set; }
+        public DateTime? LastActivityDate { get; set; }
+        public long ActiveTasksCount { get; set; }
+        public long ActiveStagesCount { get; set; }
+        public long ProjectContactCount { get; set; }
+        public long Documents { get; set; }
+        public long Images { get; set; }
+        public long TransactionCount { get; set; }
+        public int OfficeExpensesCount { get; set; }
+        public DateTime MinWipDate { get; set; }
+        public decimal TaskCompletePercent { get; set; }
+        public DateTime? StatisticsUpdatedDate { get; set; }
+        public int Invoices { get; set; }
+        public long DraftInvoices { get; set; }
+        public decimal OwingInvoices { get; set; }
+        public decimal InvoiceTotalExTax { get; set; }
+        public decimal InvoiceTotalIncTax { get; set; }
+        public decimal NetInvoiceTotalExTax { get; set; }
+        public decimal NetInvoiceTotalIncTax { get; set; }
+        public decimal InvoiceWriteOffExTax { get; set; }
+        public decimal InvoiceWriteOffIncTax { get; set; }
+        public decimal CreditTotalExTax { get; set; }
+        public decimal CreditTotalIncTax { get; set; }
+        public decimal CreditReturningFeeTotalExTax { get; set; }
+        public decimal CreditReturningFeeTotalIncTax { get; set; }
+        public decimal PaymentTotalIncTax { get; set; }
+        public decimal OwingTotalIncTax { get; set; }
+        public int InvoicePaymentDays { get; set; }
+        public DateTime? MinOwingInvoiceDate { get; set; }
+        public DateTime? MinOwingDueDate { get; set; }
+        public DateTime MaxUnpaidInvoiceDate { get; set; }
+        public DateTime MaxUnpaidInvoiceDueDate { get; set; }
+        public decimal InvoiceAndWip { get; set; }
+        public decimal RevenueAndWip { get; set; }
+        public decimal RevenueTotalExTax { get; set; }
+        public decimal RevenueTotalIncTax { get; set; }
+        public decimal AdjustedAmountExTax { get; set; }
+        public decimal AdjustedAmountIncTax { get; set; }
+        public decimal LastInvoiceExTax { get; set; }
+        public DateTime? LastInvoiceDate { get; set; }
+        public decimal Fee { get; set; }
+        public decimal Cap { get; set; }
+        public decimal AgreedFeeAndCap { get; set; }
+        public decimal FeeAndCap { get; set; }
+        public decimal AgreedFee { get; set; }
+        public decimal Budget { get; set; }
+        public decimal BudgetUsed { get; set; }
+        public decimal PercentBudgetUsed { get; set; }
+        public decimal BudgetRemaining { get; set; }
+        public decimal PercentBudgetRemaining { get; set; }
+        public decimal Residual { get; set; }
+        public decimal NetResidual { get; set; }
+        public decimal NetResidualWIP { get; set; }
+        public decimal ChargeInvoiced { get; set; }
+        public decimal ChargeWIP { get; set; }
+        public decimal InvoiceWip { get; set; }
+        public decimal InvoicedAndWIP { get; set; }
+        public decimal WriteUpRatio { get; set; }
+        public decimal TransactionValue { get; set; }
+        public decimal TransactionOriginalValue { get; set; }
+        public decimal TransactionNonCommittedValue { get; set; }
+        public decimal TransactionWipValue { get; set; }
+        public decimal TransactionWipExDraftInvoiceValue { get; set; }
+        public decimal TransactionDraftInvoiceValue { get; set; }
+        public decimal TransactionInvoicedValue { get; set; }
+        public decimal TransactionWipAndInvoicedValue { get; set; }
+        public decimal TransactionWrittenOffValue { get; set; }
+        public decimal TransactionInvoiceMarkupValue { get; set; }
+        public decimal TransactionRevenueMarkupExTax { get; set; }
+        public decimal TransactionBudgetCost { get; set; }
+        public decimal TransactionBudgetNonCommittedCost { get; set; }
+        public decimal TransactionBudgetWipCost { get; set; }
+        public decimal TransactionBudgetInvoiceCost { get; set; }
+        public decimal TransactionActualCost { get; set; }
+        public decimal TransactionActualNonCommittedCost { get; set; }
+        public decimal TransactionActualWipCost { get; set; }
+        public decimal TransactionActualInvoiceCost { get; set; }
+        public decimal ProfitBudget { get; set; }
+        public decimal ProfitBudgetNonCommitted { get; set; }
+        public decimal ProfitBudgetEstimated { get; set; }
+        public decimal ProfitBudgetInvoiced { get; set; }
+        public decimal ProfitPercentBudget { get; set; }
+        public decimal ProfitPercentBudgetNonCommitted { get; set; }
+        public decimal ProfitPercentBudgetEstimated { get; set; }
+        public decimal ProfitPercentBudgetInvoiced { get; set; }
+        public decimal MarkupPercentBudget { get; set; }
+        public decimal MarkupPercentBudgetNonCommitted { get; set; }
+        public decimal MarkupPercentBudgetEstimated { get; set; }
+        public decimal MarkupPercentBudgetInvoiced { get; set; }
+        public decimal ProfitActual { get; set; }
+        public decimal ProfitActualNonCommitted { get; set; }
+        public decimal ProfitActualEstimated { get; set; }
+        public decimal ProfitActualInvoiced { get; set; }
+        public decimal ProfitPercentActual { get; set; }
+        public decimal ProfitPercentActualNonCommitted { get; set; }
+        public decimal ProfitPercentActualEstimated { get; set; }
+        public decimal ProfitPercentActualInvoiced { get; set; }
+        public decimal MarkupPercentActual { get; set; }
+        public decimal MarkupPercentActualNonCommitted { get; set; }
+        public decimal MarkupPercentActualEstimated { get; set; }
+        public decimal MarkupPercentActualInvoiced { get; set; }
+        public decimal ConstructionTotalValue { get; set; }
+        public decimal ConstructionTotalVariations { get; set; }
+        public decimal ConstructionPercent { get; set; }
+        public decimal ConstructionFee { get; set; }
+        public bool? ConstructionFeeAllocateToCompleteStages { get; set; }
+        public bool IsActive { get; set; }
+        [MaxLength(250)]
+        public string ArchiveLocation { get; set; }
+        public long DefaultCostCentreId { get; set; }
+        public long DefaultDisciplineId { get; set; }
+        public long DefaultFeeTypeId { get; set; }
+        public long DefaultStatusId { get; set; }
+        public bool IsTemplate { get; set; }
+        public bool IsDefaultTemplate { get; set; }
+        public bool IsActiveTemplate { get; set; }
+        public int ExchangeRateType { get; set; }
+        public decimal ExchangeRate { get; set; }
+        public bool IsLegacy { get; set; }
+        public string BullclipProjectFolderCreatedBy { get; set; }
+        public long BullclipProjectId { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        public decimal? BudgetAtCompletion { get; set; }
+        public decimal? ActualCost { get; set; }
+        public decimal? ActualCostPercentage { get; set; }
+        public decimal? EstimatedValue { get; set; }
+        public decimal? EstimatedValuePercentage { get; set; }
+        public decimal? PlannedValue { get; set; }
+        public decimal? PlannedValuePercentage { get; set; }
+        public decimal? CPI { get; set; }
+        public decimal? SPI { get; set; }
+        public decimal? CostVariance { get; set; }
+        public decimal? CostVariancePercentage { get; set; }
+        public decimal? ScheduleVariance { get; set; }
+        public decimal? ScheduleVariancePercentage { get; set; }
+        public decimal? EstimatedCostAtCompletion { get; set; }
+        public decimal? EstimatedCostToComplete { get; set; }
+        public decimal? InvoicedValuePercentage { get; set; }
+        public decimal? CostRecovery { get; set; }
+        public decimal? CostRecoveryPercentage { get; set; }
+        public int? PlannedDuration { get; set; }
+        public int? EstimatedDuration { get; set; }
+        public DateTime? EstimatedCompletionDate { get; set; }
+        public int? EstimatedDurationVariance { get; set; }
+        public int? EarnedSchedule { get; set; }
+        public int? ActualTime { get; set; }
+        public decimal? ActualTimePercentage { get; set; }
+        public int? EarnedScheduleVariance { get; set; }
+        public decimal? EarnedScheduledVariancePercentage { get; set; }
+        public int Rating { get; set; }
+        public DateTime? EVMUpdateDate { get; set; }
+        public decimal? NetEarnedValue { get; set; }
+        public decimal? NetEarnedValuePercentage { get; set; }
+        public decimal? NetPlannedValue { get; set; }
+        public decimal? NetPlannedValuePercentage { get; set; }
+        public decimal? IPI { get; set; }
+        public virtual Address Address { get; set; }
+        [NotMapped]
+        public string Address1Address1Display { get; set; }
+        [NotMapped]
+        public string Address1Address2Display { get; set; }
+        [NotMapped]
+        public string Address1CountryDisplay { get; set; }
+        [NotMapped]
+        public string Address1StateDisplay { get; set; }
+        [NotMapped]
+        public string Address1TownDisplay { get; set; }
+        [NotMapped]
+        public string Address1ZipCodeDisplay { get; set; }
+        [NotMapped]
+        public bool CanChangeBillable { get; set; }
+        [NotMapped]
+        public long CareOfContactId { get; set; }
+        public virtual Currency Currency { get; set; }
+        [NotMapped]
+        public DateTime? ExpectedCloseDate { get; set; }
+        [NotMapped]
+        public decimal ExpensesBudgetTotal { get; set; }
+        [NotMapped]
+        public decimal ExpensesChargeTotal { get; set; }
+        [NotMapped]
+        public decimal ExternalBudgetTotal { get; set; }
+        [NotMapped]
+        public decimal ExternalChargeTotal { get; set; }
+        [NotMapped]
+        public bool HasPortalAccess { get; set; }
+        [NotMapped]
+        public decimal InternalBudgetTotal { get; set; }
+        [NotMapped]
+        public decimal InternalChargeTotal { get; set; }
+        [NotMapped]
+        public long InvoiceContactId { get; set; }
+        [NotMapped]
+        public string InvoiceList { get; set; }
+        public virtual Contact ManagerContact { get; set; }
+        [NotMapped]
+        public long ManagerContactId { get; set; }
+        [NotMapped]
+        public string ManagerContactNameDisplay { get; set; }
+        [NotMapped]
+        public string NumberAndName { get; set; }
+        public virtual Office Office { get; set; }
+        [NotMapped]
+        public string OpportunityDetails { get; set; }
+        public virtual Organisation Organisation { get; set; }
+        public virtual List<Phase> Phases { get; set; }
+        public virtual Contact PrimaryContact { get; set; }
+        [NotMapped]
+        public long PrimaryContactId { get; set; }
+        [NotMapped]
+        public string PrimaryContactName { get; set; }
+        [NotMapped]
+        public string PrimaryContactNameDisplay { get; set; }
+        public virtual List<ProjectContact> ProjectContacts { get; set; }
+        public virtual List<Note> ProjectNotes { get; set; }
+        public virtual ICollection<ProjectStatusChange> ProjectStatusChanges { get; set; }
+        public virtual ProjectType ProjectType { get; set; }
+        [NotMapped]
+        public string ProjectTypeDisplay { get; set; }
+        [NotMapped]
+        public decimal RecoveryRatio { get; set; }
+        [NotMapped]
+        public decimal RevenuePlusWipCapped { get; set; }
+        [NotMapped]
+        public SharepointProjectGroup SharepointProjectGroup { get; set; }
+        public virtual List<Stage> Stages { get; set; }
+        public virtual ProjectStatus Status { get; set; }
+        [NotMapped]
+        public string StatusDisplay { get; set; }
+        [NotMapped]
+        public decimal SuccessFactor { get; set; }
+        [NotMapped]
+        public string Tags { get; set; }
+        public virtual ICollection<Task> Tasks { get; set; }
+        [NotMapped]
+        public bool TeamsIntegration { get; set; }
+        [NotMapped]
+        public string TemplateId { get; set; }
+        [NotMapped]
+        public decimal TransactionActualInvoiceAndWrittenOffCost { get; set; }
+        [NotMapped]
+        public decimal TransactionActualWrittenOffCost { get; set; }
+        [NotMapped]
+        public decimal TransactionBudgetInvoiceAndWrittenOffCost { get; set; }
+        [NotMapped]
+        public decimal TransactionBudgetWrittenOffCost { get; set; }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one reminder row.
+    /// </summary>
+    public class Reminder : BasePracticeModelWithOrganisationId
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public override long OrganisationId { get; set; }
+        public DateTime Date { get; set; }
+        public string Text { get; set; }
+        public bool Notified { get; set; }
+        public long StaffId { get; set; }
+        public long NoteId { get; set; }
+        public long ContactId { get; set; }
+        public long ProjectId { get; set; }
+        public long InvoiceId { get; set; }
+        public bool IsActive { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        [NotMapped]
+        public string Contact { get; set; }
+        [NotMapped]
+        public string Invoice { get; set; }
+        [NotMapped]
+        public DateTime LocalDate { get; set; }
+        [NotMapped]
+        public string Note { get; set; }
+        [NotMapped]
+        public string Project { get; set; }
+        public virtual Contact Staff { get; set; }
+    }
+}

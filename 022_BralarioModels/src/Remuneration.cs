@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one remuneration row.
+    /// </summary>
+    public class Remuneration : BasePracticeModelWithOrganisationId
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public override long OrganisationId { get; set; }
+        public double ActualCost { get; set; }
+        public double Charge { get; set; }
+        public double CostPerHour { get; set; }
+        public DateTime EffectiveDate { get; set; }
+        public double OverheadRate { get; set; }
+        public long RelationId { get; set; }
+        public virtual ICollection<RemunerationHistory> RemunerationHistory { get; set; }
+        public long RemunerationTypeId { get; set; }
+        public long StaffId { get; set; }
+        public double TargetProfit { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one stage status change row.
+    /// </summary>
+    public class StageStatusChange : BasePracticeModelWithOrganisationId
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public override long OrganisationId { get; set; }
+        public long ProjectId { get; set; }
+        public long StageId { get; set; }
+        public long FromStatusTypeId { get; set; }
+        public long FromStatusId { get; set; }
+        public long ToStatusTypeId { get; set; }
+        public long ToStatusId { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
+        [NotMapped]
+        public string Project { get; set; }
+        [NotMapped]
+        public string Stage { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one subscription addon row.
+    /// </summary>
+    public class SubscriptionAddon : NoOrganisationID
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        public long SubscriptionId { get; set; }
+        public long SubscriptionAddonTypeId { get; set; }
+        [NotMapped]
+        public string Subscription { get; set; }
+        public virtual SubscriptionAddonType SubscriptionAddonType { get; set; }
+    }
+}

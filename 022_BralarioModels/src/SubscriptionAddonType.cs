@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// Entity Framework entity for one subscription addon type row.
+    /// </summary>
+    public class SubscriptionAddonType : NoOrganisationID
+    {
+        [Key]
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+        public long Id { get; set; }
+        [MaxLength(100)]
+        public string Name { get; set; }
+        [NotMapped]
+        public string SubscriptionAddons { get; set; }
+    }
+}
