@@ -2,11 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Bralario.Infrastructure;
+using Bralario.Infrastructure.Utilities;
+using Bralario.L10n;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one invoice row.
+    /// Entity Framework entity for one invoice, credit, write-off, reversal or cancellation
+    /// (InvoiceType I, C, W, R or D); the credits point at their invoice through ParentInvoiceId.
+    /// The stored totals are kept up to date by the invoice calculator; the read-only members
+    /// compose them for display.
     /// </summary>
     public class Invoice : BasePracticeModelWithOrganisationId
     {
@@ -97,73 +103,180 @@ namespace Bralario.Models
         public bool IsUserInitialised { get; set; }
         public int RevisionNumber { get; set; }
         public virtual Address Address { get; set; }
+        public virtual Contact Contact { get; set; }
+        public virtual Contact Attention { get; set; }
+        public virtual Currency Currency { get; set; }
+        public virtual InvoiceTerm InvoiceTerm { get; set; }
+        public virtual Invoice ParentInvoice { get; set; }
+        public virtual Project Project { get; set; }
+        public virtual List<InvoiceStage> InvoiceStages { get; set; }
+        public virtual List<InvoicePayment> Payments { get; set; }
+        public virtual ICollection<InvoiceSharing> InvoiceSharings { get; set; }
+        public virtual ICollection<Transaction> Transactions { get; set; }
+
+        /// <summary>
+        /// The credits, write-offs and reversals raised against this invoice, when a caller has
+        /// loaded them.
+        /// </summary>
+        [NotMapped]
+        public List<Invoice> Credits { get; set; }
+
+        /// <summary>
+        /// Aged debtor bracket and its colour, filled in for aged debtor lists.
+        /// </summary>
         [NotMapped]
         public string AgedDebtor { get; set; }
         [NotMapped]
         public string AgedDebtorColor { get; set; }
+
         [NotMapped]
         public long? ApplicationNumber { get; set; }
         [NotMapped]
         public long? ApplicationNumberingId { get; set; }
-        public virtual Contact Attention { get; set; }
         [NotMapped]
-        public string AttentionNameDisplay { get; set; }
+        public long SecondaryNumber { get; set; }
+
+        /// <summary>
+        /// Whether the invoice may be cancelled, and why not, as worked out by the invoice service.
+        /// </summary>
         [NotMapped]
         public bool CanCancel { get; set; }
         [NotMapped]
         public string CanCancelMessage { get; set; }
-        public virtual Contact Contact { get; set; }
-        [NotMapped]
-        public string ContactNameDisplay { get; set; }
-        [NotMapped]
-        public bool CreditNoteFormatValid { get; set; }
-        [NotMapped]
-        public string CreditTypeCode { get; set; }
-        [NotMapped]
-        public string Credits { get; set; }
-        [NotMapped]
-        public decimal CreditsAndWriteOffsAmountExTax { get; set; }
-        [NotMapped]
-        public decimal CreditsAndWriteOffsAmountIncTax { get; set; }
-        public virtual Currency Currency { get; set; }
+
         [NotMapped]
         public bool HasNotes { get; set; }
         [NotMapped]
-        public string InvoiceNumberDisplay { get; set; }
-        [NotMapped]
-        public string InvoiceSharings { get; set; }
-        public virtual List<InvoiceStage> InvoiceStages { get; set; }
-        public virtual InvoiceTerm InvoiceTerm { get; set; }
-        [NotMapped]
-        public string InvoiceTermDisplay { get; set; }
-        [NotMapped]
-        public string InvoiceTotalIncTaxForeignCurrency { get; set; }
-        [NotMapped]
-        public bool IsFinalised { get; set; }
-        [NotMapped]
         public bool IsImported { get; set; }
-        public virtual Invoice ParentInvoice { get; set; }
         [NotMapped]
-        public string ParentInvoiceNumber { get; set; }
-        public virtual List<InvoicePayment> Payments { get; set; }
-        public virtual Project Project { get; set; }
-        [NotMapped]
-        public string ProjectNameDisplay { get; set; }
-        [NotMapped]
-        public string ProjectNumberDisplay { get; set; }
-        [NotMapped]
-        public long SecondaryNumber { get; set; }
+        public string SubStatus { get; set; }
+
+        /// <summary>
+        /// When the invoice was last sent, who to, and to how many contacts in all.
+        /// </summary>
         [NotMapped]
         public DateTime? SentDate { get; set; }
         [NotMapped]
+        public Contact ShareWithLast { get; set; }
+        [NotMapped]
         public int ShareWithCount { get; set; }
-        public virtual Contact ShareWithLast { get; set; }
+
+        /// <summary>
+        /// Set when a stage on the invoice is not approved for export to an accounting package.
+        /// </summary>
         [NotMapped]
         public bool StageApprovalNotValid { get; set; }
+
+        /// <summary>
+        /// A credit (type "C") raised against an invoice, which can be exported as a credit note.
+        /// </summary>
         [NotMapped]
-        public string StatusDisplay { get; set; }
+        public bool CreditNoteFormatValid
+        {
+            get { return InvoiceType == "C" && ParentInvoiceId.HasValue; }
+        }
+
+        /// <summary>
+        /// The invoice type as a credit type code: C credit, W write-off, R reversal, D cancel.
+        /// </summary>
         [NotMapped]
-        public string SubStatus { get; set; }
-        public virtual ICollection<Transaction> Transactions { get; set; }
+        public string CreditTypeCode
+        {
+            get { return InvoiceType; }
+        }
+
+        /// <summary>
+        /// An invoice is finalised once it has left draft.
+        /// </summary>
+        [NotMapped]
+        public bool IsFinalised
+        {
+            get { return !string.IsNullOrEmpty(Status) && Status != "DRAFT"; }
+        }
+
+        [NotMapped]
+        public string StatusDisplay
+        {
+            get
+            {
+                string display;
+                return Status != null && WellKnownConstants.InvoiceStatuses.TryGetValue(Status, out display) ? display : Status;
+            }
+        }
+
+        [NotMapped]
+        public string InvoiceNumberDisplay
+        {
+            get { return string.IsNullOrEmpty(InvoiceNumber) ? Strings.Draft : InvoiceNumber; }
+        }
+
+        [NotMapped]
+        public string ParentInvoiceNumber
+        {
+            get { return ParentInvoice == null ? "" : ParentInvoice.InvoiceNumber; }
+        }
+
+        [NotMapped]
+        public string ContactNameDisplay
+        {
+            get { return Contact == null ? "" : Contact.Name; }
+        }
+
+        [NotMapped]
+        public string AttentionNameDisplay
+        {
+            get { return Attention == null ? "" : Attention.Name; }
+        }
+
+        [NotMapped]
+        public string ProjectNameDisplay
+        {
+            get { return Project == null ? "" : Project.Name; }
+        }
+
+        [NotMapped]
+        public string ProjectNumberDisplay
+        {
+            get { return Project == null ? "" : Project.Number; }
+        }
+
+        [NotMapped]
+        public string InvoiceTermDisplay
+        {
+            get { return InvoiceTerm == null ? "" : InvoiceTerm.Description; }
+        }
+
+        /// <summary>
+        /// Credits and write-offs raised against the invoice, together.
+        /// </summary>
+        [NotMapped]
+        public decimal CreditsAndWriteOffsAmountExTax
+        {
+            get { return CreditsExTax + WriteOffExTax; }
+        }
+
+        [NotMapped]
+        public decimal CreditsAndWriteOffsAmountIncTax
+        {
+            get { return CreditsIncTax + WriteOffIncTax; }
+        }
+
+        /// <summary>
+        /// The tax of the adjusted amount.
+        /// </summary>
+        [NotMapped]
+        public decimal AdjustedTax
+        {
+            get { return AdjustedAmountTax; }
+        }
+
+        /// <summary>
+        /// The invoice total in the invoice's own currency, at its exchange rate.
+        /// </summary>
+        [NotMapped]
+        public decimal InvoiceTotalIncTaxForeignCurrency
+        {
+            get { return ForeignCurrencyConverter.BaseToForeign(InvoiceTotalIncTax, ExchangeRate); }
+        }
     }
 }

@@ -21,7 +21,6 @@ namespace Bralario.Models
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
-        [NotMapped]
-        public string Contact { get; set; }
+        public virtual Contact Contact { get; set; }
     }
 }

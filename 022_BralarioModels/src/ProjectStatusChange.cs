@@ -5,7 +5,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using Bralario.Models.Abstract;
 using Bralario.L10n;
-using Bralario.Infrastructure.Interfaces;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {

@@ -27,16 +27,12 @@ namespace Bralario.Models
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
-        [NotMapped]
-        public string Contact { get; set; }
-        [NotMapped]
-        public string Invoice { get; set; }
+        public virtual Contact Contact { get; set; }
+        public virtual Invoice Invoice { get; set; }
         [NotMapped]
         public DateTime LocalDate { get; set; }
-        [NotMapped]
-        public string Note { get; set; }
-        [NotMapped]
-        public string Project { get; set; }
+        public virtual Note Note { get; set; }
+        public virtual Project Project { get; set; }
         public virtual Contact Staff { get; set; }
     }
 }

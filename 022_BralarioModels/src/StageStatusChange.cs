@@ -24,9 +24,7 @@ namespace Bralario.Models
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
-        [NotMapped]
-        public string Project { get; set; }
-        [NotMapped]
-        public string Stage { get; set; }
+        public virtual Project Project { get; set; }
+        public virtual Stage Stage { get; set; }
     }
 }

@@ -30,10 +30,8 @@ namespace Bralario.Models
         public virtual Project Project { get; set; }
         [NotMapped]
         public Guid SetKey { get; set; }
-        [NotMapped]
-        public string SubmittalDocuments { get; set; }
-        [NotMapped]
-        public string SubmittalShares { get; set; }
+        public virtual ICollection<SubmittalDocument> SubmittalDocuments { get; set; }
+        public virtual ICollection<SubmittalShare> SubmittalShares { get; set; }
         public virtual Contact To { get; set; }
     }
 }

@@ -87,8 +87,7 @@ namespace Bralario.Models
         public long StorageSpaceGB { get; set; }
         [NotMapped]
         public decimal StorageUsedGigabytes { get; set; }
-        [NotMapped]
-        public string SubscriptionAddons { get; set; }
+        public virtual ICollection<SubscriptionAddon> SubscriptionAddons { get; set; }
         public virtual ICollection<SubscriptionPayment> SubscriptionPayments { get; set; }
     }
 }

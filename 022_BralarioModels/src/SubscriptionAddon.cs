@@ -15,8 +15,7 @@ namespace Bralario.Models
         public long Id { get; set; }
         public long SubscriptionId { get; set; }
         public long SubscriptionAddonTypeId { get; set; }
-        [NotMapped]
-        public string Subscription { get; set; }
+        public virtual Subscription Subscription { get; set; }
         public virtual SubscriptionAddonType SubscriptionAddonType { get; set; }
     }
 }

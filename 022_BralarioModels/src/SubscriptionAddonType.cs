@@ -15,7 +15,6 @@ namespace Bralario.Models
         public long Id { get; set; }
         [MaxLength(100)]
         public string Name { get; set; }
-        [NotMapped]
-        public string SubscriptionAddons { get; set; }
+        public virtual ICollection<SubscriptionAddon> SubscriptionAddons { get; set; }
     }
 }

@@ -2,13 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Linq;
+using Bralario.Infrastructure;
+using Bralario.L10n;
+using Bralario.Models.Abstract;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one transaction row.
+    /// Entity Framework entity for one transaction: time, an expense, travel, a bill line, a
+    /// pre-bill or write-off balance, recorded against a project stage. It carries its cost and
+    /// charge, and the draft and final invoice figures once it is put on an invoice.
     /// </summary>
-    public class Transaction : BasePracticeModelWithOrganisationId
+    public class Transaction : BasePracticeModelWithOrganisationId, ITransactionCharge, IInvoiceTransactionCalculation
     {
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
@@ -113,7 +119,7 @@ namespace Bralario.Models
         public bool InvoiceLocked { get; set; }
         public long? ReasonCodeId { get; set; }
         public string ReasonComment { get; set; }
-        public long WriteOffStaffId { get; set; }
+        public long? WriteOffStaffId { get; set; }
         public long BillId { get; set; }
         public decimal BillTotal { get; set; }
         public long? BillItemId { get; set; }
@@ -128,75 +134,221 @@ namespace Bralario.Models
         public decimal UnearnedIncomeValue { get; set; }
         public bool PreBillOffset { get; set; }
         public decimal ProRataRatio { get; set; }
-        [NotMapped]
-        public decimal AgreedValueChargeTotalExTax { get; set; }
-        [NotMapped]
-        public decimal AgreedValueChargeTotalIncTax { get; set; }
+        public virtual Project Project { get; set; }
+        public virtual Phase Phase { get; set; }
+        public virtual Stage Stage { get; set; }
+        public virtual Task Task { get; set; }
+        public virtual Contact Staff { get; set; }
+        public virtual Contact Contact { get; set; }
+        public virtual Contact WriteOffStaff { get; set; }
+        public virtual ExpenseType ExpenseType { get; set; }
+        public virtual TaxRule TaxRule { get; set; }
+        public virtual TaxRule EnteredTaxRule { get; set; }
+        public virtual Overtime Overtime { get; set; }
+        public virtual Rate Rate { get; set; }
+        public virtual RateVariation RateVariation { get; set; }
+        public virtual Rate CostRate { get; set; }
+        public virtual RateVariation CostRateVariation { get; set; }
+        public virtual Rate InvoiceRate { get; set; }
+        public virtual RateVariation InvoiceRateVariation { get; set; }
+        public virtual Invoice Invoice { get; set; }
+        public virtual InvoiceStage InvoiceStage { get; set; }
+        public virtual ReasonCode ReasonCode { get; set; }
         public virtual BillItem BillItem { get; set; }
+        public virtual ICollection<TransactionNote> TransactionNotes { get; set; }
+
+        /// <summary>
+        /// Whether the current user may change the transaction, and why not, as worked out by the
+        /// transaction service.
+        /// </summary>
         [NotMapped]
         public bool CanChange { get; set; }
         [NotMapped]
         public string CanChangeMessage { get; set; }
-        public virtual Contact Contact { get; set; }
-        public virtual Rate CostRate { get; set; }
-        public virtual RateVariation CostRateVariation { get; set; }
-        [NotMapped]
-        public string DateDisplay { get; set; }
-        [NotMapped]
-        public string DisplayDescription { get; set; }
-        [NotMapped]
-        public string DisplayReasonCodeAndSummary { get; set; }
-        [NotMapped]
-        public string DisplaySummary { get; set; }
-        [NotMapped]
-        public decimal DraftInvoiceTotalIncTax { get; set; }
-        [NotMapped]
-        public decimal DraftInvoiceTotalTax { get; set; }
-        public virtual TaxRule EnteredTaxRule { get; set; }
-        public virtual ExpenseType ExpenseType { get; set; }
-        [NotMapped]
-        public bool InRange { get; set; }
-        public virtual Invoice Invoice { get; set; }
-        [NotMapped]
-        public decimal InvoiceOriginalValueTotalIncTax { get; set; }
-        [NotMapped]
-        public decimal InvoiceOriginalValueTotalTax { get; set; }
-        public virtual Rate InvoiceRate { get; set; }
-        public virtual RateVariation InvoiceRateVariation { get; set; }
-        public virtual InvoiceStage InvoiceStage { get; set; }
-        [NotMapped]
-        public decimal InvoiceTotalIncTax { get; set; }
-        [NotMapped]
-        public decimal InvoiceTotalTax { get; set; }
-        [NotMapped]
-        public bool IsApproved { get; set; }
-        [NotMapped]
-        public bool IsOpen { get; set; }
-        [NotMapped]
-        public PurchaseOrderBookmarksDTO Order { get; set; }
-        public virtual Overtime Overtime { get; set; }
-        public virtual Phase Phase { get; set; }
-        [NotMapped]
-        public bool PostSaveRemoveTimer { get; set; }
-        [NotMapped]
-        public bool PostSaveUpdateTimer { get; set; }
-        public virtual Project Project { get; set; }
-        [NotMapped]
-        public bool Project_IsOfficeProject { get; set; }
-        public virtual Rate Rate { get; set; }
-        public virtual RateVariation RateVariation { get; set; }
-        public virtual ReasonCode ReasonCode { get; set; }
+
+        /// <summary>
+        /// Marks set by the screens and services while they work through a list of transactions.
+        /// </summary>
         [NotMapped]
         public bool Selected { get; set; }
         [NotMapped]
-        public long? SpecificStageId { get; set; }
-        public virtual Contact Staff { get; set; }
-        public virtual Stage Stage { get; set; }
-        public virtual Task Task { get; set; }
+        public bool InRange { get; set; }
         [NotMapped]
-        public string TaskDisplay { get; set; }
-        public virtual TaxRule TaxRule { get; set; }
-        public virtual ICollection<TransactionNote> TransactionNotes { get; set; }
-        public virtual Contact WriteOffStaff { get; set; }
+        public string Result { get; set; }
+        [NotMapped]
+        public string Type { get; set; }
+        [NotMapped]
+        public bool PostSaveUpdateTimer { get; set; }
+        [NotMapped]
+        public bool PostSaveRemoveTimer { get; set; }
+
+        /// <summary>
+        /// The purchase order the transaction was raised against, when a document needs it.
+        /// </summary>
+        [NotMapped]
+        public PurchaseOrderBookmarksDTO Order { get; set; }
+
+        /// <summary>
+        /// Tax and tax-inclusive totals of the draft and final invoice figures, filled in when the
+        /// invoice is laid out.
+        /// </summary>
+        [NotMapped]
+        public decimal DraftInvoiceTotalTax { get; set; }
+        [NotMapped]
+        public decimal DraftInvoiceTotalIncTax { get; set; }
+        [NotMapped]
+        public decimal InvoiceTotalTax { get; set; }
+        [NotMapped]
+        public decimal InvoiceTotalIncTax { get; set; }
+        [NotMapped]
+        public decimal InvoiceOriginalValueTotalTax { get; set; }
+        [NotMapped]
+        public decimal InvoiceOriginalValueTotalIncTax { get; set; }
+
+        /// <summary>
+        /// Approved, or past approval (billed, complete or written off).
+        /// </summary>
+        [NotMapped]
+        public bool IsApproved
+        {
+            get { return StatusId >= WellKnownConstants.TransactionStatus.Approved; }
+        }
+
+        /// <summary>
+        /// Still open: not yet approved, so it may be edited or deleted.
+        /// </summary>
+        [NotMapped]
+        public bool IsOpen
+        {
+            get { return !IsApproved; }
+        }
+
+        [NotMapped]
+        public string DateDisplay
+        {
+            get { return Date.ToString("d MMM yyyy"); }
+        }
+
+        [NotMapped]
+        public string TaskDisplay
+        {
+            get { return Task == null ? "" : Task.Name; }
+        }
+
+        /// <summary>
+        /// Who or what the transaction is for, by type: the staff member for time, cash and travel,
+        /// the supplier for bills, and a fixed label for pre-bill, office expense, write-off and
+        /// unearned income rows. The transaction list sorts by the same rule in its query.
+        /// </summary>
+        [NotMapped]
+        public string DisplayDescription
+        {
+            get
+            {
+                if (TransactionTypeId == WellKnownConstants.TransactionType.Time || TransactionTypeId == WellKnownConstants.TransactionType.Cash
+                    || TransactionTypeId == WellKnownConstants.TransactionType.Travel)
+                {
+                    return Staff == null ? "" : Staff.Name;
+                }
+                if (TransactionTypeId == WellKnownConstants.TransactionType.Bill)
+                {
+                    return Contact == null ? "" : Contact.Name;
+                }
+                if (TransactionTypeId == WellKnownConstants.TransactionType.Balance)
+                {
+                    return Strings.PrebillDescription;
+                }
+                if (TransactionTypeId == WellKnownConstants.TransactionType.OfficeExpense)
+                {
+                    return Strings.OfficeExpense;
+                }
+                if (TransactionTypeId == WellKnownConstants.TransactionType.InvoiceWriteOff)
+                {
+                    return Strings.InvoiceWriteOffTransactionDisplayDescription;
+                }
+                if (TransactionTypeId == WellKnownConstants.TransactionType.UnearnedIncome)
+                {
+                    return Strings.UnearnedIncome;
+                }
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// One line for audit entries and links: date, description, rate and units, for example
+        /// "3 Mar 2024 Jane Smith Senior Engineer 7.5".
+        /// </summary>
+        [NotMapped]
+        public string DisplaySummary
+        {
+            get
+            {
+                var parts = new[] { DateDisplay, DisplayDescription, Rate == null ? "" : Rate.Name, Units.ToString("0.##") };
+                return string.Join(" ", parts.Where(p => !string.IsNullOrWhiteSpace(p)));
+            }
+        }
+
+        /// <summary>
+        /// The summary led by the write-off reason code and comment.
+        /// </summary>
+        [NotMapped]
+        public string DisplayReasonCodeAndSummary
+        {
+            get
+            {
+                var reason = ReasonCode == null ? "" : ReasonCode.Code;
+                if (!string.IsNullOrWhiteSpace(ReasonComment))
+                {
+                    reason = string.IsNullOrEmpty(reason) ? ReasonComment : reason + " " + ReasonComment;
+                }
+                return string.IsNullOrEmpty(reason) ? DisplaySummary : reason + ": " + DisplaySummary;
+            }
+        }
+
+        #region ITransactionCharge
+
+        /// <summary>
+        /// The type of the rate charged (0 when the rate is not loaded).
+        /// </summary>
+        [NotMapped]
+        public long Rate_TypeId
+        {
+            get { return Rate == null ? 0 : Rate.TypeId; }
+        }
+
+        [NotMapped]
+        public decimal RateVariation_Value
+        {
+            get { return RateVariation == null ? 0 : RateVariation.Value; }
+        }
+
+        [NotMapped]
+        public decimal RateVariation_Markup
+        {
+            get { return RateVariation == null ? 0 : RateVariation.Markup; }
+        }
+
+        /// <summary>
+        /// The factor the overtime rate multiplies the charge by; 1 when there is no overtime.
+        /// </summary>
+        [NotMapped]
+        public decimal Overtime_RateFactor
+        {
+            get { return Overtime == null ? 1 : Overtime.RateFactor; }
+        }
+
+        [NotMapped]
+        public long Stage_FeeTypeId
+        {
+            get { return Stage == null ? 0 : Stage.FeeTypeId; }
+        }
+
+        [NotMapped]
+        public bool Project_IsOfficeProject
+        {
+            get { return Project != null && Project.IsOfficeProject; }
+        }
+
+        #endregion
     }
 }

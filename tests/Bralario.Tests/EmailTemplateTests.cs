@@ -11,7 +11,7 @@ namespace Bralario.Tests
         {
             var model = new NewUser { UserName = "Sam", Url = "http://127.0.0.1/account/confirm/abc" };
 
-            var html = TemplateBuilder.RenderFromResource("NewUser", model, "_BaseLayout");
+            var html = TemplateBuilder.NETFRAMEWORKOnlyRenderFromResource("NewUser", model.ToJson(), EmailModelType.NewUserType, "_BaseLayout");
 
             Assert.Contains("<p>Sam</p>", html);
             Assert.Contains("href=\"http://127.0.0.1/account/confirm/abc\"", html);

@@ -6,8 +6,6 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
-using Bralario.Models.Core;
-using Bralario.Models.Filters;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 using Bralario.Resources;

@@ -5,12 +5,10 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
 using Bralario.Models.Admin;
-using Bralario.Logging.Abstract;
 using Bralario.Infrastructure.Extensions;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
-using Bralario.Models.Constants;
 using Bralario.Models.Models.Legacy;
 using Bralario.Models.Legacy;
 

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
-using Bralario.Logging.Abstract;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;

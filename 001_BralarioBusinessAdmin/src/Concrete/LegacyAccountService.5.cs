@@ -9,7 +9,6 @@ using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
-using Bralario.Models.Exceptions;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 

@@ -6,7 +6,6 @@ using Bralario.Identity.Concrete;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
-using Bralario.Models.Constants;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 using System;

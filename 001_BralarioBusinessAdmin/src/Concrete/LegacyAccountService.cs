@@ -8,7 +8,6 @@ using Bralario.Data.Abstract.Shared;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Logging;
-using Bralario.Logging.Abstract;
 using Bralario.Models.Admin;
 using Bralario.Models.Legacy;
 using Bralario.Models.Reports;

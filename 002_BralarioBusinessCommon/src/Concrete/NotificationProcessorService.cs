@@ -22,6 +22,7 @@ using Bralario.Models.Announcements;
 using Bralario.Models.Notifications;
 using Bralario.Resources;
 using Bralario.Resources.EmailTemplates;
+using Notification = Bralario.Models.Notifications.Notification;
 
 namespace Bralario.Business.Common.Concrete {
     public class NotificationProcessorService : INotificationProcessorService {

@@ -1,14 +1,7 @@
-using Bralario.Business.Practice.Concrete.Management;
-using Bralario.Business.Practice.Concrete.Projects.Models;
 using Bralario.Business.Practice.Models;
 using Bralario.Infrastructure;
 using Bralario.Models;
-using Bralario.Models.Logging;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Models.Uploading;
-using Bralario.Models.Sales;
-using Bralario.Business.GradeAndBase.Concrete.Models;
-using Bralario.Business.Practice.Models.SettingsWizard;
 
 namespace Bralario.Business.Practice.Abstract
 {

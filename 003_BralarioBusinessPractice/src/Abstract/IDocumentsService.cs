@@ -198,7 +198,7 @@ namespace Bralario.Business.Practice.Abstract
         Document UpdateSubmittalDocument(Document document);
 
         void BulkSubmittalDocumentShare(SynergyIdentity creator, long organisationId, long contactId, List<long> documentIdArray, string message, string title, long projectId);
-        void CopyDocumentsFromTemplates(long organisationId, long? projectId, long? contactId, long? staffId);
+        void CopyDocumentsFromTemplates(long organisationId, long? projectId = null, long? contactId = null, long? staffId = null);
 
         void CopyDocumentTemplatesToFolders(long organisationId, long? projectId, long? contactId, long? staffId);
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Bralario.Business.Practice.Models;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
+using Communication = Bralario.Models.Communication;
 
 namespace Bralario.Business.Practice.Abstract
 {

@@ -7,6 +7,14 @@ using Bralario.Models;
 using Bralario.Models.Connect;
 using System;
 using System.Collections.Generic;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboClass = Bralario.Data.QBO.Entities.StdConnectClass;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
+using QboPaymentMethod = Bralario.Data.QBO.Entities.StdConnectPaymentMethod;
+using QboTaxCode = Bralario.Data.QBO.Entities.StdConnectTaxCode;
+using QboTaxRate = Bralario.Data.QBO.Entities.StdConnectTaxRate;
+using QboTerm = Bralario.Data.QBO.Entities.StdConnectTerm;
 
 namespace Bralario.Business.Practice.Abstract
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Models.Search;
+using DocumentSearchResult = Bralario.Models.Search.DocumentSearchResult;
 
 namespace Bralario.Business.Practice.Abstract
 {

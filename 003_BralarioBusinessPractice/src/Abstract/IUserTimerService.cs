@@ -4,6 +4,7 @@ using Bralario.Business.Practice.Models;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using UserTimer = Bralario.Business.Practice.Models.UserTimer;
+using WeeklyUserTimer = Bralario.Business.Practice.Models.WeeklyUserTimer;
 
 namespace Bralario.Business.Practice.Abstract
 {

@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Data.Entities;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Common;
@@ -46,7 +45,7 @@ namespace Bralario.Business.Practice.Concrete
 
             string DelimLines = isHTML ? br : Environment.NewLine;
 
-            Models.Configuration cc = _db.Organisations.GetConfigurationById(organisationId);
+            Bralario.Models.Configuration cc = _db.Organisations.GetConfigurationById(organisationId);
 
             System.Text.StringBuilder formattedAddress = new System.Text.StringBuilder();
             string spaceDelim = isHTML ? sp : " ";

@@ -4,7 +4,6 @@ using System.Text;
 using System.Collections.Generic;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Data.Entities;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Common;
@@ -42,7 +41,7 @@ namespace Bralario.Business.Practice.Concrete
             return _db.Addresses.GetAddressById(OrganisationId,AddressId);
         }
 
-        public List<Models.AddressType> GetAllAddressTypes()
+        public List<Bralario.Models.AddressType> GetAllAddressTypes()
         {
             return _db.AddressTypes.GetAll();
         }

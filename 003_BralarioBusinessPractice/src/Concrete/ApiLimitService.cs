@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Data;
 using Bralario.Data.Abstract;
-using Bralario.Data.Entities;
 using Bralario.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;

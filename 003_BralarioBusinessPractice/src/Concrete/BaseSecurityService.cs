@@ -1,6 +1,5 @@
 using Bralario.Business.Common;
 using Bralario.Business.Common.Concrete;
-using Bralario.Data.Entities;
 using Bralario.Models;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;

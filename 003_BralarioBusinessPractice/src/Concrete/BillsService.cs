@@ -1,6 +1,5 @@
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;
-using Bralario.Infrastructure.ContractModels;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using Bralario.Business.Common.Abstract;
 using Bralario.Models;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Validation;
 using Bralario.L10n;
 
 namespace Bralario.Business.Practice.Concrete

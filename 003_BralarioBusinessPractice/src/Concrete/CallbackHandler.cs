@@ -4,14 +4,13 @@ using System.ComponentModel.DataAnnotations;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Linq;
-using Microsoft.Practices.Unity;
 using Newtonsoft.Json;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Concrete;
 using Bralario.Infrastructure;
 using Bralario.Models;
-using Bralario.ComponentConfigure;
+using Unity;
 using Bralario.Business.Common.Models;
 using Bralario.Business.Common;
 
@@ -104,8 +103,14 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         private IUnityContainer GetContainer()
         {
-            return UnityConfigure.Current;
+            return Container;
         }
+
+        /// <summary>
+        /// The container that resolved this handler, injected by Unity.
+        /// </summary>
+        [Dependency]
+        public IUnityContainer Container { get; set; }
 
         /// <summary>
         /// Recalculate project financials immediately - does not use the callback handler
@@ -462,17 +467,17 @@ namespace Bralario.Business.Practice.Concrete
             }
             // Create and Remove both need only the current folder path. Rename also needs the path
             // of previousFolder as the original name.
-            if (creationInstructions == CreationInstructions.Create || creationInstructions == CreationInstructions.Remove)
+            if (creationInstructions == CreationInstructions.ci_CREATE || creationInstructions == CreationInstructions.ci_DELETE)
             {
                 FileAndDirInstructions fileAndDirInstructions = new FileAndDirInstructions(creationInstructions, folder.OrganisationsId,
-                     officeId, FileOrDir.Dir, folder.Id, project.Name, project.Number, project.Office.Name);
+                     officeId, FileOrDir.fd_Dir, folder.Id, project.Name, project.Number, project.Office.Name);
                 fileAndDirInstructions.NewName = DocumentsAndFoldersService().GetFullFolderName(org, folder, project, fileAndDirInstructions.fullNewFileList);
                 AddFileAndDirInstructionsToList(org, fileAndDirInstructions);
             }
-            else if (creationInstructions == CreationInstructions.Rename)
+            else if (creationInstructions == CreationInstructions.ci_RENAME)
             {
                 FileAndDirInstructions fileAndDirInstructions = new FileAndDirInstructions(creationInstructions, folder.OrganisationsId,
-                    officeId, FileOrDir.Dir, folder.Id, project.Name, project.Number, project.Office.Name);
+                    officeId, FileOrDir.fd_Dir, folder.Id, project.Name, project.Number, project.Office.Name);
                 fileAndDirInstructions.NewName = DocumentsAndFoldersService().GetFullFolderName(org, folder, project, fileAndDirInstructions.fullNewFileList);
                 fileAndDirInstructions.OriginalName = DocumentsAndFoldersService().GetFullFolderName(org, previousFolder, project, fileAndDirInstructions.fullOrigFileList);
                 AddFileAndDirInstructionsToList(org, fileAndDirInstructions);
@@ -499,12 +504,12 @@ namespace Bralario.Business.Practice.Concrete
             // any other instruction is ignored without logging.
             Project project = ProjectsService().GetById(document.OrganisationId, document.ProjectId.Value, false, false, false);
             long officeId = project.OfficeId.GetValueOrDefault();
-            if(creationInstructions == CreationInstructions.Create || creationInstructions == CreationInstructions.Remove)
+            if(creationInstructions == CreationInstructions.ci_CREATE || creationInstructions == CreationInstructions.ci_DELETE)
             {
                 // The project id is passed as the item id for a document, unlike folders, which
                 // pass the folder id.
                 FileAndDirInstructions fileAndDirInstructions = new FileAndDirInstructions(creationInstructions, document.OrganisationId,
-                    officeId, FileOrDir.File, project.Id, project.Name, project.Number, project.Office.Name);
+                    officeId, FileOrDir.fd_FILE, project.Id, project.Name, project.Number, project.Office.Name);
                 // no need to add documents to the Folder sync
                 AddFileCreationInstructionsToList(org, fileAndDirInstructions);
             }
@@ -908,11 +913,11 @@ namespace Bralario.Business.Practice.Concrete
                         // create/remove on file sync
                         if (state == EntityState.Added)
                         {
-                            AddFolderToDownloadQueue(org, folder, null, CreationInstructions.Create);
+                            AddFolderToDownloadQueue(org, folder, null, CreationInstructions.ci_CREATE);
                         }
                         else if (state == EntityState.Deleted)
                         {
-                            AddFolderToDownloadQueue(org, folder, null, CreationInstructions.Remove);
+                            AddFolderToDownloadQueue(org, folder, null, CreationInstructions.ci_DELETE);
                         }
                     }
                 }
@@ -968,7 +973,7 @@ namespace Bralario.Business.Practice.Concrete
                             // no document creation in folder sync
                             // so not checking here
                             AddDocumentToDownloadQueue(org, newDocumentVersion, newDocument, containerFolder,
-                                CreationInstructions.Create);
+                                CreationInstructions.ci_CREATE);
                         }
                     }
                 }

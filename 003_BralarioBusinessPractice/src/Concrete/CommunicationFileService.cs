@@ -91,10 +91,13 @@ namespace Bralario.Business.Practice.Concrete
             var document = _documentService.AddDocument(
                 organisationId: organisationId,
                 projectId: projectId,
+                contactId: null,
+                staffId: null,
                 fileName: fileName,
+                path: null,
                 folderId: pf.Id,
-                securityId: securityLevel.Id,
-                fileStream: fileStream
+                securityLevelId: securityLevel.Id,
+                stream: fileStream
             ).DocumentVersions.FirstOrDefault();
             
             CommunicationDocument tool = AddDocumentVersionToCommunication(organisationId, projectId, communicationId, document);
@@ -150,10 +153,13 @@ namespace Bralario.Business.Practice.Concrete
             var document = _documentService.AddDocument(
                 organisationId: organisationId,
                 projectId: projectId,
+                contactId: null,
+                staffId: null,
                 fileName: fileName,
+                path: null,
                 folderId: pf.Id,
-                securityId: securityLevel.Id,
-                fileStream: fileStream
+                securityLevelId: securityLevel.Id,
+                stream: fileStream
             ).DocumentVersions.FirstOrDefault();
 
             // The link uses the Id of the communication created above, not the local object.

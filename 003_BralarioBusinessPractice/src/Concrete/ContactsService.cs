@@ -13,6 +13,8 @@ using System.ComponentModel.DataAnnotations;
 using System.IO;
 using System.Linq;
 using Bralario.Data.Excel.Abstract;
+using Address = Bralario.Models.Address;
+using ContactType = Bralario.Infrastructure.Models.ContactTypeEnum;
 
 namespace Bralario.Business.Practice.Concrete
 {

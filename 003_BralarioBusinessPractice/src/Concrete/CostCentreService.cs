@@ -9,7 +9,6 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Data.Models;
 using Bralario.Models;
 
 namespace Bralario.Business.Practice.Concrete

@@ -22,7 +22,7 @@ namespace Bralario.Business.Practice.Concrete
             this.unitOfWork = unitOfWork;            
         }
       
-        public Infrastructure.Abstract.IPagingList<Models.CustomField> GetPaged(long organisationId, CustomFieldFilterCriteria criteria)
+        public Infrastructure.Abstract.IPagingList<Bralario.Models.CustomField> GetPaged(long organisationId, CustomFieldFilterCriteria criteria)
         {            
             return unitOfWork.CustomFields.GetPaged(organisationId, criteria);
         }
@@ -35,7 +35,7 @@ namespace Bralario.Business.Practice.Concrete
         /// <summary>
         /// Validates first so nothing is staged when the field or its options are rejected.
         /// </summary>
-        public CustomField Create(Models.CustomField customField)
+        public CustomField Create(Bralario.Models.CustomField customField)
         {
             validate(customField);
 
@@ -84,7 +84,7 @@ namespace Bralario.Business.Practice.Concrete
         /// Runs the same validation as Create, including the name uniqueness check that passes the
         /// field's own Id.
         /// </summary>
-        public CustomField Update(Models.CustomField customField)
+        public CustomField Update(Bralario.Models.CustomField customField)
         {
             validate(customField);
 
@@ -148,7 +148,7 @@ namespace Bralario.Business.Practice.Concrete
             return customField;
         }
 
-        public IEnumerable<Models.CustomField> GetAll(long organisationId)
+        public IEnumerable<Bralario.Models.CustomField> GetAll(long organisationId)
         {
             return unitOfWork.CustomFields.All(organisationId, new CustomFieldFilterCriteria());
         }
@@ -157,9 +157,9 @@ namespace Bralario.Business.Practice.Concrete
         /// Runs one query per parent type and concatenates the results; a type listed twice yields
         /// its fields twice.
         /// </summary>
-        public IEnumerable<Models.CustomField> GetAllByParentTypes(long organisationId, List<int> parentTypeIds)
+        public IEnumerable<Bralario.Models.CustomField> GetAllByParentTypes(long organisationId, List<int> parentTypeIds)
         {
-            var fields = new List<Models.CustomField>();
+            var fields = new List<Bralario.Models.CustomField>();
             parentTypeIds.ForEach(id =>
             {
                 fields.AddRange(unitOfWork.CustomFields.All(organisationId, new CustomFieldFilterCriteria() { ParentTypeId = id }));
@@ -171,7 +171,7 @@ namespace Bralario.Business.Practice.Concrete
         /// Throws a ValidationException on the first rule broken, so only one message is reported
         /// at a time.
         /// </summary>
-        private void validate(Models.CustomField customField)
+        private void validate(Bralario.Models.CustomField customField)
         {
             if (customField.OrganisationId <= 0)
             {

@@ -4,7 +4,6 @@ using System.Web;
 
 using System.ComponentModel.DataAnnotations;
 
-using Bralario.Infrastructure.Models.Report;
 using Bralario.Infrastructure.Abstract;
 
 using Bralario.Infrastructure.Concrete;

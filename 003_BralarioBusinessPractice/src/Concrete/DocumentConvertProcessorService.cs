@@ -1,14 +1,12 @@
 using Bralario.Data.Abstract;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Data.Concrete.FileStorage;
 using System;
 using System.IO;
 using Bralario.Data.Aspose.Abstract;
 using Bralario.Data.Aspose.Entities;
 using w = Bralario.Models;
 using Bralario.Infrastructure;
-using Bralario.Data.Concrete.FileStorage.BlobStorage;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Models;
 

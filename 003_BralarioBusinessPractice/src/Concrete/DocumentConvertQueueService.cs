@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Shared;
-using Bralario.Data.Concrete.FileStorage;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;

@@ -94,7 +94,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             if (!this._unitOfWork.WordTemplates.IsUnique(wordTemplate.OrganisationId, 0, wordTemplate.Name, wordTemplate.DocumentType))
             {
-                var existingNames = this._unitOfWork.WordTemplates.GetTemplateInfo(wordTemplate.OrganisationId).Where(x => x.Name.StartsWith(wordTemplate.Name)).Select(x => x.Name).ToList();
+                var existingNames = this._unitOfWork.WordTemplates.GetTemplateInfo(wordTemplate.OrganisationId, false).Where(x => x.Name.StartsWith(wordTemplate.Name)).Select(x => x.Name).ToList();
                 // The suffix counts existing names sharing the prefix, e.g. "Invoice" with
                 // "Invoice" and "Invoice(2)" present becomes "Invoice(3)"; the result itself is
                 // not checked again.

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Bralario.Business.JobProcessor.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract.Shared;
 using Bralario.Data.Concrete.Jobs;

@@ -3,7 +3,6 @@ namespace Bralario.Business.Practice.Concrete
 	using Bralario.Business.Practice.Abstract;
 	using Bralario.Data.Abstract;
 	using Bralario.Infrastructure;
-	using Bralario.Infrastructure.EntityFramework;
 	using Bralario.L10n;
 	using Bralario.Models;
 	using System;

@@ -15,6 +15,8 @@ using System.Security.Principal;
 using System.Web;
 using Document = Bralario.Models.Document;
 using Submittal = Bralario.Models.Submittal;
+using Communication = Bralario.Models.Communication;
+using ProjectContactInvitation = Bralario.Models.ProjectContactInvitation;
 using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Practice.Concrete

@@ -26,15 +26,15 @@ namespace Bralario.Business.Practice.Concrete
             // construction.
             _builders = new IExportDataBuilderService[Enum.GetNames(typeof(Export)).Length];
 
-            _builders[(int)Export.CostCentre] = new CostCentreExportDataBuilderService(db);
+            _builders[(int)Export.CostCentres] = new CostCentreExportDataBuilderService(db);
 
-            _builders[(int)Export.Discipline] = new DisciplineExportDataBuilderService(db);
+            _builders[(int)Export.Disciplines] = new DisciplineExportDataBuilderService(db);
 
-            _builders[(int)Export.ProjectType] = new ProjectTypesExportDataBuilderService(db);
+            _builders[(int)Export.ProjectTypes] = new ProjectTypesExportDataBuilderService(db);
 
             _builders[(int)Export.ProjectStatus] = new ProjectStatusExportDataBuilderService(db);
 
-            _builders[(int)Export.ExpenseType] = new ExpenseTypesExportDataBuilderService(db);
+            _builders[(int)Export.ExpenseTypes] = new ExpenseTypesExportDataBuilderService(db);
 
             _builders[(int)Export.Salutations] = new SalutationsExportDataBuilderService(db);
 
@@ -70,21 +70,21 @@ namespace Bralario.Business.Practice.Concrete
 
             _builders[(int)Export.OrganisationContacts] = new OrganisationContactsExportDataBuilderService(db);
 
-            _builders[(int)Export.OrganisationPersonell] = new OrganisationPersonellExportDataBuilderService(db);
+            _builders[(int)Export.OrganisationPersonnel] = new OrganisationPersonellExportDataBuilderService(db);
 
             _builders[(int)Export.Projects] = new ProjectsExportDataBuilderService(db);
 
             _builders[(int)Export.ProjectStatusChanges] = new ProjectStatusChangesExportDataBuilderService(db);
 
-            _builders[(int)Export.ProjectNotes] = new NotesExportDataBuilderService(db);
+            _builders[(int)Export.Notes] = new NotesExportDataBuilderService(db);
 
             _builders[(int)Export.ProjectContacts] = new ProjectContactsExportDataBuilderService(db);
 
-            _builders[(int)Export.ProjectStages] = new StagesExportDataBuilderFactoryService(db);
+            _builders[(int)Export.Stages] = new StagesExportDataBuilderFactoryService(db);
 
-            _builders[(int)Export.ProjectPhases] = new PhasesExportDataBuilderFactoryService(db);
+            _builders[(int)Export.Phases] = new PhasesExportDataBuilderFactoryService(db);
 
-            _builders[(int)Export.ProjectTasks] = new TasksExportDataBuilderFactoryService(db);
+            _builders[(int)Export.Tasks] = new TasksExportDataBuilderFactoryService(db);
 
             _builders[(int)Export.Bills] = new BillsExportDataBuilderService(db);
 
@@ -96,7 +96,7 @@ namespace Bralario.Business.Practice.Concrete
 
             _builders[(int)Export.Transactions] = new TransactionsDataBuilderFactoryService(db);
 
-            _builders[(int)Export.PortalChats] = new PortalChatsAndCommentsExportDataBuilderService(db);
+            _builders[(int)Export.PortalChatsAndComments] = new PortalChatsAndCommentsExportDataBuilderService(db);
         }
 
         public IExportDataBuilderService GetBuilder(Export exportBuilderType)

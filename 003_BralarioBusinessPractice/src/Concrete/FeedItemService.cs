@@ -10,7 +10,6 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Models;
 using Bralario.Data.Abstract;
 using Bralario.Data.Concrete.Jobs;
-using Bralario.Data.UnitsOfWork;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
@@ -42,7 +41,7 @@ namespace Bralario.Business.Practice.Concrete
 
         private readonly IPortalSecurityService _portalSecurityService;
 
-        private readonly Common.Abstract.INotificationProcessorService _notificationProcessorService;
+        private readonly Bralario.Business.Common.Abstract.INotificationProcessorService _notificationProcessorService;
 
         private readonly ITransmittalQueueService _transmittalQueueService;
 
@@ -58,7 +57,7 @@ namespace Bralario.Business.Practice.Concrete
         /// <param name="emailNotificationService">A <see cref="Abstract.EmailNotificationService" /> object to send email notifications</param>
         /// <param name="userIdentityService">A <see cref="Abstract.UserIdentityService" /> object to get user identity information</param>
         /// <param name="projectContactService">A <see cref="Abstract.ProjectContactService" /> object to contact project contact information</param>
-        public FeedItemService(IDatabaseUnitOfWork unitOfWork, ITableUnitOfWork tableUnitOfWork, ISecurityService securityService, IDocumentsService documentService, IEmailNotificationService emailNotificationService, IUserIdentityService userIdentityService, IProjectContactService projectContactService, IPortalSecurityService portalSecurityService, Common.Abstract.INotificationProcessorService notificationProcessorService, ITransmittalQueueService transmittalQueueService, ITransmittalService transmittalService)
+        public FeedItemService(IDatabaseUnitOfWork unitOfWork, ITableUnitOfWork tableUnitOfWork, ISecurityService securityService, IDocumentsService documentService, IEmailNotificationService emailNotificationService, IUserIdentityService userIdentityService, IProjectContactService projectContactService, IPortalSecurityService portalSecurityService, Bralario.Business.Common.Abstract.INotificationProcessorService notificationProcessorService, ITransmittalQueueService transmittalQueueService, ITransmittalService transmittalService)
         {
             _unitOfWork = unitOfWork;
             _tableUnitOfWork = tableUnitOfWork;

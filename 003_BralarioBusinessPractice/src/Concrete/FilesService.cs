@@ -10,7 +10,6 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.Logging;
-using Bralario.Logging.Concrete;
 
 using Bralario.Models;
 

@@ -20,6 +20,8 @@ using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Business.Practice.Models;
 using Bralario.Data.MyobArl.Entities;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using Address = Bralario.Models.Address;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -165,7 +167,7 @@ namespace Bralario.Business.Practice.Concrete
       return FormatMyobContactsToDataTable(storageResult.Item1, storageResult.Item2);
     }
 
-    private System.Data.DataTable FormatQboContactsToDataTable(long connectSettingsId, List<Data.QBO.Entities.QboContact> qboContacts)
+    private System.Data.DataTable FormatQboContactsToDataTable(long connectSettingsId, List<QboContact> qboContacts)
     {
       var table = GetEmptyAccountingContactsConversionDataTable();
       table.Columns[Strings.ImportContactColumn_WorkflowType].DefaultValue = QboContactImportWorkflow;
@@ -280,7 +282,7 @@ namespace Bralario.Business.Practice.Concrete
       }
     }
 
-    private void AddQboCompany(Data.QBO.Entities.QboContact qboContact, ref System.Data.DataTable table)
+    private void AddQboCompany(QboContact qboContact, ref System.Data.DataTable table)
     {
       var companyName = string.IsNullOrWhiteSpace(qboContact.CompanyName) ? qboContact.DisplayName : qboContact.CompanyName;
 
@@ -323,7 +325,7 @@ namespace Bralario.Business.Practice.Concrete
     }
 
 
-    private void AddQboPerson(QboContact qboContact, ref System.Data.DataTable table, string personType, Data.QBO.Entities.QboContact qboParentContact)
+    private void AddQboPerson(QboContact qboContact, ref System.Data.DataTable table, string personType, QboContact qboParentContact)
     {
       var newRow = table.NewRow();
       var companyName = string.IsNullOrWhiteSpace(qboContact.CompanyName) ? qboContact.DisplayName : qboContact.CompanyName;
@@ -577,7 +579,7 @@ namespace Bralario.Business.Practice.Concrete
 
     private void AssignXeroStreetAddress(ref DataRow dr, XeroContact xeroContact)
     {
-      XeroAddress address = GetXeroContactAddress(xeroContact, XeroAddressType.STREET);
+      XeroAddress address = GetXeroContactAddress(xeroContact, XeroAddressType.Street);
       dr[Strings.ImportContactColumn_Streetaddressaddress1] = address.AddressLine1;
       dr[Strings.ImportContactColumn_StreetaddressAddress2] = address.AddressLine2;
       dr[Strings.ImportContactColumn_Streetaddresssuburbtown] = address.City;
@@ -588,7 +590,7 @@ namespace Bralario.Business.Practice.Concrete
 
     private void AssignXeroPostalAddress(ref DataRow dr, XeroContact xeroContact)
     {
-      XeroAddress address = GetXeroContactAddress(xeroContact, XeroAddressType.POBOX);
+      XeroAddress address = GetXeroContactAddress(xeroContact, XeroAddressType.PostOfficeBox);
       dr[Strings.ImportContactColumn_Postaladdressaddress1] = address.AddressLine1;
       dr[Strings.ImportContactColumn_PostaladdressAddress2] = address.AddressLine2;
       dr[Strings.ImportContactColumn_Postaladdresssuburbtown] = address.City;
@@ -599,10 +601,10 @@ namespace Bralario.Business.Practice.Concrete
 
     private void AssignXeroPhones(ref DataRow dr, XeroContact xeroContact)
     {
-      dr[Strings.ImportContactColumn_Phone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.DEFAULT);
-      dr[Strings.ImportContactColumn_Mobilephone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.MOBILE);
-      dr[Strings.ImportContactColumn_Workphone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.DDI);
-      dr[Strings.ImportContactColumn_Otherphone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.FAX);
+      dr[Strings.ImportContactColumn_Phone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.Default);
+      dr[Strings.ImportContactColumn_Mobilephone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.Mobile);
+      dr[Strings.ImportContactColumn_Workphone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.DirectDial);
+      dr[Strings.ImportContactColumn_Otherphone] = GetXeroFullContactPhoneNumber(xeroContact, XeroPhoneType.Fax);
     }
 
     private string GetXeroFullContactPhoneNumber(XeroContact xeroContact, XeroPhoneType xeroPhoneType)

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using Bralario.Business.Common.Abstract;
-using Bralario.Business.Common.Processes;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Concrete.Common;
 using Bralario.Data.Abstract;

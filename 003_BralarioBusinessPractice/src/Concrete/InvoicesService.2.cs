@@ -5,7 +5,6 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.L10n;
 using Bralario.Models;
-using Bralario.Models.Tasks;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

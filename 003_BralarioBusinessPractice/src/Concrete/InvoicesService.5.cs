@@ -3,24 +3,17 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Xml.Serialization;
-using Bralario.Business.Abstract;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Business.Practice.Business;
 using Bralario.Data.Abstract;
 using Bralario.Data.Excel;
 using Bralario.Data.Word;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Director;
-using Bralario.Infrastructure.Security;
-using Bralario.Infrastructure.Security.Business;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Invoices;
-using Bralario.Models.Invoices.StageStatusEvaluation;
 using Bralario.Identity.Abstract;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Models.AdditionalAttributes;
 using Bralario.Data.Aspose;
 
 namespace Bralario.Business.Practice.Concrete

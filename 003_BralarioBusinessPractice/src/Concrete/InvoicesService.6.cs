@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bralario.Configuration;
 using Bralario.Data.Abstract;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;

@@ -5,12 +5,10 @@ using System.Linq;
 using System.Data.Entity;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Models.Criteria;
 using Bralario.Data;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Data.Concrete;
-using Bralario.Data.Concrete.Repositories;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Data.QBO;
@@ -18,10 +16,8 @@ using Bralario.Business.Common.Concrete;
 using Bralario.L10n;
 using Bralario.Infrastructure.Models;
 using Bralario.Models.Invoices;
-using Bralario.Models.Invoices.Payments;
 using Bralario.Infrastructure.Utilities;
 using System;
-using Bralario.Logging.Client;
 using Bralario.Resources;
 
 namespace Bralario.Business.Practice.Concrete

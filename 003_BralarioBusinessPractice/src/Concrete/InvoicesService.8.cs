@@ -5,23 +5,17 @@ using System.Linq;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Common.Models;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Common.Implementation;
 using Bralario.Data.Abstract;
-using Bralario.Data.Document.Helpers;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Services;
 using Bralario.Infrastructure.Utilities;
 using Bralario.L10n;
 using Bralario.Logging;
 using Bralario.Models;
-using Bralario.Models.Enums;
 using Bralario.Models.Invoices;
 using Bralario.Models.Reports;
 using System.ComponentModel.DataAnnotations.Schema;
-using Bralario.Models.Utilities;
-using Bralario.Models.Reports.Enums;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -175,8 +175,8 @@ namespace Bralario.Business.Practice.Concrete
         /// so repeated stage ids share one list.
         /// </summary>
         private void AddTransactionToStageDict(
-            Dictionary<long, List<Models.Transaction>> dictStageIDTransactions,
-            Models.Transaction transaction)
+            Dictionary<long, List<Transaction>> dictStageIDTransactions,
+            Transaction transaction)
         {
             if (!dictStageIDTransactions.ContainsKey(transaction.StageId))
             {
@@ -202,14 +202,14 @@ namespace Bralario.Business.Practice.Concrete
         /// Returns an empty list for an unknown stage, so callers can sum or filter without a null
         /// check. The list returned for a known stage is the stored list itself, not a copy.
         /// </summary>
-        private List<Models.Transaction> GetByStageID(
-            Dictionary<long, List<Models.Transaction>> dictStageIDTransactions, long stageId)
+        private List<Transaction> GetByStageID(
+            Dictionary<long, List<Transaction>> dictStageIDTransactions, long stageId)
         {
             if (dictStageIDTransactions.ContainsKey(stageId) == true)
             {
                 return dictStageIDTransactions[stageId];
             }
-            return new List<Models.Transaction>();
+            return new List<Transaction>();
         }
 
         private Transaction GetByTransactionId(Dictionary<long, Transaction> dictTransactionIds, long transactionId)
@@ -235,7 +235,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 .ToList();
 
-            var dictStageIDTransactions = new Dictionary<long, List<Models.Transaction>>();
+            var dictStageIDTransactions = new Dictionary<long, List<Transaction>>();
             foreach (var transaction in transactions)
             {
                 AddTransactionToStageDict(dictStageIDTransactions, transaction);
@@ -340,7 +340,7 @@ namespace Bralario.Business.Practice.Concrete
                     s.Transactions = GetByStageID(dictStageIDTransactions, s.StageId);
                     s.Transactions.ForEach(t => t.InRange = t.Date.IsBetween(invoice.From, invoice.To));
                     s.TotalWip = s.Transactions.Where(t => t.InRange).Sum(t => t.ValueTotal);
-                    if ((s.FeeTypeId == (int) StageFeeType.LumpSum || s.FeeTypeId == (int) StageFeeType.Margin))
+                    if ((s.FeeTypeId == (int) WellKnownConstants.StageFeeType.LumpSum || s.FeeTypeId == (int) WellKnownConstants.StageFeeType.Margin))
                     {
                         // means super stage
                         if (GetByStageID(dictStageIDTransactions, s.StageId).Any(t => t.InRange))
@@ -430,15 +430,15 @@ namespace Bralario.Business.Practice.Concrete
                     t.InRange = t.Date.IsBetween(@from, to);
                     if (t.Selected)
                     {
-                        t.StatusId = (int) Models.TransactionStatus.Invoiced;
+                        t.StatusId = (int) WellKnownConstants.TransactionStatus.Invoiced;
                     }
                     else
                     {
-                        t.StatusId = (int) Models.TransactionStatus.Saved;
+                        t.StatusId = (int) WellKnownConstants.TransactionStatus.Saved;
                     }
                 });
                 s.TotalWip = s.Transactions.Where(tx => tx.Selected).Sum(t => t.ValueTotal);
-                if (s.FeeTypeId == (int) Models.StageFeeType.Margin || s.FeeTypeId == (int) Models.StageFeeType.LumpSum)
+                if (s.FeeTypeId == (int) WellKnownConstants.StageFeeType.Margin || s.FeeTypeId == (int) WellKnownConstants.StageFeeType.LumpSum)
                 {
                     // Unlike loading, this always resets the prebilling option, so a previously
                     // chosen option is not preserved.

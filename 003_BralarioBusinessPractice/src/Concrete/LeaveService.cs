@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
-using Bralario.Data.Repositories;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.L10n;

@@ -3,7 +3,6 @@ using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
-using Bralario.FenralixEnumeration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -424,7 +423,7 @@ namespace Bralario.Business.Practice.Concrete
                         // This lookup takes no organisation id, unlike the others in this method.
                         var contact = _unitOfWork.Contacts.GetById(item.ContactId.Value);
 
-                        if (contact.ContactTypeId == (long)WellKnownConstants.ContactTypes.Person)
+                        if (contact.ContactTypeId == (long)WellKnownConstants.ContactType.Person)
                         {
                             list.Add(new NoteLink { OrganisationId = organisationId, Note = createdNote, ContactId = contact.ParentContactId });
                         }
@@ -519,7 +518,7 @@ namespace Bralario.Business.Practice.Concrete
             if ((originalFullDisplay != updatedNote.FullDisplay)
                 && updatedNote.NoteNotifications != null && updatedNote.NoteNotifications.Count > 0)
             {
-                _notificationProcessorService.New(new Models.Notifications.NotificationMessage()
+                _notificationProcessorService.New(new Bralario.Models.Notifications.NotificationMessage()
                 {
                     MessageType = "NOTE_UPDATED",
                     Attributes = new Dictionary<string, string>()
@@ -555,7 +554,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             var user = _unitOfWork.Contacts.GetContactByUserName(organisationId, _unitOfWork.CurrentUser.UserName);
-            _notificationProcessorService.New(new Models.Notifications.NotificationMessage()
+            _notificationProcessorService.New(new Bralario.Models.Notifications.NotificationMessage()
             {
                 MessageType = "NOTE_DELETED",
                 Attributes = new Dictionary<string, string>()
@@ -661,7 +660,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 var user = _unitOfWork.Contacts.GetContactByUserName(organisationId, _unitOfWork.CurrentUser.UserName);
 
-                _notificationProcessorService.New(new Models.Notifications.NotificationMessage()
+                _notificationProcessorService.New(new Bralario.Models.Notifications.NotificationMessage()
                 {
                     MessageType = "NOTE_REPLIED",
                     Attributes = new Dictionary<string, string>()

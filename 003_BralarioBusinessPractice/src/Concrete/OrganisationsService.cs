@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Practices.Unity;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Common.Concrete;
 using Bralario.Data;

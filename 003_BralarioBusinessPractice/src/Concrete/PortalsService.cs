@@ -4,7 +4,7 @@ namespace Bralario.Business.Practice.Concrete
     using Data.Abstract;
     using Identity.Abstract;
     using Infrastructure.Abstract;
-    using Models;
+    using Bralario.Models;
     using System.Collections.Generic;
     using System.Linq;
 

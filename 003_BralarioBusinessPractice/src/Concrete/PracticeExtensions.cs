@@ -10,9 +10,9 @@ namespace Bralario.Business.Practice.Concrete
         /// The contact's organisation must be loaded, since its time zone, culture and language are
         /// copied.
         /// </summary>
-        public static string GetToken(this IPracticeDbContext context, Models.Contact contact)
+        public static string GetToken(this IPracticeDbContext context, Bralario.Models.Contact contact)
         {
-           var token = new Models.ProfileToken
+           var token = new Bralario.Models.ProfileToken
            {
                Email = contact.Email.Trim(),
                FirstName = contact.FirstName,

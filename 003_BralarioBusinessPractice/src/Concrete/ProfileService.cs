@@ -433,7 +433,7 @@ namespace Bralario.Business.Practice.Concrete
 
             List<string> userEmails = _identity.GetEmailsByUserName(username).Select(eachEmail => eachEmail.ClaimEmail).ToList();
 
-            List<Organisation> subscriptions = new List<Models.Organisation>();
+            List<Organisation> subscriptions = new List<Bralario.Models.Organisation>();
             foreach (Organisation organisation in organisations)
             {
                 // reload with subscription

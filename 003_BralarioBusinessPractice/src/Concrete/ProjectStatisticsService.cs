@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
-using Bralario.Data.Entities;
 using Bralario.Models;
 
 namespace Bralario.Business.Practice.Concrete

@@ -12,7 +12,6 @@ using System;
 using Bralario.Business.Common.Abstract;
 using System.Reflection;
 using Task = Bralario.Models.Task;
-using Bralario.Infrastructure.CustomFields;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -6,22 +6,14 @@ namespace Bralario.Business.Practice.Concrete
     using Bralario.Business.Practice.Abstract;
     using Bralario.Business.Admin.Abstract;
     using Bralario.Data.Abstract;
-    using Bralario.Data.Excel.API.Contracts;
-    using Bralario.Data.Excel.API.Entities;
-    using Bralario.Data.Excel.API.Implementation;
-    using Bralario.Data.Repositories;
     using Bralario.Identity.Abstract;
     using Bralario.Infrastructure;
-    using Bralario.Infrastructure.Data;
     using Bralario.L10n;
     using Bralario.Models;
     using System.ComponentModel.DataAnnotations;
     using Bralario.Data.QBO.Abstract;
-    using Bralario.Data.QBO.Contracts.Criteria;
     using Bralario.Business.Admin.Concrete;
     using Bralario.Infrastructure.Concrete;
-    using Bralario.Data.Aspose.Wordprocessing.Entities;
-    using Bralario.Data.Concrete.Perpetuity.Abstract.EntityManager;
     using Bralario.Data.Concrete.Jobs;
     using Bralario.Identity.Concrete;
 

@@ -1,19 +1,9 @@
 using System;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Business.Practice.Concrete.Mapping_Configurations;
 using Bralario.Data;
-using Bralario.Data.Repositories.Practice;
-using Bralario.Identity.Managers;
-using Bralario.Infrastructure.ConstantValues;
-using Bralario.Infrastructure.FusionCharts;
-using Bralario.Infrastructure.Helpers;
-using Bralario.Logging.Abstract;
 using Bralario.Models;
 using Bralario.Models.Admin;
-using Bralario.Models.FusionCharts;
-using Bralario.Models.Types;
-using Asi = Bralario.Data.Repositories.Practice;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -1,23 +1,18 @@
 namespace Bralario.Business.Practice.Concrete
 {
     using Abstract;
-    using Common.Abstract;
-    using Common.Concrete.BaseClasses;
     using Infrastructure;
     using Infrastructure.Models;
     using Microsoft.WindowsAzure.Storage.Blob;
-    using Models;
+    using Bralario.Models;
     using Resources;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
     using System.Data;
     using System.Linq;
-    using Data.BullClip.Excel;
     using Infrastructure.Abstract;
     using Logging;
-    using Bralario.L10n.Constants;
-    using Bralario.Practice.Data.Aspose.DocumentBuilder;
     using Data.Abstract;
 
     public partial class ProjectsService : BaseSecurityService, IProjectsService

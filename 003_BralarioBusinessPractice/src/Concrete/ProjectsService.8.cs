@@ -3,22 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
-using Bralario.Security;
 using System.Security.Cryptography;
-using Bralario.Utilities;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Business.Integrations.Abstract;
 using L10n = Bralario.L10n.Strings;
-using Bralario.Data.Services.InvoiceService;
-using Bralario.Data.Services.ForecastReports;
-using Bralario.Searching;
-using Bralario.Searching.DynamicLinqQueryBuilder;
 using Bralario.Business.Practice.Models;
 using Bralario.Business.Practice.Abstract;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
-using Bralario.Infrastructure.ExtensionMethods;
-using Bralario.Business.Practice.Abstract.Integrations.ThePulseConnector;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -6,13 +6,11 @@ using Bralario.Data;
 using Bralario.Data.Abstract.Shared;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
-using Bralario.Definitions;
 using Bralario.Data.Abstract;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
-using Bralario.Models.Bralario;
 using Bralario.L10n;
 using Bralario.Models.Abstract;
 

@@ -3,12 +3,8 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Concrete.Common;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Configuration;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
-using Bralario.Business.Practice.Concrete.Modules.VerticalPricing;
-using Bralario.Business.Practice.Concrete.Modules.UsageCostPricing;
-using Bralario.Business.Practice.Abstract.Modules.ProrateCalculator;
 using WKC = Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Practice.Concrete

@@ -12,15 +12,16 @@ using Bralario.Infrastructure.Extensions;
 using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Logging;
-using Bralario.Logging.Concrete;
 using Bralario.Models;
 using Bralario.Models.Connect;
-using Bralario.Models.Enums;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Web;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
+using QboPaymentMethod = Bralario.Data.QBO.Entities.StdConnectPaymentMethod;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -9,9 +9,6 @@ using Bralario.Data.Abstract;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
 using Bralario.Models;
-using Bralario.Models.Practice;
-using Bralario.Models.ViewModels.Practice;
-using Bralario.Resources.L10n;
 using Newtonsoft.Json;
 
 namespace Bralario.Business.Practice.Concrete

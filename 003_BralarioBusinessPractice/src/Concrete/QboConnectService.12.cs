@@ -1,28 +1,21 @@
 using Newtonsoft.Json;
-using Bralario.Business.Common.Abstract.Options;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Concrete.Connect;
 using Bralario.Data;
-using Bralario.Data.BullClip;
-using Bralario.Data.Excel.Billing;
-using Bralario.Data.Excel.Financial;
 using Bralario.Data.QBO;
 using Bralario.Data.QBO.Entities;
-using Bralario.Data.QBO.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
-using Bralario.Models.Data.QBO;
-using Bralario.Resources.CacheItems;
-using Bralario.Resources.CacheItems.Connect;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using Constants = Bralario.Resources.Constants;
-using FileParameter = Bralario.Infrastructure.Http.FileParameter;
-using OAuth2Service = Bralario.Data.QBO.Services.OAuth2Service;
 using ObjectAuditer = Bralario.Infrastructure.ObjectAuditer;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboClass = Bralario.Data.QBO.Entities.StdConnectClass;
+using QboPaymentMethod = Bralario.Data.QBO.Entities.StdConnectPaymentMethod;
+using QboTaxCode = Bralario.Data.QBO.Entities.StdConnectTaxCode;
 
 namespace Bralario.Business.Practice.Concrete
 {

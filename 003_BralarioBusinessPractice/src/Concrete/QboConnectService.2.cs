@@ -10,6 +10,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using QboBill = Bralario.Data.QBO.Entities.StdConnectBill;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -7,6 +7,10 @@ using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
 using Bralario.Infrastructure.Utilities;
 using Bralario.Business.Practice.Concrete.Connect;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -6,6 +6,12 @@ using Bralario.Models;
 using Bralario.Data.QBO.Entities;
 using System;
 using Bralario.Infrastructure;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
+using QboPaymentMethod = Bralario.Data.QBO.Entities.StdConnectPaymentMethod;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
 
 namespace Bralario.Business.Practice.Concrete
 {

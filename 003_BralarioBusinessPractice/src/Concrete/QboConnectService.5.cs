@@ -2,7 +2,6 @@ using Bralario.Business.Common.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Abstract.Connect;
 using Bralario.Business.Practice.Concrete.Connect;
-using Bralario.Common;
 using Bralario.Data.Abstract;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
@@ -13,6 +12,9 @@ using Bralario.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using QboBill = Bralario.Data.QBO.Entities.StdConnectBill;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -1,21 +1,25 @@
 using Bralario.Business.Common.Abstract;
-using Bralario.Business.Common.Custom;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Concrete.Connect;
-using Bralario.Business.Practice.Custom.InvoiceGeneration;
 using Bralario.Data.Abstract;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Concrete;
 using Bralario.Data.QBO.Entities;
-using Bralario.Data.QBO.Responses.Authorise;
 using Bralario.Identity;
-using Bralario.Infrastructure.Diagnostics;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboBill = Bralario.Data.QBO.Entities.StdConnectBill;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboInvoiceLineItem = Bralario.Data.QBO.Entities.StdConnectInvoiceLineItem;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
+using QboTerm = Bralario.Data.QBO.Entities.StdConnectTerm;
 
 namespace Bralario.Business.Practice.Concrete
 {

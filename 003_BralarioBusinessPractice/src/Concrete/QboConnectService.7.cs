@@ -11,8 +11,11 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
-using Microsoft.Practices.Unity;
 using Bralario.Infrastructure;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboCredit = Bralario.Data.QBO.Entities.StdConnectCredit;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
 
 namespace Bralario.Business.Practice.Concrete
 {

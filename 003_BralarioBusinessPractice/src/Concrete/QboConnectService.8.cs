@@ -3,21 +3,24 @@ using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
-using Bralario.Extended.Job;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Utilities;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
-using Bralario.Business.Practice.Concrete.Serialization;
 using Bralario.Models;
-using Bralario.Extended;
 using Bralario.Data.QBO.Helpers;
 using Bralario.L10n;
 using Bralario.Business.Practice.Concrete.Connect;
 using Bralario.Models.Common;
-using Bralario.Business.Practice.Extended;
 using Newtonsoft.Json;
-using Bralario.Infrastructure.Constants;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboClass = Bralario.Data.QBO.Entities.StdConnectClass;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboCredit = Bralario.Data.QBO.Entities.StdConnectCredit;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboInvoiceLineItem = Bralario.Data.QBO.Entities.StdConnectInvoiceLineItem;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboTaxCode = Bralario.Data.QBO.Entities.StdConnectTaxCode;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -14,6 +14,15 @@ using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Connect;
+using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
+using QboClass = Bralario.Data.QBO.Entities.StdConnectClass;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
+using QboTaxCode = Bralario.Data.QBO.Entities.StdConnectTaxCode;
+using QboTaxRate = Bralario.Data.QBO.Entities.StdConnectTaxRate;
+using QboTerm = Bralario.Data.QBO.Entities.StdConnectTerm;
 
 #endregion
 

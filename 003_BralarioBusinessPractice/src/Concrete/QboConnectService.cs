@@ -7,7 +7,6 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Concrete.Connect;
 using Bralario.Business.Practice.Models;
 using Bralario.Data.Abstract;
-using Bralario.Data.Models;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Entities;
 using Bralario.Data.Zendesk.Abstract;
@@ -15,26 +14,17 @@ using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
-using Bralario.Models.Api.Requests;
 using Bralario.Models.Connect;
-using Bralario.Models.CustomFields;
-using Bralario.Models.Entities;
-using Bralario.Models.Enums;
-using Bralario.Models.Exceptions;
-using Bralario.Models.Filters;
 using Bralario.Models.Notifications;
-using Bralario.Models.Requests;
-using ConnectSyncStatus = Bralario.Business.Practice.Concrete.Connect.ConnectSyncStatus;
-using Connect_ConnectHistory = Bralario.Business.Practice.Concrete.Connect.ConnectHistory;
-using OrganisationRole = Bralario.Identity.Abstract.OrganisationRole;
 using System.Text.RegularExpressions;
 using Bralario.Data.Intercom.Abstract;
 using Bralario.Models.Api;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
 
 
 namespace Bralario.Business.Practice.Concrete
 {
-    public class QboConnectService : BaseConnectService, IQboConnectService
+    public partial class QboConnectService : BaseConnectService, IQboConnectService
     {
         private IQboProvider _Qbo;
         private IInvoicesRepository _Invoices;

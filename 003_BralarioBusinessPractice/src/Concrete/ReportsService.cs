@@ -1,7 +1,6 @@
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
-using Bralario.Data.Aspose.Abstract;
 using Bralario.Data.Excel.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
@@ -10,7 +9,6 @@ using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Abstract;
-using Bralario.Models.Concrete.ReportFilters;
 using Bralario.Models.Notifications;
 using System;
 using System.Collections.Generic;

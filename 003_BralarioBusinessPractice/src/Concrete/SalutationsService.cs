@@ -2,7 +2,6 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.ControllerHelpers;
 using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;

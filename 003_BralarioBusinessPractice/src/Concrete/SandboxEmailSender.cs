@@ -1,8 +1,12 @@
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;
+using Bralario.Infrastructure.Models;
+using Bralario.Models;
+using Mandrill.Model;
 using System;
 using System.Collections.Generic;
 using System.Net.Mail;
+using System.Threading.Tasks;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -28,23 +32,47 @@ namespace Bralario.Business.Practice.Concrete
             saveToStorageAndCreateNotification(organisationId, slug, emailTo, subject, body);
         }
 
-        public void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, string body, List<string> replyTo = null, List<string> cc = null, string fromDisplayName = null, string fromAddress = null)
+        public void SendHTML(long organisationId, string slug, EmailSend emailSend, List<string> replyTo = null, List<string> cc = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null)
+        {
+            saveToStorageAndCreateNotification(organisationId, slug, emailSend.Email, emailSend.Title, emailSend.Content);
+        }
+
+        public void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, EmailBodyDetails body, List<string> replyTo = null, List<string> cc = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null)
         {
             // A null recipient list becomes an empty string, so the storage helper always receives
             // a string here.
             var emailTos = emailTo == null ? string.Empty : string.Join(",", emailTo);
-            saveToStorageAndCreateNotification(organisationId, slug, emailTos, subject, body);
+            saveToStorageAndCreateNotification(organisationId, slug, emailTos, subject, body?.Body);
         }
 
-        public void SendHTML(long organisationId, string slug, string emailTo, string subject, string body, List<string> replyTo, List<string> cc, string fromDisplayName = null, string fromAddress = null)
+        public void SendHTML(long organisationId, string slug, string emailTo, string subject, EmailBodyDetails body, List<string> replyTo = null, List<string> cc = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null, bool sendAsBcc = false)
         {
-            saveToStorageAndCreateNotification(organisationId, slug, emailTo, subject, body);
+            saveToStorageAndCreateNotification(organisationId, slug, emailTo, subject, body?.Body);
         }
 
-        public void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, string body, List<Attachment> attachments, List<string> cc = null, string bcc = null, List<string> replyTo = null, string fromDisplayName = null, string fromAddress = null)
+        public void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, EmailBodyDetails body, List<Attachment> attachments, List<string> cc = null, string bcc = null, List<string> replyTo = null, string fromDisplayName = null, string fromAddress = null, MandrillMessageMergeLanguage? mergeLanguage = null)
+        {
+            var emailTos = emailTo == null ? string.Empty : string.Join(",", emailTo);
+            saveToStorageAndCreateNotification(organisationId, slug, emailTos, subject, body?.Body);
+        }
+
+        public void SendHTMLNoTemplate(long organisationId, string slug, List<string> emailTo, string subject, string body, List<Attachment> attachments, Dictionary<string, string> internetHeaders, List<string> cc = null, string bcc = null, List<string> replyTo = null, string fromDisplayName = null, string fromAddress = null)
         {
             var emailTos = emailTo == null ? string.Empty : string.Join(",", emailTo);
             saveToStorageAndCreateNotification(organisationId, slug, emailTos, subject, body);
+        }
+
+        /// <summary>
+        /// No mail provider is asked: the domain comes back as never verified.
+        /// </summary>
+        public Task<DomainSettings> CheckEmailDomainAsync(string domain)
+        {
+            return Task.FromResult(new DomainSettings { Domain = domain });
+        }
+
+        public Task<DomainSettings> AddDomainAsync(string domain)
+        {
+            return Task.FromResult(new DomainSettings { Domain = domain });
         }
 
         public void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, string body, AttachmentCollection attachmentCollection, List<string> replyTo, string fromDisplayName = null, string fromAddress = null)

@@ -34,7 +34,7 @@ namespace Bralario.Business.Practice.Concrete
         /// Only the organisation id is passed in, so the result depends on the repository, not on
         /// any user argument.
         /// </summary>
-        public Models.SecurityLevel GetUserSecurityLevel(long organisationId)
+        public Bralario.Models.SecurityLevel GetUserSecurityLevel(long organisationId)
         {
             return _unitOfWork.SecurityLevels.GetUserSecurityLevel(organisationId);
         }

@@ -5,6 +5,7 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Models;
 using Bralario.Models.Search;
+using DocumentSearchResult = Bralario.Models.Search.DocumentSearchResult;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -2,8 +2,7 @@ namespace Bralario.Business.Practice.Concrete
 {
     using Data.Abstract;
     using Infrastructure;
-    using Microsoft.Practices.ObjectBuilder2;
-    using Models;
+    using Bralario.Models;
     using System;
     using System.Linq;
     using Abstract;

@@ -136,7 +136,7 @@ namespace Bralario.Business.Practice.Concrete
             }
             if (!string.IsNullOrEmpty(criteria.ViewName) && criteria.ViewName.ToLower().Contains("tags"))
             {
-                var lTags =_tagService.AllForOrganisationAndParentType(criteria.OrganisationId, Convert.ToInt32(Models.Tag.TagType.Staff));
+                var lTags =_tagService.AllForOrganisationAndParentType(criteria.OrganisationId, Convert.ToInt32(Bralario.Models.Tag.TagType.Staff));
                 result.Items.ToList().ForEach(x =>
                 {
                     x.Tags = lTags.Where(a => a.ParentId == x.Id)
@@ -154,7 +154,7 @@ namespace Bralario.Business.Practice.Concrete
             Contact contact = _unitOfWork.Staff.GetById(organisationId, id);
             if (contact == null)
                 return contact;
-            contact.Tags = _tagService.GetTagsForParent((int)contact.OrganisationId, (int)Convert.ToInt32(Models.Tag.TagType.Staff), (int)contact.Id);
+            contact.Tags = _tagService.GetTagsForParent((int)contact.OrganisationId, (int)Convert.ToInt32(Bralario.Models.Tag.TagType.Staff), (int)contact.Id);
 
             FinancialControl fc = _unitOfWork.FinancialControls.Current(organisationId);
             if (contact != null && fc != null)
@@ -431,7 +431,7 @@ namespace Bralario.Business.Practice.Concrete
 
             if (!string.IsNullOrEmpty(tags))
             {
-                _tagService.UpdatetagsforParent(organisationId, Convert.ToInt32(Models.Tag.TagType.Staff), result.Id, tags, true);
+                _tagService.UpdatetagsforParent(organisationId, Convert.ToInt32(Bralario.Models.Tag.TagType.Staff), result.Id, tags, true);
                 _unitOfWork.SaveChanges();
             }
 
@@ -492,7 +492,7 @@ namespace Bralario.Business.Practice.Concrete
             md.Progress($"End updateContactRecord: sendMail {sendMail}");
 
             tags = tags ?? "";
-            _tagService.UpdatetagsforParent(contact.OrganisationId, Convert.ToInt32(Models.Tag.TagType.Staff), contact.Id, tags, true);
+            _tagService.UpdatetagsforParent(contact.OrganisationId, Convert.ToInt32(Bralario.Models.Tag.TagType.Staff), contact.Id, tags, true);
             _unitOfWork.SaveChanges();
             md.Stop();
             return updatedContact;
@@ -834,7 +834,7 @@ namespace Bralario.Business.Practice.Concrete
             contact.StaffRates.ToList().ForEach(r => _unitOfWork.Staff.DeleteStaffRate(r));
             contact.StaffOvertimes.ToList().ForEach(r => _unitOfWork.Staff.DeleteStaffOvertime(r));
             contact.StaffOffices.ToList().ForEach(r => _unitOfWork.Staff.DeleteStaffOffice(r));
-            _tagService.UpdatetagsforParent(organisationId, Convert.ToInt32(Models.Tag.TagType.Staff), contact.Id, "", true);
+            _tagService.UpdatetagsforParent(organisationId, Convert.ToInt32(Bralario.Models.Tag.TagType.Staff), contact.Id, "", true);
             _unitOfWork.Staff.Delete(organisationId, contact.Id);
 
             _unitOfWork.Organisations.SetZendeskUpdateById(organisationId);

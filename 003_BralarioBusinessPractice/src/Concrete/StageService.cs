@@ -13,7 +13,6 @@ namespace Bralario.Business.Practice.Concrete
     using Bralario.Infrastructure.Abstract;
     using Bralario.L10n;
     using Bralario.Models;
-    using Business.Practice.Enums;
 
     public class StageService : BaseSecurityService, IStageService
     {

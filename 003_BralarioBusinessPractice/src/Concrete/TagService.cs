@@ -3,7 +3,6 @@ using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Identity.Permissions;
 using System;
 
 namespace Bralario.Business.Practice.Concrete
@@ -17,19 +16,19 @@ namespace Bralario.Business.Practice.Concrete
             _db = db;
         }
 
-        public Models.Tag GetbyId(long organisationId, long id)
+        public Bralario.Models.Tag GetbyId(long organisationId, long id)
         {
             return _db.Tags.GetById(organisationId, id);
         }
 
-        public Models.Tag Create(long organisationId, Models.Tag tag)
+        public Bralario.Models.Tag Create(long organisationId, Bralario.Models.Tag tag)
         {
             var result = _db.Tags.Create(organisationId, tag);
             _db.SaveChanges();
             return result;
         }
 
-        public Models.Tag Delete(long organisationId, long id)
+        public Bralario.Models.Tag Delete(long organisationId, long id)
         {
             // Unlike Create, this does not call SaveChanges, so the caller has to save.
             return _db.Tags.Delete(organisationId, id);
@@ -47,7 +46,7 @@ namespace Bralario.Business.Practice.Concrete
             return _db.Tags.AllForOrganisation(organisationId).Select(x => x.Text.Trim()).Distinct().ToList();
         }
 
-        public IList<Models.Tag> AllForOrganisationAndParentType(long organisationId, long parentTypeId)
+        public IList<Bralario.Models.Tag> AllForOrganisationAndParentType(long organisationId, long parentTypeId)
         {
             return _db.Tags.AllForOrganisationAndParentType(organisationId, parentTypeId);
         }
@@ -64,7 +63,7 @@ namespace Bralario.Business.Practice.Concrete
         public Dictionary<long, string> GetTagsForParents(long organisationId, int parentTypeId, List<long> parentIds)
         {
             var results = new Dictionary<long, string>();
-            IList<Models.Tag> tags = _db.Tags.AllForParents(organisationId, parentTypeId, parentIds);
+            IList<Bralario.Models.Tag> tags = _db.Tags.AllForParents(organisationId, parentTypeId, parentIds);
 
             // The ContainsKey check lets a duplicate id in parentIds be skipped instead of making
             // Dictionary.Add throw. Every requested id gets an entry, an empty string when it has
@@ -83,7 +82,7 @@ namespace Bralario.Business.Practice.Concrete
         public Dictionary<long, string> GetTagsForParentsGlobal(int parentTypeId, List<long> parentIds)
         {
             var results = new Dictionary<long, string>();
-            IList<Models.Tag> tags = _db.Tags.AllForParentsGlobal(parentTypeId, parentIds);
+            IList<Bralario.Models.Tag> tags = _db.Tags.AllForParentsGlobal(parentTypeId, parentIds);
 
             parentIds.ForEach(id => {
                 if (!results.ContainsKey(id))

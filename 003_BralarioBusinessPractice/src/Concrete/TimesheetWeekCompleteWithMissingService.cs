@@ -2,16 +2,13 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Configuration.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using Bralario.Models;
-using Bralario.Templates.Abstract;
-using Properties = Bralario.L10n.Properties;
 
 namespace Bralario.Business.Practice.Concrete
 {

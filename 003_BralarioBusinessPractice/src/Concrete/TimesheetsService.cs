@@ -1,4 +1,3 @@
-using Microsoft.Practices.ObjectBuilder2;
 using Bralario.Business.Practice.Models;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;

@@ -11,7 +11,6 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
-using Bralario.Models.Extensions;
 using Bralario.Models.Notifications;
 using Task = Bralario.Models.Task;
 

@@ -12,14 +12,12 @@ using Bralario.Identity.Abstract;
 using Bralario.L10n;
 using System.IO;
 using Newtonsoft.Json;
-using Bralario.Configuration.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
-using Bralario.Infrastructure.WellKnownConstants;
+using static Bralario.Infrastructure.WellKnownConstants;
 using Bralario.Models;
-using Bralario.Templates.Abstract;
 using ITransmittalQueueService = Bralario.Business.Practice.Abstract.ITransmittalQueueService;
 
 namespace Bralario.Business.Practice.Concrete

@@ -10,7 +10,7 @@ namespace Bralario.Business.Practice.Concrete
     using Identity.Concrete;
     using Infrastructure;
     using Infrastructure.Models;
-    using Models;
+    using Bralario.Models;
 
     /// <summary>
     /// Collects usage counts per subscriber organisation into table storage and reads back padded

@@ -10,6 +10,7 @@ using Bralario.Resources;
 namespace Bralario.Data.Concrete
 {
     using Office = Bralario.Models.Office;
+    using Address = Bralario.Models.Address;
 
     /// <summary>
     /// Builds demonstration entities in memory from one organisation's default settings. Reference

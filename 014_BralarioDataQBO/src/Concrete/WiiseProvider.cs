@@ -16,6 +16,7 @@ using Bralario.Models;
 using Bralario.Models.Abstract.Connect;
 using Bralario.Models.Common;
 using Customer = Bralario.Data.QBO.Entities.Wiise.Customer;
+using Item = Bralario.Data.QBO.Entities.Wiise.Item;
 namespace Bralario.Data.QBO.Concrete
 {
 	public class WiiseProvider : IStdConnectProvider, IWiiseProvider

@@ -1,4 +1,3 @@
-using JWT;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -29,7 +28,7 @@ namespace Bralario.Identity.Models
             string secret = "YOUR_JWT_SECRET";
 
             // Deserialize.
-            string json = JWT.JsonWebToken.Decode(value, secret, true);
+            string json = JWTHelper.Decode(value, secret);
             Dictionary<string, object> dictionary = new JavaScriptSerializer { RecursionLimit = 100 }.Deserialize<Dictionary<string, object>>(json);
             ApplicationId = dictionary["applicationid"].ToString().ToLong();
             Username = dictionary["username"].ToString();
@@ -132,7 +131,7 @@ namespace Bralario.Identity.Models
                 { "refresh_expires" , expires.Ticks }
             };
             if (!string.IsNullOrEmpty(Salt)) dictionary.Add("salt", Salt);
-            Value = JsonWebToken.Encode(dictionary, "YOUR_JWT_SECRET", JwtHashAlgorithm.HS256);
+            Value = JWTHelper.Encode(dictionary, "YOUR_JWT_SECRET");
         }
 
         public void Create(long applicationId, string userId, DateTime expires)
@@ -148,7 +147,7 @@ namespace Bralario.Identity.Models
                     { "tenant", "" },
                     { "code_expires", expires.Ticks }
                 };
-                Value = JsonWebToken.Encode(developerDictionary, "YOUR_JWT_SECRET", JwtHashAlgorithm.HS256);
+                Value = JWTHelper.Encode(developerDictionary, "YOUR_JWT_SECRET");
                 return;
             }
 
@@ -172,7 +171,7 @@ namespace Bralario.Identity.Models
                 { "code_expires", expires.Ticks }
             };
             if (!string.IsNullOrEmpty(Salt)) dictionary.Add("salt", Salt);
-            Value = JsonWebToken.Encode(dictionary, "YOUR_JWT_SECRET", JwtHashAlgorithm.HS256);
+            Value = JWTHelper.Encode(dictionary, "YOUR_JWT_SECRET");
         }
 
         public void CreateRefresh(long applicationId, string username, string email, string salt, DateTime expires)
@@ -196,7 +195,7 @@ namespace Bralario.Identity.Models
                 { "code_expires", expires.Ticks }
             };
             if (!string.IsNullOrEmpty(Salt)) dictionary.Add("salt", Salt);
-            Value = JsonWebToken.Encode(dictionary, "YOUR_JWT_SECRET", JwtHashAlgorithm.HS256);
+            Value = JWTHelper.Encode(dictionary, "YOUR_JWT_SECRET");
         }
 
         public static string GetTenant()

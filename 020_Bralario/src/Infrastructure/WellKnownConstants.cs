@@ -429,20 +429,26 @@ namespace Bralario.Infrastructure
 
         #region Contacts, staff and security
 
+        /// <summary>
+        /// Contact type ids as contacts store them (the values of Models.ContactTypeEnum).
+        /// </summary>
         public enum ContactType
         {
-            Person = 1,
-            Company = 2,
-            Office = 3,
-            Staff = 4
+            Staff = 10,
+            Company = 20,
+            Person = 21,
+            Office = 30
         }
 
         public static readonly Dictionary<long, string> ContactTypes = new Dictionary<long, string>
         {
-            { (long)ContactType.Person, "Person" },
-            { (long)ContactType.Company, L10n.Strings.Company },
-            { (long)ContactType.Office, L10n.Strings.Office },
-            { (long)ContactType.Staff, L10n.Strings.Staff }
+            { (long)Models.ContactTypeEnum.ContactEmployee, L10n.Strings.Staff },
+            { (long)Models.ContactTypeEnum.ContactCompany, L10n.Strings.Company },
+            { (long)Models.ContactTypeEnum.ContactIndivisual, "Person" },
+            { (long)Models.ContactTypeEnum.ContactContractor, "Contractor" },
+            { (long)Models.ContactTypeEnum.ContactVolunteer, "Volunteer" },
+            { (long)Models.ContactTypeEnum.SubOffice, L10n.Strings.Office },
+            { (long)Models.ContactTypeEnum.Personnel, L10n.Strings.Personnel }
         };
 
         public enum StaffType
@@ -779,10 +785,19 @@ namespace Bralario.Infrastructure
             Reduce = 2
         }
 
+        /// <summary>
+        /// The unit of each transaction type: hours for time, units for the rest.
+        /// </summary>
         public static readonly Dictionary<long, string> TransactionRateUnits = new Dictionary<long, string>
         {
-            { (long)RateType.Time, "Hours" },
-            { (long)RateType.DisbursementOrUnitRate, "Units" }
+            { TransactionType.Time, "Hours" },
+            { TransactionType.Cash, "Units" },
+            { TransactionType.Travel, "Units" },
+            { TransactionType.OfficeExpense, "Units" },
+            { TransactionType.Bill, "Units" },
+            { TransactionType.Balance, "Units" },
+            { TransactionType.UnearnedIncome, "Units" },
+            { TransactionType.InvoiceWriteOff, "Units" }
         };
 
         /// <summary>
@@ -830,16 +845,38 @@ namespace Bralario.Infrastructure
             public const long Cancelled = 70;
         }
 
+        /// <summary>
+        /// Transaction type ids as transactions store them.
+        /// </summary>
         public static class TransactionType
         {
-            public const long WriteOff = 30;
+            public const long Time = 100;
+            public const long Cash = 200;
+            public const long Travel = 300;
+            public const long OfficeExpense = 400;
+            public const long Bill = 500;
+            /// <summary>
+            /// Pre-bill balance.
+            /// </summary>
+            public const long Balance = 700;
+            public const long UnearnedIncome = 750;
+            /// <summary>
+            /// Write-off entries, linked to the invoice that wrote the work off.
+            /// </summary>
+            public const long InvoiceWriteOff = 900;
+            public const long WriteOff = InvoiceWriteOff;
         }
 
         public static readonly Dictionary<long, string> TransactionTypes = new Dictionary<long, string>
         {
-            { (long)RateType.Time, L10n.Strings.Time },
-            { (long)RateType.DisbursementOrUnitRate, L10n.Strings.Disbursement },
-            { TransactionType.WriteOff, L10n.Strings.WriteOff }
+            { TransactionType.Time, L10n.Strings.Time },
+            { TransactionType.Cash, "Cash" },
+            { TransactionType.Travel, "Travel" },
+            { TransactionType.OfficeExpense, "Office expense" },
+            { TransactionType.Bill, "Bill" },
+            { TransactionType.Balance, "Pre-bill" },
+            { TransactionType.UnearnedIncome, "Unearned income" },
+            { TransactionType.InvoiceWriteOff, L10n.Strings.WriteOff }
         };
 
         public enum TransactionSelectionType

@@ -1,6 +1,4 @@
 using Bralario.Business.Common.Abstract;
-using Bralario.Common;
-using Bralario.Common.Logging;
 using Bralario.Data;
 using Bralario.Data.Abstract;
 using Bralario.Identity.Abstract;
@@ -10,7 +8,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Business.Practice.Abstract;
-using Microsoft.Practices.Unity;
 using Bralario.Models.Common;
 using Bralario.Models.Admin;
 using System.Web;

@@ -1,7 +1,6 @@
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
-using Bralario.Infrastructure.Validation;
 using Bralario.Models;
 using System;
 using System.Collections.Generic;

@@ -5,13 +5,8 @@ using Microsoft.WindowsAzure.Storage.Queue.Protocol;
 using Newtonsoft.Json;
 using Bralario.Business.Practice.Abstract.Connect;
 using Bralario.Data.Abstract;
-using Bralario.Data.Abstract.Helpers;
-using Bralario.Data.Abstract.Synergy;
 using Bralario.Data.MyobArl.Entities;
-using Bralario.Data.MyobArl.Responses;
 using Bralario.Models;
-using MasterColour = Bralario.Data.MyobArl.Entities.MasterColour;
-using MyobConnect = Bralario.Data.MyobArl.MyobArlManager;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {

@@ -6,7 +6,6 @@ using Bralario.Models.Connect;
 using Bralario.Data.MyobArl.Abstract;
 using Bralario.Data.MyobArl.Concrete;
 using Bralario.Data.MyobArl.Entities;
-using Bralario.Data.MyobArl.Services;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
@@ -14,10 +13,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
-using Bralario.Models.Connect.APIModels;
-using Bralario.Data.MyobArl.Enums;
-using Bralario.Models.Connect.Enums;
-using static Bralario.Resources.Enums.ConnectEnums;
 using System.Diagnostics;
 
 namespace Bralario.Business.Practice.Concrete.Connect

@@ -258,15 +258,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
         {
             var connectData = new MyobExportData();
 
-            var synergyPayments = new List<Models.Invoice>();
+            var synergyPayments = new List<Bralario.Models.Invoice>();
             List<MyobInvoice> myobInvoices = new List<MyobInvoice>();
             List<MyobPayment> paymentsToImport = new List<MyobPayment>();
             List<MyobContact> myobContacts = new List<MyobContact>();
             List<MyobJob> myobJobs = new List<MyobJob>();
-            List<Models.InvoicePayment> synergyInvoicePayments;
+            List<Bralario.Models.InvoicePayment> synergyInvoicePayments;
             
-            List<Models.Bill> synergyBills = new List<Models.Bill>();
-            List<Models.Transaction> synergyExpenses = new List<Models.Transaction>();
+            List<Bralario.Models.Bill> synergyBills = new List<Bralario.Models.Bill>();
+            List<Bralario.Models.Transaction> synergyExpenses = new List<Bralario.Models.Transaction>();
             List<MyobBill> myobBills = new List<MyobBill>();
 
             List<MyobContact> myobSuppliers = new List<MyobContact>();
@@ -320,8 +320,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
             }
             _myobTimer.ProgressMs("Get TS expenses");
 
-            var synergyInvoicesToExport = new List<Models.Invoice>();
-            var synergyCreditNotesToExport = new List<Models.Invoice>();
+            var synergyInvoicesToExport = new List<Bralario.Models.Invoice>();
+            var synergyCreditNotesToExport = new List<Bralario.Models.Invoice>();
             foreach (var i in synergyInvoices)
             {
                 // Type "I" is always an invoice. Types "R" and "W" count as invoices only when

@@ -9,12 +9,10 @@ using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Logging;
 using Bralario.Models;
-using Bralario.Models.Dto;
 using Bralario.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TaskType = Bralario.Models.TaskType;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {

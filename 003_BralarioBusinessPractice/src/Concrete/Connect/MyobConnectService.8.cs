@@ -5,14 +5,11 @@ using System.Linq;
 using Bralario.Data;
 using Bralario.Data.Abstract;
 using Bralario.Data.Concrete;
-using Bralario.Data.Core.Entities;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Models.Connect;
 using Bralario.Business.Practice.Abstract.Connect;
 using Bralario.Data.Helpers;
-using Bralario.Localization;
-using Bralario.Extentions;
 using Bralario.Data.MyobArl.Abstract;
 using Bralario.Data.MyobArl.Entities;
 

@@ -1,17 +1,13 @@
 using Bralario;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Abstract.Connect;
-using Bralario.Business.Practice.Abstract.Services;
 using Bralario.Data.Abstract;
-using Bralario.Data.Bull;
 using Bralario.Data.MyobArl;
 using Bralario.Data.MyobArl.Abstract;
 using Bralario.Data.MyobArl.Entities;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.DateTimeOffsetHelper;
 using Bralario.Infrastructure.Extensions;
 using Bralario.L10n;
-using Bralario.Logging.SyncLog.Abstract;
 using Bralario.Models;
 using System;
 using System.Collections.Generic;

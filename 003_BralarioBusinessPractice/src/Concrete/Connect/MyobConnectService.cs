@@ -3,18 +3,14 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Abstract.Connect;
 using Bralario.Data;
 using Bralario.Data.Abstract;
-using Bralario.Data.BullClip;
-using Bralario.Data.BullClip.Entities;
 using Bralario.Data.MyobArl.Abstract;
 using Bralario.Data.MyobArl.Entities;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
 using Bralario.Models.Connect;
-using Bralario.Redistribution;
 using System.Diagnostics;
 using System.Web;
-using ContactType = Bralario.Data.MyobArl.Entities.ContactType;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {
@@ -100,32 +96,32 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
 		#region "Public Methods"
 
-		public void InitialiseUser(Models.OrganisationUser organisationUser)
+		public void InitialiseUser(Bralario.Models.OrganisationUser organisationUser)
 		{
 			_myob.InitialiseUser(organisationUser);
 		}
 
-		public void SaveSessionProfile(Models.OrganisationUser organisationUser, MyobSessionProfile myobSessionData)
+		public void SaveSessionProfile(Bralario.Models.OrganisationUser organisationUser, MyobSessionProfile myobSessionData)
 		{
 			_myob.SaveSessionProfile(organisationUser, myobSessionData);
 		}
 
-		public MyobSessionProfile RestoreSessionProfile(Models.OrganisationUser organisationUser)
+		public MyobSessionProfile RestoreSessionProfile(Bralario.Models.OrganisationUser organisationUser)
 		{
 			return _myob.RestoreSessionProfile(organisationUser);
 		}
 
-		public MyobSessionProfile GetSessionProfile(Models.OrganisationUser organisationUser)
+		public MyobSessionProfile GetSessionProfile(Bralario.Models.OrganisationUser organisationUser)
 		{
 			return _myob.GetSessionProfile(organisationUser);
 		}
 
-		public void DeleteSessionProfileIfInvalid(Models.OrganisationUser organisationUser)
+		public void DeleteSessionProfileIfInvalid(Bralario.Models.OrganisationUser organisationUser)
 		{
 			_myob.DeleteSessionProfileIfInvalid(organisationUser);
 		}
 
-		public void DeleteSessionProfile(Models.OrganisationUser organisationUser)
+		public void DeleteSessionProfile(Bralario.Models.OrganisationUser organisationUser)
 		{
 			_myob.DeleteSessionProfile(organisationUser);
 		}

@@ -1,6 +1,13 @@
 using Bralario.Data.QBO.Entities;
 using System;
 using System.Collections.Generic;
+using QboBill = Bralario.Data.QBO.Entities.StdConnectBill;
+using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
+using QboCredit = Bralario.Data.QBO.Entities.StdConnectCredit;
+using QboInvoice = Bralario.Data.QBO.Entities.StdConnectInvoice;
+using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
+using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
+using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {

@@ -1,19 +1,13 @@
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Abstract.Connect;
-using Bralario.Business.Practice.Concrete.Connect.XeroDataComparisonHelpers;
-using Bralario.Business.Practice.Resources;
 using Bralario.Data.Xero_Net.Abstract; 
 using Newtonsoft.Json;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Enums;
-using Bralario.ModelEntities.Codes;
 using Bralario.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tax = Bralario.Data.Xero_Net.Models.Tax;
-using Bralario.Business.Practice.Resources.connect;
 using Bralario.Data.Xero_Net.Models;
 
 namespace Bralario.Business.Practice.Concrete.Connect
@@ -276,8 +270,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 Number = bill.BillNumber,
                 Date = bill.Date == null ? DateTime.MinValue : bill.Date,
                 DueDate = bill.DueDate,
-                Type = XeroInvoiceType.ACCPAY,
-                Status = XeroInvoiceStatus.DRAFT,
+                Type = XeroInvoiceType.AccountsPayable,
+                Status = XeroInvoiceStatus.Draft,
                 Contact = SynergyContactToXeroContact(bill.Contact, 0L),
                 Total = bill.TotalIncTax,
                 TotalTax = bill.Tax,

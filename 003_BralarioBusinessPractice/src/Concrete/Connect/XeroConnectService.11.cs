@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Practice.Abstract.Connect;
 using Bralario.Data.Abstract;
-using Bralario.Data.ServiceAgent.Utilities;
-using Bralario.Connect.Integration;
 using Bralario.Data.Xero_Net.Abstract;
 using Bralario.Data.Xero_Net.Concrete;
 using Bralario.Data.Xero_Net.Models;
@@ -345,7 +343,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 Number = expense.Staff.StaffId + "-" + Math.Abs(expense.Id),
                 Date = expense.Date,
                 DueDate = expense.Date,
-                Type = XeroInvoiceType.Bill,
+                Type = XeroInvoiceType.AccountsPayable,
                 Status = XeroInvoiceStatus.Submitted,
                 Contact = SynergyStaffToXeroContact(expense.Staff),
                 Total = expense.Cost,

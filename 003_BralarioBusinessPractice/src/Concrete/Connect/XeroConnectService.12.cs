@@ -1,23 +1,17 @@
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Abstract.Connect;
-using Bralario.Common.Logging;
 using Bralario.Data;
 using Bralario.Data.Abstract;
 using Bralario.Data.Xero_Net.Abstract;
-using Bralario.Data.Xero_Net.Constants;
 using Bralario.Data.Xero_Net.Models;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Connect;
-using Bralario.Models.Connect.Constants;
-using Bralario.Models.Connect.Xero;
-using Bralario.Models.Interfaces;
 using Bralario.Models.Projects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using static Bralario.Business.Practice.Concrete.Connect.XeroImportService;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {
@@ -267,7 +261,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 string taxRuleMapping = string.Empty;
                 // Expense-class accounts use the expense tax mapping; every other class falls back
                 // to the invoice tax mapping.
-                if(expenseAcccount.Class == XeroAccountClassType.EXPENSE)
+                if(expenseAcccount.Class == XeroAccountClassType.Expense)
                 {
                     // FirstOrDefault on a key-value sequence yields a default pair with a null
                     // Value when the key is absent, which the check below reports as not mapped.

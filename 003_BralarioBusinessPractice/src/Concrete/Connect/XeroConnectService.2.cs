@@ -7,19 +7,9 @@ namespace Bralario.Business.Practice.Concrete.Connect
     using System.Web;
     using Infrastructure;
     using Abstract;
-    using Abstract.Common;
     using Abstract.Connect;
-    using Abstract.Logging;
-    using Abstract.Admin;
-    using Abstract.Zendesk;
-    using ComponentConfigure;
     using Data.Abstract;
-    using EntityFramework.Practice;
-    using Infrastructure.Validation;
-    using Models;
-    using Models.Connect;
-    using Data.QBO.Models;
-    using Abstract.Connect.Constants;
+    using Bralario.Models;
     using Data.Xero_Net.Models;
     using Data.Xero_Net.Abstract;
     using Bralario.Logging;
@@ -210,7 +200,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             {
                 if (invoice.Errors.Count == 0)
                 {
-                    var connectSynchronisedRecord = new Models.ConnectSynchronisedRecord();
+                    var connectSynchronisedRecord = new Bralario.Models.ConnectSynchronisedRecord();
                     connectSynchronisedRecord.OrganisationId = organisationId;
                     connectSynchronisedRecord.ConnectSettingId = connectSettingsId;
                     connectSynchronisedRecord.RecordDataType = (int)ConnectSynchronisedDataTypes.Expense;
@@ -227,7 +217,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             {
                 if (invoice.Errors.Count == 0)
                 {
-                    var connectSynchronisedRecord = new Models.ConnectSynchronisedRecord();
+                    var connectSynchronisedRecord = new Bralario.Models.ConnectSynchronisedRecord();
                     connectSynchronisedRecord.OrganisationId = organisationId;
                     connectSynchronisedRecord.ConnectSettingId = connectSettingsId;
                     connectSynchronisedRecord.RecordDataType = (int)ConnectSynchronisedDataTypes.Bill;
@@ -252,7 +242,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // records as an error on that payment.
                     var defaultPaymentType = _db.PaymentTypes.All(OrganisationId).ToList().Find(a => a.IsDefault);
 
-                    var synergyInvoicePayment = new Models.InvoicePayment
+                    var synergyInvoicePayment = new Bralario.Models.InvoicePayment
                     {
                         OrganisationId = OrganisationId,
                         InvoiceId = payment.SynergyInvoiceId,
@@ -272,7 +262,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     _InvoicesService.CreatePayment(synergyInvoicePayment);
 
 
-                    payment.ValidationStatus = XeroValidationStatus.Validated;
+                    payment.ValidationStatus = XeroValidationStatus.Ok;
                 }
                 catch (Exception ex)
                 {
@@ -315,7 +305,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         // committed.
                         _db.SaveChanges();
 
-                        billPayment.ValidationStatus = XeroValidationStatus.Validated;
+                        billPayment.ValidationStatus = XeroValidationStatus.Ok;
                     }
                 }
                 catch (Exception ex)

@@ -1,22 +1,13 @@
 namespace Bralario.Business.Practice.Concrete.Connect
 {
     using Abstract.Connect;
-    using Common.ExtensionMethods;
     using Data;
     using Data.Abstract;
     using Data.Xero_Net;
     using Data.Xero_Net.Abstract;
-    using Data.Xero_Net.Exceptions;
     using Data.Xero_Net.Models;
     using Infrastructure;
-    using Microsoft.Practices.Unity;
-    using Models;
-    using Models.BullClip;
-    using Models.Common;
-    using Models.Config;
-    using Models.Connect;
-    using Models.EnumObjects;
-    using Models.Extensions;
+    using Bralario.Models;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
@@ -80,7 +71,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
 
             // Fetch Sync Invoices
-            List<Models.Invoice> invoices = _db.Invoices.GetAllFromDate(OrganisationId, syncSet.ExportFromDate).ToList();
+            List<Bralario.Models.Invoice> invoices = _db.Invoices.GetAllFromDate(OrganisationId, syncSet.ExportFromDate).ToList();
             TraceLogger.LogTrace($"xero-{organisationUser.Username} -> Invoices.GetAllFromDate() -> Count:{invoices?.Count()}");
 
             // Order the Invoice Stages as per its sort order
@@ -100,7 +91,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             TraceLogger.LogTrace($"xero-{organisationUser.Username} -> _Xero.FetchAllCurrencies() -> Count:{xeroCurrencies?.Count()}");
 
             // Fetch Sync Bills
-            List<Models.Bill> bills = new List<Models.Bill>();
+            List<Bralario.Models.Bill> bills = new List<Bralario.Models.Bill>();
             if (syncSet.BillSyncSettings.ExportBills)
             {
                 bills = _db.Bills.GetAllFromDate(OrganisationId, syncSet.ExportFromDate).ToList();
@@ -108,7 +99,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             }
 
             // Fetch Sync Transactions/Expenses
-            List<Models.Transaction> transactions = new List<Models.Transaction>();
+            List<Bralario.Models.Transaction> transactions = new List<Bralario.Models.Transaction>();
             if (syncSet.ExpenseSyncSettings.ExportExpenses)
             {
                 transactions = _db.Transactions.GetExpensesForConnectExport(OrganisationId, syncSet.ExportFromDate).ToList();
@@ -151,10 +142,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
             }
 
             // Invoice list
-            List<Models.Invoice> filteredSynergyInvoiceList = new List<Models.Invoice>();
+            List<Bralario.Models.Invoice> filteredSynergyInvoiceList = new List<Bralario.Models.Invoice>();
 
             // Credit list
-            List<Models.Invoice> filteredSynergyCreditList = new List<Models.Invoice>();
+            List<Bralario.Models.Invoice> filteredSynergyCreditList = new List<Bralario.Models.Invoice>();
 
             // An invoice goes to the invoice list when its type is "I", or when its type is "R" or
             // "W" with a positive TotalExTax. Every other record goes to the credit list,

@@ -1,19 +1,11 @@
 using Bralario.Business.Practice.Abstract.Connect;
-using Bralario.Business.Practice.Abstract.Sanitize;
-using Bralario.Business.Practice.Abstract.Connect.XeroMapping;
 using Bralario.Business.Common.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Xero_Net.Abstract;
 using Bralario.Data.Xero_Net.Models;
 using Bralario.Infrastructure.Utilities;
-using Bralario.Infrastructure.Utilities.Language;
 using Bralario.Models;
-using Bralario.Models.Attributes;
 using Bralario.Models.Connect;
-using Bralario.Models.Connect.Xero;
-using Bralario.Models.ConstantAndEnum;
-using Bralario.Models.ConstantAndEnum.ConstFramePermission;
-using Bralario.Models.ConstantAndEnum.Connect;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +35,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             {
                 // Only receivable payments with a non-blank invoice number feed the invoice
                 // lookup; other payment types are left out of it.
-                if (xPayment.Invoice != null && !String.IsNullOrWhiteSpace(xPayment.Invoice.Number) && xPayment.Type == XeroPaymentType.ACCRECPAYMENT)
+                if (xPayment.Invoice != null && !String.IsNullOrWhiteSpace(xPayment.Invoice.Number) && xPayment.Type == XeroPaymentType.AccountsReceivable)
                 {
                     invoiceNumbersForXeroPayments.Add(xPayment.Invoice.Number);
                 }
@@ -126,7 +118,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             List<long> skippedBillPaymentIds = skippedRecords.Where(skip => skip.RecordDataType == ConnectRecordDataType.BillPayment).Select(skip => skip.RecordId).ToList();
             foreach (XeroPayment xPayment in xeroPayments)
             {                
-                if (xPayment.Type == XeroPaymentType.ACCPAY)
+                if (xPayment.Type == XeroPaymentType.AccountsPayable)
                 {
                     ConnectSynchronisedRecord synRecord = _db.ConnectSynchronisedRecords.GetByExternalRecordId(organisationId, connectSettingsId, xPayment.Invoice.Id.ToString(), ConnectRecordDataType.Bill);
                     if (synRecord != null)

@@ -8,52 +8,22 @@ using Bralario.Data.Excel;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
-using Bralario.Models.Client;
-using Bralario.Models.ValueTypes;
-using Bralario.Resources.Practice;
-using Bralario.Security.Abstract;
 using Bralario.L10n;
-using Country = Bralario.Models.Country;
 using ConnectSkippedRecord = Bralario.Models.ConnectSkippedRecord;
 using Contact = Bralario.Models.Contact;
 using Discipline = Bralario.Models.Discipline;
 using Document = Bralario.Models.Document;
 using DocumentType = Bralario.Models.DocumentType;
-using Employee = Bralario.Models.Employee;
-using IdentityRole = Bralario.Identity.AccessModel.IdentityRole;
-using IdentityUserClaim = Bralario.Identity.AccessModel.IdentityUserClaim;
-using IdentityUserLogin = Bralario.Identity.AccessModel.IdentityUserLogin;
-using IdentityUserRole = Bralario.Identity.AccessModel.IdentityUserRole;
 using Invoice = Bralario.Models.Invoice;
 using InvoiceStage = Bralario.Models.InvoiceStage;
-using LoadedConversion = Bralario.Models.LoadedConversion;
-using NoContentException = Bralario.L10n.NoContentException;
-using Operation = Bralario.Models.Operation;
 using Organisation = Bralario.Models.Organisation;
 using Project = Bralario.Models.Project;
-using Quote = Bralario.Models.Quote;
-using QuoteStage = Bralario.Models.QuoteStage;
-using User = Bralario.Models.User;
-using CreditNote = Bralario.Models.CreditNote;
 using Bralario.Data.Xero_Net;
 using Bralario.Data.Xero_Net.Abstract;
 using Bralario.Data.Xero_Net.Models;
-using Bralario.Common.Abstract;
-using Bralario.Common.Concrete.CountrySpecific;
-using LogEntry = Bralario.Data.Xero_Net.Models.LogEntry;
-using ManualJournal = Bralario.Data.Xero_Net.Models.ManualJournal;
-using ManualJournalLine = Bralario.Data.Xero_Net.Models.ManualJournalLine;
-using ManualJournalLineAmountTypes = Bralario.Data.Xero_Net.Models.ManualJournalLineAmountTypes;
-using ManualJournalStatuses = Bralario.Data.Xero_Net.Models.ManualJournalStatuses;
-using TrackingCategory = Bralario.Data.Xero_Net.Models.TrackingCategory;
-using TrackingCategoryStatus = Bralario.Data.Xero_Net.Models.TrackingCategoryStatus;
-using XeroAccountTypes = Bralario.Data.Xero_Net.Models.XeroAccountTypes;
-using XeroContactGroup = Bralario.Data.Xero_Net.Models.XeroContactGroup;
 using Bralario.Data.Abstract;
-using Bralario.ComponentConfigure;
 using Bralario.Logging;
 using Task = Bralario.Models.Task;
-using Zendesk_Task = Bralario.Data.Zendesk.Models.Task;
 using XeroValidationError = Bralario.Data.Xero_Net.Models.XeroValidationError;
 
 // ReSharper disable once CheckNamespace
@@ -61,8 +31,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
 {
     public partial class XeroConnectService : BaseConnectService, IXeroConnectService
     {
-        private List<XeroInvoice> GetInvoicesForExport(long OrganisationId, Models.SyncSettings XeroSyncSettings, string XeroCountry,
-            List<Invoice> SynergyInvoices, List<XeroInvoice> ExistingInvoicesAtXero, List<Models.ConnectSkippedRecord> skippedRecords,
+        private List<XeroInvoice> GetInvoicesForExport(long OrganisationId, Bralario.Models.SyncSettings XeroSyncSettings, string XeroCountry,
+            List<Invoice> SynergyInvoices, List<XeroInvoice> ExistingInvoicesAtXero, List<Bralario.Models.ConnectSkippedRecord> skippedRecords,
             DateTime xeroLockDate, List<XeroContact> contactsToExport, List<XeroCurrency> xeroCurrencies)
         {
             var InvoicesToExport = new List<XeroInvoice>();
@@ -111,8 +81,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
         /// credit notes already in Xero, and only skips tagged as credit notes count.
         /// Already-exported and new invoices are passed on for the line step.
         /// </summary>
-        private List<XeroCreditNote> GetCreditsForExport(long OrganisationId, Models.SyncSettings XeroSyncSettings, string XeroCountry,
-            List<Invoice> SynergyInvoices, List<XeroCreditNote> ExistingCreditNotesAtXero, List<Models.ConnectSkippedRecord> skippedRecords,
+        private List<XeroCreditNote> GetCreditsForExport(long OrganisationId, Bralario.Models.SyncSettings XeroSyncSettings, string XeroCountry,
+            List<Invoice> SynergyInvoices, List<XeroCreditNote> ExistingCreditNotesAtXero, List<Bralario.Models.ConnectSkippedRecord> skippedRecords,
             List<XeroInvoice> ExistingInvoicesAtXero, List<XeroInvoice> invoicesToExport, DateTime xeroLockDate, 
             List<XeroContact> contactsToExport, List<XeroCurrency> xeroCurrencies)
         {
@@ -157,11 +127,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
         /// invoice instead of throwing for rule breaches. The same list is returned after being
         /// changed in place.
         /// </summary>
-        private List<XeroInvoice> PopulateInvoiceLineItems(long OrganisationId, Models.SyncSettings XeroSyncSettings, List<XeroInvoice> InvoicesToExport, DateTime xeroLockDate, List<XeroContact> contactsToExport, List<XeroCurrency> xeroCurrencies)
+        private List<XeroInvoice> PopulateInvoiceLineItems(long OrganisationId, Bralario.Models.SyncSettings XeroSyncSettings, List<XeroInvoice> InvoicesToExport, DateTime xeroLockDate, List<XeroContact> contactsToExport, List<XeroCurrency> xeroCurrencies)
         {
             var disciplines = new List<Discipline>();
             var costCentres = new List<CostCentre>();
-            var projects = new List<Models.Project>();
+            var projects = new List<Bralario.Models.Project>();
             var items = new List<XeroItem>();
             string sValidationMessage = string.Empty;
 

@@ -44,7 +44,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     new XeroPhone{ PhoneType= XeroPhoneType.Default, PhoneNumber = Contact.Phones.Phone},
                     new XeroPhone{ PhoneType= XeroPhoneType.Mobile, PhoneNumber = Contact.Phones.Mobile},
                     new XeroPhone{ PhoneType= XeroPhoneType.Fax, PhoneNumber = Contact.Phones.Phone2},
-                    new XeroPhone{ PhoneType= XeroPhoneType.DDI, PhoneNumber = Contact.Phones.Phone3},
+                    new XeroPhone{ PhoneType= XeroPhoneType.DirectDial, PhoneNumber = Contact.Phones.Phone3},
                 },
 
                 SynergyContactTypeId = (int)Contact.ContactTypeId,
@@ -63,7 +63,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         PostalCode = Contact.AddressHome == null ? "" : Contact.AddressHome.ZipCode
                     },
                     new XeroAddress {
-                        AddressType = XeroAddressType.Post,
+                        AddressType = XeroAddressType.PostOfficeBox,
                         AddressLine1 = Contact.AddressPostal == null ? "" : Contact.AddressPostal.Address1,
                         AddressLine2 = Contact.AddressPostal == null ? "" : Contact.AddressPostal.Address2,
                         AddressLine3 = "",
@@ -99,7 +99,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     new XeroPhone{ PhoneType= XeroPhoneType.Default, PhoneNumber = Contact.Phones.Phone},
                     new XeroPhone{ PhoneType= XeroPhoneType.Mobile, PhoneNumber = Contact.Phones.Mobile},
                     new XeroPhone{ PhoneType= XeroPhoneType.Fax, PhoneNumber = Contact.Phones.Phone2},
-                    new XeroPhone{ PhoneType= XeroPhoneType.DDI, PhoneNumber = Contact.Phones.Phone3},
+                    new XeroPhone{ PhoneType= XeroPhoneType.DirectDial, PhoneNumber = Contact.Phones.Phone3},
                 },
 
                 SynergyContactTypeId = (int)Contact.ContactTypeId,
@@ -116,7 +116,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         PostalCode = Contact.AddressHome == null ? "" : Contact.AddressHome.ZipCode
                     },
                     new XeroAddress {
-                        AddressType = XeroAddressType.Post,
+                        AddressType = XeroAddressType.PostOfficeBox,
                         AddressLine1 = Contact.AddressPostal == null ? "" : Contact.AddressPostal.Address1,
                         AddressLine2 = Contact.AddressPostal == null ? "" : Contact.AddressPostal.Address2,
                         AddressLine3 = "",
@@ -152,7 +152,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     new XeroPhone{ PhoneType= XeroPhoneType.Default, PhoneNumber = Contact.Phones.Phone},
                     new XeroPhone{ PhoneType= XeroPhoneType.Mobile, PhoneNumber = Contact.Phones.Mobile},
                     new XeroPhone{ PhoneType= XeroPhoneType.Fax, PhoneNumber = Contact.Phones.Phone2},
-                    new XeroPhone{ PhoneType= XeroPhoneType.DDI, PhoneNumber = Contact.Phones.Phone3},
+                    new XeroPhone{ PhoneType= XeroPhoneType.DirectDial, PhoneNumber = Contact.Phones.Phone3},
                 },
                 
                 SynergyContactTypeId = (int)Contact.ContactTypeId,
@@ -169,7 +169,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         PostalCode = Contact.AddressHome == null ? "" : Contact.AddressHome.ZipCode
                     },
                     new XeroAddress {
-                        AddressType = XeroAddressType.Post,
+                        AddressType = XeroAddressType.PostOfficeBox,
                         AddressLine1 = Contact.AddressPostal == null ? "" : Contact.AddressPostal.Address1,
                         AddressLine2 = Contact.AddressPostal == null ? "" : Contact.AddressPostal.Address2,
                         AddressLine3 = "",
@@ -202,7 +202,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 Number = String.IsNullOrEmpty(Invoice.InvoiceNumber) ? null : Invoice.InvoiceNumber,
                 Date = (Invoice.Date == DateTime.MinValue ? DateTime.MinValue : Invoice.Date),
                 DueDate = Invoice.DueDate,
-                Type = XeroInvoiceType.AccReceivable,
+                Type = XeroInvoiceType.AccountsReceivable,
                 Status = XeroInvoiceStatus.Draft,
                 Contact = SynergyContactToXeroContact(Invoice.Contact),
                 ProjectName = Invoice.Project.Name,
@@ -395,7 +395,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 Number = String.IsNullOrEmpty(Invoice.InvoiceNumber) ? null : Invoice.InvoiceNumber,
                 Date = (Invoice.Date == DateTime.MinValue ? DateTime.MinValue : Invoice.Date),
                 DueDate = Invoice.DueDate,
-                Type = XeroCreditNoteType.AccReceivable,
+                Type = XeroCreditNoteType.AccountsReceivable,
                 Status = XeroInvoiceStatus.Draft,
                 Contact = SynergyContactToXeroContact(Invoice.Contact),
                 ProjectName = Invoice.Project.Name,

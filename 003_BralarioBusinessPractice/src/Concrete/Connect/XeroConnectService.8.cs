@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Bralario.Business.Practice.Abstract;
 using Bralario.L10n;
 
-using ConnectSettingsExtensions = Bralario.Infrastructure.EntityExtensions.ConnectSettingsExtensions;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {
@@ -672,7 +671,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 {
                     // Each remote tracking category gets the same option id, 48, as its default;
                     // the keys are the category ids as strings.
-                    currentSettings.TrackingCategorySettings.TrackingCategoryMapping.Add(trackingCategory.Id.ToString(), new Models.TrackingCategoryRow()
+                    currentSettings.TrackingCategorySettings.TrackingCategoryMapping.Add(trackingCategory.Id.ToString(), new Bralario.Models.TrackingCategoryRow()
                     {
                         SynergyTrackingOptionId = 48
                     });

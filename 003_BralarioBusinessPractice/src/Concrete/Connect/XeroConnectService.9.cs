@@ -8,7 +8,6 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
-using BullClip = Bralario.Data.BullClip;
 
 namespace Bralario.Business.Practice.Concrete.Connect
 {

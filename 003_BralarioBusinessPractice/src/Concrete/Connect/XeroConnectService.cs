@@ -5,7 +5,6 @@ using Bralario.Data.Xero_Net.Abstract;
 using Bralario.Data.Xero_Net.Concrete;
 using Bralario.Data.Xero_Net.Models;
 using Bralario.Identity.Models;
-using Bralario.Identity.Models.ViewModels;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;

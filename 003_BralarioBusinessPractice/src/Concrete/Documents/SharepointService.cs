@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace Bralario.Business.Practice.Concrete.Documents
@@ -170,11 +171,11 @@ namespace Bralario.Business.Practice.Concrete.Documents
         public void PushMessage(FileAndDirInstructions fileAndDirInstructions)
         {
             var org = _uow.Organisations.GetById(fileAndDirInstructions.OrganisationId);
-            if (fileAndDirInstructions.FileOrDir == FileOrDir.dir)
+            if (fileAndDirInstructions.FileOrDir == FileOrDir.fd_Dir)
             {
                 _apiTaskCreateSharepointFolderRepository.Post("/Api/v2/Organisation/" + org.Slug + "/Sharepoint/CreateFolder", fileAndDirInstructions);
             }
-            else if (fileAndDirInstructions.FileOrDir == FileOrDir.file)
+            else if (fileAndDirInstructions.FileOrDir == FileOrDir.fd_FILE)
             {
                 _apiTaskCreateSharepointFolderRepository.Post("/Api/v2/Organisation/" + org.Slug + "/Sharepoint/CreateFile", fileAndDirInstructions);
             }

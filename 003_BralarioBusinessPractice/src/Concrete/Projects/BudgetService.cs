@@ -6,10 +6,8 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Business.Common.Abstract;
 using System.ComponentModel.DataAnnotations;
-using Microsoft.Practices.Unity;
 using Bralario.Models;
 using Bralario.Business.Practice.Models;
-using Bralario.Data.Concrete.ProjectData;
 using Task = Bralario.Models.Task;
 using SimpleRow = Bralario.Models.SimpleRow;
 

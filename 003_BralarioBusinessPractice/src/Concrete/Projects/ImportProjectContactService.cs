@@ -13,6 +13,7 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using C = Bralario.L10n.Strings;
+using ContactType = Bralario.Infrastructure.Models.ContactTypeEnum;
 
 namespace Bralario.Business.Practice.Concrete.Projects
 {
@@ -26,7 +27,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
     {
         /// <summary>
         /// Job type key under which these rows are stored in the imports repository. It is separate
-        /// from ImportProjectService.JobType, which holds the linked project rows.
+        /// from ImportProjectsService.JobType, which holds the linked project rows.
         /// </summary>
         public const string JobType = "IMPORT_PROJECT_CONTACTS";
         /// <summary>
@@ -209,7 +210,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
 
             if (projectIds.Count > 0)
             {
-                var projects = _importsRepository.GetById<ImportProjectRow>(organisationId, loggedInUserId, jobId, ImportProjectService.JobType, projectIds);
+                var projects = _importsRepository.GetById<ImportProjectRow>(organisationId, loggedInUserId, jobId, ImportProjectsService.JobType, projectIds);
                 var hasSkipped = projects.Where(r => r.Skipped).Any();
 
                 // A contact cannot be selected while its pending project is skipped, because
@@ -502,7 +503,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
 
             // Persists the skipped state and error text to the projects job so that the project
             // import sees them.
-            _importsRepository.Update(organisationId, loggedInUserId, importProjectJobId, ImportProjectService.JobType, projects);
+            _importsRepository.Update(organisationId, loggedInUserId, importProjectJobId, ImportProjectsService.JobType, projects);
         }
 
         private void SetProjectRoles(ref ImportProjectContactRow importProjectContactRow, MasterRecords masterRecords)
@@ -698,7 +699,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
         {
             var masterRecords = new MasterRecords
             {
-                ProjectsToBeImported = _importsRepository.GetAll<ImportProjectRow>(organisationId, loggedInUserId, importProjectImportId, ImportProjectService.JobType),
+                ProjectsToBeImported = _importsRepository.GetAll<ImportProjectRow>(organisationId, loggedInUserId, importProjectImportId, ImportProjectsService.JobType),
                 Roles = _dbUnitOfWork.Roles.GetAll(organisationId).ToList(),
                 ProjectContactsForImportUsage = _dbUnitOfWork.ProjectContacts.All(organisationId).Select(x => new ProjectContactForImport
                 {

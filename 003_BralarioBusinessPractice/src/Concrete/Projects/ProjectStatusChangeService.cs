@@ -1,7 +1,6 @@
 using Bralario.Business.Practice.Abstract.Projects;
 using Bralario.Data.Abstract;
 using Bralario.Models;
-using Bralario.Models.Enums;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models.Projects;

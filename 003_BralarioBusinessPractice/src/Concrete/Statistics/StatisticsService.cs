@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bralario.L10n.Abstract;
 using Bralario.Business.Admin;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
@@ -9,7 +8,6 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Identity.Abstract;
-using Bralario.L10n.Concrete;
 using Bralario.Models;
 
 namespace Bralario.Business.Practice.Concrete.Statistics

@@ -149,7 +149,7 @@ namespace Bralario.Models.Api.v2
             field.Number = model.NumericValue;
 
             // Data types not listed below leave DisplayValue null.
-            switch (model.CustomField.DataTypeId)
+            switch ((long)model.CustomField.DataTypeId)
             {
                 case (long)CustomFieldDataTypes.Text:
                 case (long)CustomFieldDataTypes.Option:

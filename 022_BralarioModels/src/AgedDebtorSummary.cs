@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class AgedDebtorSummary
+    {
+        public DateTime Date { get; set; }
+        public DateTime DueDate { get; set; }
+        public long Id { get; set; }
+        public long OrganisationId { get; set; }
+        public decimal OwingIncTax { get; set; }
+        public string Status { get; set; }
+    }
+}

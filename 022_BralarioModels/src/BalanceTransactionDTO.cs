@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class BalanceTransactionDTO
+    {
+        public string BalanceRemaining { get; set; }
+        public DateTime InvoiceDate { get; set; }
+        public long InvoiceId { get; set; }
+        public string InvoiceNumber { get; set; }
+        public long InvoiceStageId { get; set; }
+        public decimal InvoiceStageNetInvoiceTotalExTax { get; set; }
+        public decimal InvoiceStageRevenueTotalExTax { get; set; }
+        public long StageId { get; set; }
+        public string StageName { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using Bralario.Infrastructure.Concrete;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class BillsCriteria : FilterCriteria
+    {
+        public long? BillStatusId { get; set; }
+        public long ContextId { get; set; }
+        public string ContextType { get; set; }
+        public long OrganisationId { get; set; }
+    }
+}

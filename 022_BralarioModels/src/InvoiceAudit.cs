@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class InvoiceAudit
+    {
+        public string Action { get; set; }
+        public DateTime AuditDateTime { get; set; }
+        public long Id { get; set; }
+        public long InvoiceId { get; set; }
+        public string Note { get; set; }
+        public long ProjectId { get; set; }
+        public string UserFullname { get; set; }
+        public string Username { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class ProjectContactHeader
+    {
+        public string Address { get; set; }
+        public string Email { get; set; }
+        public bool HasPortalAccess { get; set; }
+        public long Id { get; set; }
+        public bool IsCompany { get; set; }
+        public bool IsInvoice { get; set; }
+        public bool IsManager { get; set; }
+        public bool IsPrimary { get; set; }
+        public string Name { get; set; }
+        public string Role { get; set; }
+        public string Salutation { get; set; }
+        public string UserName { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class RateGroupEntry
+    {
+        public int AdjustmentMethod { get; set; }
+        public string Description { get; set; }
+        public decimal InitialPercent { get; set; }
+        public List<long> RateIds { get; set; }
+    }
+}

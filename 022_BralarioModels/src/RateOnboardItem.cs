@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class RateOnboardItem
+    {
+        public decimal ChargeOrMarkup { get; set; }
+        public decimal Cost { get; set; }
+        public string Name { get; set; }
+        public long RateTypeId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class SQLCountResult
+    {
+    }
+}

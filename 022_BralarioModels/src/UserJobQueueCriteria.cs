@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using Bralario.Infrastructure.Concrete;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class UserJobQueueCriteria : FilterCriteria
+    {
+        public bool? Closed { get; set; }
+        public long? Id { get; set; }
+        public string JobType { get; set; }
+        public long? ParentObjectId { get; set; }
+        public long? ParentObjectType { get; set; }
+        public string Username { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Bralario.Infrastructure.Concrete;
+
+namespace Bralario.Models
+{
+    /// <summary>
+    /// TODO
+    /// </summary>
+    public class UserProjectsCriteria : FilterCriteria
+    {
+    }
+}
