@@ -11,6 +11,7 @@ using Bralario.Models.Notifications;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.L10n;
+using Notification = Bralario.Models.Notifications.Notification;
 
 #endregion
 

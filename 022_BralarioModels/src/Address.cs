@@ -23,6 +23,14 @@ namespace Bralario.Models
 
         public long AddressTypeId { get; set; }
 
+        /// <summary>
+        /// Ids for AddressTypeId (see Bralario.Models.AddressType).
+        /// </summary>
+        public enum AddressType
+        {
+            Physical = 10
+        }
+
         [MaxLength(100)]
         [Display(Name = "Street", ResourceType = typeof(Strings))]
         public string Address1 { get; set; }

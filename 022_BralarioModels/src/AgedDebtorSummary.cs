@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// An unpaid invoice as counted for an aged debtor summary: how much is owing and since when.
     /// </summary>
     public class AgedDebtorSummary
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A pre-bill balance still to be drawn down on a stage: the invoice stage that raised it and
+    /// what remains.
     /// </summary>
     public class BalanceTransactionDTO
     {

@@ -5,7 +5,8 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for bill lists, for an organisation or for the bills of one context (ContextType and
+    /// ContextId, such as a project).
     /// </summary>
     public class BillsCriteria : FilterCriteria
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// An image shown in a project's or staff member's image carousel: the stored blob and its
+    /// caption.
     /// </summary>
     public class CarouselImage
     {

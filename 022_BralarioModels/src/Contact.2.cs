@@ -41,6 +41,11 @@ namespace Bralario.Models
     {        
         public int Id { get; set; }
         public string Name { get; set; }
+
+        // Ids of the ContactTypes rows (ContactTypeEnum) under the names callers use.
+        public const long Company = (long)ContactTypeEnum.ContactCompany;
+        public const long Individual = (long)ContactTypeEnum.ContactIndivisual;
+        public const long Personnel = (long)ContactTypeEnum.Personnel;
     }
 
     public class ExcelColumnAttribute : Attribute
@@ -617,6 +622,11 @@ namespace Bralario.Models
     {
         public long Id { get; set; }
         public string Description { get; set; }
+
+        /// <summary>
+        /// The highest level (ProjectContact.PortalAccessLevel 2): manages the project's portal.
+        /// </summary>
+        public const int Admin = 2;
     }
 
     /// <summary>

@@ -13,6 +13,24 @@ namespace Bralario.Models
 {
     public class Contact : BasePracticeModelWithOrganisationId
     {
+        // ContactTypeId values (ContactTypeEnum) under the names the queries use.
+        public const long Company = (long)ContactTypeEnum.ContactCompany;
+        public const long Individual = (long)ContactTypeEnum.ContactIndivisual;
+        public const long SubOffice = (long)ContactTypeEnum.SubOffice;
+        public const long Personnel = (long)ContactTypeEnum.Personnel;
+
+        /// <summary>
+        /// ContactTypeId values, for callers that convert them.
+        /// </summary>
+        public enum ContactType
+        {
+            Employee = ContactTypeEnum.ContactEmployee,
+            Company = ContactTypeEnum.ContactCompany,
+            Individual = ContactTypeEnum.ContactIndivisual,
+            SubOffice = ContactTypeEnum.SubOffice,
+            Personnel = ContactTypeEnum.Personnel
+        }
+
         private string _timezoneId;
 
         public int InvoicePaymentDays { get; set; }

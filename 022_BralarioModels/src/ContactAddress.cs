@@ -38,5 +38,16 @@ namespace Bralario.Models
         /// Address type
         /// </summary>
         public long ContactAddressTypeId { get; set; }
+
+        /// <summary>
+        /// Ids for ContactAddressTypeId.
+        /// </summary>
+        public enum ContactAddressType
+        {
+            Home = 10,
+            Work = 20,
+            Postal = 30,
+            Other = 40
+        }
     }
 }

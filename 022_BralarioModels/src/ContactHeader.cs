@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using Bralario.Infrastructure.Models;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// The main details of one contact, for lists and notifications: names, type, contact details
+    /// and roles.
     /// </summary>
     public class ContactHeader
     {

@@ -4,14 +4,14 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A contact found by the site search, with its organisation and address for display.
     /// </summary>
     public class ContactSearchResult
     {
         public string Address { get; set; }
         public string Address1 { get; set; }
         public string Address2 { get; set; }
-        public long CardID { get; set; }
+        public string CardID { get; set; }
         public string Contact { get; set; }
         public long ContactID { get; set; }
         public long ContactTypeId { get; set; }
@@ -24,7 +24,7 @@ namespace Bralario.Models
         public string Name { get; set; }
         public string Organisation { get; set; }
         public long OrganisationId { get; set; }
-        public long ParentCardID { get; set; }
+        public string ParentCardID { get; set; }
         public string ParentContact { get; set; }
         public long ParentContactID { get; set; }
         public string ParentName { get; set; }
@@ -36,5 +36,14 @@ namespace Bralario.Models
         public string WebSite { get; set; }
         public string Website { get; set; }
         public string Zipcode { get; set; }
+
+        /// <summary>
+        /// The contact's tags; TagArray is the same list.
+        /// </summary>
+        public List<string> Tags { get; } = new List<string>();
+        public List<string> TagArray
+        {
+            get { return Tags; }
+        }
     }
 }

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A staff contact of an organisation as listed for administration: name, login and whether
+    /// they own or administer it.
     /// </summary>
     public class ContactStaffView
     {

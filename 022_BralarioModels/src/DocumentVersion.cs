@@ -14,49 +14,54 @@ namespace Bralario.Models
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
         public override long OrganisationId { get; set; }
-        public bool Active { get; set; }
-        public DateTime? CheckInDate { get; set; }
-        public DateTime CheckOutDate { get; set; }
-        public string CreatedBy { get; set; }
-        public DateTime CreatedDate { get; set; }
-        public string Description { get; set; }
-        public virtual Document Document { get; set; }
-        public virtual List<DocumentEmailAddress> DocumentEmailAddresses { get; set; }
         public long DocumentId { get; set; }
-        [NotMapped]
-        public List<DocumentAudit> DocumentVersionAudits { get; set; }
-        public int EmailAttachmentsCount { get; set; }
-        [MaxLength(500)]
-        public string EmailConversationId { get; set; }
-        public DateTime? EmailDate { get; set; }
-        public string EmailDisplayName { get; set; }
-        [MaxLength(500)]
-        public string EmailFromAddress { get; set; }
-        [MaxLength(500)]
-        public string EmailMessageId { get; set; }
-        [MaxLength(1000)]
-        public string EmailSubject { get; set; }
-        public string EmailToAddress { get; set; }
-        public string Extension { get; set; }
         public string FilePath { get; set; }
-        public long FileSize { get; set; }
-        public string FileWithExtension { get; set; }
-        public bool ImageReady { get; set; }
-        public bool IsOnTransmittal { get; set; }
-        public string LastUpdated { get; set; }
-        public string Name { get; set; }
-        public bool NameWasChanged { get; set; }
+        public string UniqueName { get; set; }
+        public int Version { get; set; }
         [MaxLength(10)]
         public string Revision { get; set; }
-        public DateTime? SharepointExportDate { get; set; }
-        public bool SupportsPreview { get; set; }
+        public string Description { get; set; }
+        public string Name { get; set; }
+        public string Extension { get; set; }
+        public bool NameWasChanged { get; set; }
+        public bool IsOnTransmittal { get; set; }
+        public long FileSize { get; set; }
+        public bool Active { get; set; }
+        [MaxLength(500)]
+        public string EmailFromAddress { get; set; }
+        public string EmailToAddress { get; set; }
+        [MaxLength(1000)]
+        public string EmailSubject { get; set; }
+        public int EmailAttachmentsCount { get; set; }
+        public DateTime? EmailDate { get; set; }
+        public string EmailDisplayName { get; set; }
+        public bool ImageReady { get; set; }
+        public DateTime CheckOutDate { get; set; }
+        public DateTime? CheckInDate { get; set; }
+        [MaxLength(500)]
+        public string EmailConversationId { get; set; }
+        [MaxLength(500)]
+        public string EmailMessageId { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
         [MaxLength(2000)]
         public string ThumbnailGenerationError { get; set; }
         [MaxLength(50)]
         public string ThumbnailGenerationStatus { get; set; }
+        public DateTime? SharepointExportDate { get; set; }
+        public virtual Document Document { get; set; }
+        public virtual List<DocumentEmailAddress> DocumentEmailAddresses { get; set; }
+        [NotMapped]
+        public List<DocumentAudit> DocumentVersionAudits { get; set; }
+        [NotMapped]
+        public string FileWithExtension { get; set; }
+        [NotMapped]
+        public string LastUpdated { get; set; }
+        [NotMapped]
+        public bool SupportsPreview { get; set; }
+        [NotMapped]
         public string TransmittalDrawings { get; set; }
-        public string UniqueName { get; set; }
-        public DateTime UpdatedDate { get; set; }
-        public int Version { get; set; }
     }
 }

@@ -5,7 +5,8 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for document lists: by project, folder, contact or staff member, date range,
+    /// extension and comments.
     /// </summary>
     public class DocumentsCriteria : FilterCriteria
     {

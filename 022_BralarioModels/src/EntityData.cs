@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// One changed field of one record, as listed by the entity audit: the entity and id, the field
+    /// and its previous value, and the whole record as text.
     /// </summary>
     public class EntityData
     {

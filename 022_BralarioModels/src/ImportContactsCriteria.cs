@@ -5,7 +5,8 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Paging and filter for the rows of an import job; RecordTypeFilter picks which kind of row to
+    /// list.
     /// </summary>
     public class ImportContactsCriteria : FilterCriteria
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// One audit entry of an action on an invoice (shared, sent, viewed), kept in table storage.
     /// </summary>
     public class InvoiceAudit
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// How many of a contact's or project's invoices are drafts and how many are unpaid.
     /// </summary>
     public class InvoiceCountsByStatus
     {

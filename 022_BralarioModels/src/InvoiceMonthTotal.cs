@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// The invoiced and adjusted totals of one month, for the monthly invoice totals panel.
     /// </summary>
     public class InvoiceMonthTotal
     {

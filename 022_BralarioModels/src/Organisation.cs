@@ -58,7 +58,7 @@ namespace Bralario.Models
         public bool IsActive { get; set; }
         public bool ZendeskUpdate { get; set; }
         public bool? IntercomUpdate { get; set; }
-        public DateTime TransactionLockDate { get; set; }
+        public DateTime? TransactionLockDate { get; set; }
         public int? AgedWipTo1 { get; set; }
         public int AgedWipTo2 { get; set; }
         public int AgedWipTo3 { get; set; }

@@ -5,12 +5,13 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for the administration list of subscriptions and their organisations.
     /// </summary>
     public class OrganisationAccountCriteria : FilterCriteria
     {
         public long? IndustryId { get; set; }
         public long? ProductId { get; set; }
         public bool? ShowAllSubs { get; set; }
+        public bool ReadyForMigration { get; set; }
     }
 }

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// One audit entry of a change to an organisation's settings or security matrix, kept in table
+    /// storage.
     /// </summary>
     public class OrganisationAudit
     {

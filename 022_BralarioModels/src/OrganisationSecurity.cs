@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Whether an organisation is public, as set from its security settings.
     /// </summary>
     public class OrganisationSecurity
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A pair of ids read by a query that links child rows to their parent.
     /// </summary>
     public class ParentIdChildId
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A customer as the payment gateways (eWay, Stripe) store them: name, company, card details or
+    /// token, and which gateway holds them.
     /// </summary>
     public class PaymentGatewayClient
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A project portal a user can open: the project and organisation it belongs to and the user's
+    /// role on it.
     /// </summary>
     public class Portal
     {

@@ -5,7 +5,7 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for the pre-bills of a project.
     /// </summary>
     public class PreBillCriteria : FilterCriteria
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A contact on a project as listed with the project: name, role and the flags of the project
+    /// contact.
     /// </summary>
     public class ProjectContactHeader
     {

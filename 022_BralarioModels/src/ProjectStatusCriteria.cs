@@ -5,7 +5,7 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for the project statuses of an organisation, by status type.
     /// </summary>
     public class ProjectStatusCriteria : FilterCriteria
     {

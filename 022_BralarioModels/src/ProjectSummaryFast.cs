@@ -1,12 +1,14 @@
-using System;
-using System.Collections.Generic;
-
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// The identifying fields of one project, read without loading the project's related rows.
     /// </summary>
     public class ProjectSummaryFast
     {
+        public long Id { get; set; }
+        public long OrganisationId { get; set; }
+        public string Number { get; set; }
+        public string Name { get; set; }
+        public bool IsOfficeProject { get; set; }
     }
 }

@@ -16,8 +16,8 @@ namespace Bralario.Models
         public override long OrganisationId { get; set; }
         public long TypeId { get; set; }
         public string Name { get; set; }
-        public int Sort { get; set; }
-        public string ColorAslong { get; set; }
+        public long Sort { get; set; }
+        public long ColorAslong { get; set; }
         public bool IsActive { get; set; }
         public bool IsSyncToConnect { get; set; }
         public string CreatedBy { get; set; }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// The charge worked out for a number of units at a rate: value per unit, total value and cost.
     /// </summary>
     public class RateCalculation
     {

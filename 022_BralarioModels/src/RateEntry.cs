@@ -4,11 +4,12 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A new rate as entered or imported: name, type, its first variation's value, cost and
+    /// mark-up, and the rate groups it joins.
     /// </summary>
     public class RateEntry
     {
-        public string Color { get; set; }
+        public long Color { get; set; }
         public long ContactId { get; set; }
         public decimal Cost { get; set; }
         public bool IsActive { get; set; }

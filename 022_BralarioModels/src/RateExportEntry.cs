@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// One variation of a rate as exported to a spreadsheet.
     /// </summary>
     public class RateExportEntry
     {

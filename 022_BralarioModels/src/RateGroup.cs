@@ -14,9 +14,13 @@ namespace Bralario.Models
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
         public override long OrganisationId { get; set; }
+        public decimal InitalPercent { get; set; }
         public int AdjustmentMethod { get; set; }
         public string Description { get; set; }
-        public decimal InitalPercent { get; set; }
         public bool IsActive { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
     }
 }

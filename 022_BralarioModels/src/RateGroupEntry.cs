@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A new rate group as entered: its rates and how their values are adjusted.
     /// </summary>
     public class RateGroupEntry
     {

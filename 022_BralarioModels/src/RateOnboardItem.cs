@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// An expense rate that new organisations start with.
     /// </summary>
     public class RateOnboardItem
     {

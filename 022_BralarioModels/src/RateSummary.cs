@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A rate as listed with its variations: the current standard variation, how many there are and
+    /// the range of their values.
     /// </summary>
     public class RateSummary
     {

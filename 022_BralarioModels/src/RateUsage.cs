@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Where a rate is used, counted before it is removed: transactions, budgets, staff and
+    /// variations.
     /// </summary>
     public class RateUsage
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A rate variation as the forecast reads it: its dates as yyyymmdd numbers, value and mark-up,
+    /// and what it applies to.
     /// </summary>
     public class RateVariationForecast
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Where a rate variation is used, counted before it is changed or removed: WIP transactions,
+    /// invoices and budgets, with the latest date of each.
     /// </summary>
     public class RateVariationUsage
     {

@@ -6,7 +6,8 @@ using Bralario.Infrastructure.Models;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for the rate summary of a project, stage or contact, with the variations that apply
+    /// on VariationDate (yyyymmdd).
     /// </summary>
     public class RatesSummaryCriteria : FilterCriteria
     {

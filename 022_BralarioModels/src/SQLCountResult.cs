@@ -1,12 +1,10 @@
-using System;
-using System.Collections.Generic;
-
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// The single row of a "SELECT count(*) AS [Count]" query.
     /// </summary>
     public class SQLCountResult
     {
+        public int Count { get; set; }
     }
 }

@@ -14,8 +14,14 @@ namespace Bralario.Models
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public long Id { get; set; }
         public override long OrganisationId { get; set; }
+        public string SetKey { get; set; }
         public long ContactId { get; set; }
-        public long ProjectId { get; set; }
         public long SubmittalId { get; set; }
+        public long ProjectId { get; set; }
+        public bool Active { get; set; }
+        public string CreatedBy { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string UpdatedBy { get; set; }
+        public DateTime UpdatedDate { get; set; }
     }
 }

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one subscription row.
+    /// Entity Framework entity for one subscription: the account that owns one or more
+    /// organisations, its product and expiry, storage quota, payment details and migration state.
     /// </summary>
     public class Subscription : NoOrganisationID
     {
@@ -61,33 +63,115 @@ namespace Bralario.Models
         public DateTime? EndMigrationDateTime { get; set; }
         public long MigrationComputeDurationMS { get; set; }
         public int MigrationStartedCount { get; set; }
-        [NotMapped]
-        public int ActiveGracePeriodDaysRemaining { get; set; }
         public virtual BillingCurrency BillingCurrency { get; set; }
-        [NotMapped]
-        public bool Expired { get; set; }
-        [NotMapped]
-        public bool ExpiredExcludingGracePeriod { get; set; }
-        [NotMapped]
-        public DateTime ExpiryIncludingGracePeriod { get; set; }
-        [NotMapped]
-        public bool InGracePeriod { get; set; }
-        [NotMapped]
-        public bool IsTrial { get; set; }
         public virtual ICollection<Organisation> Organisations { get; set; }
-        [NotMapped]
-        public long OriginalProductTypeId { get; set; }
-        [NotMapped]
-        public string Product { get; set; }
-        [NotMapped]
-        public bool Reactivated { get; set; }
-        [NotMapped]
-        public long StorageSpaceBytes { get; set; }
-        [NotMapped]
-        public long StorageSpaceGB { get; set; }
-        [NotMapped]
-        public decimal StorageUsedGigabytes { get; set; }
         public virtual ICollection<SubscriptionAddon> SubscriptionAddons { get; set; }
         public virtual ICollection<SubscriptionPayment> SubscriptionPayments { get; set; }
+
+        /// <summary>
+        /// The product before the latest change of plan, kept while the change is processed.
+        /// </summary>
+        [NotMapped]
+        public long OriginalProductTypeId { get; set; }
+
+        /// <summary>
+        /// Set when a lapsed subscription is paid for again.
+        /// </summary>
+        [NotMapped]
+        public bool Reactivated { get; set; }
+
+        [NotMapped]
+        public bool IsTrial
+        {
+            get { return ProductTypeId == WellKnownConstants.ProductType.TRIAL; }
+        }
+
+        /// <summary>
+        /// The name of the product, from its product type.
+        /// </summary>
+        [NotMapped]
+        public string Product
+        {
+            get
+            {
+                switch (ProductTypeId)
+                {
+                    case WellKnownConstants.ProductType.BASIC: return "Basic";
+                    case WellKnownConstants.ProductType.STANDARD: return "Standard";
+                    case WellKnownConstants.ProductType.Professional: return "Professional";
+                    case WellKnownConstants.ProductType.TRIAL: return "Trial";
+                    case WellKnownConstants.ProductType.Solo: return "Solo";
+                    case WellKnownConstants.ProductType.Contractor: return "Contractor";
+                    case WellKnownConstants.ProductType.Confirmed: return "Confirmed";
+                    case WellKnownConstants.ProductType.FlatPrice: return "Flat Price";
+                    case WellKnownConstants.ProductType.ProfessionalFlatPrice: return "Professional Flat Price";
+                    default: return "";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Paying subscriptions (products 300, 400 and 500) that pay by a saved card keep working for the
+        /// configured grace period after they expire, while the renewal payment is retried.
+        /// </summary>
+        [NotMapped]
+        public DateTime ExpiryIncludingGracePeriod
+        {
+            get
+            {
+                var hasGracePeriod = (ProductTypeId == 300 || ProductTypeId == 400 || ProductTypeId == 500)
+                    && !string.IsNullOrEmpty(StripeGatewayId) && SaveForFuturePayment;
+                return hasGracePeriod ? Expiry.AddDays(WellKnownConfig.GetGracePeriodDays) : Expiry;
+            }
+        }
+
+        [NotMapped]
+        public bool Expired
+        {
+            get { return ExpiryIncludingGracePeriod < DateTime.UtcNow; }
+        }
+
+        [NotMapped]
+        public bool ExpiredExcludingGracePeriod
+        {
+            get { return Expiry < DateTime.UtcNow; }
+        }
+
+        [NotMapped]
+        public bool InGracePeriod
+        {
+            get { return ExpiredExcludingGracePeriod && !Expired; }
+        }
+
+        /// <summary>
+        /// Whole days of grace left: the grace period less the whole days since expiry; 0 outside
+        /// the grace period.
+        /// </summary>
+        [NotMapped]
+        public int ActiveGracePeriodDaysRemaining
+        {
+            get { return InGracePeriod ? WellKnownConfig.GetGracePeriodDays - (DateTime.UtcNow - Expiry).Days : 0; }
+        }
+
+        /// <summary>
+        /// Storage the subscription may use: the gigabytes bought and given free.
+        /// </summary>
+        [NotMapped]
+        public long StorageSpaceGB
+        {
+            get { return PurchasedStorageGB + FreeStorageGB; }
+        }
+
+        [NotMapped]
+        public long StorageSpaceBytes
+        {
+            get { return StorageSpaceGB * 1024L * 1024L * 1024L; }
+        }
+
+        [NotMapped]
+        public decimal StorageUsedGigabytes
+        {
+            get { return Math.Round(StorageUsedBytes / (1024m * 1024m * 1024m), 2); }
+        }
     }
 }

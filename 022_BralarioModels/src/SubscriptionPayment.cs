@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one subscription payment row.
+    /// Entity Framework entity for one subscription invoice and its payment: the amounts, tax and
+    /// card surcharge, the plan it paid for, and the credit it used.
     /// </summary>
     public class SubscriptionPayment : NoOrganisationID
     {
@@ -66,8 +67,14 @@ namespace Bralario.Models
         public decimal CreditApplied { get; set; }
         public decimal CreditRemainingBefore { get; set; }
         public decimal CreditRemainingAfter { get; set; }
+        /// <summary>
+        /// Storage invoiced for: the gigabytes bought and given free.
+        /// </summary>
         [NotMapped]
-        public long StorageSpaceGB { get; set; }
+        public long StorageSpaceGB
+        {
+            get { return PurchasedStorageGB + FreeStorageGB; }
+        }
         public virtual Subscription Subscription { get; set; }
         public virtual ICollection<SubscriptionPaymentLine> SubscriptionPaymentLines { get; set; }
     }

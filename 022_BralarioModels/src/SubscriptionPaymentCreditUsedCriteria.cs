@@ -5,7 +5,8 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for the report of paid subscription invoices that used credit, by product and payment
+    /// date (yyyymmdd numbers).
     /// </summary>
     public class SubscriptionPaymentCreditUsedCriteria : FilterCriteria
     {

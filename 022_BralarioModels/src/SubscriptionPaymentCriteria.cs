@@ -6,7 +6,8 @@ using Bralario.Infrastructure.Models;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for the administration list of subscription payments, by month, year, billing
+    /// currency and paid state.
     /// </summary>
     public class SubscriptionPaymentCriteria : FilterCriteria
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// A subscription invoice as listed, emailed and exported: the payment row with its
+    /// subscription's name, currency, organisations and lines.
     /// </summary>
     public class SubscriptionPaymentHeader
     {
@@ -14,12 +15,12 @@ namespace Bralario.Models
         public string Country { get; set; }
         public string CreatedBy { get; set; }
         public DateTime CreatedDate { get; set; }
-        public int CreditApplied { get; set; }
+        public decimal CreditApplied { get; set; }
         public decimal CreditCardSurchargeAmount { get; set; }
         public decimal CreditCardSurchargePercentage { get; set; }
-        public string CreditRemaining { get; set; }
-        public string CreditRemainingAfter { get; set; }
-        public string CreditRemainingBefore { get; set; }
+        public decimal CreditRemaining { get; set; }
+        public decimal CreditRemainingAfter { get; set; }
+        public decimal CreditRemainingBefore { get; set; }
         public string Currency { get; set; }
         public string Description { get; set; }
         public DateTime DueDate { get; set; }
@@ -36,7 +37,7 @@ namespace Bralario.Models
         public bool IsSubscriptionPlanChange { get; set; }
         public string OrganisationName { get; set; }
         public string OrganisationOwnerName { get; set; }
-        public List<Organisation> Organisations { get; set; }
+        public ICollection<Organisation> Organisations { get; set; }
         public string OwnerEmail { get; set; }
         public decimal PaidDailyAmount { get; set; }
         public string PaymentCreditCardUsed { get; set; }

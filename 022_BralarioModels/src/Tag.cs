@@ -12,6 +12,17 @@ namespace Bralario.Models
     public class Tag: BasePracticeModelWithOrganisationId
     {
         /// <summary>
+        /// The kinds of record a tag can be attached to, as stored in ParentTypeId.
+        /// </summary>
+        public enum TagType
+        {
+            Staff = 1,
+            Projects = 2,
+            Contact = 3,
+            Document = 5
+        }
+
+        /// <summary>
         /// IX_Tag_1 puts OrganisationId first and Id second, so lookups by organisation can use it.
         /// </summary>
         [Index("IX_Tag_1", Order = 2)]

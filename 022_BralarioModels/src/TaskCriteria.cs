@@ -5,7 +5,7 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for task lists.
     /// </summary>
     public class TaskCriteria : FilterCriteria
     {

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// The tax worked out for an amount under a tax rule: the amount excluding and including tax
+    /// and the tax itself.
     /// </summary>
     public class TaxCalculation
     {

@@ -5,7 +5,8 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Filter for a user's queued background jobs, by type, parent object and whether they are
+    /// closed.
     /// </summary>
     public class UserJobQueueCriteria : FilterCriteria
     {

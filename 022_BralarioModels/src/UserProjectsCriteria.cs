@@ -5,7 +5,7 @@ using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     /// <summary>
-    /// TODO
+    /// Paging and filter for the projects a user works on, across their organisations.
     /// </summary>
     public class UserProjectsCriteria : FilterCriteria
     {

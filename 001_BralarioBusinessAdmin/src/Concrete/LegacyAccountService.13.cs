@@ -13,6 +13,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Item = Bralario.Models.Admin.Legacy.Item;
+using Office = Bralario.Models.Office;
+using Contact = Bralario.Models.Contact;
+using Salutation = Bralario.Models.Salutation;
 
 
 namespace Bralario.Business.Admin.Concrete

@@ -6,6 +6,7 @@ using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Models.Legacy;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Business.Admin.Concrete {
     public partial class LegacyAccountService : ILegacyAccountService {

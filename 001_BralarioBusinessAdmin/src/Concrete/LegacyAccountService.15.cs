@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
+using Constants = Bralario.Models.Admin.Legacy.Constants;
 
 namespace Bralario.Business.Admin.Concrete
 {

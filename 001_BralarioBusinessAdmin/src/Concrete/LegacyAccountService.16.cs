@@ -11,6 +11,7 @@ using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Models.Legacy;
 using Bralario.Models.Legacy;
+using InvoiceLine = Bralario.Models.Legacy.InvoiceLine;
 
 
 namespace Bralario.Business.Admin.Concrete

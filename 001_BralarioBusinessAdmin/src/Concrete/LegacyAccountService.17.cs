@@ -10,6 +10,7 @@ using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
+using Project = Bralario.Models.Project;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -8,6 +8,7 @@ using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 using System;
+using Project = Bralario.Models.Project;
 
 namespace Bralario.Business.Admin.Concrete
 {

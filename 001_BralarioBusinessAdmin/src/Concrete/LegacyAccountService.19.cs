@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Data.Entity.Infrastructure;
 using System.IO;
+using ProjectStatus = Bralario.Models.ProjectStatus;
 
 
 namespace Bralario.Business.Admin.Concrete

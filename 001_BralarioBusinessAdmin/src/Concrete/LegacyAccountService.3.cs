@@ -14,6 +14,8 @@ using Bralario.L10n;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Business.Admin.Abstract;
+using Transaction = Bralario.Models.Legacy.Transaction;
+using BillLine = Bralario.Models.Admin.Legacy.BillLine;
 
 namespace Bralario.Business.Admin.Concrete
 {

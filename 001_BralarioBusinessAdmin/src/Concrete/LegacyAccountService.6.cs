@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Business.Admin.Concrete
 {

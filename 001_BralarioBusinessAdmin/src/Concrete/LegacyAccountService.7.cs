@@ -15,6 +15,7 @@ using System.Linq;
 using System.Security;
 using LegacyTransmittal = Bralario.Models.Legacy.Transmittal;
 using Transmittal = Bralario.Models.Transmittal;
+using ProjectContact = Bralario.Models.ProjectContact;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -18,6 +18,8 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using static Bralario.Infrastructure.WellKnownConstants;
+using Item = Bralario.Models.Admin.Legacy.Item;
+using Folder = Bralario.Models.Admin.Legacy.Folder;
 
 namespace Bralario.Business.Admin.Concrete
 {

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Infrastructure;
+using Bralario.Models;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 

@@ -4,6 +4,7 @@ using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using System.Collections.Generic;
 using Bralario.Models.Announcements;
+using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Business.Common.Abstract
 {

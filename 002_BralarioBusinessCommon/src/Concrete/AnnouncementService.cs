@@ -10,6 +10,7 @@ using Bralario.Models;
 using Bralario.Models.Announcements;
 using Bralario.Models.Projects;
 using Bralario.Business.Common.Abstract;
+using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Business.Common.Concrete
 {

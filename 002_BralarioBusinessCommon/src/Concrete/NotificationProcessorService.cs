@@ -23,6 +23,7 @@ using Bralario.Models.Notifications;
 using Bralario.Resources;
 using Bralario.Resources.EmailTemplates;
 using Notification = Bralario.Models.Notifications.Notification;
+using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Business.Common.Concrete {
     public class NotificationProcessorService : INotificationProcessorService {

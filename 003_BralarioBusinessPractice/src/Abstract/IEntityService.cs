@@ -1,3 +1,4 @@
+using Bralario.Models;
 using Bralario.Models.Admin;
 
 namespace Bralario.Business.Practice.Abstract

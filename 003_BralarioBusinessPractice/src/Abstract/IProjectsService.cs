@@ -5,6 +5,7 @@ using Bralario.Infrastructure.Models;
 using System.Collections.Generic;
 using System;
 using Bralario.Business.Practice.Models;
+using ProjectSearchResult = Bralario.Models.Search.ProjectSearchResult;
 
 namespace Bralario.Business.Practice.Abstract
 {

@@ -75,7 +75,7 @@ namespace Bralario.Business.Practice.Concrete
                 // Second save persists project contacts added above before tags and audits are
                 // written.
                 _unitOfWork.SaveChanges();
-                _tagsService.UpdatetagsforParent(organisationId, (int)TagParentType.Communication, newCommunication.Id, item.Tags, true);
+                _tagsService.UpdatetagsforParent(organisationId, (int)WellKnownConstants.TagParentType.Communication, newCommunication.Id, item.Tags, true);
                 // Audit failures are only logged, so a created communication is still returned
                 // when the audit store is unavailable.
                 try

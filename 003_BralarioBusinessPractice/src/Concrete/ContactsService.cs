@@ -813,7 +813,7 @@ namespace Bralario.Business.Practice.Concrete
             // A type outside these four leaves the audit text's type name empty.
             switch ((ContactType)lContact.ContactTypeId)
             {
-                case ContactType.Company:
+                case ContactType.Organisation:
                     currentContactType = Strings.Company;
                     break;
                 case ContactType.Individual:
@@ -830,7 +830,7 @@ namespace Bralario.Business.Practice.Concrete
             string newContactType = "";
             switch ((ContactType)NewContactTypeId)
             {
-                case ContactType.Company:
+                case ContactType.Organisation:
                     newContactType = Strings.Company;
                     break;
                 case ContactType.Individual:
@@ -856,12 +856,12 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     x.ParentContactId = null;
 
-                    x.ContactTypeId = (long)(x.ContactTypeId == (long)ContactType.SubOffice ? ContactType.Company : ContactType.Individual);
+                    x.ContactTypeId = (long)(x.ContactTypeId == (long)ContactType.SubOffice ? ContactType.Organisation : ContactType.Individual);
                 });
 
             }
 
-            if (lContact.ContactTypeId == (long)ContactType.Company || lContact.ContactTypeId == (long)ContactType.SubOffice)
+            if (lContact.ContactTypeId == (long)ContactType.Organisation || lContact.ContactTypeId == (long)ContactType.SubOffice)
             {
                 // currently a company or sub office
 
@@ -882,7 +882,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // currently a personnel or individual
 
-                if ((ContactType)NewContactTypeId == ContactType.Company ||
+                if ((ContactType)NewContactTypeId == ContactType.Organisation ||
                     (ContactType)NewContactTypeId == ContactType.SubOffice)
                 {
                     //then set the company name
@@ -890,7 +890,7 @@ namespace Bralario.Business.Practice.Concrete
                 }
             }
 
-            if ((ContactType)NewContactTypeId == ContactType.Company ||
+            if ((ContactType)NewContactTypeId == ContactType.Organisation ||
                 (ContactType)NewContactTypeId == ContactType.Individual)
             {
                 //then delete any parent id
@@ -1146,7 +1146,7 @@ namespace Bralario.Business.Practice.Concrete
                 var personnelContact = new Contact
                 {
                     OrganisationId = currentInvite.OrganisationId,
-                    ContactTypeId = (long)ContactType.Company,
+                    ContactTypeId = (long)ContactType.Organisation,
                     Name = currentInvite.CompanyName,
                     ContactStatus = _unitOfWork.ContactStatus.GetDefault(organisationId)
                 };
@@ -1175,7 +1175,7 @@ namespace Bralario.Business.Practice.Concrete
                      {
                          // CreatedContactId records the new company here, but the personnel
                          // contact in the existing-company branch below.
-                         i.CreatedContactId = companyContact.ParentContactId;
+                         i.CreatedContactId = companyContact.ParentContactId.Value;
                          i.CreatedPersonnelId = newContaact.Id;
                      });
                     _unitOfWork.SaveChanges();
@@ -1307,7 +1307,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public int GetCompanyContactCountByOrganisationId(long organisationId)
         {
-            return _unitOfWork.Contacts.OrganisationContactsQueryable(organisationId).Count(c => c.ContactTypeId == (long)ContactType.Company);
+            return _unitOfWork.Contacts.OrganisationContactsQueryable(organisationId).Count(c => c.ContactTypeId == (long)ContactType.Organisation);
         }
 
         public IList<ListItem> GetParentContactList(long organisationId)

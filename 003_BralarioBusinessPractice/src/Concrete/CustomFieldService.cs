@@ -61,7 +61,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // Options are stored only for choice and drop-down fields; options sent with other
             // data types are ignored.
-            if (customField.DataTypeId == (int)CustomFieldDataType.Choice || customField.DataTypeId == (int)CustomFieldDataType.DropDown)
+            if (customField.DataTypeId == (int)CustomFieldDataTypes.Choice || customField.DataTypeId == (int)CustomFieldDataTypes.DropDown)
             {
                 foreach (var option  in customField.CustomFieldOptions)
                 {
@@ -192,8 +192,8 @@ namespace Bralario.Business.Practice.Concrete
 
             // Choice and drop-down fields need at least one option, every option named, and option
             // names unique.
-            if (customField.DataTypeId == (int)CustomFieldDataType.Choice ||
-                customField.DataTypeId == (int)CustomFieldDataType.DropDown)
+            if (customField.DataTypeId == (int)CustomFieldDataTypes.Choice ||
+                customField.DataTypeId == (int)CustomFieldDataTypes.DropDown)
             {
                 if(customField.CustomFieldOptions.Count == 0 )
                 {

@@ -6,6 +6,7 @@ using System.IO;
 using Bralario.Data.Aspose.Abstract;
 using Bralario.Data.Aspose.Entities;
 using w = Bralario.Models;
+using Document = Bralario.Data.Aspose.Entities.Document;
 using Bralario.Infrastructure;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Models;

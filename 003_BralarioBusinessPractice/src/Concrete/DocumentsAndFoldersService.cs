@@ -95,12 +95,28 @@ namespace Bralario.Business.Practice.Concrete
         
         public FolderContents FindAllForOrgansiation(long organisationId, int? folderId)
         {
+            return FindAllIn(db.Folders.FindAllForOrganisation(organisationId), folderId);
+        }
+
+        /// <summary>
+        /// The invoices folder is left out, as in a project folder tree without it.
+        /// </summary>
+        public FolderContents FindAllForProject(long organisationId, long projectId, int? folderId)
+        {
+            return FindAllIn(db.Folders.FindAllForProject(organisationId, projectId, false), folderId);
+        }
+
+        public FolderContents FindAllForContact(long organisationId, long contactId, int? folderId)
+        {
+            return FindAllIn(db.Folders.FindAllForContact(organisationId, contactId), folderId);
+        }
+
+        private FolderContents FindAllIn(IList<Folder> allSubFolders, int? folderId)
+        {
             var folderContents = new FolderContents
             {
                 Path = "/"
             };
-
-            var allSubFolders = db.Folders.FindAllForOrganisation(organisationId);
 
             if (folderId != null)
             {
@@ -847,7 +863,7 @@ namespace Bralario.Business.Practice.Concrete
 
 
             newRootFolder.SubFolders = new List<Folder>();
-            newRootFolder.SubFolders = folders;
+            newRootFolder.SubFolders = folders.ToList();
 
             var parentFolder = new Folder
             {

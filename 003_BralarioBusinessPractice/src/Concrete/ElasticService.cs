@@ -1,6 +1,7 @@
 using System;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Models;
+using Bralario.Infrastructure;
 using Bralario.Models.Abstract;
 
 namespace Bralario.Business.Practice.Concrete
@@ -76,7 +77,7 @@ namespace Bralario.Business.Practice.Concrete
                 PartialDates = hasMissingStartDate || hasMissingEndDate
             };
             // A dateless Time child becomes a single point at the parent's start.
-            if (child.ElasticChildType == ElasticChildTypes.Time && child.StartDate == null && child.EndDate == null)
+            if (child.ElasticChildType == (int)WellKnownConstants.ElasticChildType.Time && child.StartDate == null && child.EndDate == null)
             {
                 result.NewStartDate = request.ParentStartDate;
                 result.NewEndDate = request.ParentStartDate;
@@ -282,7 +283,7 @@ namespace Bralario.Business.Practice.Concrete
                         }
                     }
                 }
-                else if (result.PartialDates && child.ElasticChildType != ElasticChildTypes.Time && (result.NewEndDate - result.NewStartDate) < TimeSpan.FromDays(1))
+                else if (result.PartialDates && child.ElasticChildType != (int)WellKnownConstants.ElasticChildType.Time && (result.NewEndDate - result.NewStartDate) < TimeSpan.FromDays(1))
                 {
                     if (hasMissingStartDate)
                     {
@@ -322,7 +323,7 @@ namespace Bralario.Business.Practice.Concrete
                 int changeStartChildBy = (int)Math.Round(request.NewDuration * percentStartChild, 0);
                 // Keeps the time of day the child already had.
                 startDate = request.ParentStartDate.Date.AddDays(changeStartChildBy).Add(startDate.TimeOfDay);
-                if (child.ElasticChildType == ElasticChildTypes.Time)
+                if (child.ElasticChildType == (int)WellKnownConstants.ElasticChildType.Time)
                 {
                     endDate = startDate;
                 }
@@ -343,7 +344,7 @@ namespace Bralario.Business.Practice.Concrete
                 //we need to update the end date to keep the same percent between the child and the event
                 int changeEndChildBy = (int)Math.Round(request.NewDuration * percentEndChild * -1, 0);
                 endDate = request.ParentEndDate.Date.AddDays(changeEndChildBy).Add(endDate.TimeOfDay);
-                if (child.ElasticChildType == ElasticChildTypes.Time)
+                if (child.ElasticChildType == (int)WellKnownConstants.ElasticChildType.Time)
                 {
                     startDate = endDate;
                 }

@@ -52,7 +52,7 @@ namespace Bralario.Business.Practice.Concrete
 
             _builders[(int)Export.Budgets] = new BudgetsExportDataBuilderService(db);
 
-            _builders[(int)Export.OrganisationDetails] = new OrganisationDetailsIExportDataBuilderService(db);
+            _builders[(int)Export.OrganisationDetails] = new OrganisationDetailsExportDataBuilderService(db);
 
             _builders[(int)Export.OrganisationNotes] = new OrganisationNotesExportDataBuilderService(db);
 

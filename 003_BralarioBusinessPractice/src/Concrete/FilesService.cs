@@ -203,6 +203,21 @@ namespace Bralario.Business.Practice.Concrete
             return model;
         }
 
+        /// <summary>
+        /// The copy goes into the same container under a new unique name with the same extension.
+        /// </summary>
+        public BlobDownloadModel CopyBlob(string container, string filePath)
+        {
+            var model = GetBlob(container, filePath);
+            var copyName = Guid.NewGuid() + Path.GetExtension(filePath);
+
+            _context.BlobSet(container).UploadFromStream(Path.GetFileName(filePath), copyName, model.BlobStream, model.BlobContentType);
+            model.BlobFileName = copyName;
+            model.BlobStream.Position = 0;
+
+            return model;
+        }
+
         public string GetDownloadUrl(string container, string filePath, string friendlyFileName=null, int expireInHours = 24)
         {
             var signedPolicy = new SharedAccessBlobPolicy();

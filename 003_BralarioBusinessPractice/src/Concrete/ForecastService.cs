@@ -501,7 +501,7 @@ namespace Bralario.Business.Practice.Concrete
                         {
                             currentProjectInLoop = $"{organisationId}/{eachProject.Name}/{eachProject.Number}/{eachProject.Id}";
                             TraceLogger.LogTrace($"Start -> Recalculating forecast for project {retryCount} -> {currentProjectInLoop}");
-                            resourcingService.CalculateResourcingSlow(organisationId, eachProject.Id, forceCalculation: true, source: source);
+                            resourcingService.CalculateResourcingSlow(organisationId, eachProject.Id, source: source);
                             if (includeForecastRecalc)
                             {
                                 this.CalculateForecastSlow(organisationId, eachProject.Id);
@@ -602,13 +602,13 @@ namespace Bralario.Business.Practice.Concrete
                             _db.QueueStageForecastRecalculation(
                                 organisationId, 
                                 updatedStageDates.StageIds, 
-                                isWriteOffDune: false);
+                                includeProjectFinancialsRecalc: false);
 
                             _db.QueueStageResourcingRecalculation(
                                 organisationId, 
                                 updatedStageDates.StageIds, 
-                                isWriteOffDune: false, 
-                                recalculationSource: WellKnownConstants.ResourcingRecalculationSource.ForecastingDateUpdate);
+                                includeProjectFinancialsRecalc: false, 
+                                source: WellKnownConstants.ResourcingRecalculationSource.ForecastingDateUpdate);
 
                             _db.SaveChanges();
                         }
@@ -660,13 +660,13 @@ namespace Bralario.Business.Practice.Concrete
                             _db.QueueStageForecastRecalculation(
                                 organisationId,
                                 updatedStageDates.StageIds,
-                                isWriteOffDune: false);
+                                includeProjectFinancialsRecalc: false);
 
                             _db.QueueStageResourcingRecalculation(
                                 organisationId,
                                 updatedStageDates.StageIds,
-                                isWriteOffDune: false,
-                                recalculationSource: WellKnownConstants.ResourcingRecalculationSource.ForecastingDateUpdate);
+                                includeProjectFinancialsRecalc: false,
+                                source: WellKnownConstants.ResourcingRecalculationSource.ForecastingDateUpdate);
 
                             _db.QueueProjectFinancialsReCalculation(organisationId, phase.ProjectId);
 
@@ -711,13 +711,13 @@ namespace Bralario.Business.Practice.Concrete
                         _db.QueueStageForecastRecalculation(
                             organisationId,
                             stageIds: new List<long>() { stage.Id },
-                            isWriteOffDune: false);
+                            includeProjectFinancialsRecalc: false);
 
                         _db.QueueStageResourcingRecalculation(
                             organisationId,
                             stageIds: new List<long>() { stage.Id },
-                            isWriteOffDune: false,
-                            recalculationSource: WellKnownConstants.ResourcingRecalculationSource.ForecastingDateUpdate);
+                            includeProjectFinancialsRecalc: false,
+                            source: WellKnownConstants.ResourcingRecalculationSource.ForecastingDateUpdate);
 
                         _db.SaveChanges();
                         transaction.Commit();
@@ -791,13 +791,13 @@ namespace Bralario.Business.Practice.Concrete
                         _db.QueueStageForecastRecalculation(
                             organisationId,
                             stageIds: new List<long>() { stage.Id },
-                            isWriteOffDune: true);
+                            includeProjectFinancialsRecalc: true);
 
                         _db.QueueStageResourcingRecalculation(
                             organisationId,
                             stageIds: new List<long>() { stage.Id },
-                            isWriteOffDune: true,
-                            recalculationSource: recalculationSource);
+                            includeProjectFinancialsRecalc: true,
+                            source: recalculationSource);
 
                         _db.SaveChanges();
                     }
@@ -942,7 +942,7 @@ namespace Bralario.Business.Practice.Concrete
                                 project.Address = new Address();
                             }
 
-                            project = projectsService.Create(project);
+                            project = projectsService.Create(project, false);
                             projectsService.CreateDefaultWorkBreakdown(organisationId, project, 50, 0, 0, 0, forecastFee, "Professional services");
                             audit.AddText(string.Format("Project: " + Strings.XYZWasSetAsABC, "Fee", forecastFee.ToString("C")));
                             audit.AddText(string.Format("Project: " + Strings.XYZWasSetAsABC, "Status", project.StatusDisplay));
@@ -1408,7 +1408,7 @@ namespace Bralario.Business.Practice.Concrete
 
         private bool UpdateForecastAndResourcingFlags(long organisationId, long projectId, bool isBudgetAutoCalculated)
         {
-            var project = this.projectsService.GetById(organisationId, projectId, includeContact: false, includeProposal: false, includeManager: false);
+            var project = this.projectsService.GetById(organisationId, projectId);
             bool updated = false;
             var originalMode = false;
             var updatedMode = false;
@@ -1792,13 +1792,13 @@ namespace Bralario.Business.Practice.Concrete
                             _db.QueueStageForecastRecalculation(
                             organisationId,
                             stageIds: new List<long>() { stage.Id },
-                            isWriteOffDune: true);
+                            includeProjectFinancialsRecalc: true);
 
                             _db.QueueStageResourcingRecalculation(
                                 organisationId,
                                 stageIds: new List<long>() { stage.Id },
-                                isWriteOffDune: true,
-                                recalculationSource: recalculationSource);
+                                includeProjectFinancialsRecalc: true,
+                                source: recalculationSource);
 
                             _db.SaveChanges();
                         }

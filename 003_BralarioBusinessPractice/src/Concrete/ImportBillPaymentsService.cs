@@ -590,7 +590,7 @@ namespace Bralario.Business.Practice.Concrete
             var audit = new ImportAudit
             {
                 AuditDateTime = DateTime.UtcNow,
-                ImportTypeId = (long)ImportType.BillPayment,
+                ImportTypeId = (int)ImportTypes.BillPaymentsImport,
                 JobId = jobId,
                 OrganisationId = organisationId,
                 NumberOfErrorRecords = result.FailedRecords.Count(),

@@ -2663,7 +2663,7 @@ namespace Bralario.Business.Practice.Concrete
           var newTag = new Tag()
           {
             OrganisationId = organisationId,
-            ParentTypeId = (long)ParentTypeEnum.ContactTag,
+            ParentTypeId = (long)WellKnownConstants.TagParentType.Contact,
             ParentId = eachContact.Id,
             Text = eachTag
           };

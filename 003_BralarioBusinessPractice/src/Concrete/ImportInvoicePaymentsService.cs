@@ -390,7 +390,7 @@ namespace Bralario.Business.Practice.Concrete
         public void QueueImport(long organisationId, long loggedInUserId, string jobId)
         {
             var organisation = _unitOfWork.Organisations.GetById(organisationId);
-            string jobStatus = _importsRepository.ValidateJobId(organisationId, (int)AWS.ImportType.InvoicePayments, jobId);
+            string jobStatus = _importsRepository.ValidateJobId(organisationId, (int)ImportTypes.InvoicePaymentsImport, jobId);
             // A job that is unknown, already finished or already failed cannot be queued again.
             if (string.IsNullOrEmpty(jobStatus) || jobStatus == "IMPORT_END" || jobStatus == "IMPORT_ERROR")
             {
@@ -620,7 +620,7 @@ namespace Bralario.Business.Practice.Concrete
             var importAudit = new ImportAudit
             {
                 AuditDateTime = DateTime.UtcNow,
-                ImportTypeId = (long)AWS.ImportType.InvoicePayments,
+                ImportTypeId = (int)ImportTypes.InvoicePaymentsImport,
                 JobId = jobId,
                 NumberOfErrorRecords = result.FailedRecords.Count(),
                 NumberOfImportedRecords = result.ImportedCount,

@@ -8,6 +8,7 @@ using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Identity.Abstract;
+using Address = Bralario.Models.Address;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -153,7 +154,7 @@ namespace Bralario.Business.Practice.Concrete
 			var audit = new ImportAudit()
 			{
 				AuditDateTime = DateTime.UtcNow,
-				ImportTypeId = (long)ImportType.Staff,
+				ImportTypeId = (int)ImportTypes.StaffsImport,
 				JobId = jobId,
 				NumberOfErrorRecords = result.FailedRecords.Count(),
 				NumberOfImportedRecords = result.ImportedCount,
@@ -430,7 +431,7 @@ namespace Bralario.Business.Practice.Concrete
 
 			var subscription = _unitOfWork.Subscriptions.GetById(organisation.SubscriptionId);
 
-			var staffImportJobId = _importsRepository.ValidateJobId(organisationId, (long)ImportType.Staff, jobId);
+			var staffImportJobId = _importsRepository.ValidateJobId(organisationId, (int)ImportTypes.StaffsImport, jobId);
 
 			// An empty id, or one the repository reports as already ended or errored, cannot be
 			// queued.
@@ -1377,12 +1378,12 @@ namespace Bralario.Business.Practice.Concrete
 			return _staffService.Create(
 				   organisationId,
 				   staffContact,
-				   assignUserId: false,
-				   staffRates: staffRates,
-				   staffCost: staffCost,
-				   staffCalendar: staffCalendar,
-				   tagsString: importStaffRow.Tags,
-				   offices: staffOffices);
+				   false,
+				   staffRates,
+				   staffCost,
+				   staffCalendar,
+				   importStaffRow.Tags,
+				   staffOffices);
 		}
 
 		private ContactCalendar GetStaffCalendarFromRow(ImportStaffRow importStaffRow, long organisationId, Contact contact)

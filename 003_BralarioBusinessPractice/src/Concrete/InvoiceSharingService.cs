@@ -13,6 +13,7 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Models.Notifications;
+using Notification = Bralario.Models.Notifications.Notification;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -237,6 +238,23 @@ namespace Bralario.Business.Practice.Concrete
 
             sharing.SentOn = DateTime.UtcNow.Date;
             _unitOfWork.SaveChanges();
+
+            return sharing;
+        }
+
+        /// <summary>
+        /// Sends the portal sharing notice again to the single contact on an existing sharing row.
+        /// </summary>
+        public InvoiceSharing ResentNotification(SynergyIdentity currentUser, long organisationId, long invoiceSharingId)
+        {
+            var sharing = _unitOfWork.InvoiceSharings.GetById(organisationId, invoiceSharingId);
+            if (sharing == null)
+            {
+                throw new ValidationException("Invalid invoice sharing id.");
+            }
+
+            var invoice = _invoiceService.GetById(organisationId, sharing.InvoiceId);
+            SendPortalSharingNotificationEmail(currentUser, invoice, new List<Contact> { sharing.Contact });
 
             return sharing;
         }

@@ -71,7 +71,7 @@ namespace Bralario.Business.Practice.Concrete
 			// placeholder. A number set by hand is kept.
 			if (string.IsNullOrEmpty(draft.InvoiceNumber) || draft.InvoiceNumber == "DRAFT")
 			{
-				draft = AssignDraftInvoiceNumber(organisationId, invoiceId);
+				draft = AssignDraftInvoiceNumber(organisationId, invoiceId, 0);
 			}
 
 			var finalisedInvoice = _unitOfWork.Invoices.Update(organisationId, invoiceId, invoice =>
@@ -140,7 +140,7 @@ namespace Bralario.Business.Practice.Concrete
 
 			// The full transaction list loaded before the status change is passed in, so the
 			// totals are worked out from the same set that was just promoted.
-			updateInvoiceTotalsWithPreBillingAndTaxCalculutions(finalisedInvoice, finalisedInvoiceTransactions);
+			updateInvoiceTotalsWithPreBillingAndTaxCalculutions(finalisedInvoice, finalisedInvoiceTransactions, false);
 
 			measureDuration.Progress(startTag + "-After-Transaction-Update");
 
@@ -434,7 +434,7 @@ namespace Bralario.Business.Practice.Concrete
 				_table.ProjectAudits.Add(updatedInvoice.OrganisationId, updatedInvoice.ProjectId, _unitOfWork.CurrentUser.UserName, _userIdentityService.GetUserFullName(_unitOfWork.CurrentUser.UserName), audit.ToString());
 			}
 
-			PrintInvoiceSilent(organisationId, updatedInvoice);
+			PrintInvoiceSilent(organisationId, updatedInvoice, false);
 			return updatedInvoice;
 		}
 

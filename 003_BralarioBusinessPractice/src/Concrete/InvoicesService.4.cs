@@ -8,12 +8,8 @@ using Bralario.Models;
 using Bralario.L10n;
 using System.ComponentModel.DataAnnotations;
 using Bralario.Infrastructure;
-using Bralario.Aspose.Word;
 using System.IO;
 using Newtonsoft.Json;
-using Bralario.Aspose.Cells;
-using Bralario.Aspose.Cells.Enum;
-using Bralario.Data.BullClip.Abstract;
 using Bralario.Data.Excel;
 using Bralario.Data.Concrete;
 
@@ -114,7 +110,7 @@ namespace Bralario.Business.Practice.Concrete
                 // A rate other than 1 is used only when the project currency differs from the base
                 // currency and the project fixes its rate at a specific date. Every other case
                 // bills at 1.0.
-                if (baseCurrency.Code != projectCurrency.Code && project.ExchangeRateType == (long)ExchangeRateTypes.AtSpecificDate)
+                if (baseCurrency.Code != projectCurrency.Code && project.ExchangeRateType == (long)WellKnownConstants.ExchangeRateType.AtSpecificDate)
                 {
                     invoice.ExchangeRate = project.ExchangeRate;
                 }

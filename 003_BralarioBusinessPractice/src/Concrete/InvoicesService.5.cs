@@ -14,7 +14,6 @@ using Bralario.Models;
 using Bralario.Models.Invoices;
 using Bralario.Identity.Abstract;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Data.Aspose;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -218,7 +217,7 @@ namespace Bralario.Business.Practice.Concrete
 			// Only transactions flagged Selected feed the invoice totals. The full eligible list
 			// is still used for the stage sums above.
 			var transactionsInvoice = eligible.Where(t => t.Selected).ToList();
-			updateInvoiceTotalsWithPreBillingAndTaxCalculutions(invoice, transactionsInvoice, preBillingEnabled: true);
+			updateInvoiceTotalsWithPreBillingAndTaxCalculutions(invoice, transactionsInvoice, throwValidationExceptions: true);
 			measureDuration.Progress(prefixMsg + "-After-Pre-Billing");
 			
 			if (settingFailure != "")

@@ -176,7 +176,7 @@ namespace Bralario.Business.Practice.Concrete
             // it needs the saved invoice.
             _unitOfWork.SaveChanges();
 
-            PrintInvoiceSilent(organisationId, reversalInvoice);
+            PrintInvoiceSilent(organisationId, reversalInvoice, false);
 
             // The caller's credit object is returned with the new reversal's Id and DocumentId, so
             // any later action on it acts on the reversal and not on the credit it reverses.
@@ -218,7 +218,7 @@ namespace Bralario.Business.Practice.Concrete
 
             _unitOfWork.SaveChanges();
 
-            PrintInvoiceSilent(organisationId, invoice);
+            PrintInvoiceSilent(organisationId, invoice, false);
 
             return credit;
         }
@@ -308,7 +308,7 @@ namespace Bralario.Business.Practice.Concrete
 
             _unitOfWork.SaveChanges();
 
-            PrintInvoiceSilent(organisationId, reversalInvoice);
+            PrintInvoiceSilent(organisationId, reversalInvoice, false);
 
             return credit;
         }
@@ -421,13 +421,13 @@ namespace Bralario.Business.Practice.Concrete
                 var invTransactions = _unitOfWork.Transactions.GetInvoiceTransactions(invoice.OrganisationId, invoice.Id).ToList();
                 // Transactions that did not fail are left as they are; only failed ones are moved
                 // or removed.
-                var invFailTransactions = invTransactions.Where(t => t.StatusId == (long)TransactionStatus.Failed).ToList();
+                var invFailTransactions = invTransactions.Where(t => t.StatusId == (long)WellKnownConstants.TransactionStatus.Failed).ToList();
                 invFailTransactions.ForEach(t =>
                 {
                     if (cancelDetails.InvoiceType == "C")
                     {
                         //if markup on wip, remove it
-                        if (t.TransactionTypeId == (long)TransactionType.InvoicedMarkupTransaction)
+                        if (t.TransactionTypeId == (long)WellKnownConstants.TransactionType.InvoicedMarkupTransaction)
                         {
                             _unitOfWork.Transactions.Delete(t.OrganisationId, t.Id);
                         }

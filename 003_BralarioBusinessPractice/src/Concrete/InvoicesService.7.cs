@@ -19,6 +19,7 @@ using Bralario.Models.Invoices;
 using Bralario.Infrastructure.Utilities;
 using System;
 using Bralario.Resources;
+using Address = Bralario.Models.Address;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -10,7 +10,6 @@ using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
-using Activity = Bralario.Models.Activity;
 using Transaction = Bralario.Models.Transaction;
 
 #endregion

@@ -236,7 +236,7 @@ namespace Bralario.Business.Practice.Concrete
                         // manager for a flat project and the stage manager for any other project.
                         var task = _unitOfWork.Tasks.GetById(organisationId, link.TaskId.Value);
 
-                        if (task.Type == (long)TaskTypes.Milestone)
+                        if (task.Type == (long)WellKnownConstants.TaskType.Milestone)
                         {
                             throw new ValidationException(string.Format(Strings.XYZCannotBeCreatedForABC, Strings.Notes, Strings.Milestone));
                         }

@@ -115,10 +115,10 @@ namespace Bralario.Business.Practice.Concrete
 
 		    if (officeExpense.RateId != 0)
             {
-                RateVariation rateVariation = db.RateVariations.FindVariationForRateOnDate(organisationId, officeExpense.RateId, officeExpense.Date,
+                RateVariation variationOnDate = db.RateVariations.FindVariationForRateOnDate(organisationId, officeExpense.RateId, officeExpense.Date,
                                                                                                 officeExpense.ProjectId, officeExpense.StageId, 0, 0, stage?.RateGroupId ?? 0);
-                if (rateVariation != null)
-                    officeExpense.RateVariationId = rateVariation.Id;
+                if (variationOnDate != null)
+                    officeExpense.RateVariationId = variationOnDate.Id;
             }
 
             if (officeExpense.RateVariationId == 0)

@@ -61,7 +61,7 @@ namespace Bralario.Business.Practice.Concrete
         public IPagingList<Project> GetPaged(long organisationId, ProjectCriteria criteria, bool IncludeTags = false)
         {
             var mispurposed = _db.Projects.GetPagedOfficeProjects(criteria, organisationId);
-            var allTags = _tagService.AllForOrganisationAndParentType(organisationId, (long)TagType.Projects);
+            var allTags = _tagService.AllForOrganisationAndParentType(organisationId, (long)WellKnownConstants.TagType.Projects);
             // The tags are assigned onto the same item objects the paged list holds, so the
             // returned page carries them.
             if (IncludeTags) mispurposed.Items.ToList().ForEach(x => x.Tags = allTags.Where(a => a.ParentId == x.Id).Select(b => b.Text).ToCVSList());
@@ -154,7 +154,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // Tags, folders and template documents run only after the first save, so a failure in
             // them leaves the project already stored.
-            _tagService.UpdatetagsforParent(project.OrganisationId, (int)TagType.Projects, project.Id, project.Tags, true);
+            _tagService.UpdatetagsforParent(project.OrganisationId, (int)WellKnownConstants.TagType.Projects, project.Id, project.Tags, true);
             _documentsAndFoldersService.CreateProjectFolderStructure(project.OrganisationId, project.Id);
             _documentsService.CopyDocumentsFromTemplates(project.OrganisationId, project.Id, null, null);
             _db.SaveChanges();
@@ -312,7 +312,7 @@ namespace Bralario.Business.Practice.Concrete
             _db.SaveChanges();
             // Tags are replaced after the save from the separate tags argument, not from
             // project.Tags.
-            _tagService.UpdatetagsforParent(project.OrganisationId, (int)TagType.Projects, project.Id, tags, true);
+            _tagService.UpdatetagsforParent(project.OrganisationId, (int)WellKnownConstants.TagType.Projects, project.Id, tags, true);
             // An audit row is written only when the auditer recorded at least one change or note.
             if (!string.IsNullOrEmpty(objectAuditer.ToString()))
             {

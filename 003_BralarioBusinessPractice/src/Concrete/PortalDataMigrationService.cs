@@ -763,7 +763,7 @@ namespace Bralario.Business.Practice.Concrete
                 var folder = this.GetPortalDocumentFolder(noteDocument.OrganisationId, projectId);
 
                 var document = this._documentService.AddDocument(
-                    organisationid: noteDocument.OrganisationId,
+                    organisationId: noteDocument.OrganisationId,
                     projectId: projectId,
                     contactId: createdByContactId,
                     transmittalId: null,

@@ -78,8 +78,8 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // A Manager or Company viewer keeps staff rows, its own row, and rows whose
                 // contact has the viewer as parent. Every other non-staff row is dropped.
-                if (currentContact.ContactTypeId == (long)ContactTypeKind.Manager ||
-                    currentContact.ContactTypeId == (long)ContactTypeKind.Company)
+                if (currentContact.ContactTypeId == (long)ContactTypeEnum.ContactCompany ||
+                    currentContact.ContactTypeId == (long)ContactTypeEnum.ContactIndivisual)
                 {
                     //if Manager or Organisational Company logged in
                     //then contacts should display all Organisational Persons
@@ -90,7 +90,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 // A Corporate viewer keeps staff rows plus the single row for its parent contact.
                 // The int cast compares the same way as the long casts used above.
-                if (currentContact.ContactTypeId == (int)ContactTypeKind.Corporate
+                if (currentContact.ContactTypeId == (int)ContactTypeEnum.Personnel
                     && !contact.Contact.IsStaff)
                 {
                     //if Corporate Person logged in
@@ -113,7 +113,7 @@ namespace Bralario.Business.Practice.Concrete
             // then joined into one list.
             if (criteria.ViewName == "socialAndTags")
                 allTags = _tagService.AllForOrganisationAndParentType(criteria.OrganisationId,
-                    (int)TagParentTypeKind.Contact);
+                    (int)WellKnownConstants.TagParentType.Contact);
             foreach (var projectContact in projectContacts.Items)
             {
                 FillDetails(projectContact);
@@ -135,7 +135,7 @@ namespace Bralario.Business.Practice.Concrete
             var projectContacts = _unitOfWork.ProjectContacts.GetPaged(criteria);
             if (criteria.ViewName == "socialAndTags")
                 allTags = _tagService.AllForOrganisationAndParentType(criteria.OrganisationId,
-                    (int)TagParentTypeKind.Contact);
+                    (int)WellKnownConstants.TagParentType.Contact);
             foreach (var projectContact in projectContacts.Items)
             {
                 FillDetails(projectContact);
@@ -180,7 +180,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 // When the personnel is Corporate, the row is moved onto the parent contact. The
                 // cast throws if that Corporate contact has no parent.
-                if (staffContact != null && staffContact.ContactTypeId == (int) ContactTypeKind.Corporate)
+                if (staffContact != null && staffContact.ContactTypeId == (int) ContactTypeEnum.Personnel)
                 {
                     // if personnel contact is corporate set primary contact to parent
                     projectContact.ContactId = (long) staffContact.ParentContactId;
@@ -846,13 +846,13 @@ namespace Bralario.Business.Practice.Concrete
                 criteria.CurrentContactId = currentContact.Id;
                 switch (currentContact.ContactTypeId)
                 {
-                    case (long) ContactTypeKind.Manager:
+                    case (long) ContactTypeEnum.ContactCompany:
                         criteria.ParentContactId = currentContact.Id;//team members where parent id = logged in contact id
                         break;
-                    case (long)ContactTypeKind.Company:
+                    case (long)ContactTypeEnum.ContactIndivisual:
                         criteria.IsIndividual = true;
                         break;
-                    case (long)ContactTypeKind.Corporate:
+                    case (long)ContactTypeEnum.Personnel:
                         criteria.ParentContactId = currentContact.ParentContactId;//other team members under the same parent contact.
                         break;
                 }
@@ -879,7 +879,7 @@ namespace Bralario.Business.Practice.Concrete
                 if (projectContact.LastPortalAccessDate.Value == DateTime.MinValue
                     || projectContact.LastPortalAccessDate.Value == beginningOfTimeDate)
                     projectContact.LastPortalAccessDate = null;
-            if (projectContact.Contact.ContactTypeId == (long) ContactTypeKind.Manager)
+            if (projectContact.Contact.ContactTypeId == (long) ContactTypeEnum.ContactCompany)
             {
                 // For a Manager with no personnel, or with itself as personnel, the personnel name
                 // shows as the manager label.
@@ -901,7 +901,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
 
-            if (projectContact.Contact.ContactTypeId == (long) ContactTypeKind.Company)
+            if (projectContact.Contact.ContactTypeId == (long) ContactTypeEnum.ContactIndivisual)
             {
                 if (projectContact.PersonnelContactId == null)
                     projectContact.PersonnelNameDisplay = projectContact.Contact.Name;
@@ -909,7 +909,7 @@ namespace Bralario.Business.Practice.Concrete
                     projectContact.PersonnelNameDisplay = projectContact.PersonnelContact.Name;
             }
 
-            if (projectContact.Contact.ContactTypeId == (long) ContactTypeKind.Corporate)
+            if (projectContact.Contact.ContactTypeId == (long) ContactTypeEnum.Personnel)
             {
                 projectContact.PersonnelNameDisplay = projectContact.Contact.Name;
                 projectContact.Position = projectContact.Contact.Position;
@@ -929,7 +929,7 @@ namespace Bralario.Business.Practice.Concrete
             var contact = _contactService.GetById(organisationId, contactId);
             // Corporate contacts are shown with their parent, for example "Parent Ltd - Jo
             // Bloggs". Other contact types show their name only. The contact must exist.
-            if (contact.ContactTypeId == (long)ContactTypeKind.Corporate)
+            if (contact.ContactTypeId == (long)ContactTypeEnum.Personnel)
                 contactString = String.Format("{0} - {1}", contact.ParentContactNameDisplay, contact.Name);
             else
                 contactString = contact.Name;

@@ -12,6 +12,7 @@ using System;
 using Bralario.Business.Common.Abstract;
 using System.Reflection;
 using Task = Bralario.Models.Task;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -182,7 +183,7 @@ namespace Bralario.Business.Practice.Concrete
                     // When the target has a phase list, its dates are changed through the forecast
                     // service. Otherwise they are set directly on the project.
                     if (targetProject.Phases != null)
-                        _forecastService.UpdateProjectDates(organisationId, targetProjectId, now, threeMonthsFromTodayTmp);
+                        _forecastService.UpdateProjectDates(organisationId, targetProjectId, now, threeMonthsFromTodayTmp, false);
                     else
                     {
                         targetProject.StartDate = now;
@@ -408,10 +409,10 @@ namespace Bralario.Business.Practice.Concrete
             {
                 var phaseToConsider = defaultPhase;
 
-                if (stageTemplate.WorkBreakDownPhaseTemplateId != null)
+                if (stageTemplate.WorkBreakdownPhaseTemplateId != null)
                 {
                     //Check if can the phas is not yet added under the target project wb
-                    if (!phaseMap.ContainsKey((long)stageTemplate.WorkBreakDownPhaseTemplateId))
+                    if (!phaseMap.ContainsKey((long)stageTemplate.WorkBreakdownPhaseTemplateId))
                     {
                         var phaseinTargetProjectWbToAdd = new Phase
                         {
@@ -429,14 +430,14 @@ namespace Bralario.Business.Practice.Concrete
 
                         tempWorkbreakdown.Phases.Add(phaseinTargetProjectWbToAdd);
 
-                        phaseMap.Add((long)stageTemplate.WorkBreakDownPhaseTemplateId, phaseinTargetProjectWbToAdd);
+                        phaseMap.Add((long)stageTemplate.WorkBreakdownPhaseTemplateId, phaseinTargetProjectWbToAdd);
 
                         if (tempTemplateProject.EnablePhases == false)
                             tempTemplateProject.EnablePhases = true;
                     }
                     else
                     {
-                        phaseToConsider = phaseMap[(long)stageTemplate.WorkBreakDownPhaseTemplateId];
+                        phaseToConsider = phaseMap[(long)stageTemplate.WorkBreakdownPhaseTemplateId];
                     }
                 }
                 else if (!tempWorkbreakdown.Phases.Contains(defaultPhase))

@@ -16,6 +16,7 @@ namespace Bralario.Business.Practice.Concrete
     using Bralario.Infrastructure.Concrete;
     using Bralario.Data.Concrete.Jobs;
     using Bralario.Identity.Concrete;
+    using static Bralario.Infrastructure.WellKnownConstants;
 
     /// <summary>
     /// The projects service.

@@ -15,6 +15,8 @@ namespace Bralario.Business.Practice.Concrete
     using Data.Abstract;
     using Identity.Abstract;
     using Business.Practice.Models;
+    using static Bralario.Infrastructure.WellKnownConstants;
+    using FeeType = Bralario.Infrastructure.WellKnownConstants.FeeType;
 
     /// <summary>
     /// Project Service.
@@ -44,15 +46,15 @@ namespace Bralario.Business.Practice.Concrete
                 // Submitted and CompleteOrUnsuccessful are filter-only types, each standing for
                 // two real status types: Submitted covers Proposal and InformalProject, and
                 // CompleteOrUnsuccessful covers Complete and Unsuccessful.
-                if (criteria.StatusTypeId.Value == (long)EnumStatusTypeId.Submitted)
+                if (criteria.StatusTypeId.Value == (long)StatusType.Submitted)
                 {
-                    projects = projects.Where(n => n.StatusTypeId == (long)EnumStatusTypeId.Proposal || n.StatusTypeId ==
-                                                   (long)EnumStatusTypeId.InformalProject).ToList();
+                    projects = projects.Where(n => n.StatusTypeId == (long)StatusType.Proposal || n.StatusTypeId ==
+                                                   (long)StatusType.InformalProject).ToList();
                 }
-                else if (criteria.StatusTypeId.Value == (long)EnumStatusTypeId.CompleteOrUnsuccessful)
+                else if (criteria.StatusTypeId.Value == (long)StatusType.CompleteOrUnsuccessful)
                 {
-                    projects = projects.Where(n => n.StatusTypeId == (long)EnumStatusTypeId.Complete || n.StatusTypeId ==
-                                                   (long)EnumStatusTypeId.Unsuccessful).ToList();
+                    projects = projects.Where(n => n.StatusTypeId == (long)StatusType.Complete || n.StatusTypeId ==
+                                                   (long)StatusType.Unsuccessful).ToList();
                 }
                 else
                 {
@@ -135,9 +137,9 @@ namespace Bralario.Business.Practice.Concrete
                 toStatus = _db.ProjectStatus.GetById(project.OrganisationId, ProjectStatusChange.NewStatusId);
 
                 // Clear project budget items
-                if (toStatus.StatusTypeId != (long)EnumStatusTypeId.Proposal &&
-                    toStatus.StatusTypeId != (long)EnumStatusTypeId.Unsuccessful &&
-                    toStatus.StatusTypeId != (long)EnumStatusTypeId.Complete)
+                if (toStatus.StatusTypeId != (long)StatusType.Proposal &&
+                    toStatus.StatusTypeId != (long)StatusType.Unsuccessful &&
+                    toStatus.StatusTypeId != (long)StatusType.Complete)
                 {
                     foreach (var projectStage in project.Stages)
                     {
@@ -215,7 +217,7 @@ namespace Bralario.Business.Practice.Concrete
             if (!project.IsActive)
             {
                 ProjectStatusChangeResult.Success = false;
-                ProjectStatusChangeResult.ProjectResults = new ValidationResult<Project>(null, Strings.CannotChangeStatusArchivedProject);
+                ProjectStatusChangeResult.ProjectResults = new ValidationResult<IdNamePair>(null, Strings.CannotChangeStatusArchivedProject);
                 return ProjectStatusChangeResult;
             }
 
@@ -225,31 +227,31 @@ namespace Bralario.Business.Practice.Concrete
 
             if (ProjectStatusChange.ProjectId > 0)
             {
-                if (newStatusTypeId == (long)EnumStatusTypeId.Unsuccessful ||
-                    newStatusTypeId == (long)EnumStatusTypeId.Complete)
+                if (newStatusTypeId == (long)StatusType.Unsuccessful ||
+                    newStatusTypeId == (long)StatusType.Complete)
                 {
                     // A project can only become Complete or Unsuccessful when every stage that is
                     // not part of this same request is already Complete or Unsuccessful. Stages
                     // listed in StageIds are allowed because they are changing in the same call.
                     if (project.Stages.Any(a => !ProjectStatusChange.StageIds.Contains(a.Id) &&
-                                                (a.StatusTypeId != (long)EnumStatusTypeId.Complete && a.StatusTypeId != (long)EnumStatusTypeId.Unsuccessful)))
+                                                (a.StatusTypeId != (long)StatusType.Complete && a.StatusTypeId != (long)StatusType.Unsuccessful)))
                     {
-                        ProjectStatusChangeResult.ProjectResults = new ValidationResult<Project>(null, Strings.CompleteOrUnsuccessfulProjectsCannotHaveOpenStages);
+                        ProjectStatusChangeResult.ProjectResults = new ValidationResult<IdNamePair>(null, Strings.CompleteOrUnsuccessfulProjectsCannotHaveOpenStages);
                     }
 
                     // An unallocated-costs stage with any transaction statistics blocks closing
                     // the project. Each stage that matches overwrites the same single project
                     // result.
-                    project.Stages.Where(a => a.FeeTypeId == (long)EnumFeeTypeId.UnallocatedCosts).ToList().ForEach(b =>
+                    project.Stages.Where(a => a.FeeTypeId == (long)FeeType.UnallocatedCosts).ToList().ForEach(b =>
                     {
                         if (_transactionService.GetTransactionStatisticsByStageId(OrganisationId, b.Id).Count > 0)
                         {
-                            ProjectStatusChangeResult.ProjectResults = new ValidationResult<Project>(null, Strings.CannotCloseThisProjectUntilAllUnallocatedCostsAreTransferredToAProjectStage);
+                            ProjectStatusChangeResult.ProjectResults = new ValidationResult<IdNamePair>(null, Strings.CannotCloseThisProjectUntilAllUnallocatedCostsAreTransferredToAProjectStage);
                         }
                     });
                 }
 
-                if (newStatusTypeId == (long)EnumStatusTypeId.Proposal)
+                if (newStatusTypeId == (long)StatusType.Proposal)
                 {
                     var invoices = _db.Invoices.GetByProjectIdWithoutTracking(OrganisationId, ProjectStatusChange.ProjectId);
                     // Only invoices of type "I" count here. Written-off and draft invoices do not
@@ -258,7 +260,7 @@ namespace Bralario.Business.Practice.Concrete
 
                     if (activeInvoices)
                     {
-                        ProjectStatusChangeResult.ProjectResults = new ValidationResult<Project>(null, Strings.AProjectThatContainsActiveOrDraftInvoicesCannotBeChangedToProposal);
+                        ProjectStatusChangeResult.ProjectResults = new ValidationResult<IdNamePair>(null, Strings.AProjectThatContainsActiveOrDraftInvoicesCannotBeChangedToProposal);
                     }
                 }
             }
@@ -266,55 +268,55 @@ namespace Bralario.Business.Practice.Concrete
             var projectStages = _db.Stages.GetAllForProject(OrganisationId, ProjectId).ToList();
 
             //does not include unallocated costs
-            var statusStages = projectStages.Where(a => a.FeeTypeId != (long)EnumFeeTypeId.UnallocatedCosts &&
+            var statusStages = projectStages.Where(a => a.FeeTypeId != (long)FeeType.UnallocatedCosts &&
                                                         ProjectStatusChange.StageIds.Contains(a.Id)).ToList();
 
-            var projectStagesStatusChange = projectStages.Where(a => a.FeeTypeId != (long)EnumFeeTypeId.UnallocatedCosts &&
+            var projectStagesStatusChange = projectStages.Where(a => a.FeeTypeId != (long)FeeType.UnallocatedCosts &&
                                                                      !ProjectStatusChange.StageIds.Contains(a.Id)).ToList();
 
             if (project != null)
             {
                 // A project moving to Proposal may only keep other stages that are Proposal or
                 // Complete.
-                if (newStatusTypeId == (long)EnumStatusTypeId.Proposal && ProjectStatusChange.ProjectId != 0)
+                if (newStatusTypeId == (long)StatusType.Proposal && ProjectStatusChange.ProjectId != 0)
                 {
-                    if (projectStagesStatusChange.Any(a => a.StatusTypeId != (long)EnumStatusTypeId.Proposal &&
-                                                           a.StatusTypeId != (long)EnumStatusTypeId.Complete))
+                    if (projectStagesStatusChange.Any(a => a.StatusTypeId != (long)StatusType.Proposal &&
+                                                           a.StatusTypeId != (long)StatusType.Complete))
                     {
-                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, Strings.ProposalProjectsCannotHaveNonProposalOpenStages));
+                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, Strings.ProposalProjectsCannotHaveNonProposalOpenStages));
                     }
                 }
 
                 // When the project is a Proposal and only stages are changing, none of those
                 // stages may move to an open status, meaning anything other than Proposal,
                 // Unsuccessful or Complete.
-                if (project.StatusTypeId == (long)EnumStatusTypeId.Proposal &&
+                if (project.StatusTypeId == (long)StatusType.Proposal &&
                     ProjectStatusChange.ProjectId == 0 &&
-                    newStatusTypeId != (long)EnumStatusTypeId.Proposal &&
-                    newStatusTypeId != (long)EnumStatusTypeId.Unsuccessful &&
-                    newStatusTypeId != (long)EnumStatusTypeId.Complete &&
+                    newStatusTypeId != (long)StatusType.Proposal &&
+                    newStatusTypeId != (long)StatusType.Unsuccessful &&
+                    newStatusTypeId != (long)StatusType.Complete &&
                     statusStages.Any())
                 {
-                    ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, Strings.ProposalProjectsCannotHaveNonProposalOpenStages));
+                    ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, Strings.ProposalProjectsCannotHaveNonProposalOpenStages));
                 }
 
                 // Under a closed project, a stage-only change must not reopen any stage.
-                if ((project.StatusTypeId == (long)EnumStatusTypeId.Unsuccessful ||
-                    project.StatusTypeId == (long)EnumStatusTypeId.Complete))
+                if ((project.StatusTypeId == (long)StatusType.Unsuccessful ||
+                    project.StatusTypeId == (long)StatusType.Complete))
                 {
                     if (ProjectStatusChange.ProjectId == 0 && statusStages.Any() &&
-                        newStatusTypeId != (long)EnumStatusTypeId.Unsuccessful &&
-                        newStatusTypeId != (long)EnumStatusTypeId.Complete)
+                        newStatusTypeId != (long)StatusType.Unsuccessful &&
+                        newStatusTypeId != (long)StatusType.Complete)
                     {
-                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, Strings.CompleteOrUnsuccessfulProjectsCannotHaveOpenStages));
+                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, Strings.CompleteOrUnsuccessfulProjectsCannotHaveOpenStages));
                     }
                 }
             }
 
             if (statusStages.Count > 0)
             {
-                if (newStatusTypeId == (long)EnumStatusTypeId.Unsuccessful ||
-                    newStatusTypeId == (long)EnumStatusTypeId.Complete)
+                if (newStatusTypeId == (long)StatusType.Unsuccessful ||
+                    newStatusTypeId == (long)StatusType.Complete)
                 {
                     var stagesWithUnApprovedTrans = new List<string>();
                     var transactionsInWIP = false;
@@ -326,7 +328,7 @@ namespace Bralario.Business.Practice.Concrete
                         IList<Transaction> stageTransactions = _transactionService.GetTransactions(OrganisationId, new TransactionsCriteria { StageId = a.Id });
                         IList<Transaction> unapprovedTransactions = stageTransactions.Where(b => b.IsApproved == false).ToList();
 
-                        if (unapprovedTransactions.Any(c => c.StatusId == (long)EnumTransactionStatusId.WIP))
+                        if (unapprovedTransactions.Any(c => c.StatusId == (long)TransactionStatusType.WIP))
                         {
                             transactionsInWIP = true;
                         }
@@ -342,20 +344,20 @@ namespace Bralario.Business.Practice.Concrete
 
                     if (stagesWithUnApprovedTrans.Count > 0)
                     {
-                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, Strings.StatusCannotBeChangedOnTheStageUntilAllOpenTransactionsAreApproved));
+                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, Strings.StatusCannotBeChangedOnTheStageUntilAllOpenTransactionsAreApproved));
                         stagesWithUnApprovedTrans.ForEach(a =>
                         {
-                            ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, a));
+                            ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, a));
                         });
                     }
 
                     if (transactionsInWIP && ProjectStatusChange.ReasonCodeId == 0)
                     {
-                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, Strings.ReasonCodeIsRequiredToWriteOffTransactionsInWIP));
+                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, Strings.ReasonCodeIsRequiredToWriteOffTransactionsInWIP));
                     }
                 }
 
-                if (newStatusTypeId == (long)EnumStatusTypeId.Proposal)
+                if (newStatusTypeId == (long)StatusType.Proposal)
                 {
                     var stagesWithActiveInvoices = new List<string>();
                     // Invoice stages are fetched once for all requested ids and then grouped per
@@ -378,10 +380,10 @@ namespace Bralario.Business.Practice.Concrete
 
                     if (stagesWithActiveInvoices.Count > 0)
                     {
-                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, Strings.AStageThatContainsActiveOrDraftInvoicesCannotBeChangedToProposal));
+                        ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, Strings.AStageThatContainsActiveOrDraftInvoicesCannotBeChangedToProposal));
                         stagesWithActiveInvoices.ForEach(a =>
                         {
-                            ProjectStatusChangeResult.StageResults.Add(new ValidationResult<Stage>(null, a));
+                            ProjectStatusChangeResult.StageResults.Add(new ValidationResult<IdNamePair>(null, a));
                         });
                     }
                 }
@@ -410,7 +412,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // Only projects still at Proposal can be deleted. Every other status type is treated
             // as active.
-            if (project.StatusTypeId != (long)EnumStatusTypeId.Proposal)
+            if (project.StatusTypeId != (long)StatusType.Proposal)
             {
                 throw new ValidationException(string.Format(Strings.ActiveProjectsCannotBeDeleted, project.Name));
             }

@@ -254,7 +254,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             var result = new ProjectSummary
             {
-                TotalContacts = _db.ProjectContacts.GetTotal(projectId: projectId, includeConsultantsAndSuppliers: true)
+                TotalContacts = _db.ProjectContacts.GetTotal(projectId: projectId)
             };
 
             return result;
@@ -282,7 +282,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public IPagingList<ProjectHeader> GetPagedActiveAllOfContact(long contactId, ProjectCriteria criteria)
         {
-            return _db.Projects.GetPaged(criteria: criteria, contactId: contactId, activeOnly: true);
+            return _db.Projects.GetPaged(criteria: criteria, memberContactId: contactId, active: true);
         }
 
         public IList<ProjectForecastHeader> GetForecastProjectsByStaffResource(long organisationId, DateTime firstDate, DateTime lastDate, long staffId)

@@ -4,6 +4,8 @@ using Bralario.Business.Practice.Abstract;
 using Bralario.Data;
 using Bralario.Models;
 using Bralario.Models.Admin;
+using static Bralario.Infrastructure.WellKnownConstants;
+using FeeType = Bralario.Infrastructure.WellKnownConstants.FeeType;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -25,7 +27,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // Only Complete or Invoiced stages add their forecast here. Every other status
                 // adds zero.
-                return s.StatusTypeId == (long) StageStatus.Complete || s.StatusTypeId == (long)StageStatus.Invoiced ? s.RevenueForecast ?? decimal.Zero : decimal.Zero;
+                return s.StatusTypeId == (long) StatusType.Complete || s.StatusTypeId == (long)StatusType.Invoiced ? s.RevenueForecast ?? decimal.Zero : decimal.Zero;
             });
             // Max over a non-nullable selector throws InvalidOperationException on an empty
             // sequence, so these three lines need at least one stage. The null coalescing only
@@ -69,7 +71,7 @@ namespace Bralario.Business.Practice.Concrete
                                                                     // group. When a person has several rates, they may
                                                                     // not belong to the row whose RateValue was taken.
                                                                     StaffId = est.Key.StaffId,
-                                                                    RateId = (from r in est select r.RateId).FirstOrDefault(),
+                                                                    RateId = (from r in est select r.RateId).FirstOrDefault().GetValueOrDefault(),
                                                                     ProjectId = est.Key.ProjectId,
                                                                     AllocatedHours =
                                                                         (from r in est select r.AllocatedHours ?? decimal.Zero).Sum(),
@@ -104,7 +106,7 @@ namespace Bralario.Business.Practice.Concrete
                                                     // stay comparable with the staff rows in the union
                                                     // and the sort.
                                                     StaffId = null,
-                                                    RateId = est.Key.RateId,
+                                                    RateId = est.Key.RateId.GetValueOrDefault(),
                                                     ProjectId = est.Key.ProjectId,
                                                     AllocatedHours =
                                                         (from r in est select r.AllocatedHours ?? decimal.Zero).Sum(),

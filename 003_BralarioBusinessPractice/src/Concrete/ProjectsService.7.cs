@@ -14,6 +14,8 @@ namespace Bralario.Business.Practice.Concrete
     using Infrastructure.Abstract;
     using Logging;
     using Data.Abstract;
+    using static Bralario.Infrastructure.WellKnownConstants;
+    using FeeType = Bralario.Infrastructure.WellKnownConstants.FeeType;
 
     public partial class ProjectsService : BaseSecurityService, IProjectsService
     {

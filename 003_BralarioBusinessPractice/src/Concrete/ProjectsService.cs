@@ -13,6 +13,9 @@ using Bralario.Identity.Abstract;
 using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models.Abstract;
+using ProjectSearchResult = Bralario.Models.Search.ProjectSearchResult;
+using static Bralario.Infrastructure.WellKnownConstants;
+using FeeType = Bralario.Infrastructure.WellKnownConstants.FeeType;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -395,7 +398,7 @@ namespace Bralario.Business.Practice.Concrete
                             pc.IsManager = true;
                             pc.IsActive = true;
                             pc.HasPortalAccess = true;
-                            pc.PortalAccessLevel = (int)ProjectRoleType.Manager;
+                            pc.PortalAccessLevel = (int)PortalAccessLevelKind.AccessProjectAndTasks;
                             pc.ContactId = managerId;
                             pc.PersonnelContactId = managerId;
                             pc.IsActive = true;
@@ -406,7 +409,7 @@ namespace Bralario.Business.Practice.Concrete
                         staffContact.IsManager = true;
                         staffContact.IsActive = true;
                         staffContact.HasPortalAccess = true;
-                        staffContact.PortalAccessLevel = (int)ProjectRoleType.Manager;
+                        staffContact.PortalAccessLevel = (int)PortalAccessLevelKind.AccessProjectAndTasks;
                     }
                 }
 

@@ -226,7 +226,7 @@ namespace Bralario.Business.Practice.Concrete
                     // DefaultFolder "\\Proposals" gives "Alpha\Proposals". It must match a
                     // folder's DisplayPath exactly, or the save throws.
                     string folderName = project.Name + template.DefaultFolder.Replace("\\\\", "\\");
-                    var folder = _foldersService.GetFolderTreeForProject(organisationId, proposal.ProjectId)
+                    var folder = _foldersService.GetFolderTreeForProject(organisationId, proposal.ProjectId, false, false)
                             .Where(f => f.DisplayPath == folderName)
                             .FirstOrDefault();
 

@@ -42,7 +42,7 @@ namespace Bralario.Business.Practice.Concrete
             currentSettings.InvoiceSyncSettings.AccountSourceId = 67; // Default Account Source => Existing Qbo Account
 
             // Get all the Qbo revenue accounts  for mapping to Synergy accounts
-            var accountsInQbo = _Qbo.FetchAllRevenueAccounts().Where(account => account.AccountType == QboAccountTypeEnum.Revenue).OrderBy(a => a.AccountName).ToList();
+            var accountsInQbo = _Qbo.FetchAllRevenueAccounts().Where(account => account.AccountType == QboAccountTypeEnum.Income).OrderBy(a => a.AccountName).ToList();
             // The default revenue account is the first one by name. It is null when there are no
             // revenue accounts.
             currentSettings.InvoiceSyncSettings.AccountCode = accountsInQbo.FirstOrDefault()?.QboId;
@@ -232,14 +232,14 @@ namespace Bralario.Business.Practice.Concrete
         /// This function returns all the disciplines
         public List<ListItem> GetAllDisciplines(long organisationId)
         {
-            var Disciplines = _db.Disciplines.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveStatusEnum.Active }).ToList();
+            var Disciplines = _db.Disciplines.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveFilter.Active }).ToList();
             return Disciplines.Select(d => new ListItem() { Value = d.Id, Text = d.Name }).ToList();
         }
 
         /// This function returns all the cost centres
         public List<ListItem> GetAllCostCentres(long organisationId)
         {
-            var CostCentres = _db.CostCentres.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveStatusEnum.Active }).ToList();
+            var CostCentres = _db.CostCentres.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveFilter.Active }).ToList();
             return CostCentres.Select(d => new ListItem() { Value = d.Id, Text = d.Name }).ToList();
         }
 

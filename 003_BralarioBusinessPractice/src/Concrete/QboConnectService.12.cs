@@ -138,7 +138,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         after.Add("-NONE-");
                     }
-                    auditer.Add(origSettings.InvoiceSyncSettings.FilteringOptions, nameof(InvoiceFiltering.InvoicePrefixIds), string.Join(", ", orig), string.Join(", ", after));
+                    auditer.Add(origSettings.InvoiceSyncSettings.FilteringOptions, nameof(InvoiceFilteringOptions.InvoicePrefixIds), string.Join(", ", orig), string.Join(", ", after));
                 }
 
                 // Same order-sensitive, string-joined comparison as the invoice prefixes, but
@@ -166,7 +166,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         after.Add("-NONE-");
                     }
-                    auditer.Add(origSettings.InvoiceSyncSettings.FilteringOptions, nameof(InvoiceFiltering.ProjectPrefixIds), string.Join(", ", orig), string.Join(", ", after));
+                    auditer.Add(origSettings.InvoiceSyncSettings.FilteringOptions, nameof(InvoiceFilteringOptions.ProjectPrefixIds), string.Join(", ", orig), string.Join(", ", after));
                 }
 
                 if (string.Join(", ", origSettings.InvoiceSyncSettings.FilteringOptions.InvoiceOfficeIds) != string.Join(", ", newSettings.InvoiceSyncSettings.FilteringOptions.InvoiceOfficeIds))
@@ -194,7 +194,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         after.Add("-NONE-");
                     }
-                    auditer.Add(origSettings.InvoiceSyncSettings.FilteringOptions, nameof(InvoiceFiltering.InvoiceOfficeIds), string.Join(", ", orig), string.Join(", ", after));
+                    auditer.Add(origSettings.InvoiceSyncSettings.FilteringOptions, nameof(InvoiceFilteringOptions.InvoiceOfficeIds), string.Join(", ", orig), string.Join(", ", after));
                 }
 
                 // Comparing the JSON of the whole list first means the field-by-field pass below
@@ -715,7 +715,7 @@ namespace Bralario.Business.Practice.Concrete
                                     }
                                     // The class itself must still exist. If it does not, Find
                                     // returns null, and reading Name throws into the outer catch.
-                                    QboClass origClass = _Qbo.FetchAllClasses().Find(t => t.QboId.ToString() == option.Key);
+                                    QboClass origClass = _Qbo.FetchAllCategories().Find(t => t.QboId.ToString() == option.Key);
                                     auditer.AddText($"QuickBooks class option {origClass.Name} changed from '{origText}' to '{newText}'");
                                 }
                             }
@@ -743,7 +743,7 @@ namespace Bralario.Business.Practice.Concrete
                                         origText = allCostCentres.Find(s => s.Value.ToString() == option.Value).Text;
                                         break;
                                 }
-                                QboClass origClass = _Qbo.FetchAllClasses().Find(t => t.QboId.ToString() == option.Key);
+                                QboClass origClass = _Qbo.FetchAllCategories().Find(t => t.QboId.ToString() == option.Key);
                                 // This line says "Tracking category option" while the other class
                                 // lines say "QuickBooks class". Anything that searches the audit
                                 // text needs to allow for both wordings.

@@ -36,7 +36,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         OrganisationId = organisationId,
                         ConnectSettingId = connectSettingsId,
-                        RecordDataType = ConnectSynchronisedDataType.Expense,
+                        RecordDataType = RecordDataType.Expense,
                         RecordExternalId = export.QboId,
                         RecordId = export.SynergyExpenseId
                     }; 
@@ -55,7 +55,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         OrganisationId = organisationId,
                         ConnectSettingId = connectSettingsId,
-                        RecordDataType = ConnectSynchronisedDataType.Bill,
+                        RecordDataType = RecordDataType.Bill,
                         RecordExternalId = export.QboId,
                         RecordId = export.SynergyBillId
                     };

@@ -227,10 +227,10 @@ namespace Bralario.Business.Practice.Concrete
             }
             // Distinct only removes repeats within one document type. MergeItems then combines the
             // four lists, since the same item can appear on an invoice and on a bill.
-            data.ExportItems = data.ExportInvoices.SelectMany(a => a.LineItems.Where(b => b.Item != null).Select(b => b.Item)).Distinct().ToList();
-            data.ExportItems.AddRange(data.ExportCredits.SelectMany(a => a.LineItems.Where(b => b.Item != null).Select(b => b.Item)).Distinct().ToList());
-            data.ExportItems.AddRange(data.ExportBills.SelectMany(a => a.LineItems.Where(b => b.Item != null).Select(b => b.Item)).Distinct().ToList());
-            data.ExportItems.AddRange(data.ExportExpenses.SelectMany(a => a.LineItems.Where(b => b.Item != null).Select(b => b.Item)).Distinct().ToList());
+            data.ExportItems = data.ExportInvoices.SelectMany(a => a.InvoiceLines.Where(b => b.LineItem != null).Select(b => b.LineItem)).Distinct().ToList();
+            data.ExportItems.AddRange(data.ExportCredits.SelectMany(a => a.InvoiceLines.Where(b => b.LineItem != null).Select(b => b.LineItem)).Distinct().ToList());
+            data.ExportItems.AddRange(data.ExportBills.SelectMany(a => a.BillLines.Where(b => b.LineItem != null).Select(b => b.LineItem)).Distinct().ToList());
+            data.ExportItems.AddRange(data.ExportExpenses.SelectMany(a => a.BillLines.Where(b => b.LineItem != null).Select(b => b.LineItem)).Distinct().ToList());
             data.ExportItems = MergeItems(data.ExportItems);
             // Contacts and suppliers are gathered per document, so one contact can appear several
             // times. Only the first entry per SynergyContactId is kept.

@@ -153,7 +153,7 @@ namespace Bralario.Business.Practice.Concrete
                         {
                             // These assignments replace any validation errors already on the
                             // payment, rather than adding to them.
-                            payment.ValidationErrors = new List<string>() {
+                            payment.ValidationErrors = new List<QboValidationError>() {
                                 "Unable to import payment until a payment type has been selected in QuickBooks."
                             };
                         }
@@ -173,7 +173,7 @@ namespace Bralario.Business.Practice.Concrete
                             var isValidPaymentType = types.Find(a => a.Id.ToString() == synergyPaymentType);
                             if (isValidPaymentType == null)
                             {
-                                payment.ValidationErrors = new List<string>() {
+                                payment.ValidationErrors = new List<QboValidationError>() {
                                     "QuickBooks payment method '" + payment.PaymentMethod.Name + "' is not mapped to a Synergy payment type."
                                 };
                             }

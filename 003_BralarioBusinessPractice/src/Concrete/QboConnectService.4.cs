@@ -46,7 +46,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     // Only skipped records of type Invoice count here. A skipped payment record
                     // with the same id does not trigger this message.
-                    var skippedInvoiceIds = skippedRecords.Where(s => s.RecordDataType == (int)Enums.ConnectRecordType.Invoice).Select(s => s.RecordId).ToList();
+                    var skippedInvoiceIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Invoice).Select(s => s.RecordId).ToList();
                     if (skippedInvoiceIds.Contains(payment.SynergyInvoiceId))
                     {
                         sValidationMessage = "Payment cannot be processed because Synergy invoice #" + payment.InvoiceNumber + " is skipped.";
@@ -188,8 +188,8 @@ namespace Bralario.Business.Practice.Concrete
 
             // Invoice and payment skip ids are pooled and tested only against invoice ids, so a
             // skipped payment whose id equals an invoice id also removes that invoice's contact.
-            List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)Enums.ConnectRecordType.Invoice).Select(s => s.RecordId).ToList();
-            skippedIds.AddRange(skippedRecords.Where(s => s.RecordDataType == (int)Enums.ConnectRecordType.Payment).Select(s => s.RecordId).ToList());
+            List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Invoice).Select(s => s.RecordId).ToList();
+            skippedIds.AddRange(skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Payment).Select(s => s.RecordId).ToList());
             SynergyInvoices = SynergyInvoices.Where(i => !skippedIds.Contains(i.Id)).ToList();
 
             // Invoices without any stage are left out of the customer list. The payment loop below
@@ -280,7 +280,7 @@ namespace Bralario.Business.Practice.Concrete
             existingSuppliersAtQbo = _Qbo.FetchAllSuppliers();
             existingCustomersAtQbo = _Qbo.FetchAllCustomers();
 
-            List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)Enums.ConnectRecordType.Expense).Select(s => s.RecordId).ToList();
+            List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Expense).Select(s => s.RecordId).ToList();
             synergyExpenses = synergyExpenses.Where(i => !skippedIds.Contains(i.Id)).ToList();
 
             foreach (Transaction s in synergyExpenses)
@@ -307,7 +307,7 @@ namespace Bralario.Business.Practice.Concrete
                 lRetVal.Add(QboSuppliers);
             }
 
-            skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)Enums.ConnectRecordType.Bill).Select(s => s.RecordId).ToList();
+            skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Bill).Select(s => s.RecordId).ToList();
             synergyBills = synergyBills.Where(i => !skippedIds.Contains(i.Id)).ToList();
             foreach (Bill s in synergyBills)
             {
@@ -449,7 +449,7 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         private QboContact findQboCustomer(long organisationId, List<QboContact> customers, Contact contact, long connectSettingsId, SyncSettings syncSettings)
         {
-            var connectContactMapping = _connectImportContactMappingsRepository.GetByContactIdAndContactType(organisationId, connectSettingsId, contact.Id, (int)Enums.ContactType.Customer);
+            var connectContactMapping = _connectImportContactMappingsRepository.GetByContactIdAndContactType(organisationId, connectSettingsId, contact.Id, (int)ConnectIntegrationContactType.Customer);
             if (connectContactMapping != null)
             {
                 var connectContact = new QboContact();
@@ -479,7 +479,7 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         private QboContact findQboSupplier(long organisationId, List<QboContact> qboSuppliers, Contact contact, long connectSettingsId, SyncSettings syncSettings, string contactType)
         {
-            var connectContactMapping = _connectImportContactMappingsRepository.GetByContactIdAndContactType(organisationId, connectSettingsId, contact.Id, (int)Enums.ContactType.Supplier);
+            var connectContactMapping = _connectImportContactMappingsRepository.GetByContactIdAndContactType(organisationId, connectSettingsId, contact.Id, (int)ConnectIntegrationContactType.Supplier);
 
             string prefixedUniqueUniqueId;
             // "Staff" uses StaffId, and any other value uses CardId.

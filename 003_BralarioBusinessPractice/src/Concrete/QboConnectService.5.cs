@@ -15,6 +15,7 @@ using System.Linq;
 using QboBill = Bralario.Data.QBO.Entities.StdConnectBill;
 using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
 using QboSupplier = Bralario.Data.QBO.Entities.StdConnectSupplier;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -70,11 +71,11 @@ namespace Bralario.Business.Practice.Concrete
             // Get Service data
             if (syncSettings.BillSyncSettings.ServiceOptionId == ConnectOption.DisciplineService)
             {
-                disciplines = _Discipline.GetAll(organisationId, new FilterCriteria { ActiveId = (int)SearchOption.Active }).ToList();
+                disciplines = _Discipline.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
             if (syncSettings.BillSyncSettings.ServiceOptionId == ConnectOption.CostCentreService)
             {
-                costCentres = _CostCentre.GetAll(organisationId, new FilterCriteria { ActiveId = (int)SearchOption.Active }).ToList();
+                costCentres = _CostCentre.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
             if (syncSettings.BillSyncSettings.ServiceOptionId == ConnectOption.ExpenseTypesService || syncSettings.BillSyncSettings.AccountSourceId == ConnectOption.ExpenseTypeAccountCode)
             {
@@ -117,7 +118,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 // Note-only lines added for bill notes are skipped, so they get no account, item
                 // or service-name check.
-                foreach (var lineItem in billItem.LineItems.Where(a => !a.DescriptionOnly))
+                foreach (var lineItem in billItem.BillLines.Where(a => !a.DescriptionOnly))
                 {
                     // Account code
                     switch (syncSettings.BillSyncSettings.AccountSourceId)
@@ -183,7 +184,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         case ConnectOption.NoService:
                             // "0" and "(None)" mark a line that has no service item.
-                            lineItem.Item = new QboItem { SynergyBillId = billItem.SynergyBillId, Id = "0", Name = "(None)" };
+                            lineItem.LineItem = new QboItem { SynergyBillId = billItem.SynergyBillId, Id = "0", Name = "(None)" };
                             break;
                         case ConnectOption.DisciplineService:
                             var discipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
@@ -202,14 +203,14 @@ namespace Bralario.Business.Practice.Concrete
                                     // reason the account switch runs ahead of the service switch
                                     // for each line.
                                     qboItem.ExpenseAccountId = lineItem.AccountCode;
-                                    lineItem.Item = qboItem;
+                                    lineItem.LineItem = qboItem;
                                 }
                                 else
                                 {
                                     // When no existing item matches, a new item is built with no
                                     // Id. It carries the name and expense account needed to create
                                     // it.
-                                    lineItem.Item = new QboItem { SynergyBillId = billItem.SynergyBillId, ExpenseAccountId = lineItem.AccountCode, Name = sDisciplineName };
+                                    lineItem.LineItem = new QboItem { SynergyBillId = billItem.SynergyBillId, ExpenseAccountId = lineItem.AccountCode, Name = sDisciplineName };
                                 }
                             }
                             // If no active discipline matches the line, lineItem.Item is left
@@ -225,11 +226,11 @@ namespace Bralario.Business.Practice.Concrete
                                 {
                                     qboItem.SynergyBillId = billItem.SynergyBillId;
                                     qboItem.ExpenseAccountId = lineItem.AccountCode;
-                                    lineItem.Item = qboItem;
+                                    lineItem.LineItem = qboItem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem { SynergyBillId = billItem.SynergyBillId, ExpenseAccountId = lineItem.AccountCode, Name = sCostCentreName };
+                                    lineItem.LineItem = new QboItem { SynergyBillId = billItem.SynergyBillId, ExpenseAccountId = lineItem.AccountCode, Name = sCostCentreName };
                                 }
                             }
                             break;
@@ -242,17 +243,17 @@ namespace Bralario.Business.Practice.Concrete
                                 {
                                     qboItem.SynergyBillId = billItem.SynergyBillId;
                                     qboItem.ExpenseAccountId = lineItem.AccountCode;
-                                    lineItem.Item = qboItem;
+                                    lineItem.LineItem = qboItem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem { SynergyBillId = billItem.SynergyBillId, ExpenseAccountId = lineItem.AccountCode, Name = _expenseType.Name };
+                                    lineItem.LineItem = new QboItem { SynergyBillId = billItem.SynergyBillId, ExpenseAccountId = lineItem.AccountCode, Name = _expenseType.Name };
                                 }
                             }
                             break;
                     }
                     // Validate service item name. SUPPORT #10207
-                    if (lineItem.Item != null && lineItem.Item.Name.Contains(":"))
+                    if (lineItem.LineItem != null && lineItem.LineItem.Name.Contains(":"))
                     {
                         sValidationMessage = "$Service item name cannot contain ':'. Please remove and retry sync.";
                         if (!billItem.ValidationErrors.Exists(a => a == sValidationMessage))
@@ -287,13 +288,13 @@ namespace Bralario.Business.Practice.Concrete
             // Add 0$ line item for notes
             if (syncSettings.BillSyncSettings.BillNoteAsZeroLineItem && !string.IsNullOrWhiteSpace(synergyBill.Notes))
             {
-                invoice.LineItems.Add(new QboBillLine { Description = synergyBill.Notes, DescriptionOnly = true });
+                invoice.BillLines.Add(new QboBillLine { Description = synergyBill.Notes, DescriptionOnly = true });
             }
 
             // Each line is converted with the bill it belongs to. Tax and mapping errors found
             // during conversion are recorded on that bill.
             var items = synergyBill.BillItems.Select(billLine => SynergyBillLineToQboLine(synergyBill, billLine, invoice, syncSettings)).ToList();
-            invoice.LineItems.AddRange(items);
+            invoice.BillLines.AddRange(items);
 
             return invoice;
         }
@@ -383,7 +384,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     // The project and stage ids are passed as 0 because bills have neither.
                     // Missing account manager, discipline and cost centre ids become 0.
-                    var qboClass = GetClassDetails(trackCategory.Key, trackCategory.Value, _Qbo.FetchAllClasses(), 0, 0, synergyBill.Contact.AccountManagerId.GetValueOrDefault(), synergyBill.DisciplineId.GetValueOrDefault(), synergyBill.CostCentreId.GetValueOrDefault());
+                    var qboClass = GetClassDetails(trackCategory.Key, trackCategory.Value, _Qbo.FetchAllCategories(), 0, 0, synergyBill.Contact.AccountManagerId.GetValueOrDefault(), synergyBill.DisciplineId.GetValueOrDefault(), synergyBill.CostCentreId.GetValueOrDefault());
                     if (qboClass != null)
                     {
                         line.ClassId = qboClass.QboId;
@@ -459,12 +460,12 @@ namespace Bralario.Business.Practice.Concrete
             // Add 0$ line item for notes
             if (syncSettings.ExpenseSyncSettings.ExpenseNoteAsLineItem && !string.IsNullOrWhiteSpace(synergyExpense.Note))
             {
-                invoice.LineItems.Add(new QboBillLine { Description = synergyExpense.Note, DescriptionOnly = true });
+                invoice.BillLines.Add(new QboBillLine { Description = synergyExpense.Note, DescriptionOnly = true });
             }
 
             // Each expense becomes a single-line bill, plus the optional note line added before
             // it.
-            invoice.LineItems.Add(SynergyExpenseToQboLine(synergyExpense, invoice, syncSettings));
+            invoice.BillLines.Add(SynergyExpenseToQboLine(synergyExpense, invoice, syncSettings));
 
             return invoice;
         }

@@ -137,7 +137,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     // Zero is passed for the parameter between the stage manager and the
                     // discipline. Missing discipline and cost centre ids also become zero.
-                    var oClass = GetClassDetails(mapping.Key, mapping.Value, _Qbo.FetchAllClasses(), expense.Stage.Project.ManagerContact.Id, expense.Stage.ManagerId, 0, expense.Stage.DisciplineId.GetValueOrDefault(), expense.Stage.CostCentreId.GetValueOrDefault());
+                    var oClass = GetClassDetails(mapping.Key, mapping.Value, _Qbo.FetchAllCategories(), expense.Stage.Project.ManagerContact.Id, expense.Stage.ManagerId, 0, expense.Stage.DisciplineId.GetValueOrDefault(), expense.Stage.CostCentreId.GetValueOrDefault());
                     if (oClass != null)
                     {
                         oQboLine.ClassId = oClass.QboId;
@@ -207,7 +207,7 @@ namespace Bralario.Business.Practice.Concrete
                     expenseItem.QboVendorId = oSupplier.QboId;
                 }
 
-                foreach (QboBillLine lineItem in expenseItem.LineItems.Where(a => a.DescriptionOnly == false))
+                foreach (QboBillLine lineItem in expenseItem.BillLines.Where(a => a.DescriptionOnly == false))
                 {
                     switch (syncSettings.ExpenseSyncSettings.AccountSourceId)
                     {
@@ -270,7 +270,7 @@ namespace Bralario.Business.Practice.Concrete
                     switch (syncSettings.ExpenseSyncSettings.ServiceOptionId)
                     {
                         case Libraries.SERVICE_SOURCES.NONE:
-                            lineItem.Item = new QboItem
+                            lineItem.LineItem = new QboItem
                             {
                                 SynergyBillId = expenseItem.SynergyExpenseId,
                                 Id = "0",
@@ -291,11 +291,11 @@ namespace Bralario.Business.Practice.Concrete
                                     // later line with the same name.
                                     exportedInvoiceExpenseTypeItem.SynergyBillId = expenseItem.SynergyExpenseId;
                                     exportedInvoiceExpenseTypeItem.ExpenseAccountId = lineItem.AccountCode;
-                                    lineItem.Item = exportedInvoiceExpenseTypeItem;
+                                    lineItem.LineItem = exportedInvoiceExpenseTypeItem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem
+                                    lineItem.LineItem = new QboItem
                                     {
                                         SynergyBillId = expenseItem.SynergyExpenseId,
                                         ExpenseAccountId = lineItem.AccountCode,
@@ -314,11 +314,11 @@ namespace Bralario.Business.Practice.Concrete
                                 {
                                     exportedInvoiceProjectItem.SynergyBillId = expenseItem.SynergyExpenseId;
                                     exportedInvoiceProjectItem.ExpenseAccountId = lineItem.AccountCode;
-                                    lineItem.Item = exportedInvoiceProjectItem;
+                                    lineItem.LineItem = exportedInvoiceProjectItem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem
+                                    lineItem.LineItem = new QboItem
                                     {
                                         SynergyBillId = expenseItem.SynergyExpenseId,
                                         ExpenseAccountId = lineItem.AccountCode,
@@ -330,11 +330,11 @@ namespace Bralario.Business.Practice.Concrete
                             break;
                     }
 
-                    if (lineItem.Item != null)
+                    if (lineItem.LineItem != null)
                     {
                         // Names containing ':' are flagged rather than changed. This covers both
                         // reused and new items, including the "(None)" placeholder.
-                        if (lineItem.Item.Name.Contains(":"))
+                        if (lineItem.LineItem.Name.Contains(":"))
                         {
                             string ItemNameMessage = "$Service item name cannot contain ':'. Please remove and retry sync.";
                             if (expenseItem.ValidationErrors.Exists(a => a == ItemNameMessage) == false)
@@ -370,7 +370,7 @@ namespace Bralario.Business.Practice.Concrete
             List<QboInvoice> InvoicesToExport = new List<QboInvoice>();
 
 			//remove skipped records
-			List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)Dto.RECORD_DATA_TYPES.INVOICES).Select(s => s.RecordId).ToList();
+			List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Invoice).Select(s => s.RecordId).ToList();
 			SynergyInvoices = SynergyInvoices.Where(i => skippedIds.Contains(i.Id) == false).ToList();
 
 			//remove invoices without stages
@@ -416,10 +416,10 @@ namespace Bralario.Business.Practice.Concrete
 
                     // Lines with zero tax are ignored when choosing the tax code. An invoice with
                     // no taxed lines gets no invoice tax code.
-                    if (invoiceItem.LineItems.Exists(a => a.SynergyTaxAmount != 0))
+                    if (invoiceItem.InvoiceLines.Exists(a => a.SynergyTaxAmount != 0))
                     {
                         bool allTaxSet = true;
-                        foreach (QboInvoiceLineItem itm in invoiceItem.LineItems.Where(a => a.SynergyTaxAmount != 0))
+                        foreach (QboInvoiceLineItem itm in invoiceItem.InvoiceLines.Where(a => a.SynergyTaxAmount != 0))
                         {
                             if (string.IsNullOrEmpty(GetQboInvoiceTaxMapping(QboSyncSettings, itm.TaxRuleId.ToString())))
                             {
@@ -433,16 +433,16 @@ namespace Bralario.Business.Practice.Concrete
                             // Several rules that map to the same QuickBooks Online code count as
                             // one. For example, rules 4 and 7 both mapped to "TAX" pass this
                             // check.
-                            if (invoiceItem.LineItems.Where(a => a.SynergyTaxAmount != 0).Select(b => GetQboInvoiceTaxMapping(QboSyncSettings, b.TaxRuleId.ToString())).Distinct().Count() > 1)
+                            if (invoiceItem.InvoiceLines.Where(a => a.SynergyTaxAmount != 0).Select(b => GetQboInvoiceTaxMapping(QboSyncSettings, b.TaxRuleId.ToString())).Distinct().Count() > 1)
                             {
                                 invoiceItem.ValidationErrors.Add(Strings.QboUsaAllowOnlyOneTaxRatePerInvoice);
                             }
                             else
                             {
-                                SynergyTaxRuleId = invoiceItem.LineItems.Where(a => a.SynergyTaxAmount != 0).FirstOrDefault().TaxRuleId;
+                                SynergyTaxRuleId = invoiceItem.InvoiceLines.Where(a => a.SynergyTaxAmount != 0).FirstOrDefault().TaxRuleId;
                                 // The first taxed line's rule is used. The mapping is known to
                                 // exist because allTaxSet was checked.
-                                invoiceItem.QboTaxCodeId = QboSyncSettings.InvoiceSyncSettings.TaxMapping[SynergyTaxRuleId.ToString()];
+                                invoiceItem.TaxCodeId = QboSyncSettings.InvoiceSyncSettings.TaxMapping[SynergyTaxRuleId.ToString()];
                             }
                         }
                     }

@@ -84,7 +84,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 // Description-only lines carry no account or service item and are left untouched.
                 // ToList snapshots the filter before lines are changed.
-                foreach (var lineItem in invoiceItem.LineItems.Where(a => !a.DescriptionOnly).ToList())
+                foreach (var lineItem in invoiceItem.InvoiceLines.Where(a => !a.DescriptionOnly).ToList())
                 {
                     /*
                      * 
@@ -180,7 +180,7 @@ namespace Bralario.Business.Practice.Concrete
                     switch (QboSyncSettings.InvoiceSyncSettings.ServiceOptionId)
                     {
                         case 1: // None
-                            lineItem.Item = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, Id = "0", Name = "(None)" };
+                            lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, Id = "0", Name = "(None)" };
                             break;
                         case 2: // Disciple
                             string sDisciplineName = ListOfDiscipline.Find(a => a.Id == lineItem.DisciplineId).Name;
@@ -200,11 +200,11 @@ namespace Bralario.Business.Practice.Concrete
                                 // lookup failed or AccountSourceId matched no case,
                                 // lineItem.AccountCode keeps whatever value it had on entry.
                                 oDisciplineItem.IncomeAccountId = lineItem.AccountCode;
-                                lineItem.Item = oDisciplineItem;
+                                lineItem.LineItem = oDisciplineItem;
                             }
                             else
                             {
-                                lineItem.Item = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = sDisciplineName };
+                                lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = sDisciplineName };
                             }
                             break;
                         case 3: // Cost Centre
@@ -214,11 +214,11 @@ namespace Bralario.Business.Practice.Concrete
                             {
                                 oCostCentreItem.SynergyInvoiceId = invoiceItem.SynergyInvoiceId;
                                 oCostCentreItem.IncomeAccountId = lineItem.AccountCode;
-                                lineItem.Item = oCostCentreItem;
+                                lineItem.LineItem = oCostCentreItem;
                             }
                             else
                             {
-                                lineItem.Item = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = sCostCentreName };
+                                lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = sCostCentreName };
                             }
                             break;
                         case 63: // Project
@@ -230,11 +230,11 @@ namespace Bralario.Business.Practice.Concrete
                             {
                                 qboItem.SynergyInvoiceId = invoiceItem.SynergyInvoiceId;
                                 qboItem.IncomeAccountId = lineItem.AccountCode;
-                                lineItem.Item = qboItem;
+                                lineItem.LineItem = qboItem;
                             }
                             else
                             {
-                                lineItem.Item = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = linkedProject.Number };
+                                lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = linkedProject.Number };
                             }
                             break;
                     }
@@ -242,7 +242,7 @@ namespace Bralario.Business.Practice.Concrete
                     // Item names with ':' are rejected for every service option, including items
                     // found on the service by name. Lines whose switch case did not set Item keep
                     // whatever Item they already had.
-                    if (lineItem.Item.Name.Contains(':'))
+                    if (lineItem.LineItem.Name.Contains(':'))
                     {
                         sValidationMessage = "$Service item name cannot contain ':'. Please remove and retry sync.";
                         if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage)) invoiceItem.ValidationErrors.Add(sValidationMessage);
@@ -264,7 +264,7 @@ namespace Bralario.Business.Practice.Concrete
             List<QboCredit> CreditNotesToExport = new List<QboCredit>();
             List<Invoice> CreditNoteInvoices = new List<Invoice>();
 
-            var skippedIds = skippedRecords.Where(s => s.Type == "InvoiceId").Select(s => s.Id).ToList();
+            var skippedIds = skippedRecords.Where(s => s.RecordDataType == RecordDataType.Invoice).Select(s => s.RecordId).ToList();
             // Order matters: stage-invalid invoices and skipped invoice ids are removed before
             // picking credit notes, so neither can reach the export list.
             SynergyInvoices = SynergyInvoices.Where(invoice => invoice.StageApprovalNotValid == false).ToList();
@@ -341,11 +341,11 @@ namespace Bralario.Business.Practice.Concrete
                     // Credits with no taxed lines keep QboTaxCodeId unset, and non-US countries
                     // skip this block entirely, so only US credits with tax get a header tax code
                     // here.
-                    if (credit.LineItems.Exists(a => a.SynergyTaxAmount != decimal.Zero))
+                    if (credit.InvoiceLines.Exists(a => a.SynergyTaxAmount != decimal.Zero))
                     {
                         var isTaxMappingValid = true;
                         // Validate tax codes
-                        foreach (var lineItem in credit.LineItems.Where(a => a.SynergyTaxAmount != decimal.Zero))
+                        foreach (var lineItem in credit.InvoiceLines.Where(a => a.SynergyTaxAmount != decimal.Zero))
                         {
                             if (String.IsNullOrEmpty(GetQboInvoiceTaxMapping(QboSyncSettings, lineItem.TaxRuleId.ToString())))
                             {
@@ -362,7 +362,7 @@ namespace Bralario.Business.Practice.Concrete
 	                        //* 
 
 	                        //* US- count distinct tax rules -means taxes applied
-	                        bool hasMultipleUsTaxRates = (credit.LineItems.Where(a => a.SynergyTaxAmount != decimal.Zero).Select(b => GetQboInvoiceTaxMapping(QboSyncSettings, b.TaxRuleId.ToString())).Distinct()).Count() > 1;
+	                        bool hasMultipleUsTaxRates = (credit.InvoiceLines.Where(a => a.SynergyTaxAmount != decimal.Zero).Select(b => GetQboInvoiceTaxMapping(QboSyncSettings, b.TaxRuleId.ToString())).Distinct()).Count() > 1;
 	                        if (hasMultipleUsTaxRates)
 	                        {
 	                        	credit.ValidationErrors.Add(Strings.QboUsaAllowOnlyOneTaxRatePerInvoice);
@@ -373,7 +373,7 @@ namespace Bralario.Business.Practice.Concrete
 	                            // FirstOrDefault finds a line here. The dictionary indexer throws
 	                            // if the rule id has no key, though GetQboInvoiceTaxMapping
 	                            // returned a non-empty code for every taxed line just above.
-	                            nInvoiceTaxMappingId = credit.LineItems.Where(a => a.SynergyTaxAmount != decimal.Zero).FirstOrDefault().TaxRuleId;
+	                            nInvoiceTaxMappingId = credit.InvoiceLines.Where(a => a.SynergyTaxAmount != decimal.Zero).FirstOrDefault().TaxRuleId;
 	                            credit.QboTaxCodeId = QboSyncSettings.InvoiceSyncSettings.TaxMapping[nInvoiceTaxMappingId.ToString()];
 	                        }
                         }
@@ -425,7 +425,7 @@ namespace Bralario.Business.Practice.Concrete
                 oQboCredit.BaseCurrencyName = Invoice.Currency.Description;
             }
 
-            oQboCredit.LineItems = Invoice.InvoiceStages.Select(a => SynergyInvoiceStageToQboLineItemCredit(a, oQboCredit, syncSettings)).ToList();
+            oQboCredit.InvoiceLines = Invoice.InvoiceStages.Select(a => SynergyInvoiceStageToQboLineItemCredit(a, oQboCredit, syncSettings)).ToList();
 
             // Compares object references, not ids. Two separately loaded copies of the same
             // contact therefore take the Attention branch, which still prints the same name.
@@ -486,7 +486,7 @@ namespace Bralario.Business.Practice.Concrete
                 oQboInvoice.BaseCurrencyName = Invoice.Currency.Description;
             }
 
-            oQboInvoice.LineItems = Invoice.InvoiceStages.Select(stage => SynergyInvoiceStageToQboInvoiceLineItem(stage, oQboInvoice, syncSettings)).ToList();
+            oQboInvoice.InvoiceLines = Invoice.InvoiceStages.Select(stage => SynergyInvoiceStageToQboInvoiceLineItem(stage, oQboInvoice, syncSettings)).ToList();
 
             // Reference source ids other than 65 and 66 leave StatementMemo unset.
             switch (syncSettings.InvoiceSyncSettings.ReferenceSourceId)

@@ -72,7 +72,7 @@ namespace Bralario.Business.Practice.Concrete
                 var validationMessage = Strings.TaxRule + " is missing from stage " + invoiceStage.Stage.Name;
                 // Errors are compared by exact text, so the same message from several stages of
                 // one invoice is added only once.
-                if (!qboInvoice.ValidationErrors.Exists(new Predicate<string>(delegate (string b) { return (b == validationMessage); })))
+                if (!qboInvoice.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError b) { return (b == validationMessage); })))
                 {
                     qboInvoice.ValidationErrors.Add(validationMessage);
                 }
@@ -91,7 +91,7 @@ namespace Bralario.Business.Practice.Concrete
 
                     var validationMessage = Strings.TaxRule + " '" + invoiceStage.TaxRule.Code + "' is not mapped.";
 
-                    if (!qboInvoice.ValidationErrors.Exists(new Predicate<string>(delegate (string b) { return (b == validationMessage); })))
+                    if (!qboInvoice.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError b) { return (b == validationMessage); })))
                     {
                         qboInvoice.ValidationErrors.Add(validationMessage);
                     }
@@ -108,7 +108,7 @@ namespace Bralario.Business.Practice.Concrete
                         // We should never end up with this situation, but lets keep it here as a safeguard against future code changes.
                         string validationMessage = "QuickBooks Online tax code is not mapped.";
 
-                        if (!qboInvoice.ValidationErrors.Exists(new Predicate<string>(delegate (string b) { return (b == validationMessage); })))
+                        if (!qboInvoice.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError b) { return (b == validationMessage); })))
                         {
                             qboInvoice.ValidationErrors.Add(validationMessage);
                         }
@@ -132,7 +132,7 @@ namespace Bralario.Business.Practice.Concrete
                     // FetchAllClasses is called once per mapping entry and per line. The
                     // null-valued ids (account manager, discipline, cost centre) are passed as 0
                     // when unset.
-                    QboClass qboClass = GetClassDetails(trackingCategory.Key, trackingCategory.Value, _Qbo.FetchAllClasses(), invoiceStage.Invoice.Project.ManagerContact.Id, invoiceStage.ManagerId, invoiceStage.Invoice.Contact.AccountManagerId.GetValueOrDefault(), invoiceStage.DisciplineId.GetValueOrDefault(), invoiceStage.CostCentreId.GetValueOrDefault());
+                    QboClass qboClass = GetClassDetails(trackingCategory.Key, trackingCategory.Value, _Qbo.FetchAllCategories(), invoiceStage.Invoice.Project.ManagerContact.Id, invoiceStage.ManagerId, invoiceStage.Invoice.Contact.AccountManagerId.GetValueOrDefault(), invoiceStage.DisciplineId.GetValueOrDefault(), invoiceStage.CostCentreId.GetValueOrDefault());
                     if (qboClass != null)
                     {
                         qboInvoiceLineItem.ClassId = qboClass.QboId;
@@ -181,7 +181,7 @@ namespace Bralario.Business.Practice.Concrete
             if (invoiceStage.TaxRuleId == 0)
             {
                 var validationMessage = Strings.TaxRule + " is missing from stage " + invoiceStage.Stage.Name;
-                if (!qboCredit.ValidationErrors.Exists(new Predicate<string>(delegate (string b) { return (b == validationMessage); })))
+                if (!qboCredit.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError b) { return (b == validationMessage); })))
                 {
                     qboCredit.ValidationErrors.Add(validationMessage);
                 }
@@ -199,7 +199,7 @@ namespace Bralario.Business.Practice.Concrete
 
                     var validationMessage = Strings.TaxRule + " '" + invoiceStage.TaxRule.Code + "' is not mapped.";
 
-                    if (!qboCredit.ValidationErrors.Exists(new Predicate<string>(delegate (string b) { return (b == validationMessage); })))
+                    if (!qboCredit.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError b) { return (b == validationMessage); })))
                     {
                         qboCredit.ValidationErrors.Add(validationMessage);
                     }
@@ -214,7 +214,7 @@ namespace Bralario.Business.Practice.Concrete
                         // We should never end up with this situation, but lets keep it here as a safeguard against future code changes.
                         string validationMessage = "QuickBooks Online tax code is not mapped.";
 
-                        if (!qboCredit.ValidationErrors.Exists(new Predicate<string>(delegate (string b) { return (b == validationMessage); })))
+                        if (!qboCredit.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError b) { return (b == validationMessage); })))
                         {
                             qboCredit.ValidationErrors.Add(validationMessage);
                         }
@@ -233,7 +233,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 foreach (var trackingCategory in syncSettings.TrackingCategorySettings.TrackingCategoryMapping)
                 {
-                    QboClass qboClass = GetClassDetails(trackingCategory.Key, trackingCategory.Value, _Qbo.FetchAllClasses(), invoiceStage.Invoice.Project.ManagerContact.Id, invoiceStage.ManagerId, invoiceStage.Invoice.Contact.AccountManagerId.GetValueOrDefault(), invoiceStage.DisciplineId.GetValueOrDefault(), invoiceStage.CostCentreId.GetValueOrDefault());
+                    QboClass qboClass = GetClassDetails(trackingCategory.Key, trackingCategory.Value, _Qbo.FetchAllCategories(), invoiceStage.Invoice.Project.ManagerContact.Id, invoiceStage.ManagerId, invoiceStage.Invoice.Contact.AccountManagerId.GetValueOrDefault(), invoiceStage.DisciplineId.GetValueOrDefault(), invoiceStage.CostCentreId.GetValueOrDefault());
                     if (qboClass != null)
                     {
                         qboInvoiceLineItem.ClassId = qboClass.QboId;
@@ -265,13 +265,13 @@ namespace Bralario.Business.Practice.Concrete
             // account source. Otherwise the list stays empty, and a Find on it returns null.
             if (syncSettings.InvoiceSyncSettings.ServiceOptionId == 2 || syncSettings.InvoiceSyncSettings.AccountSourceId == (int)eQBOServicesAccountSources.Discipline)
             {
-                disciplines = _Discipline.GetAll(OrganisationId, new FilterCriteria { ActiveId = Convert.ToInt32((int)eBoolean.True) }).ToList();
+                disciplines = _Discipline.GetAll(OrganisationId, new FilterCriteria { ActiveId = Convert.ToInt32((int)ActiveFilter.Active) }).ToList();
             }
             // Cost centres load under the same rule, for option 3 or when the cost centre is the
             // account source.
             if (syncSettings.InvoiceSyncSettings.ServiceOptionId == 3 || syncSettings.InvoiceSyncSettings.AccountSourceId == (int)eQBOServicesAccountSources.CostCentre)
             {
-                costCenters = _CostCentre.GetAll(OrganisationId, new FilterCriteria { ActiveId = Convert.ToInt32((int)eBoolean.True) }).ToList();
+                costCenters = _CostCentre.GetAll(OrganisationId, new FilterCriteria { ActiveId = Convert.ToInt32((int)ActiveFilter.Active) }).ToList();
             }
             if (syncSettings.InvoiceSyncSettings.ServiceOptionId == (int)eQboInvoiceItemSetting.ProjectName)
             {
@@ -306,14 +306,14 @@ namespace Bralario.Business.Practice.Concrete
                 }
             }
 
-            foreach (Bralario.Data.QBO.Entities.QboCredit creditNoteItem in CreditNotesToExport)
+            foreach (QboCredit creditNoteItem in CreditNotesToExport)
             {
                 // A credit note dated on the lock date itself is also rejected, because the
                 // comparison is less-than-or-equal on dates only.
                 if (creditNoteItem.InvoiceDate.Date <= qboLockDate.Date)
                 {
                     sValidationMessage = "Credit note date " + creditNoteItem.InvoiceDate.ToShortDateString() + " cannot be earlier than the QuickBooks Online lock date of " + qboLockDate.ToShortDateString() + ".";
-                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                     {
                         creditNoteItem.ValidationErrors.Add(sValidationMessage);
                     }
@@ -340,7 +340,7 @@ namespace Bralario.Business.Practice.Concrete
                     if (isParentSkipped == true)
                     {
                         sValidationMessage = "Credit note #" + creditNoteItem.DocNumber + " cannot be processed because Synergy invoice #" + creditNoteItem.SynergyParentInvoiceNumber + " is skipped.";
-                        if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                        if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                         {
                             creditNoteItem.ValidationErrors.Add(sValidationMessage);
                         }
@@ -348,7 +348,7 @@ namespace Bralario.Business.Practice.Concrete
                     else if (ActualParentInvoices.Where(x => x.DocNumber == creditNoteItem.SynergyParentInvoiceNumber && x.TxnDate == creditNoteItem.SynergyParentInvoiceDate).FirstOrDefault() == null)
                     {
                         sValidationMessage = "Credit note #" + creditNoteItem.DocNumber + " cannot be processed, invoice #" + creditNoteItem.SynergyParentInvoiceNumber + " not found in QuickBooks Online.";
-                        if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                        if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                         {
                             creditNoteItem.ValidationErrors.Add(sValidationMessage);
                         }
@@ -356,7 +356,7 @@ namespace Bralario.Business.Practice.Concrete
                 }
 
                 // Description-only lines carry no account or item and are skipped.
-                foreach (Bralario.Data.QBO.Entities.QboInvoiceLineItem lineItem in creditNoteItem.LineItems.Where(a => a.DescriptionOnly == false))
+                foreach (QboInvoiceLineItem lineItem in creditNoteItem.InvoiceLines.Where(a => a.DescriptionOnly == false))
                 {
                     switch (syncSettings.InvoiceSyncSettings.AccountSourceId)
                     {
@@ -372,7 +372,7 @@ namespace Bralario.Business.Practice.Concrete
                             else
                             {
                                 sValidationMessage = "The account code specifed in the connect settings does not exist in QuickBooks Online.";
-                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                                 {
                                     creditNoteItem.ValidationErrors.Add(sValidationMessage);
                                 }
@@ -386,7 +386,7 @@ namespace Bralario.Business.Practice.Concrete
                             if (string.IsNullOrWhiteSpace(disciplineAccountCode))
                             {
                                 sValidationMessage = string.Format("Discipline \"{0}\" does not have Account code set.", discipline.Name);
-                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                                 {
                                     creditNoteItem.ValidationErrors.Add(sValidationMessage);
                                 }
@@ -404,7 +404,7 @@ namespace Bralario.Business.Practice.Concrete
                                 else
                                 {
                                     sValidationMessage = string.Format("The Account Code : \"{0}\" does not exist in QuickBooks Online. Please check the account code specified against discipline \"{1}\".", disciplineAccountCode, discipline.Name);
-                                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                                     {
                                         creditNoteItem.ValidationErrors.Add(sValidationMessage);
                                     }
@@ -420,7 +420,7 @@ namespace Bralario.Business.Practice.Concrete
                             if (string.IsNullOrWhiteSpace(coastCentreAccountCode))
                             {
                                 sValidationMessage = string.Format("Cost centre \"{0}\" does not have Account code set.", costCentre.Name);
-                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                                 {
                                     creditNoteItem.ValidationErrors.Add(sValidationMessage);
                                 }
@@ -436,7 +436,7 @@ namespace Bralario.Business.Practice.Concrete
                                 else
                                 {
                                     sValidationMessage = string.Format("The Account Code : \"{0}\" does not exist in QuickBooks Online. Please check the account code specified against cost centre \"{1}\".", coastCentreAccountCode, costCentre.Name);
-                                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                                     {
                                         creditNoteItem.ValidationErrors.Add(sValidationMessage);
                                     }
@@ -455,7 +455,7 @@ namespace Bralario.Business.Practice.Concrete
                         case (int)eQboInvoiceItemSetting.DefaultItem:
                             {
                                 // An Id of "0" with the name "(None)" stands for no specific item.
-                                lineItem.Item = new QboItem
+                                lineItem.LineItem = new QboItem
                                 {
                                     SynergyInvoiceId = creditNoteItem.SynergyInvoiceId,
                                     Id = "0",
@@ -468,16 +468,16 @@ namespace Bralario.Business.Practice.Concrete
                                 // Items are matched to the discipline by exact name. When no item
                                 // matches, a new unsaved item is built with no Id.
                                 var disciplineName = disciplines.Find(delegate (Discipline a) { return a.Id == lineItem.DisciplineId; }).Name;
-                                Bralario.Data.QBO.Entities.QboItem elem = existingItemsAtQbo.Find(delegate (Bralario.Data.QBO.Entities.QboItem itm) { return itm.Name == disciplineName; });
+                                QboItem elem = existingItemsAtQbo.Find(delegate (QboItem itm) { return itm.Name == disciplineName; });
                                 if (elem != null)
                                 {
                                     elem.SynergyInvoiceId = creditNoteItem.SynergyInvoiceId;
                                     elem.IncomeAccountId = lineItem.AccountCode;
-                                    lineItem.Item = elem;
+                                    lineItem.LineItem = elem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem
+                                    lineItem.LineItem = new QboItem
                                     {
                                         SynergyInvoiceId = creditNoteItem.SynergyInvoiceId,
                                         IncomeAccountId = lineItem.AccountCode,
@@ -489,16 +489,16 @@ namespace Bralario.Business.Practice.Concrete
                         case (int)eQboInvoiceItemSetting.CostCentre:
                             {
                                 var costCentreName = costCenters.Find(delegate (CostCentre a) { return a.Id == lineItem.CostCentreId; }).Name;
-                                Bralario.Data.QBO.Entities.QboItem elem = existingItemsAtQbo.Find(delegate (Bralario.Data.QBO.Entities.QboItem itm) { return itm.Name == costCentreName; });
+                                QboItem elem = existingItemsAtQbo.Find(delegate (QboItem itm) { return itm.Name == costCentreName; });
                                 if (elem != null)
                                 {
                                     elem.SynergyInvoiceId = creditNoteItem.SynergyInvoiceId;
                                     elem.IncomeAccountId = lineItem.AccountCode;
-                                    lineItem.Item = elem;
+                                    lineItem.LineItem = elem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem
+                                    lineItem.LineItem = new QboItem
                                     {
                                         SynergyInvoiceId = creditNoteItem.SynergyInvoiceId,
                                         IncomeAccountId = lineItem.AccountCode,
@@ -514,16 +514,16 @@ namespace Bralario.Business.Practice.Concrete
                                 // The project number is used as the item name. A project missing
                                 // from the organisation's list makes linkedProject null, and the
                                 // lookup throws.
-                                Bralario.Data.QBO.Entities.QboItem elem = existingItemsAtQbo.Find(delegate (Bralario.Data.QBO.Entities.QboItem itm) { return itm.Name == linkedProject.Number; });
+                                QboItem elem = existingItemsAtQbo.Find(delegate (QboItem itm) { return itm.Name == linkedProject.Number; });
                                 if (elem != null)
                                 {
                                     elem.SynergyInvoiceId = creditNoteItem.SynergyInvoiceId;
                                     elem.IncomeAccountId = lineItem.AccountCode;
-                                    lineItem.Item = elem;
+                                    lineItem.LineItem = elem;
                                 }
                                 else
                                 {
-                                    lineItem.Item = new QboItem
+                                    lineItem.LineItem = new QboItem
                                     {
                                         SynergyInvoiceId = creditNoteItem.SynergyInvoiceId,
                                         IncomeAccountId = lineItem.AccountCode,
@@ -538,10 +538,10 @@ namespace Bralario.Business.Practice.Concrete
 
                     // Item names containing ':' are rejected. This assumes Item is set, and an
                     // unhandled ServiceOptionId leaves it null, in which case this line throws.
-                    if (lineItem.Item.Name.Contains(":"))
+                    if (lineItem.LineItem.Name.Contains(":"))
                     {
                         sValidationMessage = "$Service item name cannot contain ':'. Please remove and retry sync.";
-                        if (!creditNoteItem.ValidationErrors.Exists(new Predicate<string>(delegate (string a) { return (a == sValidationMessage); })))
+                        if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
                         {
                             creditNoteItem.ValidationErrors.Add(sValidationMessage);
                         }

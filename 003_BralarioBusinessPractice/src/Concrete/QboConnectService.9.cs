@@ -16,6 +16,7 @@ using Bralario.Models;
 using Bralario.Models.Connect;
 using QboAccount = Bralario.Data.QBO.Entities.StdConnectAccount;
 using QboClass = Bralario.Data.QBO.Entities.StdConnectClass;
+using QboPhysicalAddress = Bralario.Data.QBO.Entities.StdConnectPhysicalAddress;
 using QboContact = Bralario.Data.QBO.Entities.StdConnectContact;
 using QboItem = Bralario.Data.QBO.Entities.StdConnectItem;
 using QboPayment = Bralario.Data.QBO.Entities.StdConnectPayment;
@@ -102,7 +103,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 SynergyInvoiceId = SynergyInvoiceId,
                 SynergyContactId = Contact.Id,
-                CompanyName = Contact.ContactTypeId == (long)ContactType.Company && Contact.Name != null ? Contact.Name.Replace(":", "") : "",
+                CompanyName = Contact.ContactTypeId == (long)Bralario.Infrastructure.Models.ContactTypeEnum.ContactCompany && Contact.Name != null ? Contact.Name.Replace(":", "") : "",
                 FirstName = Contact.FirstName == null ? "" : Contact.FirstName.Replace(":", ""),
                 LastName = Contact.LastName == null ? "" : Contact.LastName.Replace(":", ""),
                 Email = Contact.Email,
@@ -170,7 +171,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 SynergyExpenseId = synergyExpenseId,
                 SynergyContactId = Contact.Id,
-                CompanyName = Contact.ContactTypeId == (long)ContactType.Company && Contact.Name != null ? Contact.Name.Replace(":", "") : "",
+                CompanyName = Contact.ContactTypeId == (long)Bralario.Infrastructure.Models.ContactTypeEnum.ContactCompany && Contact.Name != null ? Contact.Name.Replace(":", "") : "",
                 FirstName = Contact.FirstName == null ? "" : Contact.FirstName.Replace(":", ""),
                 LastName = Contact.LastName == null ? "" : Contact.LastName.Replace(":", ""),
                 Email = Contact.Email,
@@ -242,7 +243,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 SynergyBillId = synergyBillId,
                 SynergyContactId = Contact.Id,
-                CompanyName = Contact.ContactTypeId == (long)ContactType.Company && Contact.Name != null ? Contact.Name.Replace(":", "") : "",
+                CompanyName = Contact.ContactTypeId == (long)Bralario.Infrastructure.Models.ContactTypeEnum.ContactCompany && Contact.Name != null ? Contact.Name.Replace(":", "") : "",
                 FirstName = Contact.FirstName == null ? "" : Contact.FirstName.Replace(":", ""),
                 LastName = Contact.LastName == null ? "" : Contact.LastName.Replace(":", ""),
                 Email = Contact.Email,
@@ -309,7 +310,7 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         private QboPayment SynergyInvoicePaymentToQboPayment(InvoicePayment InvoicePayment, string QboInvoiceId = "")
         {
-            List<string> ValidationErrors = new List<string>();
+            List<QboValidationError> ValidationErrors = new List<QboValidationError>();
             QboPaymentType PaymentType;
             // The payment types are matched on their description text, case-sensitively. Only
             // Cash, Cheque and Credit Card have their own types; every other description,
@@ -320,7 +321,7 @@ namespace Bralario.Business.Practice.Concrete
                     PaymentType = QboPaymentType.Cash;
                     break;
                 case "Cheque":
-                    PaymentType = QboPaymentType.Cheque;
+                    PaymentType = QboPaymentType.Check;
                     break;
                 case "Direct Transfer":
                     PaymentType = QboPaymentType.Other;
@@ -462,7 +463,7 @@ namespace Bralario.Business.Practice.Concrete
             // clear.
             return ApplicationDataCache.GetOrAdd(sessionId + "QboConnectService.GetAllQboClasses", () =>
             {
-                return _Qbo.FetchAllClasses();
+                return _Qbo.FetchAllCategories();
             });
         }
 

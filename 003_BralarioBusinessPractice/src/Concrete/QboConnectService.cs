@@ -160,7 +160,7 @@ namespace Bralario.Business.Practice.Concrete
             // step so far.
             string message = "";
             message = UpdateStatusMessage(OrganisationId, ConnectSettingId, "Items", "Exporting", qboExport.ExportItems.Count(), message);
-            qboExport.ExportItems = _Qbo.AddItem(qboExport.ExportItems);
+            qboExport.ExportItems = _Qbo.AddLineItems(qboExport.ExportItems);
             message = UpdateStatusMessage(OrganisationId, ConnectSettingId, "Items", "Finished exporting", qboExport.ExportItems.Count(), message, true, qboExport.ExportItems.SelectMany(d => d.ValidationErrors).ToList());
             TraceLogger.LogTrace($"qbo-{organisationUser.Username} -> SyncData -> StatusMessage -> " + message);
 
@@ -233,7 +233,7 @@ namespace Bralario.Business.Practice.Concrete
         /// it through SetProcessingStatus. The first call of a step appends a line, and the second
         /// call (replace set) rewrites that same line in place.
         /// </summary>
-        private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false, List<string> e = null, List<string> w = null)
+        private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false, List<QboValidationError> e = null, List<string> w = null)
         {
             string message = previousMessage;
 

@@ -138,7 +138,7 @@ namespace Bralario.Business.Practice.Concrete
             // persisted Id for the tag parent link.
             var updatedRate = unitOfWork.Rates.Update(rate);
             unitOfWork.SaveChanges();
-            _tagService.UpdatetagsforParent(updatedRate.OrganisationId, (int)TaggableParents.Rates, updatedRate.Id, rate.Tags);
+            _tagService.UpdatetagsforParent(updatedRate.OrganisationId, (int)WellKnownConstants.TagParentType.Rates, updatedRate.Id, rate.Tags);
 
             return updatedRate;
         }
@@ -204,7 +204,7 @@ namespace Bralario.Business.Practice.Concrete
             // link tags, which then need a second save.
             unitOfWork.SaveChanges();
 
-            _tagService.UpdatetagsforParent(createdRate.OrganisationId, (int)TaggableParents.Rates, createdRate.Id, rateEntry.Tags);
+            _tagService.UpdatetagsforParent(createdRate.OrganisationId, (int)WellKnownConstants.TagParentType.Rates, createdRate.Id, rateEntry.Tags);
             unitOfWork.SaveChanges();
             // Copies the tags onto the returned object so the caller sees them without a reload.
             createdRate.Tags = rateEntry.Tags;
@@ -1310,7 +1310,7 @@ namespace Bralario.Business.Practice.Concrete
             var rates = unitOfWork.Rates.GetRatesExportList(organisationId, contactId, projectId).Where(r => r.RateTypeId != (long)RateTypes.BillRecovery).ToList();
             rates.ForEach(rate =>
             {
-                var tags = _tagService.GetTagsForParent(organisationId, Convert.ToInt32(TaggableParents.Rates), rate.RateId.Value);
+                var tags = _tagService.GetTagsForParent(organisationId, Convert.ToInt32(WellKnownConstants.TagParentType.Rates), rate.RateId.Value);
                 rate.Tags = tags;
                 rate.RateType = GetRateTypeById(rate.RateTypeId.Value).Name;
                 if (rate.EndDate == 99999999)

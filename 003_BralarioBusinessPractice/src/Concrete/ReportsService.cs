@@ -1,6 +1,7 @@
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
+using Bralario.Data.Aspose.Abstract;
 using Bralario.Data.Excel.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
@@ -17,6 +18,7 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Notification = Bralario.Models.Notifications.Notification;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -173,8 +173,8 @@ namespace Bralario.Business.Practice.Concrete
                            audit.ToString());
 
                     // clear the cached flag
-                    ApplicationDataCache.Clear(string.Format("{0}_IsAutoBudget_Organisation_{1}_projectId_{2}", nameof(ProjectsRepository), organisationId, projectId));
-                    ApplicationDataCache.Clear(string.Format("{0}_organisationId_{1}_projectId_{2}", nameof(WorkbreakdownStatus), organisationId, projectId));
+                    ApplicationDataCache.Clear(string.Format("{0}_IsAutoBudget_Organisation_{1}_projectId_{2}", "ProjectsRepository", organisationId, projectId));
+                    ApplicationDataCache.Clear(string.Format("{0}_organisationId_{1}_projectId_{2}", "WorkbreakdownStatus", organisationId, projectId));
                 }
             }
 
@@ -283,7 +283,7 @@ namespace Bralario.Business.Practice.Concrete
             var stage = unitOfWork.Stages.GetById(organisationId, stageId);
             var organisation = unitOfWork.Organisations.GetById(organisationId);
             var expandedUtilisation = utilisation / 100;
-            var hoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(org: organisation.Id, rateId: rateId);
+            var hoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(organisationId: organisation.Id, rateId: rateId);
             var numberOfWorkingDays = stage.StartDate.Value.BusinessDaysUntil(stage.EndDate.Value);
             var maxHoursAvailable = hoursPerDay * numberOfWorkingDays;
 
@@ -667,7 +667,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public decimal GetTotalStaffHoursInStage(long organisationId, long? rateId, long? staffId, DateTime startDate, DateTime endDate)
         {
-            var hoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(org: organisationId, rateId: rateId, staffId: staffId);
+            var hoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(organisationId: organisationId, rateId: rateId, staffId: staffId);
             var numberOfWorkingDays = startDate.BusinessDaysUntil(endDate);
             return hoursPerDay * numberOfWorkingDays;
         }
@@ -1866,7 +1866,7 @@ namespace Bralario.Business.Practice.Concrete
             // Utilisation comes in as whole percent and is stored as a fraction; 80 becomes 0.8.
             // Without staff the staff fields are set to zero.
             var expandedUtilisation = utilisation / 100;
-            var hoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(org: organisation.Id, rateId: rateId, staffId: staffId);
+            var hoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(organisationId: organisation.Id, rateId: rateId, staffId: staffId);
             var numberOfWorkingDays = startDate.BusinessDaysUntil(endDate);
             var maxHoursAvailable = hoursPerDay * numberOfWorkingDays;
 
@@ -2232,7 +2232,7 @@ namespace Bralario.Business.Practice.Concrete
             UpdateResourcingEstimateDates(target, source.StartDate.Value, source.EndDate.Value, messages);
             localMessages.AddRange(ValidateResourcingEstimateNotOutsideStage(organisationId, target));
             localMessages.AddRange(ValidateResourcingEstimateNotOverlappingSiblings(organisationId, target));
-            if (localMessages.Any(m => m.Success == false))
+            if (localMessages.Any(m => m.IsValid == false))
             {
                 messages.AddRange(localMessages);
                 target.StartDate = clone.StartDate;

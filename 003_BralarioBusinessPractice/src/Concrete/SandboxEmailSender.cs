@@ -67,12 +67,12 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         public Task<DomainSettings> CheckEmailDomainAsync(string domain)
         {
-            return Task.FromResult(new DomainSettings { Domain = domain });
+            return System.Threading.Tasks.Task.FromResult(new DomainSettings { Domain = domain });
         }
 
         public Task<DomainSettings> AddDomainAsync(string domain)
         {
-            return Task.FromResult(new DomainSettings { Domain = domain });
+            return System.Threading.Tasks.Task.FromResult(new DomainSettings { Domain = domain });
         }
 
         public void SendHTML(long organisationId, string slug, List<string> emailTo, string subject, string body, AttachmentCollection attachmentCollection, List<string> replyTo, string fromDisplayName = null, string fromAddress = null)

@@ -10,6 +10,8 @@ using System.Linq;
 using System.Reflection;
 using static Bralario.L10n.Strings;
 using Bralario.Business.Practice.Models;
+using static Bralario.Infrastructure.WellKnownConstants;
+using SecurityLevel = Bralario.Models.SecurityLevel;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -157,22 +159,22 @@ namespace Bralario.Business.Practice.Concrete
 
                 // IsTrial is only filled in by this current-user lookup; the other lookups leave
                 // it at its default.
-                matrix.IsTrial = organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialBus
-                    || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialPro
-                    || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialEnterprise;
+                matrix.IsTrial = organisationUser.ProductTypeId == (long)ProductType.BusinessTrial
+                    || organisationUser.ProductTypeId == (long)ProductType.ProfessionalTrial
+                    || organisationUser.ProductTypeId == (long)ProductType.EnterpriseTrial;
 
                 matrix.ProductTypeId = organisationUser.ProductTypeId;
                 // The plan checks are independent ifs. A product type outside the six listed
                 // values gets no tier permissions, only the flags set above.
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Pro || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialPro)
+                if (organisationUser.ProductTypeId == (long)ProductType.Professional || organisationUser.ProductTypeId == (long)ProductType.ProfessionalTrial)
                 {
                     setBottomLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                 }
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Bus || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialBus)
+                if (organisationUser.ProductTypeId == (long)ProductType.Business || organisationUser.ProductTypeId == (long)ProductType.BusinessTrial)
                 {
                     setMidLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                 }
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Enterprise || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialEnterprise)
+                if (organisationUser.ProductTypeId == (long)ProductType.Enterprise || organisationUser.ProductTypeId == (long)ProductType.EnterpriseTrial)
                 {
                     setTopLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                     List<string> overriddenPermissions = new List<string>();
@@ -255,15 +257,15 @@ namespace Bralario.Business.Practice.Concrete
                 }
 
                 matrix.ProductTypeId = organisationUser.ProductTypeId;
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Pro || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialPro)
+                if (organisationUser.ProductTypeId == (long)ProductType.Professional || organisationUser.ProductTypeId == (long)ProductType.ProfessionalTrial)
                 {
                     setBottomLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                 }
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Bus || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialBus)
+                if (organisationUser.ProductTypeId == (long)ProductType.Business || organisationUser.ProductTypeId == (long)ProductType.BusinessTrial)
                 {
                     setMidLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                 }
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Enterprise || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialEnterprise)
+                if (organisationUser.ProductTypeId == (long)ProductType.Enterprise || organisationUser.ProductTypeId == (long)ProductType.EnterpriseTrial)
                 {
                     setTopLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                     List<string> overriddenPermissions = new List<string>();
@@ -343,15 +345,15 @@ namespace Bralario.Business.Practice.Concrete
                 }
 
                 matrix.ProductTypeId = organisationUser.ProductTypeId;
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Pro || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialPro)
+                if (organisationUser.ProductTypeId == (long)ProductType.Professional || organisationUser.ProductTypeId == (long)ProductType.ProfessionalTrial)
                 {
                     setBottomLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                 }
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Bus || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialBus)
+                if (organisationUser.ProductTypeId == (long)ProductType.Business || organisationUser.ProductTypeId == (long)ProductType.BusinessTrial)
                 {
                     setMidLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                 }
-                if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Enterprise || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialEnterprise)
+                if (organisationUser.ProductTypeId == (long)ProductType.Enterprise || organisationUser.ProductTypeId == (long)ProductType.EnterpriseTrial)
                 {
                     setTopLevelAccess(matrix, Convert.ToInt32(organisationUser.BaseAccessLevel), organisationUser.IsOwner);
                     List<string> overriddenPermissions = new List<string>();
@@ -383,15 +385,15 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             matrix.ProductTypeId = organisationUser.ProductTypeId;
-            if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Pro || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialPro)
+            if (organisationUser.ProductTypeId == (long)ProductType.Professional || organisationUser.ProductTypeId == (long)ProductType.ProfessionalTrial)
             {
                 setBottomLevelAccess(matrix, accessLevel, isOwner);
             }
-            if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Bus || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialBus)
+            if (organisationUser.ProductTypeId == (long)ProductType.Business || organisationUser.ProductTypeId == (long)ProductType.BusinessTrial)
             {
                 setMidLevelAccess(matrix, accessLevel, isOwner);
             }
-            if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Enterprise || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialEnterprise)
+            if (organisationUser.ProductTypeId == (long)ProductType.Enterprise || organisationUser.ProductTypeId == (long)ProductType.EnterpriseTrial)
             {
                 setTopLevelAccess(matrix, accessLevel, isOwner);
             }
@@ -420,15 +422,15 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             matrix.ProductTypeId = organisationUser.ProductTypeId;
-            if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Pro || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialPro)
+            if (organisationUser.ProductTypeId == (long)ProductType.Professional || organisationUser.ProductTypeId == (long)ProductType.ProfessionalTrial)
             {
                 setBottomLevelAccess(matrix, (int)securityLevel.BaseAccessLevel, isOwner);
             }
-            if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Bus || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialBus)
+            if (organisationUser.ProductTypeId == (long)ProductType.Business || organisationUser.ProductTypeId == (long)ProductType.BusinessTrial)
             {
                 setMidLevelAccess(matrix, (int)securityLevel.BaseAccessLevel, isOwner);
             }
-            if (organisationUser.ProductTypeId == (long)ProductTypeEnum.Enterprise || organisationUser.ProductTypeId == (long)ProductTypeEnum.TrialEnterprise)
+            if (organisationUser.ProductTypeId == (long)ProductType.Enterprise || organisationUser.ProductTypeId == (long)ProductType.EnterpriseTrial)
             {
                 setTopLevelAccess(matrix, (int)securityLevel.BaseAccessLevel, isOwner);
                 ApplyOverridesToAccessLevel(organisationUser.Id, securityLevel.Id, matrix, ref overriddenPermissions);

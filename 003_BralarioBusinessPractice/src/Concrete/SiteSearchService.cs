@@ -4,6 +4,7 @@ using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Models;
+using Bralario.Infrastructure;
 using Bralario.Models.Search;
 using DocumentSearchResult = Bralario.Models.Search.DocumentSearchResult;
 
@@ -45,7 +46,7 @@ namespace Bralario.Business.Practice.Concrete
 
             organisationIds.ForEach(orgId =>
             {
-                tagProjectIds = GetTagIds(orgId, searchText, (int)PracticeTagParentType.Project);
+                tagProjectIds = GetTagIds(orgId, searchText, (int)WellKnownConstants.TagParentType.Project);
 
                 // Matching is case-insensitive substring matching by upper-casing both sides; an
                 // empty searchText matches every row.
@@ -88,7 +89,7 @@ namespace Bralario.Business.Practice.Concrete
             // Tags are fetched only for the ids on this page, not for the whole match list.
             List<long> ProjectIds = result.Select(eachProject => { return eachProject.Id; }).ToList();
 
-            Dictionary<long, string> tagsForProjects = _tagService.GetTagsForParentsGlobal((int)PracticeTagParentType.Project, ProjectIds);
+            Dictionary<long, string> tagsForProjects = _tagService.GetTagsForParentsGlobal((int)WellKnownConstants.TagParentType.Project, ProjectIds);
 
             result.ForEach(project =>
             {
@@ -113,7 +114,7 @@ namespace Bralario.Business.Practice.Concrete
 
             organisationIds.ForEach(orgId =>
             {
-                tagContactIds = GetTagIds(orgId, searchText, (int)PracticeTagParentType.Contact);
+                tagContactIds = GetTagIds(orgId, searchText, (int)WellKnownConstants.TagParentType.Contact);
 
                 contactIds = _context.Contacts.Where(contact => 
                                 contact.OrganisationId == orgId 
@@ -157,7 +158,7 @@ namespace Bralario.Business.Practice.Concrete
 
             List<long> ContactIds = resultList.Select(eachContact => { return eachContact.Id; }).ToList();
 
-            Dictionary<long, string> tagsForContacts = _tagService.GetTagsForParentsGlobal((int)PracticeTagParentType.Contact, ContactIds);
+            Dictionary<long, string> tagsForContacts = _tagService.GetTagsForParentsGlobal((int)WellKnownConstants.TagParentType.Contact, ContactIds);
 
             result.ForEach(contact =>
             {
@@ -182,7 +183,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 organisationIds.ForEach(orgId =>
                 {
-                    tagDocumentIds = GetTagIds(orgId, searchText, (int)PracticeTagParentType.Document);
+                    tagDocumentIds = GetTagIds(orgId, searchText, (int)WellKnownConstants.TagParentType.Document);
 
                     documentIds = _context.Documents.Where(document => document.OrganisationId == orgId
                                 && document.Name.ToUpper().Contains(searchText.ToUpper()))
@@ -244,7 +245,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // Unlike projects and contacts, tags are requested for every id passed in, not just
             // the current page; only page items read them.
-            Dictionary<long, string> tagsForDocuments = _tagService.GetTagsForParentsGlobal((int)PracticeTagParentType.Document, documentIds);
+            Dictionary<long, string> tagsForDocuments = _tagService.GetTagsForParentsGlobal((int)WellKnownConstants.TagParentType.Document, documentIds);
 
             // tags - we store csvs - make an array
             result.ForEach(document =>

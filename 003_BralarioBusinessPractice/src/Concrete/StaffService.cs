@@ -18,6 +18,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.IO;
 using System.Linq;
+using Address = Bralario.Models.Address;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -1276,10 +1277,10 @@ namespace Bralario.Business.Practice.Concrete
                             {"ContactId", id},
                             {"CreatedDate", DateTime.Now},
                             {"CreatedUser", _unitOfWork.CurrentUser},
-                            {"EmailTamplateType", Constants.EmailTemplateType.Staff.ToString()},
+                            {"EmailTamplateType", EmailTemplateType.Staff.ToString()},
                             { "ProjectId", 0 }
                         };
-            _emailQueueService.SendQueueEmail(WellKnownConstants.JobQueueType.PracticeSendEmail, dict, _unitOfWork.CurrentUser, Constants.EmailTemplateType.Staff.ToString());
+            _emailQueueService.SendQueueEmail(WellKnownConstants.JobQueueType.PracticeSendEmail, dict, _unitOfWork.CurrentUser, EmailTemplateType.Staff.ToString());
 
         }
 

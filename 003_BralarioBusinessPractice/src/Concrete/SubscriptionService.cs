@@ -211,9 +211,9 @@ namespace Bralario.Business.Practice.Concrete
 
             // Trials are always quoted as an upgrade to the paid level. Paid plans are quoted as
             // they stand.
-            if (subscription.ProductTypeId == WellKnownData.ProfessionalTrial ||
-                subscription.ProductTypeId == WellKnownData.BusinessTrial || 
-                subscription.ProductTypeId == WellKnownData.EnterpriseTrial) 
+            if (subscription.ProductTypeId == ProductType.ProfessionalTrial ||
+                subscription.ProductTypeId == ProductType.BusinessTrial || 
+                subscription.ProductTypeId == ProductType.EnterpriseTrial) 
             {
                 details = this.CalculateSubscriptionDetailsById(subscriptionId, true);
             }
@@ -449,13 +449,13 @@ namespace Bralario.Business.Practice.Concrete
             // products keep their own id.
             switch (subscription.ProductTypeId)
             {
-                case WellKnownData.ProfessionalTrial:
+                case ProductType.ProfessionalTrial:
                     subscriptionDetails.ProductId = 300;
                     break;
-                case WellKnownData.BusinessTrial:
+                case ProductType.BusinessTrial:
                     subscriptionDetails.ProductId = 400;
                     break;
-                case WellKnownData.EnterpriseTrial:
+                case ProductType.EnterpriseTrial:
                     subscriptionDetails.ProductId = 500;
                     break;
             }
@@ -515,9 +515,9 @@ namespace Bralario.Business.Practice.Concrete
                                               subscriptionDetails.EffectiveDate,
                                               subscriptionDetails.Staff,
                                               subscriptionDetails.PurchasedStorage,
-                                              ref price,
-                                              ref storagePayment,
-                                              ref freeForPurchasingStaff);
+                                              out price,
+                                              out storagePayment,
+                                              out freeForPurchasingStaff);
             subscriptionDetails.PriceLineId = invoice.PriceLineId;
 
             var roundedMonthlyRate = Math.Round(invoice.SubTotal, 2);
@@ -529,9 +529,9 @@ namespace Bralario.Business.Practice.Concrete
 
             // Trials skip proration, so DueThisMonth stays at the full monthly rate.
             if(
-                subscription.ProductTypeId != WellKnownData.ProfessionalTrial &&
-                subscription.ProductTypeId != WellKnownData.BusinessTrial &&
-                subscription.ProductTypeId != WellKnownData.EnterpriseTrial
+                subscription.ProductTypeId != ProductType.ProfessionalTrial &&
+                subscription.ProductTypeId != ProductType.BusinessTrial &&
+                subscription.ProductTypeId != ProductType.EnterpriseTrial
                )
             {
                 // Keeping the same plan before expiry costs nothing now. After expiry, the full
@@ -707,9 +707,9 @@ namespace Bralario.Business.Practice.Concrete
             this.CalculatePlanMonthlyFee(subscriptionDetails);
 
             // Trials and lapsed subscriptions get a full renewal invoice.
-            if (subscription.ProductTypeId == WellKnownData.ProfessionalTrial ||
-                subscription.ProductTypeId == WellKnownData.BusinessTrial ||
-                subscription.ProductTypeId == WellKnownData.EnterpriseTrial ||
+            if (subscription.ProductTypeId == ProductType.ProfessionalTrial ||
+                subscription.ProductTypeId == ProductType.BusinessTrial ||
+                subscription.ProductTypeId == ProductType.EnterpriseTrial ||
                 subscription.ExpiredExcludingGracePeriod)
             {
                 var invoice = PrepareInvoiceForRenewOrTrialToActive(subscriptionId, subscriptionDetails);
@@ -888,9 +888,9 @@ namespace Bralario.Business.Practice.Concrete
             try
             {
                 var subscription = _db.Subscriptions.GetById(subscriptionId);
-                subscription.ProductTypeId = WellKnownData.BusinessTrial;
+                subscription.ProductTypeId = ProductType.BusinessTrial;
                 var historyItem = _purchaseHistoryService.GetNewPurchaseHistoryBasedOnSubscription(subscriptionId);
-                historyItem.ProductId = WellKnownData.BusinessTrial;
+                historyItem.ProductId = ProductType.BusinessTrial;
                 historyItem.SubscriptionStatusId = (int)SubscriptionStatus.Trial;
                 historyItem.SubscriptionStatus = SubscriptionStatus.Trial.ToString();
                 this._purchaseHistoryService.Create(historyItem, true);
@@ -912,9 +912,9 @@ namespace Bralario.Business.Practice.Concrete
             try
             {
                 var subscription = _db.Subscriptions.GetById(subscriptionId);
-                subscription.ProductTypeId = WellKnownData.ProfessionalTrial;
+                subscription.ProductTypeId = ProductType.ProfessionalTrial;
                 var historyItem = _purchaseHistoryService.GetNewPurchaseHistoryBasedOnSubscription(subscriptionId);
-                historyItem.ProductId = WellKnownData.ProfessionalTrial;
+                historyItem.ProductId = ProductType.ProfessionalTrial;
                 historyItem.SubscriptionStatusId = (int)SubscriptionStatus.Trial;
                 historyItem.SubscriptionStatus = SubscriptionStatus.Trial.ToString();
                 this._purchaseHistoryService.Create(historyItem, true);

@@ -12,6 +12,7 @@ using Bralario.Models;
 using Bralario.Business.Practice.Models;
 using Stage = Bralario.Models.Stage;
 using Task = Bralario.Models.Task;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 
 namespace Bralario.Business.Practice.Concrete
@@ -293,7 +294,7 @@ namespace Bralario.Business.Practice.Concrete
                     _unitOfWork.TimesheetTasks.GetAll(organisationId,
                         new FilterCriteria()
                         {
-                            ActiveId = (int)LookupValue.Active.IsActive
+                            ActiveId = (int)ActiveFilter.Active
                         })
                         .ToList();
 
@@ -354,7 +355,7 @@ namespace Bralario.Business.Practice.Concrete
                         _unitOfWork.TimesheetTasks.GetAll(organisationId,
                             new FilterCriteria()
                             {
-                                ActiveId = (int)LookupValue.Active.IsActive
+                                ActiveId = (int)ActiveFilter.Active
                             })
                             .ToList();
 
@@ -404,7 +405,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     var timesheetTasks =
                         _unitOfWork.TimesheetTasks.GetAll(organisationId,
-                            new FilterCriteria() { ActiveId = (int)LookupValue.Active.IsActive }).ToList();
+                            new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
 
                     timesheetTasks.ForEach(t =>
                     {

@@ -60,7 +60,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public IList<TemplateFile> GetFilesByTemplateId(string Id)
         {
-            return TemplateFile.Map(_table.TemplateFileSet.GetAll(i => i.PartitionKey == Id));
+            return TemplateFile.Map(_table.TemplateFileSet.GetAllOfPartition(Id));
         }
 
         public TemplateFile Add(Template template)

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Bralario.Business.Practice.Abstract;
 using System.Linq;
+using static Bralario.Infrastructure.WellKnownConstants;
+using FeeType = Bralario.Infrastructure.WellKnownConstants.FeeType;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -466,7 +468,7 @@ namespace Bralario.Business.Practice.Concrete
 
             var transactions = new List<Transaction>() { transaction };
             var result = PrepareTimesheets(organisationId, transactions).FirstOrDefault();
-            if (result.Success)
+            if (result.IsValid)
             {
                 CommitTimesheets(organisationId, transactions);
 
@@ -474,7 +476,7 @@ namespace Bralario.Business.Practice.Concrete
             }
             else
             {
-                throw new Exception(result.ErrorMessage);
+                throw new Exception(result.Message);
             }
         }
 
@@ -1664,7 +1666,7 @@ namespace Bralario.Business.Practice.Concrete
             batch.Add(satTran);
             batch.Add(sunTran);
             var confirmedTransactions = PrepareTimesheets(currentUser.Id, batch);
-            travel.Error = confirmedTransactions.Where(v => !v.Success).Select(e => e.ErrorMessage).FirstOrDefault();
+            travel.Error = confirmedTransactions.Where(v => !v.IsValid).Select(e => e.Message).FirstOrDefault();
             transactionsToUpdate.AddRange(batch);
         }
         private void splitWeekCash(long id, WeeklyTimesheetJson model, List<Transaction> transactionsToUpdate, Cash cash, OrganisationUser currentUser)
@@ -1724,7 +1726,7 @@ namespace Bralario.Business.Practice.Concrete
             batch.Add(satTran);
             batch.Add(sunTran);
             var confirmedTransactions = PrepareTimesheets(currentUser.Id, batch);
-            cash.Error = confirmedTransactions.Where(v => !v.Success).Select(e => e.ErrorMessage).FirstOrDefault();
+            cash.Error = confirmedTransactions.Where(v => !v.IsValid).Select(e => e.Message).FirstOrDefault();
             transactionsToUpdate.AddRange(batch);
         }
         private List<Transaction> splitWeekTime(long id, WeeklyTimesheetJson model, List<Transaction> transactionsToUpdate, Time time, OrganisationUser currentUser)
@@ -1784,9 +1786,9 @@ namespace Bralario.Business.Practice.Concrete
             batch.Add(satTran);
             batch.Add(sunTran);
             var confirmedTransactions = PrepareTimesheets(currentUser.Id, batch);
-            time.Error = confirmedTransactions.Where(v => !v.Success).Select(e => e.ErrorMessage).FirstOrDefault();
+            time.Error = confirmedTransactions.Where(v => !v.IsValid).Select(e => e.Message).FirstOrDefault();
             transactionsToUpdate.AddRange(batch);
-            return confirmedTransactions.Where(v => v.Entity.PostSaveRemoveTimer || v.Entity.PostSaveUpdateTimer).Select(v => v.Entity).ToList();
+            return confirmedTransactions.Where(v => v.Item.PostSaveRemoveTimer || v.Item.PostSaveUpdateTimer).Select(v => v.Item).ToList();
         }
         #endregion
 

@@ -13,6 +13,7 @@ using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Notifications;
 using Task = Bralario.Models.Task;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 
 namespace Bralario.Business.Practice.Concrete {

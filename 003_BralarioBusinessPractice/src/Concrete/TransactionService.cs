@@ -9,6 +9,7 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.L10n;
 using Bralario.Models;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -166,7 +167,7 @@ namespace Bralario.Business.Practice.Concrete
             // If any single entry fails, the method returns before saving, and no audit is
             // written. Entries that did succeed are only left pending in the unit of work, not
             // saved.
-            if (queryResult.Where(r => !r.Success).FirstOrDefault() != null)
+            if (queryResult.Where(r => !r.IsValid).FirstOrDefault() != null)
             {
                 return queryResult;
             }
@@ -211,7 +212,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             // As with Query, one failure skips the save and the audit for the whole batch.
-            if (lockResult.Where(r => !r.Success).FirstOrDefault() != null)
+            if (lockResult.Where(r => !r.IsValid).FirstOrDefault() != null)
             {
                 return lockResult;
             }
@@ -256,7 +257,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             // As with Query, one failure skips the save and the audit for the whole batch.
-            if (forceApproveResult.Where(r => !r.Success).FirstOrDefault() != null)
+            if (forceApproveResult.Where(r => !r.IsValid).FirstOrDefault() != null)
             {
                 return forceApproveResult;
             }
@@ -306,7 +307,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             // As with Query, one failure skips the save and the audit for the whole batch.
-            if (writeOffResult.Where(r => !r.Success).FirstOrDefault() != null)
+            if (writeOffResult.Where(r => !r.IsValid).FirstOrDefault() != null)
             {
                 return writeOffResult;
             }
@@ -358,7 +359,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             // As with Query, one failure skips the save and the audit for the whole batch.
-            if (undowriteOffResult.Where(r => !r.Success).FirstOrDefault() != null)
+            if (undowriteOffResult.Where(r => !r.IsValid).FirstOrDefault() != null)
             {
                 return undowriteOffResult;
             }

@@ -11,6 +11,7 @@ using Bralario.Infrastructure.Concrete;
 using static Bralario.Infrastructure.WellKnownConstants;
 using Bralario.L10n;
 using Bralario.Models;
+using SecurityLevel = Bralario.Models.SecurityLevel;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -11,6 +11,7 @@ namespace Bralario.Business.Practice.Concrete
     using Infrastructure;
     using Infrastructure.Models;
     using Bralario.Models;
+    using static Bralario.Infrastructure.WellKnownConstants;
 
     /// <summary>
     /// Collects usage counts per subscriber organisation into table storage and reads back padded

@@ -18,6 +18,7 @@ using OrganisationUser = Bralario.Models.OrganisationUser;
 using UserOrganisation = Bralario.Models.UserOrganisation;
 using UserOrganisationProject = Bralario.Models.UserOrganisationProject;
 using UserProject = Bralario.Models.UserProject;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Business.Practice.Concrete
 {
@@ -914,7 +915,7 @@ namespace Bralario.Business.Practice.Concrete
 			var organisation = _db.Organisations.GetById(organisationId);
 
 			var organisiationAndItsProjects = _db.Projects.All(organisation.Id)
-				.Where(p => p.StatusTypeId == (long)StatusTypes.Current || p.StatusTypeId == (long)StatusTypes.Ideas)
+				.Where(p => p.StatusTypeId == (long)StatusType.Current || p.StatusTypeId == (long)StatusType.Ideas)
 				.OrderBy(p => p.Name)
 				.ToList();
 			organisationProjects.AddRange(organisiationAndItsProjects.Select(p => new UserOrganisationProject
@@ -938,7 +939,7 @@ namespace Bralario.Business.Practice.Concrete
 			userOrganisations.ForEach(o =>
 				{
 					var projectsInOrganisation = _db.Projects.All(o.Id)
-						.Where(p => p.StatusTypeId == (long)StatusTypes.Current || p.StatusTypeId == (long)StatusTypes.Ideas)
+						.Where(p => p.StatusTypeId == (long)StatusType.Current || p.StatusTypeId == (long)StatusType.Ideas)
 						.OrderBy(p => p.Name)
 						.ToList();
 					o.Projects = projectsInOrganisation.Select(p => new UserProject { Id = p.Id, Name = p.Name });

@@ -391,7 +391,7 @@ namespace Bralario.Business.Practice.Concrete
 
             if (projectCriteria != null && projectCriteria.StageIdsResourceTableView != null && projectCriteria.StageIdsResourceTableView.Any())
             {
-                stageIdsForResourceView = projectCriteria.StageIdsResourceTableView;
+                stageIdsForResourceView = projectCriteria.StageIdsResourceTableView.ToList();
             }
 
             foreach (var phase in wbs.Phases)

@@ -1,5 +1,6 @@
 using Bralario.Models;
 using Bralario.Models.Notifications;
+using Notification = Bralario.Models.Notifications.Notification;
 
 namespace Bralario.Data.Abstract
 {

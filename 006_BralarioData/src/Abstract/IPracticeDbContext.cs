@@ -10,6 +10,8 @@ using Bralario.Models;
 using Bralario.Models.Announcements;
 using Bralario.Models.Notifications;
 using Task = Bralario.Models.Task;
+using Notification = Bralario.Models.Notifications.Notification;
+using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Data.Abstract
 {
@@ -101,6 +103,12 @@ namespace Bralario.Data.Abstract
 		/// parameterless constructor, and the results are not saved back by SaveChanges.
 		/// </summary>
 		List<T> QueryToEntityWithoutTracking<T>(string sql, Dictionary<string, object> parameters) where T : new();
+
+		/// <summary>
+		/// Runs a SQL statement with the given parameters straight against the database, outside
+		/// change tracking, and returns the number of rows affected.
+		/// </summary>
+		int SqlCommand(string sql, params object[] parameters);
 
 	    /// <summary>
 	    /// The entity sets below are the queryable tables. Sets declared with a setter can be

@@ -1,6 +1,7 @@
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
+using Bralario.Models.Search;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -42,7 +42,7 @@ namespace Bralario.Data.Abstract
         /// <summary>
         /// Uses GetHoursPerDay with today's date; rate and staff are optional.
         /// </summary>
-        decimal GetHoursPerDayForToday(long organisationId, long? rateId, long? staffId);
+        decimal GetHoursPerDayForToday(long organisationId, long? rateId, long? staffId = null);
         decimal GetHoursPerDay(long organisationId, long? rateId, long? staffId, DateTime date);
         /// <summary>
         /// Gives rate ids on the project that have no allocation.

@@ -61,6 +61,15 @@ namespace Bralario.Data.Concrete
             return result;
         }
 
+        /// <summary>
+        /// Runs a SQL statement with its parameters straight against the database (not through
+        /// change tracking) and returns the number of rows affected.
+        /// </summary>
+        public int SqlCommand(string sql, params object[] parameters)
+        {
+            return Database.ExecuteSqlCommand(sql, parameters);
+        }
+
         protected virtual void preSaveChanges()
         {
         }

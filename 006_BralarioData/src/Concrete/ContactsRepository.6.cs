@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Bralario.Infrastructure;
+using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
@@ -324,6 +325,35 @@ namespace Bralario.Data.Concrete
                 query = query.Take(total.Value);
             }
             return SelectHeader(query).ToList();
+        }
+
+        /// <summary>
+        /// One page of the active non-staff contacts whose name, first name or last name contains
+        /// the search text, in the active organisations where the user is active staff (the same
+        /// scope as SearchAllForCurrentUser), ordered by organisation and contact name.
+        /// </summary>
+        public IPagingList<ContactView> GetPagedContactsForSearch(string userName, string search, long page, long pageSize)
+        {
+            var organisationIds = Context.Contacts
+                .Where(s => s.UserName == userName && s.IsStaff && s.IsActive && s.Organisation.IsActive)
+                .Select(s => s.OrganisationId);
+
+            return Context.Contacts
+                .Where(c => organisationIds.Contains(c.OrganisationId) && c.IsActive && !c.IsStaff
+                            && (c.Name.Contains(search) || c.FirstName.Contains(search) || c.LastName.Contains(search)))
+                .OrderBy(c => c.Organisation.Name)
+                .ThenBy(c => c.Name)
+                .Select(c => new ContactView
+                {
+                    Id = c.Id,
+                    Name = c.Name,
+                    CardId = c.CardId,
+                    Email = c.Email,
+                    OrganisationId = c.OrganisationId,
+                    OrganisationName = c.Organisation.Name,
+                    Slug = c.Organisation.Slug
+                })
+                .ToPagingList((int)page, (int)pageSize);
         }
     }
 }

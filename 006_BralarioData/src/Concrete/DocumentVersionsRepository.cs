@@ -324,11 +324,11 @@ namespace Bralario.Data.Concrete
 
             // A null ActiveId is treated as True, so the default is active documents only. Any
             // value other than True or False applies no active filter.
-            if (criteria.ActiveId.GetValueOrDefault((int)FilterActiveEnum.True) == (int)FilterActiveEnum.True)
+            if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
             {
                 query = query.Where(x => x.Document.IsActive == true);
             }
-            else if (criteria.ActiveId.GetValueOrDefault((int)FilterActiveEnum.True) == (int)FilterActiveEnum.False)
+            else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
             {
                 query = query.Where(x => x.Document.IsActive == false);
             }

@@ -7,6 +7,7 @@ using Bralario.Models;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models.Portals.Documents;
+using DocumentsCriteria = Bralario.Models.Portals.Documents.DocumentsCriteria;
 
 namespace Bralario.Data.Concrete
 {

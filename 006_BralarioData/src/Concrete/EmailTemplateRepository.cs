@@ -1,5 +1,6 @@
 using Bralario.Models;
 using Bralario.Resources.EmailTemplates;
+using ProjectContactInvitation = Bralario.Resources.EmailTemplates.ProjectContactInvitation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

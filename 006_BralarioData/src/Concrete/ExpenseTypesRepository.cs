@@ -56,11 +56,11 @@ namespace Bralario.Data.Concrete
             {
                 // A null ActiveId counts as Active, so an unset filter lists only active
                 // categories. Any value other than Active or InActive applies no active filter.
-                if (criteria.ActiveId.GetValueOrDefault((int)ActiveStatusTypeEnum.Active) == (int)ActiveStatusTypeEnum.Active)
+                if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
                 {
                     q = q.Where(x => x.Active == true);
                 }
-                else if (criteria.ActiveId.GetValueOrDefault((int)ActiveStatusTypeEnum.Active) == (int)ActiveStatusTypeEnum.InActive)
+                else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
                 {
                     q = q.Where(x => x.Active == false);
                 }

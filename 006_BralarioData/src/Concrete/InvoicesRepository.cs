@@ -10,6 +10,7 @@ using System.Data.Entity;
 
 using Bralario.Data.Abstract;
 using Bralario.Models;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Identity;

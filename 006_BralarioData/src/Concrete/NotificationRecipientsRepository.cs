@@ -4,6 +4,7 @@ using Bralario.Models.Notifications;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using Notification = Bralario.Models.Notifications.Notification;
 
 namespace Bralario.Data.Concrete
 {

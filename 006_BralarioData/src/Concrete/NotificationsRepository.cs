@@ -10,6 +10,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Bralario.Infrastructure.Abstract;
 using Bralario.L10n;
+using Notification = Bralario.Models.Notifications.Notification;
 namespace Bralario.Data.Concrete
 {
     public class NotificationsRepository : INotificationsRepository

@@ -259,9 +259,9 @@ namespace Bralario.Data.Concrete
 				.ThenByDescending(x => x.IsDefault)
 				.ThenBy(x => x.Name).AsQueryable();
 
-			if (criteria.ActiveId.GetValueOrDefault(ActiveStatus.Active) == ActiveStatus.Active)
+			if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
 				result = result.Where(x => x.IsActive == true);
-			else if (criteria.ActiveId.GetValueOrDefault(ActiveStatus.Active) == ActiveStatus.Inactive)
+			else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
 				result = result.Where(x => x.IsActive == false);
 
 			if (criteria.StatusTypeId != null)
@@ -465,9 +465,9 @@ namespace Bralario.Data.Concrete
                 .ThenByDescending(x => x.IsDefault)
                 .ThenBy(x => x.Name).AsQueryable();
 
-            if (criteria.ActiveId.GetValueOrDefault(ActiveStatus.Active) == ActiveStatus.Active)
+            if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
                 result = result.Where(x => x.IsActive == true);
-            else if (criteria.ActiveId.GetValueOrDefault(ActiveStatus.Active) == ActiveStatus.Inactive)
+            else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
                 result = result.Where(x => x.IsActive == false);
 
             if (criteria.StatusTypeId != null)

@@ -142,13 +142,13 @@ namespace Bralario.Data.Concrete
                 query = query.Where(x => x.Description.Contains(criteria.Search));
             }
 
-            // A null ActiveId counts as 1 and is compared with IsActiveFlag.Active; any value
+            // A null ActiveId counts as 1 and is compared with ActiveFilter.Active; any value
             // matching neither flag applies no active filter.
-            if (criteria.ActiveId.GetValueOrDefault(1) == (int)IsActiveFlag.Active)
+            if (criteria.ActiveId.GetValueOrDefault(1) == (int)ActiveFilter.Active)
             {
                 query = query.Where(x => x.IsActive == true);
             }
-            else if (criteria.ActiveId.GetValueOrDefault(1) == (int)IsActiveFlag.InActive)
+            else if (criteria.ActiveId.GetValueOrDefault(1) == (int)ActiveFilter.InActive)
             {
                 query = query.Where(x => x.IsActive == false);
             }

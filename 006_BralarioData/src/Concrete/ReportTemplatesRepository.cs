@@ -11,7 +11,6 @@ using Bralario.Models;
 using SReportColumn = Bralario.Models.ReportDesignColumn;
 using SReportFilter = Bralario.Models.ReportDesignFilter;
 using SReportFilterGroup = Bralario.Models.ReportDesignFilterGroup;
-using SReportGroup = Bralario.Models.ReportDesignGroup;
 using SReportSort = Bralario.Models.ReportDesignSort;
 
 namespace Bralario.Data.Concrete

@@ -154,11 +154,11 @@ namespace Bralario.Data.Concrete
         list = list.Where(x => x.Name.Contains(criteria.Search));
       }
 
-      if (criteria.ActiveId.GetValueOrDefault(ActiveInactiveAll.Active) == ActiveInactiveAll.Active)
+      if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
       {
         list = list.Where(x => x.IsActive == true);
       }
-      else if (criteria.ActiveId.GetValueOrDefault(ActiveInactiveAll.Active) == ActiveInactiveAll.Inactive)
+      else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
       {
         list = list.Where(x => x.IsActive == false);
       }

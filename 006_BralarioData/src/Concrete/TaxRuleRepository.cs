@@ -283,11 +283,11 @@ namespace Bralario.Data.Concrete
             {
                 // A null ActiveId counts as Active. Any value other than Active or InActive
                 // applies no active filter, so both kinds are listed.
-                if (criteria.ActiveId.GetValueOrDefault(ActiveIdSearchCriteria.Active) == ActiveIdSearchCriteria.Active)
+                if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
                 {
                     result = result.Where(x => x.IsActive == true);
                 }
-                else if (criteria.ActiveId.GetValueOrDefault(ActiveIdSearchCriteria.Active) == ActiveIdSearchCriteria.InActive)
+                else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
                 {
                     result = result.Where(x => x.IsActive == false);
                 }

@@ -25,7 +25,7 @@ namespace Bralario.Data.Concrete
         {
             // Only worked, billed and charge transaction types are returned, and both date bounds
             // are inclusive.
-            var qry = ReadQuery.Where(x => x.OrganisationId == organisationId
+            var qry = ReadQuery<Transaction>().Where(x => x.OrganisationId == organisationId
                                            && (x.TransactionTypeId == (long)TransactionType.TimesheetWorked
                                                || x.TransactionTypeId == (long)TransactionType.TimesheetBilled
                                                || x.TransactionTypeId == (long)TransactionType.Charge)
@@ -65,7 +65,7 @@ namespace Bralario.Data.Concrete
         {
             // Only billed timesheets and charges dated on or after fromDate are included, and only
             // where the linked rate is flagged for sync to Connect. There is no upper date bound.
-            var qry = ReadQuery
+            var qry = ReadQuery<Transaction>()
                 .Where(x => x.OrganisationId == organisationId
                             && (x.TransactionTypeId == (long)TransactionType.TimesheetBilled || x.TransactionTypeId == (long)TransactionType.Charge)
                             && x.Date >= fromDate
@@ -91,7 +91,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public IList<Transaction> GetExpensesForConnectExportExtraIncludes(long organisationId, DateTime fromDate)
         {
-            var qry = ReadQuery
+            var qry = ReadQuery<Transaction>()
                 .Where(x => x.OrganisationId == organisationId
                             && (x.TransactionTypeId == (long)TransactionType.TimesheetBilled || x.TransactionTypeId == (long)TransactionType.Charge)
                             && x.Date >= fromDate
@@ -142,7 +142,7 @@ namespace Bralario.Data.Concrete
 
         public IList<Transaction> GetWipForRate(long organisationId, long? projectId, long? stageId, long rateId, DateTime fromDate, DateTime toDate)
         {
-            var qry = ReadQuery.Where(x => x.OrganisationId == organisationId);
+            var qry = ReadQuery<Transaction>().Where(x => x.OrganisationId == organisationId);
 
             // Matches the rate as either the charge rate or the cost rate. Every status except
             // held-from-billing and written-off is kept, not only ready-to-invoice.
@@ -172,7 +172,7 @@ namespace Bralario.Data.Concrete
         {
             var transactions = new List<Transaction>();
             // Filters to ready-to-invoice WIP for one stage in the organisation.
-            var trans = ReadQuery.Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId).Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced);
+            var trans = ReadQuery<Transaction>().Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId).Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced);
             // The result has either zero or two entries, the earliest and the latest
             // ready-to-invoice WIP by date. With a single matching row, the same transaction
             // appears twice.
@@ -193,7 +193,7 @@ namespace Bralario.Data.Concrete
             endDate = endDate != null ? endDate.Value : DateTime.MaxValue;
 
             // Filters to ready-to-invoice WIP for the stage, with both date bounds inclusive.
-            var trans = ReadQuery.Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId)
+            var trans = ReadQuery<Transaction>().Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId)
                 .Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced).Where(x => x.Date >= fromDate && x.Date <= endDate);
 
             // Returns null when no row matches, so callers can tell "no WIP" apart from a total of
@@ -217,7 +217,7 @@ namespace Bralario.Data.Concrete
         /// <returns></returns>
         public IList<Transaction> GetWip(long organisationId, long? projectId, long? stageId, DateTime fromDate, DateTime toDate)
         {
-            var qry = ReadQuery.Where(x => x.OrganisationId == organisationId);
+            var qry = ReadQuery<Transaction>().Where(x => x.OrganisationId == organisationId);
 
             // Both date bounds are inclusive.
             qry = qry.Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced &&

@@ -185,11 +185,11 @@ namespace Bralario.Data.Concrete
 
             // A null ActiveId counts as Yes and returns only active methods. Any value other than
             // Yes or No applies no active filter.
-            if (criteria.ActiveId.GetValueOrDefault(TriState.Yes) == TriState.Yes)
+            if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.Active)
             {
                 transmittalMethods = transmittalMethods.Where(x => x.IsActive == true);
             }
-            else if (criteria.ActiveId.GetValueOrDefault(TriState.Yes) == TriState.No)
+            else if (criteria.ActiveId.GetValueOrDefault((int)ActiveFilter.Active) == (int)ActiveFilter.InActive)
             {
                 transmittalMethods = transmittalMethods.Where(x => x.IsActive == false);
             }

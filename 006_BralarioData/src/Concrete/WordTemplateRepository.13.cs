@@ -161,7 +161,7 @@ namespace Bralario.Data.Concrete
                 case "office":
                     return new bookmarksForOffice().Available(organisationId, customFieldsRead);
                 case "contactletter":
-                    return new bookmarksForContact().Available(organisationId, customFieldsRead, isTable: false);
+                    return new bookmarksForContact().Available(organisationId, customFieldsRead, includeTables: false);
                 case "contact":
                     return new bookmarksForContact().Available(organisationId, customFieldsRead);
                 case "invoice":

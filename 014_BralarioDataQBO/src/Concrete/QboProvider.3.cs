@@ -71,7 +71,7 @@ namespace Bralario.Data.QBO.Concrete
                     // Each batch holds at most twenty entities. Skip and Take move through the
                     // list in order, so batch 0 sends items 0 to 19, batch 1 sends 20 to 39, and
                     // so on.
-                    var ResponseList = AddQboObjects(BillsToAdd.Skip(cycle * batchSize).Take(batchSize).ToList(), OperationEnum.create);
+                    var ResponseList = AddQboObjects(BillsToAdd.Skip(cycle * batchSize).Take(batchSize).ToList(), OperationEnum.create, cycle * batchSize);
                     allResponses.AddRange(ResponseList);
                 }
             }
@@ -258,7 +258,7 @@ namespace Bralario.Data.QBO.Concrete
             return queryService;
         }
 
-        private IReadOnlyCollection<IntuitBatchResponse> AddQboObjects(List<IEntity> QboObjectsToAdd, OperationEnum action)
+        private IReadOnlyCollection<IntuitBatchResponse> AddQboObjects(List<IEntity> QboObjectsToAdd, OperationEnum action, int firstId = 0)
         {
 
             var StdConnectResults = new QBOEntities.QboResults();
@@ -268,12 +268,13 @@ namespace Bralario.Data.QBO.Concrete
 
                 var faultedList = new List<string>();
 
-                // Every entity gets its index as its batch id. The callers read that id back to
-                // find the entity that was sent when a response is a fault.
+                // Every entity gets its position in the caller's whole list (firstId plus its index
+                // in this slice) as its batch id. The callers read that id back to find the entity
+                // that was sent when a response is a fault.
                 Batch Batch = GetQboDataService().CreateNewBatch();
                 for (int i = 0; i < QboObjectsToAdd.Count; i++)
                 {
-                    Batch.Add(QboObjectsToAdd[i], i.ToString(), action);
+                    Batch.Add(QboObjectsToAdd[i], (firstId + i).ToString(), action);
                     faultedList.Add(i.ToString());
                 }
 
@@ -373,7 +374,7 @@ namespace Bralario.Data.QBO.Concrete
                     for (int cycle = 0; cycle < loop_ctr; cycle++)
                     {
                         var batchSize = 20;
-                        var ResponseList = AddQboObjects(ItemsToAdd.Skip(cycle * batchSize).Take(batchSize).ToList(), OperationEnum.create);
+                        var ResponseList = AddQboObjects(ItemsToAdd.Skip(cycle * batchSize).Take(batchSize).ToList(), OperationEnum.create, cycle * batchSize);
                         allResponses.AddRange(ResponseList);
                     }
                 }
@@ -425,7 +426,7 @@ namespace Bralario.Data.QBO.Concrete
                     for (int cycle = 0; cycle < loop_ctr; cycle++)
                     {
                         var batchSize = 20;
-                        var ResponseList = AddQboObjects(ItemsToUpdate.Skip(cycle * batchSize).Take(batchSize).ToList(), OperationEnum.update);
+                        var ResponseList = AddQboObjects(ItemsToUpdate.Skip(cycle * batchSize).Take(batchSize).ToList(), OperationEnum.update, cycle * batchSize);
                         allResponses.AddRange(ResponseList);
                     }
                 }

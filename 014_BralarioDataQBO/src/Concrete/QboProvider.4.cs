@@ -55,7 +55,7 @@ namespace Bralario.Data.QBO.Concrete
                     for (var i = 0; i < iterations; i ++)
                     {
                         // Each batch holds at most 20 entities, sent in list order.
-                        var addQboManagers = AddQboObjects(customersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
+                        var addQboManagers = AddQboObjects(customersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create, i * 20);
                         returnedAddCustomers.AddRange(addQboManagers);
                     }
                 }
@@ -98,7 +98,7 @@ namespace Bralario.Data.QBO.Concrete
                 {
                     for (var i = 0; i < iterations; i++)
                     {
-                        var addQboManagers = AddQboObjects(customersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.update);
+                        var addQboManagers = AddQboObjects(customersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.update, i * 20);
                         returnedUpdateCustomers.AddRange(addQboManagers);
                     }
                 }
@@ -175,7 +175,7 @@ namespace Bralario.Data.QBO.Concrete
                 {
                     for (var i = 0; i < iterations; i++)
                     {
-                        var addQboManagers = AddQboObjects(suppliersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
+                        var addQboManagers = AddQboObjects(suppliersToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create, i * 20);
                         returnedAddVendors.AddRange(addQboManagers);
                     }
                 }
@@ -213,7 +213,7 @@ namespace Bralario.Data.QBO.Concrete
                 {
                     for (var i = 0; i < iterations; i++)
                     {
-                        var addQboManagers = AddQboObjects(suppliersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.update);
+                        var addQboManagers = AddQboObjects(suppliersToUpdate.Skip(i * 20).Take(20).ToList(), OperationEnum.update, i * 20);
                         returnedUpdateVendors.AddRange(addQboManagers);
                     }
                 }
@@ -292,7 +292,7 @@ namespace Bralario.Data.QBO.Concrete
             {
                 for (var i = 0; i < iterations; i++)
                 {
-                    var addQboManagers = AddQboObjects(InvoicesToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
+                    var addQboManagers = AddQboObjects(InvoicesToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create, i * 20);
                     returnedAddInvoices.AddRange(addQboManagers);
                 }
             }
@@ -369,7 +369,7 @@ namespace Bralario.Data.QBO.Concrete
             {
                 for (var i = 0; i < iterations; i++)
                 {
-                    var addQboManagers = AddQboObjects(CreditsToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
+                    var addQboManagers = AddQboObjects(CreditsToAdd.Skip(i * 20).Take(20).ToList(), OperationEnum.create, i * 20);
                     returnedAddCredits.AddRange(addQboManagers);
                 }
             }
@@ -445,7 +445,7 @@ namespace Bralario.Data.QBO.Concrete
             {
                 for (var i = 0; i < iterations; i++)
                 {
-                    var addQboManagers = AddQboObjects(PaymentsToAddList.Skip(i * 20).Take(20).ToList(), OperationEnum.create);
+                    var addQboManagers = AddQboObjects(PaymentsToAddList.Skip(i * 20).Take(20).ToList(), OperationEnum.create, i * 20);
                     returnedAddPayments.AddRange(addQboManagers);
                 }
             }

@@ -331,9 +331,9 @@ namespace Bralario.Infrastructure
             }
         }
 
-        public static T InMemoryGetOrAddSeconds<T>(string key, int seconds, Func<T> get) where T : class
+        public static T InMemoryGetOrAddSeconds<T>(string key, int cacheIntervalInSeconds, Func<T> getExpensiveObject) where T : class
         {
-            return InMemoryCache.GetOrAddSeconds(key, seconds, get);
+            return InMemoryCache.GetOrAddSeconds(key, cacheIntervalInSeconds, getExpensiveObject);
         }
 
         public static T InMemoryGetOrAddShort<T>(string key, Func<T> get) where T : class

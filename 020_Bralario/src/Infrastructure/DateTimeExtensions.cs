@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Bralario.Infrastructure.Models;
 
 namespace Bralario.Infrastructure
@@ -239,6 +241,39 @@ namespace Bralario.Infrastructure
         private static string Ago(int count, string unit)
         {
             return string.Format(CultureInfo.InvariantCulture, "{0} {1}{2} ago", count, unit, count == 1 ? "" : "s");
+        }
+
+        /// <summary>
+        /// The Elapsed text for a UTC time, e.g. "3 days ago".
+        /// </summary>
+        public static string ElapsedTime(this DateTime utcDateTime)
+        {
+            return utcDateTime.Elapsed(false);
+        }
+
+        /// <summary>
+        /// The last calendar day of a span of days starting on the date (weekends count), e.g. 5
+        /// days from Monday end on Friday; a span of 0 or less ends on the start date.
+        /// </summary>
+        public static DateTime CalculateCalenderEndDate(this DateTime startDate, int days)
+        {
+            return days <= 1 ? startDate : startDate.AddDays(days - 1);
+        }
+
+        /// <summary>
+        /// Whether the date lies from from to to, both included.
+        /// </summary>
+        public static bool IsBetween(this DateTime dateTime, DateTime from, DateTime to)
+        {
+            return dateTime >= from && dateTime <= to;
+        }
+
+        /// <summary>
+        /// The seven dates from the date's day on.
+        /// </summary>
+        public static IEnumerable<DateTime> DatesInWeek(this DateTime startDate)
+        {
+            return Enumerable.Range(0, 7).Select(i => startDate.Date.AddDays(i));
         }
 
         public static string ToISODate(this DateTime dateTime)

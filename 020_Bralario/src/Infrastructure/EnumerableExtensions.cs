@@ -113,6 +113,25 @@ namespace Bralario.Infrastructure
             return default(T);
         }
 
+        /// <summary>
+        /// The items followed, depth first, by their children and their children's children.
+        /// </summary>
+        public static IEnumerable<T> Flatten<T>(this IEnumerable<T> items, Func<T, IEnumerable<T>> children)
+        {
+            if (items == null)
+            {
+                yield break;
+            }
+            foreach (var item in items)
+            {
+                yield return item;
+                foreach (var child in Flatten(children(item), children))
+                {
+                    yield return child;
+                }
+            }
+        }
+
         public static IEnumerable<T> OrderByRandom<T>(this IEnumerable<T> items)
         {
             return items.OrderBy(i => Guid.NewGuid());
@@ -156,6 +175,19 @@ namespace Bralario.Infrastructure
                 messages.Add(e.Message);
             }
             return string.Join(Environment.NewLine, messages);
+        }
+
+        /// <summary>
+        /// Type, message and stack trace of the exception and of each inner exception, for logs.
+        /// </summary>
+        public static string CreateExceptionString(this Exception exception)
+        {
+            var parts = new List<string>();
+            for (var e = exception; e != null; e = e.InnerException)
+            {
+                parts.Add($"{e.GetType().FullName}: {e.Message}{Environment.NewLine}{e.StackTrace}");
+            }
+            return string.Join(Environment.NewLine + "--- inner exception ---" + Environment.NewLine, parts);
         }
     }
 

@@ -6,12 +6,12 @@ namespace Bralario.Infrastructure
     public enum CustomFieldParentType
     {
         None = 0,
-        Contact = 1,
-        Personnel = 2,
-        Project = 3,
-        Staff = 4,
-        StaffPrivate = 5,
-        Stage = 6
+        Project = 1,
+        Contact = 2,
+        Personnel = 3,
+        Stage = 4,
+        Staff = 6,
+        StaffPrivate = 7
     }
 
     /// <summary>
@@ -35,19 +35,48 @@ namespace Bralario.Infrastructure
         public const int DropDown = Option;
         public const int List = 9;
         public const int CheckboxList = List;
+        public const int SingleLineText = Text;
+        public const int Choice = Option;
+        public const int MultiSelect = List;
+        public const int MultiLineSelect = List;
     }
 
     /// <summary>
-    /// Project status type ids, as WellKnownConstants.ProjectStatusTypes names them.
+    /// Project status type ids (the values of WellKnownConstants.StatusType), as
+    /// WellKnownConstants.ProjectStatusTypes names them.
     /// </summary>
     public enum EProjectStatusType
     {
-        Stage = 20,
-        Job = 30,
-        WorkinProgressIncomplete = 40,
-        OnHold = 50,
-        CompleteAndPaid = 60,
-        Dropped = 70
+        Stage = 10,
+        Job = 20,
+        WorkinProgressIncomplete = 30,
+        OnHold = 40,
+        CompleteAndPaid = 50,
+        Dropped = 60
+    }
+
+    /// <summary>
+    /// Kinds of import job (ImportJobStatus.ImportTypeId).
+    /// </summary>
+    public enum ImportTypes
+    {
+        StaffsImport = 1,
+        ContactsImport = 2,
+        ProjectsImport = 3,
+        FinancialsImport = 4,
+        AccountingContactsImportXero = 5,
+        AccountingContactsImportKashflow = 6,
+        BillPaymentsImport = 7,
+        InvoicePaymentsImport = 8
+    }
+
+    /// <summary>
+    /// How a stage's forecast is spread over its months.
+    /// </summary>
+    public enum ForecastDistributionType
+    {
+        RepeatTotalAmount = 1,
+        Custom = 2
     }
 
     /// <summary>

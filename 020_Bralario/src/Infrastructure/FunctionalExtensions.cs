@@ -8,6 +8,15 @@ namespace Bralario
     /// </summary>
     public static class FunctionalExtensions
     {
+        /// <summary>
+        /// The value passed through apply when the condition holds, else the value as it is, e.g.
+        /// query.When(() => id > 0, q => q.Where(x => x.Id == id)).
+        /// </summary>
+        public static T When<T>(this T value, Func<bool> condition, Func<T, T> apply)
+        {
+            return condition() ? apply(value) : value;
+        }
+
         public static T Tee<T>(this T value, Action<T> action)
         {
             action(value);

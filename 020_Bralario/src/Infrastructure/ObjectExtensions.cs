@@ -20,6 +20,27 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
+        /// A copy of the value as a new object of its own type.
+        /// </summary>
+        public static T CopyToNew<T>(this T value) where T : new()
+        {
+            T dest = new T();
+            value.CopyPropertiesTo(dest);
+            return dest;
+        }
+
+        /// <summary>
+        /// The attribute of type T on the named property, with the property; null when the
+        /// property or the attribute is missing.
+        /// </summary>
+        public static Tuple<T, System.Reflection.PropertyInfo> GetAttributeFrom<T>(this object instance, string propertyName) where T : Attribute
+        {
+            var property = instance.GetType().GetProperty(propertyName);
+            var attribute = property?.GetCustomAttributes(typeof(T), true).OfType<T>().FirstOrDefault();
+            return attribute == null ? null : Tuple.Create(attribute, property);
+        }
+
+        /// <summary>
         /// Copies every same-named, writable, type-compatible property.
         /// </summary>
         public static void CopyPropertiesTo(this object value, object destination)

@@ -112,6 +112,14 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
+        /// Puts the prefix in front when apply is true, e.g. "001".Prefix("-", true) gives "-001".
+        /// </summary>
+        public static string Prefix(this string value, string prefix, bool apply)
+        {
+            return apply ? prefix + value : value;
+        }
+
+        /// <summary>
         /// Puts start and end around the text when apply is true, e.g. "5".WrapWith("(", ")", true)
         /// gives "(5)".
         /// </summary>

@@ -158,6 +158,24 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
+        /// Renders the embedded template with a model object; the layout, when named, is compiled
+        /// once per name.
+        /// </summary>
+        public static string RenderFromResource(string templateName, object model, string layoutName = null)
+        {
+            return RenderFromResourceOptimised(templateName, model, layoutName);
+        }
+
+        /// <summary>
+        /// Renders template text given by the caller (e.g. an organisation's own e-mail template);
+        /// it is compiled on every call.
+        /// </summary>
+        public static string RenderFromString(string template, object model)
+        {
+            return Razor.Parse(template, model, null);
+        }
+
+        /// <summary>
         /// The layout is read on every call but compiled only once per name.
         /// </summary>
         private static string RenderFromResourceOptimised(string templateName, object model, string layoutName = null)

@@ -91,9 +91,30 @@ namespace Bralario.Infrastructure
             return config;
         }
 
+        /// <summary>
+        /// The practice database connection for reading: "SecondaryReadonlyConnection" when it is
+        /// configured, else "DefaultConnection". With throwExceptionIfUnfound, a missing
+        /// connection string throws instead of giving a config without one.
+        /// </summary>
+        public static DatabaseConnectionConfig GetDatabaseConnectionConfig(bool throwExceptionIfUnfound)
+        {
+            var name = ConfigurationManager.ConnectionStrings["SecondaryReadonlyConnection"] != null ? "SecondaryReadonlyConnection" : "DefaultConnection";
+            var setting = ConfigurationManager.ConnectionStrings[name];
+            if (setting == null && throwExceptionIfUnfound)
+            {
+                throw new ConfigurationErrorsException($"Connection string {name} is not configured");
+            }
+            return new DatabaseConnectionConfig { Name = name, ConnectionString = setting?.ConnectionString };
+        }
+
         public class DatabaseConnectionConfig
         {
             public string ConnectionString { get; set; }
+
+            /// <summary>
+            /// The name of the connection string, for contexts built by name.
+            /// </summary>
+            public string Name { get; set; }
         }
 
         public static string DatabaseVersion

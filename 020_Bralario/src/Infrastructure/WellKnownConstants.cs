@@ -348,7 +348,8 @@ namespace Bralario.Infrastructure
 
         public enum ElasticChildType
         {
-            Resourcing = 1
+            Resourcing = 1,
+            Time = 2
         }
 
         public enum DependencyType
@@ -397,6 +398,13 @@ namespace Bralario.Infrastructure
             public const long Confirmed = 800;
             public const long FlatPrice = 900;
             public const long ProfessionalFlatPrice = 1000;
+            public const long ProfessionalTrial = TRIAL;
+            public const long Business = 400;
+            public const long BusinessTrial = 450;
+            public const long Enterprise = 500;
+            public const long EnterpriseTrial = 550;
+            public const long Ed = 1100;
+            public const long ProCloud = 1200;
         }
 
         /// <summary>
@@ -490,19 +498,44 @@ namespace Bralario.Infrastructure
             AddressTypePrimary = 1
         }
 
+        /// <summary>
+        /// What a tag is attached to (Tags.ParentTypeId).
+        /// </summary>
         public enum TagParentType
         {
-            Staff = 1
+            Staff = 1,
+            Project = 2,
+            Contact = 3,
+            Document = 5,
+            Note = 7,
+            Task = 9,
+            Reports = 10,
+            Rates = 11,
+            Stage = 12,
+            Communication = 13
         }
 
         public enum TagType
         {
-            Document = 2
+            Staff = TagParentType.Staff,
+            Projects = TagParentType.Project,
+            Contact = TagParentType.Contact,
+            Document = TagParentType.Document
         }
 
         public enum WellKnownObjectTypes
         {
-            Reports = 3
+            Reports = TagParentType.Reports,
+            Transmittal = 14
+        }
+
+        /// <summary>
+        /// The object a user job belongs to (UserJobQueue.ParentObjectType).
+        /// </summary>
+        public enum ParentObjectType
+        {
+            Reports = WellKnownObjectTypes.Reports,
+            Transmittal = WellKnownObjectTypes.Transmittal
         }
 
         /// <summary>
@@ -569,11 +602,23 @@ namespace Bralario.Infrastructure
             public const int DefaultType = 0;
         }
 
+        /// <summary>
+        /// Task type ids (Task.Type).
+        /// </summary>
         public static class TaskType
         {
+            public const int Task = 1;
+            public const int Milestone = 2;
+            public const int Event = 3;
+            public const int Resource = 4;
+
             public static readonly Dictionary<long, string> Types = new Dictionary<long, string>
             {
-                { 0L, "Default" }
+                { TaskItemType.DefaultType, "Default" },
+                { Task, "Task" },
+                { Milestone, "Milestone" },
+                { Event, "Event" },
+                { Resource, "Resource" }
             };
         }
 
@@ -705,7 +750,6 @@ namespace Bralario.Infrastructure
 
         public static readonly Dictionary<long, string> ProjectStatusTypes = new Dictionary<long, string>
         {
-            { (long)StatusType.OPPORTUNITY, "Opportunity" },
             { (long)EProjectStatusType.Stage, L10n.Strings.Proposal },
             { (long)EProjectStatusType.Job, L10n.Strings.Active },
             { (long)EProjectStatusType.WorkinProgressIncomplete, L10n.Strings.PendingInvoice },
@@ -714,9 +758,37 @@ namespace Bralario.Infrastructure
             { (long)EProjectStatusType.Dropped, L10n.Strings.Unsuccessful }
         };
 
+        /// <summary>
+        /// Project and stage status type ids, under the names the parts use for them: 10 proposal
+        /// (opportunity, estimate, bid), 15 informal project, 20 in progress, 30 pending invoice,
+        /// 40 suspended (on hold), 50 complete, 55 invoiced, 60 unsuccessful (cancelled, lost,
+        /// closed), 70 archived. Submitted and CompleteOrUnsuccessful are list filters, never
+        /// stored.
+        /// </summary>
         public enum StatusType
         {
-            OPPORTUNITY = 10
+            OPPORTUNITY = 10,
+            Proposal = 10,
+            Estimating = 10,
+            Estimate = 10,
+            Bid = 10,
+            Ideas = 10,
+            InformalProject = 15,
+            InProgress = 20,
+            Current = 20,
+            PendingInvoice = 30,
+            Suspended = 40,
+            OnHold = 40,
+            Complete = 50,
+            Completed = 50,
+            Invoiced = 55,
+            Unsuccessful = 60,
+            Cancelled = 60,
+            Lost = 60,
+            Closed = 60,
+            Archived = 70,
+            Submitted = -1,
+            CompleteOrUnsuccessful = -2
         }
 
         /// <summary>
@@ -728,7 +800,9 @@ namespace Bralario.Infrastructure
             ProfitTypeFee = 40,
             FixedFee = 50,
             BudgetOnly = 60,
-            CreditOffset = 70
+            CreditOffset = 70,
+            Margin = ProfitTypeFee,
+            LumpSum = FixedFee
         }
 
         public static class FeeType
@@ -738,6 +812,18 @@ namespace Bralario.Infrastructure
             /// Fees charged on the stage itself, outside the phase budget.
             /// </summary>
             public const long OnStage = 80;
+            /// <summary>
+            /// No fee: the write-off stages, which are not billed.
+            /// </summary>
+            public const long NoFee = WriteOff;
+            public const long NonBillable = WriteOff;
+            /// <summary>
+            /// The lump-sum fee of a project.
+            /// </summary>
+            public const long FixedTotal = 50;
+            public const long Unprofitable = 90;
+            public const long UnallocatedCosts = 95;
+            public const long DisbursementOrSale = 85;
         }
 
         public static readonly Dictionary<long, string> FeeTypes = new Dictionary<long, string>
@@ -752,8 +838,11 @@ namespace Bralario.Infrastructure
 
         public enum ExchangeRateType
         {
+            None = 0,
             Fixed = 1,
-            Variable = 2
+            Variable = 2,
+            Current = 3,
+            AtSpecificDate = 4
         }
 
         #endregion
@@ -761,22 +850,33 @@ namespace Bralario.Infrastructure
         #region Rates, transactions and invoices
 
         /// <summary>
-        /// Ids of the rate types.
+        /// Ids of the rate types (see RateTypes for the finer names of the same ids).
         /// </summary>
         public enum RateType
         {
             Time = 1,
+            DirectResource = Time,
             DisbursementOrUnitRate = 2,
-            DirectResource = 3,
-            FixedContingency = 4
+            LumpSum = 50,
+            Fee = LumpSum,
+            FixedContingency = 51
         }
 
         public static readonly Dictionary<long, string> RateTypes = new Dictionary<long, string>
         {
-            { (long)RateType.Time, L10n.Strings.Time },
-            { (long)RateType.DisbursementOrUnitRate, L10n.Strings.Disbursement },
-            { (long)RateType.DirectResource, "Direct resource" },
-            { (long)RateType.FixedContingency, "Fixed contingency" }
+            { Infrastructure.RateTypes.Chargeout, L10n.Strings.Time },
+            { Infrastructure.RateTypes.StandardQuantity, "Unit rate" },
+            { Infrastructure.RateTypes.Payout, "Payout" },
+            { Infrastructure.RateTypes.CashExpense, "Cash expense" },
+            { Infrastructure.RateTypes.FlatRateTravelExpense, "Flat rate travel" },
+            { Infrastructure.RateTypes.BillExpense, "Bill expense" },
+            { Infrastructure.RateTypes.BillCharge, "Bill charge" },
+            { Infrastructure.RateTypes.SupplierItemExpense, "Supplier item" },
+            { Infrastructure.RateTypes.BillRecovery, "Bill recovery" },
+            { Infrastructure.RateTypes.OfficeExpense, "Office expense" },
+            { Infrastructure.RateTypes.StandardCost, "Standard cost" },
+            { (long)RateType.LumpSum, "Lump sum" },
+            { (long)RateType.FixedContingency, "Contingency" }
         };
 
         public enum RateGroupAdjustmentMethod
@@ -801,8 +901,8 @@ namespace Bralario.Infrastructure
         };
 
         /// <summary>
-        /// Transaction status ids: 20 is approved and not yet billed, 55 is on a draft invoice, 60
-        /// is billed and 50 is written off.
+        /// Transaction status ids: 20 is approved and not yet billed (work in progress), 30 locked,
+        /// 55 on a draft invoice, 60 billed and 50 written off (not for invoice).
         /// </summary>
         public static class TransactionStatus
         {
@@ -816,10 +916,37 @@ namespace Bralario.Infrastructure
             /// Written and approved but not yet on an invoice: the approved status.
             /// </summary>
             public const long Written = Approved;
+            /// <summary>
+            /// Locked against changes, e.g. when the period is closed.
+            /// </summary>
+            public const long Complete = 30;
             public const long CompleteAndWrittenOff = 50;
-            public const long Complete = 55;
+            public const long DraftInvoice = 55;
             public const long Billed = 60;
             public const long FinalTransactionForProject = 65;
+            public const long Failed = 90;
+
+            // Other names of the same statuses.
+            public const long Draft = New;
+            public const long ApprovalPending = ReadyForApproval;
+            public const long AwaitingApproval = ReadyForApproval;
+            public const long Saved = Approved;
+            public const long Actioned = CompleteAndWrittenOff;
+            public const long Invoiced = Billed;
+            public const long WIP = Approved;
+            public const long Locked = Complete;
+            public const long WrittenOff = CompleteAndWrittenOff;
+
+            /// <summary>
+            /// The statuses the accounts import writes: saved (20), not for invoice (50) and
+            /// invoiced (60).
+            /// </summary>
+            public enum KnownTransactionStatus
+            {
+                Saved = 20,
+                NotForInvoice = 50,
+                Invoiced = 60
+            }
         }
 
         public static readonly Dictionary<long, string> TransactionStatuses = new Dictionary<long, string>
@@ -831,7 +958,8 @@ namespace Bralario.Infrastructure
             { TransactionStatus.Edited, "Edited" },
             { TransactionStatus.Approved, L10n.Strings.Approved },
             { TransactionStatus.CompleteAndWrittenOff, L10n.Strings.WrittenOff },
-            { TransactionStatus.Complete, "Complete" },
+            { TransactionStatus.Complete, "Locked" },
+            { TransactionStatus.DraftInvoice, "Draft invoice" },
             { TransactionStatus.Billed, "Billed" },
             { TransactionStatus.FinalTransactionForProject, "Final" }
         };
@@ -865,6 +993,18 @@ namespace Bralario.Infrastructure
             /// </summary>
             public const long InvoiceWriteOff = 900;
             public const long WriteOff = InvoiceWriteOff;
+            /// <summary>
+            /// Expenses charged straight on an invoice.
+            /// </summary>
+            public const long Invoice = 600;
+            /// <summary>
+            /// The markup an invoice adds to its transactions.
+            /// </summary>
+            public const long InvoicedMarkupTransaction = 800;
+            /// <summary>
+            /// Expenses that are not billed to the client.
+            /// </summary>
+            public const long Unbillable = 0;
         }
 
         public static readonly Dictionary<long, string> TransactionTypes = new Dictionary<long, string>

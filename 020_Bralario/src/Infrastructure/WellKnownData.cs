@@ -7,6 +7,24 @@ namespace Bralario.Infrastructure
 
     public static class WellKnownData
     {
+        /// <summary>
+        /// Transaction status ids under the names of their status texts, the same numbers as
+        /// WellKnownConstants.TransactionStatus.
+        /// </summary>
+        public static class TransactionStatuses
+        {
+            public const long Drafted = WellKnownConstants.TransactionStatus.New;
+            public const long Submitted = WellKnownConstants.TransactionStatus.ReadyForApproval;
+            public const long Queried = WellKnownConstants.TransactionStatus.Queried;
+            public const long Declined = WellKnownConstants.TransactionStatus.Rejected;
+            public const long Resubmitted = WellKnownConstants.TransactionStatus.Edited;
+            public const long Wip = WellKnownConstants.TransactionStatus.Approved;
+            public const long Locked = WellKnownConstants.TransactionStatus.Complete;
+            public const long WrittenOff = WellKnownConstants.TransactionStatus.CompleteAndWrittenOff;
+            public const long DraftInvoice = WellKnownConstants.TransactionStatus.DraftInvoice;
+            public const long Invoiced = WellKnownConstants.TransactionStatus.Billed;
+        }
+
         private static List<TimeZoneOffset> _timeZoneOffset;
         private static List<Country> _countries;
         private static List<TypeItem> _expenseTypes;

@@ -344,7 +344,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
         private List<long> GetProjectIdsBasedUponCustomFields(
             long organisationId,
-            List<ProjectCustomFieldFilter> projectCustomFieldFilters,
+            IList<ProjectCustomFieldFilter> projectCustomFieldFilters,
             List<long> filteredProjectIds)
         {
             // Each filter narrows the surviving project ids, so filters combine with AND. The list

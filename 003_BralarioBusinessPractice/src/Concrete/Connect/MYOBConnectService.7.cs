@@ -289,7 +289,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // Payments the user chose to skip are removed before filtering and matching. Only
             // skipped records of the invoice-payment type count, because record ids of other types
             // may coincide with payment ids.
-            var skippedPaymentIds = skippedRecords.Where(s => (int)s.RecordDataType == (int)ConnectRecordDataType.InvoicePayment).Select(s => s.RecordId).ToList();
+            var skippedPaymentIds = skippedRecords.Where(s => (int)s.RecordDataType == (int)RecordDataType.InvoicePayment).Select(s => s.RecordId).ToList();
             synergyInvoicePayments = synergyInvoicePayments.Where(p => !skippedPaymentIds.Contains(p.Id)).ToList();
 
             // Filter payments

@@ -140,7 +140,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                     // A payment is skipped only when a record matches both its UniqueID and the
                     // Payment data type.
-                    if (skippedRecords.Where(s => s.RecordExternalId == pmt.UniqueID.ToString() && s.RecordDataType == (int)ConnectDataType.Payment).FirstOrDefault() == null)
+                    if (skippedRecords.Where(s => s.RecordExternalId == pmt.UniqueID.ToString() && s.RecordDataType == (int)RecordDataType.ImportPayment).FirstOrDefault() == null)
                         oRetVal.Add(pmt);
                 }
             }

@@ -36,14 +36,14 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // throws, so a line whose discipline is not active will fail here.
             if (MyobSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)InvoiceIntegrationLevel.Discipline || MyobSyncSettings.InvoiceSyncSettings.AccountSourceId ==(int)AccountCodeSource.Discipline) // Track by discipline
             {
-                lDisciplines = _Discipline.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveStatus.Active }).ToList();
+                lDisciplines = _Discipline.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
 
             // Loaded under the same rule as disciplines. A line whose cost centre is inactive or
             // not found gives a null and throws further down.
             if (MyobSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)InvoiceIntegrationLevel.CostCentre || MyobSyncSettings.InvoiceSyncSettings.AccountSourceId == (int)AccountCodeSource.CostCentre) // Track by cost centre
             {
-                lCostCentres = _CostCentre.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveStatus.Active }).ToList();
+                lCostCentres = _CostCentre.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
 
             // Only the job level uses projects, because the account source has no project option.
@@ -126,7 +126,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 // will be created first.
                 if (isCredit && invoicesToExport.Where(i => i.SynergyInvoiceId == invoiceItem.SynergyParentInvoiceId).FirstOrDefault() == null)
                 {
-                    List<long> lSkippedInvoiceIds = skippedRecords.Where(s => s.RecordDataType == (int)ExportConnectDataType.Invoice).Select(s => s.RecordId).ToList();
+                    List<long> lSkippedInvoiceIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Invoice).Select(s => s.RecordId).ToList();
 
                     // A parent that the user chose to skip gets its own message, so it is not
                     // reported as missing from MYOB as well.

@@ -88,7 +88,7 @@ namespace Bralario.Business.Practice.Concrete.Connect {
                 {
                     // A skipped invoice is matched by RecordId among invoice-type skipped records
                     // only; skipped records of other data types with the same id are ignored.
-                    if (skippedRecords.Where(s => s.RecordDataType == (byte)ConnectHistoryDataTypes.Invoice).Select(s => s.RecordId).ToList().Contains(payment.SynergyInvoiceId))
+                    if (skippedRecords.Where(s => s.RecordDataType == (byte)RecordDataType.Invoice).Select(s => s.RecordId).ToList().Contains(payment.SynergyInvoiceId))
                     {
                         validationMessage = "Payment cannot be processed because Synergy invoice #" + payment.InvoiceNumber + " is skipped.";
                         if (!payment.ValidationErrors.Exists(e => e == validationMessage))

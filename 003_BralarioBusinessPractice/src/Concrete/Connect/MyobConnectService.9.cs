@@ -165,13 +165,13 @@ namespace Bralario.Business.Practice.Concrete.Connect
         public List<ListItem> GetAllDisciplines(long organisationId)
         {
             // Only active disciplines are listed; the same filter applies to cost centres below.
-            var disciplines = _db.Disciplines.GetAll(organisationId, new FilterCriteria() { ActiveId = ActiveId.Active.ToInt() }).ToList();
+            var disciplines = _db.Disciplines.GetAll(organisationId, new FilterCriteria() { ActiveId = ActiveFilter.Active.ToInt() }).ToList();
             return disciplines.Select(d => new ListItem() { Value = d.Id, Text = d.Name }).ToList();
         }
 
         public List<ListItem> GetAllCostCentres(long organisationId)
         {
-            var costcentres = _db.CostCentres.GetAll(organisationId, new FilterCriteria() { ActiveId = ActiveId.Active.ToInt() }).ToList();
+            var costcentres = _db.CostCentres.GetAll(organisationId, new FilterCriteria() { ActiveId = ActiveFilter.Active.ToInt() }).ToList();
             return costcentres.Select(d => new ListItem() { Value = d.Id, Text = d.Name }).ToList();
         }
 
@@ -274,7 +274,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // to Person and get first and last names.
             if (!contact.IsCompany)
             {
-                newContact.ContactTypeId = (long)Constants.ContactType.Person;
+                newContact.ContactTypeId = (long)WellKnownConstants.ContactType.Person;
                 newContact.FirstName = contact.FirstName;
                 newContact.LastName = contact.LastName;
             }

@@ -160,13 +160,13 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             // Only skip records of the Bill type count. Record IDs of other types could collide
             // with bill IDs.
-            List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == ConnectRecordConstants.Bill).Select(s => s.RecordId).ToList();
+            List<long> skippedIds = skippedRecords.Where(s => s.RecordDataType == RecordDataType.Bill).Select(s => s.RecordId).ToList();
             synergyBills = synergyBills.Where(b => !skippedIds.Contains(b.Id)).ToList();
             // A bill with no items would produce a bill with no lines.
             synergyBills = synergyBills.Where(b => b.BillItems.Count > 0).ToList();
             // Exported records are looked up from ExportFromDate, so bills exported before that
             // date are not excluded by this step.
-            var exportedIds = _synchronisedRecords.GetByDate(organisationId, connectSettingsId, ConnectRecordConstants.Bill, syncSettings.ExportFromDate).Select(record => record.RecordId);
+            var exportedIds = _synchronisedRecords.GetByDate(organisationId, connectSettingsId, RecordDataType.Bill, syncSettings.ExportFromDate).Select(record => record.RecordId);
             filteredBillsToExport = synergyBills.Where(b => !exportedIds.Contains(b.Id)).ToList();
 
             if (syncSettings.BillSyncSettings.FilterBills)
@@ -331,11 +331,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             if (syncSettings.BillSyncSettings.ServiceOptionId == ConnectServiceConstants.Discipline)
             {
-                disciplines = _Discipline.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveStatus.ActiveOnly }).ToList();
+                disciplines = _Discipline.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
             if (syncSettings.BillSyncSettings.ServiceOptionId == ConnectServiceConstants.CostCentre)
             {
-                costCentres = _CostCentre.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveStatus.ActiveOnly }).ToList();
+                costCentres = _CostCentre.GetAll(organisationId, new FilterCriteria { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
             // Expense types are needed both for jobs by expense type and for accounts by expense
             // type, so either setting loads them.

@@ -13,6 +13,7 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
 using Newtonsoft.Json;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 #endregion
 
@@ -43,19 +44,19 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             // Only the lookup list that the chosen options need is loaded. The others stay empty,
             // and the switch below never reads them.
-            if ((syncSettings.BillSyncSettings.ServiceOptionId == (int)BillItemServiceOption.Discipline))
+            if ((syncSettings.BillSyncSettings.ServiceOptionId == (int)SynergyStrings.BillInventoryItemSelectedDiscipline))
             {
-                disciplines = _db.Disciplines.GetAll(organisationId, new FilterCriteria { ActiveId = (byte)Active.Active }).ToList();
+                disciplines = _db.Disciplines.GetAll(organisationId, new FilterCriteria { ActiveId = (byte)ActiveFilter.Active }).ToList();
             }
 
-            if ((syncSettings.BillSyncSettings.ServiceOptionId == (int)BillItemServiceOption.CostCentre))
+            if ((syncSettings.BillSyncSettings.ServiceOptionId == (int)SynergyStrings.BillInventoryItemSelectedCostCenter))
             {
-                costCentres = _db.CostCentres.GetAll(organisationId, new FilterCriteria { ActiveId = (byte)Active.Active }).ToList();
+                costCentres = _db.CostCentres.GetAll(organisationId, new FilterCriteria { ActiveId = (byte)ActiveFilter.Active }).ToList();
             }
 
             // Expense types are needed either as the item source or as the account code source, so
             // either setting loads them.
-            if ((syncSettings.BillSyncSettings.ServiceOptionId == (int)BillItemServiceOption.ExpenseType) || (syncSettings.BillSyncSettings.AccountSourceId == (int)AccountSource.ExpenseType))
+            if ((syncSettings.BillSyncSettings.ServiceOptionId == (int)SynergyStrings.BillInventoryItemSelectedExpenseType) || (syncSettings.BillSyncSettings.AccountSourceId == (int)SynergyStrings.BillAccountSourceExpenseType))
             {
                 expenseTypes = _db.ExpenseTypes.GetAll(organisationId).ToList();
             }
@@ -94,11 +95,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 {
                     switch (syncSettings.BillSyncSettings.ServiceOptionId)
                     {
-                        case (int)BillItemServiceOption.None:
+                        case (int)SynergyStrings.BillInventoryItemSelectedNone:
                             lineItem.ItemCode = "(None)";
                             break;
 
-                        case (int)BillItemServiceOption.ExpenseType:
+                        case (int)SynergyStrings.BillInventoryItemSelectedExpenseType:
                             // Find returns null when the line's expense type is not in the loaded
                             // list, and reading Name then throws. The same holds for the
                             // discipline and cost centre lookups below.
@@ -136,7 +137,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             }
                             break;
 
-                        case (int)BillItemServiceOption.Discipline:
+                        case (int)SynergyStrings.BillInventoryItemSelectedDiscipline:
                             string sDisciplineName = disciplines.Find(a => a.Id == lineItem.DisciplineId).Name;
 
                             if (sDisciplineName.Length > 30)
@@ -166,7 +167,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             }
                             break;
 
-                        case (int)BillItemServiceOption.CostCentre:
+                        case (int)SynergyStrings.BillInventoryItemSelectedCostCenter:
                             string sCostCentreName = costCentres.Find(a => a.Id == lineItem.CostCentreId).Name;
 
                             if (sCostCentreName.Length > 30)
@@ -201,10 +202,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // MapTaxCode then receives that value.
                     switch (syncSettings.BillSyncSettings.AccountSourceId)
                     {
-                        case (int)AccountSource.Default:
+                        case (int)SynergyStrings.BillAccountSourceFixedId:
                             lineItem.AccountCode = syncSettings.BillSyncSettings.AccountCode;
                             break;
-                        case (int)AccountSource.ExpenseType:
+                        case (int)SynergyStrings.BillAccountSourceExpenseType:
                             var billItemExpenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
                             // A missing account code is recorded as an error, but the line still
                             // goes on to tax mapping with no AccountCode.
@@ -281,7 +282,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             var filteredSynergyExpenses = new List<Transaction>();
 
             var skippedIds = skippedRecords
-                .Where(s => s.RecordDataType == (int)ConnectExportDataType.Expense)
+                .Where(s => s.RecordDataType == (int)RecordDataType.Expense)
                 .Select(s => s.RecordId)
                 .ToList();
 
@@ -292,7 +293,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // Previously synchronised expenses from ExportFromDate onward are excluded. The query
             // is not materialised, so Contains re-runs it for each expense.
             var exportedIds = _db.ConnectSynchronisedRecords
-                .GetByDate(organisationId, connectSettingsId, (int)ConnectExportDataType.Expense, syncSettings.ExportFromDate).
+                .GetByDate(organisationId, connectSettingsId, (int)RecordDataType.Expense, syncSettings.ExportFromDate).
                 Select(record => record.RecordId);
 
             filteredSynergyExpenses = synergyExpenses.Where(b => !exportedIds.Contains(b.Id)).ToList();
@@ -393,21 +394,21 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             // An option id that matches none of these cases leaves Description null. Only the last
             // two options guard against a null name or note.
-            switch ((LineDescriptionOption)syncSettings.ExpenseSyncSettings.LineDescriptionOptionId)
+            switch ((SynergyStrings)syncSettings.ExpenseSyncSettings.LineDescriptionOptionId)
             {
-                case LineDescriptionOption.ProjectStageRateDescription:
+                case SynergyStrings.ExpenseLineDesc_ProjectStageRateExpenseType:
                     lineItem.Description = expense.Project.Name + ", " + expense.Stage.Name + ", " + expense.Rate.Name + ", " + expense.ExpenseType.Name;
                     break;
-                case LineDescriptionOption.ProjectAndStage:
+                case SynergyStrings.ExpenseLineDesc_ProjectStage:
                     lineItem.Description = expense.Project.Name + ", " + expense.Stage.Name;
                     break;
-                case LineDescriptionOption.RateAndExpenseTypeDescription:
+                case SynergyStrings.ExpenseLineDesc_RateExpenseType:
                     lineItem.Description = expense.Rate.Name + ", " + expense.ExpenseType.Name;
                     break;
-                case LineDescriptionOption.ExpenseTypeDescription:
+                case SynergyStrings.ExpenseLineDesc_ExpenseType:
                     lineItem.Description = expense.ExpenseType.Name ?? "";
                     break;
-                case LineDescriptionOption.NoteOnly:
+                case SynergyStrings.ExpenseLineDesc_ExpenseNote:
                     lineItem.Description = expense.Note ?? "";
                     break;
             }

@@ -203,7 +203,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     var connectSynchronisedRecord = new Bralario.Models.ConnectSynchronisedRecord();
                     connectSynchronisedRecord.OrganisationId = organisationId;
                     connectSynchronisedRecord.ConnectSettingId = connectSettingsId;
-                    connectSynchronisedRecord.RecordDataType = (int)ConnectSynchronisedDataTypes.Expense;
+                    connectSynchronisedRecord.RecordDataType = (int)RecordDataType.Expense;
                     // The external Id is stored as text, so the record keeps whatever ToString
                     // gives for that Id's type.
                     connectSynchronisedRecord.RecordExternalId = invoice.Id.ToString();
@@ -220,7 +220,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     var connectSynchronisedRecord = new Bralario.Models.ConnectSynchronisedRecord();
                     connectSynchronisedRecord.OrganisationId = organisationId;
                     connectSynchronisedRecord.ConnectSettingId = connectSettingsId;
-                    connectSynchronisedRecord.RecordDataType = (int)ConnectSynchronisedDataTypes.Bill;
+                    connectSynchronisedRecord.RecordDataType = (int)RecordDataType.Bill;
                     connectSynchronisedRecord.RecordExternalId = invoice.Id.ToString();
                     connectSynchronisedRecord.RecordId = invoice.SynergyBillId;
 

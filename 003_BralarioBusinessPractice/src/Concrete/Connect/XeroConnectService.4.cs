@@ -90,7 +90,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     xeroPayment.SynergyInvoiceId = synInvoice.Id;
                     xeroPayment.SynergyProjectId = synInvoice.Project.Id;
                     //does it need to skip?
-                    if (skippedRecords.Where(s => s.RecordExternalId == xeroPayment.Id.ToString() && s.RecordDataType == ConnectRecordDataType.ImportPayment).FirstOrDefault() == null)
+                    if (skippedRecords.Where(s => s.RecordExternalId == xeroPayment.Id.ToString() && s.RecordDataType == RecordDataType.ImportPayment).FirstOrDefault() == null)
                     {
                         oNewPayments.Add(xeroPayment);
                     }
@@ -115,12 +115,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
             List<string> invoiceNumbersForXeroPayments = new List<string>();
             // Bill-payment skips are keyed by the Synergy bill Id (RecordId), not by the Xero
             // payment Id.
-            List<long> skippedBillPaymentIds = skippedRecords.Where(skip => skip.RecordDataType == ConnectRecordDataType.BillPayment).Select(skip => skip.RecordId).ToList();
+            List<long> skippedBillPaymentIds = skippedRecords.Where(skip => skip.RecordDataType == RecordDataType.BillPayment).Select(skip => skip.RecordId).ToList();
             foreach (XeroPayment xPayment in xeroPayments)
             {                
                 if (xPayment.Type == XeroPaymentType.AccountsPayable)
                 {
-                    ConnectSynchronisedRecord synRecord = _db.ConnectSynchronisedRecords.GetByExternalRecordId(organisationId, connectSettingsId, xPayment.Invoice.Id.ToString(), ConnectRecordDataType.Bill);
+                    ConnectSynchronisedRecord synRecord = _db.ConnectSynchronisedRecords.GetByExternalRecordId(organisationId, connectSettingsId, xPayment.Invoice.Id.ToString(), RecordDataType.Bill);
                     if (synRecord != null)
                     {
                         Bill synBill = _db.Bills.GetBillById(organisationId, synRecord.RecordId);
@@ -228,7 +228,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
         {
             List<XeroPayment> oNewPayments = new List<XeroPayment>();
             // Export skips are keyed by the Synergy payment Id.
-            List<long> skippedPaymentIds = skippedRecords.Where(s => s.RecordDataType == ConnectRecordDataType.Payment).Select(s => s.RecordId).ToList();
+            List<long> skippedPaymentIds = skippedRecords.Where(s => s.RecordDataType == RecordDataType.Payment).Select(s => s.RecordId).ToList();
 
             synergyInvoicePayments = synergyInvoicePayments.Where(p => !skippedPaymentIds.Contains(p.Id)).ToList();
 

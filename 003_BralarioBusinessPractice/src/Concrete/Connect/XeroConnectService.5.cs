@@ -38,7 +38,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             var InvoicesToExport = new List<XeroInvoice>();
             var PracticeInvoicesLessSkippedInvoices = new List<Invoice>();
             //Get a list of skipped invoice Ids
-            var skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)FinanceDataTypes.Invoice).Select(s => s.RecordId).ToList();
+            var skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Invoice).Select(s => s.RecordId).ToList();
 
             // Records skipped by the user are tagged with a data type. Only those marked as
             // invoices are removed here, so a credit-note skip with the same Id does not hide an
@@ -89,7 +89,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             var CreditsToExport = new List<XeroCreditNote>();
             var PracticeInvoicesLessSkippedInvoices = new List<Invoice>();
             //Get a list of skipped invoice Ids
-            var skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)FinanceDataTypes.CreditNote).Select(s => s.RecordId).ToList();
+            var skippedIds = skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.CreditNote).Select(s => s.RecordId).ToList();
 
             SynergyInvoices = SynergyInvoices.Where(i => !skippedIds.Contains(i.Id)).ToList();
             SynergyInvoices = SynergyInvoices.Where(f => f.InvoiceStages.Count > 0).ToList();
@@ -142,23 +142,23 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // Disciplines, cost centres and projects are loaded only for the options that use
             // them. Otherwise the lists stay empty, and the matching switch cases are never
             // reached.
-            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (long)ExportSectionOption.Discipline ||
-                XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == (long)ExportSectionOption.AccountSourceDiscipline)
+            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (long)SynergyStrings.InventoryItemSelectedDiscipline ||
+                XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == (long)SynergyStrings.AccountSourceDiscipline)
             {
                 disciplines = _db.Disciplines.GetAll(OrganisationId, new FilterCriteria()
                 {
-                    ActiveId = (int)ActivationStatus.Active,
+                    ActiveId = (int)ActiveFilter.Active,
                 }).ToList();
             }
-            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (long)ExportSectionOption.CostCenter ||
-                XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == (long)ExportSectionOption.AccountSourceCostCenter)
+            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (long)SynergyStrings.InventoryItemSelectedCostCenter ||
+                XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == (long)SynergyStrings.AccountSourceCostCenter)
             {
                 costCentres = _db.CostCentres.GetAll(OrganisationId, new FilterCriteria()
                 {
-                    ActiveId = (int)ActivationStatus.Active,
+                    ActiveId = (int)ActiveFilter.Active,
                 }).ToList();
             }
-            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (long)ExportSectionOption.Project)
+            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (long)SynergyStrings.InventoryItemSelectedProject)
             {
                 projects = _projects.GetProjectsByOrganisation(OrganisationId).ToList();
             }
@@ -218,12 +218,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // --------------------
                     switch (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId)
                     {
-                        case (int)ExportSectionOption.None:
+                        case (int)SynergyStrings.InventoryItemSelectedNone:
                             {
                                 lineItem.ItemCode = "(None)";
                                 break;
                             }
-                        case (int)ExportSectionOption.Discipline:
+                        case (int)SynergyStrings.InventoryItemSelectedDiscipline:
                             {
                                 // Find returns null when the line's discipline is not in the
                                 // active list, so .Name throws for a line whose discipline is
@@ -274,7 +274,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 }
                                 break;
                             }
-                        case (int)ExportSectionOption.CostCenter:
+                        case (int)SynergyStrings.InventoryItemSelectedCostCenter:
                             {
                                 // As with disciplines, only active cost centres were loaded, so a
                                 // line pointing at an inactive cost centre makes Find return null
@@ -318,7 +318,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                                 break;
                             }
-                        case (int)ExportSectionOption.Project:
+                        case (int)SynergyStrings.InventoryItemSelectedProject:
                             {
                                 // Projects are loaded for the whole organisation with no activity
                                 // filter, but a line whose ProjectId matches none of them still
@@ -371,12 +371,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // --------------------
                     switch (XeroSyncSettings.InvoiceSyncSettings.AccountSourceId)
                     {
-                        case (int)ExportSectionOption.AccountSourceNone:
+                        case (int)SynergyStrings.AccountSourceFixedId:
                             {
                                 lineItem.AccountCode = XeroSyncSettings.InvoiceSyncSettings.AccountCode;
                                 break;
                             }
-                        case (int)ExportSectionOption.AccountSourceDiscipline:
+                        case (int)SynergyStrings.AccountSourceDiscipline:
                             {
                                 // Disciplines are loaded when the account source is Discipline
                                 // even if the item option is not, so this lookup has data. A
@@ -414,7 +414,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                                 break;
                             }
-                        case (int)ExportSectionOption.AccountSourceCostCenter:
+                        case (int)SynergyStrings.AccountSourceCostCenter:
                             {
                                 var costCenter = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                                 //check account code exsits

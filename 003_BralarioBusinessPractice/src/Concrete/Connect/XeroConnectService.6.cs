@@ -110,11 +110,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // for projects. The later Find calls depend on these lists having been filled.
             if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == 18 || XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == 45)
             {
-                disciplines = _db.Disciplines.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)Active.Active }).ToList();
+                disciplines = _db.Disciplines.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
             if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == 19 || XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == 46)
             {
-                costCentres = _db.CostCentres.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)Active.Active }).ToList();
+                costCentres = _db.CostCentres.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
             if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == 38)
             {
@@ -195,7 +195,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 if (invoicesToExport.Where(i => i.SynergyInvoiceId == creditNoteItem.SynergyParentInvoiceId).FirstOrDefault() == null)
                 {
                     //not found to export, lets find it in the errors
-                    if (skippedRecords.Where(s => s.RecordDataType == (int)SyncDataType.Invoice).Select(s => s.RecordId).ToList().Contains(creditNoteItem.SynergyParentInvoiceId))
+                    if (skippedRecords.Where(s => s.RecordDataType == (int)RecordDataType.Invoice).Select(s => s.RecordId).ToList().Contains(creditNoteItem.SynergyParentInvoiceId))
                     {
                         //found to be skipped
                         sValidationMessage = "Credit note #" + creditNoteItem.Number + " cannot be processed because Synergy invoice #" + creditNoteItem.SynergyParentInvoiceNumber + " is skipped.";

@@ -284,7 +284,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                 XeroExportData xeroContacts;
                 string tenantRemoteIdentifier = _Xero.GetXeroConnectionProfile().RemoteCompanyIdentifier;
-                var organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)ConnectProvider.XERO, tenantRemoteIdentifier);
+                var organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)RemoteProviderType.Xero, tenantRemoteIdentifier);
 
 
                 xeroContacts = new XeroExportData();
@@ -338,7 +338,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             try
             {
                 string tenantRemoteIdentifier = _Xero.GetXeroConnectionProfile().RemoteCompanyIdentifier;
-                var organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)ConnectProvider.XERO, tenantRemoteIdentifier);
+                var organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)RemoteProviderType.Xero, tenantRemoteIdentifier);
                 AddConnectHistory(organisationId, xeroContacts, organisationAccessibleConnectSettings.Id, stopwatch.ElapsedMilliseconds);
             }
             catch (Exception)
@@ -409,7 +409,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 stopwatch.Stop();
 
                 tenantRemoteIdentifier = _Xero.GetXeroConnectionProfile().RemoteCompanyIdentifier;
-                organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)ConnectProvider.XERO, tenantRemoteIdentifier);
+                organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)RemoteProviderType.Xero, tenantRemoteIdentifier);
 
 
                 xeroContacts = new XeroExportData();
@@ -472,7 +472,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             stopwatch.Stop();
 
             string tenantRemoteIdentifier = _Xero.GetXeroConnectionProfile().RemoteCompanyIdentifier;
-            var organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)ConnectProvider.XERO, tenantRemoteIdentifier);
+            var organisationAccessibleConnectSettings = _db.ConnectSettings.GetByRemoteCompanyIdentifier(organisationId, (long)RemoteProviderType.Xero, tenantRemoteIdentifier);
            
             AddConnectHistory(organisationId, xeroContacts, organisationAccessibleConnectSettings.Id, stopwatch.ElapsedMilliseconds);
 

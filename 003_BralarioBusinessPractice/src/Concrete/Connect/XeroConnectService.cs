@@ -110,7 +110,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
         /// </summary>
         public string GetCacheKeyForExportData(OrganisationUser organisationUser, long OrganisationId)
         {
-            RestProfile profile = base.GetRestProfile(organisationUser);
+            RestProfile profile = GetRestProfile(organisationUser);
             return string.Format("GetXeroExportData_Organisation_{0}_sessionProfileId_{1}", OrganisationId,
                 profile.ConnectSessionDetailId);
         }

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Web;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Business.Common.Abstract;
 using System.ComponentModel.DataAnnotations;
 using Bralario.Models;
 using Bralario.Business.Practice.Models;
 using Task = Bralario.Models.Task;
-using SimpleRow = Bralario.Models.SimpleRow;
 
 namespace Bralario.Business.Practice.Concrete.Projects
 {
@@ -101,7 +101,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
                         else if (item.TaskId < 0)
                         {
                             // Saved task not found, but temp task id given, so find or create the task
-                            var taskToUpdate = stage.Tasks.Where(t => t.Name == item.TaskName && t.Type == (long)TaskTypes.Task).FirstOrDefault();
+                            var taskToUpdate = stage.Tasks.Where(t => t.Name == item.TaskName && t.Type == (long)WellKnownConstants.TaskType.Task).FirstOrDefault();
                             // Lines with the same temporary task name on one stage share one task,
                             // which is created only when no task of type Task has that name.
                             if (taskToUpdate == null)
@@ -109,7 +109,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
                                 var newTask = _taskService.CreateNew(organisationId, projectId, stage);
                                 newTask.StageId = taskRateStaff.StageId;
                                 newTask.Name = item.TaskName;
-                                newTask.Type = (long)TaskTypes.Task;
+                                newTask.Type = WellKnownConstants.TaskType.Task;
                                 taskToUpdate = _taskService.Create(newTask, false);
                             }
 
@@ -144,8 +144,8 @@ namespace Bralario.Business.Practice.Concrete.Projects
 
                         // Only stages in Estimating or Proposal may take new budget lines; any
                         // other status throws and stops the whole update.
-                        if (stage != null && stage.StatusTypeId != (long)StageStatusTypes.Estimating &&
-                            stage.StatusTypeId != (long)StageStatusTypes.Proposal)
+                        if (stage != null && stage.StatusTypeId != (long)WellKnownConstants.StatusType.Estimating &&
+                            stage.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal)
                         {
                             var status = stage.Status != null ? stage.Status.Name : stage.StatusTypeId.ToString();
 
@@ -235,13 +235,13 @@ namespace Bralario.Business.Practice.Concrete.Projects
                             stage = _unitOfWork.Stages.GetById(organisationId, taskRateStaff.StageId);
 
                             // Saved task not found, but temp task id given, so find or create the task
-                            var taskToUpdate = stage.Tasks.Where(t => t.Name == item.TaskName && t.Type == (long)TaskTypes.Task).FirstOrDefault();
+                            var taskToUpdate = stage.Tasks.Where(t => t.Name == item.TaskName && t.Type == (long)WellKnownConstants.TaskType.Task).FirstOrDefault();
                             if (taskToUpdate == null)
                             {
                                 var newTask = _taskService.CreateNew(organisationId, projectId, stage);
                                 newTask.StageId = taskRateStaff.StageId;
                                 newTask.Name = item.TaskName;
-                                newTask.Type = (long)TaskTypes.Task;
+                                newTask.Type = WellKnownConstants.TaskType.Task;
                                 taskToUpdate = _taskService.Create(newTask, false);
                             }
 

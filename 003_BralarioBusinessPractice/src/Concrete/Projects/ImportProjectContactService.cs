@@ -232,7 +232,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
             var audit = new ImportAudit
             {
                 AuditDateTime = DateTime.UtcNow,
-                ImportTypeId = (long)ImportType.ImportProjects,
+                ImportTypeId = (int)ImportTypes.ProjectsImport,
                 JobId = jobId,
                 NumberOfErrorRecords = result.FailedRecords.Count(),
                 NumberOfImportedRecords = result.ImportedCount,
@@ -574,7 +574,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
             var formattedPersonnelName = importProjectContactRow.PersonnelName.TrimAndLower();
             ContactItemForImport foundPersonnel = null;
 
-            if (importProjectContactRow.ContactTypeId == (long)ContactType.Company)
+            if (importProjectContactRow.ContactTypeId == (long)ContactType.Organisation)
             {
                 // the manager
                 if (string.IsNullOrWhiteSpace(formattedPersonnelName) || (formattedPersonnelName == C.TheManager.ToLower()))
@@ -651,7 +651,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
             }
 
             // Only companies and individuals can be project contacts.
-            if (companyOrIndividual.ContactTypeId != (long)ContactType.Company && companyOrIndividual.ContactTypeId != (long)ContactType.Individual)
+            if (companyOrIndividual.ContactTypeId != (long)ContactType.Organisation && companyOrIndividual.ContactTypeId != (long)ContactType.Individual)
             {
                 importProjectContactRow.Errors.Add("Contact name should be of a company or an individual");
                 return;

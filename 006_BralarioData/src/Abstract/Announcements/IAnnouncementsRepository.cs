@@ -2,6 +2,7 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using Bralario.Models.Announcements;
+using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Data.Abstract.Announcements
 {

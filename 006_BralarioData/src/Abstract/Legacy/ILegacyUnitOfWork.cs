@@ -5,6 +5,14 @@ using Bralario.Models.Legacy;
 using Item = Bralario.Models.Admin.Legacy.Item;
 using Overtime = Bralario.Models.Admin.Legacy.Overtime;
 using PersonnelHistory = Bralario.Models.Admin.Legacy.PersonnelHistory;
+using Bill = Bralario.Models.Admin.Legacy.Bill;
+using Folder = Bralario.Models.Admin.Legacy.Folder;
+using Currency = Bralario.Models.Legacy.Currency;
+using InvoiceLine = Bralario.Models.Legacy.InvoiceLine;
+using InvoicePayment = Bralario.Models.Legacy.InvoicePayment;
+using Invoice = Bralario.Models.Legacy.Invoice;
+using Stage = Bralario.Models.Legacy.Stage;
+using Transaction = Bralario.Models.Legacy.Transaction;
 
 namespace Bralario.Data.Abstract.Legacy
 {

@@ -14,6 +14,7 @@ using Bralario.Infrastructure;
 using System.Data.Entity;
 using Bralario.L10n;
 using Bralario.Data.Office;
+using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Data.Concrete.Announcements
 {

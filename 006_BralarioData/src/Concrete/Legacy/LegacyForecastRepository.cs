@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Data;
 using Bralario.Models.Legacy;
 using Bralario.Data.Abstract.Legacy;
+using Forecast = Bralario.Models.Legacy.Forecast;
+using TaxRule = Bralario.Models.Legacy.TaxRule;
 
 namespace Bralario.Data.Concrete.Legacy
 {

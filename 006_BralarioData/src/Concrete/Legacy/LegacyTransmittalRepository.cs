@@ -6,6 +6,7 @@ using Bralario.Data.Concrete.Admin.Legacy;
 using Bralario.Infrastructure;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Data.Concrete.Legacy
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Data.Concrete.Legacy
 {

@@ -7,6 +7,7 @@ using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models.Admin.Legacy;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Data.Concrete.Legacy
 {

@@ -5,6 +5,7 @@ using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Data.Concrete.Legacy
 {

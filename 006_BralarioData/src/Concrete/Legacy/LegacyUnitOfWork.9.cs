@@ -21,6 +21,7 @@ using System.Data.Entity.Infrastructure;
 using System.Data.Entity.SqlServer;
 using System.Data.SqlClient;
 using System.Linq;
+using Item = Bralario.Models.Admin.Legacy.Item;
 
 namespace Bralario.Data.Concrete.Legacy
 {

@@ -15,6 +15,10 @@ namespace Bralario.Infrastructure.Abstract
         IList<string> StartsWith(string startOfKey);
         void DeleteByPrefix(string prefix);
         bool Exist(string key);
+        /// <summary>
+        /// Whether the container lists a blob of this name.
+        /// </summary>
+        bool HasFile(string blobFileName);
         long TotalSize();
         string GetFileType(string name);
 

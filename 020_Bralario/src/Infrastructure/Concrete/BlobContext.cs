@@ -170,6 +170,16 @@ namespace Bralario.Infrastructure.Concrete
             _containers.Add(config.ContainerName.ToLower(), blobSet);
             return blobSet;
         }
+
+        /// <summary>
+        /// Deletes the container and everything in it, and forgets its cached set.
+        /// </summary>
+        public void DropAllSets(string containerName)
+        {
+            var container = _blobClient.GetContainerReference(GetContainerNameIncludingForSandbox(containerName).ToLower());
+            AsyncContext.Run(() => container.DeleteIfExistsAsync());
+            _containers.Remove(containerName.ToLower());
+        }
         #endregion
 
         #region Properties

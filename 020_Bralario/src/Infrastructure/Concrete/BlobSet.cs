@@ -138,7 +138,7 @@ namespace Bralario.Infrastructure.Concrete
         /// Scans every blob name in the container; Exist asks the service about a single blob
         /// instead.
         /// </summary>
-        public bool SlowHasFile(string blobFileName)
+        public bool HasFile(string blobFileName)
         {
             var blobContents = GetContents();
             foreach(var blob in blobContents)

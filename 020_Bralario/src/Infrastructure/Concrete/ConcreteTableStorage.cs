@@ -458,6 +458,19 @@ namespace Bralario.Infrastructure.Concrete
             ProcessEntities(processor, partitionKey);                        
         }
 
+        /// <summary>
+        /// Deletes every row whose entity matches the predicate; the rows are read and tested one
+        /// by one.
+        /// </summary>
+        protected void RemoveAllByBatches(System.Linq.Expressions.Expression<Func<T, bool>> predicate)
+        {
+            var matches = predicate.Compile();
+            foreach (var entity in QueryProcess().ToList().Where(matches).ToList())
+            {
+                Remove(entity);
+            }
+        }
+
         public void DebugTestOnlyDelete()
         {            
             AsyncContext.Run(() => Table.DeleteAsync());

@@ -14,6 +14,10 @@ namespace Bralario.Infrastructure.Concrete
         public DateTime? GreaterThanTimestamp { get; set; }
         public long OrganisationId { get; set; }
         public string UserName { get; set; }
+        /// <summary>
+        /// When set, only notifications of these families are read.
+        /// </summary>
+        public System.Collections.Generic.List<string> NotificationFamilies { get; set; }
 
 
         public NotificationsCriteria() { }
