@@ -1,5 +1,6 @@
 namespace Bralario.ComponentConfigure {
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
     using Bralario.Data.ChartMogul;
     using Bralario.Identity.Abstract;
     using Bralario.Identity.Concrete;
@@ -71,7 +72,7 @@ namespace Bralario.ComponentConfigure {
             foreach (Type type in types.Where(t => contextNames.Any(cv => t.Name.EndsWith(cv)))) {
                 // createContextManager is called once per type, so each registration gets its own
                 // lifetime manager instance.
-                container.RegisterType(type.GetInterface("I" + type.Name), type, createContextManager());
+                container.RegisterType(type.GetInterface("I" + type.Name), type, (ITypeLifetimeManager)createContextManager());
             }
             foreach (Type type in types.Where(t => serviceNames.Any(cv => t.Name.EndsWith(cv)))) {
                 container.RegisterType(type.GetInterface("I" + type.Name), type);

@@ -64,6 +64,25 @@ namespace Bralario.Models
         public virtual ICollection<ContactAddress> ContactAddresses { get; set; }
 
         /// <summary>
+        /// A new (unsaved) address row with the type and parts of the given address.
+        /// </summary>
+        public static Address CopyFrom(Address address)
+        {
+            return new Address
+            {
+                AddressTypeId = address.AddressTypeId,
+                Address1 = address.Address1,
+                Address2 = address.Address2,
+                Town = address.Town,
+                State = address.State,
+                ZipCode = address.ZipCode,
+                Country = address.Country,
+                Latitude = address.Latitude,
+                Longitude = address.Longitude
+            };
+        }
+
+        /// <summary>
         /// The address as laid out for a document, filled in by whoever prints it.
         /// </summary>
         [NotMapped]

@@ -369,7 +369,7 @@ namespace Bralario.Models
         /// Places one WIP item in a band. Only items whose statusId is 20 or 55 are banded. Any
         /// other status comes back with an empty Range and no colour.
         /// </summary>
-        public static AgedGroup GetAgedWipGroup(this Configuration configuration, DateTime? date, long statusId, decimal totalValue)
+        public static AgedGroup GetAgedWipGroup(this Configuration configuration, DateTime? date, long statusId, decimal totalValue = 0m)
         {
             // A null date counts as age 0, which falls in the first band.
             int age = 0;

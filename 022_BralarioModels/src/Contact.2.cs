@@ -102,7 +102,7 @@ namespace Bralario.Models
 
         [ExcelColumn("ImportContactColumn_Roles")]
         public string Roles { get; set; }
-        public IList<long> RoleIds { get; set; }
+        public List<long> RoleIds { get; set; }
 
         [ExcelColumn("ImportContactColumn_Status")]
         public string Status { get; set; }

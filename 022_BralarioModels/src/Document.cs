@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one document row.
+    /// A document filed in an organisation's document store, for a project, contact or staff member
+    /// and in a folder: its name and extension, size, kind (drawing, email, image), check-out and
+    /// lock state, and its versions (the files).
     /// </summary>
     public class Document : BasePracticeModelWithOrganisationId
     {
@@ -56,7 +59,7 @@ namespace Bralario.Models
         [NotMapped]
         public string BlobContainerName { get; set; }
         [NotMapped]
-        public DateTime CheckOutDate { get; set; }
+        public DateTime? CheckOutDate { get; set; }
         [NotMapped]
         public string CheckOutDateString { get; set; }
         [NotMapped]
@@ -84,8 +87,14 @@ namespace Bralario.Models
         public string EmailToAddress { get; set; }
         [NotMapped]
         public string EmailToDisplayNames { get; set; }
+        /// <summary>
+        /// The file name as stored: Name and its Extension (with its dot).
+        /// </summary>
         [NotMapped]
-        public string FileNameWithExtension { get; set; }
+        public string FileNameWithExtension
+        {
+            get { return Name + Extension; }
+        }
         public virtual Folder Folder { get; set; }
         [NotMapped]
         public string FolderPath { get; set; }
@@ -102,7 +111,10 @@ namespace Bralario.Models
         [NotMapped]
         public string InvoiceNumber { get; set; }
         [NotMapped]
-        public bool IsImage { get; set; }
+        public bool IsImage
+        {
+            get { return FileNameWithExtension.IsImage(); }
+        }
         [NotMapped]
         public string LastUpdated { get; set; }
         public virtual Organisation Organisation { get; set; }

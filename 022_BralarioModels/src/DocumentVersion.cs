@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one document version row.
+    /// One version (file) of a document: where the file is stored, its name, revision, size, email
+    /// details when it came from an email, check-out/in and thumbnail state.
     /// </summary>
     public class DocumentVersion : BasePracticeModelWithOrganisationId
     {
@@ -36,7 +37,7 @@ namespace Bralario.Models
         public DateTime? EmailDate { get; set; }
         public string EmailDisplayName { get; set; }
         public bool ImageReady { get; set; }
-        public DateTime CheckOutDate { get; set; }
+        public DateTime? CheckOutDate { get; set; }
         public DateTime? CheckInDate { get; set; }
         [MaxLength(500)]
         public string EmailConversationId { get; set; }
@@ -55,12 +56,27 @@ namespace Bralario.Models
         public virtual List<DocumentEmailAddress> DocumentEmailAddresses { get; set; }
         [NotMapped]
         public List<DocumentAudit> DocumentVersionAudits { get; set; }
+        /// <summary>
+        /// The version's file name: Name and its Extension (with its dot).
+        /// </summary>
         [NotMapped]
-        public string FileWithExtension { get; set; }
+        public string FileWithExtension
+        {
+            get { return Name + Extension; }
+        }
         [NotMapped]
         public string LastUpdated { get; set; }
+        private static readonly HashSet<string> PreviewExtensions = new HashSet<string> { ".doc", ".docx", ".rtf", ".pdf" };
+
+        /// <summary>
+        /// Whether a preview image can be made of the file by converting it (Word documents and PDFs;
+        /// images are their own preview).
+        /// </summary>
         [NotMapped]
-        public bool SupportsPreview { get; set; }
+        public bool SupportsPreview
+        {
+            get { return Extension != null && PreviewExtensions.Contains(Extension.ToLowerInvariant()); }
+        }
         [NotMapped]
         public string TransmittalDrawings { get; set; }
     }

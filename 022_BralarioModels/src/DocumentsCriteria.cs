@@ -20,7 +20,7 @@ namespace Bralario.Models
         public bool InvoiceDocumentOrderByFieldAscending { get; set; }
         public long OrganisationId { get; set; }
         public long? ProjectId { get; set; }
-        public string SearchAll { get; set; }
+        public bool SearchAll { get; set; }
         public string SetName { get; set; }
         public bool ShowImagesOnly { get; set; }
         public long? StaffId { get; set; }

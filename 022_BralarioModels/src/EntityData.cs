@@ -14,6 +14,6 @@ namespace Bralario.Models
         public string IdFieldName { get; set; }
         public string IdFieldValue { get; set; }
         public string UpdatedFieldName { get; set; }
-        public decimal UpdatedFieldOriginalValue { get; set; }
+        public string UpdatedFieldOriginalValue { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed contact row.
+    /// A project contact a feed post is addressed to.
     /// </summary>
     public class FeedContact : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed document row.
+    /// A document (version) attached to a feed post or reply.
     /// </summary>
     public class FeedDocument : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed invoice row.
+    /// An invoice attached to a project feed post.
     /// </summary>
     public class FeedInvoice : BasePracticeModelWithOrganisationId
     {

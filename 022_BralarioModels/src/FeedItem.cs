@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed item row.
+    /// A post in a project's feed (chat, announcement, transmittal …, by Type): its subject and
+    /// message, documents, invoices, the contacts it is addressed to, likes and reads.
     /// </summary>
     public class FeedItem : BasePracticeModelWithOrganisationId
     {

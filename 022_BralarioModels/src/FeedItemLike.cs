@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed item like row.
+    /// That a contact likes a feed post or reply.
     /// </summary>
     public class FeedItemLike : BasePracticeModelWithOrganisationId
     {

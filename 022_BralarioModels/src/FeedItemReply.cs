@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed item reply row.
+    /// A reply to a project feed post, with its documents, likes and the project contacts it is
+    /// addressed to.
     /// </summary>
     public class FeedItemReply : BasePracticeModelWithOrganisationId
     {

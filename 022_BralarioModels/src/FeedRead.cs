@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one feed read row.
+    /// That a contact has read a post or reply of a project's feed.
     /// </summary>
     public class FeedRead : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one folder row.
+    /// A document folder of a project, contact or staff member, in a tree (ParentFolderId), with
+    /// its security and its role (invoice, portal documents, default email or transmittals folder).
     /// </summary>
     public class Folder : NoOrganisationID
     {

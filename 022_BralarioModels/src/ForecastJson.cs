@@ -162,10 +162,15 @@ namespace Bralario.Models
         {
             ResourcingSummaries = new List<StageResourceSummaryDTO>();
             ForecastMonthTotals = new List<ForecastMonthTotal>();
+            InvoiceMonthTotals = new List<InvoiceMonthTotal>();
             WeeklyHoursSummary = new List<ResourcingWeeklyHours>();
             Dependencies = new List<Dependency>();
         }
 
+        /// <summary>
+        /// The stage's invoiced amounts by month.
+        /// </summary>
+        public List<InvoiceMonthTotal> InvoiceMonthTotals { get; set; }
         public long Id { get; set; }
         public string Name { get; set; }
         public DateTime StartDate { get; set; }

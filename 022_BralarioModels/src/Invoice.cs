@@ -5,6 +5,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Utilities;
 using Bralario.L10n;
+using Bralario.Models.Abstract;
 
 namespace Bralario.Models
 {
@@ -14,7 +15,7 @@ namespace Bralario.Models
     /// The stored totals are kept up to date by the invoice calculator; the read-only members
     /// compose them for display.
     /// </summary>
-    public class Invoice : BasePracticeModelWithOrganisationId
+    public class Invoice : BasePracticeModelWithOrganisationId, IInvoiceCalculation
     {
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
@@ -183,6 +184,37 @@ namespace Bralario.Models
         public string CreditTypeCode
         {
             get { return InvoiceType; }
+        }
+
+        /// <summary>
+        /// The invoice's own totals for list columns: set on invoices ("I"), zero on credits.
+        /// </summary>
+        [NotMapped]
+        public decimal DisplayInvoiceTotalExTax
+        {
+            get { return InvoiceType == "I" ? InvoiceTotalExTax : 0m; }
+        }
+
+        [NotMapped]
+        public decimal DisplayInvoiceTotalIncTax
+        {
+            get { return InvoiceType == "I" ? InvoiceTotalIncTax : 0m; }
+        }
+
+        /// <summary>
+        /// The credit side for list columns: an invoice shows its credits and write-offs, a credit
+        /// document shows its own total negated (a credit of 50 shows -50).
+        /// </summary>
+        [NotMapped]
+        public decimal DisplayCreditTotalExTax
+        {
+            get { return InvoiceType == "I" ? CreditsExTax + WriteOffExTax : -1 * TotalExTax; }
+        }
+
+        [NotMapped]
+        public decimal DisplayCreditTotalIncTax
+        {
+            get { return InvoiceType == "I" ? CreditsIncTax + WriteOffIncTax : -1 * TotalIncTax; }
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Bralario.Models
     {
         public string Action { get; set; }
         public DateTime AuditDateTime { get; set; }
-        public long Id { get; set; }
+        public string Id { get; set; }
         public long InvoiceId { get; set; }
         public string Note { get; set; }
         public long ProjectId { get; set; }

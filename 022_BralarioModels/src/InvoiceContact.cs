@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one invoice contact row.
+    /// A contact an invoice is addressed to (with the attention contact and address used) and its
+    /// share of the invoice when the invoice is split between contacts.
     /// </summary>
     public class InvoiceContact : BasePracticeModelWithOrganisationId
     {

@@ -23,7 +23,7 @@ namespace Bralario.Models
         /// Every field is set from the arguments here, so the defaults of the other constructor do
         /// not apply.
         /// </summary>
-        public InvoiceTerm(long organisationId, long term, string description, bool isDefault, bool isActive, long invoiceTermTypeId)
+        public InvoiceTerm(long organisationId, long term, string description, bool isDefault, bool isActive, long invoiceTermTypeId = 1)
         {
             this.OrganisationId = organisationId;
             this.Term = term;

@@ -2,6 +2,7 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -89,6 +90,17 @@ namespace Bralario.Models
         public virtual ICollection<NoteNotification> NoteNotifications { get; set; }
         public virtual ICollection<NoteLike> NoteLikes { get; set; }
         public virtual ICollection<NoteDocument> NoteDocuments { get; set; }
+
+        /// <summary>
+        /// The note's followers (NoteNotifications, which must be loaded), each pointing back to
+        /// this note; an empty list when there are none.
+        /// </summary>
+        public List<NoteNotification> GetNoteNotifications()
+        {
+            var notifications = NoteNotifications == null ? new List<NoteNotification>() : NoteNotifications.ToList();
+            notifications.ForEach(n => { if (n.Note == null) n.Note = this; });
+            return notifications;
+        }
         /// <summary>
         /// The NotMapped fields below are filled for display per request and never stored.
         /// </summary>

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one note document row.
+    /// A file attached to a note or to a comment on a note.
     /// </summary>
     public class NoteDocument : BasePracticeModelWithOrganisationId
     {
@@ -24,7 +24,13 @@ namespace Bralario.Models
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
+        /// <summary>
+        /// The file name as stored: Name and its Extension (with its dot).
+        /// </summary>
         [NotMapped]
-        public string FileNameWithExtension { get; set; }
+        public string FileNameWithExtension
+        {
+            get { return Name + Extension; }
+        }
     }
 }

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one note link row.
+    /// A link of a note to what it is about (project, stage, task, contact, invoice, staff member,
+    /// portal or chat), with whether the linked person follows it and has read it.
     /// </summary>
     public class NoteLink : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one note notification row.
+    /// A follower of a note: the contact (staff member) told when the note changes, while
+    /// IsActive.
     /// </summary>
     public class NoteNotification : BasePracticeModelWithOrganisationId
     {
@@ -22,5 +23,6 @@ namespace Bralario.Models
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
         public virtual Contact Contact { get; set; }
+        public virtual Note Note { get; set; }
     }
 }

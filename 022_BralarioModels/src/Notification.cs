@@ -1,3 +1,5 @@
+using Bralario.Infrastructure.Concrete;
+
 namespace Bralario.Models
 {
     /// <summary>
@@ -8,6 +10,14 @@ namespace Bralario.Models
     public class Notification
     {
         public string Id { get; set; }
+
+        /// <summary>
+        /// The table partition the row is in (the user name), from its Id.
+        /// </summary>
+        public string PartitionKey
+        {
+            get { return TableKey.Parse(Id).PartitionKey; }
+        }
         public string Username { get; set; }
         public long OrganisationId { get; set; }
         public Organisation Organisation { get; set; }

@@ -6,7 +6,9 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one numbering row.
+    /// A numbering scheme (for projects, invoices, purchase orders, bills, credits or
+    /// communications): prefix (a date pattern when wrapped in dashes), number format and where
+    /// numbering starts, with the highest numbers given so far.
     /// </summary>
     public class Numbering : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one o data user preference row.
+    /// What a contact's data feed (OData) export includes: which project and transaction statuses,
+    /// and whether credit notes.
     /// </summary>
     public class ODataUserPreference : BasePracticeModelWithOrganisationId
     {

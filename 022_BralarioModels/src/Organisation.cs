@@ -7,7 +7,9 @@ using Bralario.Infrastructure.Models;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one organisation row.
+    /// An organisation (practice) using the product: its names and numbers, address and phones,
+    /// locale, logos, integrations, aged WIP and debtor bands, card and staff numbering, statistics
+    /// and the state of its imports, exports and migration. It belongs to a Subscription.
     /// </summary>
     public class Organisation : BasePracticeModel
     {
@@ -166,12 +168,21 @@ namespace Bralario.Models
         public bool IsEmailSendingDomainValidated { get; set; }
         [NotMapped]
         public bool IsEnableEmailSendingDomain { get; set; }
+        /// <summary>
+        /// Where the organisation's logo is kept (the stored OrganisationLogo, as ReportLogo is for
+        /// reports).
+        /// </summary>
         [NotMapped]
-        public string LogoUrl { get; set; }
+        public string LogoUrl
+        {
+            get { return OrganisationLogo; }
+        }
         [NotMapped]
         public int MicroserviceVersion { get; set; }
-        [NotMapped]
-        public ICollection<OrganisationTermsAcceptance> OrganisationTermsAcceptances { get; set; }
+        /// <summary>
+        /// The owner's acceptances of the terms, one added each time the legal details change.
+        /// </summary>
+        public virtual ICollection<OrganisationTermsAcceptance> OrganisationTermsAcceptances { get; set; }
         public virtual Subscription Subscription { get; set; }
         [NotMapped]
         public string WiiseIntegrationTenantId { get; set; }

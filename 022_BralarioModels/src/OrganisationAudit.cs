@@ -10,7 +10,7 @@ namespace Bralario.Models
     public class OrganisationAudit
     {
         public DateTime AuditDateTime { get; set; }
-        public long Id { get; set; }
+        public string Id { get; set; }
         public long OrganisationId { get; set; }
         public string SecurityMatrix { get; set; }
         public string Text { get; set; }

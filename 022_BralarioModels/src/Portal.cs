@@ -11,7 +11,7 @@ namespace Bralario.Models
     {
         public string Contact { get; set; }
         public string Email { get; set; }
-        public DateTime Expiry { get; set; }
+        public DateTime? Expiry { get; set; }
         public bool HasLogo { get; set; }
         public string Logo { get; set; }
         public string Organisation { get; set; }

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one profile token row.
+    /// The details a new user gave when signing up (name, email, culture, language, time zone),
+    /// kept until their profile is created.
     /// </summary>
     public class ProfileToken : NoOrganisationID
     {

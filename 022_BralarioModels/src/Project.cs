@@ -6,7 +6,10 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one project row.
+    /// A project of an organisation: its number and name, office, status and type, contacts,
+    /// address, fee, dates and phases/stages, integrations, and the financial totals the project
+    /// financials calculator keeps (budget, WIP, invoiced, revenue, costs, profit). The read-only
+    /// members give display texts and ratios worked out from these.
     /// </summary>
     public class Project : BasePracticeModelWithOrganisationId
     {
@@ -158,7 +161,7 @@ namespace Bralario.Models
         public decimal ExchangeRate { get; set; }
         public bool IsLegacy { get; set; }
         public string BullclipProjectFolderCreatedBy { get; set; }
-        public long BullclipProjectId { get; set; }
+        public string BullclipProjectId { get; set; }
         public string CreatedBy { get; set; }
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
@@ -199,19 +202,43 @@ namespace Bralario.Models
         public decimal? IPI { get; set; }
         public virtual Address Address { get; set; }
         [NotMapped]
-        public string Address1Address1Display { get; set; }
+        public string Address1Address1Display
+        {
+            get { return Address == null ? "" : Address.Address1; }
+        }
         [NotMapped]
-        public string Address1Address2Display { get; set; }
+        public string Address1Address2Display
+        {
+            get { return Address == null ? "" : Address.Address2; }
+        }
         [NotMapped]
-        public string Address1CountryDisplay { get; set; }
+        public string Address1CountryDisplay
+        {
+            get { return Address == null ? "" : Address.Country; }
+        }
         [NotMapped]
-        public string Address1StateDisplay { get; set; }
+        public string Address1StateDisplay
+        {
+            get { return Address == null ? "" : Address.State; }
+        }
         [NotMapped]
-        public string Address1TownDisplay { get; set; }
+        public string Address1TownDisplay
+        {
+            get { return Address == null ? "" : Address.Town; }
+        }
         [NotMapped]
-        public string Address1ZipCodeDisplay { get; set; }
+        public string Address1ZipCodeDisplay
+        {
+            get { return Address == null ? "" : Address.ZipCode; }
+        }
+        /// <summary>
+        /// A project may move between billable and office only while it has no invoices.
+        /// </summary>
         [NotMapped]
-        public bool CanChangeBillable { get; set; }
+        public bool CanChangeBillable
+        {
+            get { return Invoices == 0; }
+        }
         [NotMapped]
         public long CareOfContactId { get; set; }
         public virtual Currency Currency { get; set; }
@@ -234,12 +261,15 @@ namespace Bralario.Models
         [NotMapped]
         public long InvoiceContactId { get; set; }
         [NotMapped]
-        public string InvoiceList { get; set; }
+        public List<Invoice> InvoiceList { get; set; }
         public virtual Contact ManagerContact { get; set; }
         [NotMapped]
         public long ManagerContactId { get; set; }
         [NotMapped]
-        public string ManagerContactNameDisplay { get; set; }
+        public string ManagerContactNameDisplay
+        {
+            get { return ManagerContact == null ? "" : ManagerContact.Name; }
+        }
         [NotMapped]
         public string NumberAndName { get; set; }
         public virtual Office Office { get; set; }
@@ -253,15 +283,28 @@ namespace Bralario.Models
         [NotMapped]
         public string PrimaryContactName { get; set; }
         [NotMapped]
-        public string PrimaryContactNameDisplay { get; set; }
+        public string PrimaryContactNameDisplay
+        {
+            get { return PrimaryContactName ?? ""; }
+        }
         public virtual List<ProjectContact> ProjectContacts { get; set; }
         public virtual List<Note> ProjectNotes { get; set; }
         public virtual ICollection<ProjectStatusChange> ProjectStatusChanges { get; set; }
         public virtual ProjectType ProjectType { get; set; }
         [NotMapped]
-        public string ProjectTypeDisplay { get; set; }
+        public string ProjectTypeDisplay
+        {
+            get { return ProjectType == null ? "" : ProjectType.Name; }
+        }
+        /// <summary>
+        /// Revenue ex tax over the invoiced and written-off transaction value (0 when either is
+        /// none), as for a stage.
+        /// </summary>
         [NotMapped]
-        public decimal RecoveryRatio { get; set; }
+        public decimal RecoveryRatio
+        {
+            get { return TransactionWrittenOffValue + TransactionInvoicedValue != 0 && RevenueTotalExTax != 0 ? RevenueTotalExTax / (TransactionWrittenOffValue + TransactionInvoicedValue) : 0m; }
+        }
         [NotMapped]
         public decimal RevenuePlusWipCapped { get; set; }
         [NotMapped]
@@ -269,9 +312,18 @@ namespace Bralario.Models
         public virtual List<Stage> Stages { get; set; }
         public virtual ProjectStatus Status { get; set; }
         [NotMapped]
-        public string StatusDisplay { get; set; }
+        public string StatusDisplay
+        {
+            get { return Status == null ? "" : Status.Name; }
+        }
+        /// <summary>
+        /// The chance of the project going ahead, from its status (1 when the status is not loaded).
+        /// </summary>
         [NotMapped]
-        public decimal SuccessFactor { get; set; }
+        public decimal SuccessFactor
+        {
+            get { return Status == null ? 1m : Status.SuccessFactor; }
+        }
         [NotMapped]
         public string Tags { get; set; }
         public virtual ICollection<Task> Tasks { get; set; }
@@ -280,11 +332,17 @@ namespace Bralario.Models
         [NotMapped]
         public string TemplateId { get; set; }
         [NotMapped]
-        public decimal TransactionActualInvoiceAndWrittenOffCost { get; set; }
+        public decimal TransactionActualInvoiceAndWrittenOffCost
+        {
+            get { return TransactionActualInvoiceCost + TransactionActualWrittenOffCost; }
+        }
         [NotMapped]
         public decimal TransactionActualWrittenOffCost { get; set; }
         [NotMapped]
-        public decimal TransactionBudgetInvoiceAndWrittenOffCost { get; set; }
+        public decimal TransactionBudgetInvoiceAndWrittenOffCost
+        {
+            get { return TransactionBudgetInvoiceCost + TransactionBudgetWrittenOffCost; }
+        }
         [NotMapped]
         public decimal TransactionBudgetWrittenOffCost { get; set; }
     }

@@ -74,7 +74,7 @@ namespace Bralario.Models
         [NotMapped]
         public string PersonnelNameDisplay { get; set; }
         [NotMapped]
-        public int Position { get; set; }
+        public string Position { get; set; }
         public virtual Project Project { get; set; }
         [NotMapped]
         public string ProjectNameDisplay

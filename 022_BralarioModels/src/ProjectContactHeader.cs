@@ -9,7 +9,7 @@ namespace Bralario.Models
     /// </summary>
     public class ProjectContactHeader
     {
-        public string Address { get; set; }
+        public Address Address { get; set; }
         public string Email { get; set; }
         public bool HasPortalAccess { get; set; }
         public long Id { get; set; }

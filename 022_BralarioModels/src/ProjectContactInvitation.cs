@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one project contact invitation row.
+    /// A request by a project contact to add a new person (name, company, email) to a project's
+    /// portal, and the contact and personnel created for it.
     /// </summary>
     public class ProjectContactInvitation : BasePracticeModelWithOrganisationId
     {
@@ -15,7 +16,13 @@ namespace Bralario.Models
         public long Id { get; set; }
         public override long OrganisationId { get; set; }
         public long ProjectId { get; set; }
+        public virtual Project Project { get; set; }
         public long InvitedByContactId { get; set; }
+        /// <summary>
+        /// The contact who asked for the invitation.
+        /// </summary>
+        [ForeignKey("InvitedByContactId")]
+        public virtual Contact InvitedBy { get; set; }
         public string CompanyName { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }

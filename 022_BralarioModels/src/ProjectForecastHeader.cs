@@ -88,6 +88,11 @@ namespace Bralario.Models
         /// ForecastMonthTotals and does not replace it.
         /// </summary>
         public List<ForecastMonthTotal> ForecastMonthTotalsExcludingComplete { get; set; }
+        /// <summary>
+        /// The invoiced amounts by month, and the same leaving out completed and suspended stages.
+        /// </summary>
+        public List<InvoiceMonthTotal> InvoiceMonthTotals { get; set; }
+        public List<InvoiceMonthTotal> InvoiceMonthTotalsExcludingComplete { get; set; }
         public List<ProjectResourcingSummaryView> ProjectResourcingSummaries { get; set; }
         public List<ResourcingWeeklyHours> ResourcingWeeklyHours { get; set; }
         /// <summary>

@@ -1,3 +1,5 @@
+using Bralario.Infrastructure;
+
 namespace Bralario.Models
 {
     /// <summary>
@@ -7,5 +9,15 @@ namespace Bralario.Models
     {
         public long Id { get; set; }
         public string Name { get; set; }
+
+        // Status type ids (WellKnownConstants.StatusType) under the names callers give them.
+        public const long Marketing = (long)WellKnownConstants.StatusType.Proposal;
+        public const long Active = (long)WellKnownConstants.StatusType.InProgress;
+        public const long OngoingWork = Active;
+        public const long Billable = (long)WellKnownConstants.StatusType.PendingInvoice;
+        public const long CompleteWorkIssuedForInvoicing = Billable;
+        public const long Hold = (long)WellKnownConstants.StatusType.OnHold;
+        public const long FinishedAndAncient = (long)WellKnownConstants.StatusType.Complete;
+        public const long Lost = (long)WellKnownConstants.StatusType.Unsuccessful;
     }
 }

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one project type row.
+    /// A type of project an organisation uses (with a code and account for the accounts package).
     /// </summary>
     public class ProjectType : BasePracticeModelWithOrganisationId
     {

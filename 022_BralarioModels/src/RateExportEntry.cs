@@ -11,14 +11,15 @@ namespace Bralario.Models
         public bool Active { get; set; }
         public decimal? Cost { get; set; }
         public DateTime EffectiveFrom { get; set; }
-        public DateTime EndDate { get; set; }
+        public int EndDate { get; set; }
+        public DateTime? EffectiveTo { get; set; }
         public bool IsStandardRate { get; set; }
         public decimal? Markup { get; set; }
         public string Name { get; set; }
         public long RateId { get; set; }
         public string RateType { get; set; }
         public long? RateTypeId { get; set; }
-        public DateTime StartDate { get; set; }
+        public int StartDate { get; set; }
         public string Tags { get; set; }
         public decimal? Value { get; set; }
     }

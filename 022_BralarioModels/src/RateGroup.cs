@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one rate group row.
+    /// A group of rates with its own variations, adjusted from the standard rates by InitalPercent
+    /// (AdjustmentMethod says how).
     /// </summary>
     public class RateGroup : BasePracticeModelWithOrganisationId
     {

@@ -9,6 +9,11 @@ namespace Bralario.Models
         public long Id { get; set; }
         public string Name { get; set; }
 
+        // Rate type ids (Bralario.Infrastructure.RateTypes) under the names callers use.
+        public const long Fee = (long)Infrastructure.WellKnownConstants.RateType.Fee;
+        public const long Disbursement = (long)Infrastructure.WellKnownConstants.RateType.DisbursementOrUnitRate;
+        public const long Quantity = Infrastructure.RateTypes.StandardQuantity;
+
         /// <summary>
         /// Charge-only rates carry a value and no separate cost.
         /// </summary>

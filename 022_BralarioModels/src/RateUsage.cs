@@ -12,9 +12,9 @@ namespace Bralario.Models
         public int BudgetTemplates { get; set; }
         public int Budgets { get; set; }
         public long Id { get; set; }
-        public decimal Rate { get; set; }
-        public string Staff { get; set; }
+        public string Rate { get; set; }
+        public int Staff { get; set; }
         public int Transactions { get; set; }
-        public string Variations { get; set; }
+        public int Variations { get; set; }
     }
 }

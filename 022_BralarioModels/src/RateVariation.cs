@@ -6,7 +6,9 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one rate variation row.
+    /// The value, cost and mark-up of a rate from Start to End (yyyymmdd numbers), for everyone
+    /// (the standard variation) or for a contact, project, stage, staff member, cost centre,
+    /// discipline or rate group.
     /// </summary>
     public class RateVariation : BasePracticeModelWithOrganisationId
     {
@@ -34,10 +36,23 @@ namespace Bralario.Models
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
         public bool IsActive { get; set; }
+        /// <summary>
+        /// The value as shown: the mark-up percentage for mark-up rates, else the value.
+        /// </summary>
         [NotMapped]
-        public string DisplayValue { get; set; }
+        public string DisplayValue
+        {
+            get { return Rate != null && Rate.IsMarkup ? Markup.ToString("N2") + "%" : Value.ToString("N2"); }
+        }
+        /// <summary>
+        /// The variation that applies to everyone: not limited to a contact, project, stage, staff
+        /// member, cost centre, discipline or rate group.
+        /// </summary>
         [NotMapped]
-        public bool IsStandard { get; set; }
+        public bool IsStandard
+        {
+            get { return ContactId == 0 && ProjectId == 0 && StageId == 0 && StaffId == 0 && CostCenterId == 0 && DisciplineId == 0 && RateGroupId == 0; }
+        }
         public virtual Organisation Organisation { get; set; }
         public virtual Rate Rate { get; set; }
         [NotMapped]

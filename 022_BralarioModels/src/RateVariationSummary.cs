@@ -1,4 +1,5 @@
 using System;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {
@@ -10,6 +11,39 @@ namespace Bralario.Models
     /// </summary>
     public class RateVariationSummary
     {
+        public RateVariationSummary()
+        {
+        }
+
+        /// <summary>
+        /// The summary of a stored variation of a rate of the given type. The standard variation
+        /// (the one that applies to everyone on the same date) and the organisation's financial
+        /// controls are what the listing compares against; the summary itself keeps the
+        /// variation's own figures.
+        /// </summary>
+        public RateVariationSummary(RateVariation variation, RateVariation standardVariation, RateType rateType, FinancialControl financialControls)
+        {
+            Id = variation.Id;
+            RateId = variation.RateId;
+            RateTypeId = rateType != null ? rateType.Id : (variation.Rate != null ? variation.Rate.TypeId : 0);
+            RateGroupId = variation.RateGroupId;
+            Cost = variation.Cost;
+            Value = variation.Value;
+            Markup = variation.Markup == 0 ? 0 : variation.Markup / 100m;
+            StartAsInt = variation.Start;
+            EndAsInt = variation.End;
+            Start = variation.Start == OpenStart ? (DateTime?)null : variation.Start.IntToDate();
+            End = variation.End == OpenEnd ? (DateTime?)null : variation.End.IntToDate();
+            IsFirst = variation.Start == OpenStart;
+            IsActive = variation.IsActive;
+            ContactId = variation.ContactId;
+            ProjectId = variation.ProjectId;
+            StageId = variation.StageId;
+        }
+
+        private const int OpenStart = 19010101;
+        private const int OpenEnd = 99999999;
+
         public long Id { get; set; }
         public long RateId { get; set; }
         public long RateTypeId { get; set; }
@@ -33,6 +67,7 @@ namespace Bralario.Models
         public string Project { get; set; }
         public string ProjectNumber { get; set; }
         public long StageId { get; set; }
+        public bool IsActive { get; set; }
         public string StageName { get; set; }
 
         /// <summary>

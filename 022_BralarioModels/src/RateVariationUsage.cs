@@ -15,7 +15,7 @@ namespace Bralario.Models
         public DateTime InvoiceDate { get; set; }
         public int Invoices { get; set; }
         public string Range { get; set; }
-        public decimal Rate { get; set; }
+        public string Rate { get; set; }
         public DateTime WIPDate { get; set; }
         public int WipTransactions { get; set; }
     }

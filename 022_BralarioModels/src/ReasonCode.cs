@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one reason code row.
+    /// A reason that can be given for an action (e.g. writing off time), by the kind of record it
+    /// applies to (ParentType).
     /// </summary>
     public class ReasonCode : BasePracticeModelWithOrganisationId
     {

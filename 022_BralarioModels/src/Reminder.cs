@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one reminder row.
+    /// A reminder on a note for a staff member, due at Date; Notified once it has been sent. It may
+    /// also name the contact, project or invoice the note is about.
     /// </summary>
     public class Reminder : BasePracticeModelWithOrganisationId
     {

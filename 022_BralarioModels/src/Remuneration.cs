@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one remuneration row.
+    /// A staff member's pay from an effective date: cost per hour, overhead rate, actual cost,
+    /// target profit and charge, with its history.
     /// </summary>
     public class Remuneration : BasePracticeModelWithOrganisationId
     {

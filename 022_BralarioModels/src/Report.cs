@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one report row.
+    /// A report an organisation has designed: its title, the tables it reads, who it is shared
+    /// with and its layouts (one row per saved design, the latest being the current one). The
+    /// design is kept as JSON in the layout; CurrentDesign gives it as a ReportDesign.
     /// </summary>
     public class Report : BasePracticeModelWithOrganisationId
     {
@@ -25,9 +28,33 @@ namespace Bralario.Models
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
+        private ReportDesign _currentDesign;
+
+        /// <summary>
+        /// The design in use: the one assigned, else the current layout's design (null with no
+        /// layout).
+        /// </summary>
         [NotMapped]
-        public ReportDesign CurrentDesign { get; set; }
-        public virtual ReportLayout CurrentLayout { get; set; }
+        public ReportDesign CurrentDesign
+        {
+            get { return _currentDesign ?? (_currentDesign = CurrentLayout?.Design); }
+            set { _currentDesign = value; }
+        }
+
+        /// <summary>
+        /// The latest layout: one added but not yet saved, else the one with the highest id.
+        /// </summary>
+        [NotMapped]
+        public ReportLayout CurrentLayout
+        {
+            get { return ReportLayouts?.OrderBy(l => l.Id == 0 ? long.MaxValue : l.Id).LastOrDefault(); }
+        }
+
+        /// <summary>
+        /// Whether the current user has starred the report (filled per request).
+        /// </summary>
+        [NotMapped]
+        public bool IsStarred { get; set; }
         [NotMapped]
         public string FilterDisplay { get; set; }
         public virtual List<ReportLayout> ReportLayouts { get; set; }

@@ -38,6 +38,7 @@ namespace Bralario.Models
                 Alignment = col.Alignment;
                 Totals = col.Totals;
                 Expression = col.Expression;
+                FilterSubtotalWarning = col.FilterSubtotalWarning;
 
             }
         }

@@ -40,7 +40,20 @@ namespace Bralario.Models
 		[NotMapped]
 		public StaffType StaffType { get; set; }
 
+		/// <summary>
+		/// How the hourly cost is worked out (see StaffCostExtensions.Calculate): 1 from the annual
+		/// package, 2 from the annual base, 4 from the target charge, otherwise from the cost per
+		/// hour.
+		/// </summary>
 		public int CalculateBy { get; set; }
+
+		/// <summary>
+		/// Values of CalculateBy.
+		/// </summary>
+		public enum CostCalculateMethodType
+		{
+			ByCost = 1
+		}
 		public decimal AnnualPackage { get; set; }
 		public decimal AnnualBase { get; set; }
 		public decimal CostPerHour { get; set; }

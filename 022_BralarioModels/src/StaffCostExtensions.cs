@@ -24,7 +24,7 @@ namespace Bralario.Models
 		/// take their own branches; every other type uses CalculateBy, where 1 is package, 2 is
 		/// annual base, 4 is target charge and any other value is cost per hour.
 		/// </summary>
-		public static void Calculate(this StaffCost staffCost, FinancialControl financialControls, decimal overtimeFactor)
+		public static void Calculate(this StaffCost staffCost, FinancialControl financialControls, decimal overtimeFactor = 1m)
 		{
 			// if not running, cost per month based on package
 			if (staffCost.StaffTypeId != 7L && staffCost.StaffTypeId != 5L)

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one stage estimated progress row.
+    /// A staff member's estimate of how far a stage has progressed (percent), with a note.
     /// </summary>
     public class StageEstimatedProgress : BasePracticeModelWithOrganisationId
     {

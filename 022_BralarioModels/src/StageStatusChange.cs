@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one stage status change row.
+    /// A change of a stage's status: from which status (and status type) to which, and when.
     /// </summary>
     public class StageStatusChange : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one submittal row.
+    /// A submittal of a project: a numbered set of documents sent to a contact for review, with its
+    /// status, notes and shares.
     /// </summary>
     public class Submittal : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one submittal document row.
+    /// A document included in a submittal.
     /// </summary>
     public class SubmittalDocument : BasePracticeModelWithOrganisationId
     {
@@ -15,6 +15,7 @@ namespace Bralario.Models
         public long Id { get; set; }
         public override long OrganisationId { get; set; }
         public long DocumentId { get; set; }
+        public virtual Document Document { get; set; }
         public long ProjectId { get; set; }
         public long SubmittalId { get; set; }
         public string CreatedBy { get; set; }

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one submittal share row.
+    /// A contact a submittal is shared with (SetKey identifies the share).
     /// </summary>
     public class SubmittalShare : BasePracticeModelWithOrganisationId
     {

@@ -144,6 +144,23 @@ namespace Bralario.Models
         }
 
         /// <summary>
+        /// The subscription's standing in lower case, as the master database's contact statuses
+        /// and the customer-messaging company record name it: "inactive", "expired", "grace
+        /// period", "trial" or "active".
+        /// </summary>
+        [NotMapped]
+        public string CompanyStatus
+        {
+            get
+            {
+                if (!IsActive) return "inactive";
+                if (Expired) return "expired";
+                if (InGracePeriod) return "grace period";
+                return IsTrial ? "trial" : "active";
+            }
+        }
+
+        /// <summary>
         /// Whole days of grace left: the grace period less the whole days since expiry; 0 outside
         /// the grace period.
         /// </summary>

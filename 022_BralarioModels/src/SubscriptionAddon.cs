@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one subscription addon row.
+    /// An add-on bought with a subscription (one of the SubscriptionAddonTypes).
     /// </summary>
     public class SubscriptionAddon : NoOrganisationID
     {

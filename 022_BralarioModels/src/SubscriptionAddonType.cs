@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one subscription addon type row.
+    /// A kind of add-on that can be bought with a subscription.
     /// </summary>
     public class SubscriptionAddonType : NoOrganisationID
     {

@@ -13,9 +13,16 @@ namespace Bralario.Models
     {
         public int? Currency { get; set; }
         public List<ListItemString> CurrencyOptions { get; set; }
-        public bool? IsPaidOption { get; set; }
+        public int? IsPaidOption { get; set; }
         public int Month { get; set; }
-        public bool? ShowLast { get; set; }
+        public int? ShowLast { get; set; }
         public int Year { get; set; }
+
+        // Option values of Currency, IsPaidOption and ShowLast (kept as strings, as the option
+        // lists hold them).
+        public const string ALL_CURRENCIES = "0";
+        public const string IS_PAID_TRUE = "1";
+        public const string IS_PAID_FALSE = "2";
+        public const string SHOW_LAST = "1";
     }
 }

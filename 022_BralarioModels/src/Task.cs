@@ -2,13 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using Bralario.Infrastructure;
+using Bralario.Models.Abstract;
 
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one task row.
+    /// A task of a project stage: its name, dates, completion, who is assigned and its budget by
+    /// rate and staff (TaskRateStaffs). Its dates move with its stage's unless completed
+    /// (IElasticChild).
     /// </summary>
-    public class Task : BasePracticeModelWithOrganisationId
+    public class Task : BasePracticeModelWithOrganisationId, IElasticChild
     {
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
@@ -43,8 +47,29 @@ namespace Bralario.Models
         public DateTime UpdatedDate { get; set; }
         public bool IsTemplate { get; set; }
         public int Type { get; set; }
+        /// <summary>
+        /// A completed task keeps its dates when its stage's dates move.
+        /// </summary>
         [NotMapped]
-        public bool BlockElasticChanges { get; set; }
+        public bool BlockElasticChanges
+        {
+            get { return CompletedDate.HasValue; }
+        }
+
+        /// <summary>
+        /// A task stretches with its stage (it has no fixed length).
+        /// </summary>
+        [NotMapped]
+        public bool FixedDuration
+        {
+            get { return false; }
+        }
+
+        [NotMapped]
+        public int ElasticChildType
+        {
+            get { return (int)WellKnownConstants.ElasticChildType.Time; }
+        }
         [NotMapped]
         public bool Delete { get; set; }
         public virtual ExpenseType ExpenseType { get; set; }
@@ -58,8 +83,14 @@ namespace Bralario.Models
         public virtual Stage Stage { get; set; }
         [NotMapped]
         public string Tags { get; set; }
+        /// <summary>
+        /// The staff assigned to the task (Staff, as the services fill it).
+        /// </summary>
         [NotMapped]
-        public ICollection<TaskAssign> TaskAssigns { get; set; }
+        public ICollection<TaskAssign> TaskAssigns
+        {
+            get { return Staff; }
+        }
         public virtual List<TaskEstimatedProgress> TaskEstimatedProgresses { get; set; }
         public virtual List<TaskRateStaff> TaskRateStaffs { get; set; }
         public virtual TimesheetTask TimesheetTask { get; set; }

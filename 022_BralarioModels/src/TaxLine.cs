@@ -52,7 +52,21 @@ namespace Bralario.Models
         [MaxLength(200)]
         public string Description { get; set; }      
 
+        /// <summary>
+        /// How the line works out its tax: one of MethodIds.
+        /// </summary>
         public Int64 Method { get; set; }
+
+        /// <summary>
+        /// Values of Method: 1 a percentage (Rate) of the value (the default), 2 a fixed amount
+        /// (Value) when the value lies in the Min..Max band, 3 direct billing advice (no tax).
+        /// </summary>
+        public static class MethodIds
+        {
+            public const long MethodBillPercentage = 1;
+            public const long MethodMinMaxBand = 2;
+            public const long MethodDirectBillingAdvice = 3;
+        }
 
         public decimal Rate { get; set; }
 

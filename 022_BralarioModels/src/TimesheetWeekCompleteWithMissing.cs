@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one timesheet week complete with missing row.
+    /// A week a staff member has marked complete although some days are missing time, with who
+    /// approved it.
     /// </summary>
     public class TimesheetWeekCompleteWithMissing : BasePracticeModelWithOrganisationId
     {

@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one to do row.
+    /// A to-do: what to do, for whom (AssignedContact) and by when, who reviews it, whether it is
+    /// done, and what it is linked to (ToDoLinks).
     /// </summary>
     public class ToDo : BasePracticeModelWithOrganisationId
     {

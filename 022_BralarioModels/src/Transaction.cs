@@ -223,6 +223,29 @@ namespace Bralario.Models
             get { return !IsApproved; }
         }
 
+        /// <summary>
+        /// Not yet approved (the opposite of IsApproved).
+        /// </summary>
+        [NotMapped]
+        public bool IsNotApproved
+        {
+            get { return !IsApproved; }
+        }
+
+        [NotMapped]
+        public string StageDisplay
+        {
+            get { return Stage == null ? "" : Stage.Name; }
+        }
+
+        /// <summary>
+        /// Transaction type ids under the names the accounts exports use.
+        /// </summary>
+        public static class TransactionTypes
+        {
+            public const long EXPENSE = WellKnownConstants.TransactionType.Cash;
+        }
+
         [NotMapped]
         public string DateDisplay
         {

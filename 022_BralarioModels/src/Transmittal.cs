@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one transmittal row.
+    /// A transmittal of a project: a numbered record of documents (drawings) sent to contacts and
+    /// staff by given delivery methods, posted to the project's feed, with its zip and PDF.
     /// </summary>
     public class Transmittal : BasePracticeModelWithOrganisationId
     {
@@ -41,8 +42,14 @@ namespace Bralario.Models
         public virtual FeedItem FeedItem { get; set; }
         public virtual Organisation Organisation { get; set; }
         public virtual Project Project { get; set; }
+        /// <summary>
+        /// The subject of the transmittal's feed post (its description when the post is not loaded).
+        /// </summary>
         [NotMapped]
-        public string Subject { get; set; }
+        public string Subject
+        {
+            get { return FeedItem == null ? Description : FeedItem.Subject; }
+        }
         public virtual TransmittalReason TransmittalReason { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one transmittal drawing row.
+    /// A document (version) sent with a transmittal.
     /// </summary>
     public class TransmittalDrawing : NoOrganisationID
     {

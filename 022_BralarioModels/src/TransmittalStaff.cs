@@ -6,7 +6,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Bralario.Models
 {
     /// <summary>
-    /// Entity Framework entity for one transmittal staff row.
+    /// A staff member a transmittal is sent to, with how (To, CC or BCC) and the email address
+    /// used.
     /// </summary>
     public class TransmittalStaff : NoOrganisationID
     {

@@ -12,7 +12,10 @@ namespace Bralario.Models
     {
         public bool? Closed { get; set; }
         public long? Id { get; set; }
-        public string JobType { get; set; }
+        /// <summary>
+        /// The job types to list; none means all.
+        /// </summary>
+        public List<Bralario.Infrastructure.WellKnownConstants.UserQueueJobTypes> JobType { get; set; }
         public long? ParentObjectId { get; set; }
         public long? ParentObjectType { get; set; }
         public string Username { get; set; }

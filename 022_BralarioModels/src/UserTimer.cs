@@ -1,3 +1,4 @@
+using Bralario.Infrastructure.Concrete;
 namespace Bralario.Models
 {
     using System;
@@ -9,6 +10,14 @@ namespace Bralario.Models
     public class UserTimer : BasePracticeModelWithOrganisationId
     {
         public string Id { get; set; }
+
+        /// <summary>
+        /// The table partition the row is in, from its Id.
+        /// </summary>
+        public string PartitionKey
+        {
+            get { return TableKey.Parse(Id).PartitionKey; }
+        }
 
         public DateTime StartDate { get; set; }
 

@@ -24,7 +24,7 @@ namespace Bralario.Models
         /// <summary>
         /// Creates one bordered-off column per count; zero or a negative count gives no columns.
         /// </summary>
-        public WordTable(string tableName, string source, Int64 columns)
+        public WordTable(string tableName, string source, Int64 columns = 0)
         {
             TableName = tableName;
             Source = source;
@@ -198,7 +198,7 @@ namespace Bralario.Models
         public IList<long> RateIds { get; set; }        
         public IList<long> TransactionTypeIds { get; set; }
 
-        public IList<StageCustomFieldFilter> StageCustomFields { get; set; }
+        public List<StageCustomFieldFilter> StageCustomFields { get; set; }
 
         public WordTableFilter()
         {

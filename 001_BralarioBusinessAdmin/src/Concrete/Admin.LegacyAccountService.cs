@@ -225,10 +225,10 @@ namespace Bralario.Business.Admin.Concrete
                     switch (item.CurrencyContract)
                     {
                         case 1:
-                            project.ExchangeRateType = ExchangeRateType.ExchangeRate;
+                            project.ExchangeRateType = (int)WellKnownConstants.ExchangeRateType.Fixed;
                             break;
                         case 2:
-                            project.ExchangeRateType = ExchangeRateType.Default;
+                            project.ExchangeRateType = (int)WellKnownConstants.ExchangeRateType.Current;
                             break;
                         default:
                             throw new Exception(

@@ -283,7 +283,7 @@ namespace Bralario.Business.Admin.Concrete
                                         XeroInvoice exportedInvoice = xero.PrivateAddInvoice(convertedInvoice);
                                         // Treat an empty id as a failure too, so a payment is
                                         // never marked exported without a real Xero invoice id.
-                                        if (exportedInvoice.ValidationStatus == XeroValidationStatus.ERROR || exportedInvoice.Id == Guid.Empty)
+                                        if (exportedInvoice.ValidationStatus == XeroValidationStatus.Error || exportedInvoice.Id == Guid.Empty)
                                         {
                                             StringBuilder errorMessage = new StringBuilder();
                                             if (exportedInvoice.Errors != null)
@@ -356,7 +356,7 @@ namespace Bralario.Business.Admin.Concrete
             // is exported again in the same run.
             contact.Addresses.Add(new XeroAddress
             {
-                AddressType = XeroAddressType.STREET,
+                AddressType = XeroAddressType.Street,
                 AddressLine1 = org.Address.Address1,
                 AddressLine2 = org.Address.Address2,
                 City = org.Address.Town,
@@ -368,13 +368,13 @@ namespace Bralario.Business.Admin.Concrete
             contact.Phones.Add(new XeroPhone
             {
                 PhoneNumber = org.Phones.Phone,
-                PhoneType = XeroPhoneType.PHONE
+                PhoneType = XeroPhoneType.Default
             });
 
             XeroContact exportedContact = xero.PrivateAddContact(contact);
             // If the save fails, the contact is still returned without an id, and the invoice is
             // linked by name.
-            if(exportedContact != null && exportedContact.ValidationStatus == XeroValidationStatus.OK)
+            if(exportedContact != null && exportedContact.ValidationStatus == XeroValidationStatus.Ok)
             {
                 contact.Id = exportedContact.Id;
             }
@@ -411,9 +411,9 @@ namespace Bralario.Business.Admin.Concrete
                 Contact = contact,
                 DueDate = payment.DueDate,
                 Reference = payoutId + " | " + stripePayment.Id,
-                Type = XeroInvoiceType.ACCREC,
-                Status = XeroInvoiceStatus.PAID,
-                LineAmountTypes = XeroLineAmountType.EXCLUSIVE,
+                Type = XeroInvoiceType.AccountsReceivable,
+                Status = XeroInvoiceStatus.Paid,
+                LineAmountTypes = XeroLineAmountType.Exclusive,
                 LineItems = new List<XeroLineItem>{
                     new XeroLineItem
                     {

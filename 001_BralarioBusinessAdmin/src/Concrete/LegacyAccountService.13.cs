@@ -337,10 +337,10 @@ namespace Bralario.Business.Admin.Concrete
                                 contact.StaffOffices.FirstOrDefault().IsDefault = true;
                         });
 
-                        contact.CreatedDate = item.CreatedUTC;
-                        contact.CreatedBy = item.CreatedBy;
-                        contact.UpdatedDate = item.UpdatedUTC;
-                        contact.UpdatedBy = item.UpdatedBy;
+                        staff.CreatedDate = item.CreatedUTC;
+                        staff.CreatedBy = item.CreatedBy;
+                        staff.UpdatedDate = item.UpdatedUTC;
+                        staff.UpdatedBy = item.UpdatedBy;
 
                         // We need to save staff before doing the mappings
                         _unitOfWork.SuppressTimestampUpdate = true;

@@ -436,7 +436,7 @@ namespace Bralario.Business.Admin.Concrete
                         // whatever its Status value.
                         if (item.IsInvoiced && item.InvoiceId != 0)
                         {
-                            t.StatusId = (long)TransactionStatus.KnownTransactionStatus.Invoiced; // statusId = 60, Invoiced
+                            t.StatusId = (long)WellKnownConstants.TransactionStatus.KnownTransactionStatus.Invoiced; // statusId = 60, Invoiced
                             t.InvoiceId = invoiceId;
                             t.InvoiceStageId = invoiceStageId;
                             t.InvoiceNumber = item.InvoiceNumber;
@@ -454,7 +454,7 @@ namespace Bralario.Business.Admin.Concrete
                         else if (item.IsInvoiced)
                         {
                             // write off
-                            t.StatusId = (long)TransactionStatus.KnownTransactionStatus.NotForInvoice; // statusId = 50, NFI
+                            t.StatusId = (long)WellKnownConstants.TransactionStatus.KnownTransactionStatus.NotForInvoice; // statusId = 50, NFI
                             t.InvoiceDate = item.InvoicedDate;
                             t.InvoiceNumber = "W/OFF";
                         }
@@ -462,11 +462,11 @@ namespace Bralario.Business.Admin.Concrete
                         {
                             if ((string.IsNullOrEmpty(item.Status)))
                             {
-                                t.StatusId = (long)TransactionStatus.KnownTransactionStatus.Saved; // statusId = 20, Saved
+                                t.StatusId = (long)WellKnownConstants.TransactionStatus.KnownTransactionStatus.Saved; // statusId = 20, Saved
                             }
                             else
                             {
-                                t.StatusId = (long)TransactionStatus.KnownTransactionStatus.Saved; // statusId = 20, Saved
+                                t.StatusId = (long)WellKnownConstants.TransactionStatus.KnownTransactionStatus.Saved; // statusId = 20, Saved
                             }
                         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Admin.Abstract;
+using Bralario.Business.Admin.Concrete.Legacy;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Models;

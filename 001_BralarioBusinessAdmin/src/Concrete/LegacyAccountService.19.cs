@@ -19,6 +19,7 @@ namespace Bralario.Business.Admin.Concrete
 
 
     using Constants = Models.Admin.Legacy.Constants;
+    using ProjectStatus = Bralario.Models.ProjectStatus;
 
     /// <seealso cref="Bralario.Business.Admin.Abstract.ILegacyAccountService" />
     public partial class LegacyAccountService : ILegacyAccountService

@@ -1,4 +1,5 @@
 using Bralario.Business.Admin.Abstract;
+using Bralario.Business.Admin.Concrete.Legacy;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Data.Concrete;

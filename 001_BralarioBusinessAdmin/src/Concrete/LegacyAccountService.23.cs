@@ -1,6 +1,7 @@
 using Bralario.Business.Admin.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Abstract.Legacy;
+using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;

@@ -1,13 +1,13 @@
 using Newtonsoft.Json;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
+using Bralario.Business.Admin.Concrete.Legacy;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;
 using Bralario.Models.Legacy;
 using Bralario.Models.Models.Legacy;
 using Bralario.Resources;
-using Bralario.ComponentConfigure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using Microsoft.WindowsAzure.Storage.Blob;
 using Bralario.Business.Admin.Abstract;
+using Bralario.Business.Admin.Concrete.Legacy;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
 using Bralario.L10n;

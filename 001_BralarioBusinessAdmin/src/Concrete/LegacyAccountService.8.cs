@@ -8,6 +8,7 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Data.Concrete.Legacy;
 using Bralario.Infrastructure;
+using Bralario.Business.Admin.Concrete.Legacy;
 using Bralario.Logging;
 using Bralario.Models;
 using Bralario.Models.Admin.Legacy;

@@ -196,9 +196,9 @@ namespace Bralario.Business.Admin.Concrete
                         _unitOfWork.SaveChanges();
                         // Folders are built only where none exist, so running the migration again
                         // does not duplicate a structure.
-                        if (!_unitOfWork.Folders.HasAny(organisationId, parentProjectId: project.Id))
+                        if (!_unitOfWork.Folders.HasAny(organisationId, project.Id, null, null))
                         {
-                            var folders = _unitOfWork.FolderTemplate.BuildFolderStructure(folderTemplates, parentProjectId: project.Id);
+                            var folders = _unitOfWork.FolderTemplate.BuildFolderStructure(folderTemplates, project.Id, null, null);
                             _unitOfWork.FolderTemplate.BuildStructure(folders);
                             _unitOfWork.SaveChanges();
                         }
@@ -224,9 +224,9 @@ namespace Bralario.Business.Admin.Concrete
                         _unitOfWork.Contacts.UpdateStatistics(organisationId, contact.Id);
                         _unitOfWork.SaveChanges();
                         _unitOfWork.SuppressTimestampUpdate = false;
-                        if (!_unitOfWork.Folders.HasAny(organisationId, parentContactId: contact.Id))
+                        if (!_unitOfWork.Folders.HasAny(organisationId, null, contact.Id, null))
                         {
-                            var folders = _unitOfWork.FolderTemplate.BuildFolderStructure(folderContactTemplates, parentContactId: contact.Id);
+                            var folders = _unitOfWork.FolderTemplate.BuildFolderStructure(folderContactTemplates, null, contact.Id, null);
                             _unitOfWork.FolderTemplate.BuildStructure(folders);
                             _unitOfWork.SaveChanges();
                         }
@@ -250,9 +250,9 @@ namespace Bralario.Business.Admin.Concrete
                         _unitOfWork.Staff.UpdateStatistics(organisationId, staff.Id);
                         _unitOfWork.SaveChanges();
                         _unitOfWork.SuppressTimestampUpdate = false;
-                        if (!_unitOfWork.Folders.HasAny(organisationId, parentStaffId: staff.Id))
+                        if (!_unitOfWork.Folders.HasAny(organisationId, null, null, staff.Id))
                         {
-                            var folders = _unitOfWork.FolderTemplate.BuildFolderStructure(folderStaffTemplates, parentStaffId: staff.Id);
+                            var folders = _unitOfWork.FolderTemplate.BuildFolderStructure(folderStaffTemplates, null, null, staff.Id);
                             _unitOfWork.FolderTemplate.BuildStructure(folders);
                             _unitOfWork.SaveChanges();
                             _unitOfWork.SuppressTimestampUpdate = false;
@@ -354,7 +354,7 @@ namespace Bralario.Business.Admin.Concrete
                         newToDo.UpdatedBy = item.UpdatedBy;
                     });
 
-                    _unitOfWork.ToDoLinks.CreateToDoLink(organisationId, createdToDo.Id, true, notesId: parentKey.KeylongValue);
+                    _unitOfWork.ToDoLinks.CreateToDoLink(organisationId, createdToDo.Id, true, null, null, null, parentKey.KeylongValue, null, null, null, null);
 
                     _unitOfWork.SaveChanges();
                     _unitOfWork.SuppressTimestampUpdate = false;
@@ -385,7 +385,7 @@ namespace Bralario.Business.Admin.Concrete
                 {
                     var _fullControlSecurityLevel = _unitOfWork.SecurityLevels.GetUserSecurityLevel(organisationId);
                     if (_fullControlSecurityLevel != null)
-                        _unitOfWork.FolderTemplate.onBoard(organisationId, _fullControlSecurityLevel.Id);
+                        _unitOfWork.FolderTemplate.onBoard(organisationId, _fullControlSecurityLevel.Id, true, false, false);
                 }
             }
             else

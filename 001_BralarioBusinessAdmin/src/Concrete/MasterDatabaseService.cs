@@ -17,6 +17,7 @@ using Bralario.Data;
 using Bralario.Data.MailChimp.Entities;
 using System.ComponentModel.DataAnnotations;
 using System.Configuration;
+using Address = Bralario.Models.Address;
 
 namespace Bralario.Business.Admin.Concrete
 {

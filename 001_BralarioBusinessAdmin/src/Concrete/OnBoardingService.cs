@@ -77,7 +77,7 @@ namespace Bralario.Business.Admin.Concrete
             {
                 _db.WordTemplates.Onboard(orgId, industryId, country);
                 _db.WorkbreakdownTemplates.OnBoard(orgId);
-                _db.ProjectResourcingSummaries.OnBoardProjectTemplates(orgId);
+                _db.Projects.OnBoardProjectTemplates(orgId);
             }
 
             organisation.OnBoardingStatus = WellKnownConstants.OnBoardingStatus.FINISHED.ToString();

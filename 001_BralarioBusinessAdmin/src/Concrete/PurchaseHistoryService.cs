@@ -97,7 +97,7 @@ namespace Bralario.Business.Admin.Concrete
                     var secondLatest = existingPurchaseHistories.ElementAt(1);
                     secondLatest.IsActive = true;
                     _db.PurchaseHistory.Update(secondLatest);
-                    _db.Subscriptions.UpdateAccount(purchaseHistory.SubscriptionId, secondLatest.ProductId, secondLatest.PriceLineId, secondLatest.Staff, secondLatest.PurchasedStorageGB, secondLatest.FreeStorageGB);
+                    _db.Subscriptions.UpdateAccount(purchaseHistory.SubscriptionId, secondLatest.ProductId, secondLatest.PriceLineId, secondLatest.Staff, secondLatest.PurchasedStorageGB, secondLatest.FreeStorageGB, null);
                     _db.SaveChanges();
                     return;
                 }
@@ -107,7 +107,7 @@ namespace Bralario.Business.Admin.Concrete
 
                 // With no earlier entry left, the account drops to the trial product with no price
                 // line, 1 staff, 0 purchased GB and 1 free GB.
-                _db.Subscriptions.UpdateAccount(subscriptionId, trial, null, 1, 0, 1);
+                _db.Subscriptions.UpdateAccount(subscriptionId, trial, null, 1, 0, 1, null);
                 _db.SaveChanges();
             }
         }
@@ -200,7 +200,7 @@ namespace Bralario.Business.Admin.Concrete
 
                 // The subscription is updated in the same save as the new entry, so the account
                 // and its active history agree.
-                _db.Subscriptions.UpdateAccount(item.SubscriptionId, item.ProductId, item.PriceLineId, item.Staff, item.PurchasedStorageGB, item.FreeStorageGB);
+                _db.Subscriptions.UpdateAccount(item.SubscriptionId, item.ProductId, item.PriceLineId, item.Staff, item.PurchasedStorageGB, item.FreeStorageGB, null);
                 _db.SaveChanges();
             }
             catch (Exception e)

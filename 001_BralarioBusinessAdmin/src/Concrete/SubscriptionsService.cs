@@ -505,7 +505,7 @@ namespace Bralario.Business.Admin.Concrete
                                 StorageSpace = sub.StorageSpace,
                                 FreeStorageGB = sub.FreeStorageGB,
                                 PurchasedStorageGB = sub.PurchasedStorageGB,
-                                SubscriptionStatusId = (long) WellKnownConstants.SubscriptionStatus.Expired,
+                                SubscriptionStatusId = (int) WellKnownConstants.SubscriptionStatus.Expired,
                                 SubscriptionStatus = WellKnownConstants.SubscriptionStatus.Expired.ToString(),
                                 SubscriptionPaymentId = null
                             }, true);
@@ -525,7 +525,7 @@ namespace Bralario.Business.Admin.Concrete
                                 StorageSpace = sub.StorageSpace,
                                 FreeStorageGB = sub.FreeStorageGB,
                                 PurchasedStorageGB = sub.PurchasedStorageGB,
-                                SubscriptionStatusId = (long)WellKnownConstants.SubscriptionStatus.Cancel,
+                                SubscriptionStatusId = (int)WellKnownConstants.SubscriptionStatus.Cancel,
                                 SubscriptionStatus = WellKnownConstants.SubscriptionStatus.Cancel.ToString(),
                                 SubscriptionPaymentId = null
                             }, true);
@@ -594,7 +594,7 @@ namespace Bralario.Business.Admin.Concrete
         {
             // The setting is a comma-separated list of subscription ids, such as "12,40,7". An
             // empty segment or a non-numeric entry makes long.Parse throw.
-            string listOfIds = CloudConfigurationManager.GetSetting("SubscriptionIdIgnoreList");
+            string listOfIds = ConfigurationManager.AppSettings["SubscriptionIdIgnoreList"];
 
             var ignoreList = new List<long>();
 

@@ -11,7 +11,7 @@ namespace Bralario.Business.Common.Abstract
     /// </summary>
     public interface INotificationService
     {
-        ISegmentedList<Notification> Get(string username, string nextId, int limit);
+        ISegmentedList<Bralario.Models.Notification> Get(string username, string nextId, int limit);
         long GetUnreadNotificationCount(string userName);
         int GetNotificationCount(string userName);
         IPagingList<Notification> GetPaged(PagingCriteria criteria);

@@ -10,6 +10,7 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
 using Bralario.Resources.EmailTemplates;
+using Submittal = Bralario.Resources.EmailTemplates.Submittal;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -1060,7 +1061,7 @@ namespace Bralario.Business.Common.Concrete
 
             // Reads the organisation id from the "OrganisationId" attribute, not from
             // message.OrganisationId. Both must be set for the lookup to run.
-            var defaultTemplate = _emailTemplateRepository.GetTemplates(Convert.ToInt64(message.Attributes["OrganisationId"].ToString()), criteria).FirstOrDefault();
+            EmailTemplate defaultTemplate = _emailTemplateRepository.GetTemplates(Convert.ToInt64(message.Attributes["OrganisationId"].ToString()), criteria).FirstOrDefault();
             if (defaultTemplate != null)
             {
                 dictionaryValues = TokenReplacementForMessage(defaultTemplate, (string token) =>

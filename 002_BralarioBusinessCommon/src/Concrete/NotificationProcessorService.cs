@@ -23,6 +23,7 @@ using Bralario.Models.Notifications;
 using Bralario.Resources;
 using Bralario.Resources.EmailTemplates;
 using Notification = Bralario.Models.Notifications.Notification;
+using Invoice = Bralario.Models.Invoice;
 using Announcement = Bralario.Models.Announcements.Announcement;
 
 namespace Bralario.Business.Common.Concrete {
@@ -144,7 +145,7 @@ namespace Bralario.Business.Common.Concrete {
         /// </summary>
         public void SendDailyNotification(string baseUrl) {
             var startTime = DateTime.UtcNow;
-            List<Bralario.Infrastructure.Models.SynergyIdentity> allUsers = _userIdentityService.GetAllUsers();
+            List<Bralario.Infrastructure.Models.SynergyIdentity> allUsers = _userIdentityService.GetAllUsers().ToList();
             allUsers.ForEach(eachUser => {
                 try {
                     SendDailyNotificationEmail(eachUser.UserName, baseUrl);
@@ -547,7 +548,7 @@ namespace Bralario.Business.Common.Concrete {
         /// list's TotalItems still reports the full count.
         /// </summary>
         private IPagingList<Announcement> GetAnnouncementsToBeSent(SynergyUser user) {
-            var siteName = new UserIdentity(user.UserName, user.Email, user.ProfileId, userTimezoneId: user.TimeZoneId, culture: string.Empty);
+            var siteName = new UserIdentity(user.UserName, user.Email, user.ProfileId, timezoneId: user.TimeZoneId, baseUrl: string.Empty);
             var pageNo = 1;
             var pageSize = MAX_ITEMS_IN_DAILY_EMAIL;
             var criteria = new AnnouncementsCriteria() { Page = pageNo, PageSize = pageSize };

@@ -94,11 +94,11 @@ namespace Bralario.Business.Common.Concrete
         /// If the next id is a valid non "0" or "1" notification id then it is the callers responsibility to increment the numeric value of the id and pass this in to retrieve the next list of notifications
         /// </remarks>
         [Obsolete]
-        public ISegmentedList<Notification> Get(string username, string nextId, int limit)
+        public ISegmentedList<Bralario.Models.Notification> Get(string username, string nextId, int limit)
         {
             // The caller passes nextId through to the table store unchanged, as the remarks above
             // describe.
-            ISegmentedList<Notification> notifications = _table.Notifications.Get(username, nextId, limit);
+            ISegmentedList<Bralario.Models.Notification> notifications = _table.Notifications.Get(username, nextId, limit);
             
             /* organisations for notifications (cache if we have already read it) */
             var organisations = new Dictionary<long, Organisation>();
@@ -132,7 +132,7 @@ namespace Bralario.Business.Common.Concrete
                 // organisation unset.
                 if (organisation != null)
                 {
-                    notifications.Items[i].Organisation = organisation;
+                    notifications.Items[i].SetOrganisation(organisation);
                 }
             }
             

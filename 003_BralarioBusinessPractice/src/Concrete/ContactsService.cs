@@ -89,7 +89,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // Tags are loaded for the whole organisation in one call and matched in memory by
             // ParentId, whether or not IncludeTags is set.
-            var lTags = _tagService.AllForOrganisationAndParentType(criteria.OrganisationId, (int)Bralario.Data.QBO.Utils.TagTypes.Contact);
+            var lTags = _tagService.AllForOrganisationAndParentType(criteria.OrganisationId, (int)WellKnownConstants.TagParentType.Contact);
 
             if (IncludeTags == true)
                 lRetVal.Items.ToList().ForEach(x => x.Tags = lTags.Where(a => a.ParentId == x.Id).Select(b => b.Text).ToCVSList());
@@ -270,7 +270,7 @@ namespace Bralario.Business.Practice.Concrete
             }
             t.Progress("Saved");
 
-            _tagService.UpdatetagsforParent(organisationId, (int)Bralario.Data.QBO.Utils.TagTypes.Contact, lCont.Id, tags, true);
+            _tagService.UpdatetagsforParent(organisationId, (int)WellKnownConstants.TagParentType.Contact, lCont.Id, tags, true);
             _unitOfWork.SaveChanges();
             t.Progress("Tags");
 
@@ -344,7 +344,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // The ids are cast to int for the tag lookup, so ids above int.MaxValue would
                 // overflow in this cast.
-                contact.Tags = _tagService.GetTagsForParent((int)contact.OrganisationId, (int)Bralario.Data.QBO.Utils.TagTypes.Contact, (int)contact.Id);
+                contact.Tags = _tagService.GetTagsForParent((int)contact.OrganisationId, (int)WellKnownConstants.TagParentType.Contact, (int)contact.Id);
                 // A null Name is turned into an empty string so callers can use it without a null
                 // check.
                 if (contact.Name == null)
@@ -413,7 +413,7 @@ namespace Bralario.Business.Practice.Concrete
             var targetContact = updateContact(contact, roleIds, objectAuditer);
             _unitOfWork.SaveChanges();
 
-            _tagService.UpdatetagsforParent(contact.OrganisationId, (int)Bralario.Data.QBO.Utils.TagTypes.Contact, contact.Id, tags, true);
+            _tagService.UpdatetagsforParent(contact.OrganisationId, (int)WellKnownConstants.TagParentType.Contact, contact.Id, tags, true);
 
             // The audit text is empty when no tracked field differed, so unchanged saves leave no
             // audit row.

@@ -493,7 +493,7 @@ namespace Bralario.Business.Practice.Concrete
                 // that attachment is queued.
                 if (WellKnownConfig.OnDebugMode)
                 {
-                    this.apiTasksRepository.Post($"/Api/v2/Organisation/{organisation.Slug}/Documents/ProcessOutlookAttachmentQueue");
+                    this.apiTasksRepository.Post($"/Api/v2/Organisation/{organisation.Slug}/Documents/ProcessOutlookAttachmentQueue", null);
                 }
             });
         }

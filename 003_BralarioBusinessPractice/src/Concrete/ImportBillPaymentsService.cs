@@ -345,7 +345,7 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         public void Select(long organisationId, long loggedInUserId, string jobId, List<long> paymentIdsToSelect)
         {
-            var billPaymentsToUpdate = _importsRepository.GetById<ImportBillPaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToSelect).ToList();
+            var billPaymentsToUpdate = _importsRepository.GetById<ImportBillPaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToSelect, false).ToList();
             if (billPaymentsToUpdate == null && billPaymentsToUpdate.Count == 0)
             {
                 return;
@@ -363,7 +363,7 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         public void Deselect(long organisationId, long loggedInUserId, string jobId, List<long> paymentIdsToDeselect)
         {
-            var billPaymentsToUpdate = _importsRepository.GetById<ImportBillPaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToDeselect).ToList();
+            var billPaymentsToUpdate = _importsRepository.GetById<ImportBillPaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToDeselect, false).ToList();
             if (billPaymentsToUpdate == null && billPaymentsToUpdate.Count == 0)
             {
                 return;

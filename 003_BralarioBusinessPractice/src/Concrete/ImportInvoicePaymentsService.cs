@@ -363,7 +363,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public void Select(long organisationId, long loggedInUserId, string jobId, List<long> paymentIdsToSelect)
         {
-            var invoicesToUpdate = _importsRepository.GetById<ImportInvoicePaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToSelect).ToList();
+            var invoicesToUpdate = _importsRepository.GetById<ImportInvoicePaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToSelect, false).ToList();
             if (invoicesToUpdate == null && invoicesToUpdate.Count == 0)
             {
                 return;
@@ -377,7 +377,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public void Deselect(long organisationId, long loggedInUserId, string jobId, List<long> paymentIdsToDeselect)
         {
-            var invoicesToUpdate = _importsRepository.GetById<ImportInvoicePaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToDeselect).ToList();
+            var invoicesToUpdate = _importsRepository.GetById<ImportInvoicePaymentRow>(organisationId, loggedInUserId, jobId, JobType, paymentIdsToDeselect, false).ToList();
             if (invoicesToUpdate == null && invoicesToUpdate.Count == 0)
             {
                 return;

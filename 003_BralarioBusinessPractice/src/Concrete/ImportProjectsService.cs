@@ -70,7 +70,7 @@ namespace Bralario.Business.Practice.Concrete
             var jobId = _importsRepository.CreateJob(JobType, organisationId, loggedInUserId, fileContent);
             var org = _unitOfWork.Organisations.GetById(organisationId);
             SetJobStatusInDb(organisationId, jobId, "UPLOAD_COMPLETE", string.Empty);
-            _apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{org.Slug}/ImportProjects/Parse?jobId={jobId}");
+            _apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{org.Slug}/ImportProjects/Parse?jobId={jobId}", null);
             return jobId;
         }
 
@@ -159,7 +159,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 throw new ValidationException("Invalid job id");
             }
-            _apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{org.Slug}/ImportProjects/Import?jobId={jobId}");
+            _apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{org.Slug}/ImportProjects/Import?jobId={jobId}", null);
         }
 
         public ImportProjectsResult Import(long organisationId, long loggedInUserId, string jobId)
@@ -1268,7 +1268,7 @@ namespace Bralario.Business.Practice.Concrete
         public void Select(long organisationId, long loggedInUserId, string jobId, List<long> projectIdsToSelect)
         {
             var selectedProjectRow = _importsRepository.GetById<ImportProjectRow>(organisationId, loggedInUserId, jobId,
-                ImportProjectsService.JobType, projectIdsToSelect).ToList();
+                ImportProjectsService.JobType, projectIdsToSelect, false).ToList();
 
             if (selectedProjectRow == null && selectedProjectRow.Count == 0)
             {
@@ -1287,7 +1287,7 @@ namespace Bralario.Business.Practice.Concrete
         public void Deselect(long organisationId, long loggedInUserId, string jobId, List<long> projectIdsToSelect)
         {
             var selectedProjectRow = _importsRepository.GetById<ImportProjectRow>(organisationId, loggedInUserId, jobId,
-                ImportProjectsService.JobType, projectIdsToSelect).ToList();
+                ImportProjectsService.JobType, projectIdsToSelect, false).ToList();
 
             if (selectedProjectRow == null && selectedProjectRow.Count == 0)
             {

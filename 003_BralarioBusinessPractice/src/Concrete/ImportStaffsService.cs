@@ -205,7 +205,7 @@ namespace Bralario.Business.Practice.Concrete
 			// posted, so status queries can find it.
 			SetJobStatusInDb(organisationId, jobId, "UPLOAD_COMPLETE", String.Empty);
 
-			_apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{organisation.Slug}/ImportStaffs/Parse?jobId={jobId}");
+			_apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{organisation.Slug}/ImportStaffs/Parse?jobId={jobId}", null);
 
 			return jobId;
 		}
@@ -246,7 +246,7 @@ namespace Bralario.Business.Practice.Concrete
 
 		public void Deselect(long organisationId, long loggedInUserId, string jobId, List<long> staffIdsToSelect)
 		{
-			List<ImportStaffRow> staffsToDeselect = _importsRepository.GetById<ImportStaffRow>(organisationId, loggedInUserId, jobId, ImportStaffsService.JobType, staffIdsToSelect).ToList();
+			List<ImportStaffRow> staffsToDeselect = _importsRepository.GetById<ImportStaffRow>(organisationId, loggedInUserId, jobId, ImportStaffsService.JobType, staffIdsToSelect, false).ToList();
 			if (staffsToDeselect == null && staffsToDeselect.Count == 0)
 			{
 				return;
@@ -447,7 +447,7 @@ namespace Bralario.Business.Practice.Concrete
 
 				ValidateStaffLicensesLimitReached(organisationId, subscription.Staff, recordsToUpload);
 			}
-			_apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{organisation.Slug}/ImportStaffs/Import?jobId={jobId}");
+			_apiTaskRepositoryImports.Post($"/Api/v2/Organisation/{organisation.Slug}/ImportStaffs/Import?jobId={jobId}", null);
 		}
 
 		public void SaveResult(long organisationId, string jobId, ImportStaffsResult result)
@@ -465,7 +465,7 @@ namespace Bralario.Business.Practice.Concrete
 
 		public void Select(long organisationId, long loggedInUserId, string jobId, List<long> staffIdsToSelect)
 		{
-			var staffsToSelect = _importsRepository.GetById<ImportStaffRow>(organisationId, loggedInUserId, jobId, ImportStaffsService.JobType, staffIdsToSelect).ToList();
+			var staffsToSelect = _importsRepository.GetById<ImportStaffRow>(organisationId, loggedInUserId, jobId, ImportStaffsService.JobType, staffIdsToSelect, false).ToList();
 
 			if (staffsToSelect == null && staffsToSelect.Count == 0)
 			{

@@ -193,7 +193,7 @@ namespace Bralario.Business.Practice.Concrete
                 DateTime minDate = invoice.Date.Date;
                 DateTime maxDate = invoice.Date.Date;
 
-                var projectTransactions = _unitOfWork.Transactions.GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id).ToList();
+                var projectTransactions = _unitOfWork.Transactions.GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id, null, null, null).ToList();
 
                 var dictStageIDTransactions = new Dictionary<long, List<Transaction>>();
                 var dictTransactionIds = new Dictionary<long, Transaction>();

@@ -66,7 +66,7 @@ namespace Bralario.Business.Practice.Concrete
 
 			// The current invoice's Id is passed, so transactions already on this draft stay
 			// eligible.
-			var eligible = _unitOfWork.Transactions.GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id, null, null).ToList();
+			var eligible = _unitOfWork.Transactions.GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id, null, null, null).ToList();
 
 			var dictTransactionIds = new Dictionary<long, Transaction>();
 			foreach (var transaction in eligible)

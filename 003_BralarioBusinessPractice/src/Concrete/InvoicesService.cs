@@ -230,7 +230,7 @@ namespace Bralario.Business.Practice.Concrete
             var taxRules = _unitOfWork.TaxRules.All(organisationId);
 
             var transactions = _unitOfWork.Transactions
-                .GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id)
+                .GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id, null, null, null)
 
                 .ToList();
 
@@ -452,7 +452,7 @@ namespace Bralario.Business.Practice.Concrete
             // Totals are recalculated from a fresh query over the same range, not from the
             // in-memory stage transactions.
             var allSelectedTransactions = _unitOfWork.Transactions
-                .GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id, from, to)
+                .GetAvailableTransactionsForInvoicing(invoice.OrganisationId, invoice.ProjectId, invoice.Id, from, to, null)
                 .ToList();
 
             updateInvoiceTotalsWithPreBillingAndTaxCalculutions(invoice, allSelectedTransactions, false);

@@ -770,7 +770,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             // Only a link whose ChatContactId equals id is removed. When none matches, nothing is
             // deleted and null is returned.
-            var links = _unitOfWork.NoteLinks.GetNoteLinksByNoteId(noteId, organisationId);
+            var links = _unitOfWork.NoteLinks.GetNoteLinksByNoteId(noteId, organisationId, null, 0);
             NoteLink linkToDelete = new NoteLink();
             if (links != null)
             {
@@ -952,7 +952,7 @@ namespace Bralario.Business.Practice.Concrete
             // LikeUnlike toggles, so the same call both likes and unlikes. The like is looked up
             // again after saving to find out which way it went, and only a like, never an unlike,
             // queues a notification.
-            _unitOfWork.NoteLikes.LikeUnlike(organisationId, noteId, contactId);
+            _unitOfWork.NoteLikes.LikeUnlike(organisationId, noteId, contactId, null);
             _unitOfWork.SaveChanges();
 
             var note = GetById(organisationId, noteId);
@@ -979,7 +979,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public NoteComment LikeUnlikeComment(long organisationId, long noteCommentId, long? contactId)
         {
-            _unitOfWork.NoteLikes.LikeUnlike(organisationId, noteCommentId: noteCommentId, contactId: contactId);
+            _unitOfWork.NoteLikes.LikeUnlike(organisationId, noteId: null, noteCommentId: noteCommentId, contactId: contactId);
             _unitOfWork.SaveChanges();
 
             var like = _unitOfWork.NoteComments.GetById(organisationId, noteCommentId);

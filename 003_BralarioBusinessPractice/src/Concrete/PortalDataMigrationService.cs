@@ -766,15 +766,12 @@ namespace Bralario.Business.Practice.Concrete
                     organisationId: noteDocument.OrganisationId,
                     projectId: projectId,
                     contactId: createdByContactId,
-                    transmittalId: null,
-                    name: noteDocument.FileNameWithExtension,
-                    precedence: null,
+                    staffId: null,
+                    fileName: noteDocument.FileNameWithExtension,
+                    path: folder.Name,
                     folderId: folder.Id,
-                    projectsecuritylevelId: securityLevelId,
-                    stream: stream,
-                    keyinformationid: null,
-                    previousprojectdocid: null,
-                    field1value: null);
+                    securityLevelId: securityLevelId,
+                    stream: stream);
 
                 return document;
             }

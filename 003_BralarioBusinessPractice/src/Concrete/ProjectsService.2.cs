@@ -104,7 +104,7 @@ namespace Bralario.Business.Practice.Concrete
                 Fee = 0.0m,
                 HasCustomProjectNumber = false,
                 HasStaffDefaultProjectNumber = loggedInStaff.DefaultProjectNumberId.HasValue,
-                ExchangeRateType = (long)ExchangeRateType.Current,
+                ExchangeRateType = (int)ExchangeRateType.Current,
                 ExchangeRate = 1.0m,
             };
 

@@ -21,7 +21,8 @@ namespace Bralario.Business.Practice.Concrete
         }
         public List<UserOrganisationProject> GetProjectListByDefault(long organisationId, bool includeOffice)
         {
-            Project lastSelection = CurrentUser.Settings.DefaultProject;
+            // No part stores a per-user default project, so there is never a last selection.
+            Project lastSelection = null;
             // A missing default, an empty name, or the "Internal" project all take the call that
             // passes no selection id.
             List<UserOrganisationProject> userOrganisationProjects = string.IsNullOrEmpty(lastSelection?.Name) || lastSelection.Name == "Internal"

@@ -131,7 +131,7 @@ namespace Bralario.Business.Practice.Concrete
                     });
 
             // Tags are read by parent type and id, the same key that Update writes them under.
-            project.Tags = _tagService.GetTagsForParent(organisationId, (int)ActionType.Project, project.Id);
+            project.Tags = _tagService.GetTagsForParent(organisationId, (int)WellKnownConstants.TagParentType.Project, project.Id);
 
             return project;
         }
@@ -495,7 +495,7 @@ namespace Bralario.Business.Practice.Concrete
             // the committed project; if any of them fails, the project changes are already stored.
             _db.SaveChanges();
 
-            _tagService.UpdatetagsforParent(project.OrganisationId, (int)ActionType.Project, project.Id, tags, true);
+            _tagService.UpdatetagsforParent(project.OrganisationId, (int)WellKnownConstants.TagParentType.Project, project.Id, tags, true);
 
             if (project.Office != null && originalOffice.Name != project.Office.Name)
             {

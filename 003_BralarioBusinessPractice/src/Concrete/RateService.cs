@@ -1310,7 +1310,7 @@ namespace Bralario.Business.Practice.Concrete
             var rates = unitOfWork.Rates.GetRatesExportList(organisationId, contactId, projectId).Where(r => r.RateTypeId != (long)RateTypes.BillRecovery).ToList();
             rates.ForEach(rate =>
             {
-                var tags = _tagService.GetTagsForParent(organisationId, Convert.ToInt32(WellKnownConstants.TagParentType.Rates), rate.RateId.Value);
+                var tags = _tagService.GetTagsForParent(organisationId, Convert.ToInt32(WellKnownConstants.TagParentType.Rates), rate.RateId);
                 rate.Tags = tags;
                 rate.RateType = GetRateTypeById(rate.RateTypeId.Value).Name;
                 if (rate.EndDate == 99999999)

@@ -1422,7 +1422,7 @@ namespace Bralario.Business.Practice.Concrete
                                 if (budget.ContactId != null)
                                 {
                                     var contact = unitOfWork.Contacts.GetById(organisationId, budget.ContactId.Value);
-                                    RecurUtilisation staffCost = contact.GetCostParams(todayInOrganisation.DateToInt(), financialControl);
+                                    ContactExtensions.ContactCostParams staffCost = contact.GetCostParams(todayInOrganisation.DateToInt(), financialControl);
 
                                     // Bug 10081: Do not calculate resourcing for members with zero (to be turned off utilisation amount)
                                     if (staffCost.Utilisation == decimal.Zero)

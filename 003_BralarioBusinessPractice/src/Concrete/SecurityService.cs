@@ -12,6 +12,7 @@ using static Bralario.L10n.Strings;
 using Bralario.Business.Practice.Models;
 using static Bralario.Infrastructure.WellKnownConstants;
 using SecurityLevel = Bralario.Models.SecurityLevel;
+using Bralario.Models.Common;
 
 namespace Bralario.Business.Practice.Concrete
 {

@@ -140,7 +140,7 @@ namespace Bralario.Business.Practice.Concrete
 
             _unitOfWork.SaveChanges();
             // Tags are saved after SaveChanges, because the new stage needs its generated Id.
-            _tagService.UpdatetagsforParent(createdStage.OrganisationId, (long)WellKnownConstants.TagParentType.Stage, createdStage.Id, stage.Tags, true);
+            _tagService.UpdatetagsforParent(createdStage.OrganisationId, (int)WellKnownConstants.TagParentType.Stage, createdStage.Id, stage.Tags, true);
 
          
             // A status history row is recorded only for active status types. Its "from" status is
@@ -312,7 +312,7 @@ namespace Bralario.Business.Practice.Concrete
             }
             var stageIds = new List<long>();
             stageIds.Add(stage.Id);
-            Dictionary<long, string> stageTags = _tagService.GetTagsForParents(organisationId, (long)WellKnownConstants.TagParentType.Stage, stageIds);
+            Dictionary<long, string> stageTags = _tagService.GetTagsForParents(organisationId, (int)WellKnownConstants.TagParentType.Stage, stageIds);
             if (stageTags.ContainsKey(stage.Id))
                 stage.Tags = stageTags[stage.Id];
 
@@ -329,7 +329,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             IPagingList<Stage> stage = _unitOfWork.Stages.GetPaged(organisationId, criteria);
             List<long> stageIds = stage.Items.Select(d => d.Id).ToList();
-            Dictionary<long, string> stageTags = _tagService.GetTagsForParents(organisationId, (long)WellKnownConstants.TagParentType.Stage, stageIds);
+            Dictionary<long, string> stageTags = _tagService.GetTagsForParents(organisationId, (int)WellKnownConstants.TagParentType.Stage, stageIds);
             foreach (Stage s in stage.Items)
             {
                 FeeType FeeType = _unitOfWork.FeeTypes.GetById(s.FeeTypeId);
@@ -482,7 +482,7 @@ namespace Bralario.Business.Practice.Concrete
                 _unitOfWork.WorkBreakdown.UpdatePositions(stage.OrganisationId, stage.ProjectId,
                     SecurityMatrix(stage.OrganisationId).ProjectPhases);
             _unitOfWork.SaveChanges();
-            _tagService.UpdatetagsforParent(updatedStage.OrganisationId, (long)WellKnownConstants.TagParentType.Stage, updatedStage.Id, stage.Tags, true);
+            _tagService.UpdatetagsforParent(updatedStage.OrganisationId, (int)WellKnownConstants.TagParentType.Stage, updatedStage.Id, stage.Tags, true);
 
             return (updatedStage);
         }

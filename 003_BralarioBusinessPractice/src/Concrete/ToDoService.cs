@@ -40,7 +40,7 @@ namespace Bralario.Business.Practice.Concrete {
 			var ids = todos.Items.Select(d => d.Id).ToList();
 			// Tags are fetched in one call for the whole page, and items with no entry keep the
 			// Tags they already had.
-			var dictionaryTags = _tagService.GetTagsForParents(organisationId, (int)EntityType.ToDo, ids);
+			var dictionaryTags = _tagService.GetTagsForParents(organisationId, (int)WellKnownConstants.TagParentType.ToDo, ids);
 			foreach (var item in todos.Items) {
 				if (dictionaryTags.ContainsKey(item.Id)) {
 					item.Tags = dictionaryTags[item.Id];
@@ -59,7 +59,7 @@ namespace Bralario.Business.Practice.Concrete {
 
 			var ids = new List<long>();
 			ids.Add(todo.Id);
-			var dictionaryTags = _tagService.GetTagsForParents(organisationId, (int)EntityType.ToDo, ids);
+			var dictionaryTags = _tagService.GetTagsForParents(organisationId, (int)WellKnownConstants.TagParentType.ToDo, ids);
 			if (dictionaryTags.ContainsKey(todo.Id)) {
 				todo.Tags = dictionaryTags[todo.Id];
 			}
@@ -144,7 +144,7 @@ namespace Bralario.Business.Practice.Concrete {
 			_unitOfWork.SaveChanges();
 			// Tags are written only after SaveChanges, because the new to-do's Id is needed as the
 			// parent key.
-			_tagService.UpdatetagsforParent(created.OrganisationId, (int)EntityType.ToDo, created.Id, toDo.Tags, true);
+			_tagService.UpdatetagsforParent(created.OrganisationId, (int)WellKnownConstants.TagParentType.ToDo, created.Id, toDo.Tags, true);
 			// A failed notification is logged and never undoes the create.
 			SendToDoCreateNotification(created);
 
@@ -183,7 +183,7 @@ namespace Bralario.Business.Practice.Concrete {
 				}
 			});
 			_unitOfWork.SaveChanges();
-			_tagService.UpdatetagsforParent(updated.OrganisationId, (int)EntityType.ToDo, updated.Id, toDo.Tags, true);
+			_tagService.UpdatetagsforParent(updated.OrganisationId, (int)WellKnownConstants.TagParentType.ToDo, updated.Id, toDo.Tags, true);
 			// An update message goes out only if a tracked field or the notification set changed.
 			SendToDoUpdateNotificationAfterCheck(before, updated);
 			return updated;

@@ -52,7 +52,7 @@ namespace Bralario.Business.Practice.Concrete
             TransactionStatistics transactionStatistics = new TransactionStatistics();
             var allTransactions = unitOfWork.Transactions.GetAllByProjectId(organisationId, projectId);
             transactionStatistics.Count = allTransactions.Count();
-            transactionStatistics.OfficeExpensesCount = allTransactions.Where(t => t.TransactionTypeId == (long)WellKnownData.OfficeExpenseType.Id).Count();
+            transactionStatistics.OfficeExpensesCount = allTransactions.Where(t => t.TransactionTypeId == (long)TransactionType.OfficeExpense).Count();
 
             return transactionStatistics;
         }
@@ -62,7 +62,7 @@ namespace Bralario.Business.Practice.Concrete
             TransactionStatistics transactionStatistics = new TransactionStatistics();
             var allTransactions = unitOfWork.Transactions.GetAllByStageId(organisationId, stageId);
             transactionStatistics.Count = allTransactions.Count();
-            transactionStatistics.OfficeExpensesCount = allTransactions.Where(t => t.TransactionTypeId == (long)WellKnownData.OfficeExpenseType.Id).Count();
+            transactionStatistics.OfficeExpensesCount = allTransactions.Where(t => t.TransactionTypeId == (long)TransactionType.OfficeExpense).Count();
 
             return transactionStatistics;
         }
@@ -424,7 +424,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 var action = DetectNoteEditAction(oldValue, newValue);
                 string auditMsg = string.Empty;
-                if (transction.TransactionTypeId == (long)WellKnownData.OfficeExpenseType.Id)
+                if (transction.TransactionTypeId == (long)TransactionType.OfficeExpense)
                 {
                     auditMsg = GetAuditMsgForOfficeExpense(action, transction.DateDisplay, transction.Rate.Name, transction.Units);
                 }

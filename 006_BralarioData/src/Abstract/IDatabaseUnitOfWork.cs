@@ -53,8 +53,8 @@ namespace Bralario.Data.Abstract
         /// <summary>
         /// Same as the stage-list overload but covers the stages of one project.
         /// </summary>
-        void QueueStageResourcingRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc, ResourcingRecalculationSource source);
-        void QueueStageForecastRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc);
+        void QueueStageResourcingRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc = false, ResourcingRecalculationSource source = ResourcingRecalculationSource.UnknownListUpdate);
+        void QueueStageForecastRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc = false);
 
         /// <summary>
         /// Toggles that change how saves and queries behave for the life of this unit of work; a

@@ -1,4 +1,5 @@
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
@@ -182,7 +183,7 @@ namespace Bralario.Data.Concrete
                     {
                         // 2 : Text
                         // Where CF = CF being filtered upon, and text contains text
-                        case ((int)CustomFieldDataType.SingleLineText):
+                        case ((int)CustomFieldDataTypes.SingleLineText):
                             customFieldContactIds = _db.CustomFieldValues
                                 .Where(cfv => cfv.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId &&
                                               cfv.Value.ToUpper().Contains(criteria.CustomFieldCriteria.CustomFieldTextValue.ToUpper()))
@@ -190,8 +191,8 @@ namespace Bralario.Data.Concrete
                             break;
                         // 4 : Number, 6 : Currency
                         // Where CF = CF being filtered upon, and number is equal to supplied number
-                        case ((int)CustomFieldDataType.Number):
-                        case ((int)CustomFieldDataType.Currency):
+                        case ((int)CustomFieldDataTypes.Number):
+                        case ((int)CustomFieldDataTypes.Currency):
                             customFieldContactIds = _db.CustomFieldValues
                                 .Where(cfv => cfv.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId &&
                                               cfv.NumericValue == criteria.CustomFieldCriteria.CustomFieldNumberValue)
@@ -199,7 +200,7 @@ namespace Bralario.Data.Concrete
                             break;
                         // 3 : Date
                         // Where CF = CF being filtered upon, and date is equal to supplied date (times are not currently included in filtering)
-                        case ((int)CustomFieldDataType.Date):
+                        case ((int)CustomFieldDataTypes.Date):
                             customFieldContactIds = _db.CustomFieldValues
                                 .Where(cfv => cfv.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId &&
                                               DbFunctions.TruncateTime((DateTime?)cfv.DateValue) == criteria.CustomFieldCriteria.CustomFieldDateValue)
@@ -207,7 +208,7 @@ namespace Bralario.Data.Concrete
                             break;
                         // 5 : Select
                         // Where CF = CF being filtered upon, and Selection value is true
-                        case ((int)CustomFieldDataType.Select):
+                        case ((int)CustomFieldDataTypes.Select):
                             customFieldContactIds = _db.CustomFieldValueSelections
                                 .Where(cfs => cfs.CustomFieldOptionId == criteria.CustomFieldCriteria.CustomFieldOptionId &&
                                               cfs.CustomFieldValue.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId)
@@ -215,7 +216,7 @@ namespace Bralario.Data.Concrete
                             break;
                         // 1 : Multi-Select
                         // Where CF = CF being filtered upon, and Selection IDs in store = IDs of options supplied to criteria
-                        case ((int)CustomFieldDataType.MultiLineSelect):
+                        case ((int)CustomFieldDataTypes.MultiLineSelect):
                             // Comma-separated option ids, e.g. "3,7" gives [3, 7]; any non-numeric
                             // entry makes long.Parse throw.
                             var customFieldSelectionIds = criteria.CustomFieldCriteria.CustomFieldMultiSelections

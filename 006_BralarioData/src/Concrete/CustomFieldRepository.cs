@@ -1,4 +1,5 @@
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
@@ -90,7 +91,7 @@ namespace Bralario.Data.Concrete
             var obj = _db.CustomFields.Where(f => f.OrganisationId == organisationId && f.Id == id).Include(f => f.CustomFieldOptions).FirstOrDefault();
             if (obj != null)
             {
-                if (obj.DataTypeId == (int)CustomFieldDataType.Select || obj.DataTypeId == (int)CustomFieldDataType.MultiSelect)
+                if (obj.DataTypeId == (int)CustomFieldDataTypes.Select || obj.DataTypeId == (int)CustomFieldDataTypes.MultiSelect)
                 {
                     obj.CustomFieldOptions = obj.CustomFieldOptions.OrderBy(o => o.Sort).ToList();
                 }
@@ -156,7 +157,7 @@ namespace Bralario.Data.Concrete
             entity.AlertBeforeDays = customField.AlertBeforeDays;
             entity.AlertBeforeMessage = customField.AlertBeforeMessage;
 
-            if (entity.DataTypeId == (int)CustomFieldDataType.Select || entity.DataTypeId == (int)CustomFieldDataType.MultiSelect)
+            if (entity.DataTypeId == (int)CustomFieldDataTypes.Select || entity.DataTypeId == (int)CustomFieldDataTypes.MultiSelect)
             {
                 var customFieldOptionList = _db.CustomFieldOptions.Where(x => x.CustomFieldId == entity.Id);
                 foreach (var option in customField.CustomFieldOptions)

@@ -20,6 +20,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Configuration = Bralario.Models.Configuration;
+using Address = Bralario.Models.Address;
 
 namespace Bralario.Data.Concrete
 {

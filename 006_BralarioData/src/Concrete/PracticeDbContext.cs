@@ -281,6 +281,7 @@ namespace Bralario.Data.Concrete
                 && this.CurrentUser.UserName != "System"
                 && this.CurrentUser.UserName != Jobs.JobCurrentUser.WORKER_ROLE_USER_NAME
                 && !this.allowAllOrganisations 
+                && !ContextIgnoreOrganisationScope.IgnoreOrganisation
                 && ConfigurationManager.AppSettings["SynergyEnvironment"] != "sandbox"
                 && !(entity is SentNotificationLog)
                 )

@@ -12,6 +12,7 @@ using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Infrastructure.Abstract;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete
 {

@@ -6,6 +6,7 @@ using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete
 {

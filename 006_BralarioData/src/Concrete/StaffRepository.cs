@@ -12,6 +12,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
+using Address = Bralario.Models.Address;
 
 namespace Bralario.Data.Concrete
 {

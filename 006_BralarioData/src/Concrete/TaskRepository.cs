@@ -12,6 +12,7 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
 using System.Data.SqlClient;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bralario.Data.Abstract;
 using Bralario.Models.Abstract;
+using static Bralario.Infrastructure.WellKnownConstants;
 
 namespace Bralario.Data.Concrete
 {

@@ -173,7 +173,7 @@ namespace Bralario.Data.Concrete
                 case "letter":
                     // Letter templates take the project bookmarks without table bookmarks, plus
                     // the attention-to contact bookmarks.
-                    var bookmarks = new bookmarksForProject().Available(organisationId, customFieldsRead, isTable: false);
+                    var bookmarks = new bookmarksForProject().Available(organisationId, customFieldsRead, includeTables: false);
                     bookmarks = new bookmarksForContact().AddAttentionToBookmarks(organisationId, bookmarks);
                     return bookmarks;
                 case "project":

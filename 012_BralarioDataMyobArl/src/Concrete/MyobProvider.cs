@@ -5,6 +5,7 @@ using System.Text;
 using MYOB.AccountRight.SDK;
 using MYOB.AccountRight.SDK.Contracts;
 using MYOB.AccountRight.SDK.Contracts.Version2.Contact;
+using Address = MYOB.AccountRight.SDK.Contracts.Version2.Contact.Address;
 using MYOB.AccountRight.SDK.Contracts.Version2.GeneralLedger;
 using MYOB.AccountRight.SDK.Contracts.Version2.Sale;
 using MYOB.AccountRight.SDK.Contracts.Version2.Purchase;

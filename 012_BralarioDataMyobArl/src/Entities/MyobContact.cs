@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bralario.Models;
 
 namespace Bralario.Data.MyobArl.Entities
 {
@@ -15,6 +16,11 @@ namespace Bralario.Data.MyobArl.Entities
 
     public Guid ContactID { get; set; }
     public string ContactType { get; set; }
+    /// <summary>
+    /// Read from ContactType ("Customer" or "Supplier").
+    /// </summary>
+    public bool IsCustomer { get { return ContactType == "Customer"; } }
+    public bool IsSupplier { get { return ContactType == "Supplier"; } }
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public string Name { get; set; }
@@ -60,6 +66,15 @@ namespace Bralario.Data.MyobArl.Entities
     public string DisplayName
     {
       get { return IsIndividual ? string.Format("{0} {1}", FirstName, LastName) : Name; }
+    }
+
+    /// <summary>
+    /// The same card as the practice contact: CardID equals the contact's unique id, its staff id
+    /// for staff and its card id otherwise.
+    /// </summary>
+    public bool isMatch(Contact contact)
+    {
+      return CardID == (contact.IsStaff ? contact.StaffId : contact.CardId);
     }
   }
 }

@@ -67,9 +67,9 @@ namespace Bralario.Data.QBO.Abstract
         List<QboInvoice> FetchInvoicesFromDate(DateTime DateFrom);
         /// <summary>
         /// Credits come from the caller, for example from FetchCreditsFromDate, so fetch them
-        /// before this call.
+        /// before this call; without them (null) no payment is matched to a credit.
         /// </summary>
-        List<QboPayment> FetchPaymentsFromDate(DateTime DateFrom, List<QboCredit> credits, string cusPaymentJournalId = "");
+        List<QboPayment> FetchPaymentsFromDate(DateTime DateFrom, List<QboCredit> credits = null, string cusPaymentJournalId = "");
         List<QboAccount> FetchAllAccounts();
         List<QboAccount> FetchAllPaymentAccounts();
         List<QboAccount> FetchAllRevenueAccounts();

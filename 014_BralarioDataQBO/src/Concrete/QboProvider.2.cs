@@ -1,4 +1,5 @@
 using Intuit.Ipp.Data;
+using Bill = Intuit.Ipp.Data.Bill;
 using Invoice = Intuit.Ipp.Data.Invoice;
 using Intuit.Ipp.DataService;
 using Intuit.Ipp.Exception;

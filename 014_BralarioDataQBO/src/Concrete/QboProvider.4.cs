@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Intuit.Ipp.Data;
+using Invoice = Intuit.Ipp.Data.Invoice;
 using Customer = Intuit.Ipp.Data.Customer;
 using Vendor = Intuit.Ipp.Data.Vendor;
 using Intuit.Ipp.DataService;

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Configuration;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Web;
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Core.Configuration;

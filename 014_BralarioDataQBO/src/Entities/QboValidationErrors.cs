@@ -61,5 +61,33 @@ namespace Bralario.Data.QBO.Entities {
 
     public string Message { get; set; }
 
+    /// <summary>
+    /// A message stands for the error with that message, so errors can be added and looked up by
+    /// their text; a null message gives no error.
+    /// </summary>
+    public static implicit operator QboValidationError(string message) {
+      return message == null ? null : new QboValidationError { Message = message };
+    }
+
+    public static bool operator ==(QboValidationError error, string message) {
+      return ReferenceEquals(error, null) ? message == null : error.Message == message;
+    }
+
+    public static bool operator !=(QboValidationError error, string message) {
+      return !(error == message);
+    }
+
+    public override bool Equals(object obj) {
+      var other = obj as QboValidationError;
+      return ReferenceEquals(other, null) ? (obj is string && (string)obj == Message) : other.Message == Message;
+    }
+
+    public override int GetHashCode() {
+      return Message == null ? 0 : Message.GetHashCode();
+    }
+
+    public override string ToString() {
+      return Message;
+    }
   }
 }

@@ -19,6 +19,7 @@ namespace Bralario.Data.Xero_Net.Models
         {
             Addresses = new List<XeroAddress>();
             Phones = new List<XeroPhone>();
+            ContactPersons = new List<ContactPerson>();
         }
 
         /// <summary>
@@ -69,6 +70,16 @@ namespace Bralario.Data.Xero_Net.Models
                     PhoneAreaCode = p.PhoneAreaCode,
                     PhoneCountryCode = p.PhoneCountryCode,
                     PhoneNumber = p.PhoneNumber
+                }));
+            }
+
+            if (model.ContactPersons != null)
+            {
+                xc.ContactPersons.AddRange(model.ContactPersons.Select(p => new ContactPerson
+                {
+                    EmailAddress = p.EmailAddress,
+                    FirstName = p.FirstName,
+                    LastName = p.LastName
                 }));
             }
 
@@ -145,6 +156,15 @@ namespace Bralario.Data.Xero_Net.Models
                     PhoneNumber = p.PhoneNumber
                 }).ToList();
             }
+            if (entity.ContactPersons != null)
+            {
+                xc.ContactPersons = entity.ContactPersons.Select(p => new I.ContactPerson
+                {
+                    EmailAddress = p.EmailAddress,
+                    FirstName = p.FirstName,
+                    LastName = p.LastName
+                }).ToList();
+            }
             return xc;
         }
 
@@ -154,6 +174,7 @@ namespace Bralario.Data.Xero_Net.Models
         public List<XeroAddress> Addresses { get; set; }
         public string BankAccountDetails { get; set; }
         public string ContactNumber { get; set; }
+        public List<ContactPerson> ContactPersons { get; set; }
         public XeroContactStatus? ContactStatus { get; set; }
         public string DefaultCurrency { get; set; }
         public string EmailAddress { get; set; }
@@ -177,7 +198,23 @@ namespace Bralario.Data.Xero_Net.Models
         /// value leaves it out of the batch.
         /// </summary>
         public string Action { get; set; }
+        public long SynergyInvoiceId { get; set; }
+        public long SynergyContactId { get; set; }
+        public long SynergyBillId { get; set; }
+        public long SynergyExpenseId { get; set; }
+        public string SynergyContactName { get; set; }
+        public int SynergyContactTypeId { get; set; }
 
         #endregion
+    }
+
+    /// <summary>
+    /// A person at the contact, as the service lists them.
+    /// </summary>
+    public class ContactPerson
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string EmailAddress { get; set; }
     }
 }

@@ -144,7 +144,15 @@ namespace Bralario.Data.Xero_Net.Models
         /// </summary>
         public long SynergyInvoiceId { get; set; }
         public long SynergyProjectId { get; set; }
+        public string ProjectName { get; set; }
+        public string ProjectNumber { get; set; }
+        public string Title { get; set; }
+        public long SynergyParentInvoiceId { get; set; }
+        public string SynergyParentInvoiceNumber { get; set; }
+        public DateTime SynergyParentInvoiceDate { get; set; }
         public bool IsForeignCurrency { get; set; }
+        public decimal ForeignTotalIncTax { get; set; }
+        public decimal BaseTotalIncTax { get; set; }
         public string ForeignCurrencySymbol { get; set; }
         public string ForeignCurrencyCode { get; set; }
 

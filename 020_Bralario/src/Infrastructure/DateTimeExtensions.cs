@@ -212,7 +212,7 @@ namespace Bralario.Infrastructure
         /// How long ago the time was, e.g. "just now", "5 minutes ago", "3 days ago"; the time is
         /// read as this machine's local time when isLocalTime is set, else as UTC.
         /// </summary>
-        public static string Elapsed(this DateTime dateTime, bool isLocalTime)
+        public static string Elapsed(this DateTime dateTime, bool isLocalTime = false)
         {
             var span = (isLocalTime ? DateTime.Now : DateTime.UtcNow) - dateTime;
             if (span.TotalMinutes < 1)
@@ -236,6 +236,14 @@ namespace Bralario.Infrastructure
                 return Ago((int)(span.TotalDays / 30), "month");
             }
             return Ago((int)(span.TotalDays / 365), "year");
+        }
+
+        /// <summary>
+        /// The expiry as the user's local date and time, e.g. "expires 5 Mar 2024 17:00".
+        /// </summary>
+        public static string ExpiryDateDisplay(this DateTime expiryDate, string timeZoneId)
+        {
+            return "expires " + expiryDate.AsLocalTime(timeZoneId).ToString("d MMM yyyy HH:mm", CultureInfo.InvariantCulture);
         }
 
         private static string Ago(int count, string unit)

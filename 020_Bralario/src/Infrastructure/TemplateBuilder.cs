@@ -167,6 +167,28 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
+        /// As NETFRAMEWORKOnlyRenderFromResourceWithIncludes, with the model object itself.
+        /// </summary>
+        public static string RenderFromResourceWithIncludes(string templateName, object model, string layoutName = null, List<string> includes = null)
+        {
+            if (includes != null)
+            {
+                includes.ForEach(eachInclude =>
+                {
+                    lock (_compiledIncludesLock)
+                    {
+                        if (!CompiledIncludes.Contains(eachInclude))
+                        {
+                            Razor.Compile(ResourceLoader.ReadForEmail(eachInclude), eachInclude);
+                            CompiledIncludes.Add(eachInclude);
+                        }
+                    }
+                });
+            }
+            return RenderFromResourceOptimised(templateName, model, layoutName);
+        }
+
+        /// <summary>
         /// Renders template text given by the caller (e.g. an organisation's own e-mail template);
         /// it is compiled on every call.
         /// </summary>

@@ -7,8 +7,12 @@ namespace Bralario.Infrastructure
     /// </summary>
     public enum TransactionStatusType
     {
+        Draft = 5,
+        Pending = 10,
         Submitted = 10,
         WIP = 20,
+        Approved = 20,
+        Ready = 20,
         ReadyToInvoice = 20,
         WriteOff = 50,
         Invoiceline = 55,

@@ -499,7 +499,8 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
-        /// What a tag is attached to (Tags.ParentTypeId).
+        /// What a tag is attached to (Tags.ParentTypeId); the same numbers as the entity types of
+        /// notifications and followers (note 7, feed item 11, to-do 12).
         /// </summary>
         public enum TagParentType
         {
@@ -510,9 +511,11 @@ namespace Bralario.Infrastructure
             Note = 7,
             Task = 9,
             Reports = 10,
-            Rates = 11,
-            Stage = 12,
-            Communication = 13
+            FeedItem = 11,
+            ToDo = 12,
+            Rates = 20,
+            Stage = 21,
+            Communication = 22
         }
 
         public enum TagType
@@ -787,6 +790,10 @@ namespace Bralario.Infrastructure
             Lost = 60,
             Closed = 60,
             Archived = 70,
+            /// <summary>
+            /// Disbursement and recoverable item stages charged at a fixed fee.
+            /// </summary>
+            FixedFeeItem = 80,
             Submitted = -1,
             CompleteOrUnsuccessful = -2
         }
@@ -824,6 +831,10 @@ namespace Bralario.Infrastructure
             public const long Unprofitable = 90;
             public const long UnallocatedCosts = 95;
             public const long DisbursementOrSale = 85;
+            /// <summary>
+            /// Stages that hold unearned income; transactions moved onto them are written off.
+            /// </summary>
+            public const long UnearnedIncome = 75;
         }
 
         public static readonly Dictionary<long, string> FeeTypes = new Dictionary<long, string>

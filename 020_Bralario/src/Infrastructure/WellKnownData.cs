@@ -246,6 +246,28 @@ namespace Bralario.Infrastructure
             }
         }
 
+        /// <summary>
+        /// The stage fee type of unearned income.
+        /// </summary>
+        public static TypeItem FeeTypeUnearnedIncome
+        {
+            get { return new TypeItem { Id = WellKnownConstants.FeeType.UnearnedIncome, Name = "UnearnedIncome", Display = "Unearned income" }; }
+        }
+
+        /// <summary>
+        /// Stage status types of disbursement and recoverable items: completed, and charged at a
+        /// fixed fee.
+        /// </summary>
+        public static TypeItem CompletedItemStatusType
+        {
+            get { return new TypeItem { Id = (long)WellKnownConstants.StatusType.Completed, Name = "Completed", Display = "Completed" }; }
+        }
+
+        public static TypeItem FixedFeeItemStatusType
+        {
+            get { return new TypeItem { Id = (long)WellKnownConstants.StatusType.FixedFeeItem, Name = "FixedFeeItem", Display = "Fixed fee item" }; }
+        }
+
         public static TypeItem WrittenOffStatus
         {
             get

@@ -5,5 +5,7 @@ namespace Bralario.Models.Abstract
     /// </summary>
     public interface IInvoicePaymentCalculation
     {
+        long InvoiceId { get; }
+        decimal AmountIncTax { get; }
     }
 }

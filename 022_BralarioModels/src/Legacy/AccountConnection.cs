@@ -109,16 +109,21 @@ namespace Bralario.Models.Legacy
         /// </summary>
         public void SynergyParameter(string name, Action<DataRow> onRow)
         {
-            var sql = "select top 1 * from [" + Schema + "].SynergyParameters where dParameter = '" + (name ?? "").Replace("'", "''") + "'";
-            FirstRow(sql, onRow);
+            var sql = "select top 1 * from [" + Schema + "].SynergyParameters where dParameter = @name";
+            var table = Query(sql, ConnectionString, new SqlParameter("@name", SqlDbType.NVarChar) { Value = (object)name ?? DBNull.Value });
+            if (table.Rows.Count > 0)
+            {
+                onRow(table.Rows[0]);
+            }
         }
 
-        private static DataTable Query(string sql, string connectionString)
+        private static DataTable Query(string sql, string connectionString, params SqlParameter[] parameters)
         {
             using (var connection = new SqlConnection(connectionString))
             using (var command = new SqlCommand(sql, connection) { CommandTimeout = CONNECTION_TIMEOUT_SECONDS })
             using (var adapter = new SqlDataAdapter(command))
             {
+                command.Parameters.AddRange(parameters);
                 var data = new DataSet();
                 adapter.Fill(data);
                 return data.Tables.Count > 0 ? data.Tables[data.Tables.Count - 1] : new DataTable();

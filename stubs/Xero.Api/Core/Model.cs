@@ -45,6 +45,14 @@ namespace Xero.Api.Core.Model
         public string PhoneCountryCode { get; set; }
     }
 
+    public class ContactPerson
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string EmailAddress { get; set; }
+        public bool? IncludeInEmails { get; set; }
+    }
+
     public class Contact : CoreData
     {
         [JsonProperty("ContactID")]
@@ -63,6 +71,7 @@ namespace Xero.Api.Core.Model
         public string AccountsPayableTaxType { get; set; }
         public List<Address> Addresses { get; set; }
         public List<Phone> Phones { get; set; }
+        public List<ContactPerson> ContactPersons { get; set; }
         public bool? IsSupplier { get; set; }
         public bool? IsCustomer { get; set; }
         public string DefaultCurrency { get; set; }

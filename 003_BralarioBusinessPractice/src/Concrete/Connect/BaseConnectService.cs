@@ -174,9 +174,9 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 // The mapping is BullhornAttachOnly to Bullhorn, SaasAttachOnly to Saas, and
                 // otherwise Rcrm. The fallback branch is only reached for RcrmAttachOnly because
                 // of the surrounding condition.
-                result.InvoiceSyncSettings.InvoiceSourceId = result.InvoiceSyncSettings.InvoiceSourceId == (long)InvoiceSource.BullhornAttachOnly ? (long)InvoiceSource.Bullhorn :
-                    result.InvoiceSyncSettings.InvoiceSourceId == (long)InvoiceSource.SaasAttachOnly ? (long)InvoiceSource.Saas :
-                    (long)InvoiceSource.Rcrm;
+                result.InvoiceSyncSettings.InvoiceSourceId = result.InvoiceSyncSettings.InvoiceSourceId == (long)InvoiceSource.BullhornAttachOnly ? (int)InvoiceSource.Bullhorn :
+                    result.InvoiceSyncSettings.InvoiceSourceId == (long)InvoiceSource.SaasAttachOnly ? (int)InvoiceSource.Saas :
+                    (int)InvoiceSource.Rcrm;
                 var newSettingsStr = JsonConvert.SerializeObject(result);
                 // This write goes to the same id that was read. If the defaults were used because
                 // id was 0 or less, this branch only runs when Initialise produces an attach-only

@@ -184,7 +184,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
 
         public void DeselectContacts(long organisationId, long loggedInUserId, string jobId, List<long> contactIds)
         {
-            var contacts = _importsRepository.GetById<ImportProjectContactRow>(organisationId, loggedInUserId, jobId, JobType, contactIds).ToList();
+            var contacts = _importsRepository.GetById<ImportProjectContactRow>(organisationId, loggedInUserId, jobId, JobType, contactIds, false).ToList();
 
             if (contacts == null || contacts.Count == 0)
                 return;
@@ -197,7 +197,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
 
         public void SelectContacts(long organisationId, long loggedInUserId, string jobId, List<long> contactIds)
         {
-            var contacts = _importsRepository.GetById<ImportProjectContactRow>(organisationId, loggedInUserId, jobId, JobType, contactIds).ToList();
+            var contacts = _importsRepository.GetById<ImportProjectContactRow>(organisationId, loggedInUserId, jobId, JobType, contactIds, false).ToList();
 
             if (contacts == null || contacts.Count == 0)
                 return;
@@ -210,7 +210,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
 
             if (projectIds.Count > 0)
             {
-                var projects = _importsRepository.GetById<ImportProjectRow>(organisationId, loggedInUserId, jobId, ImportProjectsService.JobType, projectIds);
+                var projects = _importsRepository.GetById<ImportProjectRow>(organisationId, loggedInUserId, jobId, ImportProjectsService.JobType, projectIds, false);
                 var hasSkipped = projects.Where(r => r.Skipped).Any();
 
                 // A contact cannot be selected while its pending project is skipped, because

@@ -110,6 +110,20 @@ namespace Bralario.Infrastructure.Concrete
     }
 
     /// <summary>
+    /// Table query filters over partition keys.
+    /// </summary>
+    public static class PartitionKeyFilter
+    {
+        /// <summary>
+        /// The rows of one partition.
+        /// </summary>
+        public static string Default(string partitionKey)
+        {
+            return TableQuery.GenerateFilterCondition("PartitionKey", QueryComparisons.Equal, partitionKey);
+        }
+    }
+
+    /// <summary>
     /// Table query filters over row keys that are inverse time ticks.
     /// </summary>
     public static class TableKeyFilter

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.WindowsAzure.Storage.Table;
 
 namespace Bralario.Infrastructure.Concrete
@@ -7,5 +8,20 @@ namespace Bralario.Infrastructure.Concrete
     /// </summary>
     public class TableObject : TableEntity
     {
+        /// <summary>
+        /// The row's id in its table set (what ITableSet.FindByUniqueId takes).
+        /// </summary>
+        public string UniqueID
+        {
+            get { return TableKey.GetId(PartitionKey, RowKey); }
+        }
+
+        /// <summary>
+        /// When the row was last written, from the storage timestamp.
+        /// </summary>
+        public DateTime DateCreated
+        {
+            get { return Timestamp.DateTime; }
+        }
     }
 }
