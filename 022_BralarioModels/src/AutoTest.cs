@@ -175,7 +175,6 @@ namespace Bralario.Models
             switch (model.CustomField.DataTypeId)
             {
                 case CustomFieldDataTypes.Text:
-                case CustomFieldDataTypes.Numeric:
                 case CustomFieldDataTypes.Select:
                     result.DisplayValue = model.Value;
                     break;

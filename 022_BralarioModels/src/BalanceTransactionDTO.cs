@@ -9,11 +9,11 @@ namespace Bralario.Models
     /// </summary>
     public class BalanceTransactionDTO
     {
-        public string BalanceRemaining { get; set; }
-        public DateTime InvoiceDate { get; set; }
-        public long InvoiceId { get; set; }
+        public decimal BalanceRemaining { get; set; }
+        public DateTime? InvoiceDate { get; set; }
+        public long? InvoiceId { get; set; }
         public string InvoiceNumber { get; set; }
-        public long InvoiceStageId { get; set; }
+        public long? InvoiceStageId { get; set; }
         public decimal InvoiceStageNetInvoiceTotalExTax { get; set; }
         public decimal InvoiceStageRevenueTotalExTax { get; set; }
         public long StageId { get; set; }

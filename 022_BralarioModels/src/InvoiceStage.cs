@@ -214,6 +214,13 @@ namespace Bralario.Models
         public decimal TotalWip { get; set; }
 
         /// <summary>
+        /// The invoiced amount of variation work, read by the credit table bookmarks. Not mapped;
+        /// nothing in the model marks variation transactions, so it stays 0 unless a caller sets it.
+        /// </summary>
+        [NotMapped]
+        public decimal TransactionsVariationInvoiced { get; set; }
+
+        /// <summary>
         /// Transactions is not mapped, so it is empty or null after a load unless a caller fills
         /// it.
         /// </summary>

@@ -11,5 +11,14 @@ namespace Bralario.Models
     {
         public long ProjectId { get; set; }
         public long? SelectedPreBillStatusId { get; set; }
+
+        /// <summary>
+        /// Choices of SelectedPreBillStatusId: every pre-bill, or only those with a balance left.
+        /// </summary>
+        public enum PreBillStatus
+        {
+            ShowAll = 0,
+            ShowWithBalanceRemaining = 1
+        }
     }
 }

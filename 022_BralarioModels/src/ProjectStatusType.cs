@@ -19,5 +19,6 @@ namespace Bralario.Models
         public const long Hold = (long)WellKnownConstants.StatusType.OnHold;
         public const long FinishedAndAncient = (long)WellKnownConstants.StatusType.Complete;
         public const long Lost = (long)WellKnownConstants.StatusType.Unsuccessful;
+        public const long Rejected = Lost;
     }
 }

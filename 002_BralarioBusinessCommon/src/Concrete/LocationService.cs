@@ -34,7 +34,7 @@ namespace Bralario.Business.Common.Concrete
 
             try
             {
-                WebRequest request = WebRequest.Create("http://checkip.dyndns.org/");
+                WebRequest request = WebRequest.Create(ConfigurationManager.AppSettings["CheckIpUrl"] ?? "http://checkip.dyndns.org/");
                 request.Timeout = 1000;
                 using (WebResponse response = request.GetResponse())
                 using (var reader = new StreamReader(response.GetResponseStream()))
@@ -63,7 +63,7 @@ namespace Bralario.Business.Common.Concrete
         /// </summary>
         public Response GetLocationFromFreeGeoIP(string ip)
         {
-            string url = "http://api.ipstack.com/" + ip + "?access_key=" + IPStackApiKey + "&output=json";
+            string url = (ConfigurationManager.AppSettings["IPStackApiUrl"] ?? "http://api.ipstack.com/") + ip + "?access_key=" + IPStackApiKey + "&output=json";
             var response = new Response();
 
             try

@@ -18,7 +18,7 @@ namespace Bralario.Business.Practice.Concrete
     {
         private readonly IDatabaseUnitOfWork _unitOfWork;
         private readonly IDocumentsService _documentService;
-        private readonly IFeedService _feedService;
+        private readonly IFeedItemService _feedService;
         private readonly INoteService _noteService;
         private readonly IPracticeDbContext _dbContext;
 
@@ -26,7 +26,7 @@ namespace Bralario.Business.Practice.Concrete
             IDatabaseUnitOfWork unitOfWork,
             IDocumentsService documentsService,
             IPracticeDbContext dbContext,
-            IFeedService feedService,
+            IFeedItemService feedService,
             INoteService noteService)
         {
             this._documentService = documentsService;

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Security.Claims;
 using System.Security.Principal;
 using Bralario.L10n;
+using KnownContactTypes = Bralario.Infrastructure.Models.ContactTypeEnum;
 
 namespace Bralario.Data.Concrete
 {
@@ -146,10 +147,10 @@ namespace Bralario.Data.Concrete
             var result = "";
             switch (contactTypeId)
             {
-                case (long)KnownContactTypes.Company:
+                case (long)KnownContactTypes.ContactCompany:
                     result = parentContactId.GetValueOrDefault(0) == 0 ? Strings.Company : Strings.Office;
                     break;
-                case (long)KnownContactTypes.Person:
+                case (long)KnownContactTypes.Individual:
                     result = parentContactId.GetValueOrDefault(0) == 0 ? Strings.Individual : Strings.Personnel;
                     break;
                 case (long)KnownContactTypes.Personnel:
@@ -218,8 +219,8 @@ namespace Bralario.Data.Concrete
             if (!includeStaff)
             {
                 query = query.Where(x => x.ContactTypeId != (long)KnownContactTypes.Employee
-                                        && x.ContactTypeId != (long)KnownContactTypes.StaffContractor
-                                        && x.ContactTypeId != (long)KnownContactTypes.StaffVolunteer);
+                                        && x.ContactTypeId != (long)KnownContactTypes.Contractor
+                                        && x.ContactTypeId != (long)KnownContactTypes.Volunteer);
             }
 
             query = query.OrderBy(x => x.Name);

@@ -11,6 +11,8 @@ using System.Linq;
 using System.Configuration;
 using System.Data;
 using System;
+using ContactTypes = Bralario.Infrastructure.Models.ContactTypeEnum;
+using ParentTypes = Bralario.Infrastructure.WellKnownConstants.TagParentType;
 
 namespace Bralario.Data.Concrete
 {
@@ -70,7 +72,7 @@ namespace Bralario.Data.Concrete
             // Despite the method name, this filter does not check IsActive. It keeps Companies and
             // SoleTraders ordered by name, and Value truncates the id to int.
             return Context.Contacts.Where(x => x.OrganisationId == organisationId)
-                .Where(x => x.ContactTypeId == (long)ContactTypes.Company || x.ContactTypeId == (long)ContactTypes.SoleTrader)
+                .Where(x => x.ContactTypeId == (long)ContactTypes.ContactCompany || x.ContactTypeId == (long)ContactTypes.Individual)
                 .OrderBy(x => x.Name)
                 .Select(x => new ContactItem
                 {
@@ -95,7 +97,7 @@ namespace Bralario.Data.Concrete
             // && binds tighter than ||, so this keeps either the already selected parent (even if
             // it is inactive or of another type) or any active Company or SoleTrader. A null
             // parentContactId leaves only the second branch.
-            contacts = contacts.Where(x => parentContactId != null && x.Id == parentContactId || x.IsActive && (x.ContactTypeId == (long)ContactTypes.Company || x.ContactTypeId == (long)ContactTypes.SoleTrader));
+            contacts = contacts.Where(x => parentContactId != null && x.Id == parentContactId || x.IsActive && (x.ContactTypeId == (long)ContactTypes.ContactCompany || x.ContactTypeId == (long)ContactTypes.Individual));
 
             // A contact cannot be offered as its own parent.
             if (currentContactId != null) {
@@ -276,7 +278,7 @@ namespace Bralario.Data.Concrete
         {
             // This filter runs in memory after GetAllStaff has loaded every staff contact. A
             // contact with no security level counts as active staff.
-            return GetAllStaff(organisationId).Where(x => x.IsActive && (x.SecurityLevel == null || x.SecurityLevel.BaseAccessLevel > (long)FlagTypes.None)).ToList();
+            return GetAllStaff(organisationId).Where(x => x.IsActive && (x.SecurityLevel == null || x.SecurityLevel.BaseAccessLevel > 0)).ToList();
         }
 
         public long GetActiveTotal(long organisationId)
@@ -292,7 +294,7 @@ namespace Bralario.Data.Concrete
         public long GetSubOfficesActiveTotal(long organisationId, long id)
         {
             // This counts only direct children of the given contact, not deeper descendants.
-            return contactsQuery(organisationId).Where(c => c.ParentContactId == id && c.ContactTypeId == (long)ContactTypes.Office && c.IsActive == true).Count();
+            return contactsQuery(organisationId).Where(c => c.ParentContactId == id && c.ContactTypeId == (long)ContactTypes.SubOffice && c.IsActive == true).Count();
         }
 
         public long GetPersonnelActiveTotal(long organisationId, long id)

@@ -13,6 +13,7 @@ using System.Resources;
 
 using Bralario.Resources;
 using Bralario.L10n;
+using ParentTypeEnum = Bralario.Infrastructure.WellKnownConstants.TagParentType;
 
 namespace Bralario.Data.Concrete
 {

@@ -209,7 +209,7 @@ namespace Bralario.Data.Concrete
             var staffGroupedSummed = staffGroup.GroupBy(est => new { ProjectId = est.ProjectId, StaffId = est.StaffId }).Select(est => new ProjectResourcingSummaryView
                     {
                         StaffId = est.Key.StaffId,
-                        RateId = est.Select(r => r.RateId).FirstOrDefault(),
+                         r.RateId).FirstOrDefault(),=>RateId = est.Select(r => r.RateId).FirstOrDefault() ?? 0,=> r.RateId).FirstOrDefault(),
                         ProjectId = est.Key.ProjectId,
                         AllocatedHours = est.Sum(r => r.AllocatedHours),
                         Utilisation = est.Sum(r => r.PercentUtilisation),
@@ -241,7 +241,7 @@ namespace Bralario.Data.Concrete
             var forRatesGrouped = forRates.GroupBy(est => new { RateId = est.RateId, ProjectId = est.ProjectId }).Select(est => new ProjectResourcingSummaryView
                     {
                         StaffId = null,
-                        RateId = est.Key.RateId,
+                        RateId = est.Key.RateId ?? 0,
                         ProjectId = est.Key.ProjectId,
                         AllocatedHours = est.Sum(r => r.AllocatedHours),
                         Utilisation = est.Sum(r => r.PercentUtilisation),
@@ -337,8 +337,8 @@ namespace Bralario.Data.Concrete
             && rs.ProjectId == projectId
             && rateIds.Contains(rs.RateId) == true
             && rs.StaffId == null
-            && rs.Stage.StatusTypeId != (long)SynergyStatusTypeEnum.Cancelled
-            && rs.Stage.StatusTypeId != (long)SynergyStatusTypeEnum.Closed
+            && rs.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Cancelled
+            && rs.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Closed
             ).GroupBy(rs => rs.RateId);
 
             var TempResults = queryResults.Select(grouped => new
@@ -369,8 +369,8 @@ namespace Bralario.Data.Concrete
             && rs.ProjectId == projectId
             && rs.StaffId != null
             && staffIds.Contains(rs.StaffId.Value) == true
-            && rs.Stage.StatusTypeId != (long)SynergyStatusTypeEnum.Cancelled
-            && rs.Stage.StatusTypeId != (long)SynergyStatusTypeEnum.Closed);
+            && rs.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Cancelled
+            && rs.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Closed);
 
             var grouped = queryResults.GroupBy(rs => new { rs.StaffId, rs.RateId });
 

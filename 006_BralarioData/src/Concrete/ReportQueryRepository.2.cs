@@ -384,7 +384,7 @@ namespace Bralario.Data.Concrete
                 case "IN THE PREVIOUS # DAYS":
                     // With Number1 = 7, the range runs from seven days before today through today,
                     // both inclusive. This is eight calendar days, the same as in filterDate.
-                    fromDate = todayAsInt.IntToDate().AddDays(-1 * filter.Number1);
+                    fromDate = todayAsInt.IntToDate().AddDays(-1 * (double)filter.Number1);
                     toDate = todayAsInt.IntToDate();
                     sqlFilter += string.Format("({0} >= @{1} AND {2} <= @{3})",
                         aliasColumn(filter.Column, filter.Path), parameters.Count + 1,
@@ -396,7 +396,7 @@ namespace Bralario.Data.Concrete
                     // Here the comparison is strict, so the day exactly Number1 days ago is left
                     // out. With Number1 = 3, it matches only the last two days and any date after
                     // today.
-                    fromDate = todayAsInt.IntToDate().AddDays(-1 * filter.Number1);
+                    fromDate = todayAsInt.IntToDate().AddDays(-1 * (double)filter.Number1);
                     sqlFilter += string.Format("({0} > @{1})",
                         aliasColumn(filter.Column, filter.Path), parameters.Count + 1);
                     parameters.Add(fromDate.DateToInt());
@@ -404,7 +404,7 @@ namespace Bralario.Data.Concrete
                 case "IS MORE THAN # DAYS AGO":
                     // Also strict, so exactly Number1 days ago is left out, and only older dates
                     // match.
-                    fromDate = todayAsInt.IntToDate().AddDays(-1 * filter.Number1);
+                    fromDate = todayAsInt.IntToDate().AddDays(-1 * (double)filter.Number1);
                     sqlFilter += string.Format("({0} < @{1})",
                         aliasColumn(filter.Column, filter.Path), parameters.Count + 1);
                     parameters.Add(fromDate.DateToInt());
@@ -412,8 +412,8 @@ namespace Bralario.Data.Concrete
                 case "IS BETWEEN # DAYS AGO":
                     // The larger count, Number2, gives the earlier bound. With Number1 = 2 and
                     // Number2 = 5, the range runs from 5 to 2 days ago, both inclusive.
-                    fromDate = todayAsInt.IntToDate().AddDays(-1 * filter.Number2);
-                    toDate = todayAsInt.IntToDate().AddDays(-1 * filter.Number1);
+                    fromDate = todayAsInt.IntToDate().AddDays(-1 * (double)filter.Number2);
+                    toDate = todayAsInt.IntToDate().AddDays(-1 * (double)filter.Number1);
                     sqlFilter += string.Format("({0} >= @{1} AND {2} <= @{3})",
                         aliasColumn(filter.Column, filter.Path), parameters.Count + 1,
                         aliasColumn(filter.Column, filter.Path), parameters.Count + 2);

@@ -23,7 +23,7 @@ namespace Bralario.Data.Concrete
         public void Delete(long id, long organisationId)
         {
             var report = Context.ReportTemplateShares
-                            .Where(a => a.Id == id && a.OrganisationId == organisationId)
+                            .Where(a => a.Id == id && a.ReportTemplate.OrganisationId == organisationId)
                             .FirstOrDefault();
 
             if (report != null)

@@ -3,6 +3,7 @@ using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.L10n;
+using ExchangeRateType = Bralario.Infrastructure.WellKnownConstants.ExchangeRateType;
 
 namespace Bralario.Data.Concrete
 {

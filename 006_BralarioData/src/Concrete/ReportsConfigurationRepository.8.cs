@@ -13,6 +13,7 @@ namespace Bralario.Data.Concrete
     using System.Configuration;
     using System.Data;
     using System.Linq;
+    using Configuration = Bralario.Models.Configuration;
 
     public partial class ReportsConfigurationRepository : IReportsConfigurationRepository
     {

@@ -32,8 +32,8 @@ namespace Bralario.Data.Concrete
                            && eachDate.Date <= eachLine.EndDate
                            && eachDate.Date >= startDate
                            && eachDate.Date <= endDate
-                           && eachLine.Stage.StatusTypeId != (long)StatusTypes.Lost
-                           && eachLine.Stage.StatusTypeId != (long)StatusTypes.Closed
+                           && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Lost
+                           && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Closed
                            && eachLine.StaffHoursPerDay != null
                            && System.Data.Entity.SqlServer.SqlFunctions.DatePart("weekday", eachDate.Date) != 1
                            && System.Data.Entity.SqlServer.SqlFunctions.DatePart("weekday", eachDate.Date) != 7

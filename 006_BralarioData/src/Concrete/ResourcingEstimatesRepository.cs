@@ -1,4 +1,5 @@
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using System;
@@ -73,8 +74,8 @@ namespace Bralario.Data.Concrete
                    eachLine.eachLine.StaffHoursPerDay != null &&
                    eachLine.eachLine.StaffId.HasValue &&
                    eachLine.eachDate.Date >= eachLine.eachLine.StartDate && eachLine.eachDate.Date <= eachLine.eachLine.EndDate &&
-                   eachLine.eachLine.Stage.StatusTypeId != (Int64)Enums.StatusType.Completed &&
-                   eachLine.eachLine.Stage.StatusTypeId != (Int64)Enums.StatusType.Historic &&
+                   eachLine.eachLine.Stage.StatusTypeId != (Int64)WellKnownConstants.StatusType.Completed &&
+                   eachLine.eachLine.Stage.StatusTypeId != (Int64)WellKnownConstants.StatusType.Archived &&
                    eachLine.eachDate.Date >= startDate && eachLine.eachDate.Date <= endDate &&
                    SqlFunctions.DatePart("weekday", eachLine.eachDate.Date) != Sunday &&
                    SqlFunctions.DatePart("weekday", eachLine.eachDate.Date) != Saturday)

@@ -729,17 +729,17 @@ namespace Bralario.Data.Concrete
             // not estimate, bid, completed or cancelled.
             var queryable = _db.Tasks.Include(t => t.Stage).Include(t => t.Project).
                 Where(t => t.OrganisationId == organisationId &&
-                t.Id != (long)DefaultTaskTypes.Total &&
+                t.Id != 0 &&
                 t.StartDate != null &&
                 t.EndDate != null &&
                 (taskCriteria.TaskId == null || t.Id == taskCriteria.TaskId) &&
                 ((t.StartDate <= taskCriteria.Date && t.EndDate >= taskCriteria.Date) || taskCriteria.Date == null) &&
                 t.Project.StatusTypeId != (long)ProjectStatus.Estimate &&
                 t.Project.StatusTypeId != (long)ProjectStatus.Bid &&
-                t.Stage.StatusTypeId != (long)StageStatus.Completed &&
-                t.Stage.StatusTypeId != (long)StageStatus.Cancelled &&
-                t.Stage.StatusTypeId != (long)StageStatus.Estimate &&
-                t.Stage.StatusTypeId != (long)StageStatus.Bid &&
+                t.Stage.StatusTypeId != (long)StatusType.Completed &&
+                t.Stage.StatusTypeId != (long)StatusType.Cancelled &&
+                t.Stage.StatusTypeId != (long)StatusType.Estimate &&
+                t.Stage.StatusTypeId != (long)StatusType.Bid &&
                 t.CompletedDate == null);
 
             return queryable;
@@ -752,17 +752,17 @@ namespace Bralario.Data.Concrete
             {
                 var queryable = _db.Tasks.Include(t => t.Stage).Include(t => t.Project).
                 Where(t => t.OrganisationId == organisationId &&
-                t.Id != (long)DefaultTaskTypes.Total &&
+                t.Id != 0 &&
                 t.StartDate != null &&
                 t.EndDate != null &&
                 (taskCriteria.TaskId == null || t.Id == taskCriteria.TaskId) &&
                 ((t.StartDate <= taskCriteria.DateRange.To && t.EndDate >= taskCriteria.DateRange.From) || taskCriteria.Date == null) &&
                 t.Project.StatusTypeId != (long)ProjectStatus.Estimate &&
                 t.Project.StatusTypeId != (long)ProjectStatus.Bid &&
-                t.Stage.StatusTypeId != (long)StageStatus.Completed &&
-                t.Stage.StatusTypeId != (long)StageStatus.Cancelled &&
-                t.Stage.StatusTypeId != (long)StageStatus.Estimate &&
-                t.Stage.StatusTypeId != (long)StageStatus.Bid &&
+                t.Stage.StatusTypeId != (long)StatusType.Completed &&
+                t.Stage.StatusTypeId != (long)StatusType.Cancelled &&
+                t.Stage.StatusTypeId != (long)StatusType.Estimate &&
+                t.Stage.StatusTypeId != (long)StatusType.Bid &&
                 t.CompletedDate == null);
                 return queryable;
             }

@@ -16,18 +16,18 @@ namespace Bralario.Data.Concrete
 
         public void Calculate(ITransactionCharge transaction)
         {
-            if (transaction.TransactionTypeId == (long)TransactionType.Hours)
+            if (transaction.TransactionTypeId == (long)TransactionType.Time)
             {
                 transaction.RateValue = transaction.RateVariation_Value;
                 // The overtime factor scales the rate: factor 1.5 on a rate of 80 gives a value of
                 // 120.00, rounded to 2 places with halves away from zero.
                 transaction.Value = Math.Round(transaction.Overtime_RateFactor * transaction.RateValue, 2, MidpointRounding.AwayFromZero);
-                if (transaction.Rate_TypeId == (long)Types.RateType.Time)
+                if (transaction.Rate_TypeId == (long)RateType.Time)
                 {
 
                     transaction.ValueTotal = Math.Round(transaction.Value * transaction.Units, 2, MidpointRounding.AwayFromZero);
                 }
-                else if (transaction.Rate_TypeId == (long)Types.RateType.Fee)
+                else if (transaction.Rate_TypeId == (long)RateType.Fee)
                 {
                     // A fee-type rate on an hours charge is a fixed amount, so units do not
                     // multiply it.
@@ -35,7 +35,7 @@ namespace Bralario.Data.Concrete
                 }
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Rate)
+            if (transaction.TransactionTypeId == (long)TransactionType.Cash)
             {
                 transaction.Markup = transaction.RateVariation_Markup;
                 // Markup is a percentage of cost: cost 100 with markup 10 gives 110.00.
@@ -46,21 +46,21 @@ namespace Bralario.Data.Concrete
                 transaction.RateValue = transaction.ValueTotal;
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Fee) //List price
+            if (transaction.TransactionTypeId == (long)TransactionType.Travel) //List price
             {
                 transaction.RateValue = transaction.RateVariation_Value;
                 transaction.Value = transaction.RateValue;
                 transaction.ValueTotal = Math.Round(transaction.Value * transaction.Units, 2, MidpointRounding.AwayFromZero);
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Disbursement) //List price again
+            if (transaction.TransactionTypeId == (long)TransactionType.OfficeExpense) //List price again
             {
                 transaction.RateValue = transaction.RateVariation_Value;
                 transaction.Value = transaction.RateValue;
                 transaction.ValueTotal = Math.Round(transaction.Value * transaction.Units, 2, MidpointRounding.AwayFromZero);
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Sale)
+            if (transaction.TransactionTypeId == (long)TransactionType.Bill)
             {
                 transaction.Markup = transaction.RateVariation_Markup;
                 transaction.ValueTotal = Math.Round(transaction.Cost * (1 + (transaction.Markup / 100)), 2, MidpointRounding.AwayFromZero);
@@ -97,7 +97,7 @@ namespace Bralario.Data.Concrete
                 transaction.InvoiceValueTotal = 0;
                 transaction.InvoiceOriginalValue = 0;
                 transaction.InvoiceOriginalValueTotal = 0;
-                transaction.InvoiceUnits = transaction.Rate_TypeId == (long)Types.RateType.Fee ? 1 : transaction.InvoiceUnits;
+                transaction.InvoiceUnits = transaction.Rate_TypeId == (long)RateType.Fee ? 1 : transaction.InvoiceUnits;
                 transaction.InvoiceTotalExTax = transaction.InvoiceValueTotal;
                 transaction.InvoiceNumber = "";
 
@@ -106,7 +106,7 @@ namespace Bralario.Data.Concrete
                 transaction.DraftInvoiceValueTotal = 0;
                 transaction.DraftInvoiceOriginalValue = 0;
                 transaction.DraftInvoiceOriginalValueTotal = 0;
-                transaction.DraftInvoiceUnits = transaction.Rate_TypeId == (long)Types.RateType.Fee ? 1 : transaction.InvoiceUnits;
+                transaction.DraftInvoiceUnits = transaction.Rate_TypeId == (long)RateType.Fee ? 1 : transaction.InvoiceUnits;
                 transaction.DraftInvoiceTotalExTax = transaction.InvoiceValueTotal;
                 transaction.DraftInvoiceNumber = "";
 

@@ -284,6 +284,57 @@ namespace Bralario.Data.Concrete
             return results;
         }
 
+        /// <summary>
+        /// Projects transactions onto entry rows in the query itself, so only the listed columns
+        /// are read. The stage and task stand in the first group and item slots (as on bill
+        /// items); the entry is a draft while it is on a draft invoice.
+        /// </summary>
+        private IQueryable<TransactionEntry> SelectTransaction(IQueryable<Transaction> query)
+        {
+            return query.Select(x => new TransactionEntry
+            {
+                Id = x.Id,
+                OrganisationId = x.OrganisationId,
+                Description = x.Description,
+                ContactId = x.ContactId,
+                ContactName = x.Contact != null ? x.Contact.Name : (x.Staff != null ? x.Staff.Name : null),
+                Date = x.Date,
+                GroupId = x.GroupId,
+                CostRateId = x.CostRateId,
+                CostRateVariationId = x.CostRateVariationId,
+                RateId = x.RateId,
+                RateVariationId = x.RateVariationId,
+                Rate = x.Rate.Name,
+                RateName = x.Rate.Name,
+                TransactionTypeId = x.TransactionTypeId,
+                Units = x.Units,
+                Value = x.Value,
+                ExpenseTypeId = x.ExpenseTypeId ?? 0,
+                TaxRuleId = x.TaxRuleId,
+                ProjectId = x.ProjectId,
+                ProjectName = x.Project.Name,
+                IsOrganisation = x.Project.IsOfficeProject,
+                Group1Id = x.StageId,
+                Group1Name = x.Stage.Name,
+                Tran1Id = x.TaskId,
+                Tran1Name = x.Task != null ? x.Task.Name : null,
+                Note = x.Note,
+                BillId = x.BillId,
+                Charge = x.Charge,
+                ChargeTotal = x.ChargeTotal,
+                Cost = x.Cost,
+                CostTotal = x.CostTotal,
+                StatusId = x.StatusId,
+                InvoiceId = x.InvoiceId,
+                InvoiceNumber = x.InvoiceNumber,
+                IsInvoiceDraft = x.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice,
+                DraftInvoiceId = x.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice ? x.InvoiceId : null,
+                InvoicedUnits = x.InvoiceUnits,
+                InvoicedAmount = x.InvoiceValueTotal,
+                InvoicedNumber = x.InvoiceNumber
+            });
+        }
+
         public TransactionEntry Get(long id)
         {
             var query = Query().Where(x => x.Id == id);

@@ -8,6 +8,8 @@ using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
+using TransactionStatus = Bralario.Infrastructure.WellKnownConstants.TransactionStatus;
+using TransactionType = Bralario.Infrastructure.WellKnownConstants.TransactionType;
 
 // ReSharper disable InconsistentNaming
 
@@ -125,9 +127,9 @@ namespace Bralario.Data.Concrete
         {
             var result = new Dictionary<long, int>();
             var trasnsactionTypes = new List<int>(new[]
-                {(int) TransactionType.Billed, (int) TransactionType.Invoice, (int) TransactionType.Write, (int) TransactionType.Payment});
+                {(int) TransactionType.Time, (int) TransactionType.OfficeExpense, (int) TransactionType.Cash, (int) TransactionType.Travel});
 
-            // Only billed, invoice, write and payment entries count. Entries whose task belongs to
+            // Only time, office expense, cash and travel entries count. Entries whose task belongs to
             // another project are excluded by the join through Task.
             var transactions = db.Transactions.Where(x => x.OrganisationId == organisationId && x.Task.ProjectId == projectId && trasnsactionTypes.Contains(x.TransactionTypeId)).Select(x => new { x.TaskId }).OrderBy(r => r.TaskId).GroupBy(r => r.TaskId);
 
@@ -163,10 +165,10 @@ namespace Bralario.Data.Concrete
         public Dictionary<long, int> GetStagesTransactionCountByProjectId(long organisationId, long projectId)
         {
             var result = new Dictionary<long, int>();
-            // Unlike the task count, Invoice entries are not counted here, so a stage with only
-            // invoice entries is missing from the result.
+            // Unlike the task count, office expense entries are not counted here, so a stage with
+            // only office expense entries is missing from the result.
             var trasnsactionTypes = new List<int>(new[]
-                {(int) TransactionType.Billed, (int) TransactionType.Write, (int) TransactionType.Payment});
+                {(int) TransactionType.Time, (int) TransactionType.Cash, (int) TransactionType.Travel});
 
             var transactions = db.Transactions.Where(x => x.OrganisationId == organisationId && x.Stage.ProjectId == projectId && trasnsactionTypes.Contains(x.TransactionTypeId)).Select(x => new { x.StageId }).OrderBy(r => r.StageId).GroupBy(r => r.StageId);
 

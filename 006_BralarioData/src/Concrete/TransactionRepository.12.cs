@@ -59,7 +59,7 @@ namespace Bralario.Data.Concrete
 				});
 
 			if (criteria.SelectedPreBillStatusId != null)
-				if (criteria.SelectedPreBillStatusId == (long)Enumerators.PreBillStatus.ShowWithBalanceRemaining)
+				if (criteria.SelectedPreBillStatusId == (long)PreBillCriteria.PreBillStatus.ShowWithBalanceRemaining)
 				{
 					// Applied after grouping, so the test is on the summed balance, not on single
 					// entries.

@@ -8,6 +8,7 @@ namespace Bralario.Data.Concrete
 {
     using Bralario.Data.Abstract;
     using Bralario.Infrastructure.Concrete;
+    using TransactionType = Bralario.Infrastructure.WellKnownConstants.TransactionType;
 
     public partial class TransactionRepository : EfRepository<IPracticeDbContext, Transaction>, ITransactionRepository
     {
@@ -65,7 +66,7 @@ namespace Bralario.Data.Concrete
             // a name show as two rows with the same label.
             return db.Transactions.Include(t => t.Rate)
                 .Where(w => w.OrganisationId == organisationId &&
-                            w.TaskId == taskId && w.TransactionTypeId == (long)TransactionType.Office)
+                            w.TaskId == taskId && w.TransactionTypeId == (long)TransactionType.OfficeExpense)
                 .GroupBy(g => g.Rate)
                 .Select(s => new OfficeExpenseSummary()
                 {

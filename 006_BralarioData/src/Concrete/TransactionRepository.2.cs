@@ -8,6 +8,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using TransactionStatus = Bralario.Infrastructure.WellKnownConstants.TransactionStatus;
+using TransactionType = Bralario.Infrastructure.WellKnownConstants.TransactionType;
 
 namespace Bralario.Data.Concrete
 {
@@ -144,8 +146,8 @@ namespace Bralario.Data.Concrete
             // Unlike the id filters, any non-null type id filters, with no zero sentinel.
             if (criteria.TransactionTypeId != null)
                 query = query.Where(t => t.TransactionTypeId == criteria.TransactionTypeId.Value);
-            // TransactionStatus.All and null both leave the status unfiltered.
-            if (criteria.StatusId != TransactionStatus.All && criteria.StatusId != null)
+            // -1 (all statuses) and null both leave the status unfiltered.
+            if (criteria.StatusId != -1 && criteria.StatusId != null)
                 query = query.Where(t => t.StatusId == criteria.StatusId.Value);
             if (criteria.OfficeId != 0 && criteria.OfficeId != null)
                 query = query.Where(t => t.OfficeId == criteria.OfficeId.Value);
@@ -228,7 +230,7 @@ namespace Bralario.Data.Concrete
                                                         x.TransactionTypeId == TransactionType.Time ? Strings.Time :
                                                         x.TransactionTypeId == TransactionType.Cash ? Strings.Cash :
                                                         x.TransactionTypeId == TransactionType.OfficeExpense ? Strings.OfficeExpense :
-                                                        x.TransactionTypeId == TransactionType.InvoiceCustom ? Strings.InvoiceCustom :
+                                                        x.TransactionTypeId == TransactionType.InvoicedMarkupTransaction ? Strings.InvoiceCustom :
                                                         x.TransactionTypeId == TransactionType.Bill ? Strings.Bill :
                                                         x.TransactionTypeId == TransactionType.Balance ? Strings.Balance :
                                                         x.TransactionTypeId == TransactionType.UnearnedIncome ? Strings.UnearnedIncome :
@@ -239,7 +241,7 @@ namespace Bralario.Data.Concrete
                                                         x.TransactionTypeId == TransactionType.Time ? Strings.Time :
                                                         x.TransactionTypeId == TransactionType.Cash ? Strings.Cash :
                                                         x.TransactionTypeId == TransactionType.OfficeExpense ? Strings.OfficeExpense :
-                                                        x.TransactionTypeId == TransactionType.InvoiceCustom ? Strings.InvoiceCustom :
+                                                        x.TransactionTypeId == TransactionType.InvoicedMarkupTransaction ? Strings.InvoiceCustom :
                                                         x.TransactionTypeId == TransactionType.Bill ? Strings.Bill :
                                                         x.TransactionTypeId == TransactionType.Balance ? Strings.Balance :
                                                         x.TransactionTypeId == TransactionType.UnearnedIncome ? Strings.UnearnedIncome :

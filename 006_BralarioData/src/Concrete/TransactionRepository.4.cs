@@ -6,6 +6,8 @@ using System.Linq;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
+using TransactionStatus = Bralario.Infrastructure.WellKnownConstants.TransactionStatus;
+using TransactionType = Bralario.Infrastructure.WellKnownConstants.TransactionType;
 
 namespace Bralario.Data.Concrete
 {
@@ -26,9 +28,9 @@ namespace Bralario.Data.Concrete
             // Only worked, billed and charge transaction types are returned, and both date bounds
             // are inclusive.
             var qry = ReadQuery<Transaction>().Where(x => x.OrganisationId == organisationId
-                                           && (x.TransactionTypeId == (long)TransactionType.TimesheetWorked
-                                               || x.TransactionTypeId == (long)TransactionType.TimesheetBilled
-                                               || x.TransactionTypeId == (long)TransactionType.Charge)
+                                           && (x.TransactionTypeId == (long)TransactionType.Time
+                                               || x.TransactionTypeId == (long)TransactionType.Cash
+                                               || x.TransactionTypeId == (long)TransactionType.Travel)
                                            && x.Date >= fromDate && x.Date <= toDate
                         ).Include(tran => tran.Task);
             // When staffId is null, timesheets for all staff in the organisation are returned.
@@ -67,7 +69,7 @@ namespace Bralario.Data.Concrete
             // where the linked rate is flagged for sync to Connect. There is no upper date bound.
             var qry = ReadQuery<Transaction>()
                 .Where(x => x.OrganisationId == organisationId
-                            && (x.TransactionTypeId == (long)TransactionType.TimesheetBilled || x.TransactionTypeId == (long)TransactionType.Charge)
+                            && (x.TransactionTypeId == (long)TransactionType.Cash || x.TransactionTypeId == (long)TransactionType.Travel)
                             && x.Date >= fromDate
                  )
                 .Where(t => t.Rate.IsSyncToConnect == true)
@@ -93,7 +95,7 @@ namespace Bralario.Data.Concrete
         {
             var qry = ReadQuery<Transaction>()
                 .Where(x => x.OrganisationId == organisationId
-                            && (x.TransactionTypeId == (long)TransactionType.TimesheetBilled || x.TransactionTypeId == (long)TransactionType.Charge)
+                            && (x.TransactionTypeId == (long)TransactionType.Cash || x.TransactionTypeId == (long)TransactionType.Travel)
                             && x.Date >= fromDate
                  )
                 .Where(t => t.Rate.IsSyncToConnect == true)
@@ -146,8 +148,8 @@ namespace Bralario.Data.Concrete
 
             // Matches the rate as either the charge rate or the cost rate. Every status except
             // held-from-billing and written-off is kept, not only ready-to-invoice.
-            qry = qry.Where(x => x.StatusId != (long)TransactionStatus.WIP_HeldFromBilling
-            && x.StatusId != (long)TransactionStatus.WriteOffTimesheet && (x.RateId == rateId || x.CostRateId == rateId) &&
+            qry = qry.Where(x => x.StatusId != (long)TransactionStatus.Locked
+            && x.StatusId != (long)TransactionStatus.WrittenOff && (x.RateId == rateId || x.CostRateId == rateId) &&
                                  x.Date >= fromDate && x.Date <= toDate);
             // A null id and an id of 0 both mean "no project filter".
             if (projectId.HasValue && projectId.GetValueOrDefault(0) != 0)
@@ -172,7 +174,7 @@ namespace Bralario.Data.Concrete
         {
             var transactions = new List<Transaction>();
             // Filters to ready-to-invoice WIP for one stage in the organisation.
-            var trans = ReadQuery<Transaction>().Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId).Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced);
+            var trans = ReadQuery<Transaction>().Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId).Where(x => x.StatusId == (long)TransactionStatus.WIP);
             // The result has either zero or two entries, the earliest and the latest
             // ready-to-invoice WIP by date. With a single matching row, the same transaction
             // appears twice.
@@ -194,7 +196,7 @@ namespace Bralario.Data.Concrete
 
             // Filters to ready-to-invoice WIP for the stage, with both date bounds inclusive.
             var trans = ReadQuery<Transaction>().Where(x => x.OrganisationId == orgId).Where(x => x.StageId == stageId)
-                .Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced).Where(x => x.Date >= fromDate && x.Date <= endDate);
+                .Where(x => x.StatusId == (long)TransactionStatus.WIP).Where(x => x.Date >= fromDate && x.Date <= endDate);
 
             // Returns null when no row matches, so callers can tell "no WIP" apart from a total of
             // zero.
@@ -220,7 +222,7 @@ namespace Bralario.Data.Concrete
             var qry = ReadQuery<Transaction>().Where(x => x.OrganisationId == organisationId);
 
             // Both date bounds are inclusive.
-            qry = qry.Where(x => x.StatusId == (long)TransactionStatus.WIP_ReadyToBeInvoiced &&
+            qry = qry.Where(x => x.StatusId == (long)TransactionStatus.WIP &&
                                  x.Date >= fromDate && x.Date <= toDate);
             // A null id and an id of 0 both mean "no project filter".
             if (projectId.HasValue && projectId.GetValueOrDefault(0) != 0)

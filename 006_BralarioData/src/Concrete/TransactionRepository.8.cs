@@ -6,6 +6,7 @@ using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
+using TransactionStatuses = Bralario.Infrastructure.WellKnownData.TransactionStatuses;
 
 using Bralario.Identity.Models;
 using Bralario.Identity.Abstract;
@@ -162,9 +163,9 @@ namespace Bralario.Data.Concrete
         /// </summary>
         private void validate(long organisationId, Transaction transaction, bool isCreate = true)
         {
-            if (transaction.TransactionTypeId == TransactionTypeEnum.TIME ||
-                transaction.TransactionTypeId == TransactionTypeEnum.GO_PROCUREMENT ||
-                transaction.TransactionTypeId == TransactionTypeEnum.NON_GO_PROCUREMENT)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time ||
+                transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash ||
+                transaction.TransactionTypeId == WellKnownConstants.TransactionType.Travel)
             {
                 if (transaction.StaffId == 0) throw new ValidationException(Strings.XYZIsRequired.FormatString(Strings.Staff));
                 if(transaction.Staff == null || transaction.Staff.Id != transaction.StaffId) transaction.Staff = unitOfWork.Staff.GetById(organisationId, transaction.StaffId ?? 0);
@@ -189,7 +190,7 @@ namespace Bralario.Data.Concrete
             // Transaction types without staff fall back to the project's office.
             transaction.StaffOfficeId = transaction.StaffOfficeId ?? transaction.Project.OfficeId;
 
-            if (transaction.TransactionTypeId == TransactionTypeEnum.TIME)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
             {
                 // Time is always costed at the staff member's default rate. Office projects also
                 // charge at that rate, so RateId is overwritten and any rate entered is ignored.
@@ -214,15 +215,15 @@ namespace Bralario.Data.Concrete
 
             switch (transaction.TransactionTypeId)
             {
-                case TransactionTypeEnum.TIME:
+                case WellKnownConstants.TransactionType.Time:
                     this.validateTaskForTimeheet(organisationId, transaction);
                     break;
-                case TransactionTypeEnum.EXPENSE:
+                case WellKnownConstants.TransactionType.OfficeExpense:
                     this.validateTaskForOfficeExpense(organisationId, transaction);
                     break;
             }
 
-            if (transaction.TransactionTypeId == TransactionTypeEnum.TIME)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
             {
                 if (transaction.OvertimeId == 0) throw new Exception(Strings.XYZIsRequired.FormatString(Strings.Overtime));
                 if (transaction.Overtime == null || transaction.Overtime.Id != transaction.OvertimeId) transaction.Overtime = unitOfWork.Overtimes.GetById(organisationId, transaction.OvertimeId);
@@ -239,20 +240,20 @@ namespace Bralario.Data.Concrete
             if (transaction.Rate == null) throw new ValidationException(Strings.XYZNotFound.FormatString(Strings.Rate));
 
 
-            if (transaction.TransactionTypeId == TransactionTypeEnum.TIME)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
             {
                 if (transaction.TaskId == 0) throw new Exception(Strings.XYZIsRequired.FormatString(Strings.Task));
 
                 if (transaction.Units <= 0) throw new Exception(Strings.XYZMustBeGreaterThanZero.FormatString(Strings.HoursUpper));
             }
 
-            if (transaction.TransactionTypeId == TransactionTypeEnum.GO_PROCUREMENT)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash)
             {
                 if (transaction.EnteredTaxRuleId == 0) throw new Exception(Strings.XYZIsRequired.FormatString(Strings.TaxRule));
                 if (transaction.CostIncTax <= 0) throw new Exception(Strings.XYZMustBeGreaterThanZero.FormatString(Strings.TotalIncTax));
             }
 
-            if (transaction.TransactionTypeId == TransactionTypeEnum.NON_GO_PROCUREMENT)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Travel)
             {
                 if (transaction.Units <= 0) throw new Exception(Strings.XYZMustBeGreaterThanZero.FormatString(Strings.Units));
             }
@@ -319,7 +320,7 @@ namespace Bralario.Data.Concrete
             }
 
             //Check cost rate
-            if (transaction.TransactionTypeId == TransactionTypeEnum.TIME)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
             {
                 // The stored cost rate id is reloaded. If it is missing or unresolved, the staff
                 // default rate is used, and the id becomes 0 when there is none.
@@ -359,7 +360,7 @@ namespace Bralario.Data.Concrete
 
             // Statuses 60 and 55 keep their existing invoice rate. For those statuses it is only
             // refreshed on office projects or internal stages.
-            if ((transaction.StatusId != 60 && transaction.StatusId != 55) || transaction.Project.IsOfficeProject || transaction.Stage.FeeTypeId == StageTypes.INTERNAL)
+            if ((transaction.StatusId != 60 && transaction.StatusId != 55) || transaction.Project.IsOfficeProject || transaction.Stage.FeeTypeId == FeeType.NonBillable)
             {
                 transaction.InvoiceRateId = transaction.Rate.Id;
                 transaction.InvoiceRate = transaction.Rate;
@@ -368,7 +369,7 @@ namespace Bralario.Data.Concrete
             }
 
             //Break out the Timesheet Calculations 
-            if (transaction.TransactionTypeId == TransactionTypeEnum.TIME)
+            if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
             {
                 this.setUtilisationFlag(transaction);
 
@@ -416,7 +417,7 @@ namespace Bralario.Data.Concrete
 
                 
             }
-            else if (transaction.TransactionTypeId == TransactionTypeEnum.GO_PROCUREMENT)
+            else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash)
             {
                 // The entered figure includes tax, so cost is backed out to the ex-tax value.
                 // Per-unit values divide by Units, which validate requires to be positive only for
@@ -434,7 +435,7 @@ namespace Bralario.Data.Concrete
 
                 
             }
-            else if (transaction.TransactionTypeId == TransactionTypeEnum.NON_GO_PROCUREMENT)
+            else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Travel)
             {
                 // Cost is the rate variation's unit cost times Units, and the inc-tax figure is
                 // set equal to it.
@@ -449,7 +450,7 @@ namespace Bralario.Data.Concrete
                 transaction.StandardCostTotal = transaction.Cost;
 
             }
-            else if (transaction.TransactionTypeId == TransactionTypeEnum.EXPENSE)
+            else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.OfficeExpense)
             {
                 transaction.Cost = (transaction.CostRateVariation.Cost) * transaction.Units;
                 transaction.CostIncTax = transaction.Cost;
@@ -461,7 +462,7 @@ namespace Bralario.Data.Concrete
                 transaction.StandardCost = transaction.CostRateVariation.Cost;
                 transaction.StandardCostTotal = transaction.Cost;
             }
-            else if (transaction.TransactionTypeId == TransactionTypeEnum.ADJUSTMENT)
+            else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Bill)
             {
 
                 // Adjustments are entered ex tax, and the inc-tax value is derived from that.
@@ -519,7 +520,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public void SetTransactionCanChange(Transaction transaction)
         {
-            transaction.CanChange = (transaction.StatusId == 0 || transaction.StatusId == 35) || (transaction.StatusId == TransactionStatuses.NEW_EXPENSE_IN_APPROVAL && !transaction.IsApprovalRequired) || (transaction.Stage.FeeTypeId == StageTypes.INTERNAL && transaction.StatusId == 50);
+            transaction.CanChange = (transaction.StatusId == 0 || transaction.StatusId == 35) || (transaction.StatusId == TransactionStatuses.Submitted && !transaction.IsApprovalRequired) || (transaction.Stage.FeeTypeId == FeeType.NonBillable && transaction.StatusId == 50);
 
             if (!transaction.CanChange) transaction.CanChangeMessage = string.Format(Strings.TheTransactionHasAStatusOfXYZAndCannotBeModified, transaction.Status);
 

@@ -100,7 +100,7 @@ namespace Bralario.Data.Concrete
 			{
 				// Only non-office entries that are ready to process or one-off start with WIP
 				// equal to their value.
-				if (transaction.StatusId == TransactionStatus.ID.ReadyToProcess || transaction.StatusId == TransactionStatus.ID.OneOff)
+				if (transaction.StatusId == WellKnownConstants.TransactionStatus.Approved || transaction.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice)
 				{
 					transaction.WipValue = transaction.Value;
 					transaction.WipValueTotal = transaction.ValueTotal;
@@ -143,14 +143,14 @@ namespace Bralario.Data.Concrete
 			// The delegate may have changed OvertimeId. When that happens, the Overtime navigation
 			// is reloaded so that the cost factor used later matches the new id. This assumes a
 			// default overtime exists, because Overtime is dereferenced here.
-			if (transaction.TransactionTypeId == TransactionType.ID.Time && transaction.Overtime.Id != transaction.OvertimeId)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time && transaction.Overtime.Id != transaction.OvertimeId)
 				transaction.Overtime = unitOfWork.Overtimes.GetByIdCached(organisationId, transaction.OvertimeId);
 
 			// Time, disbursement and fee entries need staff. Adjustments and other types may have
 			// none.
-			if ((transaction.TransactionTypeId == TransactionType.ID.Time
-					|| transaction.TransactionTypeId == TransactionType.ID.Disbursement
-					|| transaction.TransactionTypeId == TransactionType.ID.Fee
+			if ((transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time
+					|| transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash
+					|| transaction.TransactionTypeId == WellKnownConstants.TransactionType.Travel
 					) && transaction.StaffId == 0)
 			{
 				throw new ValidationException(Strings.XYZIsRequired.FormatString(Strings.Staff));
@@ -211,7 +211,7 @@ namespace Bralario.Data.Concrete
 			if (transaction.Stage.ProjectId != transaction.ProjectId)
 				throw new ValidationException(Strings.XYZNotFound.FormatString(Strings.Stage));
 
-			if (transaction.TransactionTypeId == TransactionType.ID.Time)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
 			{
 				var taskId = transaction.TaskId ?? 0;
 				if (taskId == 0)
@@ -239,7 +239,7 @@ namespace Bralario.Data.Concrete
 
 			// The second check repeats the reload, because the task lookups above may run between
 			// the two.
-			if (transaction.TransactionTypeId == TransactionType.ID.Time && transaction.Overtime.Id != transaction.OvertimeId)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time && transaction.Overtime.Id != transaction.OvertimeId)
 				transaction.Overtime = unitOfWork.Overtimes.GetByIdCached(organisationId, transaction.OvertimeId);
 
 			// During migration, the cost and rate dates are always the entry date.
@@ -260,7 +260,7 @@ namespace Bralario.Data.Concrete
 				throw new ValidationException("A valid invoice rate cannot be found");
 			transaction.InvoiceRateVariationId = transaction.InvoiceRateVariation.Id;
 
-			if (transaction.TransactionTypeId == TransactionType.ID.Disbursement)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash)
 			{
 				// The checks run after the invoice lookup but before any money is calculated.
 				// Disbursements need an entered tax rule and a positive inc-tax cost, and fees
@@ -271,7 +271,7 @@ namespace Bralario.Data.Concrete
 					throw new Exception(Strings.XYZMustBeGreaterThanZero.FormatString(Strings.TotalIncTax));
 			}
 
-			if (transaction.TransactionTypeId == TransactionType.ID.Fee && transaction.Units <= 0.0m)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Travel && transaction.Units <= 0.0m)
 				throw new Exception(Strings.XYZMustBeGreaterThanZero.FormatString(Strings.Units));
 
 			// Money values
@@ -318,7 +318,7 @@ namespace Bralario.Data.Concrete
 				transaction.EnteredTaxRule = unitOfWork.TaxRules.GetByIdCached(transaction.OrganisationId, transaction.EnteredTaxRuleId);
 			}
 
-			if (transaction.TransactionTypeId == TransactionType.ID.Time)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
 			{
 				if (transaction.CostRateId != 0)
 					transaction.CostRate = unitOfWork.Rates.GetByIdCached(transaction.OrganisationId, transaction.CostRateId);
@@ -375,7 +375,7 @@ namespace Bralario.Data.Concrete
 
 			transaction.RateVariationId = transaction.RateVariation.Id;
 			// Non-billed transactions - we should just overwrite the billed rate with the rate fields.
-			if (!(transaction.StatusId == TransactionStatus.ID.Reversed || transaction.StatusId == TransactionStatus.ID.OneOff)
+			if (!(transaction.StatusId == WellKnownConstants.TransactionStatus.Billed || transaction.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice)
 					|| transaction.Project.IsOfficeProject || transaction.Stage.FeeTypeId == FeeType.ID.Fee)
 			{
 				transaction.InvoiceRateId = transaction.Rate.Id;
@@ -384,7 +384,7 @@ namespace Bralario.Data.Concrete
 				transaction.InvoiceRateVariation = transaction.RateVariation;
 			}
 
-			if (transaction.TransactionTypeId == TransactionType.ID.Time)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time)
 			{
 				setUtilisationFlag(transaction);
 
@@ -443,7 +443,7 @@ namespace Bralario.Data.Concrete
 				transaction.StandardCost = Math.Round(transaction.CostRateVariation.Value / (1.0M + transaction.TargetProfit / 100) * transaction.Overtime.CostFactor, 4, MidpointRounding.AwayFromZero);
 				transaction.StandardCostTotal = transaction.StandardCost * transaction.Units;
 			}
-			else if (transaction.TransactionTypeId == TransactionType.ID.Disbursement)
+			else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash)
 			{
 				// Disbursements are entered including tax. The cost ex-tax is derived through the
 				// entered tax rule at the entry date.
@@ -466,7 +466,7 @@ namespace Bralario.Data.Concrete
 				transaction.StandardCost = transaction.Units == 0.0m ? 0.0m : transaction.Cost / transaction.Units;
 				transaction.StandardCostTotal = transaction.Cost;
 			}
-			else if (transaction.TransactionTypeId == TransactionType.ID.Fee)
+			else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Travel)
 			{
 				// Fee and miscellaneous fee costs are the variation's unit cost multiplied by
 				// Units, with no tax applied. For example, 25 per unit over 4 units gives a cost
@@ -483,7 +483,7 @@ namespace Bralario.Data.Concrete
 				transaction.StandardCost = transaction.CostRateVariation.Cost;
 				transaction.StandardCostTotal = transaction.Cost;
 			}
-			else if (transaction.TransactionTypeId == TransactionType.ID.MiscellaneousFee)
+			else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.OfficeExpense)
 			{
 				transaction.Cost = transaction.CostRateVariation.Cost * transaction.Units;
 				transaction.CostIncTax = transaction.Cost;
@@ -497,7 +497,7 @@ namespace Bralario.Data.Concrete
 				transaction.StandardCost = transaction.CostRateVariation.Cost;
 				transaction.StandardCostTotal = transaction.Cost;
 			}
-			else if (transaction.TransactionTypeId == TransactionType.ID.Adjustment)
+			else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Bill)
 			{
 				// Adjustments go the other way from disbursements. The ex-tax Cost is given, and
 				// CostIncTax is derived from it.
@@ -559,8 +559,8 @@ namespace Bralario.Data.Concrete
 			transaction.Overtime = unitOfWork.Overtimes.Default(organisationId);
 			transaction.OvertimeId = transaction.Overtime != null ? transaction.Overtime.Id : 0;
 
-			// Default the source application since the transaction is created within this application.
-			transaction.SourceApplication = SourceApplication.ID.Bralario;
+			// Default the source application (0, this application) since the transaction is created within this application.
+			transaction.SourceApplication = 0;
 
 			// call on created delegate
 			onCreated(transaction);
@@ -571,7 +571,7 @@ namespace Bralario.Data.Concrete
 				transaction.GroupId = Guid.NewGuid().ToString();
 			}
 
-			if (transaction.TransactionTypeId == TransactionType.ID.Time && transaction.Overtime.Id != transaction.OvertimeId)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time && transaction.Overtime.Id != transaction.OvertimeId)
 				transaction.Overtime = unitOfWork.Overtimes.GetById(organisationId, transaction.OvertimeId);
 
 			// Lock-date and settings checks run before validation and status checks, so a locked
@@ -584,12 +584,12 @@ namespace Bralario.Data.Concrete
 
 			// New entries always start as ready to process, unless the stage's fee type is
 			// non-billed. Those are written off straight away.
-			transaction.StatusId = TransactionStatus.ID.ReadyToProcess;
+			transaction.StatusId = WellKnownConstants.TransactionStatus.Approved;
 			// check if the fee type is non billed, if so update the transaction status
 			FeeType feeType = unitOfWork.FeeTypes.GetById(transaction.Stage.FeeTypeId);
 			if (feeType != null && feeType.IsNonBilled)
 			{
-				transaction.StatusId = TransactionStatus.ID.WriteOff;
+				transaction.StatusId = WellKnownConstants.TransactionStatus.WrittenOff;
 				SetTransactionWriteOffDetails(transaction, null);
 			}
 
@@ -734,7 +734,7 @@ namespace Bralario.Data.Concrete
 
 			// reversed transactions can be delete, so these validation are required
 			//    but must be skipped.
-			if (transaction.TransactionTypeId != TransactionType.ID.Reversal)
+			if (transaction.TransactionTypeId != WellKnownConstants.TransactionType.InvoicedMarkupTransaction)
 			{
 				// Cannot allow delete ifs values are locked
 				validateSystemSettings(transaction);

@@ -30,7 +30,7 @@ namespace Bralario.Data.Concrete
 
             // The number is padded to at least four digits, so 7 becomes "0007". Past 9999 it just
             // grows, so 10000 stays "10000".
-            var paddedNumber = newTransmittal.Number.ToString("0000");
+            var paddedNumber = newTransmittal.Number.Value.ToString("0000");
 
             // For example, Number 12 gives DisplayNumber "TX0012".
             newTransmittal.DisplayNumber = $"TX{paddedNumber}";

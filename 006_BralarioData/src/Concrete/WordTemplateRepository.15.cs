@@ -12,6 +12,7 @@ using Bralario.L10n;
 using Bralario.Infrastructure;
 using System.Data.Entity.Infrastructure;
 using Bralario.Infrastructure.Concrete;
+using ContactTypeEnums = Bralario.Infrastructure.Models.ContactTypeEnum;
 
 namespace Bralario.Data.Concrete
 {
@@ -170,7 +171,7 @@ namespace Bralario.Data.Concrete
                     proposalStage.Stage.FeeTax = taxCalc.ValueTax;
                     proposalStage.Stage.FeeIncTax = taxCalc.ValueIncTax;
 
-                    var tags = unitOfWork.Tags.AllForParent(organisationId, (int)Bralario.Resources.Enumerations.ArtefactType.Stage, proposalStage.StageId).Select(x => x.Text);
+                    var tags = unitOfWork.Tags.AllForParent(organisationId, (int)WellKnownConstants.TagParentType.Stage, proposalStage.StageId).Select(x => x.Text);
                     // Tags are fetched for every stage but only written onto stages already linked
                     // to a saved proposal.
                     if (proposalStage.ProposalId > 0)
@@ -232,7 +233,7 @@ namespace Bralario.Data.Concrete
                     // For a manager contact, the personnel shown is the manager itself when no
                     // personnel is set or it points back at the same contact; otherwise the linked
                     // personnel's name and position are used.
-                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.Manager)
+                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.ContactCompany)
                     {
                         if (!projectContact.PersonnelContactId.HasValue)
                         {
@@ -251,7 +252,7 @@ namespace Bralario.Data.Concrete
                         }
                     }
 
-                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.AdminStaff || projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.ProjectStaff)
+                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.Personnel || projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.Individual)
                     {
                         projectContact.PersonnelNameDisplay = projectContact.Contact.Name;
                         projectContact.Position = projectContact.Contact.Position;
@@ -350,7 +351,7 @@ namespace Bralario.Data.Concrete
                     projectContact.RoleNameDisplay = projectContact.IsManager ? Strings.ProjectManager : projectContact.ContactRole == null ? "" : projectContact.ContactRole.Name;
 
 
-                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.Manager)
+                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.ContactCompany)
                     {
                         if (!projectContact.PersonnelContactId.HasValue)
                         {
@@ -369,7 +370,7 @@ namespace Bralario.Data.Concrete
                         }
                     }
 
-                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.AdminStaff || projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.ProjectStaff)
+                    if (projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.Personnel || projectContact.Contact.ContactTypeId == (long)ContactTypeEnums.Individual)
                     {
                         projectContact.PersonnelNameDisplay = projectContact.Contact.Name;
                         projectContact.Position = projectContact.Contact.Position;
@@ -424,7 +425,7 @@ namespace Bralario.Data.Concrete
 
             // Renaming changes the contact object passed in, so callers reusing it afterwards see
             // the placeholder name.
-            if (showTheManager && contact.ContactTypeId == (long)ContactTypeEnums.Manager)
+            if (showTheManager && contact.ContactTypeId == (long)ContactTypeEnums.ContactCompany)
             {
                 contact.Name = Strings.TheManager;
                 contact.FirstName = Strings.TheManager;
@@ -438,14 +439,14 @@ namespace Bralario.Data.Concrete
         /// </summary>
         private Contact GetAttenToContactForContactLetter(ref Contact contact)
         {
-            if (contact.ContactTypeId == (long)ContactTypeEnums.Manager)
+            if (contact.ContactTypeId == (long)ContactTypeEnums.ContactCompany)
             {
                 // Copied so the placeholder name does not overwrite the stored contact's name.
                 var attenTo = contact.CopyToNew<Contact>();
                 attenTo.Name = Strings.TheManager;
                 return attenTo;
             }
-            else if (contact.ContactTypeId == (long)ContactTypeEnums.AdminStaff)
+            else if (contact.ContactTypeId == (long)ContactTypeEnums.Personnel)
             {
                 var attenTo = contact.CopyToNew<Contact>();
                 contact = contact.ParentContact;

@@ -246,7 +246,7 @@ namespace Bralario.Data.Concrete
                             break;
 
                         case BookmarkCustomType.WOUnderWhich:
-                            displayText = securityMatrix.Configuration.CreditInvoiceText;
+                            displayText = creditInvoice.Text;
                             break;
 
                         case BookmarkCustomType.OrderNumber:
@@ -323,11 +323,11 @@ namespace Bralario.Data.Concrete
                             break;
 
                         case BookmarkCustomType.PhaseOrder:
-                            // Phases are distinct by reference and ordered by Order, then shown as
-                            // "Order.Code" joined by commas, e.g. "1.A, 2.B". Aggregate with no
+                            // Phases are distinct by reference and ordered by Position, then shown as
+                            // "Position.Number" joined by commas, e.g. "1.A, 2.B". Aggregate with no
                             // seed throws when the parent has no stages, and a missing parent
                             // yields null.
-                            displayText = parentInvoice?.InvoiceStages?.Select(t => t.Stage.Phase).Distinct().OrderBy(p => p.Order).Select(p => p.Order + "." + p.Code).ToList().Aggregate((result, next) => result + ", " + next);
+                            displayText = parentInvoice?.InvoiceStages?.Select(t => t.Stage.Phase).Distinct().OrderBy(p => p.Position).Select(p => p.Position + "." + p.Number).ToList().Aggregate((result, next) => result + ", " + next);
                             break;
                     }
 

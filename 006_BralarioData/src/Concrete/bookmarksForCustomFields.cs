@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
+using ParentTypes = Bralario.Infrastructure.CustomFieldParentType;
 
 namespace Bralario.Data.Concrete
 {
@@ -64,24 +65,24 @@ namespace Bralario.Data.Concrete
                 result.WasFound = true;
                 switch (CustomFieldValue.CustomField.DataTypeId)
                 {
-                    case CustomFieldDataType.List.TEXT:
+                    case CustomFieldDataTypes.Text:
                         result.Value = CustomFieldValue.Value;
                         break;
-                    case CustomFieldDataType.List.DATE:
+                    case CustomFieldDataTypes.Date:
                         // The stored date is shown in the current user's timezone, in short date
                         // form.
                         result.Value = ((DateTime)CustomFieldValue.DateValue).AsLocalTime(currentUser.TimezoneId).ToShortDateString();
                         break;
-                    case CustomFieldDataType.List.CURRENCY:
+                    case CustomFieldDataTypes.Currency:
                         result.Value = CustomFieldValue.NumericValue.ToString("c");
                         break;
-                    case CustomFieldDataType.List.NUMBER:
+                    case CustomFieldDataTypes.Number:
                         // Rounds to the field's decimal places with halves away from zero: 2.345
                         // at 2 places gives 2.35.
                         result.Value = decimal.Round(CustomFieldValue.NumericValue, CustomFieldValue.CustomField.DecimalPlaces, MidpointRounding.AwayFromZero).ToString();
                         break;
-                    case CustomFieldDataType.List.DROPDOWN:
-                    case CustomFieldDataType.List.MULTISELECT:
+                    case CustomFieldDataTypes.DropDown:
+                    case CustomFieldDataTypes.MultiSelect:
                         var selected = new List<string>();
                         _db.CustomFieldValueSelections.Include(f => f.CustomFieldOption).Where(sel => sel.CustomFieldValueId == CustomFieldValue.Id).ToList().ForEach((CustomFieldValueSelection sel) =>
                         {
@@ -180,7 +181,7 @@ namespace Bralario.Data.Concrete
                         break;
                     case "DROP DOWN LIST":
                     case "MULTI SELECT LIST":
-                        var options = filter.Ids.Select(item => item.Id).ToList();
+                        var options = filter.Ids.Select(item => (long)item.Id).ToList();
                         var records = GetByCustomFieldOptionIds(organisationId, options).ToList();
                         switch (filter.Operation.ToUpper())
                         {

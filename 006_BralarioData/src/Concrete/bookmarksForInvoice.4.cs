@@ -1,5 +1,6 @@
 using Bralario.L10n;
 using Bralario.Models;
+using Bralario.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

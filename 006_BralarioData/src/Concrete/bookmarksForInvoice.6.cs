@@ -5,6 +5,7 @@ namespace Bralario.Data.Concrete
     using System.Linq;
     using Models;
     using Infrastructure;
+    using TransactionType = Bralario.Infrastructure.WellKnownConstants.TransactionType;
 
     public partial class bookmarksForInvoice : bookmarksBase
     {
@@ -287,7 +288,7 @@ namespace Bralario.Data.Concrete
 
                     // Supplier follows the same pattern as staff, with the SUPPLIER_ section
                     // prefixes.
-                    supplierTransactions = allTransactions.Where(t => t.TransactionTypeId == (int)TransactionType.Supplier).OrderBy(t => t.InvoiceStage.Stage.PhaseId).ToList();
+                    supplierTransactions = allTransactions.Where(t => t.TransactionTypeId == (int)TransactionType.Bill).OrderBy(t => t.InvoiceStage.Stage.PhaseId).ToList();
                     if (supplierTransactions.Count > 0)
                     {
                         sectionName = "SUPPLIER_HEADER";
@@ -348,7 +349,7 @@ namespace Bralario.Data.Concrete
                     // Office follows the same pattern as staff, with the OFFICE_ section prefixes.
                     // Any transaction type other than these five still counts in the header and
                     // summary lists, but it gets no rows of its own.
-                    officeTransactions = allTransactions.Where(t => t.TransactionTypeId == (int)TransactionType.Office).OrderBy(t => t.InvoiceStage.Stage.PhaseId).ToList();
+                    officeTransactions = allTransactions.Where(t => t.TransactionTypeId == (int)TransactionType.OfficeExpense).OrderBy(t => t.InvoiceStage.Stage.PhaseId).ToList();
                     if (officeTransactions.Count > 0)
                     {
                         sectionName = "OFFICE_HEADER";

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bralario.L10n;
 using Bralario.Models;
+using CustomFieldFormObjectType = Bralario.Infrastructure.CustomFieldParentType;
 
 namespace Bralario.Data.Concrete
 

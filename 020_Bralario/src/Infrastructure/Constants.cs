@@ -30,6 +30,17 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
+        /// Names of SecurityMatrix permissions, as report tables and columns take them for their
+        /// security.
+        /// </summary>
+        public static class SecurityNames
+        {
+            public const string ContactRead = "ContactRead";
+            public const string ProjectRead = "ProjectRead";
+            public const string StaffRead = "StaffRead";
+        }
+
+        /// <summary>
         /// Stage statuses; the first four are the active ones.
         /// </summary>
         public enum BillStatus

@@ -10,30 +10,34 @@ namespace Bralario.Infrastructure
         Contact = 2,
         Personnel = 3,
         Stage = 4,
+        Office = 5,
         Staff = 6,
         StaffPrivate = 7
     }
 
     /// <summary>
-    /// Data type ids of custom fields. Several names stand for one type (TextLine is Text, Numeric
-    /// is Number, Dollar is Currency, Select and DropDown are Option, CheckboxList is List).
+    /// Data type ids of custom fields, as the stored fields hold them (Bralario.Data's contact
+    /// filters and report tables read 1 multi-select, 2 text, 3 date, 4 number, 5 select,
+    /// 6 currency). Several names stand for one type (TextLine, SingleLineText and Memo are Text,
+    /// Numeric and Decimal are Number, Dollar is Currency, Select, DropDown and Choice are Option,
+    /// CheckboxList, MultiSelect and MultiLineSelect are List).
     /// </summary>
     public static class CustomFieldDataTypes
     {
-        public const int Text = 1;
+        public const int Text = 2;
         public const int TextLine = Text;
-        public const int Memo = 2;
-        public const int Number = 3;
+        public const int Memo = Text;
+        public const int Number = 4;
         public const int Numeric = Number;
-        public const int Decimal = 4;
-        public const int Currency = 5;
+        public const int Decimal = Number;
+        public const int Currency = 6;
         public const int Dollar = Currency;
-        public const int Date = 6;
+        public const int Date = 3;
         public const int Yes = 7;
-        public const int Option = 8;
+        public const int Option = 5;
         public const int Select = Option;
         public const int DropDown = Option;
-        public const int List = 9;
+        public const int List = 1;
         public const int CheckboxList = List;
         public const int SingleLineText = Text;
         public const int Choice = Option;

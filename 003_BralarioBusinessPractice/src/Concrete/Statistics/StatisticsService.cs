@@ -22,14 +22,14 @@ namespace Bralario.Business.Practice.Concrete.Statistics
         private IDatabaseUnitOfWork _unitOfWork;
         private IApiTaskStatisticsRepository _apiTaskStatisticsRepository;
         private IUserImageService _userImageService;
-        private IFeedService feedService;
+        private IFeedItemService feedService;
         private IFeedItemReadService _feedItemReadService;
 
         public StatisticsService(           
             IDatabaseUnitOfWork unitOfWork,
             ISecurityService securityService,
             IApiTaskStatisticsRepository apiTaskStatisticsRepository,
-            IFeedService feedService,
+            IFeedItemService feedService,
             IFeedItemReadService feedItemReadService)
             : base(securityService)
         {

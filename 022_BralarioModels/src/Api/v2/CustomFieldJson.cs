@@ -153,7 +153,6 @@ namespace Bralario.Models.Api.v2
             {
                 case (long)CustomFieldDataTypes.Text:
                 case (long)CustomFieldDataTypes.Option:
-                case (long)CustomFieldDataTypes.Decimal:
                     field.DisplayValue = model.Value;
                     break;
 
