@@ -17,6 +17,17 @@ namespace Bralario.Models
         public long? StageId { get; set; }
         public int? ProjectManagerId { get; set; }
         public long ProjectStatusId { get; set; }
+
+        /// <summary>
+        /// The group choices of ProjectStatusId (below zero): stages in progress, proposal stages,
+        /// or either.
+        /// </summary>
+        public enum ProjectStatusIdType
+        {
+            MainBusiness = -1,
+            Proposal = -2,
+            OneOf = -3
+        }
         public long? StatusTypeId { get; set; }
         public int? FeeTypeId { get; set; }
         public int? CostCentreId { get; set; }

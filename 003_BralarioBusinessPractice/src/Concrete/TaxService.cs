@@ -175,7 +175,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     OrganisationId = organisationId,
                     From = new DateTime(2000, 01, 01),
-                    Method = (long) TaxMethod.Free,
+                    Method = TaxLine.MethodIds.MethodDirectBillingAdvice,
                     Rate = 0.0m,
                     Code = Strings.TaxCodeFree,
                     Description = Strings.TaxExempt,
@@ -219,7 +219,7 @@ namespace Bralario.Business.Practice.Concrete
             }
             // Only Tiered and Flat lines get range checks; any other method, including Free, skips
             // Min, Max and Rate entirely.
-            if (taxLine.Method == (long) TaxMethod.Tiered)
+            if (taxLine.Method == TaxLine.MethodIds.MethodMinMaxBand)
             {
                 if (taxLine.Min < 0)
                 {
@@ -232,7 +232,7 @@ namespace Bralario.Business.Practice.Concrete
                     throw new ValidationException(string.Format(Strings.XYZIsNotValid, Strings.Maximum));
                 }
             }
-            else if (taxLine.Method == (long) TaxMethod.Flat)
+            else if (taxLine.Method == TaxLine.MethodIds.MethodBillPercentage)
             {
                 if (taxLine.Rate < 0)
                 {

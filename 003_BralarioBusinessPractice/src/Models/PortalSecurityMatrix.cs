@@ -3,7 +3,7 @@ namespace Bralario.Models
     /// <summary>
     /// What one contact may do in one project's portal, from the contact's project-contact row.
     /// Without portal access nothing is allowed. Access level 1 (collaboration only) reads the
-    /// feed and chats; level 2 (project and tasks, what staff and invited contacts get) also
+    /// feed, starts and answers chats; level 2 (project and tasks, what staff and invited contacts get) also
     /// sends transmittals, and staff at that level post announcements.
     /// </summary>
     public class PortalSecurityMatrix
@@ -13,6 +13,7 @@ namespace Bralario.Models
 
         public bool CanReadTheFeed { get; set; }
         public bool CanCreateChat { get; set; }
+        public bool CanReplyChat { get; set; }
         public bool CanCreateTransmittal { get; set; }
         public bool CanCreateAnnouncement { get; set; }
 
@@ -29,6 +30,7 @@ namespace Bralario.Models
 
             CanReadTheFeed = accessLevel >= 1;
             CanCreateChat = accessLevel >= 1;
+            CanReplyChat = accessLevel >= 1;
             CanCreateTransmittal = accessLevel >= 2;
             CanCreateAnnouncement = accessLevel >= 2 && contact != null && contact.IsStaff;
         }

@@ -61,7 +61,7 @@ namespace Bralario.Data.Abstract
         /// Unlike the invoice and portal folders, a transmittal folder's security level may be
         /// null.
         /// </summary>
-        Folder CreateTransmittalFolder(long organisationId, long projectId, long? securityLevelId);
+        Folder CreateTransmittalFolder(long organisationId, long projectId, long? securityLevelId = null);
 
         Folder GetStaffFolderByName(long organisationId, long staffId, string folderName);
 

@@ -126,8 +126,8 @@ namespace Bralario.Data.Abstract
         /// <summary>
         /// Groups aged debt by invoice date, while the next member groups by due date.
         /// </summary>
-        IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByInvoiceDate(long organisationId, List<long> projectIds, long? contactId );
-        IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByDueDate(long organisationId, List<long> projectIds, long? contactId);
+        IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByInvoiceDate(long organisationId, List<long> projectIds, long? contactId = null);
+        IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByDueDate(long organisationId, List<long> projectIds, long? contactId = null);
         /// <summary>
         /// Moves a project's invoices to another office; do the same in IInvoiceStagesRepository to
         /// keep stage links in step.

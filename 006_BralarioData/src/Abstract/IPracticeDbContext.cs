@@ -22,7 +22,7 @@ namespace Bralario.Data.Abstract
 	/// query through the interface, while organisation access rules and global filters decide which
 	/// rows those queries return.
 	/// </summary>
-	public interface IPracticeDbContext : IDbContext
+	public interface IPracticeDbContext : IDbContext, System.Data.Entity.Infrastructure.IObjectContextAdapter
 	{
         /// <summary>
         /// When true, saves leave entity timestamps as they are. Use it where the stored timestamps

@@ -709,7 +709,7 @@ namespace Bralario.Data.Abstract
         /// Gets the total active
         /// </summary>
         /// <returns></returns>
-        long GetActiveTotal(long organisationId, long contactId);
+        long GetActiveTotal(long organisationId, long contactId = 0);
 
         /// <summary>
         /// Gets the total active internal projects for an organisation.
@@ -741,5 +741,17 @@ namespace Bralario.Data.Abstract
         /// no organisation.
         /// </summary>
         void UpdateAsLastViewed(long id);
+
+        /// <summary>
+        /// Returns a new, unsaved project filled with the organisation's defaults for the given
+        /// staff member (status, type, currency, numbering, office, manager).
+        /// </summary>
+        Project Defaults(long organisationId, long userId);
+
+        /// <summary>
+        /// Returns the active projects that take new transactions, grouped as a project picker
+        /// lists them; office projects only with includeOffice.
+        /// </summary>
+        List<UserOrganisationProject> FindProjectsForNewTransactions(long organisationId, bool includeOffice);
     }
 }

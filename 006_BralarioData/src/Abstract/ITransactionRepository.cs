@@ -69,7 +69,7 @@ namespace Bralario.Data.Abstract
 		void Approve(long organisationId, long id);
 		void Decline(long organisationId, long id, string message);
 		void ForceApprove(long organisationId, long id);
-		void WriteOff(long organisationId, long id, TransactionWriteOffDetails transactionWriteOffDetails);
+		void WriteOff(long organisationId, long id, TransactionWriteOffDetails transactionWriteOffDetails = null);
 		void UndoWriteOff(long organisationId, long id);
 		void ReturnToWipFromInvoice(long organisationId, Transaction transaction);
 		/// <summary>

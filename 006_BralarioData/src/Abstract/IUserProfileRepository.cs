@@ -9,7 +9,7 @@ namespace Bralario.Data.Abstract
 	public interface IUserProfileRepository
 	{
 		string GetToken(Contact contact);
-		string GetEmailWithCheckToken(string token, bool clearToken);
+		string GetEmailWithCheckToken(string token, bool clearToken = false);
 		Contact GetContactWithCheckToken(string token, bool clearToken);
 
 	}

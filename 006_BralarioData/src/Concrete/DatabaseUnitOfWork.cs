@@ -580,12 +580,12 @@ namespace Bralario.Data.Concrete
             ((PracticeDbContext)Context).CallbackHandler.QueueStageForecastRecalculation(organisationId, stageIds, includeProjectFinancialsRecalc);
         }
 
-        public void QueueStageResourcingRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc, WellKnownConstants.ResourcingRecalculationSource source)
+        public void QueueStageResourcingRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc = false, WellKnownConstants.ResourcingRecalculationSource source = WellKnownConstants.ResourcingRecalculationSource.UnknownListUpdate)
         {
             ((PracticeDbContext)Context).CallbackHandler.QueueStageResourcingRecalculationByProjectId(organisationId, projectId, includeProjectFinancialsRecalc, source);
         }
 
-        public void QueueStageForecastRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc)
+        public void QueueStageForecastRecalculationByProjectId(long organisationId, long projectId, bool includeProjectFinancialsRecalc = false)
         {
             ((PracticeDbContext)Context).CallbackHandler.QueueStageForecastRecalculationByProjectId(organisationId, projectId, includeProjectFinancialsRecalc);
         }

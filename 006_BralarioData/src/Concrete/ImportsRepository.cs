@@ -216,8 +216,7 @@ namespace Bralario.Data.Concrete
             // sort is stable, so stored order is kept inside each group.
             final = final.OrderBy(r => !r.HasError);
 
-            // isApplied tells the paging list that filtering is already done on this query.
-            return final.ToPagingList(criteria, isApplied: true);
+            return final.ToPagingList(criteria);
         }
 
         public List<T> GetAll<T>(long organisationId, long loggedInUserId, string jobId, string jobType) where T : ImportRow

@@ -15,7 +15,7 @@ namespace Bralario.Data.Concrete
         /// Totals what is owed per invoice date for owed invoices ("I" type, "OWING" status) of one
         /// organisation, newest date first.
         /// </summary>
-        public IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByInvoiceDate(long organisationId, List<long> projectIds, long? contactId)
+        public IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByInvoiceDate(long organisationId, List<long> projectIds, long? contactId = null)
         {
             var invoices = _db.Invoices.Where(
                 i => i.OrganisationId == organisationId && i.InvoiceType == "I"
@@ -53,7 +53,7 @@ namespace Bralario.Data.Concrete
             }).OrderByDescending(t => t.Date).ToList();
         }
 
-        public IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByDueDate(long organisationId, List<long> projectIds, long? contactId)
+        public IList<AgedDebtorSummary> GetAgedDebtorSummaryGroupedByDueDate(long organisationId, List<long> projectIds, long? contactId = null)
         {
             var invoices = _db.Invoices.Where(
                 i => i.OrganisationId == organisationId && i.InvoiceType == "I" 

@@ -163,7 +163,7 @@ namespace Bralario.Data.Concrete {
       decimal totalUnpaidAmount = ReadQuery<Invoice>()
         .Where(x => x.ProjectId == projectId)
         .Where(x => x.Status == "OWING")
-        .Sum(x => x.OwingIncTax) ?? 0;
+        .Sum(x => (decimal?)x.OwingIncTax) ?? 0;
 
       return totalUnpaidAmount;
     }

@@ -99,7 +99,7 @@ namespace Bralario.Data.Concrete
 
         public IPagingList<Invoice> GetPagedInvoices(InvoicesCriteria criteria)
         {
-            var query = BuildQuery(criteria, isExportData: false);
+            var query = BuildQuery(criteria, addIncludes: true);
 
             // Keys are the Invoice property names, so a conditional sum is found by the name of
             // the column it totals.

@@ -363,8 +363,8 @@ namespace Bralario.Data.Concrete
                 var configuration = new Configuration
                 {
                     Id = id,
-                    PreviewNextAvailableCardId = _unitOfWork.Contacts.GetUniqueCardId(id, organisation.CardIdPrefix, (long)organisation.CardIdStart, organisation.CardIdPadding, (long)organisation.CardIdPaddingLength),
-                    PreviewNextAvailableStaffId = _unitOfWork.Contacts.GetUniqueStaffId(id, organisation.StaffIdPrefix, (long)organisation.StaffIdStart, organisation.StaffIdPadding, (long)organisation.StaffIdPaddingLength)
+                    PreviewNextAvailableCardId = _unitOfWork.Contacts.GetUniqueCardId(id, organisation.CardIdPrefix, organisation.CardIdStart, organisation.CardIdPadding, organisation.CardIdPaddingLength),
+                    PreviewNextAvailableStaffId = _unitOfWork.Contacts.GetUniqueStaffId(id, organisation.StaffIdPrefix, organisation.StaffIdStart, organisation.StaffIdPadding, organisation.StaffIdPaddingLength)
                 };
 
                 if (organisation != null)

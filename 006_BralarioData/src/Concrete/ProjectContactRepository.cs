@@ -166,11 +166,11 @@ namespace Bralario.Data.Concrete
                 query = ht.Where(a => ProjectIds.Contains(a.ProjectId)).AsQueryable();
             }
 
-            if (criteria.CreatedDate.HasValue)
-                query = query.Where(x => x.CreatedDate >= criteria.CreatedDate.Value);
+            if (criteria.CreatedDateFrom.HasValue)
+                query = query.Where(x => x.CreatedDate >= criteria.CreatedDateFrom.Value);
 
-            if (criteria.UpdatedDate.HasValue)
-                query = query.Where(x => x.UpdatedDate >= criteria.UpdatedDate.Value);
+            if (criteria.UpdatedDateFrom.HasValue)
+                query = query.Where(x => x.UpdatedDate >= criteria.UpdatedDateFrom.Value);
 
 
             if (!String.IsNullOrEmpty(criteria.OrderByField))

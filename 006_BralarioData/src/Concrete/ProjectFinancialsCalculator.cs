@@ -1403,5 +1403,49 @@ namespace Bralario.Data.Concrete
             return 0;
         }
         #endregion        
+
+        #region Ids
+
+        /// <summary>
+        /// The transaction status, stage status and fee type ids under the names this calculator
+        /// gives them; the values are the shared ones (WellKnownConstants, FeeType).
+        /// </summary>
+        private static class Constants
+        {
+            public static class RecordStatus
+            {
+                // Not yet approved: summed as non-committed.
+                public const long NONCOMMITED = WellKnownConstants.TransactionStatus.New;
+                public const long PENDING = WellKnownConstants.TransactionStatus.ReadyForApproval;
+                public const long PARTIALLYWRITTENOFF = WellKnownConstants.TransactionStatus.Queried;
+                public const long NOTAPPLICABLE = WellKnownConstants.TransactionStatus.Rejected;
+                public const long WRITEDOWN = WellKnownConstants.TransactionStatus.Edited;
+                public const long ERROR = WellKnownConstants.TransactionStatus.Failed;
+
+                public const long WORKINPROGRESS = WellKnownConstants.TransactionStatus.WIP;
+                public const long WRITTENOFF = WellKnownConstants.TransactionStatus.WrittenOff;
+                public const long DRAFTINVOICE = WellKnownConstants.TransactionStatus.DraftInvoice;
+                public const long INVOICED = WellKnownConstants.TransactionStatus.Invoiced;
+            }
+
+            public static class StageStatusType
+            {
+                public const long Won = (long)WellKnownConstants.StatusType.Complete;
+                public const long Invoice = (long)WellKnownConstants.StatusType.Invoiced;
+                public const long Lost = (long)WellKnownConstants.StatusType.Lost;
+            }
+
+            public static class FeeType
+            {
+                public const long ProGoldRate = Models.FeeType.Budget;
+                public const long ValueBased = Models.FeeType.Percentage;
+                public const long Charge = Models.FeeType.NonBillable;
+                public const long Cap = Models.FeeType.NonChargeable;
+                public const long Fixed = Models.FeeType.Agreed;
+                public const long CostRecovery = (long)WellKnownConstants.StageFeeType.BudgetOnly;
+            }
+        }
+
+        #endregion
     }        
 }

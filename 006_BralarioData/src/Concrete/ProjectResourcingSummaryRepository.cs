@@ -209,7 +209,7 @@ namespace Bralario.Data.Concrete
             var staffGroupedSummed = staffGroup.GroupBy(est => new { ProjectId = est.ProjectId, StaffId = est.StaffId }).Select(est => new ProjectResourcingSummaryView
                     {
                         StaffId = est.Key.StaffId,
-                         r.RateId).FirstOrDefault(),=>RateId = est.Select(r => r.RateId).FirstOrDefault() ?? 0,=> r.RateId).FirstOrDefault(),
+                        RateId = est.Select(r => r.RateId).FirstOrDefault() ?? 0,
                         ProjectId = est.Key.ProjectId,
                         AllocatedHours = est.Sum(r => r.AllocatedHours),
                         Utilisation = est.Sum(r => r.PercentUtilisation),

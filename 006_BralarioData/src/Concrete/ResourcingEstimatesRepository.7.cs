@@ -17,7 +17,7 @@ namespace Bralario.Data.Concrete
         /// Gets the chargeable hours per day for today in the organisation's time zone.
         /// </summary>
         /// <returns>Hours per day.</returns>
-        public decimal GetHoursPerDayForToday(long organisationId, long? rateId, long? staffId)
+        public decimal GetHoursPerDayForToday(long organisationId, long? rateId, long? staffId = null)
         {
             var organisation = databaseUnitOfWork.Organisations.GetById(organisationId);
             

@@ -332,7 +332,7 @@ namespace Bralario.Data.Concrete
 
             // Must run after the Add, because LastOrDefault picks the stage just added. It sets
             // the stage's status through SetStatus as well as through the Status property above.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             // Fee is 15000 / 2, which is integer division: 7500. NetResidual 6817.50 = 7500 -
             // 682.50 invoiced. TransactionInvoiceMarkupValue -630 = 682.50 invoiced - 1312.50
@@ -457,7 +457,7 @@ namespace Bralario.Data.Concrete
 
             // Same ordering rule as above: call right after the Add so the new stage gets the
             // status.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             // Fee is 15000 / 1.25 = 12000, exact in decimal. Original value 485 * 10 = 4850 and
             // invoiced 20 * 140 = 2800. That gives markup 2800 - 4850 = -2050 and NetResidual
@@ -580,7 +580,7 @@ namespace Bralario.Data.Concrete
             });
 
             // Call right after the Add so the new stage gets the status.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             // Id -5 follows -3. The stages are found by name elsewhere, so the gap affects no
             // lookup here. Fee 8570. Original value 1662.50 is split into 490 WIP and 1172.50
@@ -703,7 +703,7 @@ namespace Bralario.Data.Concrete
             });
 
             // Call right after the Add so the new stage gets the status.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             // Fee is 15000 - 320 * 5 = 13400. Invoiced 1125 against 1387.50 original gives markup
             // -262.50. NetResidual is 13400 - 1125 = 12275. RevenueForecast is left at 0, unlike
@@ -826,7 +826,7 @@ namespace Bralario.Data.Concrete
             });
 
             // Call right after the Add so the new stage gets the status.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             // Fee 13400 with nothing invoiced, so NetResidual stays the full 13400 and markup is
             // minus the whole 700 original value. GetSampleInvoice and GetSampleCredit look this
@@ -949,7 +949,7 @@ namespace Bralario.Data.Concrete
             });
 
             // Call right after the Add so the new stage gets the status.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             // This stage has SuccessFactor 0 and every money figure at zero. Its FeeTypeId is 20,
             // so GetSampleProposal still gives it a budget of 100.
@@ -1071,7 +1071,7 @@ namespace Bralario.Data.Concrete
             });
 
             // Call right after the Add so the new stage gets the status.
-            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusGroup.Active);
+            stages.LastOrDefault().SetStatus(projectStatus.Id, ProjectStatusType.Active);
 
             return stages;
         }
@@ -2064,10 +2064,10 @@ namespace Bralario.Data.Concrete
                             Staff = sampleStaff.FirstOrDefault(),
                             TransactionTypeId = 100,
                             Date = DateTime.UtcNow.Date.AddDays(-15),
-                            CostRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRateId = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault().Id,
-                            Rate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
+                            CostRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRateId = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault().Id,
+                            Rate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
                             Units = 8.25M,
                             InvoiceUnits = 8.25M,
                             DraftInvoiceUnits = 8.25M,
@@ -2092,10 +2092,10 @@ namespace Bralario.Data.Concrete
                             Staff = sampleStaff.FirstOrDefault(),
                             TransactionTypeId = 100,
                             Date = DateTime.UtcNow.Date.AddDays(-15),
-                            CostRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRateId = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault().Id,
-                            Rate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
+                            CostRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRateId = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault().Id,
+                            Rate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
                             Units = 6,
                             InvoiceUnits = 6,
                             DraftInvoiceUnits = 6,
@@ -2120,10 +2120,10 @@ namespace Bralario.Data.Concrete
                             Staff = sampleStaff.FirstOrDefault(),
                             TransactionTypeId = 100,
                             Date = DateTime.UtcNow.Date.AddDays(-15),
-                            CostRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRateId = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault().Id,
-                            Rate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
+                            CostRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRateId = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault().Id,
+                            Rate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
                             Units = 5.4M,
                             InvoiceUnits = 5.4M,
                             DraftInvoiceUnits = 5.4M,
@@ -2148,10 +2148,10 @@ namespace Bralario.Data.Concrete
                             Staff = sampleStaff.FirstOrDefault(),
                             TransactionTypeId = 200,
                             Date = DateTime.UtcNow.Date.AddDays(-15),
-                            CostRate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault(),
-                            InvoiceRate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault(),
-                            InvoiceRateId = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault().Id,
-                            Rate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault(),
+                            CostRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault(),
+                            InvoiceRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault(),
+                            InvoiceRateId = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault().Id,
+                            Rate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault(),
                             ExpenseType = expenseTypes.FirstOrDefault(),
                             Units = 1,
                             InvoiceUnits = 1,
@@ -2177,10 +2177,10 @@ namespace Bralario.Data.Concrete
                             Staff = sampleStaff.FirstOrDefault(),
                             TransactionTypeId = 200,
                             Date = DateTime.UtcNow.Date.AddDays(-15),
-                            CostRate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault(),
-                            InvoiceRate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault(),
-                            InvoiceRateId = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault().Id,
-                            Rate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault(),
+                            CostRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault(),
+                            InvoiceRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault(),
+                            InvoiceRateId = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault().Id,
+                            Rate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault(),
                             ExpenseType = expenseTypes.FirstOrDefault(),
                             Units = 1,
                             InvoiceUnits = 1,
@@ -2257,10 +2257,10 @@ namespace Bralario.Data.Concrete
                             Staff = sampleStaff.FirstOrDefault(),
                             TransactionTypeId = 100,
                             Date = DateTime.UtcNow.Date.AddDays(-15),
-                            CostRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
-                            InvoiceRateId = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault().Id,
-                            Rate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault(),
+                            CostRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
+                            InvoiceRateId = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault().Id,
+                            Rate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault(),
                             Units = 8,
                             InvoiceUnits = 8,
                             DraftInvoiceUnits = 8,
@@ -2331,10 +2331,10 @@ namespace Bralario.Data.Concrete
 
                     // Looked up once and reused, unlike the Stage2 and Stage3 blocks, so all lines
                     // of this stage share rate instances.
-                    var standardRate = rates.Where(r => r.TypeId == (long)TransactionType.Quantity).FirstOrDefault();
-                    var mileageRate = rates.Where(r => r.TypeId == (long)TransactionType.Mileage).FirstOrDefault();
-                    var expenseRate = rates.Where(r => r.TypeId == (long)TransactionType.Expense).FirstOrDefault();
-                    var printingRate = rates.Where(r => r.TypeId == (long)TransactionType.Printing).FirstOrDefault();
+                    var standardRate = rates.Where(r => r.TypeId == RateType.Quantity).FirstOrDefault();
+                    var mileageRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.FlatRateTravelExpense).FirstOrDefault();
+                    var expenseRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.CashExpense).FirstOrDefault();
+                    var printingRate = rates.Where(r => r.TypeId == Infrastructure.RateTypes.OfficeExpense).FirstOrDefault();
 
                     // Starts empty because each addition below is conditional.
                     invoiceStage.Transactions = new List<Transaction>();

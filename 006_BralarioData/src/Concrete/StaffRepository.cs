@@ -220,7 +220,7 @@ namespace Bralario.Data.Concrete
                 // as a list.
                 var staffCol = query.ToList();
                 var StaffIds = staffCol.Select((Contact a) => { return a.Id; }).ToArray();
-                var tags = _db.Tags.Where(a => a.ParentTypeId == (long)ItemTypeEnum.Staff && StaffIds.Contains(a.ParentId) 
+                var tags = _db.Tags.Where(a => a.ParentTypeId == (long)WellKnownConstants.TagParentType.Staff && StaffIds.Contains(a.ParentId) 
                             && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim()))
                 );
                 StaffIds = tags.Select(a => a.ParentId).ToArray();
@@ -240,14 +240,14 @@ namespace Bralario.Data.Concrete
                 switch (criteria.CustomFieldCriteria.CustomFieldDataTypeId)
                 {
                     // Text values match by case-insensitive substring.
-                    case (int)CustomFieldData.Text:         
+                    case (int)CustomFieldDataTypes.Text:         
                         var resultsCFTX = _db.CustomFieldValues.Where(cfv => cfv.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId &&
                                                 StaffIds.Contains(cfv.ParentId) &&
                                                 cfv.Value.ToUpper().Contains(criteria.CustomFieldCriteria.CustomFieldTextValue.ToUpper()));
                         StaffIds =  resultsCFTX.Select(cfv => cfv.ParentId).ToArray();
                         break;
-                    case (int)CustomFieldData.Number:
-                    case (int)CustomFieldData.CostCenter:
+                    case (int)CustomFieldDataTypes.Number:
+                    case (int)CustomFieldDataTypes.Currency:
                         var resultsCFNR = _db.CustomFieldValues.Where(cfv => cfv.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId && 
                                                 StaffIds.Contains(cfv.ParentId) && 
                                                 cfv.NumericValue == criteria.CustomFieldCriteria.CustomFieldNumberValue);
@@ -255,19 +255,19 @@ namespace Bralario.Data.Concrete
                         break;
                     // Only the date part of the stored value is compared, so a value at any time
                     // on the requested day matches.
-                    case (int)CustomFieldData.FreeFormatDate:
+                    case (int)CustomFieldDataTypes.Date:
                         var resultsCFDT = _db.CustomFieldValues.Where(cfv => cfv.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId && 
                                                 StaffIds.Contains(cfv.ParentId) &&
                                                 DateTime.Compare(DbFunctions.TruncateTime(cfv.DateValue).Value, criteria.CustomFieldCriteria.CustomFieldDateValue) == 0);
                         StaffIds = resultsCFDT.Select(cfv => cfv.ParentId).ToArray();
                         break;
-                    case (int)CustomFieldData.SelectList:
+                    case (int)CustomFieldDataTypes.Select:
                         var resultsSL = _db.CustomFieldValueSelections.Where(cfs => cfs.CustomFieldOptionId == criteria.CustomFieldCriteria.CustomFieldOptionId &&
                                                 cfs.CustomFieldValue.CustomFieldId == criteria.CustomFieldCriteria.CustomFieldFilterId &&
                                                 StaffIds.Contains(cfs.CustomFieldValue.ParentId));
                         StaffIds = resultsSL.Select(cfs => cfs.CustomFieldValue.ParentId).ToArray();
                         break;
-                    case (int)CustomFieldData.MultiSelectList:
+                    case (int)CustomFieldDataTypes.MultiSelect:
                         // With no selections given, StaffIds is left unchanged and every staff
                         // member loaded above is kept.
                         if (!string.IsNullOrEmpty(criteria.CustomFieldCriteria.CustomFieldMultiSelections))
@@ -580,10 +580,10 @@ namespace Bralario.Data.Concrete
             entity.RateString = staff.RatesString;
 
             // set addresses.
-            entity.ContactAddress.Where(a => a.ContactAddressTypeId == (long)Enums.ContactAddressType.Home).FirstOrDefault().Address = staff.Address;
+            entity.ContactAddress.Where(a => a.ContactAddressTypeId == (long)ContactAddress.ContactAddressType.Home).FirstOrDefault().Address = staff.Address;
             // The Work slot is assigned again at the end of this method, and that later assignment
             // is the one that remains.
-            entity.ContactAddress.Where(a => a.ContactAddressTypeId == (long)Enums.ContactAddressType.Work).FirstOrDefault().Address = staff.BusinessAddress;
+            entity.ContactAddress.Where(a => a.ContactAddressTypeId == (long)ContactAddress.ContactAddressType.Work).FirstOrDefault().Address = staff.BusinessAddress;
 
             // personnel base
             entity.Phones = staff.Phones;
@@ -601,7 +601,7 @@ namespace Bralario.Data.Concrete
             entity.UseAddress3 = staff.UseBusinessAddress;
 
             // this must be performed last.
-            entity.ContactAddress.Where(a => a.ContactAddressTypeId == (long)Enums.ContactAddressType.Work).FirstOrDefault().Address = entity.UseAddress3 ? staff.BusinessAddress : Address.CopyFrom(staff.Address);
+            entity.ContactAddress.Where(a => a.ContactAddressTypeId == (long)ContactAddress.ContactAddressType.Work).FirstOrDefault().Address = entity.UseAddress3 ? staff.BusinessAddress : Address.CopyFrom(staff.Address);
         }
 
 
@@ -686,7 +686,7 @@ namespace Bralario.Data.Concrete
             {
                 Organisation = organisation,
 
-                ContactTypeId = (long)Enums.ContactType.Staff,
+                ContactTypeId = (long)ContactTypeEnum.ContactEmployee,
                 IsPublic = true, // default to being availble to everyone
                 IsActive = true, // default to being active
                 IsStaff = true,
@@ -696,10 +696,10 @@ namespace Bralario.Data.Concrete
                 // add some default addresses. This also then allows us to use the Address.Set function to create labelled address lines.
                 ContactAddress = new List<ContactAddress>()
                 {
-                    new ContactAddress() { ContactAddressTypeId = (long)Enums.ContactAddressType.Home, Address = new Address()  { AddressTypeId = (long)Enums.AddressType.Default } },
-                    new ContactAddress() { ContactAddressTypeId = (long)Enums.ContactAddressType.PostalBusiness, Address = new Address() { AddressTypeId = (long)Enums.AddressType.Default } },                    
-                    new ContactAddress() { ContactAddressTypeId = (long)Enums.ContactAddressType.Work, Address = new Address() { AddressTypeId = (long)Enums.AddressType.Default } },
-                    new ContactAddress() { ContactAddressTypeId = (long)Enums.ContactAddressType.Postal, Address = new Address() { AddressTypeId = (long)Enums.AddressType.Default } }
+                    new ContactAddress() { ContactAddressTypeId = (long)ContactAddress.ContactAddressType.Home, Address = new Address()  { AddressTypeId = AddressType.Default } },
+                    new ContactAddress() { ContactAddressTypeId = (long)ContactAddress.ContactAddressType.Other, Address = new Address() { AddressTypeId = AddressType.Default } },                    
+                    new ContactAddress() { ContactAddressTypeId = (long)ContactAddress.ContactAddressType.Work, Address = new Address() { AddressTypeId = AddressType.Default } },
+                    new ContactAddress() { ContactAddressTypeId = (long)ContactAddress.ContactAddressType.Postal, Address = new Address() { AddressTypeId = AddressType.Default } }
                 }
             };
 
@@ -1023,7 +1023,7 @@ namespace Bralario.Data.Concrete
         {
             // Staff, subcontractor and job contact types all count, so an email used by any of
             // them is a duplicate.
-            return _db.Contacts.Any(x => x.OrganisationId == organisationId && x.Email == email && (x.ContactTypeId == (long)Enums.ContactType.Staff || x.ContactTypeId == (long)Enums.ContactType.Subcontractor || x.ContactTypeId == (long)Enums.ContactType.Job));
+            return _db.Contacts.Any(x => x.OrganisationId == organisationId && x.Email == email && (x.ContactTypeId == (long)ContactTypeEnum.ContactEmployee || x.ContactTypeId == (long)ContactTypeEnum.ContactContractor || x.ContactTypeId == (long)ContactTypeEnum.ContactVolunteer));
         }
 
         /// <summary>
@@ -1058,7 +1058,7 @@ namespace Bralario.Data.Concrete
         public IList<ListItem> GetStaffEmailItems(long organisationId)
         {
             return _db.Contacts
-                 .Where(x => x.OrganisationId == organisationId && (x.ContactTypeId == (long)Enums.ContactType.Staff || x.ContactTypeId == (long)Enums.ContactType.Subcontractor || x.ContactTypeId == (long)Enums.ContactType.Job))
+                 .Where(x => x.OrganisationId == organisationId && (x.ContactTypeId == (long)ContactTypeEnum.ContactEmployee || x.ContactTypeId == (long)ContactTypeEnum.ContactContractor || x.ContactTypeId == (long)ContactTypeEnum.ContactVolunteer))
                  .Select(x => new ListItem { Value = (int)x.Id, Text = x.Email })
                  .ToList(); // Key = staff.Id, Value = staff.Email, etc...
         }
@@ -1071,7 +1071,7 @@ namespace Bralario.Data.Concrete
         public IList<ListItem> GetOrganisationStaffItems(long organisationId)
         {
             return _db.Contacts
-                .Where(x => x.OrganisationId == organisationId && (x.ContactTypeId == (long)Enums.ContactType.Staff || x.ContactTypeId == (long)Enums.ContactType.Subcontractor || x.ContactTypeId == (long)Enums.ContactType.Job))
+                .Where(x => x.OrganisationId == organisationId && (x.ContactTypeId == (long)ContactTypeEnum.ContactEmployee || x.ContactTypeId == (long)ContactTypeEnum.ContactContractor || x.ContactTypeId == (long)ContactTypeEnum.ContactVolunteer))
                 .Select(s => new { Id = s.Id, Name = s.Name, Level = s.SecurityLevel.Name })
                 .ToList()
                 .Select(s => new ListItem { Value = (int)s.Id, Text = s.Name + " (" + s.Level + ")" })
@@ -1086,7 +1086,7 @@ namespace Bralario.Data.Concrete
         public IList<ListItem> GetActiveOrganisationStaffItems(long organisationId)
         {
             return _db.Contacts
-                .Where(x => x.OrganisationId == organisationId && (x.ContactTypeId == (long)Enums.ContactType.Staff || x.ContactTypeId == (long)Enums.ContactType.Subcontractor || x.ContactTypeId == (long)Enums.ContactType.Job)
+                .Where(x => x.OrganisationId == organisationId && (x.ContactTypeId == (long)ContactTypeEnum.ContactEmployee || x.ContactTypeId == (long)ContactTypeEnum.ContactContractor || x.ContactTypeId == (long)ContactTypeEnum.ContactVolunteer)
                             && x.IsActive == true)
                 .Select(s => new { Id = s.Id, Name = s.Name, Level = s.SecurityLevel.Name })
                 .ToList()
@@ -1121,9 +1121,9 @@ namespace Bralario.Data.Concrete
         {
             Contact person = _db.Contacts.Where(x => x.OrganisationId == organisationId &&
                     (
-                        x.ContactTypeId == (long)Enums.ContactType.Staff ||
-                        x.ContactTypeId == (long)Enums.ContactType.Subcontractor ||
-                        x.ContactTypeId == (long)Enums.ContactType.Job
+                        x.ContactTypeId == (long)ContactTypeEnum.ContactEmployee ||
+                        x.ContactTypeId == (long)ContactTypeEnum.ContactContractor ||
+                        x.ContactTypeId == (long)ContactTypeEnum.ContactVolunteer
                     )).Where(c => c.UserName == userName).FirstOrDefault(); // may be null.
             return person;
 

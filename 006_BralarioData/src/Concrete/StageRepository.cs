@@ -196,7 +196,7 @@ namespace Bralario.Data.Concrete
 			{
 				// A FeeTypeId of 0 means the callback did not choose one, so time and materials is
 				// used.
-				newStage.FeeTypeId = (long)FeeTypeIds.T_M;
+				newStage.FeeTypeId = FeeType.FixedTotal;
 			}
 
 			//default Status
@@ -254,7 +254,7 @@ namespace Bralario.Data.Concrete
 				// Auto-Set Office Projects to Disbursement fee type
 				if (newStage.Project.IsOfficeProject)
 				{
-					newStage.FeeTypeId = (long)FeeTypeIds.Disbursement;
+					newStage.FeeTypeId = FeeType.NonBillable;
 					feeType = _unitOfWork.FeeTypes.GetById(newStage.FeeTypeId);
 				}
 
@@ -386,7 +386,7 @@ namespace Bralario.Data.Concrete
 
 			// internalStage skips the proposal-only rule but not the transaction and invoice
 			// checks below.
-			if (stage.StatusTypeId != (long)ProjectStatusTypeIds.Proposal && !internalStage)
+			if (stage.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal && !internalStage)
 			{
 				throw new ValidationException(Strings.OnlyStagesWithAStatusTypeOfProposalCanBeDeleted);
 			}
@@ -459,8 +459,8 @@ namespace Bralario.Data.Concrete
 			var stages = _db.Stages.Where(s => s.OrganisationId == organisationId && s.ProjectId == projectId).ToList();
 			// Status and fee type filtering happens in memory after all of the project's stages
 			// are loaded.
-			stages = stages.Where(s => s.StatusTypeId == (long)ProjectStatusTypeIds.MainBusiness || s.StatusTypeId == 30).ToList();
-			stages = stages.Where(s => s.FeeTypeId != (long)FeeTypeIds.DoNotInvoice && s.FeeTypeId != (long)FeeTypeIds.Disbursement).ToList();
+			stages = stages.Where(s => s.StatusTypeId == (long)WellKnownConstants.StatusType.InProgress || s.StatusTypeId == 30).ToList();
+			stages = stages.Where(s => s.FeeTypeId != (long)WellKnownConstants.StageFeeType.BudgetOnly && s.FeeTypeId != FeeType.NonBillable).ToList();
 
 			var draftInvoiceStages = _db.InvoiceStages.Where(s =>
 				s.OrganisationId == organisationId &&
@@ -488,10 +488,10 @@ namespace Bralario.Data.Concrete
 				.OrderBy(s => s.Sort)
 				.ToList();
 
-			var activeStageStatusTypes = new List<long> { (long)ProjectStatusTypeIds.MainBusiness, (long)ProjectStatusTypeIds.Proposal, };
+			var activeStageStatusTypes = new List<long> { (long)WellKnownConstants.StatusType.InProgress, (long)WellKnownConstants.StatusType.Proposal, };
 			stages = stages.Where(s => activeStageStatusTypes.Contains(s.StatusTypeId)).ToList();
 
-			stages = stages.Where(s => s.FeeTypeId != (long)FeeTypeIds.DoNotInvoice).ToList();
+			stages = stages.Where(s => s.FeeTypeId != (long)WellKnownConstants.StageFeeType.BudgetOnly).ToList();
 
 			return stages;
 		}
@@ -566,14 +566,14 @@ namespace Bralario.Data.Concrete
 				{
 					switch (criteria.ProjectStatusId)
 					{
-						case (int)Converters.StageConvertor.ProjectStatusIdType.MainBusiness:
-							q = q.Where(x => x.StatusTypeId == (long)ProjectStatusTypeIds.MainBusiness);
+						case (int)StageCriteria.ProjectStatusIdType.MainBusiness:
+							q = q.Where(x => x.StatusTypeId == (long)WellKnownConstants.StatusType.InProgress);
 							break;
-						case (int)Converters.StageConvertor.ProjectStatusIdType.Proposal:
-							q = q.Where(x => x.StatusTypeId == (long)ProjectStatusTypeIds.Proposal);
+						case (int)StageCriteria.ProjectStatusIdType.Proposal:
+							q = q.Where(x => x.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal);
 							break;
-						case (int)Converters.StageConvertor.ProjectStatusIdType.OneOf:
-							q = q.Where(x => x.StatusTypeId == (long)ProjectStatusTypeIds.MainBusiness || x.StatusTypeId == (long)ProjectStatusTypeIds.Proposal);
+						case (int)StageCriteria.ProjectStatusIdType.OneOf:
+							q = q.Where(x => x.StatusTypeId == (long)WellKnownConstants.StatusType.InProgress || x.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal);
 							break;
 					}
 				}
@@ -803,7 +803,7 @@ namespace Bralario.Data.Concrete
 						stage.CapValue = 0;
 						// For proposal or status type 50 stages, AgreedFee keeps its current value
 						// instead of following Fee.
-						if (stage.StatusTypeId == (long)ProjectStatusTypeIds.Proposal || stage.StatusTypeId == 50)
+						if (stage.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal || stage.StatusTypeId == 50)
 						{
 							// ignore
 						}
@@ -824,7 +824,7 @@ namespace Bralario.Data.Concrete
 						break;
 					}
 
-				case (long)FeeTypeIds.Disbursement:
+				case FeeType.NonBillable:
 					{
 						stage.Fee = 0;
 						stage.AgreedFee = 0;
@@ -843,12 +843,12 @@ namespace Bralario.Data.Concrete
 						break;
 					}
 
-				case (long)FeeTypeIds.T_M:
+				case FeeType.FixedTotal:
 					{
 						stage.ContractAmount = 0;
 						stage.ContractPercent = 0;
 						stage.CapValue = 0;
-						if (stage.StatusTypeId == (long)ProjectStatusTypeIds.Proposal || stage.StatusTypeId == 50)
+						if (stage.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal || stage.StatusTypeId == 50)
 						{
 							// ignore
 						}
@@ -888,7 +888,7 @@ namespace Bralario.Data.Concrete
 			}
 
 			// Indicate if Budgets will be auto generated after saving.
-			if (proj.StatusTypeId == (long)ProjectStatusTypeIds.Proposal
+			if (proj.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal
 				|| proj.StatusTypeId == 50
 				|| proj.StatusTypeId == 60)
 			{

@@ -25,7 +25,7 @@ namespace Bralario.Data.Concrete
         /// <returns></returns>
         public IList<TransactionForTimesheetSummary> GetTimesheetsByDateRange(long organisationId, DateTime fromDate, DateTime toDate, long? staffId)
         {
-            // Only worked, billed and charge transaction types are returned, and both date bounds
+            // Only time, cash and travel transaction types are returned, and both date bounds
             // are inclusive.
             var qry = ReadQuery<Transaction>().Where(x => x.OrganisationId == organisationId
                                            && (x.TransactionTypeId == (long)TransactionType.Time
@@ -65,7 +65,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public IList<Transaction> GetExpensesForConnectExport(long organisationId, DateTime fromDate)
         {
-            // Only billed timesheets and charges dated on or after fromDate are included, and only
+            // Only cash and travel expenses dated on or after fromDate are included, and only
             // where the linked rate is flagged for sync to Connect. There is no upper date bound.
             var qry = ReadQuery<Transaction>()
                 .Where(x => x.OrganisationId == organisationId

@@ -292,7 +292,7 @@ namespace Bralario.Data.Concrete
         /// Only Approved, that is work in progress, can be written off. A null details object gives
         /// an empty note comment.
         /// </summary>
-        public void WriteOff(long organisationId, long id, TransactionWriteOffDetails transactionWriteOffDetails)
+        public void WriteOff(long organisationId, long id, TransactionWriteOffDetails transactionWriteOffDetails = null)
         {
             Transaction transaction = GetById(organisationId, id);
 

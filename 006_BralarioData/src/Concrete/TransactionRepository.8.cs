@@ -215,10 +215,10 @@ namespace Bralario.Data.Concrete
 
             switch (transaction.TransactionTypeId)
             {
-                case WellKnownConstants.TransactionType.Time:
+                case (int)WellKnownConstants.TransactionType.Time:
                     this.validateTaskForTimeheet(organisationId, transaction);
                     break;
-                case WellKnownConstants.TransactionType.OfficeExpense:
+                case (int)WellKnownConstants.TransactionType.OfficeExpense:
                     this.validateTaskForOfficeExpense(organisationId, transaction);
                     break;
             }

@@ -517,7 +517,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         // Option selections are looked up by option id alone, without restricting
                         // to filteredProjectIds. Ids outside the running set are later discarded
                         // by the intersection at the end of the pass.
-                        var ids = filter.Ids.Select(item => item.Id).ToList();
+                        var ids = filter.Ids.Select(item => (long)item.Id).ToList();
                         var records = _Db.CustomFieldValueSelections.GetByCustomFieldOptionIds(
                                         organisationId,ids).ToList();
 

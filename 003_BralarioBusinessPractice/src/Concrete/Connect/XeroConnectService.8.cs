@@ -12,6 +12,7 @@ using Bralario.Models;
 using Newtonsoft.Json;
 using Bralario.Business.Practice.Abstract;
 using Bralario.L10n;
+using Bralario.Models.Lists;
 
 
 namespace Bralario.Business.Practice.Concrete.Connect
