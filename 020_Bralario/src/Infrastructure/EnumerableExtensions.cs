@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 
 namespace Bralario.Infrastructure
 {
@@ -155,6 +156,46 @@ namespace Bralario.Infrastructure
                 foreach (PropertyDescriptor property in properties)
                 {
                     row[property.Name] = property.GetValue(item) ?? DBNull.Value;
+                }
+                table.Rows.Add(row);
+            }
+            return table;
+        }
+
+        /// <summary>
+        /// One column per property path, in the given order, and one row per item. A dotted path
+        /// follows the properties ("PersonnelContact.Name") and names its column with the dots as
+        /// spaces ("PersonnelContact Name"); a null on the way, or a name the type does not have,
+        /// gives an empty cell.
+        /// </summary>
+        public static DataTable ToDataTable<T>(this IEnumerable<T> items, List<string> propertyPaths)
+        {
+            var table = new DataTable();
+            var chains = new List<List<PropertyInfo>>();
+            foreach (var path in propertyPaths)
+            {
+                var chain = new List<PropertyInfo>();
+                Type type = typeof(T);
+                foreach (var name in path.Split('.'))
+                {
+                    var property = type == null ? null : type.GetProperty(name);
+                    chain.Add(property);
+                    type = property == null ? null : property.PropertyType;
+                }
+                chains.Add(chain);
+                table.Columns.Add(path.Replace('.', ' '), type == null ? typeof(string) : Nullable.GetUnderlyingType(type) ?? type);
+            }
+            foreach (var item in items)
+            {
+                var row = table.NewRow();
+                for (var i = 0; i < chains.Count; i++)
+                {
+                    object value = item;
+                    foreach (var property in chains[i])
+                    {
+                        value = value == null || property == null ? null : property.GetValue(value, null);
+                    }
+                    row[i] = value ?? DBNull.Value;
                 }
                 table.Rows.Add(row);
             }

@@ -16,7 +16,7 @@ namespace Bralario.Infrastructure
             Description = description;
         }
 
-        public int Id { get; set; }
+        public long Id { get; set; }
 
         public string Description { get; set; }
 
