@@ -59,4 +59,14 @@ namespace Bralario.Business.Practice
         PreviousPrebillingOnly = 1,
         CreateNew = 2
     }
+
+    /// <summary>
+    /// Fee type of a stage in a project snapshot (ProjectSnapshotStage.ProjectFeeTypeId): a
+    /// progressive stage is billed by how far the work is complete, as percent-of-contract
+    /// stages are (fee type 10).
+    /// </summary>
+    public enum ProjectStageFeeType
+    {
+        Progressive = 10
+    }
 }

@@ -26,6 +26,19 @@ namespace Bralario.Models
         public long StageId { get; set; }
         public virtual Stage Stage { get; set; }
 
+        /// <summary>
+        /// The specific stage the stage's work was billed under, taken from its transactions when
+        /// the draft is saved (Transaction.SpecificStageId); null when none. Stored.
+        /// </summary>
+        public long? SpecificStageId { get; set; }
+
+        /// <summary>
+        /// The kind of stage, which decides how the draft invoice matches the stage's rows. No
+        /// column or screen gives a stage a kind, so it is null (not a scale-rate stage).
+        /// </summary>
+        [NotMapped]
+        public StageType? Type { get; set; }
+
         [MaxLength(100)]
         public string Name { get; set; }
         [MaxLength(100)]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Linq;
 
 namespace Bralario.Models
 {
@@ -254,6 +255,14 @@ namespace Bralario.Models
         public decimal ExternalChargeTotal { get; set; }
         [NotMapped]
         public bool HasPortalAccess { get; set; }
+        /// <summary>
+        /// Whether the project has a snapshot of its stages (see Snapshot).
+        /// </summary>
+        [NotMapped]
+        public bool HasSnapshot
+        {
+            get { return Snapshot != null; }
+        }
         [NotMapped]
         public decimal InternalBudgetTotal { get; set; }
         [NotMapped]
@@ -307,8 +316,29 @@ namespace Bralario.Models
         }
         [NotMapped]
         public decimal RevenuePlusWipCapped { get; set; }
+        /// <summary>
+        /// Fee proposals that revised a stage's fee, which the draft invoice's pre-billing
+        /// adjustment leaves alone. No table, view or service records a revised fee proposal, so the
+        /// list is empty.
+        /// </summary>
+        [NotMapped]
+        public List<RevisedFeeProposal> RevisedFeeProposal { get; set; } = new List<RevisedFeeProposal>();
         [NotMapped]
         public SharepointProjectGroup SharepointProjectGroup { get; set; }
+        /// <summary>
+        /// Set to leave out the draft invoice's pre-billing adjustment for this project. No column
+        /// or screen holds it, so it is false and the adjustment depends on the snapshot alone.
+        /// </summary>
+        [NotMapped]
+        public bool SkipPreBillingCalc { get; set; }
+        /// <summary>
+        /// The project's stages (fee type and percent complete) as they stood at one point in
+        /// time, read by the draft invoice's pre-billing adjustment. No table, view or service
+        /// stores or builds snapshots, so it is null (HasSnapshot false) and invoices take their
+        /// stage amounts from the WIP alone.
+        /// </summary>
+        [NotMapped]
+        public ProjectSnapshot Snapshot { get; set; }
         public virtual List<Stage> Stages { get; set; }
         public virtual ProjectStatus Status { get; set; }
         [NotMapped]
@@ -345,5 +375,24 @@ namespace Bralario.Models
         }
         [NotMapped]
         public decimal TransactionBudgetWrittenOffCost { get; set; }
+
+        /// <summary>
+        /// The stage's estimated progress (percent) as it stood on the given day: the latest
+        /// progress estimate entered for the stage on or before it. Null when the stage is not
+        /// one of the project's stages or had no estimate by then.
+        /// </summary>
+        public decimal? GetPointInTimeStageStatus(DateTime date, long stageId)
+        {
+            var stage = Stages == null ? null : Stages.FirstOrDefault(s => s.Id == stageId);
+            if (stage == null || stage.StageEstimatedProgresses == null)
+            {
+                return null;
+            }
+            var estimate = stage.StageEstimatedProgresses
+                .Where(p => p.CreatedDate.Date <= date.Date)
+                .OrderByDescending(p => p.CreatedDate)
+                .FirstOrDefault();
+            return estimate == null ? (decimal?)null : estimate.Progress;
+        }
     }
 }

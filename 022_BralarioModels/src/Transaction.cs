@@ -206,6 +206,29 @@ namespace Bralario.Models
         public decimal InvoiceOriginalValueTotalIncTax { get; set; }
 
         /// <summary>
+        /// The stage the transaction is specifically billed under, when it is not StageId. No
+        /// column or screen records one, so it is null (none): the draft invoice then matches the
+        /// transaction by StageId alone.
+        /// </summary>
+        [NotMapped]
+        public long? SpecificStageId { get; set; }
+
+        /// <summary>
+        /// The amount agreed for the transaction on the draft invoice, ex tax and inc tax (the tax
+        /// being DraftInvoiceTotalTax, 0 until the invoice's tax is worked out).
+        /// </summary>
+        [NotMapped]
+        public decimal AgreedValueChargeTotalExTax
+        {
+            get { return DraftInvoiceTotalExTax; }
+        }
+        [NotMapped]
+        public decimal AgreedValueChargeTotalIncTax
+        {
+            get { return DraftInvoiceTotalExTax + DraftInvoiceTotalTax; }
+        }
+
+        /// <summary>
         /// Approved, or past approval (billed, complete or written off).
         /// </summary>
         [NotMapped]

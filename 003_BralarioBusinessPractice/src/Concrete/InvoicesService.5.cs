@@ -228,6 +228,155 @@ namespace Bralario.Business.Practice.Concrete
 			
 			measureDuration.Stop();
 		}
+
+		/// <summary>
+		/// The invoice stage kept on the invoice for one stage of the draft. A stage already on the
+		/// invoice (databaseStage) takes the draft's values and is taken out of the invoice's list,
+		/// so that the caller's Add puts it back once; any other stage is built new from the
+		/// draft's values, with the active project manager as its manager when it has none (as
+		/// setInvoiceStages does). The stage's eligible transactions that the draft lists then take
+		/// the draft's selection: a selected one goes on this invoice and stage with the draft's
+		/// figures, any other goes back to unbilled work with its draft and invoice figures
+		/// cleared. Their Selected flag tells the caller which transactions the invoice bills.
+		/// </summary>
+		private InvoiceStage GetInvoiceStage(long organisationId, Project project, List<Transaction> transactions, Invoice projectInvoice, InvoiceStage stage, InvoiceStage databaseStage)
+		{
+			InvoiceStage invoiceStage;
+			if (databaseStage != null)
+			{
+				projectInvoice.InvoiceStages.Remove(databaseStage);
+				invoiceStage = databaseStage;
+				invoiceStage.TaxRuleId = stage.TaxRuleId;
+				invoiceStage.AmountAdjustment = stage.AmountAdjustment;
+				invoiceStage.TotalExTax = stage.TotalExTax;
+				invoiceStage.PrebillingOption = stage.PrebillingOption;
+				invoiceStage.InvoicedPercent = stage.InvoicedPercent;
+				invoiceStage.AutoInvoicedPercent = stage.AutoInvoicedPercent;
+				invoiceStage.Sort = stage.Sort;
+				invoiceStage.Phase = stage.Phase;
+				invoiceStage.PhaseDescription = stage.PhaseDescription;
+			}
+			else
+			{
+				if (stage.ManagerId == 0)
+				{
+					var projectManager = project.ProjectContacts.Where(p => p.IsManager && p.IsActive).FirstOrDefault();
+					if (projectManager != null)
+					{
+						_unitOfWork.ProjectContacts.Create(projectManager.OrganisationId, projectManager.ProjectId, (ProjectContact createdManager) => {
+							createdManager.IsStageManager = true;
+							createdManager.StageId = stage.StageId;
+							createdManager.ContactId = projectManager.ContactId;
+							createdManager.PersonnelContactId = projectManager.PersonnelContactId;
+							createdManager.ContactRoleId = projectManager.ContactRoleId;
+							createdManager.IsActive = true;
+						});
+						stage.ManagerId = projectManager.ContactId;
+					}
+				}
+
+				invoiceStage = new InvoiceStage
+				{
+					OrganisationId = organisationId,
+					InvoiceId = projectInvoice.Id,
+					StageId = stage.StageId,
+					OfficeId = stage.OfficeId,
+					Name = stage.Name,
+					AgreedFee = stage.AgreedFee,
+					TaxRuleId = stage.TaxRuleId,
+					StatusId = stage.StatusId,
+					ManagerId = stage.ManagerId,
+					TotalExTax = stage.TotalExTax,
+					AmountAdjustment = stage.AmountAdjustment,
+					Percent = stage.Percent,
+					InvoicedPercent = stage.InvoicedPercent,
+					AutoInvoicedPercent = stage.AutoInvoicedPercent,
+					FeeTypeId = stage.FeeTypeId,
+					DisciplineId = stage.DisciplineId,
+					CostCentreId = stage.CostCentreId,
+					Sort = stage.Sort,
+					Phase = stage.Phase,
+					PhaseDescription = stage.PhaseDescription,
+					Cap = stage.Cap,
+					Residual = stage.Residual,
+					PreviouslyInvoiced = stage.PreviouslyInvoiced,
+					PrebillingOption = stage.PrebillingOption
+				};
+			}
+			invoiceStage.IsSelected = stage.IsSelected;
+			invoiceStage.SpecificStageId = stage.SpecificStageId;
+
+			var draftTransactions = stage.Transactions ?? new List<Transaction>();
+			transactions.Where(t => t.StageId == invoiceStage.StageId).ToList().ForEach(eligibleTransaction =>
+			{
+				// A transaction the draft does not list is left as it is.
+				var draftTransaction = draftTransactions.FirstOrDefault(t => t.Id == eligibleTransaction.Id);
+				if (draftTransaction == null)
+				{
+					return;
+				}
+
+				var selected = invoiceStage.IsSelected && draftTransaction.Selected;
+				_unitOfWork.Transactions.Update(organisationId, eligibleTransaction.Id, true, (Transaction transaction) =>
+				{
+					if (selected)
+					{
+						transaction.Invoice = projectInvoice;
+						transaction.InvoiceStage = invoiceStage;
+						transaction.InvoiceRateId = draftTransaction.InvoiceRateId;
+						transaction.Note = draftTransaction.Note;
+						transaction.DraftInvoiceValueTotal = draftTransaction.DraftInvoiceTotalExTax;
+						transaction.DraftInvoiceTotalExTax = draftTransaction.DraftInvoiceTotalExTax;
+						transaction.DraftInvoiceDate = projectInvoice.Date;
+						transaction.DraftInvoiceNumber = projectInvoice.InvoiceNumber;
+						transaction.DraftInvoiceLocked = draftTransaction.DraftInvoiceLocked;
+
+						var units = _unitOfWork.Rates.CalculateUnitsAndUnitValue(organisationId, transaction.ProjectId, transaction.StageId,
+							transaction.InvoiceRateId, transaction.Date, draftTransaction.DraftInvoiceTotalExTax, draftTransaction.DraftInvoiceUnits);
+						if (units != null)
+						{
+							transaction.InvoiceRateVariationId = units.Rate.RateVariationId;
+							transaction.DraftInvoiceUnits = units.Units;
+							transaction.DraftInvoiceRateValue = units.UnitValue;
+							transaction.DraftInvoiceValue = units.UnitValue;
+						}
+						transaction.DraftInvoiceOriginalValue = transaction.DraftInvoiceValue;
+						transaction.DraftInvoiceOriginalValueTotal = transaction.DraftInvoiceValueTotal;
+
+						// On a draft invoice
+						transaction.StatusId = 55;
+					}
+					else
+					{
+						transaction.Invoice = null;
+						transaction.InvoiceId = null;
+						transaction.InvoiceStage = null;
+						transaction.InvoiceStageId = null;
+						// Unbilled
+						transaction.StatusId = 20;
+						transaction.InvoiceDate = null;
+						transaction.DraftInvoiceValue = 0;
+						transaction.DraftInvoiceValueTotal = 0;
+						transaction.DraftInvoiceOriginalValue = 0;
+						transaction.DraftInvoiceOriginalValueTotal = 0;
+						transaction.InvoiceValue = 0;
+						transaction.InvoiceValueTotal = 0;
+						transaction.InvoiceOriginalValue = 0;
+						transaction.InvoiceOriginalValueTotal = 0;
+						transaction.RevenueExTax = 0;
+						transaction.RevenueMarkupExTax = 0;
+						transaction.RevenueTotalExTax = 0;
+						transaction.InvoiceMarkup = 0;
+						transaction.NetInvoiceExTax = 0;
+						transaction.NetInvoiceTotalExTax = 0;
+						resetTransactionDetails(transaction);
+					}
+				}, false, false, eligibleTransaction);
+				eligibleTransaction.Selected = selected;
+			});
+
+			return invoiceStage;
+		}
 		
 		/// <summary>
 		/// The checks run in this order, and the first failure throws, so only one message is
