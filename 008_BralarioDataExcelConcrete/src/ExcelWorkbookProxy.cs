@@ -359,8 +359,12 @@ namespace Bralario.Data.Excel.Concrete
                         DataRow dataRow = response.Table.NewRow();
 
                         //3. Read the first column of the current
-                        //row of the Excel spreadsheet.
-                        oxr.ReadFirstChild();
+                        //row of the Excel spreadsheet. A row without cells
+                        //has none: reading on would walk the next rows.
+                        if (!oxr.ReadFirstChild())
+                        {
+                            continue;
+                        }
 
                         //4.Loop for each column in the Excel spreadsheet.
                         do

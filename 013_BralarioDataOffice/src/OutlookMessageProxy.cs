@@ -51,7 +51,7 @@ namespace Bralario.Data.Office
                     {
                         model.Recipients.Add(new OutlookMessageRecipientDetailsModel()
                         {
-                            FullName = directRecipient.Email.Split('@')[0],
+                            FullName = directRecipient.DisplayName.Split('@')[0],
 
                             Email = directRecipient.Email,
                         });
@@ -146,7 +146,7 @@ namespace Bralario.Data.Office
                     {
                         model.Recipients.Add(new OutlookMessageRecipientDetailsModel()
                         {
-                            FullName = directRecipient.Email.Split('@')[0],
+                            FullName = directRecipient.DisplayName.Split('@')[0],
 
                             Email = directRecipient.Email,
                         });

@@ -83,7 +83,7 @@ namespace Bralario.Models
         [NotMapped]
         public bool IsTrial
         {
-            get { return ProductTypeId == WellKnownConstants.ProductType.TRIAL; }
+            get { return WellKnownData.IsTrial(ProductTypeId); }
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             var originalCommunicationItem = _unitOfWork.Communication.GetById(organisationId, projectId, item.Id);
             var audit = new ObjectAuditer();
-            audit.Audit(originalCommunicationItem, item, new List<string> { "ParentCommunicationId", "IssuedDate", "ResponseRequiredByDate", "FromContactId", "IsInbound", "Subject", "Text", "ReferenceNumber", "StageId", "Status" });
+            audit.Audit(item, originalCommunicationItem, new List<string> { "ParentCommunicationId", "IssuedDate", "ResponseRequiredByDate", "FromContactId", "IsInbound", "Subject", "Text", "ReferenceNumber", "StageId", "Status" });
 
             originalCommunicationItem.CommunicationCategoryId = item.CommunicationCategoryId;
             originalCommunicationItem.CommunicationOrder = item.CommunicationOrder;

@@ -79,6 +79,8 @@ namespace Bralario.Data.QBO.Concrete
         {
             _organisationUser = organisationUser;
             Slug = organisationUser.Slug;
+            // The stored profile names the connection that every broker call is sent on.
+            GetRestProfile(organisationUser);
         }
 
         public OrganisationUser GetUser()

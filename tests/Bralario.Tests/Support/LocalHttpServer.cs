@@ -35,13 +35,31 @@ namespace Bralario.Tests.Support
         public readonly ConcurrentQueue<Request> Requests = new ConcurrentQueue<Request>();
         public string BaseUrl { get; }
 
-        public LocalHttpServer(Func<Request, Answer> handler)
+        /// <summary>
+        /// Under Mono the first use of System.Web's HttpUtility (the HTTP libraries the parts use
+        /// call it) reads the encoder from the web configuration, which then replaces the
+        /// process's own: every app setting reads empty from then on. An encoder set beforehand
+        /// (the default one) keeps the test App.config in force.
+        /// </summary>
+        static LocalHttpServer()
+        {
+            System.Web.Util.HttpEncoder.Current = new System.Web.Util.HttpEncoder();
+        }
+
+        /// <summary>
+        /// A port of 0 takes a free one; a fixed port serves a service whose address a setting
+        /// names.
+        /// </summary>
+        public LocalHttpServer(Func<Request, Answer> handler, int port = 0)
         {
             _handler = handler;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            if (port == 0)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
             BaseUrl = $"http://127.0.0.1:{port}/";
             _listener.Prefixes.Add(BaseUrl);
             _listener.Start();

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Bralario.Data.Abstract;
+using Bralario.Data.Concrete;
+using Bralario.Infrastructure.Test.Data;
+using Bralario.Models;
+using Bralario.Tests.Support;
+using Newtonsoft.Json;
+using Unity;
+
+namespace Bralario.Tests.Integrations
+{
+    /// <summary>
+    /// Test helpers for the integration parts: the program's container (004) built once, the
+    /// database unit of work of 006 over an in-memory practice context holding the connect session
+    /// rows, and the answers the local stand-ins of the outside services give.
+    /// </summary>
+    public static class IntegKit
+    {
+        private static readonly Lazy<IUnityContainer> container = new Lazy<IUnityContainer>(ContainerHost.Start);
+
+        public static T Resolve<T>()
+        {
+            return container.Value.Resolve<T>();
+        }
+
+        /// <summary>
+        /// Resolves T as the program does, with the given unit of work handed in for the database.
+        /// </summary>
+        public static T Resolve<T>(IDatabaseUnitOfWork db)
+        {
+            var child = container.Value.CreateChildContainer();
+            child.RegisterInstance(db);
+            return child.Resolve<T>();
+        }
+
+        public static OrganisationUser User()
+        {
+            return new OrganisationUser { Id = 42, Username = "ann@practice.test", Slug = "practice" };
+        }
+
+        /// <summary>
+        /// 006's DatabaseUnitOfWork over a practice context whose only table is the connect session
+        /// rows (with one row for the test user when sessionDetails is given).
+        /// </summary>
+        public static IDatabaseUnitOfWork Db(out TestDbSet<ConnectSessionDetails> sessions, long providerId = 0, object sessionDetails = null)
+        {
+            sessions = new TestDbSet<ConnectSessionDetails>(s => s.Id);
+            if (sessionDetails != null)
+            {
+                sessions.Add(new ConnectSessionDetails { Id = 7, OrganisationId = User().Id, UserName = User().Username, RemoteProviderId = providerId, SessionDetails = sessionDetails as string ?? JsonConvert.SerializeObject(sessionDetails) });
+            }
+            var context = (IPracticeDbContext)new InMemoryContext(sessions).GetTransparentProxy();
+            return new DatabaseUnitOfWork(null, context, null, null, null, null);
+        }
+
+        public static LocalHttpServer.Answer Json(object body, int status = 200)
+        {
+            return new LocalHttpServer.Answer { Status = status, Body = body as string ?? JsonConvert.SerializeObject(body) };
+        }
+
+        public static List<LocalHttpServer.Request> Sent(this LocalHttpServer server, string method, string pathPart)
+        {
+            return server.Requests.Where(r => r.Method == method && (r.Path + r.Query).Contains(pathPart)).ToList();
+        }
+
+        /// <summary>
+        /// IPracticeDbContext answering ConnectSessionDetails with the given set, keeping what is
+        /// set on it and answering every other member with its type's default.
+        /// </summary>
+        private class InMemoryContext : RealProxy
+        {
+            private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+            public InMemoryContext(TestDbSet<ConnectSessionDetails> sessions) : base(typeof(IPracticeDbContext))
+            {
+                values["ConnectSessionDetails"] = sessions;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var method = (MethodInfo)call.MethodBase;
+                object value = null;
+                if (method.Name.StartsWith("set_"))
+                {
+                    values[method.Name.Substring(4)] = call.Args[0];
+                }
+                else if (!values.TryGetValue(method.Name.Replace("get_", ""), out value) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+                {
+                    value = Activator.CreateInstance(method.ReturnType);
+                }
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using Bralario.Models;
+using Xunit;
+
+namespace Bralario.Tests.Models
+{
+    /// <summary>
+    /// Rules the entities of 022 work out and the services rely on. Subscription reads the grace
+    /// period through the application cache (Redis, .ci/start-servers).
+    /// </summary>
+    public class ModelRuleTests
+    {
+        /// <summary>
+        /// A stage's billable WIP: time-and-rates (20) bills all WIP; other fee types bill positive
+        /// WIP only, up to the fee or cap on a proposal (status type 10), else up to the residual.
+        /// </summary>
+        [Theory]
+        [InlineData(20, 20, -50, 0, 0, -50)]
+        [InlineData(10, 10, 1200, 1000, 0, 1000)]
+        [InlineData(50, 10, 800, 1000, 0, 800)]
+        [InlineData(40, 10, 1200, 0, 0, 0)]
+        [InlineData(50, 20, 500, 1000, 300, 300)]
+        [InlineData(50, 20, 200, 1000, 300, 200)]
+        [InlineData(30, 10, 500, 1000, 900, 0)]
+        [InlineData(10, 20, -5, 1000, 900, 0)]
+        public void Stage_BillableWipIsCappedByFeeOrResidual(long feeTypeId, long statusTypeId, decimal wip, decimal fee, decimal residual, decimal billable)
+        {
+            var stage = new Stage { FeeTypeId = feeTypeId, StatusTypeId = statusTypeId, TransactionWipValue = wip, Fee = fee, Residual = residual, RevenueTotalExTax = 100 };
+            Assert.Equal(billable, stage.TransactionBillableWipValue);
+            Assert.Equal(100 + billable, stage.RevenueTotalExTaxAndBillableWip);
+        }
+
+        /// <summary>
+        /// Fee-limited stages (10, 40, 50) charge at most their fee; capped stages (40) use their
+        /// cap for the cap figures.
+        /// </summary>
+        [Theory]
+        [InlineData(50, 12000, 10000, 10000, 0)]
+        [InlineData(10, 8000, 10000, 8000, 0)]
+        [InlineData(40, 12000, 10000, 10000, 3000)]
+        [InlineData(20, 12000, 10000, 12000, 0)]
+        public void Stage_TotalChargeIsLimitedByTheFee(long feeTypeId, decimal original, decimal fee, decimal totalCharge, decimal capAvailable)
+        {
+            var stage = new Stage { FeeTypeId = feeTypeId, TransactionOriginalValue = original, Fee = fee, CapValue = 15000, InvoiceTotalExTax = 12000 };
+            Assert.Equal(totalCharge, stage.TotalCharge);
+            Assert.Equal(capAvailable, stage.CapAvailable);
+        }
+
+        [Theory]
+        [InlineData(900, 1000, 0, 90)]
+        [InlineData(1, 3, 0, 33.33)]
+        [InlineData(500, 0, 0, 0)]
+        [InlineData(600, 800, 200, 60)]
+        public void Stage_RecoveryIsRevenueOverInvoicedAndWrittenOff(decimal revenue, decimal invoiced, decimal writtenOff, decimal percent)
+        {
+            var stage = new Stage { RevenueTotalExTax = revenue, TransactionInvoicedValue = invoiced, TransactionWrittenOffValue = writtenOff };
+            Assert.Equal(percent, stage.RecoveryPercent);
+        }
+
+        /// <summary>
+        /// The standing the master database and customer messaging record for a subscription; a
+        /// paying card subscription keeps working for the grace period after it expires.
+        /// </summary>
+        [Theory]
+        [InlineData(false, 400, 10, true, "inactive")]
+        [InlineData(true, 400, 10, true, "active")]
+        [InlineData(true, 400, -1, true, "grace period")]
+        [InlineData(true, 400, -1, false, "expired")]
+        [InlineData(true, 400, -40, true, "expired")]
+        [InlineData(true, 350, 10, false, "trial")]
+        [InlineData(true, 450, 10, false, "trial")]
+        [InlineData(true, 550, -1, false, "expired")]
+        public void Subscription_CompanyStatusFollowsExpiryGraceAndTrial(bool isActive, long productTypeId, int expiresInDays, bool savedCard, string status)
+        {
+            var subscription = new Subscription
+            {
+                IsActive = isActive,
+                ProductTypeId = productTypeId,
+                Expiry = DateTime.UtcNow.AddDays(expiresInDays),
+                StripeGatewayId = savedCard ? "cus_1" : null,
+                SaveForFuturePayment = savedCard
+            };
+            Assert.Equal(status, subscription.CompanyStatus);
+        }
+    }
+}
