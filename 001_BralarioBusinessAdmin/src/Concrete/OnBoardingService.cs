@@ -62,7 +62,6 @@ namespace Bralario.Business.Admin.Concrete
             _db.Numberings.Onboard(orgId);
             _db.TimesheetTasks.Onboard(orgId);
             _db.CommunicationCategory.Onboard(orgId, industryId, country);
-            _db.CustomFields.Onboard(orgId, industryId, country);
             _db.DocumentTypes.Onboard(orgId, industryId);
             _db.DocumentFileTypes.Onboard(orgId);
             _db.DocumentSizes.Onboard(orgId);
@@ -72,7 +71,7 @@ namespace Bralario.Business.Admin.Concrete
             _db.TransmittalReasons.Onboard(orgId);
             _db.SaveChanges();
 
-            _db.Offices.OnBoardingDefaultOffice(organisation);
+            _db.Offices.Create(_db.Offices.OnBoardingDefaultOffice(organisation));
             if (onBoard.DefaultTemplates)
             {
                 _db.WordTemplates.Onboard(orgId, industryId, country);

@@ -145,8 +145,8 @@ namespace Bralario.Business.Admin.Concrete
             }
 
             if(string.IsNullOrEmpty(paymentDetails.CCNumber) ||
-                (paymentDetails.CCExpiryYear.ToInt() < _dateTimeProvider.UtcNow.Year.ToString("yy").ToInt() ||
-                (paymentDetails.CCExpiryYear == _dateTimeProvider.UtcNow.Year.ToString("yy") && paymentDetails.CCExpiryMonth.ToInt() < _dateTimeProvider.UtcNow.Month.ToString("yy").ToInt())))
+                (paymentDetails.CCExpiryYear.ToInt() < _dateTimeProvider.UtcNow.ToString("yy").ToInt() ||
+                (paymentDetails.CCExpiryYear == _dateTimeProvider.UtcNow.ToString("yy") && paymentDetails.CCExpiryMonth.ToInt() < _dateTimeProvider.UtcNow.Month)))
             {
                 throw new ValidationException(string.Format("Credit Card is not valid for '{0}'", subscription.Name));
             }

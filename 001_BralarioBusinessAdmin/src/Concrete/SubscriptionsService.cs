@@ -431,7 +431,7 @@ namespace Bralario.Business.Admin.Concrete
                 data.Add("expiryDate", subscription.CreditCardExpires);
                 data.Add("subscriptionExpiryDate", subscription.Expiry);
 
-                _emailQueuService.SendQueueEmail(WellKnownConstants.JobQueueType.SubscriptionCreditCardExpired, data, users, "Staff");
+                _emailQueuService.SendQueueEmail(WellKnownConstants.JobQueueType.SubscriptionCreditCardExpiringSoon, data, users, "Staff");
                 return;
             }
             throw new Exception("No Email was sent, please check that the user has been verified.");

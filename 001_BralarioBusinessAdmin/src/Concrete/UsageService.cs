@@ -110,7 +110,7 @@ namespace Bralario.Business.Admin.Concrete
                 emailData.Add("SubscriptionPageUrl", subscriptionPageUrl);
 
 
-                _emailQueueService.SendQueueEmail(JobQueueType.UsageStorageNearFull, emailData, _db.CurrentUser, "Staff");
+                _emailQueueService.SendQueueEmail(JobQueueType.StorageUsageWarningEmail, emailData, _db.CurrentUser, "Staff");
                 // Setting this flag stops a second email until the reset below clears it.
                 eachSubscription.StorageSpaceLimitEmailSent = true;
                 }catch(Exception err){TraceLogger.LogException(err);            } 

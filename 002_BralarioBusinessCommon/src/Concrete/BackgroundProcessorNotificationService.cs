@@ -27,8 +27,8 @@ namespace Bralario.Business.Common.Concrete
         }
 
         /// <summary>
-        /// Sets the cancel flag and writes the record back through Add; nothing happens when there
-        /// is no matching record.
+        /// Sets the cancel flag and writes the record back through Update; nothing happens when
+        /// there is no matching record.
         /// </summary>
         public void RequestCancel(String slug, String task, string parentId)
         {
@@ -36,7 +36,7 @@ namespace Bralario.Business.Common.Concrete
             if (item != null)
             {
                 item.IsCancelRequested = true;
-                tableUnitOfWork.BackgroundProcessorNotifications.Add(item);
+                tableUnitOfWork.BackgroundProcessorNotifications.Update(item);
             }
         }
 
@@ -58,8 +58,7 @@ namespace Bralario.Business.Common.Concrete
             
         }
         /// <summary>
-        /// Updates through the repository's Update, unlike RequestCancel, which writes back through
-        /// Add.
+        /// Updates through the repository's Update, as RequestCancel does.
         /// </summary>
         public void Set(BackgroundProcessorNotification item)
         {

@@ -720,20 +720,20 @@ namespace Bralario.Business.Common.Concrete
                 List<string> replyTos = null;
                 if (message.Attributes.ContainsKey("ReplyTo") && message.Attributes["ReplyTo"] != null)
                 {
-                    replyTos = message.Attributes["ReplyTo"].ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    replyTos = ((string)message.Attributes["ReplyTo"].ToString()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 }
 
                 List<string> ccs = null;
                 if (message.Attributes.ContainsKey("Cc") && message.Attributes["Cc"] != null)
                 {
-                    ccs = message.Attributes["Cc"].ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    ccs = ((string)message.Attributes["Cc"].ToString()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 }
 
                 var emails = new List<string>();
 
                 if (message.Attributes.ContainsKey("RecipientEmails") && message.Attributes["RecipientEmails"] != null)
                 {
-                    emails = message.Attributes["RecipientEmails"].ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    emails = ((string)message.Attributes["RecipientEmails"].ToString()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 }
 
                 // A SenderEmail key with a null value throws on this ToString. The
@@ -1005,7 +1005,7 @@ namespace Bralario.Business.Common.Concrete
 
                
                 // for now always send to the sender with the target email.
-                    var toAddresess = message.Attributes["RecipientEmail"].ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    var toAddresess = ((string)message.Attributes["RecipientEmail"].ToString()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
                     toAddresess.Add(senderEmail);
 
                 var dictionaryValues = new Dictionary<string, string>();
@@ -1061,7 +1061,7 @@ namespace Bralario.Business.Common.Concrete
 
             // Reads the organisation id from the "OrganisationId" attribute, not from
             // message.OrganisationId. Both must be set for the lookup to run.
-            EmailTemplate defaultTemplate = _emailTemplateRepository.GetTemplates(Convert.ToInt64(message.Attributes["OrganisationId"].ToString()), criteria).FirstOrDefault();
+            EmailTemplate defaultTemplate = _emailTemplateRepository.GetTemplates(Convert.ToInt64((string)message.Attributes["OrganisationId"].ToString()), criteria).FirstOrDefault();
             if (defaultTemplate != null)
             {
                 dictionaryValues = TokenReplacementForMessage(defaultTemplate, (string token) =>

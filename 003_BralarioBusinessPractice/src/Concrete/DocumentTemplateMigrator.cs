@@ -72,15 +72,15 @@ namespace Bralario.Business.Practice.Concrete
             importedDoc.IsDefault = false;
 
             var docModel = this.workTemplateService.CreateWithLayout(importedDoc, docBlob);
-            // Only bookmarks ending in "_TABLE" or "_TABLE2" carry table data; their stored
-            // entries are named after the bookmark plus ".table".
+            // Only bookmarks ending in "_TABLE" or "_TABLE2" carry table data; SerialiseTableBookmarks
+            // names each stored entry after its bookmark.
             var tableBookmarks = docModel.WordTemplateBookmarks.Where(x => x.Name.EndsWith("_TABLE") || x.Name.EndsWith("_TABLE2"));
             foreach(var tableBookmark in tableBookmarks)
             {
                 // Blob names use the new template and bookmark ids, e.g. template 40 with bookmark
                 // 7 gives "40-7.json", so this step must follow creation.
                 var name = string.Format("{0}-{1}.json", tableBookmark.WordTemplate.Id, tableBookmark.Id);
-                var data = tableData.SingleOrDefault(x => x.Item1 == tableBookmark.Name + ".table");
+                var data = tableData.SingleOrDefault(x => x.Item1 == tableBookmark.Name);
                 if (data != null)
                 {
                     var text = System.Text.Encoding.UTF8.GetString(data.Item2);

@@ -470,12 +470,14 @@ namespace Bralario.Business.Practice.Concrete
                 qboContacts.ForEach(x =>
                 {
                     // Check to see if the Qbo contact exists in synergy
-                    var existingContact = synergyContacts.Where(s => s.Name == x.CompanyName).FirstOrDefault();
+                    // A person (no company name) goes by the display name, as the contacts import names it.
+                    var name = string.IsNullOrWhiteSpace(x.CompanyName) ? x.DisplayName : x.CompanyName;
+                    var existingContact = synergyContacts.Where(s => s.Name == name).FirstOrDefault();
 
                     var contactToImport = new ContactForImport()
                     {
                         IsNew = existingContact == null ? true : false,
-                        Name = x.CompanyName,
+                        Name = name,
                         LastName = x.LastName,
                         FirstName = x.FirstName,
                         IsClient = x.IsCustomer,

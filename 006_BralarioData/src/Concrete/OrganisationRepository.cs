@@ -1358,8 +1358,8 @@ namespace Bralario.Data.Concrete
                 }
                 else
                 {
-                    organisation.MaxUnpaidInvoiceDate = dates.Min(x => x.DueDate);
-                    organisation.MaxUnpaidInvoiceDueDate = dates.Min(x => x.Date);
+                    organisation.MaxUnpaidInvoiceDate = dates.Min(x => x.Date);
+                    organisation.MaxUnpaidInvoiceDueDate = dates.Min(x => x.DueDate);
                 }
 
                 // Stamped with UTC now, so ResetStatistics can later clear it to mark the

@@ -848,7 +848,7 @@ namespace Bralario.Data.Concrete
             {
                 if (taxRule.RoundingAbove)
                 {
-                    result += (decimal)(1L / (10L ^ decimals));
+                    result += (decimal)(1 / factor);
                 }
             }
             else if (taxRule.RoundingBelow)

@@ -821,12 +821,11 @@ namespace Bralario.Data.Xero_Net.Concrete
             do
             {
                 shouldContinueFurther = RetryHelper.RetryOnException(maxAttempts, retryDelay, shouldContinueFurther, () => {
-                    // The name filter runs on each fetched page, so a filtered page can hold fewer
-                    // than 100 even when more pages exist, and the loop stops at that point.
-                    contactsPage = CoreApi().Contacts.Page(page).Find().Where(x => x.Name.ToUpper().Contains(name.ToUpper())).ToList();
+                    contactsPage = CoreApi().Contacts.Page(page).Find().ToList();
                 });
                 
-                allContacts.AddRange(contactsPage);
+                // The name filter runs on each whole page, so a full page still leads to the next.
+                allContacts.AddRange(contactsPage.Where(x => x.Name.ToUpper().Contains(name.ToUpper())));
 
                 page++;
             }
@@ -924,7 +923,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
                     {
-                        addedContacts = this.BatchErrorContacts(xContactsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        addedContacts.AddRange(this.BatchErrorContacts(xContactsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -935,7 +934,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        addedContacts = this.BatchErrorContacts(xContactsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        addedContacts.AddRange(this.BatchErrorContacts(xContactsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 
@@ -976,7 +975,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
                     {
-                        updatedContacts = this.BatchErrorContacts(xContactsUpdate, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        updatedContacts.AddRange(this.BatchErrorContacts(xContactsUpdate, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -985,7 +984,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        updatedContacts = this.BatchErrorContacts(xContactsUpdate, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        updatedContacts.AddRange(this.BatchErrorContacts(xContactsUpdate, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 
@@ -1485,7 +1484,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
                     {
-                        lRetVal = this.BatchErrorInvoices(xInvoicesAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        lRetVal.AddRange(this.BatchErrorInvoices(xInvoicesAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -1494,7 +1493,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        lRetVal = this.BatchErrorInvoices(xInvoicesAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        lRetVal.AddRange(this.BatchErrorInvoices(xInvoicesAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 

@@ -186,15 +186,15 @@ namespace Bralario.Identity.Concrete
             var regex = new Regex(pattern);
 
             // Filter out Users with the wrong name pattern
+            var nameTaken = existingUsers.Any(x => x.ToLower() == newUserName);
             existingUsers = existingUsers.Select(x => x.ToLower()).Where(x => regex.IsMatch(x)).ToList();
 
             // No users with the Regex pattern found
             if (existingUsers.Count == 0)
             {
-                // Only names that merely contain the requested one were found, so nothing blocks
-                // it. This also returns the plain name when it is itself taken and numbered forms
-                // exist as well.
-                return newUserName;
+                // Besides names that merely contain the requested one, only the name itself may
+                // have been found; then its first numbered form is handed back.
+                return nameTaken ? newUserName + "1" : newUserName;
             }
 
             // Find Max index

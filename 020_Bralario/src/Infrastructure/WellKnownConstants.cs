@@ -940,7 +940,7 @@ namespace Bralario.Infrastructure
             // Other names of the same statuses.
             public const long Draft = New;
             public const long ApprovalPending = ReadyForApproval;
-            public const long AwaitingApproval = ReadyForApproval;
+            public const long AwaitingApproval = Approved;
             public const long Saved = Approved;
             public const long Actioned = CompleteAndWrittenOff;
             public const long Invoiced = Billed;

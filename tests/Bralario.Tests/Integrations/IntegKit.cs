@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Bralario.Data.Abstract;
-using Bralario.Data.Concrete;
 using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
 using Bralario.Tests.Support;
@@ -16,7 +12,7 @@ namespace Bralario.Tests.Integrations
 {
     /// <summary>
     /// Test helpers for the integration parts: the program's container (004) built once, the
-    /// database unit of work of 006 over an in-memory practice context holding the connect session
+    /// database unit of work of 006 over the in-memory practice context holding the connect session
     /// rows, and the answers the local stand-ins of the outside services give.
     /// </summary>
     public static class IntegKit
@@ -44,18 +40,18 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
-        /// 006's DatabaseUnitOfWork over a practice context whose only table is the connect session
+        /// 006's DatabaseUnitOfWork over an in-memory practice context holding the connect session
         /// rows (with one row for the test user when sessionDetails is given).
         /// </summary>
         public static IDatabaseUnitOfWork Db(out TestDbSet<ConnectSessionDetails> sessions, long providerId = 0, object sessionDetails = null)
         {
-            sessions = new TestDbSet<ConnectSessionDetails>(s => s.Id);
+            var db = new InMemoryPracticeDb();
+            sessions = db.Table<ConnectSessionDetails>();
             if (sessionDetails != null)
             {
                 sessions.Add(new ConnectSessionDetails { Id = 7, OrganisationId = User().Id, UserName = User().Username, RemoteProviderId = providerId, SessionDetails = sessionDetails as string ?? JsonConvert.SerializeObject(sessionDetails) });
             }
-            var context = (IPracticeDbContext)new InMemoryContext(sessions).GetTransparentProxy();
-            return new DatabaseUnitOfWork(null, context, null, null, null, null);
+            return db.UnitOfWork();
         }
 
         public static LocalHttpServer.Answer Json(object body, int status = 200)
@@ -66,36 +62,6 @@ namespace Bralario.Tests.Integrations
         public static List<LocalHttpServer.Request> Sent(this LocalHttpServer server, string method, string pathPart)
         {
             return server.Requests.Where(r => r.Method == method && (r.Path + r.Query).Contains(pathPart)).ToList();
-        }
-
-        /// <summary>
-        /// IPracticeDbContext answering ConnectSessionDetails with the given set, keeping what is
-        /// set on it and answering every other member with its type's default.
-        /// </summary>
-        private class InMemoryContext : RealProxy
-        {
-            private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-            public InMemoryContext(TestDbSet<ConnectSessionDetails> sessions) : base(typeof(IPracticeDbContext))
-            {
-                values["ConnectSessionDetails"] = sessions;
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var method = (MethodInfo)call.MethodBase;
-                object value = null;
-                if (method.Name.StartsWith("set_"))
-                {
-                    values[method.Name.Substring(4)] = call.Args[0];
-                }
-                else if (!values.TryGetValue(method.Name.Replace("get_", ""), out value) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
-                {
-                    value = Activator.CreateInstance(method.ReturnType);
-                }
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

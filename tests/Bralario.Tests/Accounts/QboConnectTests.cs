@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using Bralario.Business.Practice.Abstract;
+using Bralario.Data.QBO.Concrete;
+using Bralario.Models;
+using Bralario.Tests.Integrations;
+using Bralario.Tests.Support;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Bralario.Tests.Accounts
+{
+    /// <summary>
+    /// The QuickBooks company's address (qboApiBaseUrl, port 18765) is the one Integrations/QboTests
+    /// serves, so these tests run on their own, after the parallel ones.
+    /// </summary>
+    [CollectionDefinition("QBO company, alone", DisableParallelization = true)]
+    public class QboCompanyAlone
+    {
+    }
+
+    /// <summary>
+    /// 003's QboConnectService as the container builds it, with 014's provider against a local
+    /// QuickBooks company answering its customer queries; the user's profile is the connect
+    /// session row of provider 3.
+    /// </summary>
+    [Collection("QBO company, alone")]
+    public class QboConnectTests
+    {
+        /// <summary>
+        /// Job: the customers to import are the company's customers whose display name holds the
+        /// search, named by company name or, for a person, by display name; one the practice
+        /// already holds by that name is not new; the shipping address becomes the home address
+        /// and the billing address the billing one.
+        /// </summary>
+        [Fact]
+        public void FindContactsToImport_NamesAndMatchesTheCompanysCustomers()
+        {
+            var customers = new[]
+            {
+                JObject.FromObject(new { Id = "58", DisplayName = "Acme Pty", CompanyName = "Acme Pty", PrimaryEmailAddr = new { Address = "a@x.test" } }),
+                JObject.FromObject(new { Id = "59", DisplayName = "Jo Smith", GivenName = "Jo", FamilyName = "Smith", BillAddr = new { Line1 = "1 Bill St", City = "Auckland" }, ShipAddr = new { Line1 = "2 Ship St", City = "Nelson" }, Mobile = new { FreeFormNumber = "021 555" } }),
+                JObject.FromObject(new { Id = "60", DisplayName = "Fresh Ltd", CompanyName = "Fresh Ltd" })
+            };
+            using (var company = new LocalHttpServer(r =>
+            {
+                var query = HttpUtility.ParseQueryString(r.Query)["query"];
+                var like = Regex.Match(query, "like '%(.*)%'").Groups[1].Value.ToLower();
+                var rows = customers.Where(c => ((string)c["DisplayName"]).ToLower().Contains(like)).ToList();
+                var page = Regex.Match(query, "STARTPOSITION (\\d+) MAXRESULTS (\\d+)");
+                JToken answer = query.Contains("COUNT(*)") ? (JToken)rows.Count : new JArray(rows.Skip(int.Parse(page.Groups[1].Value) - 1).Take(int.Parse(page.Groups[2].Value)));
+                return IntegKit.Json(new JObject { { "QueryResponse", new JObject { { query.Contains("COUNT(*)") ? "totalCount" : "Customer", answer } } } });
+            }, 18765))
+            {
+                var profile = new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9130", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(60) };
+                var db = AccountsKit.Practice(3, profile, out _);
+                db.Table<Contact>().Add(new Contact { Id = 1, OrganisationId = 42, Name = "Acme Pty", ContactAddress = new List<ContactAddress>() });
+                db.Table<Contact>().Add(new Contact { Id = 2, OrganisationId = 42, Name = "Jo Smith", ContactAddress = new List<ContactAddress>() });
+                var service = AccountsKit.Resolve<IQboConnectService>(db);
+                service.InitialiseUser(IntegKit.User());
+
+                var found = service.FindContactsToImport(42, "T");
+
+                Assert.Equal(new[] { "Acme Pty:False", "Fresh Ltd:True", "Jo Smith:False" }, found.Select(c => c.Name + ":" + c.IsNew).OrderBy(n => n));
+                var jo = found.Single(c => c.Name == "Jo Smith");
+                Assert.Equal(new object[] { "Jo", "Smith", "2 Ship St", "Nelson", "1 Bill St", "Auckland", "021 555", true }, new object[] { jo.FirstName, jo.LastName, jo.Address1, jo.Town, jo.BillingAddress1, jo.BillingTown, jo.Mobile, jo.IsClient });
+                Assert.All(company.Requests, r => Assert.Contains("WHERE DisplayName like '%T%'", HttpUtility.ParseQueryString(r.Query)["query"]));
+            }
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Bralario.Business.Practice.Abstract;
+using Bralario.Business.Practice.Concrete;
+using Bralario.Data.Abstract;
+using Bralario.Infrastructure.Models;
+using Bralario.Models;
+using Xunit;
+
+namespace Bralario.Tests.Practice
+{
+    public class ExportJobTests
+    {
+        /// <summary>
+        /// Job: a subscriber's data export builds one workbook from every export builder, keeps
+        /// it as the only file of the organisation's export set and gives it back by name; the
+        /// organisation's cost centres are on their sheet.
+        /// </summary>
+        [Fact]
+        public void GenerateExportData_StoresOneWorkbookOfTheOrganisationsData()
+        {
+            const long org = 7201;
+            var kit = new PracticeKit();
+            kit.Db.Table<Organisation>().Add(new Organisation { Id = org, Slug = "export", Name = "Export Pty" });
+            kit.Db.Table<CostCentre>().Add(new CostCentre { Id = 1, OrganisationId = org, Code = "CC-77", Name = "Studio", Active = true });
+            kit.Resolve<IPracticeBlobContext>().DataExportSet(org).UploadText("old.xlsx", "old.xlsx", "stale");
+            var service = kit.Resolve<ISubscriberDataExportService>();
+            var errors = 0;
+
+            service.GenerateExportData(org, "export-7201.xlsx", ref errors);
+
+            Assert.Equal("export-7201.xlsx", service.GetExcelExportFileName(org));
+            using (var zip = new ZipArchive(new MemoryStream(service.GetExcelExportData(org, "export-7201.xlsx"))))
+            {
+                var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml")).Select(e => new StreamReader(e.Open()).ReadToEnd()));
+                Assert.Contains("CC-77", text);
+                Assert.Contains("CostCentres", text);
+            }
+        }
+
+        /// <summary>
+        /// Job: in the sandbox the sender sends nothing and keeps each message body as an HTML
+        /// file of the notification set; a message without organisation or slug is dropped.
+        /// </summary>
+        [Theory]
+        [InlineData(7202, "sandbox", true)]
+        [InlineData(0, "sandbox", false)]
+        [InlineData(7202, "", false)]
+        public void SandboxEmailSender_KeepsTheBodyInsteadOfSending(long org, string slug, bool kept)
+        {
+            var kit = new PracticeKit();
+            var notifications = kit.Resolve<IPracticeBlobContext>().NotificationSet();
+            var body = "<p>Invoice " + System.Guid.NewGuid() + "</p>";
+
+            kit.Resolve<SandboxEmailSender>().SendHTMLNoTemplate(org, slug, new System.Collections.Generic.List<string> { "bob@client.test" }, "Invoice", body, null, null);
+
+            Assert.Equal(kept, notifications.GetContents().Any(name => name.EndsWith(".html") && notifications.GetText(name) == body));
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using Bralario.Data.Abstract;
+using Bralario.Data.Concrete;
+using Bralario.Data.Concrete.Jobs;
+using Bralario.Infrastructure;
+using Bralario.Infrastructure.Abstract;
+using Bralario.Infrastructure.Concrete;
+using Bralario.Infrastructure.Test.Data;
+using Bralario.Tests.Support;
+using Unity;
+
+namespace Bralario.Tests.Practice
+{
+    /// <summary>
+    /// The program's container (004) with the in-memory practice database handed in, as a
+    /// background worker holds it: the worker user (whose API tasks need no sign-in store) and
+    /// 006's unit of work posting its API tasks to the practice queues on Azurite.
+    /// </summary>
+    public class PracticeKit
+    {
+        private static readonly Lazy<IUnityContainer> container = new Lazy<IUnityContainer>(ContainerHost.Start);
+
+        public readonly InMemoryPracticeDb Db = new FixupDb();
+        public readonly FakeCurrentUser User = new FakeCurrentUser { UserName = JobCurrentUser.WORKER_ROLE_USER_NAME, UserNow = new DateTime(2024, 3, 15, 9, 0, 0), TimezoneId = "UTC" };
+        public readonly IDatabaseUnitOfWork UnitOfWork;
+        private readonly IUnityContainer scope;
+
+        static PracticeKit()
+        {
+            // The sign-in store (SQL) can't be reached here: the worker's full name is cached as
+            // what its failed look-up gives, its user name, so audits don't wait on a connection.
+            ApplicationDataCache.Set("getUserFullName_" + JobCurrentUser.WORKER_ROLE_USER_NAME, JobCurrentUser.WORKER_ROLE_USER_NAME);
+        }
+
+        public PracticeKit()
+        {
+            UnitOfWork = new DatabaseUnitOfWork(User, Db.Context, null, null, null, new PracticeQueueContext(new AzureRM()));
+            scope = container.Value.CreateChildContainer();
+            scope.RegisterInstance(UnitOfWork);
+            scope.RegisterInstance(Db.Context);
+            scope.RegisterInstance<ICurrentUser>(User);
+        }
+
+        public T Resolve<T>()
+        {
+            return scope.Resolve<T>();
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using Bralario.Business.Practice.Abstract;
+using Bralario.L10n;
+using Bralario.Models;
+using Xunit;
+
+namespace Bralario.Tests.Practice
+{
+    public class TaxJobTests
+    {
+        private const long Org = 7401;
+
+        /// <summary>
+        /// Job: an organisation without tax rules gets the tax-free rule, whose one line is
+        /// direct billing advice, so an amount is billed without tax; it is made once only.
+        /// </summary>
+        [Fact]
+        public void CreateTaxExemptRule_BillsWithoutTaxAndIsMadeOnce()
+        {
+            var kit = new PracticeKit();
+            var taxes = kit.Resolve<ITaxService>();
+
+            var rule = taxes.CreateTaxExemptRule(Org);
+            rule.Id = 1;
+            var tax = taxes.CalculateFromValueExTax(Org, 1, new DateTime(2024, 3, 1), 250.005m);
+
+            Assert.Equal(new object[] { Strings.TaxCodeFree, 250.01m, 250.01m, 0m }, new object[] { tax.TaxRule, tax.ValueExTax, tax.ValueIncTax, tax.ValueTax });
+            Assert.Throws<ValidationException>(() => taxes.CreateTaxExemptRule(Org));
+            Assert.Single(kit.Db.Table<TaxRule>());
+        }
+
+        /// <summary>
+        /// A tax line needs a description and code; a band (Min..Max) may not start below zero
+        /// or end below its start, a percentage line may not be negative, and a line may not end
+        /// before the day it starts (times aside). Valid lines get the rule's next sequence.
+        /// </summary>
+        [Theory]
+        [InlineData(TaxLine.MethodIds.MethodMinMaxBand, 100, 100, 0, 0, null)]
+        [InlineData(TaxLine.MethodIds.MethodMinMaxBand, -1, 100, 0, 0, "Minimum")]
+        [InlineData(TaxLine.MethodIds.MethodMinMaxBand, 100, 50, 0, 0, "Maximum")]
+        [InlineData(TaxLine.MethodIds.MethodBillPercentage, 0, 0, -5, 0, "Rate")]
+        [InlineData(TaxLine.MethodIds.MethodDirectBillingAdvice, -1, -9, -5, 0, null)]
+        [InlineData(TaxLine.MethodIds.MethodBillPercentage, 0, 0, 10, -1, "To")]
+        [InlineData(TaxLine.MethodIds.MethodBillPercentage, 0, 0, 10, 0, "Code")]
+        public void CreateTaxLine_ChecksTheLine(long method, int min, int max, int rate, int toDays, string refusal)
+        {
+            var kit = new PracticeKit();
+            kit.Db.Table<TaxRule>().Add(new TaxRule { Id = 3, OrganisationId = Org, Code = "GST", Description = "GST", TaxLines = new[] { new TaxLine { Id = 1, Sequence = 1 } }.ToList() });
+            var from = new DateTime(2024, 7, 1, 15, 0, 0);
+            var line = new TaxLine { TaxRuleId = 3, Description = "Line", Code = refusal == "Code" ? null : "L1", Method = method, Min = min, Max = max, Rate = rate, From = from, To = from.Date.AddDays(toDays) };
+
+            var create = (Func<TaxLine>)(() => kit.Resolve<ITaxService>().CreateTaxLine(Org, line));
+
+            if (refusal == null)
+            {
+                Assert.Equal(2, create().Sequence);
+                return;
+            }
+            var expected = refusal == "To" ? Strings.ToDateCannotBeBeforeFromDate : (string)typeof(Strings).GetProperty(refusal).GetValue(null);
+            Assert.Contains(expected, Assert.Throws<ValidationException>(create).Message);
+            Assert.Empty(kit.Db.Table<TaxLine>());
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Bralario.Infrastructure.Test.Data;
+using Bralario.Models;
+using Bralario.Tests.Support;
+using Xunit;
+
+namespace Bralario.Tests.Repositories
+{
+    /// <summary>
+    /// 006's TaxRuleRepository through DatabaseUnitOfWork over the in-memory practice context: the
+    /// tax a rule of the organisation puts on an amount entered without tax, or takes out of an
+    /// amount entered with it.
+    /// </summary>
+    public class TaxCalculationTests
+    {
+        private static readonly DateTime Day = new DateTime(2024, 3, 5);
+
+        /// <summary>
+        /// Lines as "P10" (10 %), "S5" (5 % of the running total), "B5:0-1000" (5 when the net
+        /// amount is within 0..1000), "D" (direct billing advice), "X10" (inactive), "O10" (not yet
+        /// in force).
+        /// </summary>
+        private static TaxLine Line(string text, int sequence)
+        {
+            var rate = text.Length > 1 ? decimal.Parse(text.Substring(1).Split(':')[0]) : 0;
+            var line = new TaxLine { Sequence = sequence, Rate = rate, IsActive = text[0] != 'X', From = text[0] == 'O' ? Day.AddDays(1) : Day.AddYears(-1), Method = TaxLine.MethodIds.MethodBillPercentage, PreSubTotal = text[0] == 'S' };
+            if (text[0] == 'B')
+            {
+                var band = text.Split(':')[1].Split('-');
+                line = new TaxLine { Sequence = sequence, Method = TaxLine.MethodIds.MethodMinMaxBand, Value = rate, Min = decimal.Parse(band[0]), Max = decimal.Parse(band[1]), IsActive = true, From = Day.AddYears(-1) };
+            }
+            else if (text[0] == 'D')
+            {
+                line.Method = TaxLine.MethodIds.MethodDirectBillingAdvice;
+            }
+            return line;
+        }
+
+        [Theory]
+        [InlineData(false, 100, "P10", 100, 10)]
+        [InlineData(false, 100, "P10,S5", 100, 15.5)]
+        [InlineData(false, 100, "P10,B5:0-1000", 100, 15)]
+        [InlineData(false, 2000, "P10,B5:0-1000", 2000, 200)]
+        [InlineData(false, 100, "P10,X5,O20", 100, 10)]
+        [InlineData(false, 100, "P10,D", 100, 0)]
+        [InlineData(false, 10.05, "P10", 10.05, 1.01)]
+        [InlineData(true, 115, "P15", 100, 15)]
+        [InlineData(true, 115.5, "P10,S5", 100, 15.5)]
+        [InlineData(true, 110, "P10,D", 110, 0)]
+        [InlineData(true, 110, "other", 0, 0)]
+        public void Tax_IsCalculatedByTheRulesLines(bool incTax, double amount, string lines, double exTax, double tax)
+        {
+            var db = new InMemoryPracticeDb();
+            var rule = new TaxRule { Id = 4, OrganisationId = lines == "other" ? 8 : 7, Code = "GST", TaxLines = new List<TaxLine>() };
+            foreach (var text in lines.Split(',').Where(t => t != "other"))
+            {
+                rule.TaxLines.Add(Line(text, rule.TaxLines.Count + 1));
+            }
+            db.Table<TaxRule>().Add(rule);
+            var rules = db.UnitOfWork(new FakeCurrentUser { UserName = "ann@practice.test" }).TaxRules;
+
+            var result = incTax ? rules.CalculateFromValueIncTax(7, 4, Day, (decimal)amount) : rules.CalculateFromValueExTax(7, 4, Day, (decimal)amount);
+
+            Assert.Equal((decimal)exTax, result.ValueExTax);
+            Assert.Equal((decimal)tax, result.ValueTax);
+            Assert.Equal(result.ValueExTax + result.ValueTax, result.ValueIncTax);
+        }
+    }
+}
