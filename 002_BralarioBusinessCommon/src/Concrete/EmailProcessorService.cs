@@ -225,13 +225,13 @@ namespace Bralario.Business.Common.Concrete
                 {
                     // ReplyTo and Cc are comma-separated lists. A missing or null attribute leaves
                     // them null, not empty.
-                    replyTos = message.Attributes["ReplyTo"].ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    replyTos = ((string)message.Attributes["ReplyTo"].ToString()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 }
 
                 List<string> ccs = null;
                 if (message.Attributes.ContainsKey("Cc") && message.Attributes["Cc"] != null)
                 {
-                    ccs = message.Attributes["Cc"].ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    ccs = ((string)message.Attributes["Cc"].ToString()).Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 }
 
                 var emails = new List<string>();

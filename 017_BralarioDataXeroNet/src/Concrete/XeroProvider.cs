@@ -1357,7 +1357,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1) 
                     {
-                        lRetVal = this.BatchErrorExpenses(xExpensesAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        lRetVal.AddRange(this.BatchErrorExpenses(xExpensesAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -1366,7 +1366,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        lRetVal = this.BatchErrorExpenses(xExpensesAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        lRetVal.AddRange(this.BatchErrorExpenses(xExpensesAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 
@@ -1573,7 +1573,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
                     {
-                        lRetVal = this.BatchErrorCredits(xCreditsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        lRetVal.AddRange(this.BatchErrorCredits(xCreditsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -1582,7 +1582,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        lRetVal = this.BatchErrorCredits(xCreditsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        lRetVal.AddRange(this.BatchErrorCredits(xCreditsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 
@@ -1767,7 +1767,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
                     {
-                        lRetVal = this.BatchErrorPayments(xPaymentsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        lRetVal.AddRange(this.BatchErrorPayments(xPaymentsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -1776,7 +1776,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        lRetVal = this.BatchErrorPayments(xPaymentsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        lRetVal.AddRange(this.BatchErrorPayments(xPaymentsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 
@@ -1870,7 +1870,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
                     {
-                        lRetVal = this.BatchErrorItems(xItemsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message)));
+                        lRetVal.AddRange(this.BatchErrorItems(xItemsAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
                     }
                     catch (Bralario.Data.XeroNet.RenewTokenException e2)
                     {
@@ -1879,7 +1879,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                     }
                     catch (Exception e3)
                     {
-                        lRetVal = this.BatchErrorItems(xItemsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message);
+                        lRetVal.AddRange(this.BatchErrorItems(xItemsAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
                     }
                 }
 

@@ -20,6 +20,7 @@ namespace Bralario.Tests.Business
     /// e-mails through the e-mail queue (Azurite), onboarding, and the ChartMogul upload (a local
     /// ChartMogul on port 8089, as the ChartMogulApiUrl setting names).
     /// </summary>
+    [Collection("Storage queues, alone")]
     public class AdminJobTests
     {
         private static Subscription Sub(BizDb db, long id, long product, int expiredDaysAgo)

@@ -28,6 +28,7 @@ namespace Bralario.Tests.Business
     /// 002's jobs as the hosts resolve them. Outside services are local, on the ports their
     /// settings name: the currency converter on 18772, the IP lookups on 18773.
     /// </summary>
+    [Collection("Storage queues, alone")]
     public class CommonJobTests
     {
         private static Notification Note(long orgId, string parent, string type, long contact, int hoursAgo, bool read = false, string parentId = "15")

@@ -14,6 +14,7 @@ namespace Bralario.Tests.Infrastructure
     /// Blob, queue and table storage through the data part's contexts over 020's storage classes,
     /// against Azurite on 127.0.0.1 (StorageConnectionString = UseDevelopmentStorage=true).
     /// </summary>
+    [Collection("Storage queues, alone")]
     public class StorageTests
     {
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 12);

@@ -15,10 +15,20 @@ using Xunit;
 namespace Bralario.Tests.Repositories
 {
     /// <summary>
+    /// The tests that take messages off Azurite's queues run one at a time, after the others: two
+    /// pops of one queue at once can get the same message, and the second delete then fails.
+    /// </summary>
+    [CollectionDefinition("Storage queues, alone", DisableParallelization = true)]
+    public class StorageQueuesAlone
+    {
+    }
+
+    /// <summary>
     /// 006's DatabaseUnitOfWork as a background job holds it (the worker user, the practice queue
     /// context on Azurite): API tasks queued while working are posted only by a save. Every task
     /// URL holds this run's id; the tests take all messages off the two task queues and keep theirs.
     /// </summary>
+    [Collection("Storage queues, alone")]
     public class UnitOfWorkSaveTests
     {
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 10);
