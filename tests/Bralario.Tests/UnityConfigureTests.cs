@@ -88,6 +88,9 @@ namespace Bralario.Tests
     /// </summary>
     public class ContainerHost : MarshalByRefObject
     {
+        /// <summary>The container started once for the test process, shared by the test kits.</summary>
+        public static readonly Lazy<IUnityContainer> Program = new Lazy<IUnityContainer>(Start);
+
         public static IUnityContainer Start()
         {
             foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Bralario*.dll"))

@@ -20,11 +20,7 @@ namespace Bralario.Tests.Accounts
         public static T Resolve<T>(InMemoryPracticeDb db)
         {
             var user = new FakeCurrentUser { UserName = "ann-" + Guid.NewGuid().ToString("N") + "@practice.test" };
-            var child = IntegKit.Resolve<IUnityContainer>().CreateChildContainer();
-            child.RegisterInstance<IPracticeDbContext>(db.Context);
-            child.RegisterInstance<ICurrentUser>(user);
-            child.RegisterInstance(db.UnitOfWork(user));
-            return child.Resolve<T>();
+            return db.Scope(user).Resolve<T>();
         }
 
         /// <summary>

@@ -18,8 +18,6 @@ namespace Bralario.Tests.Business
     /// </summary>
     public class BizDb : InMemoryPracticeDb
     {
-        private static readonly Lazy<IUnityContainer> container = new Lazy<IUnityContainer>(ContainerHost.Start);
-
         public readonly List<long> Accessible = new List<long>();
 
         public readonly FakeCurrentUser User = new FakeCurrentUser { UserName = "ann@practice.test", TimezoneId = "UTC", BaseUrl = "http://127.0.0.1/" };
@@ -35,10 +33,7 @@ namespace Bralario.Tests.Business
 
         public T Resolve<T>()
         {
-            var child = container.Value.CreateChildContainer();
-            child.RegisterInstance<ICurrentUser>(User);
-            child.RegisterInstance(UnitOfWork(User));
-            child.RegisterInstance(Context);
+            var child = Scope(User);
             child.RegisterType<IEmailSender, EmailSender>();
             handedIn.ForEach(register => register(child));
             return child.Resolve<T>();

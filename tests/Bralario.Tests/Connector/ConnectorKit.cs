@@ -130,6 +130,12 @@ namespace Bralario.Tests.Connector
         public Process Process { get; set; }
         public StringBuilder Output { get; } = new StringBuilder();
 
+        /// <summary>What the run has printed so far, read under the lock its readers write under.</summary>
+        public string Printed
+        {
+            get { lock (Output) return Output.ToString(); }
+        }
+
         /// <summary>
         /// Ends the console run by closing its standard input; true when it stopped by itself.
         /// </summary>

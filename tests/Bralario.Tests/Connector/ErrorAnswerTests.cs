@@ -30,7 +30,7 @@ namespace Bralario.Tests.Connector
                     Assert.Contains("Could not connect", info.Error);
                     Assert.Empty(ConnectorKit.Ask<StdConnectContact>(broker, SageRequestedData.GetSageCustomers));
                     Assert.Contains("Could not connect", ConnectorKit.Ask<StdConnectCompanyInfo>(broker, SageRequestedData.GetSageCompanyInfo).Single().Error);
-                    Assert.True(connector.Stop(), connector.Output.ToString());
+                    Assert.True(connector.Stop(), connector.Printed);
                 }
                 finally
                 {

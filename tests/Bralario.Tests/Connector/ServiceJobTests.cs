@@ -60,7 +60,7 @@ namespace Bralario.Tests.Connector
                     ConnectorKit.Ask<StdConnectItem>(broker, SageRequestedData.CreateStdConnectItems, new List<StdConnectItem> { new StdConnectItem { Name = "Survey", Description = "Site survey" } });
                     Assert.Contains(ConnectorKit.Ask<StdConnectItem>(broker, SageRequestedData.GetSageItems), i => i.Id == "SURVEY" && i.Description == "Site survey");
 
-                    Assert.True(connector.Stop(), connector.Output.ToString());
+                    Assert.True(connector.Stop(), connector.Printed);
                     Assert.Equal(0, connector.Process.ExitCode);
                 }
                 finally

@@ -17,11 +17,9 @@ namespace Bralario.Tests.Integrations
     /// </summary>
     public static class IntegKit
     {
-        private static readonly Lazy<IUnityContainer> container = new Lazy<IUnityContainer>(ContainerHost.Start);
-
         public static T Resolve<T>()
         {
-            return container.Value.Resolve<T>();
+            return ContainerHost.Program.Value.Resolve<T>();
         }
 
         /// <summary>
@@ -29,7 +27,7 @@ namespace Bralario.Tests.Integrations
         /// </summary>
         public static T Resolve<T>(IDatabaseUnitOfWork db)
         {
-            var child = container.Value.CreateChildContainer();
+            var child = ContainerHost.Program.Value.CreateChildContainer();
             child.RegisterInstance(db);
             return child.Resolve<T>();
         }

@@ -18,8 +18,6 @@ namespace Bralario.Tests.Practice
     /// </summary>
     public class PracticeKit
     {
-        private static readonly Lazy<IUnityContainer> container = new Lazy<IUnityContainer>(ContainerHost.Start);
-
         public readonly InMemoryPracticeDb Db = new FixupDb();
         public readonly FakeCurrentUser User = new FakeCurrentUser { UserName = JobCurrentUser.WORKER_ROLE_USER_NAME, UserNow = new DateTime(2024, 3, 15, 9, 0, 0), TimezoneId = "UTC" };
         public readonly IDatabaseUnitOfWork UnitOfWork;
@@ -35,10 +33,7 @@ namespace Bralario.Tests.Practice
         public PracticeKit()
         {
             UnitOfWork = new DatabaseUnitOfWork(User, Db.Context, null, null, null, new PracticeQueueContext(new AzureRM()));
-            scope = container.Value.CreateChildContainer();
-            scope.RegisterInstance(UnitOfWork);
-            scope.RegisterInstance(Db.Context);
-            scope.RegisterInstance<ICurrentUser>(User);
+            scope = Db.Scope(User, UnitOfWork);
         }
 
         public T Resolve<T>()

@@ -10,6 +10,7 @@ using Bralario.Data.Abstract;
 using Bralario.Data.Concrete;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Test.Data;
+using Unity;
 
 namespace Bralario.Tests.Support
 {
@@ -32,6 +33,19 @@ namespace Bralario.Tests.Support
         public IDatabaseUnitOfWork UnitOfWork(ICurrentUser currentUser = null)
         {
             return new DatabaseUnitOfWork(currentUser, Context, null, null, null, null);
+        }
+
+        /// <summary>
+        /// A scope of the program's container (004) holding this database as the practice context,
+        /// the user, and the unit of work (006's over this context unless one is given).
+        /// </summary>
+        public IUnityContainer Scope(ICurrentUser currentUser, IDatabaseUnitOfWork unitOfWork = null)
+        {
+            var scope = ContainerHost.Program.Value.CreateChildContainer();
+            scope.RegisterInstance(Context);
+            scope.RegisterInstance(currentUser);
+            scope.RegisterInstance(unitOfWork ?? UnitOfWork(currentUser));
+            return scope;
         }
 
         /// <summary>The table of T, made on first use.</summary>
