@@ -15,8 +15,6 @@ namespace Bralario.Tests.Practice
     /// </summary>
     public class FixupDb : InMemoryPracticeDb
     {
-        private static readonly FieldInfo values = typeof(InMemoryPracticeDb).GetField("values", BindingFlags.NonPublic | BindingFlags.Instance);
-
         public override IMessage Invoke(IMessage msg)
         {
             if (((IMethodCallMessage)msg).MethodName == "SaveChanges")
@@ -28,12 +26,7 @@ namespace Bralario.Tests.Practice
 
         private List<IEnumerable> Tables()
         {
-            return ((Dictionary<string, object>)values.GetValue(this)).Where(v => v.Key.StartsWith("table:")).Select(v => (IEnumerable)v.Value).ToList();
-        }
-
-        private IEnumerable TableOf(System.Type entity)
-        {
-            return (IEnumerable)typeof(InMemoryPracticeDb).GetMethod("Table").MakeGenericMethod(entity).Invoke(this, null);
+            return values.Where(v => v.Key.StartsWith("table:")).Select(v => (IEnumerable)v.Value).ToList();
         }
 
         private static IEnumerable<PropertyInfo> Models(object row, bool collections)

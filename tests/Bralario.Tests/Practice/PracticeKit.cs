@@ -2,7 +2,6 @@ using System;
 using Bralario.Data.Abstract;
 using Bralario.Data.Concrete;
 using Bralario.Data.Concrete.Jobs;
-using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Test.Data;
@@ -22,13 +21,6 @@ namespace Bralario.Tests.Practice
         public readonly FakeCurrentUser User = new FakeCurrentUser { UserName = JobCurrentUser.WORKER_ROLE_USER_NAME, UserNow = new DateTime(2024, 3, 15, 9, 0, 0), TimezoneId = "UTC" };
         public readonly IDatabaseUnitOfWork UnitOfWork;
         private readonly IUnityContainer scope;
-
-        static PracticeKit()
-        {
-            // The sign-in store (SQL) can't be reached here: the worker's full name is cached as
-            // what its failed look-up gives, its user name, so audits don't wait on a connection.
-            ApplicationDataCache.Set("getUserFullName_" + JobCurrentUser.WORKER_ROLE_USER_NAME, JobCurrentUser.WORKER_ROLE_USER_NAME);
-        }
 
         public PracticeKit()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
@@ -21,7 +22,7 @@ namespace Bralario.Tests.Support
     /// </summary>
     public class InMemoryPracticeDb : RealProxy
     {
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        protected readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public InMemoryPracticeDb() : base(typeof(IPracticeDbContext))
         {
@@ -54,7 +55,8 @@ namespace Bralario.Tests.Support
             return (TestDbSet<T>)TableOf(typeof(T));
         }
 
-        private object TableOf(Type entity)
+        /// <summary>The table of the entity type, made on first use.</summary>
+        protected IEnumerable TableOf(Type entity)
         {
             if (!values.TryGetValue("table:" + entity.FullName, out var table))
             {
@@ -65,7 +67,7 @@ namespace Bralario.Tests.Support
                 table = Activator.CreateInstance(typeof(TestDbSet<>).MakeGenericType(entity), key);
                 values["table:" + entity.FullName] = table;
             }
-            return table;
+            return (IEnumerable)table;
         }
 
         public override IMessage Invoke(IMessage msg)
