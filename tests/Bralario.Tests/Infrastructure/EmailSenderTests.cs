@@ -13,7 +13,8 @@ namespace Bralario.Tests.Infrastructure
 {
     /// <summary>
     /// The e-mail sender the container registers (EmailSender over SmtpSetting) talking SMTP to a
-    /// server this test opens on 127.0.0.1; SMTPAddress points at it.
+    /// server this test opens on 127.0.0.1; SMTPAddress points at it. The mail names no sender, so
+    /// it goes from the App.config's SMTPUserName.
     /// </summary>
     public class EmailSenderTests
     {
@@ -25,8 +26,7 @@ namespace Bralario.Tests.Infrastructure
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var server = Task.Run(() => Converse(listener));
-            using (var domain = new SettingsDomain("SMTPAddress", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port,
-                "SMTPUserName", "mailer@bralario.test", "SMTPPassword", "key"))
+            using (var domain = new SettingsDomain("SMTPAddress", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "SMTPPassword", "key"))
             {
                 domain.Create<EmailHost>().Send(sendAsBcc);
             }

@@ -90,13 +90,14 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
-        /// Job: users are sent one request each, linked to their company; a refused request stops
+        /// Job: users are sent one request each, linked to their company, and the service's answer
+        /// (the user with its companies as a company list object) is read; a refused request stops
         /// the run with the error and the users after it are not sent.
         /// </summary>
         [Fact]
         public void AddOrUpdateUsers_SendsEachUserUntilOneIsRefused()
         {
-            using (var intercom = new LocalHttpServer(r => r.Body.Contains("bad@") ? IntegKit.Json("{}", 422) : IntegKit.Json(r.Body), 18762))
+            using (var intercom = new LocalHttpServer(r => r.Body.Contains("bad@") ? IntegKit.Json("{}", 422) : IntegKit.Json(AsStoredUser(r.Body)), 18762))
             {
                 var proxy = IntegKit.Resolve<IIntercomProxy>();
                 var users = new[] { "ann@a.test", "bad@a.test", "cy@a.test" }.Select(e => new User { Email = e, Name = e, OrganizationId = "org-17", UserLevel = "Admin" }).ToList();
@@ -109,6 +110,16 @@ namespace Bralario.Tests.Integrations
                 Assert.Equal("org-17", (string)first["companies"][0]["company_id"]);
                 Assert.Equal("Admin", (string)first["custom_attributes"]["user level"]);
             }
+        }
+
+        /// <summary>
+        /// The user as the service answers it: the fields sent, with its companies as a company list object.
+        /// </summary>
+        private static JObject AsStoredUser(string body)
+        {
+            var user = JObject.Parse(body);
+            user["companies"] = new JObject { { "type", "company.list" }, { "companies", user["companies"] } };
+            return user;
         }
     }
 }
