@@ -35,7 +35,7 @@ namespace Bralario.Models
         public DateTime CreatedDate { get; set; }
         public string UpdatedBy { get; set; }
         public DateTime UpdatedDate { get; set; }
-        public long DefaultInvoiceNumberId { get; set; }
+        public long? DefaultInvoiceNumberId { get; set; }
         public virtual Numbering DefaultInvoiceNumber { get; set; }
         [NotMapped]
         public string DisplayOption { get; set; }

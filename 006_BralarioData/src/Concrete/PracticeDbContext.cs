@@ -257,11 +257,12 @@ namespace Bralario.Data.Concrete
             // It is cleared again after the save so later reads reload membership that the save
             // may have changed. The callback handler then runs with the current suppression and
             // async flags. Any flag that must affect the post-save work has to be set before
-            // SaveChanges is called.
+            // SaveChanges is called. A new database is seeded and saved while this context is
+            // still being built, before the container has set the handler.
             _accessableOrganisations = null;
             base.postSaveChanges();
 
-            CallbackHandler.PostSaveChanges(this.SuppressAPITasks, this.AsyncProjectFinancialCalculations, this.AsyncProjectFinancialCalculationsWithInvoicing, this.SuppressForecasting);
+            CallbackHandler?.PostSaveChanges(this.SuppressAPITasks, this.AsyncProjectFinancialCalculations, this.AsyncProjectFinancialCalculationsWithInvoicing, this.SuppressForecasting);
 
         }
 
