@@ -142,6 +142,7 @@ namespace Bralario.Data.Concrete
             office.ProjectNumberingId = projectNumber.Id;
             office.InvoiceNumberingId = invoiceNumber.Id;
             office.CreditNumberingId = creditNumber.Id;
+            office.PurchaseOrderNumberingId = _databaseUnitOfWork.Numberings.GetDefaultRule(organisation.Id, "PurchaseOrder").Id;
             return office;
         }
     }
