@@ -1,39 +1,22 @@
 using System;
 using System.Linq;
-using Bralario.Identity.Concrete;
+using System.Threading.Tasks;
 using Bralario.Identity.Models;
+using Bralario.Infrastructure.Models;
 using Bralario.L10n;
+using Microsoft.AspNet.Identity;
 using Xunit;
 
 namespace Bralario.Tests.Identity
 {
     /// <summary>
     /// 019's SynergyUserManager as the services make it (new SynergyUserManager(new
-    /// SynergyDbContext())), with the context's user and login tables held in memory. Saving goes
-    /// to SQL Server, so only the paths that read or refuse are taken here.
+    /// SynergyDbContext())) over the identity tables of the database; what a job saved is read back
+    /// through a new context.
     /// </summary>
     public class UserManagerTests
     {
-        private static readonly string Run = "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        private static SynergyUserManager Manager(params string[] userNames)
-        {
-            var context = new SynergyDbContext
-            {
-                Users = new AsyncTestSet<SynergyUser>(u => u.Id),
-                SynergyLogins = new AsyncTestSet<SynergyLogin>(l => l.Id)
-            };
-            foreach (var name in userNames)
-            {
-                context.Users.Add(new SynergyUser { Id = "id-" + name, UserName = name, ProfileId = name.Length, FirstName = name });
-            }
-            context.Users.Add(new SynergyUser { Id = "id-ann", UserName = "ann" + Run, ProfileId = 1, FirstName = "Ann" });
-            context.Users.Add(new SynergyUser { Id = "id-bob", UserName = "bob" + Run, ProfileId = 2, FirstName = "Bob" });
-            context.SynergyLogins.Add(new SynergyLogin { Id = 1, UserName = "ann" + Run, ClaimEmail = "ann@work.test", LoginProvider = "Email", IsPrimary = true, Valid = true });
-            context.SynergyLogins.Add(new SynergyLogin { Id = 2, UserName = "ann" + Run, ClaimEmail = "ann@home.test", LoginProvider = "Google", Valid = false });
-            context.SynergyLogins.Add(new SynergyLogin { Id = 3, UserName = "bob" + Run, ClaimEmail = "bob@home.test", LoginProvider = "Email", Valid = false });
-            return new SynergyUserManager(context);
-        }
+        private readonly IdentityKit db = new IdentityKit();
 
         /// <summary>
         /// A new user gets the name asked (lower case) when it is free, else the next numbered form
@@ -45,10 +28,16 @@ namespace Bralario.Tests.Identity
         [InlineData("anna", "anna1", "anna")]
         [InlineData("anna", "anna8", "anna", "anna1", "anna7", "joanna")]
         [InlineData("anna", "anna", "joanna", "annabel")]
-        [InlineData("anna", "anna1", "anna", "joanna")]
+        [InlineData("anna", "anna1", "ANNA", "joanna")]
         public void AvailableUserName_IsTheNameOrItsNextNumber(string asked, string expected, params string[] taken)
         {
-            Assert.Equal(expected, Manager(taken).GetAvailableUserNameAsync(asked).Result);
+            Func<string, string> own = name => name.Replace("nna", "nna" + db.Run).Replace("NNA", "NNA" + db.Run);
+            foreach (var name in taken)
+            {
+                db.NewUser(own(name), "Anna", true);
+            }
+
+            Assert.Equal(own(expected), IdentityKit.Manager().GetAvailableUserNameAsync(own(asked)).Result);
         }
 
         /// <summary>
@@ -62,26 +51,27 @@ namespace Bralario.Tests.Identity
         [InlineData("email", "nobody@x.test", null)]
         [InlineData("anyEmail", "ann@home.test", "ann")]
         [InlineData("anyEmail", "bob@home.test", "bob")]
-        [InlineData("id", "id-ann", "ann")]
-        [InlineData("id", "id-bob", null)]
-        [InlineData("profile", "2", null)]
-        [InlineData("profile", "1", "ann")]
+        [InlineData("id", "ann", "ann")]
+        [InlineData("id", "bob", null)]
+        [InlineData("profile", "bob", null)]
+        [InlineData("profile", "ann", "ann")]
         [InlineData("name", "appdeveloper", "appdeveloper")]
         public void Users_AreFoundByVerifiedLogins(string by, string key, string user)
         {
-            var manager = Manager();
-            var found = by == "email" ? manager.GetUserByEmail(key)
-                : by == "anyEmail" ? manager.GetUserByEmailIncludingNonConfirmed(key)
-                : by == "id" ? manager.GetUser(key)
-                : by == "profile" ? manager.GetUserByProfileId(long.Parse(key))
+            var users = db.AnnAndBob();
+            var manager = IdentityKit.Manager();
+            var found = by == "email" ? manager.GetUserByEmail(db.Email(key))
+                : by == "anyEmail" ? manager.GetUserByEmailIncludingNonConfirmed(db.Email(key))
+                : by == "id" ? manager.GetUser(users[key].Id)
+                : by == "profile" ? manager.GetUserByProfileId(users[key].ProfileId)
                 : manager.GetUserByUserName(key);
 
-            Assert.Equal(user, found?.UserName.Replace(Run, ""));
+            Assert.Equal(user, found?.UserName.Replace(db.Run, ""));
         }
 
         /// <summary>
-        /// An e-mail can be linked to a profile only when no login holds it; the answer says whose
-        /// it is, and a blank user name never gets one.
+        /// An e-mail can be linked to a profile only when no other user's login holds it; the
+        /// answer says whose it is, and a blank user name never gets one.
         /// </summary>
         [Theory]
         [InlineData("ann", "ann@home.test", "this", true)]
@@ -90,33 +80,33 @@ namespace Bralario.Tests.Identity
         [InlineData("", "bob2@home.test", "True", false)]
         public void EmailAvailability_SaysWhoseEmailItIs(string user, string email, string answer, bool available)
         {
-            var manager = Manager();
-            var userName = user == "" ? "" : user + Run;
+            db.AnnAndBob();
+            var manager = IdentityKit.Manager();
             var expected = answer == "this" ? Strings.ThisEmailAlreadyLinkedToThisProfile
                 : answer == "another" ? Strings.ThisEmailAlreadyLinkedToAnotherProfile : answer;
 
-            Assert.Equal(expected, manager.AvaliableEmailWithMessages(email, userName));
-            Assert.Equal(available, manager.AvaliableEmail(userName, email));
+            Assert.Equal(expected, manager.AvaliableEmailWithMessages(db.Email(email), db.Name(user)));
+            Assert.Equal(available, manager.AvaliableEmail(db.Name(user), db.Email(email)));
         }
 
         /// <summary>
-        /// Only a verified login of the user's own can become primary; anything else is refused and
-        /// leaves the primary login as it was. Profile changes of an unknown user are refused.
+        /// Job: a verified login of the user's own becomes the one primary login; an unverified
+        /// or another user's login (or none) is refused and leaves the primary login as it was.
         /// </summary>
         [Theory]
-        [InlineData(2)]
-        [InlineData(3)]
-        [InlineData(99)]
-        public void PrimaryLogin_IsRefusedForAnUnverifiedOrForeignLogin(long loginId)
+        [InlineData("ann@office.test", true)]
+        [InlineData("ann@home.test", false)]
+        [InlineData("bob@home.test", false)]
+        [InlineData("nobody@x.test", false)]
+        public void PrimaryLogin_GoesOnlyToAVerifiedLoginOfTheUsersOwn(string email, bool set)
         {
-            var manager = Manager();
+            db.AnnAndBob();
+            var login = db.Logins("ann").Concat(db.Logins("bob")).Where(l => l.Key == email).Select(l => l.Value.Id).SingleOrDefault();
 
-            var result = manager.SetPrimaryLoginAsync("ann" + Run, loginId).Result;
+            var result = IdentityKit.Manager().SetPrimaryLoginAsync(db.Name("ann"), login).Result;
 
-            Assert.False(result.Succeeded);
-            Assert.Equal("Can't set primary email for invalid login", result.Errors.Single());
-            Assert.Equal("ann@work.test", manager.GetPrimaryEmail("ann" + Run));
-            Assert.False(manager.UpdateProfileImageOptionAsync("zed" + Run, 2).Result.Succeeded);
+            Assert.Equal(set ? new string[0] : new[] { "Can't set primary email for invalid login" }, result.Errors);
+            Assert.Equal(new[] { set ? "ann@office.test" : "ann@work.test" }, db.Logins("ann").Where(l => l.Value.IsPrimary).Select(l => l.Key));
         }
 
         /// <summary>
@@ -129,7 +119,106 @@ namespace Bralario.Tests.Identity
         [InlineData("zed", false)]
         public void EmailVerified_NeedsOneVerifiedLogin(string user, bool verified)
         {
-            Assert.Equal(verified, Manager().HasAnyEmailVerified(user + Run));
+            db.AnnAndBob();
+
+            Assert.Equal(verified, IdentityKit.Manager().HasAnyEmailVerified(db.Name(user)));
+        }
+
+        /// <summary>
+        /// Job: a login added unverified gets a token (the same login again adds nothing); the
+        /// token verifies it once, after which the user counts as verified.
+        /// </summary>
+        [Fact]
+        public async Task AddedLogin_IsVerifiedOnceByItsToken()
+        {
+            db.AnnAndBob();
+            var manager = IdentityKit.Manager();
+
+            var added = manager.AddSynergyLogin(db.Name("bob"), db.Email("bob@work.test"), new UserLoginInfo("Email", "key"), false, false);
+
+            Assert.False(manager.HasAnyEmailVerified(db.Name("bob")));
+            Assert.Null(manager.AddSynergyLogin(db.Name("bob"), db.Email("bob@work.test"), new UserLoginInfo("Email", "key"), false, false));
+            Assert.Equal(db.Name("bob"), await IdentityKit.Manager().GetUserNameWithVerificationTokenAsync(added.ValidationToken));
+            Assert.Null(await IdentityKit.Manager().GetUserNameWithVerificationTokenAsync(added.ValidationToken));
+            var stored = db.Logins("bob")["bob@work.test"];
+            Assert.Equal(new object[] { added.Id, true, null }, new object[] { stored.Id, stored.Valid, stored.ValidationToken });
+            Assert.True(IdentityKit.Manager().HasAnyEmailVerified(db.Name("bob")));
+        }
+
+        /// <summary>
+        /// Job: a login given a new token is unverified again until the user verifies the address.
+        /// </summary>
+        [Fact]
+        public async Task RenewedToken_UnverifiesTheLoginUntilTheUserVerifiesIt()
+        {
+            db.AnnAndBob();
+            var work = db.Logins("ann")["ann@work.test"];
+
+            var renewed = IdentityKit.Manager().GetLoginWithNewTokenById(work.Id);
+
+            var stored = db.Logins("ann")["ann@work.test"];
+            Assert.Equal(new object[] { false, renewed.ValidationToken }, new object[] { stored.Valid, stored.ValidationToken });
+            Assert.NotNull(stored.ValidationToken);
+            await IdentityKit.Manager().UpdateUserLoginAsValidAsync(db.Name("ann"), db.Email("ann@work.test"));
+            stored = db.Logins("ann")["ann@work.test"];
+            Assert.Equal(new object[] { true, null }, new object[] { stored.Valid, stored.ValidationToken });
+        }
+
+        /// <summary>
+        /// Job: a removed login is deleted, its provider and key handed back; an unknown one gives
+        /// nothing.
+        /// </summary>
+        [Fact]
+        public async Task RemovedLogin_IsDeleted()
+        {
+            var ann = db.AnnAndBob()["ann"];
+            var home = db.Logins("ann")["ann@home.test"];
+
+            var removed = await IdentityKit.Manager().RemoveSynergyLoginAsync(home.Id);
+
+            Assert.Equal(new[] { "Google", ann.Id }, new[] { removed.LoginProvider, removed.ProviderKey });
+            Assert.Equal(new[] { "ann@office.test", "ann@work.test" }, db.Logins("ann").Keys.OrderBy(k => k));
+            Assert.Null(await IdentityKit.Manager().RemoveSynergyLoginAsync(home.Id));
+        }
+
+        /// <summary>
+        /// Job: profile changes are saved (a blank time zone or culture keeps the stored one; the
+        /// names-only change writes them as given); changes to an unknown user are refused.
+        /// </summary>
+        [Theory]
+        [InlineData("profile", "Anne|Lee-Smith|AUS Eastern Standard Time|en-GB||s4lt")]
+        [InlineData("names", "Anne|Lee-Smith||en-GB||")]
+        [InlineData("image", "Ann|Lee|AUS Eastern Standard Time||2|")]
+        public async Task ProfileChanges_AreSaved_AndRefusedForAnUnknownUser(string job, string stored)
+        {
+            var ann = db.AnnAndBob()["ann"];
+            var identity = new SynergyIdentity { FirstName = "Anne", LastName = "Lee-Smith", TimezoneId = " ", CultureId = "en-GB", Salt = "s4lt", Phones = new Phones(), Address = new Address() };
+            var manager = IdentityKit.Manager();
+            Func<SynergyUser, Task<bool>> change = async user => job == "profile" ? (await manager.UpdateUserProfileAsync(user.Id, identity)).Succeeded
+                : job == "names" ? await manager.UpdateUserProfileAsync(user.Id, "Anne", "Lee-Smith", "en-GB", null) != null
+                : (await manager.UpdateProfileImageOptionAsync(user.UserName, 2)).Succeeded;
+
+            Assert.True(await change(ann));
+
+            var saved = db.User("ann");
+            Assert.Equal(stored, string.Join("|", saved.FirstName, saved.LastName, saved.TimeZoneId, saved.CultureId, saved.ImageOption, saved.Salt));
+            Assert.False(await change(new SynergyUser { UserName = db.Name("zed") }));
+        }
+
+        /// <summary>
+        /// Job: the users saved within a time span are listed, once for each of their logins.
+        /// </summary>
+        [Fact]
+        public void UsersUpdatedBetween_AreListedPerLogin()
+        {
+            var from = DateTime.UtcNow.AddSeconds(-1);
+            db.AnnAndBob();
+            var to = DateTime.UtcNow.AddSeconds(1);
+
+            var users = IdentityKit.Manager().GetUsersByUpdatedDate(from, to).Where(u => u.UserName.EndsWith(db.Run)).ToList();
+
+            Assert.Equal(new[] { "ann@home.test", "ann@office.test", "ann@work.test", "bob@home.test" }, users.Select(u => u.Email.Replace(db.Run, "")).OrderBy(e => e));
+            Assert.Empty(IdentityKit.Manager().GetUsersByUpdatedDate(to, to.AddMinutes(1)).Where(u => u.UserName.EndsWith(db.Run)));
         }
     }
 }
