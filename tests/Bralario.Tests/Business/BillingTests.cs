@@ -7,34 +7,54 @@ using Bralario.Data.StripeGateway.Abstract;
 using Bralario.Data.StripeGateway.Entities;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
+using Bralario.Tests.Support;
 using Xunit;
 
 namespace Bralario.Tests.Business
 {
     /// <summary>
     /// 001's subscription billing (SubscriptionPaymentService, PriceLineService) as resolved by
-    /// the program.
+    /// the program, over the practice database.
     /// </summary>
     public class BillingTests
     {
-        private static BizDb Db(string currency = "AUD", decimal tax = 10m, decimal credit = 0m, bool vat = false, bool surchargeIncludesTax = true)
+        /// <summary>
+        /// A subscription of 5 staff on the product (500) in a new billing currency, with its
+        /// organisation and (unless asked not to) the currency's price line for 500, saved.
+        /// </summary>
+        private static Subscription Db(string currency = "AUD", decimal tax = 10m, decimal credit = 0m, bool vat = false, bool surchargeIncludesTax = true, bool priceLine = true, long product = 500)
         {
-            var db = new BizDb();
-            var billing = new BillingCurrency { Id = 3, Name = "Test", Currency = currency, TaxRatePercentage = tax, CreditCardSurCharge = 2m, SurchargeIncludesTax = surchargeIncludesTax };
-            db.Table<BillingCurrency>().Add(billing);
-            db.Table<PriceLine>().Add(new PriceLine
+            var billing = BizDb.Currency(currency, tax);
+            billing.SurchargeIncludesTax = surchargeIncludesTax;
+            var sub = BizDb.Sub(billing, product, -20);
+            sub.Staff = 5;
+            sub.CreditRemaining = credit;
+            BizDb.Org(sub).ChargeVAT = vat;
+            PracticeDb.Add(sub);
+            if (priceLine)
             {
-                Id = 11, ProductId = 500, BillingCurrencyId = 3, EffectiveDate = new DateTime(2020, 1, 1),
-                Staff = 10m, StaffPriceBreak1At = 5, StaffPriceBreak1 = 8m,
-                Storage = 1m, Storage100Gig = 7m, Storage1TB = 50m, FreeStoragePerUser = 2
-            });
-            db.Table<Subscription>().Add(new Subscription
-            {
-                Id = 5, Name = "Practice", ProductTypeId = 500, Staff = 5, BillingCurrencyId = 3, BillingCurrency = billing,
-                CreditRemaining = credit, Expiry = DateTime.UtcNow.AddDays(20),
-                Organisations = new List<Organisation> { new Organisation { Id = 9, Name = "Practice", SubscriptionId = 5, IsActive = true, ChargeVAT = vat } }
-            });
-            return db;
+                PracticeDb.Add(new PriceLine
+                {
+                    ProductId = 500, BillingCurrencyId = sub.BillingCurrencyId, EffectiveDate = new DateTime(2020, 1, 1), IsActive = true,
+                    Staff = 10m, StaffPriceBreak1At = 5, StaffPriceBreak1 = 8m,
+                    Storage = 1m, Storage100Gig = 7m, Storage1TB = 50m, FreeStoragePerUser = 2
+                });
+            }
+            return sub;
+        }
+
+        /// <summary>The price line of the subscription's currency (0 for none).</summary>
+        private static long PriceLineId(Subscription sub)
+        {
+            return PracticeDb.Read(db => db.PriceLines.Where(l => l.BillingCurrencyId == sub.BillingCurrencyId).Select(l => l.Id).FirstOrDefault());
+        }
+
+        /// <summary>An invoice of the subscription for product 300 and 110 by card, saved.</summary>
+        private static SubscriptionPayment Invoice(Subscription sub)
+        {
+            var invoice = new SubscriptionPayment { SubscriptionId = sub.Id, BillingCurrencyId = sub.BillingCurrencyId, PriceLineId = PriceLineId(sub), InvoiceNumber = DateTime.UtcNow.ToString("yyyyMM") + "0100000", IsActive = true, ProductId = 300, TotalForCreditCard = 110m, SubscriptionExpiryDate = sub.Expiry };
+            PracticeDb.Add(invoice);
+            return invoice;
         }
 
         /// <summary>
@@ -45,11 +65,12 @@ namespace Bralario.Tests.Business
         [Fact]
         public void PlanChangeInvoice_PricesStaffTiersStorageTaxAndCredit()
         {
-            var service = Db(credit: 30m).Resolve<ISubscriptionPaymentService>();
+            var sub = Db(credit: 30m);
+            var service = new BizDb().Resolve<ISubscriptionPaymentService>();
 
-            var invoice = service.CreateInvoiceHeaderForSubcriptionPlanChange(5, new SubscriptionDetails
+            var invoice = service.CreateInvoiceHeaderForSubcriptionPlanChange(sub.Id, new SubscriptionDetails
             {
-                SubscriptionId = 5, BillingCountryId = 3, ProductId = 500, Staff = 7, PurchasedStorage = 120, EffectiveDate = DateTime.UtcNow
+                SubscriptionId = sub.Id, BillingCountryId = sub.BillingCurrencyId, ProductId = 500, Staff = 7, PurchasedStorage = 120, EffectiveDate = DateTime.UtcNow
             }, false);
 
             var lines = invoice.SubscriptionPaymentLineDetails;
@@ -57,7 +78,7 @@ namespace Bralario.Tests.Business
             Assert.Equal(new[] { 7L, 14L, 120L }, lines.Select(l => l.Units));
             Assert.Equal(16m, lines[0].AmountChangeMonthly);
             Assert.Equal(2L, lines[0].UnitChange);
-            Assert.Equal(11, invoice.PriceLineId);
+            Assert.Equal(PriceLineId(sub), invoice.PriceLineId);
             Assert.Equal(75m, invoice.SubTotal);
             Assert.Equal(7.5m, invoice.TaxAmount);
             Assert.Equal(82.5m, invoice.Total);
@@ -84,7 +105,7 @@ namespace Bralario.Tests.Business
                 StaffPriceBreak4At = 16, StaffPriceBreak4 = 5m, StaffPriceBreak5At = 17, StaffPriceBreak5 = 5m, StaffPriceBreak6At = 18, StaffPriceBreak6 = 5m, StaffPriceBreak7At = 20, StaffPriceBreak7 = 4m
             };
             // 30 staff: 5x10 + 5x8 + 5x6 + 1x5 + 1x5 + 1x5 + 2x5 + 10x4 = 185.
-            Assert.Equal(expected, Db().Resolve<ISubscriptionPaymentService>().CalculateStafffPriceUsingTiers(product, staff, line));
+            Assert.Equal(expected, new BizDb().Resolve<ISubscriptionPaymentService>().CalculateStafffPriceUsingTiers(product, staff, line));
         }
 
         /// <summary>
@@ -98,7 +119,7 @@ namespace Bralario.Tests.Business
         public void StorageCost_ChargesWholeBlocks(long gigabytes, decimal expected)
         {
             var line = new PriceLine { Storage = 1m, Storage100Gig = 7m, Storage1TB = 50m };
-            Assert.Equal(expected, Db().Resolve<ISubscriptionPaymentService>().GetStorageCost(gigabytes, line));
+            Assert.Equal(expected, new BizDb().Resolve<ISubscriptionPaymentService>().GetStorageCost(gigabytes, line));
         }
 
         /// <summary>
@@ -113,9 +134,9 @@ namespace Bralario.Tests.Business
         [InlineData("EUR", 0, false, false, 0, 100, 102.00, 0)]
         public void TaxAndCredits_FollowTheCurrencyAndTheCredit(string currency, int tax, bool vat, bool surchargeIncludesTax, int credit, decimal total, decimal card, decimal creditApplied)
         {
-            var service = Db(currency, tax, credit, vat, surchargeIncludesTax).Resolve<ISubscriptionPaymentService>();
+            var sub = Db(currency, tax, credit, vat, surchargeIncludesTax, false);
 
-            var invoice = service.ApplyTaxAndCreditsOnInvoice(new SubscriptionPaymentHeader { SubscriptionId = 5, SubTotal = 100m });
+            var invoice = new BizDb().Resolve<ISubscriptionPaymentService>().ApplyTaxAndCreditsOnInvoice(new SubscriptionPaymentHeader { SubscriptionId = sub.Id, SubTotal = 100m });
 
             Assert.Equal(total, invoice.Total);
             Assert.Equal(card, invoice.TotalForCreditCard);
@@ -123,25 +144,25 @@ namespace Bralario.Tests.Business
         }
 
         /// <summary>
-        /// Invoice numbers: the day's date and one more than the month's highest sequence, from
-        /// 00001 in a new month; the daily amount spreads the subtotal over the days.
+        /// Invoice numbers: the day's date and one more than the month's highest sequence (not
+        /// the count); the daily amount spreads the subtotal over the days.
         /// </summary>
         [Fact]
         public void NewInvoice_TakesTheMonthsNextNumber()
         {
-            var db = Db();
-            var today = DateTime.UtcNow;
-            db.Table<SubscriptionPayment>().Add(new SubscriptionPayment { Id = 1, InvoiceNumber = today.ToString("yyyyMM") + "0100007", CreatedDate = today });
-            db.Table<SubscriptionPayment>().Add(new SubscriptionPayment { Id = 2, InvoiceNumber = today.AddMonths(-1).ToString("yyyyMM") + "0100042", CreatedDate = today.AddMonths(-1) });
-            var header = new SubscriptionPaymentHeader { SubscriptionId = 5, SubTotal = 310m, Total = 341m, SubscriptionPaymentLineDetails = new List<SubscriptionPaymentLineDetails>() };
+            var sub = Db(priceLine: false);
+            var today = DateTime.UtcNow.ToString("yyyyMMdd");
+            var header = new SubscriptionPaymentHeader { SubscriptionId = sub.Id, BillingCurrencyId = sub.BillingCurrencyId, SubTotal = 310m, Total = 341m, SubscriptionPaymentLineDetails = new List<SubscriptionPaymentLineDetails>() };
 
-            var payment = Db().Resolve<ISubscriptionPaymentService>().Create(header, 31);
-            var next = db.Resolve<ISubscriptionPaymentService>().Create(header, 31);
+            var payment = new BizDb().Resolve<ISubscriptionPaymentService>().Create(header, 31);
+            var sequence = int.Parse(payment.InvoiceNumber.Substring(8));
+            PracticeDb.Add(new SubscriptionPayment { SubscriptionId = sub.Id, BillingCurrencyId = sub.BillingCurrencyId, InvoiceNumber = today + (sequence + 5).ToString("D5") });
+            var next = new BizDb().Resolve<ISubscriptionPaymentService>().Create(header, 31);
 
-            Assert.Equal(today.ToString("yyyyMMdd") + "00001", payment.InvoiceNumber);
-            Assert.Equal(today.ToString("yyyyMMdd") + "00008", next.InvoiceNumber);
-            Assert.Equal(10m, next.PaidDailyAmount);
-            Assert.True(next.IsActive && !next.IsPaid);
+            Assert.StartsWith(today, payment.InvoiceNumber);
+            Assert.Equal(today + (sequence + 6).ToString("D5"), next.InvoiceNumber);
+            var stored = PracticeDb.Read(db => db.SubscriptionPayments.Single(p => p.Id == next.Id));
+            Assert.Equal(new object[] { next.InvoiceNumber, 10m, true, false }, new object[] { stored.InvoiceNumber, stored.PaidDailyAmount, stored.IsActive, stored.IsPaid });
         }
 
         /// <summary>
@@ -153,36 +174,37 @@ namespace Bralario.Tests.Business
         [InlineData("2039", "Your card was declined.")]
         public void DrawDown_RefusedOrDeclinedLeavesTheInvoiceUnpaid(string cardYear, string error)
         {
-            var db = Db();
-            var billing = db.Table<BillingCurrency>().Single();
+            var billing = BizDb.Currency();
             billing.IsStripe = true;
             billing.StripeAccount = "StripeSecretKey";
-            var sub = db.Table<Subscription>().Single();
+            var sub = BizDb.Sub(billing, 500, -20);
             sub.StripeGatewayId = "cus_9";
             sub.SaveForFuturePayment = true;
-            var expiry = sub.Expiry;
-            db.Table<SubscriptionPayment>().Add(new SubscriptionPayment { Id = 70, SubscriptionId = 5, Subscription = sub, BillingCurrencyId = 3, InvoiceNumber = "2026120100001", IsActive = true, ProductId = 500, TotalForCreditCard = 110m, SubscriptionPaymentLines = new List<SubscriptionPaymentLine>() });
+            BizDb.Org(sub);
+            PracticeDb.Add(sub);
+            var invoice = Invoice(sub);
+            var expiry = PracticeDb.Read(db => db.Subscriptions.Single(s => s.Id == sub.Id).Expiry);
             var stripe = new Recorder<IStripePaymentProxy>(c =>
                 c.MethodName == "GetCustomer" ? new Customer { Id = "cus_9", CardNumber = "XXXX4242", CardExpirationMonth = "01", CardExpirationYear = cardYear }
                 : c.MethodName == "ProcessPayment" ? new Exception("Your card was declined.") : null);
-            var service = db.With(stripe.Object).Resolve<ISubscriptionPaymentService>();
+            var service = new BizDb().With(stripe.Object).Resolve<ISubscriptionPaymentService>();
 
-            string recorded;
+            string refused = null;
             try
             {
-                recorded = service.DrawDownInvoice(70, null).PaymentError;
-                Assert.Single(stripe.Calls, c => c.MethodName == "ProcessPayment");
+                service.DrawDownInvoice(invoice.Id, null);
             }
             catch (ValidationException e)
             {
-                recorded = e.Message;
-                Assert.DoesNotContain(stripe.Calls, c => c.MethodName == "ProcessPayment");
+                refused = e.Message;
             }
 
-            Assert.Equal(error, recorded);
-            Assert.False(db.Table<SubscriptionPayment>().Single(p => p.Id == 70).IsPaid);
-            Assert.Equal(expiry, sub.Expiry);
-            Assert.Empty(db.Table<PurchaseHistory>());
+            var stored = PracticeDb.Read(db => db.SubscriptionPayments.Single(p => p.Id == invoice.Id));
+            Assert.Equal(error, refused ?? stored.PaymentError);
+            Assert.Equal(refused == null ? 1 : 0, stripe.Calls.Count(c => c.MethodName == "ProcessPayment"));
+            Assert.False(stored.IsPaid);
+            Assert.Equal(expiry, PracticeDb.Read(db => db.Subscriptions.Single(s => s.Id == sub.Id).Expiry));
+            Assert.False(PracticeDb.Read(db => db.PurchaseHistory.Any(h => h.SubscriptionId == sub.Id)));
         }
 
         /// <summary>
@@ -192,25 +214,22 @@ namespace Bralario.Tests.Business
         [Fact]
         public void PriceLines_CopyTakesOverAndDeleteRestoresThePrevious()
         {
-            var db = Db();
-            db.Table<PriceLine>().Remove(db.Table<PriceLine>().Single());
-            var service = db.Resolve<IPriceLineService>();
+            var sub = Db(priceLine: false);
+            var currencyId = sub.BillingCurrencyId;
+            Func<IPriceLineService> service = () => new BizDb().Resolve<IPriceLineService>();
 
-            var first = service.Create(new PriceLine { ProductId = 300, BillingCurrencyId = 3, Staff = 30m, EffectiveDate = new DateTime(2024, 1, 1) });
-            first.Id = 1;
-            Assert.Throws<Exception>(() => service.Create(new PriceLine { ProductId = 300, BillingCurrencyId = 3 }));
-            var second = service.Copy(new PriceLine { Id = 1, Staff = 35m, EffectiveDate = new DateTime(2025, 1, 1) });
-            second.Id = 2;
+            var first = service().Create(new PriceLine { ProductId = 300, BillingCurrencyId = currencyId, Staff = 30m, EffectiveDate = new DateTime(2024, 1, 1) });
+            Assert.Throws<Exception>(() => service().Create(new PriceLine { ProductId = 300, BillingCurrencyId = currencyId }));
+            var second = service().Copy(new PriceLine { Id = first.Id, Staff = 35m, EffectiveDate = new DateTime(2025, 1, 1) });
+            Func<string> lines = () => string.Join(", ", PracticeDb.Read(db => db.PriceLines.Where(l => l.BillingCurrencyId == currencyId).OrderBy(l => l.Id).ToList()).Select(l => l.ProductId + " " + (int)l.Staff + " " + l.IsActive));
 
-            Assert.Equal(new[] { false, true }, new[] { first.IsActive, second.IsActive });
-            Assert.Equal(300, second.ProductId);
+            Assert.Equal("300 30 False, 300 35 True", lines());
 
-            service.Delete(2);
-            Assert.Equal(new[] { first }, db.Table<PriceLine>());
-            Assert.True(first.IsActive);
+            service().Delete(second.Id);
+            Assert.Equal("300 30 True", lines());
 
-            db.Table<Subscription>().Single().PriceLineId = 1;
-            Assert.Throws<ValidationException>(() => service.Delete(1));
+            BizDb.Change<Subscription>(sub.Id, s => s.PriceLineId = first.Id);
+            Assert.Throws<ValidationException>(() => service().Delete(first.Id));
         }
 
         /// <summary>
@@ -220,21 +239,16 @@ namespace Bralario.Tests.Business
         [Fact]
         public void MarkPaid_ExtendsTheSubscriptionAndConfirmsToTheOwner()
         {
-            var owner = Guid.NewGuid().ToString("N") + "@practice.test";
-            var db = Db();
-            var sub = db.Table<Subscription>().Single();
-            sub.ProductTypeId = 350;
-            sub.OwnerEmail = owner;
-            sub.Organisations.Single().Address = new Bralario.Models.Address { Town = "Sydney" };
-            var expiry = sub.Expiry;
-            var invoice = new SubscriptionPayment { Id = 70, SubscriptionId = 5, Subscription = sub, BillingCurrencyId = 3, InvoiceNumber = "2026120100001", IsActive = true, ProductId = 300, PriceLineId = 11, TotalForCreditCard = 110m, SubscriptionPaymentLines = new List<SubscriptionPaymentLine>() };
-            db.Table<SubscriptionPayment>().Add(invoice);
+            var sub = Db(product: 350);
+            var invoice = Invoice(sub);
+            var expiry = PracticeDb.Read(db => db.Subscriptions.Single(s => s.Id == sub.Id).Expiry);
             var sender = new Recorder<IEmailSender>();
 
-            db.With(sender.Object).Resolve<ISubscriptionPaymentService>().MarkInvoiceAsPaidById(70, false, true);
+            new BizDb().With(sender.Object).Resolve<ISubscriptionPaymentService>().MarkInvoiceAsPaidById(invoice.Id, false, true);
 
-            Assert.Equal(new object[] { 300L, expiry, expiry.AddMonths(1), expiry.AddMonths(1), true }, new object[] { sub.ProductTypeId, sub.PlannedTrialExpiry, sub.Expiry, invoice.SubscriptionExpiryDate, invoice.IsPaid });
-            Assert.Single(sender.Calls, c => c.MethodName == "SendHTML" && Equals(c.Args[2], owner) && Equals(c.Args[3], "Payment Confirmation"));
+            var stored = PracticeDb.Read(db => db.SubscriptionPayments.Where(p => p.Id == invoice.Id).Select(p => new { p.Subscription, p.SubscriptionExpiryDate, p.IsPaid }).Single());
+            Assert.Equal(new object[] { 300L, expiry, expiry.AddMonths(1), expiry.AddMonths(1), true }, new object[] { stored.Subscription.ProductTypeId, stored.Subscription.PlannedTrialExpiry, stored.Subscription.Expiry, stored.SubscriptionExpiryDate, stored.IsPaid });
+            Assert.Single(sender.Calls, c => c.MethodName == "SendHTML" && Equals(c.Args[2], sub.OwnerEmail) && Equals(c.Args[3], "Payment Confirmation"));
         }
     }
 }

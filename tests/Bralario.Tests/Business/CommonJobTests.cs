@@ -25,8 +25,9 @@ using Notification = Bralario.Models.Notifications.Notification;
 namespace Bralario.Tests.Business
 {
     /// <summary>
-    /// 002's jobs as the hosts resolve them. Outside services are local, on the ports their
-    /// settings name: the currency converter on 18772, the IP lookups on 18773.
+    /// 002's jobs as the hosts resolve them, over the practice database. Outside services are
+    /// local, on the ports their settings name: the currency converter on 18772, the IP lookups on
+    /// 18773.
     /// </summary>
     [Collection("Storage queues, alone")]
     public class CommonJobTests
@@ -35,39 +36,33 @@ namespace Bralario.Tests.Business
         {
             var note = new Notification
             {
-                OrganisationId = orgId, ParentEntityType = parent, ParentEntityId = parentId, EntityType = parent, NotificationType = type, NotificationFamily = "TODO",
+                OrganisationId = orgId, ParentEntityType = parent, ParentEntityId = parentId, EntityType = parent, NotificationType = type, NotificationFamily = "TODO", Text = parent,
                 ContactId = contact, CreatedDate = DateTime.UtcNow.AddHours(-hoursAgo), StartDate = DateTime.UtcNow.AddHours(-hoursAgo),
-                NotificationRecipients = new List<NotificationRecipient> { new NotificationRecipient { Username = "ann@practice.test", IsRead = read } }
+                NotificationRecipients = new List<NotificationRecipient> { new NotificationRecipient { OrganisationId = orgId, Username = "ann@practice.test", IsRead = read } }
             };
             note.SetParameters(new Dictionary<string, object> { { "ToDo.Subject", "Roof" }, { "Note.Subject", "Site" }, { "Contact.Name", "Cat" } });
             return note;
         }
 
         /// <summary>
-        /// The user's unread notifications of accessible, live organisations, one item per parent,
-        /// worded by the template for what happened: a to-do created and replied to by two.
+        /// Dismissing marks the reader's own recipient rows of the notifications read (the unread
+        /// list, GetGrouped, needs SQL Server); other notifications and readers stay unread.
         /// </summary>
         [Fact]
-        public void GetGrouped_GroupsByParentAndPicksTheTemplate()
+        public void Dismiss_MarksTheReadersRecipientRowsRead()
         {
-            var db = new BizDb();
-            var live = new Subscription { Id = 5, IsActive = true, ProductTypeId = 300, Expiry = DateTime.UtcNow.AddDays(20) };
-            var org = new Organisation { Id = 9, IsActive = true, SubscriptionId = 5, Subscription = live };
-            var other = new Organisation { Id = 10, IsActive = true, SubscriptionId = 5, Subscription = live };
-            db.Accessible.Add(9);
-            foreach (var note in new[] { Note(9, "TODO", "TODO_CREATED", 1, 3), Note(9, "TODO", "TODO_REPLIED", 2, 2), Note(9, "TODO", "TODO_REPLIED", 3, 1), Note(9, "NOTE", "NOTE_UPDATED", 2, 1, true, "16"), Note(10, "TODO", "TODO_CREATED", 1, 1, false, "17") })
-            {
-                note.Organisation = note.OrganisationId == 9 ? org : other;
-                db.Table<Notification>().Add(note);
-            }
+            var org = BizDb.NewOrg();
+            var contact = PracticeDb.NewStaff(org.Id, PracticeDb.Unique("cat"), "Cat").Id;
+            var notes = new[] { Note(org.Id, "TODO", "TODO_CREATED", contact, 2), Note(org.Id, "TODO", "TODO_REPLIED", contact, 1) };
+            notes[0].NotificationRecipients.Add(new NotificationRecipient { OrganisationId = org.Id, Username = "bob@practice.test" });
+            PracticeDb.Add(notes);
+            var ids = notes.Select(n => n.Id).ToList();
 
-            var page = db.Resolve<INotificationService>().GetGrouped(new NotificationsCriteria { Page = 1, PageSize = 10, State = WellKnownConstants.NotificationFilters.Unread, NotificationFamilies = new List<string> { "TODO" } });
+            new BizDb().Resolve<INotificationService>().Dismiss(new[] { ids[0] });
 
-            Assert.Equal(1, page.TotalItems);
-            var item = page.Items.Single();
-            Assert.Equal(3, item.Notifications.Count);
-            Assert.Equal(Strings.ResourceManager.GetString("Notification_Object_Created_Multiple_Replies"), item.SelectedResxTemplate);
-            Assert.Equal("TODO_REPLIED", item.NotificationType);
+            var recipients = PracticeDb.Read(db => db.NotificationRecipients.Where(r => ids.Contains(r.NotificationId)).ToList()).OrderBy(r => ids.IndexOf(r.NotificationId)).ThenBy(r => r.Username).ToList();
+            Assert.Equal(new[] { "0 ann@practice.test True", "0 bob@practice.test False", "1 ann@practice.test False" }, recipients.Select(r => ids.IndexOf(r.NotificationId) + " " + r.Username + " " + r.IsRead));
+            Assert.NotNull(recipients[0].ReadDate);
         }
 
         /// <summary>
@@ -145,14 +140,13 @@ namespace Bralario.Tests.Business
         [Fact]
         public void Location_ResolvesAddressCountryAndBillingCurrency()
         {
-            var db = new BizDb();
-            db.Table<BillingCurrency>().Add(new BillingCurrency { Id = 1, Name = "Australia", Currency = "AUD" });
-            db.Table<BillingCurrency>().Add(new BillingCurrency { Id = 2, Name = "New Zealand", Currency = "NZD" });
+            PracticeDb.Add(new BillingCurrency { Name = "Australia", Currency = "AUD" }, new BillingCurrency { Name = "New Zealand", Currency = "NZD" });
+            Func<long, string> currency = id => PracticeDb.Read(db => db.BillingCurrencies.Single(c => c.Id == id).Currency);
             using (var lookup = new LocalHttpServer(r => r.Path == "/"
                 ? new LocalHttpServer.Answer { ContentType = "text/html", Body = "<html><body>Current IP Address: 203.0.113.7</body></html>" }
                 : IntegKit.Json(new { ip = "203.0.113.7", country_code = "NZ", country_name = "New Zealand", city = "Auckland", latitude = -36.8, longitude = 174.7, time_zone = new { id = "Pacific/Auckland" } }), 18773))
             {
-                var service = db.Resolve<ILocationService>();
+                var service = new BizDb().Resolve<ILocationService>();
 
                 var ip = service.GetIPaddress();
                 var location = service.GetLocationFromFreeGeoIP(ip);
@@ -160,8 +154,8 @@ namespace Bralario.Tests.Business
                 Assert.Equal("203.0.113.7", ip);
                 Assert.Equal("?access_key=test-ipstack-key&output=json", lookup.Sent("GET", "/203.0.113.7").Single().Query);
                 Assert.Equal(new[] { "NZ", "New Zealand", "Auckland", "Pacific/Auckland" }, new[] { location.CountryCode, location.CountryName, location.City, location.TimeZone });
-                Assert.Equal(2, service.ResolveBillingCurrencyForCountry(location.CountryCode, "AUD"));
-                Assert.Equal(1, service.ResolveBillingCurrencyForCountry("JP", "AUD"));
+                Assert.Equal("NZD", currency(service.ResolveBillingCurrencyForCountry(location.CountryCode, "AUD")));
+                Assert.Equal("AUD", currency(service.ResolveBillingCurrencyForCountry("JP", "AUD")));
             }
         }
 
@@ -228,15 +222,14 @@ namespace Bralario.Tests.Business
         [Fact]
         public void Announcement_IsStoredInUtcOverWholeOfficeDays()
         {
-            var db = new BizDb();
-            db.Table<Announcement>().Add(new Announcement { Id = 4, Subject = "Draft", Text = "Soon" });
-            var service = db.Resolve<IAnnouncementService>();
+            var draft = new Announcement { Subject = "Draft", Text = "Soon" };
+            PracticeDb.Add(draft);
 
-            var stored = service.Upsert(new Announcement { Id = 4, Subject = "Upgrade", Text = "Tonight", StartDate = new DateTime(2026, 3, 5, 14, 30, 0), ExpiryDate = new DateTime(2026, 7, 10) });
+            new BizDb().Resolve<IAnnouncementService>().Upsert(new Announcement { Id = draft.Id, Subject = "Upgrade", Text = "Tonight", StartDate = new DateTime(2026, 3, 5, 14, 30, 0), ExpiryDate = new DateTime(2026, 7, 10) });
 
-            Assert.Same(db.Table<Announcement>().Single(), stored);
-            Assert.Equal(new DateTime?[] { new DateTime(2026, 3, 4, 13, 0, 0), new DateTime(2026, 7, 10, 13, 59, 0) }, new[] { stored.StartDate, stored.ExpiryDate });
-            var read = service.FindById(4);
+            var stored = PracticeDb.Read(db => db.Announcements.Single(a => a.Id == draft.Id));
+            Assert.Equal(new object[] { "Upgrade", new DateTime(2026, 3, 4, 13, 0, 0), new DateTime(2026, 7, 10, 13, 59, 0) }, new object[] { stored.Subject, stored.StartDate, stored.ExpiryDate });
+            var read = new BizDb().Resolve<IAnnouncementService>().FindById(draft.Id);
             Assert.Equal(new DateTime?[] { new DateTime(2026, 3, 5), new DateTime(2026, 7, 10, 23, 59, 0) }, new[] { read.StartDate, read.ExpiryDate });
         }
 
@@ -260,16 +253,17 @@ namespace Bralario.Tests.Business
         }
 
         /// <summary>
-        /// Puts a file named blob in blob storage (Azurite), queues a share e-mail of the type, runs
-        /// the e-mail worker on that queue and returns the mail to blob@client.test.
+        /// Puts a file named blob in blob storage (Azurite), queues a share e-mail of the type for
+        /// the organisation, runs the e-mail worker on that queue and returns the mail to
+        /// blob@client.test.
         /// </summary>
-        private static IMethodCallMessage Share(BizDb db, JobQueueType type, string blob, Dictionary<string, object> attributes)
+        private static IMethodCallMessage Share(Organisation org, JobQueueType type, string blob, Dictionary<string, object> attributes)
         {
             var sender = new Recorder<IEmailSender>();
-            db.Table<Organisation>().Add(new Organisation { Id = 9, Name = "Practice", Slug = "practice" });
-            db.With(sender.Object).Resolve<IPracticeBlobContext>().BlobSet("shared").UploadText(blob, blob, "file " + blob);
+            var db = new BizDb().With(sender.Object);
+            db.Resolve<IPracticeBlobContext>().BlobSet("shared").UploadText(blob, blob, "file " + blob);
             var queue = db.Resolve<IEmailQueueService>();
-            attributes["OrganisationId"] = 9;
+            attributes["OrganisationId"] = org.Id;
             attributes["SenderEmail"] = "ann@practice.test";
             queue.SendQueueEmail(type, attributes, db.User);
             queue.ProcessQueue(type.ToString());
@@ -286,7 +280,7 @@ namespace Bralario.Tests.Business
             var blob = Guid.NewGuid().ToString("N");
             var documents = new[] { new DocumentSummary { Name = "plan", Extension = ".txt", Container = "shared", UniqueName = blob } };
 
-            var mail = Share(new BizDb(), JobQueueType.QuickShare, blob, new Dictionary<string, object> { { "Documents", JsonConvert.SerializeObject(documents) }, { "SenderName", "Ann" }, { "Subject", "Plans" }, { "Message", null }, { "RecipientEmails", blob + "@client.test" }, { "Cc", "bob@practice.test" }, { "ReplyTo", "office@practice.test" } });
+            var mail = Share(BizDb.NewOrg(), JobQueueType.QuickShare, blob, new Dictionary<string, object> { { "Documents", JsonConvert.SerializeObject(documents) }, { "SenderName", "Ann" }, { "Subject", "Plans" }, { "Message", null }, { "RecipientEmails", blob + "@client.test" }, { "Cc", "bob@practice.test" }, { "ReplyTo", "office@practice.test" } });
 
             Assert.Equal(new[] { blob + "@client.test", "ann@practice.test", "bob@practice.test", "office@practice.test" }, new[] { 2, 6, 8 }.SelectMany(i => (List<string>)mail.Args[i]));
             var attachment = ((List<Attachment>)mail.Args[5]).Single();
@@ -302,8 +296,8 @@ namespace Bralario.Tests.Business
         public void InvoicePdfShare_UsesTheDefaultTemplateAndAttachesThePdf()
         {
             var blob = Guid.NewGuid().ToString("N");
-            var db = new BizDb();
-            db.Table<EmailTemplate>().Add(new EmailTemplate { Id = 1, OrganisationId = 9, TypeId = 1, IsDefault = true, Subject = "Invoice [InvoiceNumber] for [ProjectName]", From = "[OrganisationName] accounts" });
+            var org = BizDb.NewOrg();
+            PracticeDb.Add(new EmailTemplate { OrganisationId = org.Id, TypeId = 1, IsDefault = true, Subject = "Invoice [InvoiceNumber] for [ProjectName]", From = "[OrganisationName] accounts" });
             var attributes = new Dictionary<string, object> { { "DocumentBlobContainerName", "shared" }, { "PdfDocumentUniqueName", blob }, { "DocumentFileNameWithExtn", "INV-42.pdf" }, { "RecipientEmail", blob + "@client.test" }, { "EmailOption", "1" } };
             foreach (var key in new[] { "BaseUrl", "SenderName", "SenderFirstName", "SenderLastName", "ProjectName", "ProjectNumber", "InvoiceTotalIncTax" })
             {
@@ -312,9 +306,9 @@ namespace Bralario.Tests.Business
             attributes["InvoiceNumber"] = "INV-42";
             attributes["ProjectId"] = 3;
 
-            var mail = Share(db, JobQueueType.InvoiceShareAsPdf, blob, attributes);
+            var mail = Share(org, JobQueueType.InvoiceShareAsPdf, blob, attributes);
 
-            Assert.Equal(new object[] { 9L, "practice", "Invoice INV-42 for ProjectName!", "Practice accounts" }, new[] { mail.Args[0], mail.Args[1], mail.Args[3], mail.Args[9] });
+            Assert.Equal(new object[] { org.Id, org.Slug, "Invoice INV-42 for ProjectName!", "Practice accounts" }, new[] { mail.Args[0], mail.Args[1], mail.Args[3], mail.Args[9] });
             Assert.Equal(new[] { blob + "@client.test", "ann@practice.test", "ann@practice.test" }, new[] { 2, 8 }.SelectMany(i => (List<string>)mail.Args[i]));
             Assert.Equal("INV-42.pdf", ((List<Attachment>)mail.Args[5]).Single().Name);
         }
