@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
-using Bralario.Infrastructure.Test.Data;
+using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Tests.Support;
 using Xunit;
@@ -12,32 +11,22 @@ using Xunit;
 namespace Bralario.Tests.Repositories
 {
     /// <summary>
-    /// 006's repositories as the services reach them, through DatabaseUnitOfWork over the in-memory
-    /// practice context: each lists one organisation's rows only, filtered and a page at a time.
+    /// 006's repositories as the services reach them, through DatabaseUnitOfWork over the practice
+    /// database: each lists one organisation's rows only, filtered and a page at a time.
     /// </summary>
     public class RepositoryRuleTests
     {
-        private const long Org = 7;
-        private const long OtherOrg = 8;
-
-        private static IDatabaseUnitOfWork Db(out InMemoryPracticeDb db)
-        {
-            db = new InMemoryPracticeDb();
-            return db.UnitOfWork(new FakeCurrentUser { UserName = "ann@practice.test" });
-        }
-
         /// <summary>
-        /// Categories by name, ids from 1: "-" inactive, "*" default; the last is another
+        /// Categories of a new organisation by name: "-" inactive, "*" default; the last is another
         /// organisation's.
         /// </summary>
-        private static TestDbSet<CommunicationCategory> Categories(InMemoryPracticeDb db, params string[] names)
+        private static List<CommunicationCategory> Categories(params string[] names)
         {
-            var table = db.Table<CommunicationCategory>();
-            for (var i = 0; i < names.Length; i++)
-            {
-                table.Add(new CommunicationCategory { Id = i + 1, OrganisationId = i == names.Length - 1 ? OtherOrg : Org, Name = names[i].TrimStart('-', '*'), IsActive = names[i][0] != '-', IsDefault = names[i][0] == '*' });
-            }
-            return table;
+            var organisationId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var otherId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var categories = names.Select((n, i) => new CommunicationCategory { OrganisationId = i == names.Length - 1 ? otherId : organisationId, Name = n.TrimStart('-', '*'), IsActive = n[0] != '-', IsDefault = n[0] == '*' }).ToList();
+            PracticeDb.Add(categories.ToArray());
+            return categories;
         }
 
         /// <summary>
@@ -53,13 +42,12 @@ namespace Bralario.Tests.Repositories
         [InlineData(1, "", 5, 2, "Email,Fax")]
         public void CommunicationCategories_ArePagedPerOrganisation(int? activeId, string search, int page, int pageSize, string names)
         {
-            var uow = Db(out var db);
-            var table = Categories(db, "Post", "Fax", "-Memo", "Email", "Fax");
+            var organisationId = Categories("Post", "Fax", "-Memo", "Email", "Fax")[0].OrganisationId;
             var criteria = new FilterCriteria { ActiveId = activeId, Search = search, Page = page, PageSize = pageSize };
-            var paged = uow.CommunicationCategory.GetPaged(Org, criteria);
+            var paged = RepositoryKit.Work(w => w.CommunicationCategory.GetPaged(organisationId, criteria));
 
             Assert.Equal(names, string.Join(",", paged.Items.Select(c => c.Name)));
-            Assert.All(paged.Items, c => Assert.Equal(Org, c.OrganisationId));
+            Assert.All(paged.Items, c => Assert.Equal(organisationId, c.OrganisationId));
         }
 
         /// <summary>
@@ -69,18 +57,51 @@ namespace Bralario.Tests.Repositories
         [Fact]
         public void CommunicationCategoryUpdate_KeepsOneDefault()
         {
-            var uow = Db(out var db);
-            var table = Categories(db, "*Email", "-Fax", "Post", "*Memo");
-            uow.CommunicationCategory.Update(Org, new CommunicationCategory { Id = 1, Name = "E-mail", IsActive = true, IsDefault = false });
-            Assert.Equal(new long[] { 3, 4 }, table.Where(c => c.IsDefault).Select(c => c.Id));
-            Assert.Equal("E-mail", table.Find(1L).Name);
+            var categories = Categories("*Email", "-Fax", "Post", "*Memo");
+            var organisationId = categories[0].OrganisationId;
+            var otherId = categories[3].OrganisationId;
+            var ids = categories.Select(c => c.Id).ToList();
+            Func<string> defaults = () => string.Join(",", PracticeDb.Read(db => db.CommunicationCategories.Where(c => c.IsDefault && (c.OrganisationId == organisationId || c.OrganisationId == otherId)).OrderBy(c => c.Name).Select(c => c.Name).ToList()));
+            Func<int, string> name = i => { var id = ids[i]; return PracticeDb.Read(db => db.CommunicationCategories.Single(c => c.Id == id).Name); };
 
-            uow.CommunicationCategory.Update(Org, new CommunicationCategory { Id = 2, Name = "Fax", IsActive = true, IsDefault = true });
-            Assert.Equal(new long[] { 2, 4 }, table.Where(c => c.IsDefault).Select(c => c.Id));
+            RepositoryKit.Work(w => w.CommunicationCategory.Update(organisationId, new CommunicationCategory { Id = ids[0], Name = "E-mail", IsActive = true, IsDefault = false }));
+            Assert.Equal("Memo,Post", defaults());
+            Assert.Equal("E-mail", name(0));
 
-            Assert.Throws<KeyNotFoundException>(() => uow.CommunicationCategory.Update(Org, new CommunicationCategory { Id = 4, Name = "Memo" }));
-            Assert.Equal("Memo", table.Find(4L).Name);
+            RepositoryKit.Work(w => w.CommunicationCategory.Update(organisationId, new CommunicationCategory { Id = ids[1], Name = "Fax", IsActive = true, IsDefault = true }));
+            Assert.Equal("Fax,Memo", defaults());
+
+            Assert.Throws<KeyNotFoundException>(() => RepositoryKit.Work(w => w.CommunicationCategory.Update(organisationId, new CommunicationCategory { Id = ids[3], Name = "Note" })));
+            Assert.Equal("Memo", name(3));
         }
+
+        /// <summary>
+        /// Leave of a new practice's staff (Ann; Bob and the inactive Dan report to her; Cat),
+        /// booked against a task of its project, and one of Ann's under another organisation.
+        /// </summary>
+        private static readonly Lazy<Contact> StaffOnLeave = new Lazy<Contact>(() =>
+        {
+            var project = RepositoryKit.NewProject("Leave");
+            var organisationId = project.OrganisationId;
+            Func<string, Contact, bool, Contact> staff = (name, reportsTo, active) => new Contact { OrganisationId = organisationId, FirstName = name, LastName = "Staff", Name = name, IsStaff = true, IsActive = active, ReportsToId = reportsTo?.Id, Phones = new Phones() };
+            var ann = staff("Ann", null, true);
+            PracticeDb.Add(ann);
+            var team = new[] { ann, staff("Bob", ann, true), staff("Cat", null, true), staff("Dan", ann, false) };
+            PracticeDb.Add(team.Skip(1).ToArray());
+            var taxRuleId = PracticeDb.Read(db => db.TaxRules.First(t => t.OrganisationId == organisationId).Id);
+            var task = new Task { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, Name = "Annual leave", Type = WellKnownConstants.TaskType.Task, Stage = new Stage { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, StatusId = project.StatusId, TaxRuleId = taxRuleId, Name = "Leave" } };
+            RepositoryKit.AddAsGiven(task);
+            Func<long, Contact, long, string, int, int, int, Leave> leave = (org, who, status, comment, month, day, days) =>
+                new Leave { OrganisationId = org, ContactId = who.Id, StageId = task.StageId, TaskId = task.Id, StatusId = status, Comment = comment, StartDate = new DateTime(2024, month, day), EndDate = new DateTime(2024, month, day).AddDays(days) };
+            PracticeDb.Add(
+                leave(organisationId, team[0], 1, "a1", 2, 1, 1),
+                leave(organisationId, team[0], 2, "a2", 3, 4, 1),
+                leave(organisationId, team[1], 2, "b1", 3, 11, 1),
+                leave(organisationId, team[2], 5, "c1", 3, 28, 5),
+                leave(organisationId, team[3], 1, "d1", 3, 6, 0),
+                leave(PracticeDb.NewOrganisation(onboard: false).Id, team[0], 1, "x1", 3, 7, 0));
+            return ann;
+        });
 
         /// <summary>
         /// Leave lists: the organisation's leave of active staff, newest first, for the staff scope
@@ -97,20 +118,9 @@ namespace Bralario.Tests.Repositories
         [InlineData(1L, null, 20240301, 20240331, "b1,a2")]
         public void Leave_IsListedForTheStaffScopeStatusAndDates(long? staffOption, long? statusOption, int from, int to, string comments)
         {
-            var uow = Db(out var db);
-            var staff = new[] { "Ann:9", "Bob:1", "Cat:9", "-Dan:1" }.Select((t, i) => new Contact { Id = i + 1, OrganisationId = Org, Name = t.Trim('-').Split(':')[0], IsActive = t[0] != '-', ReportsToId = long.Parse(t.Split(':')[1]) }).ToList();
-            staff.ForEach(c => db.Table<Contact>().Add(c));
-            var leave = db.Table<Leave>();
-            Action<long, Contact, long, string, int, int, int> add = (org, who, status, comment, month, day, days) =>
-                leave.Add(new Leave { Id = leave.Count() + 1, OrganisationId = org, Contact = who, ContactId = who.Id, StatusId = status, Comment = comment, StartDate = new DateTime(2024, month, day), EndDate = new DateTime(2024, month, day).AddDays(days) });
-            add(Org, staff[0], 1, "a1", 2, 1, 1);
-            add(Org, staff[0], 2, "a2", 3, 4, 1);
-            add(Org, staff[1], 2, "b1", 3, 11, 1);
-            add(Org, staff[2], 5, "c1", 3, 28, 5);
-            add(Org, staff[3], 1, "d1", 3, 6, 0);
-            add(OtherOrg, staff[0], 1, "x1", 3, 7, 0);
-            var criteria = new LeaveCriteria { OrganisationId = Org, ContactId = 1, SelectedStaffOptionId = staffOption, SelectedStatusOptionId = statusOption, StartDateAsInt = from, EndDateAsInt = to };
-            var paged = uow.Leave.GetPagedLeave(criteria);
+            var ann = StaffOnLeave.Value;
+            var criteria = new LeaveCriteria { OrganisationId = ann.OrganisationId, ContactId = ann.Id, SelectedStaffOptionId = staffOption, SelectedStatusOptionId = statusOption, StartDateAsInt = from, EndDateAsInt = to };
+            var paged = RepositoryKit.Work(w => w.Leave.GetPagedLeave(criteria));
 
             Assert.Equal(comments, string.Join(",", paged.Items.Select(l => l.Comment)));
         }
@@ -122,27 +132,37 @@ namespace Bralario.Tests.Repositories
         [Fact]
         public void TagsForParent_AreReplacedByTheGivenList()
         {
-            var uow = Db(out var db);
-            var tags = db.Table<Tag>();
-            tags.Add(new Tag { Id = 1, OrganisationId = Org, ParentTypeId = 1, ParentId = 10, Text = "keep" });
-            tags.Add(new Tag { Id = 2, OrganisationId = Org, ParentTypeId = 1, ParentId = 10, Text = "drop" });
-            tags.Add(new Tag { Id = 3, OrganisationId = Org, ParentTypeId = 1, ParentId = 11, Text = "other parent" });
-            tags.Add(new Tag { Id = 4, OrganisationId = OtherOrg, ParentTypeId = 1, ParentId = 10, Text = "other org" });
+            var organisationId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var otherId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var parent = organisationId;
+            var keep = new Tag { OrganisationId = organisationId, ParentTypeId = 1, ParentId = parent, Text = "keep" };
+            PracticeDb.Add(keep,
+                new Tag { OrganisationId = organisationId, ParentTypeId = 1, ParentId = parent, Text = "drop" },
+                new Tag { OrganisationId = organisationId, ParentTypeId = 1, ParentId = parent + 1, Text = "other parent" },
+                new Tag { OrganisationId = otherId, ParentTypeId = 1, ParentId = parent, Text = "other org" });
 
-            uow.Tags.UpdateTagsForParent(Org, 1, 10, new List<Tag>
+            RepositoryKit.Work(w =>
             {
-                tags.Find(1L),
-                new Tag { ParentTypeId = 1, ParentId = 10, Text = "new" }
+                w.Tags.UpdateTagsForParent(organisationId, 1, parent, new List<Tag>
+                {
+                    new Tag { Id = keep.Id, ParentTypeId = 1, ParentId = parent, Text = "keep" },
+                    new Tag { ParentTypeId = 1, ParentId = parent, Text = "new" }
+                });
+                return 0;
             });
 
-            Assert.Equal(new[] { "keep", "new" }, uow.Tags.AllForParent(Org, 1, 10).Select(t => t.Text).OrderBy(t => t));
-            Assert.Equal(new[] { "keep", "new", "other parent" }, uow.Tags.AllForOrganisation(Org).Select(t => t.Text).OrderBy(t => t));
-            Assert.Single(uow.Tags.AllForParentsGlobal(1, new List<long> { 10, 10 }), t => t.OrganisationId == OtherOrg);
+            RepositoryKit.Work(w =>
+            {
+                Assert.Equal(new[] { "keep", "new" }, w.Tags.AllForParent(organisationId, 1, parent).Select(t => t.Text).OrderBy(t => t));
+                Assert.Equal(new[] { "keep", "new", "other parent" }, w.Tags.AllForOrganisation(organisationId).Select(t => t.Text).OrderBy(t => t));
+                Assert.Single(w.Tags.AllForParentsGlobal(1, new List<long> { parent, parent }), t => t.OrganisationId == otherId);
+                return 0;
+            });
         }
 
         /// <summary>
         /// The user's job list: jobs of the user, the job types and open/closed state asked, touched
-        /// within the last hour, oldest first.
+        /// within the last hour, oldest first (each case's jobs have a parent object of their own).
         /// </summary>
         [Theory]
         [InlineData("ann", null, null, "1,2,4")]
@@ -151,23 +171,30 @@ namespace Bralario.Tests.Repositories
         [InlineData("", true, null, "2,6")]
         public void UserJobs_AreListedByUserTypeAndStateWithinTheLastHour(string user, bool? closed, WellKnownConstants.UserQueueJobTypes? type, string ids)
         {
-            var uow = Db(out var db);
             var now = DateTime.UtcNow;
-            var jobs = db.Table<UserJobQueue>();
-            jobs.Add(new UserJobQueue { Id = 1, Username = "ann", JobType = WellKnownConstants.UserQueueJobTypes.Download, Closed = false, UpdatedDate = now.AddMinutes(-50) });
-            jobs.Add(new UserJobQueue { Id = 2, Username = "ann", JobType = WellKnownConstants.UserQueueJobTypes.FileOperation, Closed = true, UpdatedDate = now.AddMinutes(-40) });
-            jobs.Add(new UserJobQueue { Id = 3, Username = "ann", JobType = WellKnownConstants.UserQueueJobTypes.Download, Closed = false, UpdatedDate = now.AddMinutes(-70) });
-            jobs.Add(new UserJobQueue { Id = 4, Username = "ann", JobType = WellKnownConstants.UserQueueJobTypes.FileOperation, Closed = false, UpdatedDate = now.AddMinutes(-5) });
-            jobs.Add(new UserJobQueue { Id = 5, Username = "bob", JobType = WellKnownConstants.UserQueueJobTypes.Download, Closed = false, UpdatedDate = now.AddMinutes(-1) });
-            jobs.Add(new UserJobQueue { Id = 6, Username = "bob", JobType = WellKnownConstants.UserQueueJobTypes.Download, Closed = true, UpdatedDate = now.AddMinutes(-30) });
+            var parent = now.Ticks;
+            var ann = PracticeDb.Unique("ann");
+            Func<string, WellKnownConstants.UserQueueJobTypes, bool, int, UserJobQueue> job = (name, jobType, isClosed, minutes) =>
+                new UserJobQueue { Username = name, JobType = jobType, Closed = isClosed, ParentObjectId = parent, CreatedDate = now.AddMinutes(-minutes), UpdatedDate = now.AddMinutes(-minutes) };
+            var jobs = new List<UserJobQueue>
+            {
+                job(ann, WellKnownConstants.UserQueueJobTypes.Download, false, 50),
+                job(ann, WellKnownConstants.UserQueueJobTypes.FileOperation, true, 40),
+                job(ann, WellKnownConstants.UserQueueJobTypes.Download, false, 70),
+                job(ann, WellKnownConstants.UserQueueJobTypes.FileOperation, false, 5),
+                job(PracticeDb.Unique("bob"), WellKnownConstants.UserQueueJobTypes.Download, false, 1),
+                job(PracticeDb.Unique("bob"), WellKnownConstants.UserQueueJobTypes.Download, true, 30)
+            };
+            RepositoryKit.AddAsGiven(jobs.ToArray());
 
-            var criteria = new UserJobQueueCriteria { Username = user, Closed = closed, PageSize = 0 };
+            var criteria = new UserJobQueueCriteria { Username = user == "ann" ? ann : user, Closed = closed, ParentObjectId = parent, PageSize = 0 };
             if (type.HasValue)
             {
                 criteria.JobType = new List<WellKnownConstants.UserQueueJobTypes> { type.Value };
             }
+            var listed = RepositoryKit.Work(w => w.UserJobQueue.Get(criteria));
 
-            Assert.Equal(ids, string.Join(",", uow.UserJobQueue.Get(criteria).Items.Select(j => j.Id)));
+            Assert.Equal(ids, string.Join(",", listed.Items.Select(j => jobs.FindIndex(x => x.Id == j.Id) + 1)));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
 using Bralario.Tests.Support;
 using Xunit;
@@ -9,7 +8,7 @@ using Xunit;
 namespace Bralario.Tests.Repositories
 {
     /// <summary>
-    /// 006's TaxRuleRepository through DatabaseUnitOfWork over the in-memory practice context: the
+    /// 006's TaxRuleRepository through DatabaseUnitOfWork over the practice database: the
     /// tax a rule of the organisation puts on an amount entered without tax, or takes out of an
     /// amount entered with it.
     /// </summary>
@@ -25,11 +24,11 @@ namespace Bralario.Tests.Repositories
         private static TaxLine Line(string text, int sequence)
         {
             var rate = text.Length > 1 ? decimal.Parse(text.Substring(1).Split(':')[0]) : 0;
-            var line = new TaxLine { Sequence = sequence, Rate = rate, IsActive = text[0] != 'X', From = text[0] == 'O' ? Day.AddDays(1) : Day.AddYears(-1), Method = TaxLine.MethodIds.MethodBillPercentage, PreSubTotal = text[0] == 'S' };
+            var line = new TaxLine { Code = text, Description = text, Sequence = sequence, Rate = rate, IsActive = text[0] != 'X', From = text[0] == 'O' ? Day.AddDays(1) : Day.AddYears(-1), Method = TaxLine.MethodIds.MethodBillPercentage, PreSubTotal = text[0] == 'S' };
             if (text[0] == 'B')
             {
                 var band = text.Split(':')[1].Split('-');
-                line = new TaxLine { Sequence = sequence, Method = TaxLine.MethodIds.MethodMinMaxBand, Value = rate, Min = decimal.Parse(band[0]), Max = decimal.Parse(band[1]), IsActive = true, From = Day.AddYears(-1) };
+                line = new TaxLine { Code = text, Description = text, Sequence = sequence, Method = TaxLine.MethodIds.MethodMinMaxBand, Value = rate, Min = decimal.Parse(band[0]), Max = decimal.Parse(band[1]), IsActive = true, From = Day.AddYears(-1) };
             }
             else if (text[0] == 'D')
             {
@@ -38,6 +37,12 @@ namespace Bralario.Tests.Repositories
             return line;
         }
 
+        /// <summary>
+        /// Job: the tax on an amount without tax (lines in sequence, a share of the running total,
+        /// bands, rounded to the rule's unit) or taken out of one with tax; a direct billing line
+        /// means no tax, inactive lines and those not yet in force count for nothing, and another
+        /// organisation's rule gives nothing.
+        /// </summary>
         [Theory]
         [InlineData(false, 100, "P10", 100, 10)]
         [InlineData(false, 100, "P10,S5", 100, 15.5)]
@@ -52,16 +57,17 @@ namespace Bralario.Tests.Repositories
         [InlineData(true, 110, "other", 0, 0)]
         public void Tax_IsCalculatedByTheRulesLines(bool incTax, double amount, string lines, double exTax, double tax)
         {
-            var db = new InMemoryPracticeDb();
-            var rule = new TaxRule { Id = 4, OrganisationId = lines == "other" ? 8 : 7, Code = "GST", TaxLines = new List<TaxLine>() };
+            var organisationId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var rule = new TaxRule { OrganisationId = lines == "other" ? PracticeDb.NewOrganisation(onboard: false).Id : organisationId, Code = "GST", Description = "Goods and services tax", TaxLines = new List<TaxLine>() };
             foreach (var text in lines.Split(',').Where(t => t != "other"))
             {
-                rule.TaxLines.Add(Line(text, rule.TaxLines.Count + 1));
+                var line = Line(text, rule.TaxLines.Count + 1);
+                line.OrganisationId = rule.OrganisationId;
+                rule.TaxLines.Add(line);
             }
-            db.Table<TaxRule>().Add(rule);
-            var rules = db.UnitOfWork(new FakeCurrentUser { UserName = "ann@practice.test" }).TaxRules;
+            PracticeDb.Add(rule);
 
-            var result = incTax ? rules.CalculateFromValueIncTax(7, 4, Day, (decimal)amount) : rules.CalculateFromValueExTax(7, 4, Day, (decimal)amount);
+            var result = RepositoryKit.Work(w => incTax ? w.TaxRules.CalculateFromValueIncTax(organisationId, rule.Id, Day, (decimal)amount) : w.TaxRules.CalculateFromValueExTax(organisationId, rule.Id, Day, (decimal)amount));
 
             Assert.Equal((decimal)exTax, result.ValueExTax);
             Assert.Equal((decimal)tax, result.ValueTax);

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bralario.Data.Abstract;
-using Bralario.Data.Concrete;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Identity.Models;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Concrete;
-using Bralario.Models;
 using Bralario.Tests.Support;
 using Newtonsoft.Json;
+using Unity;
 using Xunit;
 
 namespace Bralario.Tests.Repositories
@@ -24,33 +22,33 @@ namespace Bralario.Tests.Repositories
     }
 
     /// <summary>
-    /// 006's DatabaseUnitOfWork as a background job holds it (the worker user, the practice queue
-    /// context on Azurite): API tasks queued while working are posted only by a save. Every task
-    /// URL holds this run's id; the tests take all messages off the two task queues and keep theirs.
+    /// 006's DatabaseUnitOfWork as a background job holds it (a scope of the program's container
+    /// for the worker user, over the practice database and the practice queue context on
+    /// Azurite): API tasks queued while working are posted only by a save. Every task URL holds
+    /// this run's id or the slug of a new organisation; the tests take all messages off the two
+    /// task queues and keep theirs.
     /// </summary>
     [Collection("Storage queues, alone")]
-    public class UnitOfWorkSaveTests
+    public class UnitOfWorkSaveTests : IDisposable
     {
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 10);
-        private readonly PracticeQueueContext queues = new PracticeQueueContext(new AzureRM());
+        private readonly IUnityContainer scope = PracticeDb.Scope();
 
-        private IDatabaseUnitOfWork Worker(out InMemoryPracticeDb db)
+        public void Dispose()
         {
-            db = new InMemoryPracticeDb();
-            db.Table<Organisation>().Add(new Organisation { Id = 5, Slug = "acme" + Run });
-            return new DatabaseUnitOfWork(new JobCurrentUser(), db.Context, null, null, null, queues);
+            scope.Dispose();
         }
 
-        private List<ApiTaskMessage> Posted(WellKnownConstants.JobQueueType queue, string part)
+        private List<ApiTaskMessage> Posted(WellKnownConstants.JobQueueType queue, params string[] parts)
         {
-            var set = queues.QueueSet(queue.ToString());
+            var set = scope.Resolve<IPracticeQueueContext>().QueueSet(queue.ToString());
             var taken = new List<ApiTaskMessage>();
             string message;
             while ((message = set.PopMessage()) != null)
             {
                 taken.Add(JsonConvert.DeserializeObject<ApiTaskMessage>(message));
             }
-            return taken.Where(t => t.Url.Contains(part)).ToList();
+            return taken.Where(t => parts.Any(t.Url.Contains)).ToList();
         }
 
         /// <summary>
@@ -62,28 +60,29 @@ namespace Bralario.Tests.Repositories
         [Fact]
         public void QueuedApiTasks_ArePostedOnceByTheSave()
         {
-            var uow = Worker(out _);
+            var organisation = PracticeDb.NewOrganisation(onboard: false);
+            var uow = scope.Resolve<IDatabaseUnitOfWork>();
             var url = "/Api/v2/Organisation/x/Projects/" + Run + "/Rebuild";
 
             uow.PostApiTaskAfterSave(url, new { organisationId = 5L, projectId = 2L });
             uow.PostApiTaskAfterSave(url, new { organisationId = 5L, projectId = 2L });
             uow.PostApiTaskAfterSave(url, new { organisationId = 5L, projectId = 3L });
-            uow.PostApiTaskAfterSave(5, "Stages/9/Recalculate", new { stageId = 9L });
-            uow.PostApiTaskAfterSave(6, "Stages/" + Run + "/Recalculate", new { stageId = 9L });
-            uow.PostApiTaskImmediate(5, "invoices/PrintInvoice?invoiceId=4", null);
-            uow.PostApiTaskImmediate(6, "invoices/" + Run, null);
-            var immediate = Posted(WellKnownConstants.JobQueueType.PracticeQueue, Run).Single();
-            Assert.Equal("http://127.0.0.1:18766/Api/v2/Organisation/acme" + Run + "/invoices/PrintInvoice?invoiceId=4", immediate.Url);
+            uow.PostApiTaskAfterSave(organisation.Id, "Stages/9/Recalculate", new { stageId = 9L });
+            uow.PostApiTaskAfterSave(0, "Stages/" + Run + "/Recalculate", new { stageId = 9L });
+            uow.PostApiTaskImmediate(organisation.Id, "invoices/PrintInvoice?invoiceId=4", null);
+            uow.PostApiTaskImmediate(0, "invoices/" + Run, null);
+            var immediate = Posted(WellKnownConstants.JobQueueType.PracticeQueue, Run, organisation.Slug).Single();
+            Assert.Equal("http://127.0.0.1:18766/Api/v2/Organisation/" + organisation.Slug + "/invoices/PrintInvoice?invoiceId=4", immediate.Url);
             Assert.Equal("", immediate.Body);
 
             uow.SaveChanges();
-            var posted = Posted(WellKnownConstants.JobQueueType.PracticeQueue, Run);
+            var posted = Posted(WellKnownConstants.JobQueueType.PracticeQueue, Run, organisation.Slug);
 
             Assert.Equal(new[]
             {
                 "http://127.0.0.1:18766" + url,
                 "http://127.0.0.1:18766" + url,
-                "http://127.0.0.1:18766/Api/v2/Organisation/acme" + Run + "/Stages/9/Recalculate"
+                "http://127.0.0.1:18766/Api/v2/Organisation/" + organisation.Slug + "/Stages/9/Recalculate"
             }, posted.Select(p => p.Url));
             Assert.Equal(new[] { "{\"organisationId\":5,\"projectId\":2}", "{\"organisationId\":5,\"projectId\":3}", "{\"stageId\":9}" }, posted.Select(p => p.Body));
             var token = new AccessToken();
@@ -92,7 +91,7 @@ namespace Bralario.Tests.Repositories
             Assert.True(token.Expires > DateTime.UtcNow.AddMonths(11));
 
             uow.SaveChanges();
-            Assert.Empty(Posted(WellKnownConstants.JobQueueType.PracticeQueue, Run));
+            Assert.Empty(Posted(WellKnownConstants.JobQueueType.PracticeQueue, Run, organisation.Slug));
         }
 
         /// <summary>
@@ -107,7 +106,7 @@ namespace Bralario.Tests.Repositories
         [InlineData(false, true, WellKnownConstants.JobQueueType.GeneralApiTasks, 0, 0)]
         public void ApiTasks_FollowTheirQueueAndSuppression(bool suppressWhileQueuing, bool suppressAtSave, WellKnownConstants.JobQueueType type, int general, int statistics)
         {
-            var uow = Worker(out _);
+            var uow = scope.Resolve<IDatabaseUnitOfWork>();
             var part = "/Statistics/" + Run + "/" + type + suppressWhileQueuing + suppressAtSave;
 
             uow.SuppressAPITasks = suppressWhileQueuing;
