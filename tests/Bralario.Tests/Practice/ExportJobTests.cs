@@ -6,6 +6,7 @@ using Bralario.Business.Practice.Concrete;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
+using Bralario.Tests.Support;
 using Xunit;
 
 namespace Bralario.Tests.Practice
@@ -20,18 +21,18 @@ namespace Bralario.Tests.Practice
         [Fact]
         public void GenerateExportData_StoresOneWorkbookOfTheOrganisationsData()
         {
-            const long org = 7201;
+            var org = PracticeDb.NewOrganisation("Export").Id;
+            PracticeDb.Add(new CostCentre { OrganisationId = org, Code = "CC-77", Name = "Studio", Active = true });
             var kit = new PracticeKit();
-            kit.Db.Table<Organisation>().Add(new Organisation { Id = org, Slug = "export", Name = "Export Pty" });
-            kit.Db.Table<CostCentre>().Add(new CostCentre { Id = 1, OrganisationId = org, Code = "CC-77", Name = "Studio", Active = true });
             kit.Resolve<IPracticeBlobContext>().DataExportSet(org).UploadText("old.xlsx", "old.xlsx", "stale");
             var service = kit.Resolve<ISubscriberDataExportService>();
             var errors = 0;
+            var file = "export-" + org + ".xlsx";
 
-            service.GenerateExportData(org, "export-7201.xlsx", ref errors);
+            service.GenerateExportData(org, file, ref errors);
 
-            Assert.Equal("export-7201.xlsx", service.GetExcelExportFileName(org));
-            using (var zip = new ZipArchive(new MemoryStream(service.GetExcelExportData(org, "export-7201.xlsx"))))
+            Assert.Equal(new object[] { 0, file }, new object[] { errors, service.GetExcelExportFileName(org) });
+            using (var zip = new ZipArchive(new MemoryStream(service.GetExcelExportData(org, file))))
             {
                 var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml")).Select(e => new StreamReader(e.Open()).ReadToEnd()));
                 Assert.Contains("CC-77", text);

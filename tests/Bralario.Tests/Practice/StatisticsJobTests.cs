@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Models;
+using Bralario.Tests.Support;
+using Unity;
 using Xunit;
 
 namespace Bralario.Tests.Practice
@@ -11,34 +14,41 @@ namespace Bralario.Tests.Practice
         /// <summary>
         /// Job: the statistics worker rebuilds an organisation's figures (active projects by
         /// kind, active contacts and staff, draft and unpaid invoices), which the dashboard then
-        /// reads, the unpaid invoices coloured by the age of the oldest one: from its due date
-        /// (30 days here: the first band) or, as the organisation chooses, from its date (74
-        /// days: the third band).
+        /// reads, the unpaid invoices coloured by the age of the oldest one in the default bands
+        /// (up to 30, 45, 60, 90 days): from its due date (30 days here: the second band) or, as
+        /// the organisation's settings choose, from its date (74 days: the fourth band).
         /// </summary>
         [Theory]
-        [InlineData(7701, true, "#0062a2")]
-        [InlineData(7702, false, "#FFEB3B")]
-        public void RebuildOrganisation_GivesTheDashboardItsFigures(long org, bool byDueDate, string colour)
+        [InlineData(true, "#33CC66")]
+        [InlineData(false, "#FF9933")]
+        public void RebuildOrganisation_GivesTheDashboardItsFigures(bool byDueDate, string colour)
         {
-            var kit = new PracticeKit();
-            kit.Db.Table<Organisation>().Add(new Organisation
+            var org = PracticeSetupB.Organisation("Stats Pty").Id;
+            var project = PracticeSetupB.Project(org, "Harbour House");
+            PracticeSetupB.Project(org, "Studio", p => p.IsOfficeProject = true);
+            var archived = PracticeSetupB.Project(org, "Old House").Id;
+            var client = PracticeSetupB.Contact(org, "Client").Id;
+            using (var scope = PracticeDb.Scope())
             {
-                Id = org, Name = "Stats Pty", AgedDebtorDueDate = byDueDate, AgedDebtorTo1 = 31, AgedDebtorTo2 = 61, AgedDebtorTo3 = 91, AgedDebtorTo4 = 120,
-                AgedDebtorColor1 = "#0062a2", AgedDebtorColor2 = "#33CC66", AgedDebtorColor3 = "#FFEB3B", AgedDebtorColor4 = "#FF9933", AgedDebtorColorGreaterThan = "#EA6149"
+                var settings = scope.Resolve<IConfigurationService>();
+                var configuration = settings.GetByOrganisationId(org);
+                configuration.AgedDebtorDueDate = byDueDate;
+                settings.Update(configuration);
+            }
+            PracticeSetupB.Save(db =>
+            {
+                db.Projects.Single(p => p.Id == archived).IsActive = false;
+                var term = db.InvoiceTerms.First(t => t.OrganisationId == org).Id;
+                foreach (var dates in new[] { "DRAFT 2024-03-01 2024-03-31", "OWING 2024-01-01 2024-02-14", "OWING 2024-02-20 2024-03-20" }.Select(d => d.Split(' ')))
+                {
+                    db.Invoices.Add(new Invoice { OrganisationId = org, ProjectId = project.Id, ContactId = client, AttentionId = client, CurrencyId = project.CurrencyId, InvoiceTermId = term, InvoiceType = "I", Status = dates[0], Date = DateTime.Parse(dates[1]), DueDate = DateTime.Parse(dates[2]) });
+                }
             });
-            kit.Db.Table<Project>().Add(new Project { Id = 1, OrganisationId = org, IsActive = true, StatusTypeId = 20 });
-            kit.Db.Table<Project>().Add(new Project { Id = 2, OrganisationId = org, IsActive = true, StatusTypeId = 20, IsOfficeProject = true });
-            kit.Db.Table<Project>().Add(new Project { Id = 3, OrganisationId = org, IsActive = false, StatusTypeId = 20 });
-            kit.Db.Table<Contact>().Add(new Contact { Id = 1, OrganisationId = org, IsActive = true });
-            kit.Db.Table<Contact>().Add(new Contact { Id = 2, OrganisationId = org, IsActive = true, IsStaff = true });
-            kit.Db.Table<Invoice>().Add(new Invoice { Id = 1, OrganisationId = org, InvoiceType = "I", Status = "DRAFT" });
-            kit.Db.Table<Invoice>().Add(new Invoice { Id = 2, OrganisationId = org, InvoiceType = "I", Status = "OWING", Date = new DateTime(2024, 1, 1), DueDate = new DateTime(2024, 2, 14) });
-            kit.Db.Table<Invoice>().Add(new Invoice { Id = 3, OrganisationId = org, InvoiceType = "I", Status = "OWING", Date = new DateTime(2024, 2, 20), DueDate = new DateTime(2024, 3, 20) });
-            ApplicationDataCache.Clear($"auto_organisationid_{org}_{kit.User.UserName}_organisation_statistics");
-            var statistics = kit.Resolve<IStatisticsService>();
+            var kit = new PracticeKit();
 
-            statistics.RebuildOrganisation(org);
-            var figures = statistics.Organisation(org);
+            kit.Resolve<IStatisticsService>().RebuildOrganisation(org);
+            ApplicationDataCache.Clear($"auto_organisationid_{org}_{kit.User.UserName}_organisation_statistics");
+            var figures = new PracticeKit().Resolve<IStatisticsService>().Organisation(org);
 
             Assert.Equal(new object[] { "Stats Pty", 2L, 1L, 1L, 1L, 1L, 1L, 2L, false }, new object[] { figures.Name, figures.Projects, figures.ExternalProjects, figures.InternalProjects, figures.Contacts, figures.Staff, figures.DraftInvoices, figures.UnpaidInvoices, figures.IsRebuilding });
             Assert.Equal(colour, figures.UnpaidInvoicesColor);
