@@ -62,18 +62,18 @@ namespace Bralario.Models
         public bool? IntercomUpdate { get; set; }
         public DateTime? TransactionLockDate { get; set; }
         public int? AgedWipTo1 { get; set; }
-        public int AgedWipTo2 { get; set; }
-        public int AgedWipTo3 { get; set; }
-        public int AgedWipTo4 { get; set; }
+        public int? AgedWipTo2 { get; set; }
+        public int? AgedWipTo3 { get; set; }
+        public int? AgedWipTo4 { get; set; }
         public string AgedWipColorTo1 { get; set; }
         public string AgedWipColorTo2 { get; set; }
         public string AgedWipColorTo3 { get; set; }
         public string AgedWipColorTo4 { get; set; }
         public string AgedWipColorGreaterThan { get; set; }
-        public int AgedDebtorTo1 { get; set; }
-        public int AgedDebtorTo2 { get; set; }
-        public int AgedDebtorTo3 { get; set; }
-        public int AgedDebtorTo4 { get; set; }
+        public int? AgedDebtorTo1 { get; set; }
+        public int? AgedDebtorTo2 { get; set; }
+        public int? AgedDebtorTo3 { get; set; }
+        public int? AgedDebtorTo4 { get; set; }
         public string AgedDebtorColor1 { get; set; }
         public string AgedDebtorColor2 { get; set; }
         public string AgedDebtorColor3 { get; set; }

@@ -14,13 +14,13 @@ namespace Bralario.Tests.Practice
         /// <summary>
         /// Job: the statistics worker rebuilds an organisation's figures (active projects by
         /// kind, active contacts and staff, draft and unpaid invoices), which the dashboard then
-        /// reads, the unpaid invoices coloured by the age of the oldest one in the default bands
-        /// (up to 30, 45, 60, 90 days): from its due date (30 days here: the second band) or, as
-        /// the organisation's settings choose, from its date (74 days: the fourth band).
+        /// reads, the unpaid invoices coloured by the age of the oldest one in the bands the
+        /// organisation's settings save (up to 15, 29, 60, 70 days): from its due date (30 days
+        /// here: the third band) or, as the settings choose, from its date (74 days: beyond them).
         /// </summary>
         [Theory]
-        [InlineData(true, "#33CC66")]
-        [InlineData(false, "#FF9933")]
+        [InlineData(true, "#FFEB3B")]
+        [InlineData(false, "#EA6149")]
         public void RebuildOrganisation_GivesTheDashboardItsFigures(bool byDueDate, string colour)
         {
             var org = PracticeSetupB.Organisation("Stats Pty").Id;
@@ -33,6 +33,10 @@ namespace Bralario.Tests.Practice
                 var settings = scope.Resolve<IConfigurationService>();
                 var configuration = settings.GetByOrganisationId(org);
                 configuration.AgedDebtorDueDate = byDueDate;
+                configuration.AgedDebtorTo1 = 15;
+                configuration.AgedDebtorTo2 = 29;
+                configuration.AgedDebtorTo3 = 60;
+                configuration.AgedDebtorTo4 = 70;
                 settings.Update(configuration);
             }
             PracticeSetupB.Save(db =>
