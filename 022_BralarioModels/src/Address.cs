@@ -150,6 +150,7 @@ namespace Bralario.Models
             get { return !string.IsNullOrWhiteSpace(Town) || !string.IsNullOrWhiteSpace(State) || !string.IsNullOrWhiteSpace(ZipCode); }
         }
 
+        [NotMapped]
         public IList<ListItem> CountryItems
         {
             get { return WellKnownData.Countries.Select(x => new ListItem() { Value = x.Id, Text = x.Name }).ToList(); }

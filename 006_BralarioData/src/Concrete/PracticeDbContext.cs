@@ -494,6 +494,9 @@ namespace Bralario.Data.Concrete
                     .WillCascadeOnDelete(false);
             #endregion
 
+            // A contact's address link is keyed by its contact and address.
+            modelBuilder.Entity<ContactAddress>().HasKey(x => new { x.ContactId, x.AddressId });
+
             #region Default decimalt types for Addressing Geographic Information system Standards 
             // https://epsg.io/4326
             modelBuilder.Entity<Address>().Property(x => x.Latitude).HasPrecision(9, 6);
