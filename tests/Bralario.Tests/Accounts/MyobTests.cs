@@ -7,7 +7,6 @@ using Bralario.Business.Practice.Concrete.Connect;
 using Bralario.Data.MyobArl.Abstract;
 using Bralario.Data.MyobArl.Entities;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
 using Bralario.Tests.Integrations;
 using Bralario.Tests.Support;
@@ -25,23 +24,27 @@ namespace Bralario.Tests.Accounts
     public class MyobTests : IDisposable
     {
         private readonly MyobCompany company = new MyobCompany();
-        private TestDbSet<ConnectSessionDetails> sessions;
-
-        private InMemoryPracticeDb Db(MyobSessionProfile profile)
-        {
-            return AccountsKit.Practice(2, profile, out sessions);
-        }
+        private OrganisationUser user = AccountsKit.User();
 
         private IMyobProvider Provider(MyobSessionProfile profile)
         {
-            var myob = AccountsKit.Resolve<IMyobProvider>(Db(profile));
-            myob.InitialiseUser(IntegKit.User());
+            AccountsKit.Connect(user, 2, profile);
+            var myob = AccountsKit.Resolve<IMyobProvider>(user);
+            myob.InitialiseUser(user);
             return myob;
+        }
+
+        private IMyobConnectService Service(MyobSessionProfile profile)
+        {
+            AccountsKit.Connect(user, 2, profile);
+            var service = AccountsKit.Resolve<IMyobConnectService>(user);
+            service.InitialiseUser(user);
+            return service;
         }
 
         private MyobSessionProfile Stored()
         {
-            return JsonConvert.DeserializeObject<MyobSessionProfile>(sessions.Single(s => s.RemoteProviderId == 2).SessionDetails);
+            return JsonConvert.DeserializeObject<MyobSessionProfile>(AccountsKit.Session(user, 2));
         }
 
         private List<LocalHttpServer.Request> Sent(string method, string route)
@@ -58,14 +61,13 @@ namespace Bralario.Tests.Accounts
         [Fact]
         public void Connect_ExchangesTheCodeAndStoresTheSignedInCompanyFile()
         {
-            var db = Db(null);
-            var myob = AccountsKit.Resolve<IMyobProvider>(db);
-            myob.InitialiseUser(IntegKit.User());
-            myob.SaveAuthorizationCode(IntegKit.User(), "good-code");
-            var service = AccountsKit.Resolve<IMyobConnectService>(db);
+            var myob = AccountsKit.Resolve<IMyobProvider>(user);
+            myob.InitialiseUser(user);
+            myob.SaveAuthorizationCode(user, "good-code");
+            var service = AccountsKit.Resolve<IMyobConnectService>(user);
 
-            var file = service.GetCompanyFiles(IntegKit.User()).Single();
-            Assert.True(service.Login(IntegKit.User(), file.Id.ToString(), "Administrator", "secret"));
+            var file = service.GetCompanyFiles(user).Single();
+            Assert.True(service.Login(user, file.Id.ToString(), "Administrator", "secret"));
 
             var form = HttpUtility.ParseQueryString(company.Server.Sent("POST", "/oauth2/v1/authorize").Single().Body);
             Assert.Equal(new[] { "authorization_code", "good-code", "myob-client", "myob-secret", "http://127.0.0.1:18770/app/MyobConnect/Authorized" }, new[] { form["grant_type"], form["code"], form["client_id"], form["client_secret"], form["redirect_uri"] });
@@ -73,7 +75,7 @@ namespace Bralario.Tests.Accounts
             var stored = Stored();
             Assert.Equal(new object[] { "access-1", "Clearwater", "Administrator", "AU" }, new object[] { stored.Tokens.AccessToken, stored.CompanyFile.CompanyFile.Name, stored.Credentials.Username, stored.Country });
             Assert.Equal(new[] { new DateTime(2024, 3, 31), new DateTime(2024, 6, 30) }, new[] { stored.LockDate, stored.FinancialYearEndDate });
-            var status = AccountsKit.Resolve<IMyobConnectService>(db).GetConnectionStatus(IntegKit.User());
+            var status = AccountsKit.Resolve<IMyobConnectService>(user).GetConnectionStatus(user);
             Assert.Equal(new object[] { true, true, "Clearwater", MyobCompany.FileId.ToString() }, new object[] { status.IsConnected, status.IsLoggedIn, status.CompanyFileName, status.RemoteCompanyIdentifier });
         }
 
@@ -86,13 +88,12 @@ namespace Bralario.Tests.Accounts
         {
             var profile = company.Profile();
             profile.CompanyFile = null;
-            var db = Db(profile);
-            var service = AccountsKit.Resolve<IMyobConnectService>(db);
+            var service = Service(profile);
 
-            Assert.False(service.Login(IntegKit.User(), MyobCompany.FileId.ToString(), "Administrator", "wrong"));
+            Assert.False(service.Login(user, MyobCompany.FileId.ToString(), "Administrator", "wrong"));
 
             Assert.Null(Stored().CompanyFile);
-            var status = service.GetConnectionStatus(IntegKit.User());
+            var status = service.GetConnectionStatus(user);
             Assert.Equal(new[] { true, false }, new[] { status.IsConnected, status.IsLoggedIn });
         }
 
@@ -143,8 +144,8 @@ namespace Bralario.Tests.Accounts
             Assert.Null(myob.GetAccountByCode("6-1000"));
             Assert.Equal(2, Sent("GET", "GeneralLedger/Account").Count);
 
-            var service = AccountsKit.Resolve<IMyobConnectService>(Db(company.Profile()));
-            service.InitialiseUser(IntegKit.User());
+            var service = AccountsKit.Resolve<IMyobConnectService>(user);
+            service.InitialiseUser(user);
             var codes = service.GetAllMyobTaxCodes(Guid.NewGuid().ToString("N"));
             Assert.Equal(new[] { "-- Please Select --", "GST", "FRE" }, codes.Select(c => c.Code));
             Assert.Equal(Guid.Empty, codes[0].TaxCodeID);
@@ -242,23 +243,57 @@ namespace Bralario.Tests.Accounts
             object Customer(string card, string company, string first = null, string last = null) => new { UID = Guid.NewGuid(), DisplayID = card, CompanyName = company, IsIndividual = company == null, FirstName = first, LastName = last, IsActive = true, Addresses = new[] { new { Location = 1, Street = "1 Bill St", Phone1 = "021 555", Phone2 = "09 555" }, new { Location = 2, Street = "2 Ship St", Phone1 = "", Phone2 = "" } } };
             company.Add("Contact/Customer", Customer("C-0001", "Renamed Co"), Customer("", "Acme Pty"), Customer("C-0099", "Acme Pty"), Customer("", null, "Jo", "Smith"), Customer("", "Fresh Ltd"));
             company.Add("Contact/Supplier", Customer("", "Acme Pty"), Customer("S-0001", "Print Co"));
-            var db = Db(company.Profile());
-            db.Table<Contact>().Add(new Contact { Id = 1, OrganisationId = 42, Name = "Known Card", CardId = "C-0001", ContactAddress = new List<ContactAddress>() });
-            db.Table<Contact>().Add(new Contact { Id = 2, OrganisationId = 42, Name = "Acme Pty", CardId = "P-9", ContactAddress = new List<ContactAddress>() });
-            db.Table<Contact>().Add(new Contact { Id = 3, OrganisationId = 42, Name = "Jo Smith", FirstName = "Jo", LastName = "Smith", ContactAddress = new List<ContactAddress>() });
-            var service = AccountsKit.Resolve<IMyobConnectService>(db);
-            service.InitialiseUser(IntegKit.User());
+            PracticeDb.Add(new Contact { OrganisationId = user.Id, Name = "Known Card", CardId = "C-0001" }, new Contact { OrganisationId = user.Id, Name = "Acme Pty", CardId = "P-9" }, new Contact { OrganisationId = user.Id, Name = "Jo Smith", FirstName = "Jo", LastName = "Smith" });
+            var service = Service(company.Profile());
 
-            var found = service.FindContactsToImport(42, "");
+            var found = service.FindContactsToImport(user.Id, "");
 
             Assert.Equal(new[] { "Acme Pty:False:True", "Acme Pty:True:False", "Fresh Ltd:True:False", "Jo Smith:False:False", "Print Co:True:True", "Renamed Co:False:False" }, found.Select(c => c.Name + ":" + c.IsNew + ":" + c.IsSupplier).OrderBy(n => n));
             Assert.False(found.Single(c => c.Name == "Print Co").IsClient);
             var fresh = found.Single(c => c.Name == "Fresh Ltd");
             Assert.Equal(new object[] { true, true, "2 Ship St", "1 Bill St", "021 555", "09 555" }, new object[] { fresh.IsCompany, fresh.IsClient, fresh.Address1, fresh.BillingAddress1, fresh.Mobile, fresh.Phone });
-            service.FindContactsToImport(42, "");
+            service.FindContactsToImport(user.Id, "");
             Assert.Equal(2, Sent("GET", "Contact/Customer").Count);
-            Assert.Single(service.FindContactsToImport(42, "fresh"));
+            Assert.Single(service.FindContactsToImport(user.Id, "fresh"));
             Assert.Equal(4, Sent("GET", "Contact/Customer").Count);
+        }
+
+        /// <summary>
+        /// Job: a card found for import becomes a client contact of the card's id, an individual
+        /// a person of first and last name, with the card's e-mail, phones and addresses; it then
+        /// counts as imported, so importing it again makes no other.
+        /// </summary>
+        [Fact]
+        public void Import_MakesTheCardAContactOnce()
+        {
+            user = AccountsKit.User(onboard: true);
+            company.Add("Contact/Customer", new { UID = Guid.NewGuid(), DisplayID = "C-0001", IsIndividual = true, FirstName = "Jo", LastName = "Smith", IsActive = true, Addresses = new[] { new { Location = 1, Street = "1 Bill St", Phone1 = "021 555", Phone2 = "09 555", Email = "jo@x.test" }, new { Location = 2, Street = "2 Ship St", Phone1 = "", Phone2 = "", Email = "" } } });
+            var service = Service(company.Profile());
+
+            service.Import(user.Id, "Jo Smith", "C-0001", "");
+            service.Import(user.Id, "Jo Smith", "C-0001", "");
+
+            var jo = AccountsKit.Contacts(user.Id).Single();
+            Assert.Equal(new object[] { "Jo Smith", "Jo", "Smith", "C-0001", (long)WellKnownConstants.ContactType.Person, "jo@x.test" }, new object[] { jo.Name, jo.FirstName, jo.LastName, jo.CardId, jo.ContactTypeId, jo.Email });
+            Assert.Equal(new[] { "09 555", "021 555", "2 Ship St", "1 Bill St", "Client" }, new[] { jo.Phones.Phone, jo.Phones.Mobile, jo.AddressHome.Address1, jo.AddressWork.Address1, jo.Roles.Single().Role.Name });
+        }
+
+        /// <summary>
+        /// Job: importing all makes a contact of every card still new, a customer a client and a
+        /// supplier a supplier, and counts them; a card the practice holds is left.
+        /// </summary>
+        [Fact]
+        public void ImportAll_MakesEveryNewCardAContact()
+        {
+            user = AccountsKit.User(onboard: true);
+            object Card(string card, string name) => new { UID = Guid.NewGuid(), DisplayID = card, CompanyName = name, IsActive = true };
+            company.Add("Contact/Customer", Card("C-0001", "Known Co"), Card("C-0002", "Acme Pty"));
+            company.Add("Contact/Supplier", Card("S-0001", "Print Co"));
+            PracticeDb.Add(new Contact { OrganisationId = user.Id, Name = "Known Co", CardId = "C-0001" });
+
+            Assert.Equal(2, Service(company.Profile()).ImportAll(user.Id, ""));
+
+            Assert.Equal(new[] { "Acme Pty:C-0002:Client", "Known Co:C-0001:", "Print Co:S-0001:Supplier" }, AccountsKit.Contacts(user.Id).Select(c => c.Name + ":" + c.CardId + ":" + string.Join(",", c.Roles.Select(r => r.Role.Name))));
         }
 
         /// <summary>
@@ -269,28 +304,27 @@ namespace Bralario.Tests.Accounts
         [Fact]
         public void SyncData_SendsTheIncludedAndRecordsTheRun()
         {
-            var db = Db(company.Profile());
-            db.Table<ConnectSettings>().Add(new ConnectSettings { Id = 9, OrganisationId = 42 });
-            var service = AccountsKit.Resolve<IMyobConnectService>(db);
-            service.InitialiseUser(IntegKit.User());
+            var settings = new ConnectSettings { OrganisationId = user.Id, RemoteProviderId = 2 };
+            PracticeDb.Add(settings);
+            var service = Service(company.Profile());
             MyobContact Card(long invoice, string name) => new MyobContact { Name = name, CardID = "C-" + invoice, SynergyInvoiceId = invoice, SynergyContactId = invoice };
             MyobInvoice Invoice(long id) => new MyobInvoice { SynergyInvoiceId = id, InvoiceNumber = "00000" + id, Date = new DateTime(2024, 3, 6), Contact = Card(id, "Firm " + id), Lines = new List<MyobInvoiceLine> { new MyobInvoiceLine { Description = "Fees", Total = 110m } } };
             var data = new MyobExportData { ExportContacts = new List<MyobContact> { Card(101, "Firm 101"), Card(102, "Firm 102") }, ExportInvoices = new List<MyobInvoice> { Invoice(101), Invoice(102) } };
-            ApplicationDataCache.Set(((MyobConnectService)service).GetCacheKeyForExportData(IntegKit.User(), 42), data);
+            ApplicationDataCache.Set(((MyobConnectService)service).GetCacheKeyForExportData(user, user.Id), data);
             var sync = new ConnectSyncData { IncludedInvoiceIds = new List<long> { 101 }, SkippedInvoices = new List<ConnectSkippedRecord> { new ConnectSkippedRecord { RecordId = 102 } } };
 
-            Assert.True(service.SyncData(sync, IntegKit.User(), 42, 9));
+            Assert.True(service.SyncData(sync, user, user.Id, settings.Id));
 
-            service.RemoveCacheForExportData(IntegKit.User(), 42);
+            service.RemoveCacheForExportData(user, user.Id);
             Assert.Equal(new[] { "Firm 101" }, Sent("POST", "Contact/Customer").Select(r => (string)JObject.Parse(r.Body)["CompanyName"]));
             var invoice = JObject.Parse(Sent("POST", "Sale/Invoice/Service").Single().Body);
             var customer = company.Table("Contact/Customer").Single();
             Assert.Equal(new[] { "00000101", (string)customer["UID"] }, new[] { (string)invoice["Number"], (string)invoice["Customer"]["UID"] });
-            Assert.Equal(102L, db.Table<ConnectSkippedRecord>().Single().RecordId);
-            var history = db.Table<ConnectHistory>().Single();
-            Assert.Equal(new object[] { 9L, 2L, true }, new object[] { history.ConnectSettingsId, history.RecordsTransferred, history.ConnectData.Contains("00000101") });
-            var settings = db.Table<ConnectSettings>().Single();
-            Assert.Equal(new object[] { false, "END" }, new object[] { settings.IsProcessing, settings.StatusMessage });
+            Assert.Equal(102L, PracticeDb.Read(db => db.ConnectSkippedRecords.Single(r => r.OrganisationId == user.Id).RecordId));
+            var history = PracticeDb.Read(db => db.ConnectHistory.Single(h => h.OrganisationId == user.Id));
+            Assert.Equal(new object[] { settings.Id, 2L, true }, new object[] { history.ConnectSettingsId, history.RecordsTransferred, history.ConnectData.Contains("00000101") });
+            var stored = PracticeDb.Read(db => db.ConnectSettings.Single(c => c.Id == settings.Id));
+            Assert.Equal(new object[] { false, "END" }, new object[] { stored.IsProcessing, stored.StatusMessage });
         }
 
         /// <summary>
@@ -304,7 +338,7 @@ namespace Bralario.Tests.Accounts
         {
             var myob = Provider(company.Profile(ageMinutes));
 
-            myob.RefreshTokensIfExpired(IntegKit.User());
+            myob.RefreshTokensIfExpired(user);
 
             Assert.Equal(token, Stored().Tokens.AccessToken);
             var renewals = company.Server.Sent("POST", "/oauth2/v1/authorize");

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -25,7 +24,8 @@ namespace Bralario.Tests.Accounts
     /// <summary>
     /// 003's QboConnectService as the container builds it, with 014's provider against a local
     /// QuickBooks company answering its customer queries; the user's profile is the connect
-    /// session row of provider 3.
+    /// session row of provider 3. (Import and ImportAll write their history against the connection
+    /// held in the web session, which needs a hosted web request: not run here.)
     /// </summary>
     [Collection("QBO company, alone")]
     public class QboConnectTests
@@ -56,13 +56,13 @@ namespace Bralario.Tests.Accounts
             }, 18765))
             {
                 var profile = new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9130", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(60) };
-                var db = AccountsKit.Practice(3, profile, out _);
-                db.Table<Contact>().Add(new Contact { Id = 1, OrganisationId = 42, Name = "Acme Pty", ContactAddress = new List<ContactAddress>() });
-                db.Table<Contact>().Add(new Contact { Id = 2, OrganisationId = 42, Name = "Jo Smith", ContactAddress = new List<ContactAddress>() });
-                var service = AccountsKit.Resolve<IQboConnectService>(db);
-                service.InitialiseUser(IntegKit.User());
+                var user = AccountsKit.User();
+                AccountsKit.Connect(user, 3, profile);
+                PracticeDb.Add(new Contact { OrganisationId = user.Id, Name = "Acme Pty" }, new Contact { OrganisationId = user.Id, Name = "Jo Smith" });
+                var service = AccountsKit.Resolve<IQboConnectService>(user);
+                service.InitialiseUser(user);
 
-                var found = service.FindContactsToImport(42, "T");
+                var found = service.FindContactsToImport(user.Id, "T");
 
                 Assert.Equal(new[] { "Acme Pty:False", "Fresh Ltd:True", "Jo Smith:False" }, found.Select(c => c.Name + ":" + c.IsNew).OrderBy(n => n));
                 var jo = found.Single(c => c.Name == "Jo Smith");

@@ -33,12 +33,6 @@ namespace Bralario.Tests.Accounts
             Server = new LocalHttpServer(Answer, 18771);
         }
 
-        /// <summary>A user of the practice's own (the SDK keeps tokens per user name, process-wide).</summary>
-        public static OrganisationUser User(string name)
-        {
-            return new OrganisationUser { Id = 42, Username = name + "@xero.test", Slug = "practice" };
-        }
-
         /// <summary>The session row as stored once the user is connected, the token valid for the minutes given.</summary>
         public static string Profile(OrganisationUser user, double minutes = 30)
         {

@@ -7,7 +7,6 @@ using Bralario.Business.Practice.Concrete.Connect;
 using Bralario.Data.Xero_Net.Abstract;
 using Bralario.Data.Xero_Net.Models;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
 using Bralario.Tests.Integrations;
 using Bralario.Tests.Support;
@@ -24,18 +23,20 @@ namespace Bralario.Tests.Accounts
     public class XeroTests : IDisposable
     {
         private readonly XeroOrganisation xero = new XeroOrganisation();
-        private TestDbSet<ConnectSessionDetails> sessions;
+        private OrganisationUser user = AccountsKit.User("xero");
 
-        private InMemoryPracticeDb Db(OrganisationUser user, double minutes = 30)
+        private IXeroProvider Provider()
         {
-            return AccountsKit.Practice(1, XeroOrganisation.Profile(user, minutes), out sessions, user);
-        }
-
-        private IXeroProvider Provider(OrganisationUser user)
-        {
-            var provider = AccountsKit.Resolve<IXeroProvider>(Db(user));
+            AccountsKit.Connect(user, 1, XeroOrganisation.Profile(user));
+            var provider = AccountsKit.Resolve<IXeroProvider>(user);
             provider.InitialiseUser(user);
             return provider;
+        }
+
+        private IXeroConnectService Service(double minutes = 30)
+        {
+            AccountsKit.Connect(user, 1, XeroOrganisation.Profile(user, minutes));
+            return AccountsKit.Resolve<IXeroConnectService>(user);
         }
 
         private List<JArray> Written(string method, string collection)
@@ -52,22 +53,20 @@ namespace Bralario.Tests.Accounts
         [Fact]
         public void Connect_SwapsTheVerifierAndStoresTheAccessToken()
         {
-            var user = XeroOrganisation.User("connect");
-            var db = AccountsKit.Practice(1, null, out sessions);
-            var service = AccountsKit.Resolve<IXeroConnectService>(db);
+            var service = AccountsKit.Resolve<IXeroConnectService>(user);
             var profile = service.InitialiseNewconnection("http://127.0.0.1:18771/practice/XeroConnect/Authorised", xero.Server.BaseUrl, "xero-key", "xero-secret", false, user.Username, 7, "/done");
             service.SaveRestProfile(user, profile);
 
             var url = service.GetRequestTokenAuthorizeUrl(user);
 
             Assert.Equal(xero.Server.BaseUrl + "oauth/Authorize?oauth_token=req-1", url);
-            var callback = AccountsKit.Resolve<IXeroProvider>(db);
+            var callback = AccountsKit.Resolve<IXeroProvider>(user);
             Assert.True(callback.RetrieveAndStoreAccessToken("req-1", "verifier-1", "!ab12C", user));
             var requestToken = xero.Server.Sent("POST", "/oauth/RequestToken").Single().Headers["Authorization"];
             Assert.Contains("oauth_callback=\"" + Uri.EscapeDataString("http://127.0.0.1:18771/practice/XeroConnect/Authorised") + "\"", requestToken);
             Assert.Contains("oauth_verifier=\"verifier-1\"", xero.Server.Sent("POST", "/oauth/AccessToken").Single().Headers["Authorization"]);
-            Assert.EndsWith("__RemoteCompanyIdentifier__!ab12C__XeroReturnUrl__/done", sessions.Single().SessionDetails);
-            var later = AccountsKit.Resolve<IXeroConnectService>(db);
+            Assert.EndsWith("__RemoteCompanyIdentifier__!ab12C__XeroReturnUrl__/done", AccountsKit.Session(user, 1));
+            var later = AccountsKit.Resolve<IXeroConnectService>(user);
             Assert.True(later.GetXeroConnectionStatus(user));
             Assert.Equal("Clearwater Ltd", later.GetXeroCompanyName(user));
             Assert.Equal("acc-1", later.GetRestProfile(user).OAuthAccessToken.TokenKey);
@@ -78,15 +77,14 @@ namespace Bralario.Tests.Accounts
         /// valid one keeps the user connected to the stored organisation.
         /// </summary>
         [Theory]
-        [InlineData(30, true, 1)]
-        [InlineData(-5, false, 0)]
-        public void GetXeroConnectionStatus_DropsAnExpiredToken(double minutes, bool connected, int rows)
+        [InlineData(30, true)]
+        [InlineData(-5, false)]
+        public void GetXeroConnectionStatus_DropsAnExpiredToken(double minutes, bool connected)
         {
-            var user = XeroOrganisation.User("status" + minutes);
-            var service = AccountsKit.Resolve<IXeroConnectService>(Db(user, minutes));
+            var service = Service(minutes);
 
             Assert.Equal(connected, service.GetXeroConnectionStatus(user));
-            Assert.Equal(rows, sessions.Count());
+            Assert.Equal(connected, AccountsKit.Session(user, 1) != null);
         }
 
         /// <summary>
@@ -96,19 +94,41 @@ namespace Bralario.Tests.Accounts
         [Fact]
         public void FindContactsToImport_SearchesEveryPageAndMarksKnownNames()
         {
-            var user = XeroOrganisation.User("import");
             xero.Add("Contacts", Enumerable.Range(1, 250).Select(i => (object)new { ContactID = Guid.NewGuid(), Name = i % 100 == 7 ? "Smith " + i : "Firm " + i, EmailAddress = "f" + i + "@x.test", IsCustomer = true, IsSupplier = i == 107, Addresses = new[] { new { AddressType = "STREET", AddressLine1 = i + " High St", City = "Nelson" } } }));
-            var db = Db(user);
-            db.Table<Contact>().Add(new Contact { Id = 1, OrganisationId = 42, Name = "Smith 107", ContactTypeId = 1 });
-            var service = AccountsKit.Resolve<IXeroConnectService>(db);
+            PracticeDb.Add(new Contact { OrganisationId = user.Id, Name = "Smith 107", ContactTypeId = 1 });
+            var service = Service();
             service.SetXeroOrganisationUser(user);
 
-            var found = service.FindContactsToImport(42, "smith");
+            var found = service.FindContactsToImport(user.Id, "smith");
 
             Assert.Equal(new[] { "Smith 107", "Smith 207", "Smith 7" }, found.Select(c => c.Name));
             Assert.Equal(new[] { false, true, true }, found.Select(c => c.IsNew));
             Assert.Equal(new object[] { true, true, "107 High St", "Nelson", "f107@x.test" }, new object[] { found[0].IsClient, found[0].IsSupplier, found[0].Address1, found[0].Town, found[0].Email });
             Assert.Equal(new[] { "1", "2", "3" }, xero.Server.Sent("GET", "/api.xro/2.0/Contacts").Select(r => HttpUtility.ParseQueryString(r.Query)["page"]));
+        }
+
+        /// <summary>
+        /// Job: importing all makes a contact of every one found that the practice does not hold
+        /// by name, of its roles, e-mail, phone and addresses, and counts them. (The history it
+        /// then writes names the connection held in the web session, which needs a hosted web
+        /// request, so that step fails here as the job allows; Import, ImportStaff and
+        /// ImportAllStaff need that session too: not run here.)
+        /// </summary>
+        [Fact]
+        public void ImportAll_MakesEveryNewContact()
+        {
+            object Contact(string name, bool supplier) => new { ContactID = Guid.NewGuid(), Name = name, EmailAddress = "a@x.test", IsCustomer = true, IsSupplier = supplier, Addresses = new[] { new { AddressType = "STREET", AddressLine1 = "1 High St" }, new { AddressType = "POBOX", AddressLine1 = "PO Box 9" } }, Phones = new[] { new { PhoneType = "MOBILE", PhoneNumber = "021 555" } } };
+            xero.Add("Contacts", new[] { Contact("Acme Co", true), Contact("Known Co", false), Contact("Print Co", false) });
+            user = AccountsKit.User("xero", onboard: true);
+            PracticeDb.Add(new Contact { OrganisationId = user.Id, Name = "Known Co" });
+            var service = Service();
+            service.SetXeroOrganisationUser(user);
+
+            Assert.Equal(2, service.ImportAll(user.Id, "co"));
+
+            var contacts = AccountsKit.Contacts(user.Id);
+            Assert.Equal(new[] { "Acme Co:Client,Supplier", "Known Co:", "Print Co:Client" }, contacts.Select(c => c.Name + ":" + string.Join(",", c.Roles.Select(r => r.Role.Name).OrderBy(n => n))));
+            Assert.Equal(new[] { "a@x.test", "021 555", "1 High St", "PO Box 9" }, new[] { contacts[0].Email, contacts[0].Phones.Mobile, contacts[0].AddressHome.Address1, contacts[0].AddressWork.Address1 });
         }
 
         /// <summary>
@@ -121,7 +141,7 @@ namespace Bralario.Tests.Accounts
             xero.Add("TaxRates", new object[] { new { Name = "GST on Income", TaxType = "OUTPUT2", Status = "ACTIVE", EffectiveRate = 15m }, new { Name = "Old GST", TaxType = "OUTPUT", Status = "DELETED", EffectiveRate = 12.5m } });
             var accounts = new[] { "260:OTHERINCOME", "200:SALES", "210:REVENUE", "400:EXPENSE", "310:DIRECTCOSTS", "090:BANK", "610:CURRENT:pay", "800:EQUITY" };
             xero.Add("Accounts", accounts.Select(a => (object)new { AccountID = Guid.NewGuid(), Code = a.Split(':')[0], Name = a, Type = a.Split(':')[1], EnablePaymentsToAccount = a.EndsWith("pay") }));
-            var provider = Provider(XeroOrganisation.User("accounts"));
+            var provider = Provider();
 
             var rate = provider.FetchAllTaxRates().Single();
             Assert.Equal(new object[] { "OUTPUT2", 15m }, new object[] { rate.TaxType, rate.EffectiveRate });
@@ -142,7 +162,7 @@ namespace Bralario.Tests.Accounts
             object Invoice(string number, string type, string status, string date) => new { InvoiceID = Guid.NewGuid(), InvoiceNumber = number, Type = type, Status = status, Date = date, Contact = new { Name = "Acme" }, Total = 115m, AmountDue = 15m, LineItems = new[] { new { Description = "Design", AccountCode = "200", LineAmount = 100m } } };
             xero.Add("Invoices", new[] { Invoice("INV-3", "ACCREC", "AUTHORISED", "2024-03-06T00:00:00"), Invoice("INV-2", "ACCREC", "PAID", "2024-03-05T00:00:00"), Invoice("INV-1", "ACCREC", "AUTHORISED", "2024-03-04T00:00:00"), Invoice("INV-9", "ACCREC", "DELETED", "2024-03-07T00:00:00"), Invoice("BILL-1", "ACCPAY", "AUTHORISED", "2024-03-06T00:00:00") });
 
-            var invoices = Provider(XeroOrganisation.User("invoices")).FetchInvoicesFromDate(new DateTime(2024, 3, 5, 17, 0, 0));
+            var invoices = Provider().FetchInvoicesFromDate(new DateTime(2024, 3, 5, 17, 0, 0));
 
             Assert.Equal(new[] { "INV-2", "INV-3" }, invoices.Select(i => i.Number));
             Assert.Equal(new object[] { "Acme", 115m, 15m, "Design", "200" }, new object[] { invoices[0].Contact.Name, invoices[0].Total, invoices[0].AmountDue, invoices[0].LineItems.Single().Description, invoices[0].LineItems.Single().AccountCode });
@@ -161,7 +181,7 @@ namespace Bralario.Tests.Accounts
             contacts.Add(new XeroContact { Id = known, Name = "Known", ContactNumber = "C-0", Action = "Update" });
             contacts.Add(new XeroContact { Name = "Skipped", Action = "None" });
 
-            var result = Provider(XeroOrganisation.User("contacts")).AddContact(contacts);
+            var result = Provider().AddContact(contacts);
 
             Assert.Equal(contacts.Take(61).Select(c => c.Name), result.Select(c => c.Name));
             Assert.Equal(new[] { 50, 10 }, Written("PUT", "Contacts").Select(b => b.Count));
@@ -181,7 +201,7 @@ namespace Bralario.Tests.Accounts
         public void AFailedBatch_KeepsTheBatchesBeforeIt(string collection)
         {
             var names = Enumerable.Range(1, 60).Select(i => i == 55 ? "CRASH 55" : "N-" + i).ToList();
-            var provider = Provider(XeroOrganisation.User("crash" + collection));
+            var provider = Provider();
 
             var result = collection == "Contacts"
                 ? provider.AddContact(names.Select(n => new XeroContact { Name = n, Action = "Add" })).Select(c => Tuple.Create(c.Name, c.Errors)).ToList()
@@ -204,7 +224,7 @@ namespace Bralario.Tests.Accounts
             xero.Add("Contacts", new object[] { new { ContactID = acme, Name = "Acme", ContactNumber = "C-1" } });
             XeroInvoice Invoice(string number) => new XeroInvoice { Number = number, Type = XeroInvoiceType.AccountsReceivable, Date = new DateTime(2024, 3, 6), Contact = new XeroContact { Name = "Acme Pty", ContactNumber = "C-1" }, IsForeignCurrency = true, ForeignCurrencyCode = "USD", LineItems = new List<XeroLineItem> { new XeroLineItem { Description = "Design", ItemCode = "(None)", AccountCode = "200", LineAmount = 100m } } };
 
-            var result = Provider(XeroOrganisation.User("push")).AddInvoices(new[] { Invoice("INV-7"), Invoice("BAD-8") });
+            var result = Provider().AddInvoices(new[] { Invoice("INV-7"), Invoice("BAD-8") });
 
             var sent = Written("PUT", "Invoices").Single();
             Assert.Equal(new[] { acme.ToString(), "Acme", "" }, new[] { (string)sent[0]["Contact"]["ContactID"], (string)sent[0]["Contact"]["Name"], (string)sent[0]["LineItems"][0]["ItemCode"] });
@@ -221,26 +241,25 @@ namespace Bralario.Tests.Accounts
         [Fact]
         public void SyncData_SendsTheIncludedAndRecordsTheRun()
         {
-            var user = XeroOrganisation.User("sync");
-            var db = Db(user);
-            db.Table<ConnectSettings>().Add(new ConnectSettings { Id = 9, OrganisationId = 42 });
-            var service = AccountsKit.Resolve<IXeroConnectService>(db);
+            var settings = new ConnectSettings { OrganisationId = user.Id, RemoteProviderId = 1 };
+            PracticeDb.Add(settings);
+            var service = Service();
             XeroContact Card(long invoice) => new XeroContact { Name = "Firm " + invoice, ContactNumber = "C-" + invoice, Action = "Add", SynergyInvoiceId = invoice, SynergyContactId = invoice };
             XeroInvoice Invoice(long id) => new XeroInvoice { SynergyInvoiceId = id, Number = "INV-" + id, Type = XeroInvoiceType.AccountsReceivable, Date = new DateTime(2024, 3, 6), Contact = Card(id), LineItems = new List<XeroLineItem> { new XeroLineItem { Description = "Fees", AccountCode = "200", LineAmount = 100m } } };
             var data = new XeroExportData { ExportContacts = new List<XeroContact> { Card(101), Card(102) }, ExportInvoices = new List<XeroInvoice> { Invoice(101), Invoice(102) } };
-            ApplicationDataCache.Set(((XeroConnectService)service).GetCacheKeyForExportData(user, 42), data);
+            ApplicationDataCache.Set(((XeroConnectService)service).GetCacheKeyForExportData(user, user.Id), data);
 
-            var errors = service.SyncData(new ConnectSyncData { IncludedInvoiceIds = new List<long> { 101 } }, user, 42, 9);
+            var errors = service.SyncData(new ConnectSyncData { IncludedInvoiceIds = new List<long> { 101 } }, user, user.Id, settings.Id);
 
-            service.RemoveCacheForExportData(user, 42);
+            service.RemoveCacheForExportData(user, user.Id);
             Assert.Empty(errors);
             Assert.Equal("Firm 101", (string)Written("PUT", "Contacts").Single().Single()["Name"]);
             var invoice = Written("PUT", "Invoices").Single().Single();
             Assert.Equal(new[] { "INV-101", (string)xero.Table("Contacts").Single()["ContactID"] }, new[] { (string)invoice["InvoiceNumber"], (string)invoice["Contact"]["ContactID"] });
-            var history = db.Table<ConnectHistory>().Single();
-            Assert.Equal(new object[] { 9L, 2L, true }, new object[] { history.ConnectSettingsId, history.RecordsTransferred, history.ConnectData.Contains("INV-101") });
-            var settings = db.Table<ConnectSettings>().Single();
-            Assert.Equal(new object[] { false, "END" }, new object[] { settings.IsProcessing, settings.StatusMessage });
+            var history = PracticeDb.Read(db => db.ConnectHistory.Single(h => h.OrganisationId == user.Id));
+            Assert.Equal(new object[] { settings.Id, 2L, true }, new object[] { history.ConnectSettingsId, history.RecordsTransferred, history.ConnectData.Contains("INV-101") });
+            var stored = PracticeDb.Read(db => db.ConnectSettings.Single(c => c.Id == settings.Id));
+            Assert.Equal(new object[] { false, "END" }, new object[] { stored.IsProcessing, stored.StatusMessage });
         }
 
         public void Dispose()

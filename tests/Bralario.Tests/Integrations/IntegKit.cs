@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bralario.Data.Abstract;
+using System.Threading;
 using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
+using Bralario.Tests.Accounts;
 using Bralario.Tests.Support;
 using Newtonsoft.Json;
 using Unity;
@@ -11,45 +12,46 @@ using Unity;
 namespace Bralario.Tests.Integrations
 {
     /// <summary>
-    /// Test helpers for the integration parts: the program's container (004) built once, the
-    /// database unit of work of 006 over the in-memory practice context holding the connect session
-    /// rows, and the answers the local stand-ins of the outside services give.
+    /// Test helpers for the integration parts: the program's container (004) built once, scopes of
+    /// it over the practice database for a user of an organisation of its own holding the user's
+    /// connect session row, and the answers the local stand-ins of the outside services give.
     /// </summary>
     public static class IntegKit
     {
+        private static readonly AsyncLocal<OrganisationUser> user = new AsyncLocal<OrganisationUser>();
+
         public static T Resolve<T>()
         {
             return ContainerHost.Program.Value.Resolve<T>();
         }
 
         /// <summary>
-        /// Resolves T as the program does, with the given unit of work handed in for the database.
+        /// Resolves T as the program does, in the given scope.
         /// </summary>
-        public static T Resolve<T>(IDatabaseUnitOfWork db)
+        public static T Resolve<T>(IUnityContainer scope)
         {
-            var child = ContainerHost.Program.Value.CreateChildContainer();
-            child.RegisterInstance(db);
-            return child.Resolve<T>();
+            return scope.Resolve<T>();
         }
 
+        /// <summary>The user the test's last call of Db made.</summary>
         public static OrganisationUser User()
         {
-            return new OrganisationUser { Id = 42, Username = "ann@practice.test", Slug = "practice" };
+            return user.Value;
         }
 
         /// <summary>
-        /// 006's DatabaseUnitOfWork over an in-memory practice context holding the connect session
-        /// rows (with one row for the test user when sessionDetails is given).
+        /// A scope of the program's container over the practice database for a new user of an
+        /// organisation of its own (not onboarded), with the user's connect session row of the
+        /// provider when sessionDetails is given.
         /// </summary>
-        public static IDatabaseUnitOfWork Db(out TestDbSet<ConnectSessionDetails> sessions, long providerId = 0, object sessionDetails = null)
+        public static IUnityContainer Db(out OrganisationUser organisationUser, long providerId = 0, object sessionDetails = null)
         {
-            var db = new InMemoryPracticeDb();
-            sessions = db.Table<ConnectSessionDetails>();
+            organisationUser = user.Value = AccountsKit.User();
             if (sessionDetails != null)
             {
-                sessions.Add(new ConnectSessionDetails { Id = 7, OrganisationId = User().Id, UserName = User().Username, RemoteProviderId = providerId, SessionDetails = sessionDetails as string ?? JsonConvert.SerializeObject(sessionDetails) });
+                AccountsKit.Connect(organisationUser, providerId, sessionDetails);
             }
-            return db.UnitOfWork();
+            return PracticeDb.Scope(new FakeCurrentUser { UserName = organisationUser.Username });
         }
 
         public static LocalHttpServer.Answer Json(object body, int status = 200)

@@ -6,8 +6,8 @@ using System.Web;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Concrete;
 using Bralario.Data.QBO.Entities;
-using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
+using Bralario.Tests.Accounts;
 using Bralario.Tests.Support;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -23,7 +23,7 @@ namespace Bralario.Tests.Integrations
     public class QboTests
     {
         private readonly Dictionary<string, List<object>> tables = new Dictionary<string, List<object>>();
-        private TestDbSet<ConnectSessionDetails> sessions;
+        private OrganisationUser user;
 
         private LocalHttpServer Company()
         {
@@ -60,8 +60,8 @@ namespace Bralario.Tests.Integrations
         private IQboProvider Provider(int expiresInMinutes = 60)
         {
             var profile = new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9130", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(expiresInMinutes) };
-            var qbo = IntegKit.Resolve<IQboProvider>(IntegKit.Db(out sessions, 3, profile));
-            qbo.InitialiseUser(IntegKit.User());
+            var qbo = IntegKit.Resolve<IQboProvider>(IntegKit.Db(out user, 3, profile));
+            qbo.InitialiseUser(user);
             return qbo;
         }
 
@@ -204,16 +204,16 @@ namespace Bralario.Tests.Integrations
             using (var company = Company())
             {
                 var qbo = Provider();
-                var signIn = new Uri(qbo.GetAuthorizationCodeUrl(IntegKit.User()));
+                var signIn = new Uri(qbo.GetAuthorizationCodeUrl(user));
                 var query = HttpUtility.ParseQueryString(signIn.Query);
                 Assert.Equal("http://127.0.0.1:18765/connect/oauth2", signIn.GetLeftPart(UriPartial.Path));
                 Assert.Equal(new[] { "qbo-client", "com.intuit.quickbooks.accounting", "http://127.0.0.1:18765/Connect/QboOAuth/Authorize" }, new[] { query["client_id"], query["scope"], query["redirect_uri"] });
 
-                qbo.Disconnect(IntegKit.User());
+                qbo.Disconnect(user);
 
                 Assert.Equal("qbo-refresh", (string)JObject.Parse(company.Sent("POST", "/oauth2/v1/tokens/revoke").Single().Body)["token"]);
-                Assert.Empty(sessions);
-                Assert.Null(qbo.GetRestProfile(IntegKit.User()).OAuthAccessToken);
+                Assert.Null(AccountsKit.Session(user, 3));
+                Assert.Null(qbo.GetRestProfile(user).OAuthAccessToken);
             }
         }
     }
