@@ -1,17 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Models;
+using Bralario.Tests.Support;
 using Xunit;
 
 namespace Bralario.Tests.Practice
 {
     public class StageJobTests
     {
-        private const long Org = 7601, ProjectId = 7602;
-
         /// <summary>
         /// Job: a stage's status change is recorded (status, history row, project audit).
         /// Completing or archiving it writes off its approved, uninvoiced work (a submitted
@@ -25,27 +23,25 @@ namespace Bralario.Tests.Practice
         [InlineData(20, 40, false)]
         public void ChangeStageStatus_RecordsItAndClosesTheWork(long statusType, int progress, bool writtenOff)
         {
+            var project = PracticeSetup.NewProject("Library", out _);
+            var current = PracticeSetup.NewStatus(project, "Current", 20);
+            var next = PracticeSetup.NewStatus(project, "New status", statusType);
+            var stage = PracticeSetup.NewStage(project, current, s => s.EstimatedProgress = 40);
+            var submitted = PracticeSetup.NewWork(stage, 10, new DateTime(2024, 3, 4), 120).Id;
+            var approved = PracticeSetup.NewWork(stage, 20, new DateTime(2024, 3, 5), 120).Id;
+            var reason = PracticeDb.Read(db => db.ReasonCodes.First(r => r.OrganisationId == project.OrganisationId).Id);
             var kit = new PracticeKit();
-            var project = new Project { Id = ProjectId, OrganisationId = Org, Name = "Library" };
-            kit.Db.Table<Project>().Add(project);
-            kit.Db.Table<ProjectStatus>().Add(new ProjectStatus { Id = 1, OrganisationId = Org, Name = "Current", StatusTypeId = 20 });
-            kit.Db.Table<ProjectStatus>().Add(new ProjectStatus { Id = 2, OrganisationId = Org, Name = "New status", StatusTypeId = statusType });
-            var stage = new Stage { Id = 20, OrganisationId = Org, ProjectId = ProjectId, Project = project, Name = "Design", StatusId = 1, StatusTypeId = 20, EstimatedProgress = 40, FeeTypeId = FeeType.Agreed };
-            kit.Db.Table<Stage>().Add(stage);
-            kit.Db.Table<FinancialControl>().Add(new FinancialControl { Id = 1, OrganisationId = Org, Start = 19010101 });
-            kit.Db.Table<RateVariation>().Add(new RateVariation { Id = 6, OrganisationId = Org, RateId = 4, Start = 19010101, End = 29991231, Value = 120 });
-            var submitted = new Transaction { Id = 51, OrganisationId = Org, ProjectId = ProjectId, Project = project, StageId = 20, Stage = stage, StatusId = 10, TransactionTypeId = 500, RateId = 4, Rate = new Rate { Id = 4 }, Units = 1, Date = new DateTime(2024, 3, 4) };
-            var approved = new Transaction { Id = 52, OrganisationId = Org, ProjectId = ProjectId, Project = project, StageId = 20, Stage = stage, StatusId = 20, TransactionTypeId = 500, RateId = 4, Rate = new Rate { Id = 4 }, Units = 1, Date = new DateTime(2024, 3, 5) };
-            kit.Db.Table<Transaction>().Add(submitted);
-            kit.Db.Table<Transaction>().Add(approved);
+            // The project's financials go to their API task: recalculated inline, they read through T-SQL.
+            kit.UnitOfWork.AsyncProjectFinancialCalculations = true;
 
-            var changed = kit.Resolve<IStageService>().ChangeStageStatus(Org, 20, 2, 3, "Stage closed", "2024-03-31");
+            kit.Resolve<IStageService>().ChangeStageStatus(project.OrganisationId, stage.Id, next.Id, reason, "Stage closed", "2024-03-31");
 
-            Assert.Equal(new object[] { 2L, statusType, (decimal)progress }, new object[] { changed.StatusId, changed.StatusTypeId, changed.EstimatedProgress });
-            Assert.Equal(new[] { 10L, writtenOff ? 50L : 20L }, new[] { submitted.StatusId, approved.StatusId });
-            var history = kit.Db.Table<StageStatusChange>().Single();
-            Assert.Equal(new[] { 1L, 20L, 2L, statusType }, new[] { history.FromStatusId, history.FromStatusTypeId, history.ToStatusId, history.ToStatusTypeId });
-            Assert.Contains(kit.Resolve<ITableUnitOfWork>().ProjectAudits.All(Org, ProjectId), a => a.Text.Contains("Design") && a.Text.Contains("New status"));
+            var changed = PracticeDb.Read(db => db.Stages.Single(s => s.Id == stage.Id));
+            Assert.Equal(new object[] { next.Id, statusType, (decimal)progress }, new object[] { changed.StatusId, changed.StatusTypeId, changed.EstimatedProgress });
+            Assert.Equal(new[] { 10L, writtenOff ? 50L : 20L }, PracticeDb.Read(db => new[] { submitted, approved }.Select(id => db.Transactions.Single(t => t.Id == id).StatusId).ToArray()));
+            var history = PracticeDb.Read(db => db.StageStatusChange.Single(h => h.StageId == stage.Id));
+            Assert.Equal(new[] { current.Id, 20L, next.Id, statusType }, new[] { history.FromStatusId, history.FromStatusTypeId, history.ToStatusId, history.ToStatusTypeId });
+            Assert.Contains(kit.Resolve<ITableUnitOfWork>().ProjectAudits.All(project.OrganisationId, project.Id), a => a.Text.Contains("Design") && a.Text.Contains("New status"));
         }
     }
 }

@@ -4,14 +4,13 @@ using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.L10n;
 using Bralario.Models;
+using Bralario.Tests.Support;
 using Xunit;
 
 namespace Bralario.Tests.Practice
 {
     public class TaxJobTests
     {
-        private const long Org = 7401;
-
         /// <summary>
         /// Job: an organisation without tax rules gets the tax-free rule, whose one line is
         /// direct billing advice, so an amount is billed without tax; it is made once only.
@@ -19,16 +18,15 @@ namespace Bralario.Tests.Practice
         [Fact]
         public void CreateTaxExemptRule_BillsWithoutTaxAndIsMadeOnce()
         {
-            var kit = new PracticeKit();
-            var taxes = kit.Resolve<ITaxService>();
+            var org = PracticeDb.NewOrganisation("Tax free", onboard: false).Id;
+            var taxes = new PracticeKit().Resolve<ITaxService>();
 
-            var rule = taxes.CreateTaxExemptRule(Org);
-            rule.Id = 1;
-            var tax = taxes.CalculateFromValueExTax(Org, 1, new DateTime(2024, 3, 1), 250.005m);
+            var rule = taxes.CreateTaxExemptRule(org);
+            var tax = new PracticeKit().Resolve<ITaxService>().CalculateFromValueExTax(org, rule.Id, new DateTime(2024, 3, 1), 250.005m);
 
             Assert.Equal(new object[] { Strings.TaxCodeFree, 250.01m, 250.01m, 0m }, new object[] { tax.TaxRule, tax.ValueExTax, tax.ValueIncTax, tax.ValueTax });
-            Assert.Throws<ValidationException>(() => taxes.CreateTaxExemptRule(Org));
-            Assert.Single(kit.Db.Table<TaxRule>());
+            Assert.Throws<ValidationException>(() => new PracticeKit().Resolve<ITaxService>().CreateTaxExemptRule(org));
+            Assert.Equal(1, PracticeDb.Read(db => db.TaxRules.Count(r => r.OrganisationId == org)));
         }
 
         /// <summary>
@@ -46,21 +44,23 @@ namespace Bralario.Tests.Practice
         [InlineData(TaxLine.MethodIds.MethodBillPercentage, 0, 0, 10, 0, "Code")]
         public void CreateTaxLine_ChecksTheLine(long method, int min, int max, int rate, int toDays, string refusal)
         {
-            var kit = new PracticeKit();
-            kit.Db.Table<TaxRule>().Add(new TaxRule { Id = 3, OrganisationId = Org, Code = "GST", Description = "GST", TaxLines = new[] { new TaxLine { Id = 1, Sequence = 1 } }.ToList() });
+            var org = PracticeDb.NewOrganisation("Tax lines", onboard: false).Id;
+            var rule = new TaxRule { OrganisationId = org, Code = "GST", Description = "GST", TaxLines = new[] { new TaxLine { OrganisationId = org, Code = "G1", Description = "GST", Sequence = 1, From = new DateTime(2000, 1, 1) } }.ToList() };
+            PracticeDb.Add(rule);
             var from = new DateTime(2024, 7, 1, 15, 0, 0);
-            var line = new TaxLine { TaxRuleId = 3, Description = "Line", Code = refusal == "Code" ? null : "L1", Method = method, Min = min, Max = max, Rate = rate, From = from, To = from.Date.AddDays(toDays) };
+            var line = new TaxLine { TaxRuleId = rule.Id, Description = "Line", Code = refusal == "Code" ? null : "L1", Method = method, Min = min, Max = max, Rate = rate, From = from, To = from.Date.AddDays(toDays) };
 
-            var create = (Func<TaxLine>)(() => kit.Resolve<ITaxService>().CreateTaxLine(Org, line));
+            var create = (Func<TaxLine>)(() => new PracticeKit().Resolve<ITaxService>().CreateTaxLine(org, line));
 
             if (refusal == null)
             {
-                Assert.Equal(2, create().Sequence);
+                var id = create().Id;
+                Assert.Equal(2, PracticeDb.Read(db => db.TaxLines.Single(l => l.Id == id && l.TaxRuleId == rule.Id).Sequence));
                 return;
             }
             var expected = refusal == "To" ? Strings.ToDateCannotBeBeforeFromDate : (string)typeof(Strings).GetProperty(refusal).GetValue(null);
             Assert.Contains(expected, Assert.Throws<ValidationException>(create).Message);
-            Assert.Empty(kit.Db.Table<TaxLine>());
+            Assert.Equal(1, PracticeDb.Read(db => db.TaxLines.Count(l => l.TaxRuleId == rule.Id)));
         }
     }
 }
