@@ -196,5 +196,24 @@ namespace Bralario.Tests.Repositories
 
             Assert.Equal(ids, string.Join(",", listed.Items.Select(j => jobs.FindIndex(x => x.Id == j.Id) + 1)));
         }
+
+        /// <summary>
+        /// Subscriptions due to end are found by the database's date arithmetic: paid ones ending
+        /// within seven days, trials within five; later ones are not.
+        /// </summary>
+        [Fact]
+        public void ExpiringSubscriptions_AreFoundByProductWithinTheirDays()
+        {
+            var billing = new BillingCurrency { Name = "AUD", Currency = "AUD" };
+            var subscriptions = new[] { 100L, 100L, 350L, 350L }.Select((product, i) => new Subscription { Name = PracticeDb.Unique("sub"), ProductTypeId = product, Expiry = DateTime.UtcNow.AddDays(i % 2 == 0 ? 4 : 8), BillingCurrency = billing }).ToArray();
+            PracticeDb.Add(subscriptions);
+            var ids = subscriptions.Select(s => s.Id).ToList();
+
+            var paid = RepositoryKit.Work(u => u.Subscriptions.FindExpiringInSevenDays().Select(s => s.Id).Where(ids.Contains).ToList());
+            var trials = RepositoryKit.Work(u => u.Subscriptions.FindExpiringTrials().Select(s => s.Id).Where(ids.Contains).ToList());
+
+            Assert.Equal(new[] { ids[0] }, paid);
+            Assert.Equal(new[] { ids[2] }, trials);
+        }
     }
 }
