@@ -1311,7 +1311,7 @@ namespace EntityFramework.PostgreSql
 
         private static string Paren(string sql)
         {
-            return sql.StartsWith("(", StringComparison.Ordinal) && sql.EndsWith(")", StringComparison.Ordinal) ? sql : "(" + sql + ")";
+            return "(" + sql + ")";
         }
 
         #endregion
