@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Business.Common.Abstract;
-using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Tests.Integrations;
@@ -16,8 +15,9 @@ namespace Bralario.Tests.Business
 {
     /// <summary>
     /// 001's jobs as the hosts resolve them, over the practice database: expiring subscriptions,
-    /// purchase history, the owner e-mails through the e-mail queue (Azurite), onboarding, and the
-    /// ChartMogul upload (a local ChartMogul on port 8089, as the ChartMogulApiUrl setting names).
+    /// purchase history, the owner e-mails through the e-mail queue (Azurite) to a local SMTP server
+    /// (on the port SMTPAddress names), onboarding, and the ChartMogul upload (a local ChartMogul on
+    /// port 8089, as the ChartMogulApiUrl setting names).
     /// </summary>
     [Collection("Storage queues, alone")]
     public class AdminJobTests
@@ -99,16 +99,18 @@ namespace Bralario.Tests.Business
             sub.CreditCardExpires = new DateTime(2030, 4, 30);
             var org = BizDb.Org(sub);
             PracticeDb.Add(sub);
-            var sender = new Recorder<IEmailSender>();
-            var db = new BizDb().With(sender.Object);
+            var db = new BizDb();
 
-            db.Resolve<ISubscriptionsService>().SendExpiringCreditCardEmail(sub.Id);
-            db.Resolve<IEmailQueueService>().ProcessQueue(JobQueueType.SubscriptionCreditCardExpiringSoon.ToString());
+            using (var smtp = BizDb.Smtp())
+            {
+                db.Resolve<ISubscriptionsService>().SendExpiringCreditCardEmail(sub.Id);
+                db.Resolve<IEmailQueueService>().ProcessQueue(JobQueueType.SubscriptionCreditCardExpiringSoon.ToString());
 
-            var mail = sender.Calls.Single(c => c.MethodName == "SendHTML" && Equals(c.Args[2], owner));
-            Assert.Equal("Synergy - Credit card is expiring for Practice", mail.Args[3]);
-            Assert.Contains("/organisation/" + org.Slug + "/Subscription", ((EmailBodyDetails)mail.Args[4]).Body);
-            Assert.Contains("April 2030", ((EmailBodyDetails)mail.Args[4]).Body);
+                var mail = smtp.Mails.Single(m => m.Recipients.Contains(owner));
+                Assert.Equal("Synergy - Credit card is expiring for Practice", mail.Header("Subject"));
+                Assert.Contains("/organisation/" + org.Slug + "/Subscription", mail.Data);
+                Assert.Contains("April 2030", mail.Data);
+            }
         }
 
         /// <summary>
@@ -136,16 +138,18 @@ namespace Bralario.Tests.Business
             PracticeDb.Add(subs);
             var first = subs[0].Organisations.Single();
             PracticeDb.Add(new Contact { OrganisationId = first.Id, Email = owner, Name = "Olive Owner", FirstName = "Olive", LastName = "Owner", IsActive = true, Phones = new Phones() });
-            var sender = new Recorder<IEmailSender>();
-            var db = new BizDb().With(sender.Object);
+            var db = new BizDb();
 
-            db.Resolve<IUsageService>().SendStorageNearFullNotification();
-            db.Resolve<IEmailQueueService>().ProcessQueue(JobQueueType.StorageUsageWarningEmail.ToString());
+            using (var smtp = BizDb.Smtp())
+            {
+                db.Resolve<IUsageService>().SendStorageNearFullNotification();
+                db.Resolve<IEmailQueueService>().ProcessQueue(JobQueueType.StorageUsageWarningEmail.ToString());
 
-            var mail = sender.Calls.Single(c => c.MethodName == "SendHTML" && Equals(c.Args[2], owner));
-            Assert.Equal("[Synergy] Storage usage warning for Practice 0", mail.Args[3]);
-            Assert.Contains("Olive Owner", ((EmailBodyDetails)mail.Args[4]).Body);
-            Assert.Contains("http://127.0.0.1//Organisation/" + first.Slug + "/Subscription", ((EmailBodyDetails)mail.Args[4]).Body);
+                var mail = smtp.Mails.Single(m => m.Recipients.Contains(owner));
+                Assert.Equal("[Synergy] Storage usage warning for Practice 0", mail.Header("Subject"));
+                Assert.Contains("Olive Owner", mail.Data);
+                Assert.Contains("http://127.0.0.1//Organisation/" + first.Slug + "/Subscription", mail.Data);
+            }
             var ids = subs.Select(s => s.Id).ToList();
             Assert.Equal(new[] { true, false, true }, PracticeDb.Read(db2 => db2.Subscriptions.Where(s => ids.Contains(s.Id)).ToList()).OrderBy(s => ids.IndexOf(s.Id)).Select(s => s.StorageSpaceLimitEmailSent));
         }

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using Bralario.Business.Admin.Abstract;
-using Bralario.Data.StripeGateway.Abstract;
-using Bralario.Data.StripeGateway.Entities;
-using Bralario.Infrastructure.Abstract;
 using Bralario.Models;
+using Bralario.Tests.Integrations;
 using Bralario.Tests.Support;
 using Xunit;
 
@@ -14,8 +12,10 @@ namespace Bralario.Tests.Business
 {
     /// <summary>
     /// 001's subscription billing (SubscriptionPaymentService, PriceLineService) as resolved by
-    /// the program, over the practice database.
+    /// the program, over the practice database; the card service is a local one on port 18764
+    /// (StripeApiBase), the mail server one on the port SMTPAddress names.
     /// </summary>
+    [Collection("Card service on port 18764")]
     public class BillingTests
     {
         /// <summary>
@@ -166,7 +166,7 @@ namespace Bralario.Tests.Business
         }
 
         /// <summary>
-        /// Paying by card (the card service is a stand-in that declines): an expired card is
+        /// Paying by card (the local card service declines every charge): an expired card is
         /// refused before any charge; a declined one leaves the invoice unpaid, the error recorded.
         /// </summary>
         [Theory]
@@ -176,7 +176,9 @@ namespace Bralario.Tests.Business
         {
             var billing = BizDb.Currency();
             billing.IsStripe = true;
-            billing.StripeAccount = "StripeSecretKey";
+            // The key comes from the app setting the currency names; the test App.config holds no
+            // card-service key, so another setting with a value stands in.
+            billing.StripeAccount = "ChartMogulSecretKey";
             var sub = BizDb.Sub(billing, 500, -20);
             sub.StripeGatewayId = "cus_9";
             sub.SaveForFuturePayment = true;
@@ -184,24 +186,26 @@ namespace Bralario.Tests.Business
             PracticeDb.Add(sub);
             var invoice = Invoice(sub);
             var expiry = PracticeDb.Read(db => db.Subscriptions.Single(s => s.Id == sub.Id).Expiry);
-            var stripe = new Recorder<IStripePaymentProxy>(c =>
-                c.MethodName == "GetCustomer" ? new Customer { Id = "cus_9", CardNumber = "XXXX4242", CardExpirationMonth = "01", CardExpirationYear = cardYear }
-                : c.MethodName == "ProcessPayment" ? new Exception("Your card was declined.") : null);
-            var service = new BizDb().With(stripe.Object).Resolve<ISubscriptionPaymentService>();
+            var service = new BizDb().Resolve<ISubscriptionPaymentService>();
 
             string refused = null;
-            try
+            using (var stripe = new LocalHttpServer(r => r.Method == "GET"
+                ? IntegKit.Json("{\"id\":\"cus_9\",\"object\":\"customer\",\"invoice_settings\":{},\"sources\":{\"object\":\"list\",\"data\":[{\"id\":\"card_1\",\"object\":\"card\",\"last4\":\"4242\",\"exp_month\":1,\"exp_year\":" + cardYear + "}]}}")
+                : IntegKit.Json("{\"error\":{\"type\":\"card_error\",\"code\":\"card_declined\",\"message\":\"Your card was declined.\"}}", 402), 18764))
             {
-                service.DrawDownInvoice(invoice.Id, null);
-            }
-            catch (ValidationException e)
-            {
-                refused = e.Message;
+                try
+                {
+                    service.DrawDownInvoice(invoice.Id, null);
+                }
+                catch (ValidationException e)
+                {
+                    refused = e.Message;
+                }
+                Assert.Equal(refused == null ? 1 : 0, stripe.Sent("POST", "/v1/payment_intents").Count);
             }
 
             var stored = PracticeDb.Read(db => db.SubscriptionPayments.Single(p => p.Id == invoice.Id));
             Assert.Equal(error, refused ?? stored.PaymentError);
-            Assert.Equal(refused == null ? 1 : 0, stripe.Calls.Count(c => c.MethodName == "ProcessPayment"));
             Assert.False(stored.IsPaid);
             Assert.Equal(expiry, PracticeDb.Read(db => db.Subscriptions.Single(s => s.Id == sub.Id).Expiry));
             Assert.False(PracticeDb.Read(db => db.PurchaseHistory.Any(h => h.SubscriptionId == sub.Id)));
@@ -242,13 +246,15 @@ namespace Bralario.Tests.Business
             var sub = Db(product: 350);
             var invoice = Invoice(sub);
             var expiry = PracticeDb.Read(db => db.Subscriptions.Single(s => s.Id == sub.Id).Expiry);
-            var sender = new Recorder<IEmailSender>();
+            using (var smtp = BizDb.Smtp())
+            {
+                new BizDb().Resolve<ISubscriptionPaymentService>().MarkInvoiceAsPaidById(invoice.Id, false, true);
 
-            new BizDb().With(sender.Object).Resolve<ISubscriptionPaymentService>().MarkInvoiceAsPaidById(invoice.Id, false, true);
+                Assert.Single(smtp.Mails, m => m.Recipients.Contains(sub.OwnerEmail) && m.Header("Subject") == "Payment Confirmation");
+            }
 
             var stored = PracticeDb.Read(db => db.SubscriptionPayments.Where(p => p.Id == invoice.Id).Select(p => new { p.Subscription, p.SubscriptionExpiryDate, p.IsPaid }).Single());
             Assert.Equal(new object[] { 300L, expiry, expiry.AddMonths(1), expiry.AddMonths(1), true }, new object[] { stored.Subscription.ProductTypeId, stored.Subscription.PlannedTrialExpiry, stored.Subscription.Expiry, stored.SubscriptionExpiryDate, stored.IsPaid });
-            Assert.Single(sender.Calls, c => c.MethodName == "SendHTML" && Equals(c.Args[2], sub.OwnerEmail) && Equals(c.Args[3], "Payment Confirmation"));
         }
     }
 }

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data.Entity;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using Bralario.Data.Abstract;
 using Bralario.Identity.Concrete;
 using Bralario.Identity.Models;
@@ -22,29 +21,25 @@ namespace Bralario.Tests.Business
 {
     /// <summary>
     /// Resolves services from a scope of the program's container (004) over the practice database
-    /// (PracticeDb), for the test's user, with the e-mail sender registered outside tests and what
-    /// stands for an outside service handed in; and makes the rows the business jobs start from.
+    /// (PracticeDb), for the test's user, with the e-mail sender registered outside tests (it sends
+    /// to the SMTP server a test opens with Smtp); and makes the rows the business jobs start from.
     /// </summary>
     public class BizDb
     {
         public readonly FakeCurrentUser User = new FakeCurrentUser { UserName = "ann@practice.test", TimezoneId = "UTC", BaseUrl = "http://127.0.0.1/" };
-
-        private readonly List<Action<IUnityContainer>> handedIn = new List<Action<IUnityContainer>>();
-
-        /// <summary>Hands in what stands for an outside service in place of the registered one.</summary>
-        public BizDb With<TService>(TService instance)
-        {
-            handedIn.Add(c => c.RegisterInstance(instance));
-            return this;
-        }
 
         /// <summary>T from a new scope: its own context, unit of work and services.</summary>
         public T Resolve<T>()
         {
             var child = PracticeDb.Scope(User);
             child.RegisterType<IEmailSender, EmailSender>();
-            handedIn.ForEach(register => register(child));
             return child.Resolve<T>();
+        }
+
+        /// <summary>An SMTP server on the port of the address the SMTPAddress setting names.</summary>
+        public static LocalSmtpServer Smtp()
+        {
+            return new LocalSmtpServer(int.Parse(ConfigurationManager.AppSettings["SMTPAddress"].Split(':')[1]));
         }
 
         /// <summary>A billing currency (not saved).</summary>
@@ -114,34 +109,6 @@ namespace Bralario.Tests.Business
                 PracticeDb.Add(found);
             }
             return found;
-        }
-    }
-
-    /// <summary>
-    /// Stands in for an outside service of type T: every call is recorded and answered by the
-    /// test's function (null for none; an exception is thrown to the caller).
-    /// </summary>
-    public class Recorder<T> : RealProxy
-    {
-        private readonly Func<IMethodCallMessage, object> _answer;
-        public readonly List<IMethodCallMessage> Calls = new List<IMethodCallMessage>();
-
-        public Recorder(Func<IMethodCallMessage, object> answer = null) : base(typeof(T))
-        {
-            _answer = answer ?? (c => null);
-        }
-
-        public T Object => (T)GetTransparentProxy();
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            lock (Calls)
-            {
-                Calls.Add(call);
-            }
-            var answer = _answer(call);
-            return answer is Exception failure ? new ReturnMessage(failure, call) : new ReturnMessage(answer, null, 0, call.LogicalCallContext, call);
         }
     }
 }

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Mail;
-using System.Runtime.Remoting.Messaging;
 using Bralario.Business.Common;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Common.Concrete;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
-using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
 using Bralario.Models;
@@ -255,19 +251,21 @@ namespace Bralario.Tests.Business
         /// <summary>
         /// Puts a file named blob in blob storage (Azurite), queues a share e-mail of the type for
         /// the organisation, runs the e-mail worker on that queue and returns the mail to
-        /// blob@client.test.
+        /// blob@client.test as the SMTP server received it.
         /// </summary>
-        private static IMethodCallMessage Share(Organisation org, JobQueueType type, string blob, Dictionary<string, object> attributes)
+        private static LocalSmtpServer.Mail Share(Organisation org, JobQueueType type, string blob, Dictionary<string, object> attributes)
         {
-            var sender = new Recorder<IEmailSender>();
-            var db = new BizDb().With(sender.Object);
+            var db = new BizDb();
             db.Resolve<IPracticeBlobContext>().BlobSet("shared").UploadText(blob, blob, "file " + blob);
             var queue = db.Resolve<IEmailQueueService>();
             attributes["OrganisationId"] = org.Id;
             attributes["SenderEmail"] = "ann@practice.test";
-            queue.SendQueueEmail(type, attributes, db.User);
-            queue.ProcessQueue(type.ToString());
-            return sender.Calls.Single(c => c.MethodName == "SendHTML" && ((List<string>)c.Args[2]).Contains(blob + "@client.test"));
+            using (var smtp = BizDb.Smtp())
+            {
+                queue.SendQueueEmail(type, attributes, db.User);
+                queue.ProcessQueue(type.ToString());
+                return smtp.Mails.Single(m => m.Recipients.Contains(blob + "@client.test"));
+            }
         }
 
         /// <summary>
@@ -282,10 +280,8 @@ namespace Bralario.Tests.Business
 
             var mail = Share(BizDb.NewOrg(), JobQueueType.QuickShare, blob, new Dictionary<string, object> { { "Documents", JsonConvert.SerializeObject(documents) }, { "SenderName", "Ann" }, { "Subject", "Plans" }, { "Message", null }, { "RecipientEmails", blob + "@client.test" }, { "Cc", "bob@practice.test" }, { "ReplyTo", "office@practice.test" } });
 
-            Assert.Equal(new[] { blob + "@client.test", "ann@practice.test", "bob@practice.test", "office@practice.test" }, new[] { 2, 6, 8 }.SelectMany(i => (List<string>)mail.Args[i]));
-            var attachment = ((List<Attachment>)mail.Args[5]).Single();
-            Assert.Equal("plan.txt", attachment.Name);
-            Assert.Equal("file " + blob, new StreamReader(attachment.ContentStream).ReadToEnd());
+            Assert.Equal(new[] { blob + "@client.test, ann@practice.test", "bob@practice.test", "office@practice.test" }, new[] { "To", "Cc", "Reply-To" }.Select(mail.Header));
+            Assert.Equal(new Dictionary<string, string> { { "plan.txt", "file " + blob } }, mail.Attachments);
         }
 
         /// <summary>
@@ -308,9 +304,9 @@ namespace Bralario.Tests.Business
 
             var mail = Share(org, JobQueueType.InvoiceShareAsPdf, blob, attributes);
 
-            Assert.Equal(new object[] { org.Id, org.Slug, "Invoice INV-42 for ProjectName!", "Practice accounts" }, new[] { mail.Args[0], mail.Args[1], mail.Args[3], mail.Args[9] });
-            Assert.Equal(new[] { blob + "@client.test", "ann@practice.test", "ann@practice.test" }, new[] { 2, 8 }.SelectMany(i => (List<string>)mail.Args[i]));
-            Assert.Equal("INV-42.pdf", ((List<Attachment>)mail.Args[5]).Single().Name);
+            Assert.Equal(new[] { "{\"organisation_id\":" + org.Id + ",\"slug\":\"" + org.Slug + "\"}", "Invoice INV-42 for ProjectName!", "\"Practice accounts\" <mailer@notifications.example>" }, new[] { "X-MC-Metadata", "Subject", "From" }.Select(mail.Header));
+            Assert.Equal(new[] { blob + "@client.test, ann@practice.test", "ann@practice.test" }, new[] { "To", "Reply-To" }.Select(mail.Header));
+            Assert.Equal(new[] { "INV-42.pdf" }, mail.Attachments.Keys);
         }
     }
 }

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
+using System.Linq;
 using Bralario.Infrastructure.Concrete;
+using Bralario.Tests.Support;
 using Mandrill.Model;
 using Xunit;
 
@@ -13,8 +10,8 @@ namespace Bralario.Tests.Infrastructure
 {
     /// <summary>
     /// The e-mail sender the container registers (EmailSender over SmtpSetting) talking SMTP to a
-    /// server this test opens on 127.0.0.1; SMTPAddress points at it. The mail names no sender, so
-    /// it goes from the App.config's SMTPUserName.
+    /// server this test opens on a free port of 127.0.0.1 (LocalSmtpServer); SMTPAddress points at
+    /// it. The mail names no sender, so it goes from the App.config's SMTPUserName.
     /// </summary>
     public class EmailSenderTests
     {
@@ -23,16 +20,13 @@ namespace Bralario.Tests.Infrastructure
         [InlineData(true)]
         public void SendHTML_DeliversTheMailWithTheOrganisationHeaders(bool sendAsBcc)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var server = Task.Run(() => Converse(listener));
-            using (var domain = new SettingsDomain("SMTPAddress", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port, "SMTPPassword", "key"))
+            LocalSmtpServer.Mail mail;
+            using (var server = new LocalSmtpServer())
+            using (var domain = new SettingsDomain("SMTPAddress", "127.0.0.1:" + server.Port, "SMTPPassword", "key"))
             {
                 domain.Create<EmailHost>().Send(sendAsBcc);
+                mail = server.Mails.Single();
             }
-            Assert.True(server.Wait(10000));
-            var mail = server.Result;
-            listener.Stop();
 
             Assert.Contains("AUTH", mail.Commands);
             Assert.Contains("MAIL FROM:<mailer@bralario.test>", mail.Commands);
@@ -44,54 +38,6 @@ namespace Bralario.Tests.Infrastructure
             Assert.Contains("text/html", mail.Data);
             Assert.Contains("Reply-To: office@acme.test", mail.Data);
             Assert.Equal(!sendAsBcc, mail.Data.Contains("ann@client.test"));
-        }
-
-        private class Mail
-        {
-            public string Commands = "";
-            public string Data = "";
-        }
-
-        /// <summary>
-        /// Accepts one SMTP session: any login, every sender and recipient, one message.
-        /// </summary>
-        private static Mail Converse(TcpListener listener)
-        {
-            var mail = new Mail();
-            using (var client = listener.AcceptTcpClient())
-            using (var stream = client.GetStream())
-            using (var reader = new StreamReader(stream, Encoding.ASCII))
-            using (var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true })
-            {
-                writer.WriteLine("220 127.0.0.1 ready");
-                string line;
-                while ((line = reader.ReadLine()) != null)
-                {
-                    mail.Commands += line + "\n";
-                    var verb = line.Split(' ')[0].ToUpperInvariant();
-                    if (verb == "EHLO") { writer.WriteLine("250-127.0.0.1"); writer.WriteLine("250 AUTH LOGIN PLAIN"); }
-                    else if (verb == "AUTH" && line.ToUpperInvariant().StartsWith("AUTH LOGIN"))
-                    {
-                        writer.WriteLine("334 VXNlcm5hbWU6");
-                        reader.ReadLine();
-                        writer.WriteLine("334 UGFzc3dvcmQ6");
-                        reader.ReadLine();
-                        writer.WriteLine("235 ok");
-                    }
-                    else if (verb == "AUTH") writer.WriteLine("235 ok");
-                    else if (verb == "DATA")
-                    {
-                        writer.WriteLine("354 go on");
-                        var data = new StringBuilder();
-                        while ((line = reader.ReadLine()) != ".") data.AppendLine(line);
-                        mail.Data = data.ToString();
-                        writer.WriteLine("250 queued");
-                    }
-                    else if (verb == "QUIT") { writer.WriteLine("221 bye"); break; }
-                    else writer.WriteLine("250 ok");
-                }
-            }
-            return mail;
         }
     }
 

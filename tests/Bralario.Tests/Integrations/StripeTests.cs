@@ -15,6 +15,7 @@ namespace Bralario.Tests.Integrations
     /// 015 against a local card service on port 18764 (StripeApiBase). SetKey changes the
     /// library's process-wide client, which each test puts back.
     /// </summary>
+    [Collection("Card service on port 18764")]
     public class StripeTests : IDisposable
     {
         private readonly IStripeClient savedClient = StripeConfiguration.StripeClient;
