@@ -176,9 +176,8 @@ namespace Bralario.Tests.Business
         {
             var billing = BizDb.Currency();
             billing.IsStripe = true;
-            // The key comes from the app setting the currency names; the test App.config holds no
-            // card-service key, so another setting with a value stands in.
-            billing.StripeAccount = "ChartMogulSecretKey";
+            // The key comes from the app setting the currency names, as the seeded AUD currency's.
+            billing.StripeAccount = "StripeApiKey_AEC";
             var sub = BizDb.Sub(billing, 500, -20);
             sub.StripeGatewayId = "cus_9";
             sub.SaveForFuturePayment = true;
