@@ -433,8 +433,7 @@ namespace EntityFramework.PostgreSql
             var inner = Relation(apply.Apply.Expression);
             Unbind();
             var alias = NewAlias();
-            var index = 0;
-            var innerElement = Columns(inner.ElementType, alias, ref index);
+            var innerElement = Columns(inner.ElementType, alias);
             outer.From += (apply.ExpressionKind == DbExpressionKind.CrossApply ? " CROSS JOIN LATERAL (" : " LEFT OUTER JOIN LATERAL (")
                 + Render(inner) + ") AS " + alias
                 + (apply.ExpressionKind == DbExpressionKind.CrossApply ? string.Empty : " ON TRUE");
@@ -448,15 +447,7 @@ namespace EntityFramework.PostgreSql
         {
             var left = Relation(expression.Left);
             var right = Relation(expression.Right);
-            var alias = NewAlias();
-            var select = new SelectStatement
-            {
-                From = "((" + Render(left) + ") " + keyword + " (" + Render(right) + ")) AS " + alias,
-                ElementType = ElementType(expression.ResultType)
-            };
-            var index = 0;
-            select.Element = Columns(select.ElementType, alias, ref index);
-            return select;
+            return FromSubquery("(" + Render(left) + ") " + keyword + " (" + Render(right) + ")", ElementType(expression.ResultType));
         }
 
         /// <summary>
@@ -470,20 +461,22 @@ namespace EntityFramework.PostgreSql
             {
                 parts.Add("SELECT " + SelectList(Null(elementType), elementType) + " WHERE FALSE");
             }
-            var alias = NewAlias();
-            var select = new SelectStatement { From = "(" + string.Join(" UNION ALL ", parts) + ") AS " + alias, ElementType = elementType };
-            var index = 0;
-            select.Element = Columns(elementType, alias, ref index);
-            return select;
+            return FromSubquery(string.Join(" UNION ALL ", parts), elementType);
         }
 
         private SelectStatement Wrap(SelectStatement inner)
         {
+            return FromSubquery(Render(inner), inner.ElementType);
+        }
+
+        /// <summary>
+        /// A relation over a subquery (one SELECT, or SELECTs set together) whose columns are
+        /// C1, C2 … in the order of the element type's members.
+        /// </summary>
+        private SelectStatement FromSubquery(string sql, TypeUsage elementType)
+        {
             var alias = NewAlias();
-            var select = new SelectStatement { From = "(" + Render(inner) + ") AS " + alias, ElementType = inner.ElementType };
-            var index = 0;
-            select.Element = Columns(inner.ElementType, alias, ref index);
-            return select;
+            return new SelectStatement { From = "(" + sql + ") AS " + alias, ElementType = elementType, Element = Columns(elementType, alias) };
         }
 
         private string Render(SelectStatement select)
@@ -1184,6 +1177,12 @@ namespace EntityFramework.PostgreSql
         /// <summary>
         /// The element of a subquery: its columns C1, C2 … in the order of the type's members.
         /// </summary>
+        private static Shape Columns(TypeUsage type, string alias)
+        {
+            var index = 0;
+            return Columns(type, alias, ref index);
+        }
+
         private static Shape Columns(TypeUsage type, string alias, ref int index)
         {
             if (!IsStructural(type))
