@@ -114,7 +114,7 @@ namespace Bralario.Tests.Practice
         public void RecalculateDraftbasedOnDates_BillsTheWorkInTheRange(string from, string to, int residual, int exTax, int tax, int incTax)
         {
             var kit = Kit(out var draft, out var wip);
-            PracticeSetup.Change(db => db.Stages.Single(s => s.Id == wip.StageId).Residual = residual);
+            PracticeDb.Change(db => db.Stages.Single(s => s.Id == wip.StageId).Residual = residual);
             PracticeSetup.NewWork(PracticeDb.Read(db => db.Stages.Single(s => s.Id == wip.StageId)), 20, new DateTime(2024, 3, 20), 200);
             var invoices = kit.Resolve<IInvoicesService>();
             var loaded = invoices.GetDraftById(draft.OrganisationId, draft.Id, true);

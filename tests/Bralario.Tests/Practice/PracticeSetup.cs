@@ -1,8 +1,6 @@
 using System;
-using System.Data.Entity;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Data.Abstract;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Infrastructure;
 using Bralario.Models;
@@ -18,25 +16,10 @@ namespace Bralario.Tests.Practice
     /// </summary>
     public static class PracticeSetup
     {
-        /// <summary>
-        /// Makes the change through a new context and saves it as a background job does: no API
-        /// tasks or recalculations after the save (the project financials read through T-SQL).
-        /// </summary>
-        public static void Change(Action<IPracticeDbContext> change)
-        {
-            using (var scope = PracticeDb.Scope())
-            {
-                var context = scope.Resolve<IPracticeDbContext>();
-                context.SuppressAPITasks = true;
-                change(context);
-                context.SaveChanges();
-            }
-        }
-
-        /// <summary>Adds the rows (with what they reference) as <see cref="Change"/> saves.</summary>
+        /// <summary>Adds the rows (with what they reference) as <see cref="PracticeDb.Change"/> saves.</summary>
         public static void Add(params object[] rows)
         {
-            Change(db => rows.ToList().ForEach(row => ((DbContext)db).Set(row.GetType()).Add(row)));
+            PracticeDb.Change(db => PracticeDb.AddRows(db, rows));
         }
 
         /// <summary>

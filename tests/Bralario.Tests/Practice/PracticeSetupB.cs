@@ -1,6 +1,5 @@
 using System;
 using Bralario.Business.Practice.Abstract;
-using Bralario.Data.Abstract;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
@@ -37,21 +36,6 @@ namespace Bralario.Tests.Practice
             using (var scope = PracticeDb.Scope())
             {
                 return scope.Resolve<IProjectsService>().Create(project, false);
-            }
-        }
-
-        /// <summary>
-        /// Changes rows through a context of its own, saved with the API tasks off as the worker's
-        /// jobs save (the inline project recalculation runs the contexts' T-SQL).
-        /// </summary>
-        public static void Save(Action<IPracticeDbContext> change)
-        {
-            using (var scope = PracticeDb.Scope())
-            {
-                var db = scope.Resolve<IPracticeDbContext>();
-                db.SuppressAPITasks = true;
-                change(db);
-                db.SaveChanges();
             }
         }
 

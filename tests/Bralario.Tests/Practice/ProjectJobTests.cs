@@ -21,7 +21,7 @@ namespace Bralario.Tests.Practice
             var kit = new PracticeKit();
             var id = org = PracticeDb.NewOrganisation("Projects Pty").Id;
             staff = PracticeDb.NewStaff(id, kit.User.UserName);
-            PracticeSetup.Change(db =>
+            PracticeDb.Change(db =>
             {
                 var rule = db.Numberings.Single(n => n.OrganisationId == id && n.NumberingType == "Project" && n.IsDefault);
                 rule.Prefix = "P";
@@ -66,7 +66,7 @@ namespace Bralario.Tests.Practice
             new PracticeKit().Resolve<IProjectsService>().Create(new Project { OrganisationId = org, Name = "Existing" }, false);
             if (refusal == "Prefix")
             {
-                PracticeSetup.Change(db => db.Numberings.Where(n => n.OrganisationId == org && n.NumberingType == "Project").ToList().ForEach(n => n.IsDefault = false));
+                PracticeDb.Change(db => db.Numberings.Where(n => n.OrganisationId == org && n.NumberingType == "Project").ToList().ForEach(n => n.IsDefault = false));
             }
             var start = new DateTime(2024, 4, 1);
             var project = new Project { OrganisationId = org, Name = name, StartDate = start, EndDate = endDays.HasValue ? start.AddDays(endDays.Value) : (DateTime?)null };

@@ -39,7 +39,7 @@ namespace Bralario.Tests.Practice
                 configuration.AgedDebtorTo4 = 70;
                 settings.Update(configuration);
             }
-            PracticeSetupB.Save(db =>
+            PracticeDb.Change(db =>
             {
                 db.Projects.Single(p => p.Id == archived).IsActive = false;
                 var term = db.InvoiceTerms.First(t => t.OrganisationId == org).Id;

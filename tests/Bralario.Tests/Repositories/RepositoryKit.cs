@@ -1,7 +1,6 @@
 using System;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
-using Bralario.Data.Concrete;
 using Bralario.Data.Concrete.Jobs;
 using Bralario.Models;
 using Bralario.Tests.Support;
@@ -34,17 +33,11 @@ namespace Bralario.Tests.Repositories
         /// </summary>
         public static void AddAsGiven(params object[] rows)
         {
-            using (var scope = PracticeDb.Scope())
+            PracticeDb.Change(db =>
             {
-                var context = (PracticeDbContext)scope.Resolve<IPracticeDbContext>();
-                context.SuppressTimestampUpdate = true;
-                context.SuppressAPITasks = true;
-                foreach (var row in rows)
-                {
-                    context.Set(row.GetType()).Add(row);
-                }
-                context.SaveChanges();
-            }
+                db.SuppressTimestampUpdate = true;
+                PracticeDb.AddRows(db, rows);
+            });
         }
 
         /// <summary>A project of a new onboarded practice, made by 003's project job.</summary>

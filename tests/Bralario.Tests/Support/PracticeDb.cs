@@ -32,12 +32,33 @@ namespace Bralario.Tests.Support
         {
             using (var scope = Scope())
             {
-                var context = (DbContext)scope.Resolve<IPracticeDbContext>();
-                foreach (var row in rows)
-                {
-                    context.Set(row.GetType()).Add(row);
-                }
+                var context = scope.Resolve<IPracticeDbContext>();
+                AddRows(context, rows);
                 context.SaveChanges();
+            }
+        }
+
+        /// <summary>
+        /// Makes the change through a new context and saves it as the worker's jobs save, with the
+        /// API tasks off: no inline project recalculation after the save (it reads through T-SQL).
+        /// </summary>
+        public static void Change(Action<IPracticeDbContext> change)
+        {
+            using (var scope = Scope())
+            {
+                var context = scope.Resolve<IPracticeDbContext>();
+                context.SuppressAPITasks = true;
+                change(context);
+                context.SaveChanges();
+            }
+        }
+
+        /// <summary>Adds the rows (with what they reference) to the context's tables.</summary>
+        public static void AddRows(IPracticeDbContext context, params object[] rows)
+        {
+            foreach (var row in rows)
+            {
+                ((DbContext)context).Set(row.GetType()).Add(row);
             }
         }
 
