@@ -11,6 +11,7 @@ namespace Bralario.Models
     /// </summary>
     public class ProfileToken : NoOrganisationID
     {
+        [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public Guid Id { get; set; }
         [MaxLength(200)]
         public string CultureId { get; set; }

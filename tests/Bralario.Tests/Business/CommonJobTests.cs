@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Bralario.Business.Common;
 using Bralario.Business.Common.Abstract;
 using Bralario.Business.Common.Concrete;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
+using Bralario.Infrastructure.Models;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Resources.EmailTemplates;
@@ -265,6 +267,32 @@ namespace Bralario.Tests.Business
                 queue.SendQueueEmail(type, attributes, db.User);
                 queue.ProcessQueue(type.ToString());
                 return smtp.Mails.Single(m => m.Recipients.Contains(blob + "@client.test"));
+            }
+        }
+
+        /// <summary>
+        /// Staff invitations (the e-mail worker): each invited staff member gets a mail with a
+        /// token of their own, stored as a profile token of their e-mail.
+        /// </summary>
+        [Fact]
+        public void StaffInvitation_SendsEachInvitedStaffMemberATokenOfTheirOwn()
+        {
+            var org = BizDb.NewOrg();
+            PracticeDb.NewStaff(org.Id, "ann@practice.test");
+            var invited = new[] { "cat", "dan" }.Select(name => new Contact { OrganisationId = org.Id, UserName = PracticeDb.Unique(name), Email = PracticeDb.Unique(name) + "@client.test", FirstName = name, LastName = "Staff", IsStaff = true, Phones = new Phones() }).ToList();
+            PracticeDb.Add(invited.ToArray());
+            var db = new BizDb();
+            var queue = db.Resolve<IEmailQueueService>();
+
+            using (var smtp = BizDb.Smtp())
+            {
+                invited.ForEach(c => queue.SendQueueEmail(JobQueueType.StaffInvitation, new Dictionary<string, object> { { "OrganisationId", org.Id }, { "ContactId", c.Id }, { "BaseUrl", "http://127.0.0.1" } }, db.User));
+                queue.ProcessQueue(JobQueueType.StaffInvitation.ToString());
+
+                var emails = invited.Select(c => c.Email).ToList();
+                var sent = emails.Select(e => e + " " + Regex.Match(smtp.Mails.Single(m => m.Recipients.Contains(e)).Data, "ConfirmInvitation/([0-9a-f-]{36})").Groups[1].Value).ToList();
+                var stored = PracticeDb.Read(context => context.ProfileTokens.Where(t => emails.Contains(t.Email)).ToList());
+                Assert.Equal(sent, stored.OrderBy(t => emails.IndexOf(t.Email)).Select(t => t.Email + " " + t.Id));
             }
         }
 
