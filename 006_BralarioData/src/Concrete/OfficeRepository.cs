@@ -121,8 +121,8 @@ namespace Bralario.Data.Concrete
 
         /// <summary>
         /// Builds an active default office from the organisation's details without adding it to the
-        /// context. The Project, Invoice and Credit default numbering rules must already exist for
-        /// this organisation, because their Id is read straight away.
+        /// context. The Project, Invoice, Credit and PurchaseOrder default numbering rules must
+        /// already exist for this organisation, because their Id is read straight away.
         /// </summary>
         public Office OnBoardingDefaultOffice(Organisation organisation)
         {
