@@ -20,7 +20,7 @@ namespace EntityFramework.PostgreSql
             script.AppendLine("CREATE EXTENSION IF NOT EXISTS citext;");
             var container = storeItems.GetItems<EntityContainer>().Single();
             var sets = container.BaseEntitySets.OfType<EntitySet>().ToList();
-            foreach (var schema in sets.Select(s => s.Schema ?? "dbo").Distinct())
+            foreach (var schema in sets.Select(SqlGenerator.SchemaName).Distinct())
             {
                 script.AppendLine("CREATE SCHEMA IF NOT EXISTS " + SqlGenerator.Quote(schema) + ";");
             }
@@ -61,7 +61,8 @@ namespace EntityFramework.PostgreSql
                 if (property.TypeName == "rowversion")
                 {
                     rowVersion = property;
-                    column += " NOT NULL DEFAULT int8send(nextval('" + RowVersionSequence(set).Replace("'", "''") + "'))";
+                    // Set by the trigger below on insert and update (NOT NULL is checked after it).
+                    column += " NOT NULL";
                 }
                 else
                 {
@@ -89,10 +90,11 @@ namespace EntityFramework.PostgreSql
             if (rowVersion != null)
             {
                 // The server makes a new row version on every insert and update, as rowversion does.
-                var function = SqlGenerator.Quote(set.Schema ?? "dbo") + "." + SqlGenerator.Quote((set.Table ?? set.Name) + "_" + rowVersion.Name);
+                var name = SqlGenerator.Quote((set.Table ?? set.Name) + "_" + rowVersion.Name);
+                var function = SqlGenerator.Quote(SqlGenerator.SchemaName(set)) + "." + name;
                 script.AppendLine("CREATE OR REPLACE FUNCTION " + function + "() RETURNS trigger LANGUAGE plpgsql AS "
                     + "'BEGIN NEW." + SqlGenerator.Quote(rowVersion.Name) + " := int8send(nextval(''" + RowVersionSequence(set).Replace("'", "''''") + "'')); RETURN NEW; END';");
-                script.AppendLine("CREATE OR REPLACE TRIGGER " + SqlGenerator.Quote((set.Table ?? set.Name) + "_" + rowVersion.Name)
+                script.AppendLine("CREATE OR REPLACE TRIGGER " + name
                     + " BEFORE INSERT OR UPDATE ON " + table + " FOR EACH ROW EXECUTE FUNCTION " + function + "();");
             }
         }
@@ -152,7 +154,7 @@ namespace EntityFramework.PostgreSql
 
         private static string RowVersionSequence(EntitySet set)
         {
-            return SqlGenerator.Quote(set.Schema ?? "dbo") + "." + SqlGenerator.Quote("__rowversion");
+            return SqlGenerator.Quote(SqlGenerator.SchemaName(set)) + "." + SqlGenerator.Quote("__rowversion");
         }
 
         private static string ColumnList(IEnumerable<EdmProperty> properties)

@@ -15,7 +15,7 @@ namespace EntityFramework.PostgreSql
     {
         public override bool AnyModelTableExistsInDatabase(ObjectContext context, DbConnection connection, IEnumerable<EntitySet> modelTables, string edmMetadataContextTableName)
         {
-            var wanted = new HashSet<string>(modelTables.Select(t => (t.Schema ?? "dbo") + "." + GetTableName(t)));
+            var wanted = new HashSet<string>(modelTables.Select(t => SqlGenerator.SchemaName(t) + "." + GetTableName(t)));
             var opened = connection.State != ConnectionState.Open;
             if (opened)
             {

@@ -192,11 +192,7 @@ namespace EntityFramework.PostgreSql
                 case DbExpressionKind.Filter:
                 {
                     var filter = (DbFilterExpression)expression;
-                    var select = Relation(filter.Input.Expression);
-                    if (select.IsSealed)
-                    {
-                        select = Wrap(select);
-                    }
+                    var select = OpenRelation(filter.Input.Expression);
                     Bind(filter.Input.VariableName, select.Element);
                     select.Where.Add(Scalar(filter.Predicate));
                     Unbind();
@@ -219,11 +215,7 @@ namespace EntityFramework.PostgreSql
                 case DbExpressionKind.Sort:
                 {
                     var sort = (DbSortExpression)expression;
-                    var select = Relation(sort.Input.Expression);
-                    if (select.IsSealed)
-                    {
-                        select = Wrap(select);
-                    }
+                    var select = OpenRelation(sort.Input.Expression);
                     Bind(sort.Input.VariableName, select.Element);
                     select.OrderBy = SortKeys(sort.SortOrder);
                     Unbind();
@@ -232,11 +224,7 @@ namespace EntityFramework.PostgreSql
                 case DbExpressionKind.Skip:
                 {
                     var skip = (DbSkipExpression)expression;
-                    var select = Relation(skip.Input.Expression);
-                    if (select.IsSealed)
-                    {
-                        select = Wrap(select);
-                    }
+                    var select = OpenRelation(skip.Input.Expression);
                     Bind(skip.Input.VariableName, select.Element);
                     select.OrderBy = SortKeys(skip.SortOrder);
                     Unbind();
@@ -257,11 +245,7 @@ namespace EntityFramework.PostgreSql
                 }
                 case DbExpressionKind.Distinct:
                 {
-                    var select = Relation(((DbDistinctExpression)expression).Argument);
-                    if (select.IsSealed)
-                    {
-                        select = Wrap(select);
-                    }
+                    var select = OpenRelation(((DbDistinctExpression)expression).Argument);
                     // An order below DISTINCT means nothing, and PostgreSQL would want its keys selected.
                     select.OrderBy = null;
                     select.Distinct = true;
@@ -311,11 +295,7 @@ namespace EntityFramework.PostgreSql
 
         private SelectStatement GroupBy(DbGroupByExpression groupBy)
         {
-            var select = Relation(groupBy.Input.Expression);
-            if (select.IsSealed)
-            {
-                select = Wrap(select);
-            }
+            var select = OpenRelation(groupBy.Input.Expression);
             select.OrderBy = null;
             var rowType = ElementType(groupBy.ResultType);
             var properties = Properties(rowType);
@@ -423,11 +403,7 @@ namespace EntityFramework.PostgreSql
 
         private SelectStatement Apply(DbApplyExpression apply)
         {
-            var outer = Relation(apply.Input.Expression);
-            if (outer.IsSealed)
-            {
-                outer = Wrap(outer);
-            }
+            var outer = OpenRelation(apply.Input.Expression);
             outer.OrderBy = null;
             Bind(apply.Input.VariableName, outer.Element);
             var inner = Relation(apply.Apply.Expression);
@@ -462,6 +438,16 @@ namespace EntityFramework.PostgreSql
                 parts.Add("SELECT " + SelectList(Null(elementType), elementType) + " WHERE FALSE");
             }
             return FromSubquery(string.Join(" UNION ALL ", parts), elementType);
+        }
+
+        /// <summary>
+        /// The relation of the expression, wrapped in a subquery when a WHERE, ORDER BY or join can
+        /// no longer be added to it.
+        /// </summary>
+        private SelectStatement OpenRelation(DbExpression expression)
+        {
+            var select = Relation(expression);
+            return select.IsSealed ? Wrap(select) : select;
         }
 
         private SelectStatement Wrap(SelectStatement inner)
@@ -710,11 +696,7 @@ namespace EntityFramework.PostgreSql
                 case DbExpressionKind.All:
                 {
                     var quantifier = (DbQuantifierExpression)expression;
-                    var select = Relation(quantifier.Input.Expression);
-                    if (select.IsSealed)
-                    {
-                        select = Wrap(select);
-                    }
+                    var select = OpenRelation(quantifier.Input.Expression);
                     Bind(quantifier.Input.VariableName, select.Element);
                     var predicate = Scalar(quantifier.Predicate);
                     Unbind();
@@ -898,13 +880,10 @@ namespace EntityFramework.PostgreSql
                 case "Day":
                 case "Hour":
                 case "Minute":
-                    return "CAST(EXTRACT(" + name.ToUpperInvariant() + " FROM " + a[0] + ") AS integer)";
                 case "Second":
-                    return "CAST(floor(EXTRACT(SECOND FROM " + a[0] + ")) AS integer)";
                 case "Millisecond":
-                    return "(CAST(floor(EXTRACT(MILLISECONDS FROM " + a[0] + ")) AS integer) % 1000)";
                 case "DayOfYear":
-                    return "CAST(EXTRACT(DOY FROM " + a[0] + ") AS integer)";
+                    return DatePart(name.ToLowerInvariant(), a[0]);
                 case "CurrentDateTime":
                     return "LOCALTIMESTAMP";
                 case "CurrentUtcDateTime":
@@ -997,14 +976,8 @@ namespace EntityFramework.PostgreSql
                             return "CAST(EXTRACT(DOW FROM " + date + ") + 1 AS integer)";
                         case "iso_week":
                             return "CAST(EXTRACT(WEEK FROM " + date + ") AS integer)";
-                        case "second":
-                            return "CAST(floor(EXTRACT(SECOND FROM " + date + ")) AS integer)";
-                        case "millisecond":
-                            return "(CAST(floor(EXTRACT(MILLISECONDS FROM " + date + ")) AS integer) % 1000)";
-                        case "dayofyear":
-                            return "CAST(EXTRACT(DOY FROM " + date + ") AS integer)";
                         default:
-                            return "CAST(EXTRACT(" + part.ToUpperInvariant() + " FROM " + date + ") AS integer)";
+                            return DatePart(part, date);
                     }
                 }
                 case "DATEADD":
@@ -1028,6 +1001,25 @@ namespace EntityFramework.PostgreSql
                     return DateDiff(part, Scalar(function.Arguments[1]), Scalar(function.Arguments[2]));
                 default:
                     throw new NotSupportedException("The PostgreSQL provider does not support the function SqlServer." + name + ".");
+            }
+        }
+
+        /// <summary>
+        /// A part of the date (named as DatePartName names it) as a whole number, for DATEPART and
+        /// the canonical Year … DayOfYear: whole seconds, and milliseconds within the second.
+        /// </summary>
+        private static string DatePart(string part, string date)
+        {
+            switch (part)
+            {
+                case "second":
+                    return "CAST(floor(EXTRACT(SECOND FROM " + date + ")) AS integer)";
+                case "millisecond":
+                    return "(CAST(floor(EXTRACT(MILLISECONDS FROM " + date + ")) AS integer) % 1000)";
+                case "dayofyear":
+                    return "CAST(EXTRACT(DOY FROM " + date + ") AS integer)";
+                default:
+                    return "CAST(EXTRACT(" + part.ToUpperInvariant() + " FROM " + date + ") AS integer)";
             }
         }
 
@@ -1298,9 +1290,15 @@ namespace EntityFramework.PostgreSql
             return "\"" + name.Replace("\"", "\"\"") + "\"";
         }
 
+        /// <summary>The table's schema: dbo, SQL Server's default, when the model names none.</summary>
+        internal static string SchemaName(EntitySet set)
+        {
+            return set.Schema ?? "dbo";
+        }
+
         internal static string QuoteTable(EntitySet set)
         {
-            return Quote(set.Schema ?? "dbo") + "." + Quote(set.Table ?? set.Name);
+            return Quote(SchemaName(set)) + "." + Quote(set.Table ?? set.Name);
         }
 
         private static string RightFrom(SelectStatement select)
