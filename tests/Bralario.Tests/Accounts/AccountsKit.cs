@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Identity.Concrete;
-using Bralario.Identity.Models;
 using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
 using Bralario.Tests.Support;

@@ -56,10 +56,8 @@ namespace Bralario.Tests.Accounts
             }, 18765))
             {
                 var profile = new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9130", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(60) };
-                var user = AccountsKit.User();
-                AccountsKit.Connect(user, 3, profile);
+                var service = IntegKit.Db<IQboConnectService>(out var user, 3, profile);
                 PracticeDb.Add(new Contact { OrganisationId = user.Id, Name = "Acme Pty" }, new Contact { OrganisationId = user.Id, Name = "Jo Smith" });
-                var service = AccountsKit.Resolve<IQboConnectService>(user);
                 service.InitialiseUser(user);
 
                 var found = service.FindContactsToImport(user.Id, "T");

@@ -231,7 +231,7 @@ namespace Bralario.Tests.Business
             service().Delete(second.Id);
             Assert.Equal("300 30 True", lines());
 
-            BizDb.Change<Subscription>(sub.Id, s => s.PriceLineId = first.Id);
+            PracticeDb.Change(db => db.Subscriptions.Find(sub.Id).PriceLineId = first.Id);
             Assert.Throws<ValidationException>(() => service().Delete(first.Id));
         }
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Data.Entity;
 using System.Linq;
-using Bralario.Data.Abstract;
 using Bralario.Identity.Concrete;
 using Bralario.Identity.Models;
 using Bralario.Infrastructure.Abstract;
@@ -85,17 +83,6 @@ namespace Bralario.Tests.Business
             }
             new SynergyUserManager(new SynergyDbContext()).AddSynergyLogin(name, name + "@practice.test", new UserLoginInfo("Email", user.Id), true, false, true);
             return name + "@practice.test";
-        }
-
-        /// <summary>Changes the saved row of T with the key through a new context and saves it.</summary>
-        public static void Change<T>(long id, Action<T> change) where T : class
-        {
-            using (var scope = PracticeDb.Scope())
-            {
-                var context = (DbContext)scope.Resolve<IPracticeDbContext>();
-                change(context.Set<T>().Find(id));
-                context.SaveChanges();
-            }
         }
 
         /// <summary>The organisation with the slug, added when there is none.</summary>

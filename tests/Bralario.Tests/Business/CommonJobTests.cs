@@ -30,13 +30,13 @@ namespace Bralario.Tests.Business
     [Collection("Storage queues, alone")]
     public class CommonJobTests
     {
-        private static Notification Note(long orgId, string parent, string type, long contact, int hoursAgo, bool read = false, string parentId = "15")
+        private static Notification Note(long orgId, string parent, string type, long contact, int hoursAgo)
         {
             var note = new Notification
             {
-                OrganisationId = orgId, ParentEntityType = parent, ParentEntityId = parentId, EntityType = parent, NotificationType = type, NotificationFamily = "TODO", Text = parent,
+                OrganisationId = orgId, ParentEntityType = parent, ParentEntityId = "15", EntityType = parent, NotificationType = type, NotificationFamily = "TODO", Text = parent,
                 ContactId = contact, CreatedDate = DateTime.UtcNow.AddHours(-hoursAgo), StartDate = DateTime.UtcNow.AddHours(-hoursAgo),
-                NotificationRecipients = new List<NotificationRecipient> { new NotificationRecipient { OrganisationId = orgId, Username = "ann@practice.test", IsRead = read } }
+                NotificationRecipients = new List<NotificationRecipient> { new NotificationRecipient { OrganisationId = orgId, Username = "ann@practice.test" } }
             };
             note.SetParameters(new Dictionary<string, object> { { "ToDo.Subject", "Roof" }, { "Note.Subject", "Site" }, { "Contact.Name", "Cat" } });
             return note;

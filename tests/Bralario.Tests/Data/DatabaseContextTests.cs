@@ -10,6 +10,7 @@ using Bralario.Identity.Models;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
+using Bralario.Tests.Repositories;
 using Bralario.Tests.Support;
 using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.EntityFramework;
@@ -96,12 +97,7 @@ namespace Bralario.Tests.Data
         public void UserJobQueue_RowVersionRefusesAStaleUpdate()
         {
             var userName = PracticeDb.Unique("worker");
-            using (var scope = PracticeDb.Scope())
-            {
-                var unitOfWork = scope.Resolve<IDatabaseUnitOfWork>();
-                unitOfWork.UserJobQueue.Create(new UserJobQueue { Username = userName, JobType = WellKnownConstants.UserQueueJobTypes.Download, Status = WellKnownConstants.UserQueueJobStatus.Queued });
-                unitOfWork.SaveChanges();
-            }
+            RepositoryKit.Work(unitOfWork => unitOfWork.UserJobQueue.Create(new UserJobQueue { Username = userName, JobType = WellKnownConstants.UserQueueJobTypes.Download, Status = WellKnownConstants.UserQueueJobStatus.Queued }));
             var job = PracticeDb.Read(db => db.UserJobQueues.Single(j => j.Username == userName));
             using (var first = PracticeDb.Scope())
             using (var second = PracticeDb.Scope())

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using Bralario.Infrastructure.Test.Data;
 using Bralario.Models;
 using Bralario.Tests.Accounts;
 using Bralario.Tests.Support;
@@ -18,40 +16,20 @@ namespace Bralario.Tests.Integrations
     /// </summary>
     public static class IntegKit
     {
-        private static readonly AsyncLocal<OrganisationUser> user = new AsyncLocal<OrganisationUser>();
-
         public static T Resolve<T>()
         {
             return ContainerHost.Program.Value.Resolve<T>();
         }
 
         /// <summary>
-        /// Resolves T as the program does, in the given scope.
+        /// T resolved as the program does over the practice database, signed in as a new user of an
+        /// organisation of its own (not onboarded) who holds a connect session row of the provider.
         /// </summary>
-        public static T Resolve<T>(IUnityContainer scope)
+        public static T Db<T>(out OrganisationUser organisationUser, long providerId, object sessionDetails)
         {
-            return scope.Resolve<T>();
-        }
-
-        /// <summary>The user the test's last call of Db made.</summary>
-        public static OrganisationUser User()
-        {
-            return user.Value;
-        }
-
-        /// <summary>
-        /// A scope of the program's container over the practice database for a new user of an
-        /// organisation of its own (not onboarded), with the user's connect session row of the
-        /// provider when sessionDetails is given.
-        /// </summary>
-        public static IUnityContainer Db(out OrganisationUser organisationUser, long providerId = 0, object sessionDetails = null)
-        {
-            organisationUser = user.Value = AccountsKit.User();
-            if (sessionDetails != null)
-            {
-                AccountsKit.Connect(organisationUser, providerId, sessionDetails);
-            }
-            return PracticeDb.Scope(new FakeCurrentUser { UserName = organisationUser.Username });
+            organisationUser = AccountsKit.User();
+            AccountsKit.Connect(organisationUser, providerId, sessionDetails);
+            return AccountsKit.Resolve<T>(organisationUser);
         }
 
         public static LocalHttpServer.Answer Json(object body, int status = 200)

@@ -60,7 +60,7 @@ namespace Bralario.Tests.Integrations
         private IQboProvider Provider(int expiresInMinutes = 60)
         {
             var profile = new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9130", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(expiresInMinutes) };
-            var qbo = IntegKit.Resolve<IQboProvider>(IntegKit.Db(out user, 3, profile));
+            var qbo = IntegKit.Db<IQboProvider>(out user, 3, profile);
             qbo.InitialiseUser(user);
             return qbo;
         }

@@ -45,8 +45,8 @@ namespace Bralario.Tests.Integrations
         private static ISageProvider Provider()
         {
             var profile = new RestProfile { ConnectionGuid = Guid.Parse(ConnectorKit.Identifier.ToUpper()), ReceivedCompanyName = "Demo Trading Ltd" };
-            var sage = IntegKit.Resolve<ISageProvider>(IntegKit.Db(out _, 3, profile));
-            sage.InitialiseUser(IntegKit.User());
+            var sage = IntegKit.Db<ISageProvider>(out var user, 3, profile);
+            sage.InitialiseUser(user);
             return sage;
         }
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;

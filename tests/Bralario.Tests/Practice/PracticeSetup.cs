@@ -5,7 +5,6 @@ using Bralario.Data.Concrete.Jobs;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Tests.Support;
-using Unity;
 
 namespace Bralario.Tests.Practice
 {
