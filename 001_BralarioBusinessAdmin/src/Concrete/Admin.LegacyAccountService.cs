@@ -383,10 +383,10 @@ namespace Bralario.Business.Admin.Concrete
             try
             {
                 var accounts = _legacyUnitOfWork.Accounts.FindAll().ToList();
-                // Only accounts whose slug is in this list are imported; every other account is
-                // skipped.
-                var debugSlugs = new[] { "gartanor" };
-                accounts = accounts.Where(s => debugSlugs.Contains(s.Slug)).ToList();
+                // When this list is not empty, only accounts whose slug is in it are imported;
+                // every other account is skipped.
+                var debugSlugs = new string[0];
+                accounts = accounts.Where(s => debugSlugs.Length == 0 || debugSlugs.Contains(s.Slug)).ToList();
 
                 foreach (var account in accounts)
                 {
