@@ -399,19 +399,13 @@ namespace Bralario.Business.Admin.Concrete
                         return;
                     }
 
-                    rate = _unitOfWork.Rates.Create(organisationId, newRate =>
-                    {
-                        newRate.ColorAslong = rateEntry.Color;
-                        newRate.TypeId = rateEntry.TypeId;
-                        newRate.Name = rateEntry.Name;
-                        newRate.Sort = rateEntry.Sort;
-                        newRate.IsActive = rateEntry.IsActive;
-                        newRate.IsSyncToConnect = true;
-                        newRate.CreatedDate = legacyRate.CreatedUTC;
-                        newRate.CreatedBy = legacyRate.CreatedBy;
-                        newRate.UpdatedDate = legacyRate.UpdatedUTC;
-                        newRate.UpdatedBy = legacyRate.UpdatedBy;
-                    });
+                    // The entry's value, mark-up, cost and overhead cost go to the rate's variations.
+                    rateEntry.IsSyncToConnect = true;
+                    rate = _unitOfWork.Rates.Create(organisationId, rateEntry);
+                    rate.CreatedDate = legacyRate.CreatedUTC;
+                    rate.CreatedBy = legacyRate.CreatedBy;
+                    rate.UpdatedDate = legacyRate.UpdatedUTC;
+                    rate.UpdatedBy = legacyRate.UpdatedBy;
                     // Timestamp updates are suppressed around this save so the legacy created and
                     // updated values assigned above are kept. The flag is set back afterwards, but
                     // an exception during the save would leave it on.
