@@ -312,12 +312,12 @@ namespace Bralario.Business.Admin.Concrete
                             costRateId = cashRateVariation.RateId;
                             invoiceRateId = cashRateVariation.RateId;
 
-                            // Net is the cost grossed up by GstRate, and GST is the difference.
-                            // For example, Cost 100 with GstRate 0.1 gives ValueNet 110 and
+                            // Net is the cost, and GST is the cost times GstRate.
+                            // For example, Cost 100 with GstRate 0.1 gives ValueNet 100 and
                             // ValueGst 10. CostIncTax later adds these two together, which gives
-                            // 120 here.
-                            item.ValueNet = item.Cost * (1 + item.GstRate);
-                            item.ValueGst = item.ValueNet - item.Cost;
+                            // 110 here.
+                            item.ValueNet = item.Cost;
+                            item.ValueGst = item.Cost * item.GstRate;
 
                         }
                         else
@@ -506,7 +506,7 @@ namespace Bralario.Business.Admin.Concrete
                                 {
                                     t.EnteredTaxRule = taxRules.Where(x => x.Code == Strings.TaxCodeFree).FirstOrDefault();
                                 }
-                                else if (item.TaxRuleId == Constants.HMRCEXPENSE_TAXRULE_UK)
+                                else if (item.EnteredTaxRuleId == Constants.HMRCEXPENSE_TAXRULE_UK)
                                 {
                                     t.EnteredTaxRule = taxRules.Where(x => x.Code == "HMRC").FirstOrDefault();
                                 }
