@@ -488,6 +488,10 @@ namespace Bralario.Business.Admin.Concrete
                                                            newFieldValue.UpdatedDate = item.UpdatedUTC;
                                                            newFieldValue.UpdatedBy = item.UpdatedBy;
                                                        });
+
+                    // Saved before the Id is read, so the selection stores the database key of
+                    // the new value.
+                    _unitOfWork.SaveChanges();
                 }
 
                 // Set again here because the branch that appends to an existing value does not set
@@ -506,8 +510,8 @@ namespace Bralario.Business.Admin.Concrete
                 model.UpdatedDate = item.UpdatedUTC;
                 model.UpdatedBy = item.UpdatedBy;
 
-                // A single save stores the appended or newly created value together with the
-                // selection that refers to it by Id.
+                // This save stores the appended value, if any, together with the selection that
+                // refers to it by Id.
                 _unitOfWork.SaveChanges();
                 _unitOfWork.SuppressTimestampUpdate = false;
 
