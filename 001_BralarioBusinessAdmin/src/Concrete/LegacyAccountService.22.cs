@@ -270,7 +270,7 @@ namespace Bralario.Business.Admin.Concrete
 				    @AgreedFee = SUM(Stages.AgreedFee)
                 FROM Stages
                 WHERE OrganisationId = @OrgId
-                AND Id <> @InternalProjectId
+                AND ProjectId <> @InternalProjectId
                 AND Stages.FeeTypeId <> 20
 
 
