@@ -231,8 +231,8 @@ namespace Bralario.Business.Admin.Concrete
                         NoteText.Append(Environment.NewLine);
                     }
 
-                    // Unlike the optional fields, NoteText is trimmed without a null check.
-                    NoteText.Append(item.NoteText.Trim());
+                    // Unlike the optional fields, NoteText is always appended, even when blank.
+                    NoteText.Append(item.NoteText?.Trim());
                     newNote.Text = NoteText.ToString();
                     // The note's ContactId receives the translated staff id, so the author is
                     // stored as a contact reference.
