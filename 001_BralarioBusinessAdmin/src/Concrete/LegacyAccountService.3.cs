@@ -365,6 +365,7 @@ namespace Bralario.Business.Admin.Concrete
                     _unitOfWork.SuppressTimestampUpdate = true;
                     _unitOfWork.Currency.Update(organisationId, organisationCurrency);
                     _unitOfWork.SaveChanges();
+                    _unitOfWork.SuppressTimestampUpdate = false;
 
                     key.KeylongValue = organisationCurrency.Id;
                 }
@@ -390,6 +391,7 @@ namespace Bralario.Business.Admin.Concrete
                     _unitOfWork.SuppressTimestampUpdate = true;
                     var created = _unitOfWork.Currency.Create(organisationId, newCurrency);
                     _unitOfWork.SaveChanges();
+                    _unitOfWork.SuppressTimestampUpdate = false;
                     key.KeylongValue = created.Id;
                 }
 
