@@ -88,6 +88,7 @@ namespace Bralario.Business.Admin.Concrete
                         _unitOfWork.Currency.Create(organisationId, currency);
                         // Each new currency is saved as soon as it is created.
                         _unitOfWork.SaveChanges();
+                        organisationCurrencies.Add(currency);
                     }
 
                 }
