@@ -294,9 +294,12 @@ namespace Bralario.Business.Admin.Concrete
 
                 // Storing the description on the legacy object is how the method reaches
                 // MapLegacyTransmittalToTransmittal, so this mapping must run first.
-                legacyTransmittal.Method = method.Description;
+                if (method != null)
+                {
+                    legacyTransmittal.Method = method.Description;
 
-                feedItem.Message += "@Method: " + method.Description + "(" + method.Code + ")" + Environment.NewLine;
+                    feedItem.Message += "@Method: " + method.Description + "(" + method.Code + ")" + Environment.NewLine;
+                }
             }
 
             var txDrawings = state.TransmittalDrawings.Where(eachTxDrawing => eachTxDrawing.TransmittalId == legacyTransmittal.Id).ToList();
