@@ -247,10 +247,12 @@ namespace Bralario.Business.Admin.Concrete
                                 SendContactToMailChimp(masterDatabaseOrganisation.Id, personnel, (int)CustomFieldParentContactType.Personnel, contactStatuses);
                         }
 
-                        // Set on the organisation object loaded at the start of the run, not
-                        // through UpdateById. If a reset happened during the run, that object may
-                        // no longer be tracked.
-                        masterDatabaseOrganisation.MasterDatabaseReconcileUpdatedDate = syncDateTime;
+                        // Set through UpdateById, like the watermark above, rather than on the
+                        // organisation object loaded at the start of the run.
+                        _db.Organisations.UpdateById(masterDatabaseOrganisation.Id, updateOrg =>
+                            {
+                                updateOrg.MasterDatabaseReconcileUpdatedDate = syncDateTime;
+                            });
                         _db.SaveChanges();
                     }
                 }
@@ -369,7 +371,7 @@ namespace Bralario.Business.Admin.Concrete
                     });
                 }
             }
-            else
+            else if (parentContact.AddressHome != null)
             {
                 if (newPersonnel.AddressHome != null)
                 {
@@ -1744,10 +1746,11 @@ namespace Bralario.Business.Admin.Concrete
             var masterDatabaseOrganisation = _db.Organisations.GetBySlug("gartanor");
             var org = _db.Organisations.GetById(id);
             if(org == null) return;
-            // The company is looked up by name with an empty CardId, not by slug. A company
-            // created by this sync has its CardId set to the slug, so it may not be found; when it
-            // is not, the method returns without setting the ignore flag.
-            var company = _db.Contacts.GetByNameAndCardId(masterDatabaseOrganisation.Id, org.Name, string.Empty);
+            // The company is looked up by slug, as this sync writes it to the CardId, and then by
+            // name with an empty CardId; when neither is found, the method returns without setting
+            // the ignore flag.
+            var company = _db.Contacts.GetByCardIdAndContactType(masterDatabaseOrganisation.Id, org.Slug, (long)ContactType.Company)
+                ?? _db.Contacts.GetByNameAndCardId(masterDatabaseOrganisation.Id, org.Name, string.Empty);
             if(company == null) return;
             var personnels = _db.Contacts.GetByParentContactId(masterDatabaseOrganisation.Id, company.Id);
             // Child personnel and their recent-contact history are deleted before the company they
