@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Globalization;
 using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Business.Common.Abstract;
@@ -74,10 +75,10 @@ namespace Bralario.Business.Admin.Concrete
                 // The double rate is turned into a decimal through its string form. A staff value
                 // of 10.00 at a rate of 0.6543 gives 6.543, which rounds to 6.54. Math.Round on a
                 // decimal rounds midpoints to even, so 2.345 becomes 2.34.
-                ln.CurrentStaffValueInAUD = Math.Round(ln.CurrentStaffValue * Decimal.Parse(exchangeRate.ToString()), 2);
-                ln.CurrentStorageValueInAUD = Math.Round(ln.CurrentStorageValue * Decimal.Parse(exchangeRate.ToString()), 2);
-                ln.CurrentStaffPriceBreak1AUD = Math.Round(ln.CurrentStaffPriceBreak1 * Decimal.Parse(exchangeRate.ToString()), 2);
-                ln.CurrentStaffPriceBreak2AUD = Math.Round(ln.CurrentStaffPriceBreak2 * Decimal.Parse(exchangeRate.ToString()), 2);
+                ln.CurrentStaffValueInAUD = Math.Round(ln.CurrentStaffValue * Decimal.Parse(exchangeRate.ToString(), NumberStyles.Float), 2);
+                ln.CurrentStorageValueInAUD = Math.Round(ln.CurrentStorageValue * Decimal.Parse(exchangeRate.ToString(), NumberStyles.Float), 2);
+                ln.CurrentStaffPriceBreak1AUD = Math.Round(ln.CurrentStaffPriceBreak1 * Decimal.Parse(exchangeRate.ToString(), NumberStyles.Float), 2);
+                ln.CurrentStaffPriceBreak2AUD = Math.Round(ln.CurrentStaffPriceBreak2 * Decimal.Parse(exchangeRate.ToString(), NumberStyles.Float), 2);
             }
 
             return priceLines;
@@ -119,8 +120,8 @@ namespace Bralario.Business.Admin.Concrete
             // One rate is fetched for the whole line and applied to every variation.
             foreach (var pl in ln.PriceLineVariations)
             {
-                pl.StaffInAUD = Math.Round(pl.Staff * Decimal.Parse(exchangeRate.ToString()), 2);
-                pl.StorageInAUD = Math.Round(pl.Storage * Decimal.Parse(exchangeRate.ToString()), 2);
+                pl.StaffInAUD = Math.Round(pl.Staff * Decimal.Parse(exchangeRate.ToString(), NumberStyles.Float), 2);
+                pl.StorageInAUD = Math.Round(pl.Storage * Decimal.Parse(exchangeRate.ToString(), NumberStyles.Float), 2);
 
                 pl.BillingCurrency = GetBillingCurrencyString(ln.BillingCurrencyId);
             }
