@@ -81,9 +81,8 @@ namespace Bralario.Business.Admin.Concrete
                 {
                     _db.SubscriptionAddons.Create(created =>
                     {
-                        // The new row takes SubscriptionId from the incoming add-on, not from the
-                        // subscriptionId argument.
-                        created.SubscriptionId = subscriptionAddon.SubscriptionId;
+                        // The new row takes SubscriptionId from the subscriptionId argument.
+                        created.SubscriptionId = subscriptionId;
                         created.SubscriptionAddonTypeId = subscriptionAddon.SubscriptionAddonTypeId;
                     });
                 }
