@@ -661,12 +661,12 @@ namespace Bralario.Business.Common.Concrete
                         var val = item1.Value.Replace("[", string.Empty)
                             .Replace("]", string.Empty);
 
-                        // A plain [currentdate] matches in any letter case. However, the Replace
-                        // below only swaps the exact lowercase text "[currentdate]".
+                        // A plain [currentdate] matches in any letter case, and the Replace
+                        // below swaps the matched text as it is written.
                         if (string.Compare(val, "currentdate", ignoreCase: true) == 0)
                         {
                             
-                            message = message.Replace("[currentdate]", DateTime.Now.Date.ToShortDateString());
+                            message = message.Replace(item1.Value, DateTime.Now.Date.ToShortDateString());
                         }
                         else
                         {

@@ -2843,7 +2843,7 @@ namespace Bralario.Business.Practice.Concrete
                     string propName = match.Value.Replace("[", string.Empty).Replace("]", string.Empty);
                     if (string.Compare(propName, "currentdate", true) == 0)
                     {
-                        newName = newName.Replace("[currentdate]", DateTime.Now.Date.ToShortDateString());
+                        newName = newName.Replace(match.Value, DateTime.Now.Date.ToShortDateString());
                     }
                     else
                     {
