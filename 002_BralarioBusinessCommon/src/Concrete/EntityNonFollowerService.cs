@@ -30,11 +30,22 @@ namespace Bralario.Business.Common.Concrete
 		/// </summary>
 		public void Follow(long parentEntityType, long parentEntityId)
 		{
+			bool wasUnfollowedNote = parentEntityType == NoteEntityType
+				&& _unitOfWork.EntityNonFollowers.GetByUsername(_unitOfWork.CurrentUser.UserName, parentEntityType, new[] { parentEntityId }.ToList()).Any();
 			_unitOfWork.EntityNonFollowers.Delete(
 				_unitOfWork.CurrentUser.UserName,
 				parentEntityType,
 				parentEntityId
 				);
+			if (wasUnfollowedNote)
+			{
+				var note = _unitOfWork.Notes.GetById(parentEntityId);
+				Contact contact = note == null ? null : _unitOfWork.Contacts.GetContactByUserName(note.OrganisationId, _unitOfWork.CurrentUser.UserName);
+				if (contact != null)
+				{
+					_unitOfWork.NoteNotifications.FollowUnfollow(contact.OrganisationId, parentEntityId, contact.Id);
+				}
+			}
 			_unitOfWork.SaveChanges();
 		}
 
