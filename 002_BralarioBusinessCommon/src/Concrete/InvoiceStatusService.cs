@@ -93,9 +93,10 @@ namespace Bralario.Business.Common.Concrete
 
             if (invoice.IsPaid)
             {
-                // This writes Status onto the shared static paid entry, so it keeps the last
-                // invoice's date for every caller until it is written again.
-                rng = _InvoiceStatuses.Where(s => s.IsPaid).SingleOrDefault();
+                // Status is written onto a copy of the shared static paid entry, so each caller
+                // gets its own invoice's date.
+                var paid = _InvoiceStatuses.Where(s => s.IsPaid).SingleOrDefault();
+                rng = new AccountInvoiceStatus { Color = paid.Color, IsPaid = paid.IsPaid };
                 if (invoice.PaymentDate.HasValue)
                 {
                     rng.Status = invoice.PaymentDate.Value.ToString("MMMM dd, yyyy");
