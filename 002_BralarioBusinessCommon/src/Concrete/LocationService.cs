@@ -183,7 +183,7 @@ namespace Bralario.Business.Common.Concrete
         {
             var currencies = _billingCurrencies.Active().ToList();
             long defaultCurrencyId = currencies.Where(c => c.Currency == defaultValue).Select(c => c.Id).FirstOrDefault();
-            long currencyId = 0;
+            long currencyId = defaultCurrencyId;
 
             try
             {
