@@ -831,9 +831,9 @@ namespace Bralario.Business.Common.Concrete {
                     UnfollowUrl = unFollowUrl
                 }
             };
-            // A null profilePicOfDoer makes the MemoryStream constructor throw. The caller catches
-            // that per recipient, so no e-mail is sent to that recipient.
-            using (var ms = new MemoryStream(profilePicOfDoer)) {
+            // A null profilePicOfDoer is replaced with an empty picture, so the e-mail is still
+            // sent to that recipient.
+            using (var ms = new MemoryStream(profilePicOfDoer ?? new byte[0])) {
                 Attachment profilePicAttachment = new Attachment(ms, PROFILE_PIC_CONTENT_ID);
                 profilePicAttachment.ContentId   = PROFILE_PIC_CONTENT_ID;
                 profilePicAttachment.ContentType = new ContentType("image/*");
@@ -1846,7 +1846,7 @@ namespace Bralario.Business.Common.Concrete {
                                                                                   new Dictionary<string, string>());
                                                },
                                                feedItem.Id,
-                                               7L,
+                                               11L,
                                                notification.GetParameters()["FeedItem.Subject"].ToString());
             }
         }
@@ -1919,7 +1919,7 @@ namespace Bralario.Business.Common.Concrete {
                                                                                new Dictionary<string, string>());
                                             },
                                             feedItem.Id,
-                                            7L,
+                                            11L,
                                             notification.GetParameters()["FeedItem.Subject"].ToString());
         }
 
@@ -1985,7 +1985,7 @@ namespace Bralario.Business.Common.Concrete {
                                                                               new Dictionary<string, string>());
                                            },
                                            feedItemReply.FeedItem.Id,
-                                           7L,
+                                           11L,
                                            notification.GetParameters()["FeedItem.Subject"].ToString());
         }
 
@@ -2048,7 +2048,7 @@ namespace Bralario.Business.Common.Concrete {
                                                                                   new Dictionary<string, string>());
                                                },
                                                feedItem.Id,
-                                               7L,
+                                               11L,
                                                notification.GetParameters()["FeedItem.Subject"].ToString());
             }
         }
@@ -2112,7 +2112,7 @@ namespace Bralario.Business.Common.Concrete {
                                                                                   new Dictionary<string, string>());
                                                },
                                                feedItem.Id,
-                                               7L,
+                                               11L,
                                                notification.GetParameters()["FeedItem.Subject"].ToString());
             }
         }
@@ -2580,13 +2580,16 @@ namespace Bralario.Business.Common.Concrete {
         }
 
         /// <summary>
-        /// primaryLink must not be null. A note linked only to a contact goes to the staff or
+        /// A null primaryLink goes to the organisation notes search. A note linked only to a contact goes to the staff or
         /// contact page. Everything else goes to the project pages when Project.Id is present, or
         /// to the organisation notes search otherwise.
         /// </summary>
         private string GetDetailInfoUrl(Note note, NoteLink primaryLink, Notification notifiation) {
             Organisation organisation = _db.Organisations.GetById(note.OrganisationId);
             var keywordEncoded = WebUtility.UrlEncode(note.Subject);
+            if (primaryLink == null) {
+                return "/Organisation/" + organisation.Slug + "/Notes?searchText=" + keywordEncoded;
+            }
             if (primaryLink.ProjectId == null && primaryLink.InvoiceId == null && primaryLink.StageId == null && primaryLink.TaskId == null) {
                 if (primaryLink.ContactId != null) {
                     bool isStaffContact = _db.Contacts.GetById(primaryLink.ContactId.Value).IsStaff;
