@@ -237,10 +237,10 @@ namespace Bralario.Business.Common
             {
                 if(repliedNotifications.FirstOrDefault() != null)
                 {
-                    // The replier name comes from the newest notification overall, not from the
-                    // newest reply.
-                    if (keyValuePairs.ContainsKey("Contact.Name"))
-                        commonParameters.Add("RepliedBy.Name", (keyValuePairs["Contact.Name"] != null ? keyValuePairs["Contact.Name"].ToString() : string.Empty));
+                    // The replier name comes from the newest reply.
+                    var replyParameters = repliedNotifications.FirstOrDefault().GetParameters();
+                    if (replyParameters.ContainsKey("Contact.Name"))
+                        commonParameters.Add("RepliedBy.Name", (replyParameters["Contact.Name"] != null ? replyParameters["Contact.Name"].ToString() : string.Empty));
                 }
                     
             }
@@ -322,7 +322,7 @@ namespace Bralario.Business.Common
                 // Non-staff replies to announcements get their own template unless the viewer is
                 // staff or is the replier. The && binds tighter than ||, so a null contact always
                 // takes the first template.
-                if (firstNotification.ParentEntityType == "FEED_ITEM" && firstNotification.EntityType == "FEED_ITEM_REPLY" && firstNotification.NotificationType == "NEW_ANNOUNCEMENT_REPLY" && firstNotification.Contact.IsStaff == false)
+                if (firstNotification.ParentEntityType == "FEED_ITEM" && firstNotification.EntityType == "FEED_ITEM_REPLY" && firstNotification.NotificationType == "NEW_ANNOUNCEMENT_REPLY" && firstNotification.Contact != null && firstNotification.Contact.IsStaff == false)
                 {
                     if (loggedInContact == null || loggedInContact.IsStaff == false && firstNotification.Contact.Id != loggedInContact.Id)
                     {
