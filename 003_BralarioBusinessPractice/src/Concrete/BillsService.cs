@@ -523,9 +523,8 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     decimal totBillUnits = bill.BillItems.Sum(item => item.Units);
                     // Each line's disbursed units are summed first and those sums are then added
-                    // together. A line must carry a non-null Transactions list here, or the inner
-                    // Sum cannot run. A line with an empty list adds 0.
-                    decimal totDisbursedUnits = bill.BillItems.Select(item => new { DisbursedCount = item.Transactions.Sum(transaction => transaction.Units) })
+                    // together. A line with a null or empty Transactions list adds 0.
+                    decimal totDisbursedUnits = bill.BillItems.Select(item => new { DisbursedCount = item.Transactions == null ? 0 : item.Transactions.Sum(transaction => transaction.Units) })
                                                          .ToList().Sum(line => line.DisbursedCount);
                     
                     // This is an exact decimal comparison. For example, 2.5 bill units against
@@ -633,7 +632,7 @@ namespace Bralario.Business.Practice.Concrete
                             newBillItem.ExpenseTypeId = item.ExpenseTypeId;
 
                             // disbursements are created after the bill has been created
-                            foreach (var disbursement in item.Transactions)
+                            foreach (var disbursement in item.Transactions ?? new List<Transaction>())
                             {
                                 validateDisbursement(disbursement);
 
