@@ -242,11 +242,11 @@ namespace Bralario.Business.Practice.Concrete
                 if (contact == null)
                 {
                     var buildContact = _contactsService.CreateNew(organisationId);
-                    // A contact created for the sender gets names only and no email, even when an
-                    // address was found above.
+                    // A contact created for the sender gets its names and any address found above.
                     buildContact.Name = outLookMessage.Sender.FullName;
                     buildContact.FirstName = outLookMessage.Sender.FirstName;
                     buildContact.LastName = outLookMessage.Sender.LastName;
+                    buildContact.Email = outLookMessage.Sender.Email;
                     buildContact.IsActive = true;
                     var newContact =  this._contactsService.Create(organisationId, buildContact,
                         null, "Imported-From-Communication");
