@@ -168,7 +168,7 @@ namespace Bralario.Business.Practice.Concrete
                     else if (agedDebtors[i] == 0)
                     {
                         invoice.AgedDebtor = agedDebtors[i - 1].ToString() + "+";
-                        invoice.AgedDebtorColor = agedDebtorsColors[i - 2];
+                        invoice.AgedDebtorColor = agedDebtorsColors[Math.Max(i - 2, 0)];
                         break;
                     }
                 }
