@@ -495,14 +495,14 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     }
                 }
 
-                // The old payment account may be missing, in which case a null is logged as the
-                // old value.
+                // Either payment account may be missing, in which case a null is logged for that
+                // side.
                 if (origSettings.PaymentSyncSettings.MyobPaymentAccountId != newSettings.PaymentSyncSettings.MyobPaymentAccountId)
                 {
                     MyobAccount origMyobAccount = _myob.FetchPaymentAccounts().Find(a => a.AccountID == origSettings.PaymentSyncSettings.MyobPaymentAccountId);
                     MyobAccount newMyobAccount = _myob.FetchPaymentAccounts().Find(a => a.AccountID == newSettings.PaymentSyncSettings.MyobPaymentAccountId);
 
-                    objectAuditer.Add(origSettings.PaymentSyncSettings, "MyobPaymentAccountId", origMyobAccount?.DisplayID, newMyobAccount.DisplayID);
+                    objectAuditer.Add(origSettings.PaymentSyncSettings, "MyobPaymentAccountId", origMyobAccount?.DisplayID, newMyobAccount?.DisplayID);
                 }
 
                 // Each payment mapping key is a payment type id and each value is a MYOB account
@@ -972,8 +972,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     }
                     // The category is fetched from MYOB so that the log can show its name instead
                     // of its id.
-                    var thisCategory = _myob.FetchCategories().Find(c => c.CategoryId.ToString() == option.Key);
-                    objectAuditer.AddText("Tracking category option " + thisCategory.Name + " changed from '" + origSynTCOpt + "' to '" + newSynTCOpt + "'");
+                    if (!newTrackingCategoryRow.Options.Keys.Contains(option.Key) || newTrackingCategoryRow.Options[option.Key] != option.Value)
+                    {
+                        var thisCategory = _myob.FetchCategories().Find(c => c.CategoryId.ToString() == option.Key);
+                        objectAuditer.AddText("Tracking category option " + thisCategory.Name + " changed from '" + origSynTCOpt + "' to '" + newSynTCOpt + "'");
+                    }
                 }
 
                 // An audit row is only written when at least one difference was recorded.
