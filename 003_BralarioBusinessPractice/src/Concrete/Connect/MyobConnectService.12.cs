@@ -293,7 +293,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                     expenseItem.ValidationErrors.Add(sValidationMessage);
                                 }
                             }
-                            else
+                            else if (expenseType != null)
                             {
                                 // Existing jobs are matched on Number.
                                 var myobJob = myobJobs.Find(jr => jr.Number == expenseType.Name);
@@ -384,11 +384,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         case 112:
                             var expenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
                             
-                            string expenseAccountCode = expenseType.AccountCode;
+                            string expenseAccountCode = expenseType != null ? expenseType.AccountCode : null;
                             // A blank or whitespace account code is reported without calling MYOB.
                             if (string.IsNullOrWhiteSpace(expenseAccountCode))
                             {
-                                string sValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", expenseType.Name);
+                                string sValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", expenseType != null ? expenseType.Name : string.Empty);
 
                                 if (!expenseItem.ValidationErrors.Exists(a => a == sValidationMessage))
                                 {
@@ -517,7 +517,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 case 117:                    
                     // Offices are matched by comparing the string form of each office Value with
                     // optionValue.
-                    return this.GetAllOffices(organisationId).Find(i => i.Value.ToString() == optionValue).Text;
+                    return this.GetAllOffices(organisationId).Where(i => i.Value.ToString() == optionValue).Select(i => i.Text).FirstOrDefault() ?? "not mapped";
                 default:
                     return "not mapped";
             }
