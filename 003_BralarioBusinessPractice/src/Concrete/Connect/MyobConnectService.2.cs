@@ -32,6 +32,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // on an expired token.
             RefreshTokensIfExpired(organisationUser);
             SetProcessingStatus(OrganisationId, ConnectSettingId, true, $"BEGIN");
+            try
+            {
 
             List<ConnectSkippedRecord> skippedRecords = new List<ConnectSkippedRecord>();
             if (syncData.SkippedInvoices != null && syncData.SkippedInvoices.Count > 0)
@@ -78,14 +80,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             var lInvalidSuppliers = data.ExportSuppliers.Where(a => a.ValidationErrors.Any()).Select(b => b.SupplierID).ToList();
 
+            var lDroppedSynergyInvoiceIds = data.ExportInvoices.Where(a => lInvalidContactIds.Contains(a.Contact.ContactID)).Select(b => b.SynergyInvoiceId).ToList();
             data.ExportInvoices = data.ExportInvoices.Where(a => !a.ValidationErrors.Any() && !lInvalidContactIds.Contains(a.Contact.ContactID)).ToList();
             data.ExportCredits = data.ExportCredits.Where(a => !a.ValidationErrors.Any() && !lInvalidContactIds.Contains(a.Contact.ContactID)).ToList();
             // A contact is exported only if it is valid and a valid invoice or credit refers to
             // it. Contacts without such documents are dropped.
             data.ExportContacts = data.ExportContacts.Where(a => !a.ValidationErrors.Any() && lValidInvoiceContactIds.Contains(a.ContactID)).ToList();
-            // Payments are dropped when their own record is invalid or their invoice id failed
-            // validation.
-            data.ExportPayments = data.ExportPayments.Where(a => !a.ValidationErrors.Any() && !lInvalidInvoiceIds.Contains(a.InvoiceID)).ToList();
+            // Payments are dropped when their own record is invalid or their invoice was dropped
+            // above.
+            data.ExportPayments = data.ExportPayments.Where(a => !a.ValidationErrors.Any() && !lInvalidInvoiceIds.Contains(a.InvoiceID) && !lDroppedSynergyInvoiceIds.Contains(a.SynergyInvoiceId)).ToList();
             data.ImportPayments = data.ImportPayments.Where(a => !a.ValidationErrors.Any() && !lInvalidInvoiceIds.Contains(a.InvoiceID)).ToList();
 
             // The user must be initialised on _myob before any Add call below.
@@ -166,9 +169,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
             stopWatch.Stop();
             UpdateSynchronisedRecords(OrganisationId, data, ConnectSettingId);
             AddConnectHistory(OrganisationId, data, ConnectSettingId, stopWatch.ElapsedMilliseconds);
-
-            SetProcessingStatus(OrganisationId, ConnectSettingId, false, $"END");
-            TraceLogger.LogTrace($"myob-{organisationUser.Username} -> SetProcessingStatus -> END");
+            }
+            finally
+            {
+                SetProcessingStatus(OrganisationId, ConnectSettingId, false, $"END");
+                TraceLogger.LogTrace($"myob-{organisationUser.Username} -> SetProcessingStatus -> END");
+            }
             // isSuccess is never changed, so this method only ever returns true. Per-record
             // failures show up through ValidationErrors and the "(Error)" status text instead.
             return isSuccess;
