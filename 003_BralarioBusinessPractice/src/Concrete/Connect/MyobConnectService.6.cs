@@ -32,15 +32,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
             List<Project> lProjects = new List<Project>();
 
             // Disciplines are loaded when either the job level or the account source uses them. A
-            // later lookup that finds no match returns null, and reading Name or AccountCode on it
-            // throws, so a line whose discipline is not active will fail here.
+            // later lookup that finds no match returns null, and the line's invoice then gets a
+            // validation error, so a line whose discipline is not active holds its invoice back.
             if (MyobSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)InvoiceIntegrationLevel.Discipline || MyobSyncSettings.InvoiceSyncSettings.AccountSourceId ==(int)AccountCodeSource.Discipline) // Track by discipline
             {
                 lDisciplines = _Discipline.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
 
             // Loaded under the same rule as disciplines. A line whose cost centre is inactive or
-            // not found gives a null and throws further down.
+            // not found gives a null and a validation error further down.
             if (MyobSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)InvoiceIntegrationLevel.CostCentre || MyobSyncSettings.InvoiceSyncSettings.AccountSourceId == (int)AccountCodeSource.CostCentre) // Track by cost centre
             {
                 lCostCentres = _CostCentre.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
@@ -163,7 +163,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             // Jobs are matched and created by discipline name, and the name
                             // becomes the job description. That is why 15 characters is the limit
                             // enforced here.
-                            if (discipline.Name.Length > 15)
+                            if (discipline == null)
+                            {
+                                sValidationMessage = "Discipline for stage '" + lineItem.StageName + "' is not active or could not be found.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage))
+                                {
+                                    invoiceItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                            }
+                            else if (discipline.Name.Length > 15)
                             {
 
                                 sValidationMessage = "Discipline name '" + discipline.Name + "' needs to be 15 characters or less";
@@ -199,7 +207,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         case (int)InvoiceIntegrationLevel.CostCentre: // Track by cost centre
                             var costCentre = lCostCentres.Find(a => a.Id == lineItem.CostCentreId);
-                            if (costCentre.Name.Length > 15)
+                            if (costCentre == null)
+                            {
+                                sValidationMessage = "Cost centre for stage '" + lineItem.StageName + "' is not active or could not be found.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage))
+                                {
+                                    invoiceItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                            }
+                            else if (costCentre.Name.Length > 15)
                             {
 
                                 sValidationMessage = "Cost centre name '" + costCentre.Name + "' needs to be 15 characters or less";
@@ -293,9 +309,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
 
                         case (int)AccountCodeSource.Discipline:
-                            // This lookup uses the same list as the job step and throws the same
-                            // way when the discipline is not active.
+                            // This lookup uses the same list as the job step and records the same
+                            // error when the discipline is not active.
                             Discipline disipline = lDisciplines.Find(a => a.Id == lineItem.DisciplineId);
+                            if (disipline == null)
+                            {
+                                sValidationMessage = "Discipline for stage '" + lineItem.StageName + "' is not active or could not be found.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage))
+                                {
+                                    invoiceItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                                break;
+                            }
                             string accountCode = disipline.AccountCode;
                             if (string.IsNullOrWhiteSpace(accountCode))
                             {
@@ -331,6 +356,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
                         case (int)AccountCodeSource.CostCentre:
                             CostCentre costCentre = lCostCentres.Find(a => a.Id == lineItem.CostCentreId);
+                            if (costCentre == null)
+                            {
+                                sValidationMessage = "Cost centre for stage '" + lineItem.StageName + "' is not active or could not be found.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage))
+                                {
+                                    invoiceItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                                break;
+                            }
                             string costCentreAccountCode = costCentre.AccountCode;
                             if (string.IsNullOrWhiteSpace(costCentreAccountCode))
                             {
