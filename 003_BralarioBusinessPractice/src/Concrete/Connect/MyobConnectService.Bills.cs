@@ -201,7 +201,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 SynergyBillId = synergyBill.Id,
                 SynergyBillNumber = synergyBill.BillNumber,
                 DueDate = synergyBill.DueDate,
-                BalanceDueDays = (int)(synergyBill.DueDate - synergyBill.Date.Value).TotalDays,
+                BalanceDueDays = (int)(synergyBill.DueDate - synergyBill.Date.GetValueOrDefault(DateTime.MinValue)).TotalDays,
                 ExternalID = synergyBill.Id,
                 IsTaxInclusive = false,
                 DisciplineId = synergyBill.DisciplineId.GetValueOrDefault(0),
@@ -255,7 +255,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             {
                 case 98:
                     {
-                        result.Description = billLine.ExpenseType.Name ?? "";
+                        result.Description = billLine.ExpenseType != null ? billLine.ExpenseType.Name ?? "" : "";
                         break;
                     }
                 case 99:
@@ -388,7 +388,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var discipline = disciplines.Find(a => a.Id == billItem.DisciplineId);
                             // Names longer than 15 characters are reported instead of being
                             // matched or used for a new job.
-                            if (discipline.Name.Length > 15)
+                            if (discipline != null && discipline.Name.Length > 15)
                             {
                                 sValidationMessage = "Discipline name '" + discipline.Name + "' needs to be 15 characters or less";
 
@@ -397,7 +397,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                     billItem.ValidationErrors.Add(sValidationMessage);
                                 }
                             }
-                            else
+                            else if (discipline != null)
                             {
                                 // Jobs match case-insensitively on both name and number: name to
                                 // the discipline name, number to the discipline code.
@@ -425,7 +425,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         case ConnectServiceConstants.CostCentre:
                             var costCentre = costCentres.Find(a => a.Id == billItem.CostCentreId);
 
-                            if (costCentre.Name.Length > 15)
+                            if (costCentre != null && costCentre.Name.Length > 15)
                             {
                                 sValidationMessage = "Cost centre name '" + costCentre.Name + "' needs to be 15 characters or less";
 
@@ -434,7 +434,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                     billItem.ValidationErrors.Add(sValidationMessage);
                                 }
                             }
-                            else
+                            else if (costCentre != null)
                             {
                                 // Same rule as disciplines: a case-insensitive match on name to
                                 // cost centre name and number to cost centre code.
@@ -523,10 +523,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
                         case ConnectAccountSourceConstants.ExpenseType:
                             var expensetype = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId); //pull the Account Code to the local variable 'ExpenseAccountCode'
-                            string ExpenseAccountCode = expensetype.AccountCode;
+                            string ExpenseAccountCode = expensetype != null ? expensetype.AccountCode : null;
                             if (string.IsNullOrWhiteSpace(ExpenseAccountCode))
                             {
-                                sValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", expensetype.Name);
+                                sValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", expensetype != null ? expensetype.Name : string.Empty);
                                 if (!billItem.ValidationErrors.Exists(a => a == sValidationMessage))
                                 {
                                     billItem.ValidationErrors.Add(sValidationMessage);
