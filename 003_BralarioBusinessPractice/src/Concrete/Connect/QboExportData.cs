@@ -29,6 +29,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             ExportBills = new List<QboBill>();
             // Expenses share the bill type and differ from bills only by list.
             ExportExpenses = new List<QboBill>();
+            ExportSuppliers = new List<QboSupplier>();
         }
 
         public List<QboInvoice> ExportInvoices { get; set; }
