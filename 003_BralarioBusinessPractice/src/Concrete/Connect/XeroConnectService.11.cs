@@ -101,9 +101,19 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         case (int)SynergyStrings.BillInventoryItemSelectedExpenseType:
                             // Find returns null when the line's expense type is not in the loaded
-                            // list, and reading Name then throws. The same holds for the
-                            // discipline and cost centre lookups below.
-                            string expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId).Name;
+                            // list, which records an error on the bill. The discipline and cost
+                            // centre lookups below do the same.
+                            string expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId)?.Name;
+                            if (expenseTypeName == null)
+                            {
+                                sValidationMessage = "Expense type is missing on bill line '" + lineItem.Description + "'";
+
+                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
+                                }
+                                break;
+                            }
                             // Names longer than 30 characters cannot be used as item codes. The
                             // line gets a NewItem with Code "error" and no ItemCode, and the bill
                             // carries the error.
@@ -138,7 +148,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
 
                         case (int)SynergyStrings.BillInventoryItemSelectedDiscipline:
-                            string sDisciplineName = disciplines.Find(a => a.Id == lineItem.DisciplineId).Name;
+                            var discipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
+                            if (discipline == null)
+                            {
+                                sValidationMessage = "Discipline is missing or inactive on bill line '" + lineItem.Description + "'";
+
+                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
+                                }
+                                break;
+                            }
+                            string sDisciplineName = discipline.Name;
 
                             if (sDisciplineName.Length > 30)
                             {
@@ -168,7 +189,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
 
                         case (int)SynergyStrings.BillInventoryItemSelectedCostCenter:
-                            string sCostCentreName = costCentres.Find(a => a.Id == lineItem.CostCentreId).Name;
+                            var costCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
+                            if (costCentre == null)
+                            {
+                                sValidationMessage = "Cost centre is missing or inactive on bill line '" + lineItem.Description + "'";
+
+                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
+                                }
+                                break;
+                            }
+                            string sCostCentreName = costCentre.Name;
 
                             if (sCostCentreName.Length > 30)
                             {
@@ -207,6 +239,16 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
                         case (int)SynergyStrings.BillAccountSourceExpenseType:
                             var billItemExpenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
+                            if (billItemExpenseType == null)
+                            {
+                                sValidationMessage = "Expense type is missing on bill line '" + lineItem.Description + "'";
+
+                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
+                                }
+                                break;
+                            }
                             // A missing account code is recorded as an error, but the line still
                             // goes on to tax mapping with no AccountCode.
                             if (string.IsNullOrEmpty(billItemExpenseType.AccountCode))
