@@ -80,8 +80,17 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         case 95: //Expense Types
                             // Find returns null when the line's expense type is not in the
-                            // organisation's list, and reading Name would then throw.
-                            var expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId).Name;
+                            // organisation's list, which is recorded as a validation error.
+                            var expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId)?.Name;
+                            if (expenseTypeName == null)
+                            {
+                                sValidationMessage = "Expense type for line item could not be found.";
+                                if (!expenseItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    expenseItem.Errors.Add(new XeroValidationError() { Message = sValidationMessage });
+                                }
+                                break;
+                            }
                             // Item codes are limited to 30 characters; a longer name gets a
                             // placeholder item with code "error" and a validation message instead
                             // of a code.
@@ -123,8 +132,17 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         case 94: //PROJECT CODE
                             // Find returns null when the line's project is not among the
-                            // organisation's projects, and reading Number would then throw.
+                            // organisation's projects, which is recorded as a validation error.
                             var project = projects.Find(a => a.Id == lineItem.ProjectId);
+                            if (project == null)
+                            {
+                                sValidationMessage = "Project for line item could not be found.";
+                                if (!expenseItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    expenseItem.Errors.Add(new XeroValidationError() { Message = sValidationMessage });
+                                }
+                                break;
+                            }
                             if(project.Number.Length > 30)
                             {
                                 lineItem.NewItem = new XeroItem()
@@ -174,6 +192,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         case 92:    //Expense Type
                             var expenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
+                            if (expenseType == null)
+                            {
+                                sValidationMessage = "Expense type for line item could not be found.";
+                                if (!expenseItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    expenseItem.Errors.Add(new XeroValidationError() { Message = sValidationMessage });
+                                }
+                                break;
+                            }
                             if(string.IsNullOrEmpty(expenseType.AccountCode))
                             {
                                 sValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", expenseType.Name);
