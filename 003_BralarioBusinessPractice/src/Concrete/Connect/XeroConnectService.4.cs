@@ -133,11 +133,14 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             if (!invoiceNumbersForXeroPayments.Contains(xPayment.Invoice.Id.ToString()))
                             {
                                 // This can return null when the bill still has an amount due, and
-                                // the null is added to the list as it stands.
+                                // a null result is not added to the list.
                                 XeroBillPayment payment = this.GetXeroBillPaymentsByInvoiceId(xPayment.Invoice.Id, synBill.Id, synBill.BillNumber, synBill.Contact.Name);
                                 invoiceNumbersForXeroPayments.Add(xPayment.Invoice.Id.ToString());
 
-                                oNewPayments.Add(payment);
+                                if (payment != null)
+                                {
+                                    oNewPayments.Add(payment);
+                                }
                             }
                         }
                     }
@@ -158,7 +161,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             if (invoice != null)
             {
-                if (invoice.AmountDue == 0.00m)
+                if (invoice.AmountDue == 0.00m && invoice.Payments.Any())
                 {
                     payment = new XeroBillPayment()
                     {
@@ -248,7 +251,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 // Matching uses amount, date and invoice number together, so two payments with the
                 // same amount on the same day for one invoice cannot be told apart here; the count
                 // check below deals with such duplicates.
-                XeroPayment oCorrespondingPayment = ExistingPaymentAtXero.Where(y => y.Amount == payment.AmountIncTax && y.Date == payment.Date && y.Invoice.Number == payment.Invoice.InvoiceNumber).FirstOrDefault();
+                XeroPayment oCorrespondingPayment = ExistingPaymentAtXero.Where(y => y.Amount == payment.AmountIncTax && y.Date == payment.Date && y.Invoice != null && y.Invoice.Number == payment.Invoice.InvoiceNumber).FirstOrDefault();
 
                 //check if the corresponding payment exists in Xero
                 if (oCorrespondingPayment == null)
@@ -260,7 +263,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     //there is a corresponding payment in Xero
                     // so we check whether Synergy holds more matching payments than Xero and the payments already added
                     int synPyamentsCnt = synergyInvoicePayments.Where(a => a.AmountIncTax == oCorrespondingPayment.Amount && a.Date == oCorrespondingPayment.Date && a.Invoice.InvoiceNumber == oCorrespondingPayment.Invoice.Number).Count();
-                    int xeroPyamentsCnt = ExistingPaymentAtXero.Where(a => a.Amount == payment.AmountIncTax && a.Date == payment.Date && a.Invoice.Number == payment.Invoice.InvoiceNumber).Count();
+                    int xeroPyamentsCnt = ExistingPaymentAtXero.Where(a => a.Amount == payment.AmountIncTax && a.Date == payment.Date && a.Invoice != null && a.Invoice.Number == payment.Invoice.InvoiceNumber).Count();
                     int appendedPaymentsCnt = oNewPayments.Where(a => a.Amount == payment.AmountIncTax && a.Date == payment.Date && a.Invoice.Number == payment.Invoice.InvoiceNumber).Count();
                     // Adds a payment only while matches already in Xero plus those queued in this
                     // run number fewer than Synergy's matches. Example: three identical Synergy
