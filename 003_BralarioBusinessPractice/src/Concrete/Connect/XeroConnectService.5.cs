@@ -226,9 +226,22 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         case (int)SynergyStrings.InventoryItemSelectedDiscipline:
                             {
                                 // Find returns null when the line's discipline is not in the
-                                // active list, so .Name throws for a line whose discipline is
-                                // inactive or unset. Only active disciplines were loaded.
-                                var sDisciplineName = disciplines.Find(a => a.Id == lineItem.DisciplineId).Name;
+                                // active list, so a line whose discipline is inactive or unset
+                                // records an error. Only active disciplines were loaded.
+                                var lineDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
+                                if (lineDiscipline == null)
+                                {
+                                    sValidationMessage = "Discipline for stage " + lineItem.StageName + " is not set or is not active.";
+                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                    {
+                                        invoiceItem.Errors.Add(new XeroValidationError()
+                                        {
+                                            Message = sValidationMessage
+                                        });
+                                    }
+                                    break;
+                                }
+                                var sDisciplineName = lineDiscipline.Name;
                                 // Names over 30 characters cannot be used as an item code. The
                                 // line still gets a NewItem whose code is "error", and no ItemCode
                                 // is set, so the validation error below marks the invoice instead
@@ -278,8 +291,21 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             {
                                 // As with disciplines, only active cost centres were loaded, so a
                                 // line pointing at an inactive cost centre makes Find return null
-                                // and .Name throw.
-                                var sCostCentreName = costCentres.Find(a => a.Id == lineItem.CostCentreId).Name;
+                                // and records an error.
+                                var lineCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
+                                if (lineCostCentre == null)
+                                {
+                                    sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is not set or is not active.";
+                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                    {
+                                        invoiceItem.Errors.Add(new XeroValidationError()
+                                        {
+                                            Message = sValidationMessage
+                                        });
+                                    }
+                                    break;
+                                }
+                                var sCostCentreName = lineCostCentre.Name;
                                 if (sCostCentreName.Length > 30)
                                 {
                                     lineItem.NewItem = new XeroItem
@@ -322,8 +348,20 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             {
                                 // Projects are loaded for the whole organisation with no activity
                                 // filter, but a line whose ProjectId matches none of them still
-                                // gives null here and throws on .Number.
+                                // gives null here and records an error.
                                 var project = projects.Find(a => a.Id == lineItem.ProjectId);
+                                if (project == null)
+                                {
+                                    sValidationMessage = "Project for stage " + lineItem.StageName + " is not set or was not found.";
+                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                    {
+                                        invoiceItem.Errors.Add(new XeroValidationError()
+                                        {
+                                            Message = sValidationMessage
+                                        });
+                                    }
+                                    break;
+                                }
                                 if (project.Number.Length > 30)
                                 {
                                     lineItem.NewItem = new XeroItem
@@ -380,8 +418,20 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             {
                                 // Disciplines are loaded when the account source is Discipline
                                 // even if the item option is not, so this lookup has data. A
-                                // discipline that is inactive still gives null here and throws.
+                                // discipline that is inactive still gives null here and records an error.
                                 var discipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
+                                if (discipline == null)
+                                {
+                                    sValidationMessage = "Discipline for stage " + lineItem.StageName + " is not set or is not active.";
+                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                    {
+                                        invoiceItem.Errors.Add(new XeroValidationError()
+                                        {
+                                            Message = sValidationMessage
+                                        });
+                                    }
+                                    break;
+                                }
 
                                 //check account code exsits
                                 if (string.IsNullOrEmpty(discipline.AccountCode))
@@ -417,6 +467,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                         case (int)SynergyStrings.AccountSourceCostCenter:
                             {
                                 var costCenter = costCentres.Find(a => a.Id == lineItem.CostCentreId);
+                                if (costCenter == null)
+                                {
+                                    sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is not set or is not active.";
+                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                    {
+                                        invoiceItem.Errors.Add(new XeroValidationError()
+                                        {
+                                            Message = sValidationMessage
+                                        });
+                                    }
+                                    break;
+                                }
                                 //check account code exsits
                                 if (string.IsNullOrEmpty(costCenter.AccountCode))
                                 {
