@@ -240,9 +240,22 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
                         case 18:
                             // Find returns null if a line's discipline is not among the active
-                            // disciplines, and reading Name then throws. The cost centre lookup
-                            // and the project lookup below behave the same way.
-                            string sDisciplineName = disciplines.Find(a => a.Id == lineItem.DisciplineId).Name;
+                            // disciplines, and an error is then added for the line. The cost centre
+                            // lookup and the project lookup below behave the same way.
+                            Discipline lineItemDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
+                            if (lineItemDiscipline == null)
+                            {
+                                sValidationMessage = "Discipline for stage " + lineItem.StageName + " is inactive or does not exist.";
+                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    creditNoteItem.Errors.Add(new XeroValidationError()
+                                    {
+                                        Message = sValidationMessage
+                                    });
+                                }
+                                break;
+                            }
+                            string sDisciplineName = lineItemDiscipline.Name;
 
                             // The "error" code on NewItem flags that the item cannot be created,
                             // while ItemCode is left unset. Example: a 31-character name gets
@@ -286,7 +299,20 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             }
                             break;
                         case 19:
-                            string sCostCentreName = costCentres.Find(a => a.Id == lineItem.CostCentreId).Name;
+                            CostCentre lineItemCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
+                            if (lineItemCostCentre == null)
+                            {
+                                sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is inactive or does not exist.";
+                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    creditNoteItem.Errors.Add(new XeroValidationError()
+                                    {
+                                        Message = sValidationMessage
+                                    });
+                                }
+                                break;
+                            }
+                            string sCostCentreName = lineItemCostCentre.Name;
 
 
                             if (sCostCentreName.Length > 30)
@@ -329,6 +355,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         case 38:
                             Project project = allProjects.Find(a => a.Id == lineItem.ProjectId);
+                            if (project == null)
+                            {
+                                sValidationMessage = "Project for stage " + lineItem.StageName + " is not set or was not found.";
+                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    creditNoteItem.Errors.Add(new XeroValidationError()
+                                    {
+                                        Message = sValidationMessage
+                                    });
+                                }
+                                break;
+                            }
                             // For projects the item code is the project number and the description
                             // is the project name, so the 30-character limit applies to the
                             // number.
@@ -391,6 +429,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
                         case 45:
                             Discipline lineDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
+                            if (lineDiscipline == null)
+                            {
+                                sValidationMessage = "Discipline for stage " + lineItem.StageName + " is inactive or does not exist.";
+                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    creditNoteItem.Errors.Add(new XeroValidationError()
+                                    {
+                                        Message = sValidationMessage
+                                    });
+                                }
+                                break;
+                            }
                             // A missing account code only adds an error, and the line's
                             // AccountCode stays unset. When a code is present, it is assigned
                             // before the existence check, so the line carries it even if Xero does
@@ -426,6 +476,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             break;
                         case 46:
                             CostCentre lineCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
+                            if (lineCostCentre == null)
+                            {
+                                sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is inactive or does not exist.";
+                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
+                                {
+                                    creditNoteItem.Errors.Add(new XeroValidationError()
+                                    {
+                                        Message = sValidationMessage
+                                    });
+                                }
+                                break;
+                            }
                             if (string.IsNullOrEmpty(lineCostCentre.AccountCode))
                             {
                                 sValidationMessage = string.Format("Cost Centre \"{0}\" does not have Account code set.", lineCostCentre.Name);
