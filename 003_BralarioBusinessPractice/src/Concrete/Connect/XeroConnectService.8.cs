@@ -419,8 +419,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                 // remove contact from view
                 details.IsNew = false;
-                // This stores the staff list under the contact list key, not the staff list key.
-                ApplicationDataCache.Set(_cacheListKey, imports);
+                // This stores the staff list under the staff list key.
+                ApplicationDataCache.Set(_cacheStaffListKey, imports);
             }
         }
 
