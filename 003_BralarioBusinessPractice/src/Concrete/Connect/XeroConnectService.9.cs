@@ -413,8 +413,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     {
                         var origPaymentType = payTypes.Find(t => t.Id.ToString() == paymentLine.Key);
                         
-                        if (newSettings.PaymentSyncSettings.AccountMapping.Keys.Contains(paymentLine.Key) ||
-                            newSettings.PaymentSyncSettings.AccountMapping[paymentLine.Key] == Guid.Empty.ToString())
+                        if (newSettings.PaymentSyncSettings.AccountMapping.Keys.Contains(paymentLine.Key) &&
+                            (newSettings.PaymentSyncSettings.AccountMapping[paymentLine.Key] != Guid.Empty.ToString() || paymentLine.Value == Guid.Empty.ToString()))
                         {
                             if (paymentLine.Value != newSettings.PaymentSyncSettings.AccountMapping[paymentLine.Key])
                             {
