@@ -124,7 +124,7 @@ namespace Bralario.Business.Practice.Concrete
         /// Runs one full sync in a fixed order: items, customers, invoices, credits, exported
         /// payments, imported payments, suppliers, bills, expenses. Items and customers go first,
         /// before the invoices and credits that come after them. The result is always true. An
-        /// exception thrown outside a step skips the END status and the history record.
+        /// exception thrown outside a step skips the history record; the END status is still set.
         /// </summary>
         public bool SyncData(ConnectSyncData syncData, OrganisationUser organisationUser, long OrganisationId, long ConnectSettingId)
         {
@@ -137,6 +137,8 @@ namespace Bralario.Business.Practice.Concrete
             timer.Start();
 
             SetProcessingStatus(OrganisationId, ConnectSettingId, true, "BEGIN");
+            try
+            {
 
             TraceLogger.LogTrace($"qbo-{organisationUser.Username} -> SyncData -> calling to GetQboExportData()");
             qboExport = GetQboExportData(OrganisationId, ConnectSettingId, organisationUser, syncData);
@@ -220,8 +222,11 @@ namespace Bralario.Business.Practice.Concrete
             // exchange with the service and not the saving of results.
             UpdateSynchronisedRecords(OrganisationId, qboExport, ConnectSettingId);
             AddConnectHistory(OrganisationId, qboExport, ConnectSettingId, timer.ElapsedMilliseconds);
-
+            }
+            finally
+            {
             SetProcessingStatus(OrganisationId, ConnectSettingId, false, "END");
+            }
             TraceLogger.LogTrace($"qbo-{organisationUser.Username} -> SetProcessingStatus -> END");
 
             return isDone;

@@ -128,8 +128,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
             // Marks the setting as processing before any work starts; it is cleared with "END"
-            // only after the last step, so an exception part-way leaves the status set.
+            // after the last step, or when any step throws part-way.
             SetProcessingStatus(OrganisationId, ConnectSettingId, true, "BEGIN");
+            try
+            {
             TraceLogger.LogTrace("xero-" + organisationUser.Username + " -> SyncData -> calling to GetXeroExportData()");
             // Export data is built once and cached for 1200 minutes (20 hours) per session key; a
             // cached result is reused even when syncData differs, which is why the selection is
@@ -204,7 +206,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // the export data as returned by the steps.
             UpdateSynchronisedRecords(OrganisationId, ExportData, ConnectSettingId);
             AddConnectHistory(OrganisationId, ExportData, ConnectSettingId, stopwatch.ElapsedMilliseconds);
+            }
+            finally
+            {
             SetProcessingStatus(OrganisationId, ConnectSettingId, false, "END");
+            }
             TraceLogger.LogTrace("xero-" + organisationUser.Username + " -> SetProcessingStatus -> END");
             return ErrorDictionary;
         }
