@@ -629,11 +629,11 @@ namespace Bralario.Business.Practice.Concrete
                     return;
                 }
 
-                // Each accepted row is saved on its own through Update, which also replaces the
-                // contact's tags with an empty set.
+                // Each accepted row is saved on its own through Update, passing back the
+                // contact's current tags.
                 oContact = GetById(OrganisationId, x.Id);
                 oContact.CardId = x.CardId;
-                Update(oContact, null, "");
+                Update(oContact, null, oContact.Tags);
                 // The in-memory copy is updated so later rows in the same batch see this card id
                 // as taken; this assumes the row's Id is among the active contacts.
                 lAllcontacts.Where(a => a.Id == x.Id).ToList().FirstOrDefault().CardId = x.CardId;
