@@ -25,7 +25,7 @@ namespace Bralario.Business.Practice.Concrete
                     // Keyed by three-letter ISO code so cultures sharing a region add it once.
                     allCountries[regionInfo.ThreeLetterISORegionName] = regionInfo;
                 }
-                catch (CultureNotFoundException)
+                catch (ArgumentException)
                 {
                     // Cultures with no region for their LCID are skipped rather than failing the
                     // lookup.

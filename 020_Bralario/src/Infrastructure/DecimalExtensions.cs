@@ -451,7 +451,7 @@ namespace Bralario.Infrastructure
 				// by many regions, such as EUR, the format follows whichever culture is enumerated
 				// first.
 				culture = (from c in CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-						   let r = new RegionInfo(c.LCID)
+						   let r = new RegionInfo(c.Name)
 						   where r != null && r.ISOCurrencySymbol.ToUpper() == currencyCode.ToUpper()
 						   select c).FirstOrDefault();
 			}
