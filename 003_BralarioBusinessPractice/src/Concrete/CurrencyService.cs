@@ -56,8 +56,9 @@ namespace Bralario.Business.Practice.Concrete
 
         public Currency Get(long organisationId, long id)
         {
-            // Looks up by id alone; organisationId plays no part in the lookup.
-            return db.Currency.FindById(id);
+            // Looks up by id, then returns the currency only if it belongs to organisationId.
+            var currency = db.Currency.FindById(id);
+            return currency != null && currency.OrganisationId == organisationId ? currency : null;
         }
 
         public Currency Update(Currency model)
