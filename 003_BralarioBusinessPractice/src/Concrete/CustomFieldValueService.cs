@@ -105,7 +105,12 @@ namespace Bralario.Business.Practice.Concrete
                 //this is for existing custom field possibly with value
                 if (!customFieldAndValue.IsSelected && customFieldAndValue.CustomFieldValue != null && customFieldAndValue.CustomFieldValue.Id != 0)
                 {
-                    _unitOfWork.CustomFieldValues.Delete(organisationId, customFieldAndValue.CustomFieldValue.Id);
+                    var existingValue = _unitOfWork.CustomFieldValues.GetById(organisationId, customFieldAndValue.CustomFieldValue.Id);
+
+                    if (existingValue != null && existingValue.ParentId == parentId && existingValue.ParentTypeId == parentTypeId)
+                    {
+                        _unitOfWork.CustomFieldValues.Delete(organisationId, customFieldAndValue.CustomFieldValue.Id);
+                    }
                 }
 
                 // this is for custom field not existing previously with value; checkbox is selected
@@ -310,7 +315,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 // Only existing values, with a positive Id, are looked up; they must exist and
                 // belong to the same field, so a value cannot be moved onto another field.
-                if (item.CustomFieldValue.Id > 0)
+                if (item.CustomFieldValue != null && item.CustomFieldValue.Id > 0)
                 {
                     //the custom field value to update
                     var customFieldValue = _unitOfWork.CustomFieldValues.GetById(organisationId, item.CustomFieldValue.Id);
@@ -330,7 +335,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     // A drop down takes at most one selection, while a checkbox list can take any
                     // number.
-                    if (item.CustomFieldValue.CustomFieldValueSelections.Count > 1)
+                    if ((item.CustomFieldValue?.CustomFieldValueSelections?.Count ?? 0) > 1)
                     {
                         throw new ValidationException("Drop down custom fields can only accept one value");
                     }
@@ -343,7 +348,7 @@ namespace Bralario.Business.Practice.Concrete
                     // another field is rejected.
                     var customFieldOptionIds = customField.CustomFieldOptions.Select(opt => opt.Id).ToList();
 
-                    foreach (var selection in item.CustomFieldValue.CustomFieldValueSelections)
+                    foreach (var selection in item.CustomFieldValue?.CustomFieldValueSelections ?? new List<CustomFieldValueSelection>())
                     {
                         if (!customFieldOptionIds.Contains(selection.CustomFieldOptionId))
                         {
