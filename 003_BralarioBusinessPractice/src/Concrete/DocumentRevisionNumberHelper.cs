@@ -82,7 +82,7 @@ namespace Bralario.Business.Practice.Concrete
         }
 
         /// <summary>
-        /// Only labels that contain the same digits as revisionNumber are considered. Their letter
+        /// Only labels whose digit part equals that of revisionNumber are considered. Their letter
         /// part is ranked by its base-26 value, e.g. "3B" counts as 2.
         /// </summary>
         public static int GetMaxRevisionNumberForCharsAfterNumber(long excludeVersionId, Dictionary<long, string> documentVersionIdAndRevision, string revisionNumber)
@@ -90,8 +90,8 @@ namespace Bralario.Business.Practice.Concrete
             // returns 0 when no revision matches, otherwise the highest number in the collection
             string numericPart = numberExtractor.Match(revisionNumber).Value;
             return documentVersionIdAndRevision
-                            .Where(eachVersion => eachVersion.Key != excludeVersionId && !string.IsNullOrWhiteSpace(eachVersion.Value) && eachVersion.Value.Contains(numericPart) && DetectRevisionNumberType(eachVersion.Value) == RevisionNumberType.CharactersAfterDigits)
-                            .Select(eachVersion => GetNumberFromString(stringExtractor.Match(eachVersion.Value).Value))
+                            .Where(eachVersion => eachVersion.Key != excludeVersionId && !string.IsNullOrWhiteSpace(eachVersion.Value) && numberExtractor.Match(eachVersion.Value).Value == numericPart && DetectRevisionNumberType(eachVersion.Value) == RevisionNumberType.CharactersAfterDigits)
+                            .Select(eachVersion => GetNumberFromString(charsAfterNumbers.Match(eachVersion.Value).Groups[2].Value))
                             .DefaultIfEmpty()
                             .Max();
         }
@@ -120,7 +120,7 @@ namespace Bralario.Business.Practice.Concrete
                        .Where(eachVersion => eachVersion.Key != excludeVersionId
                                              && !string.IsNullOrWhiteSpace(eachVersion.Value)
                                              && eachVersion.Value.Contains(stringPart))
-                       .Select(eachVersion => int.Parse(numberExtractor.Match(eachVersion.Value).Value))
+                       .Select(eachVersion => GetNumericPart(eachVersion.Value))
                        .DefaultIfEmpty()
                        .Max();
         }
@@ -156,7 +156,7 @@ namespace Bralario.Business.Practice.Concrete
                     }
                     break;
                 case RevisionNumberType.DigitsAfterCharacters:
-                    string startingChars = stringExtractor.Match(lastRevision).Value;
+                    string startingChars = numbersAfterChar.Match(lastRevision).Groups[1].Value;
                     string latestDigitsAfterChars = numberExtractor.Match(lastRevision).Value.Trim();
                     int digitsAfterChars = int.Parse(latestDigitsAfterChars);
                     digitsAfterChars++;
@@ -166,7 +166,7 @@ namespace Bralario.Business.Practice.Concrete
                     nextRevisionNumber = startingChars + digitsAfterCharsWithLeadingZeros;
                     break;
                 case RevisionNumberType.CharactersAfterDigits:
-                    string charsAfterDigit = stringExtractor.Match(lastRevision).Value.Trim();
+                    string charsAfterDigit = charsAfterNumbers.Match(lastRevision).Groups[2].Value.Trim();
                     string digits = numberExtractor.Match(lastRevision).Value;
                     var numberRepresentationOfString = GetNumberFromString(charsAfterDigit) + 1;
                     var nextLetter = GetStringFromNumber(numberRepresentationOfString);
