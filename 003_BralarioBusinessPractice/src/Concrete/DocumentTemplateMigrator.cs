@@ -96,9 +96,16 @@ namespace Bralario.Business.Practice.Concrete
             {
                 var existingNames = this._unitOfWork.WordTemplates.GetTemplateInfo(wordTemplate.OrganisationId, false).Where(x => x.Name.StartsWith(wordTemplate.Name)).Select(x => x.Name).ToList();
                 // The suffix counts existing names sharing the prefix, e.g. "Invoice" with
-                // "Invoice" and "Invoice(2)" present becomes "Invoice(3)"; the result itself is
-                // not checked again.
-                wordTemplate.Name = string.Format("{0}({1})",wordTemplate.Name, existingNames.Count() + 1);
+                // "Invoice" and "Invoice(2)" present becomes "Invoice(3)"; the number is then
+                // raised until the result is unique.
+                var baseName = wordTemplate.Name;
+                var number = existingNames.Count() + 1;
+                wordTemplate.Name = string.Format("{0}({1})",baseName, number);
+                while (!this._unitOfWork.WordTemplates.IsUnique(wordTemplate.OrganisationId, 0, wordTemplate.Name, wordTemplate.DocumentType))
+                {
+                    number++;
+                    wordTemplate.Name = string.Format("{0}({1})",baseName, number);
+                }
             }
         }
     }
