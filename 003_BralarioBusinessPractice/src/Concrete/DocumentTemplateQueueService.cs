@@ -85,11 +85,14 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     message = JsonConvert.DeserializeObject<DocumentTemplateCopyQueueMessage>(queueMessage);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // A message that cannot be deserialised ends the whole run, leaving any later
-                    // messages in the queue.
-                    return new List<DocumentTemplateCopyQueueMessage>();
+                    // A message that cannot be deserialised is logged with its body and the loop
+                    // moves on to the next message.
+                    TraceLogger.LogException(ex);
+                    Trace.TraceError(string.Format("Unreadable DocumentTemplateCopy message: {0} - {1}", queueMessage, ex.Message));
+                    queueMessage = queue.PopMessage(false);
+                    continue;
                 }
 
                 try
