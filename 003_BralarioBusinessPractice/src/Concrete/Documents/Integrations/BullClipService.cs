@@ -409,8 +409,10 @@ namespace Bralario.Business.Practice.Concrete.Documents.Integrations
             byte[] documentAsBytes = null;
             byte[] reportAsBytes = null;
 
-            using (var zipFileInTheMemory = new MemoryStream(bullClipDocument.data))
+            using (var zipFileInTheMemory = new MemoryStream())
             {
+                zipFileInTheMemory.Write(bullClipDocument.data, 0, bullClipDocument.data.Length);
+                zipFileInTheMemory.Position = 0;
                 using (ZipArchive archive = new ZipArchive(zipFileInTheMemory, ZipArchiveMode.Update))
                 {
                     // A document with no marked-up entry is returned with documentError set
@@ -469,7 +471,7 @@ namespace Bralario.Business.Practice.Concrete.Documents.Integrations
                 throw new ValidationException("Could not extract document from zip file");
             }
 
-            if (reportAsBytes == null)
+            if (includeMetadata && reportAsBytes == null)
             {
                 throw new ValidationException("Could not extract report from zip file");
             }
@@ -532,7 +534,7 @@ namespace Bralario.Business.Practice.Concrete.Documents.Integrations
         /// </summary>
         private DocumentExternalLink getDocumentExternalLink(long organisationId, List<DocumentExternalLink> externalDocumentLinks, string documentId, string projectId, string sourceFileId, int revisionNumber)
         {
-            var link = externalDocumentLinks.Where(x => x.ExternalId == documentId && x.ExternalProjectId == projectId).FirstOrDefault();
+            var link = externalDocumentLinks.Where(x => documentId != null && x.ExternalId == documentId && x.ExternalProjectId == projectId).FirstOrDefault();
             if (link != null)
             {
                 return link;
