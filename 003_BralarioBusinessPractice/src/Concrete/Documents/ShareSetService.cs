@@ -181,7 +181,7 @@ namespace Bralario.Business.Practice.Concrete.Documents
 
             _emailNotificationService.SendEmailForExternalBulkDocumentSharing(creator, createdShareSet.ProjectId, _contactsToShareWith, _emailNotificationDocs, model.Description ?? string.Empty, model.Title, createdShareSet.Project.Name, firmContact, _creatorEmailAddresses);
 
-            return model;
+            return createdShareSet;
         }
 
         /// <summary>
@@ -242,6 +242,7 @@ namespace Bralario.Business.Practice.Concrete.Documents
                             result.Add(_share);
                         }
                         _share.SharedCount++;
+                        _share.IsNotify = p.Notify;
                     });
                 }
                 _share.IsNotify = p.Notify;
