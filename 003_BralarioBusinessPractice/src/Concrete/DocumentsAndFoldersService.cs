@@ -127,8 +127,8 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     folderContents.Path = "/" + folderContents.Folder.Name + folderContents.Path;
 
-                    // Here a root folder is one with ParentFolderId 0, not null. Line 125 uses the
-                    // same convention and lists the top-level folders when no folderId is given.
+                    // A root folder has a null ParentFolderId (or 0), and finds no parent here. The
+                    // listing below treats both 0 and null as top level when no folderId is given.
                     if (folderContents.Folder.ParentFolderId != 0)
                     {
                         folderContents.ParentFolder = allSubFolders.Where(f => f.Id == folderContents.Folder.ParentFolderId).FirstOrDefault();
@@ -150,7 +150,7 @@ namespace Bralario.Business.Practice.Concrete
                 }
             }
 
-            folderContents.SubFolders = allSubFolders.Where(f => f.ParentFolderId == (folderId ?? 0)).OrderBy(f => f.Name).ToList();
+            folderContents.SubFolders = allSubFolders.Where(f => folderId == null ? (f.ParentFolderId == null || f.ParentFolderId == 0) : f.ParentFolderId == folderId).OrderBy(f => f.Name).ToList();
             
             // Documents are always returned empty; only folders are filled here.
             folderContents.Documents = new List<Document>();
@@ -209,11 +209,12 @@ namespace Bralario.Business.Practice.Concrete
 
             var cacheFolderList = ApplicationDataCache.InMemoryGetOrAddShort(
                 this.projectFolderCacheKey(organisationId, projectId, includeInvoicesFolder),
-                () =>
-                {
-                    var folders = db.Folders.GetFolderTreeForProject(organisationId, projectId, includeInvoicesFolder);
+                () => db.Folders.GetFolderTreeForProject(organisationId, projectId, includeInvoicesFolder));
 
+            var folders = cacheFolderList.ToList();
 
+            if (includeVirtualFolders)
+            {
                     var securityMatrix = _securityService.FindForOrganisationByIdForCurrentUser(organisationId);
 
                     var user = db.Organisations.GetOrganisationUserByIdAndUserName(organisationId, db.CurrentUser.UserName);
@@ -227,8 +228,8 @@ namespace Bralario.Business.Practice.Concrete
                     if (securityMatrix.ProjectsBullclipFolder && includeVirtualFolders && doesUserHaveBullClipApp)
                     {
                         // The linked-service folder is virtual and never stored. Its Id of -99
-                        // cannot clash with database ids. It is added inside the cache factory, so
-                        // it becomes part of the cached list for this key.
+                        // cannot clash with database ids. It is added to a copy of the cached
+                        // list, so it never becomes part of the cached list for this key.
                         folders.Add(new Folder
                         {
                             Id = -99,
@@ -240,11 +241,10 @@ namespace Bralario.Business.Practice.Concrete
                             IsBullclipFolder = true
                         });
                     }
-                    return folders;
-                });
+            }
             var rootDisplayPath = db.Projects.GetById(organisationId, projectId).Name;
 
-            foreach (var folder in cacheFolderList)
+            foreach (var folder in folders)
             {
                 if (folder.ParentFolderId != null)
                 {
@@ -259,7 +259,7 @@ namespace Bralario.Business.Practice.Concrete
                 folder.Levels = folder.DisplayPath.Split(separator).Length - 1;
             }
 
-            return cacheFolderList.OrderBy(o => o.DisplayPath).ToList();
+            return folders.OrderBy(o => o.DisplayPath).ToList();
         }
 
         public IList<Folder> GetFolderTreeForContact(long organisationId, long contactId)
