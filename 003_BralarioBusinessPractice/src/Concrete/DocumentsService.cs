@@ -2832,7 +2832,7 @@ namespace Bralario.Business.Practice.Concrete
             var regx = new Regex("\\[(.*?)\\]");
             foreach (Match match in regx.Matches(defaultName))
             {
-                if (newName.Contains("[currentdate["))
+                if (match.Value.StartsWith("[currentdate["))
                 {
                     // A date token with a format replaces every such token at once, on whichever
                     // match reaches this branch first.
@@ -3231,14 +3231,14 @@ namespace Bralario.Business.Practice.Concrete
         /// <summary>
         /// Revision numbers must be unique within a document, so the candidate is checked against
         /// the database before use. Each retry asks the helper for the next revision after the
-        /// originally proposed number, passing -1 as the version.
+        /// previous candidate, passing -1 as the version.
         /// </summary>
         public string EnsureNoConflict(string newRevisionNumber, long organisationId, long documentId)
         {
             string revisionNumberToBeUsed = newRevisionNumber;
             while (!_db.Documents.IsRevisionNumberUnique(organisationId, documentId, revisionNumberToBeUsed))
             {
-                revisionNumberToBeUsed = DocumentRevisionNumberHelper.GetNextRevisionNumber(newRevisionNumber, -1);
+                revisionNumberToBeUsed = DocumentRevisionNumberHelper.GetNextRevisionNumber(revisionNumberToBeUsed, -1);
             }
             return revisionNumberToBeUsed;
         }
@@ -3298,7 +3298,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // Matches names of the form name(N).ext. Group 1 captures N, which feeds the
                 // running maximum suffix.
-                var pattern = $@"{fileNameWithoutExtension}" + @"\(([0-9]*)\)" + extension;
+                var pattern = Regex.Escape(fileNameWithoutExtension) + @"\(([0-9]*)\)" + Regex.Escape(extension);
                 var regex = new Regex(pattern, RegexOptions.IgnoreCase);
                 int maxNumberSuffix = 0;
                 bool hasExactMatch = false;
