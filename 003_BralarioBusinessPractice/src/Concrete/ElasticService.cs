@@ -182,7 +182,7 @@ namespace Bralario.Business.Practice.Concrete
                         {
                             // Splits the change, with the start taking the larger half. A change
                             // of 5 moves the start by -3 and the end by 2, before the shift below.
-                            var days = (changeDaysBy % 2 == 0) ? changeDaysBy / 2 : changeDaysBy / 2 + 1;
+                            var days = (changeDaysBy % 2 == 0) ? changeDaysBy / 2 : changeDaysBy / 2 + Math.Sign(changeDaysBy);
                             if (changeDaysBy == -1)
                                 days = -1;
 
