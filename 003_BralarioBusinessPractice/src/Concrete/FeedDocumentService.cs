@@ -98,7 +98,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 if ((feedItem.Type == "Chat") || (feedItem.Type == "Invoice"))
                 {
-                    if (feedItem.FeedContacts.Where(eachFeedContact => eachFeedContact.ProjectContactId == projectContactRecord.Id).FirstOrDefault() == null)
+                    if (projectContactRecord == null || feedItem.FeedContacts.Where(eachFeedContact => eachFeedContact.ProjectContactId == projectContactRecord.Id).FirstOrDefault() == null)
                         throw new UnauthorizedAccessException(Strings.AccessDenied);
                 }
             }
@@ -143,6 +143,11 @@ namespace Bralario.Business.Practice.Concrete
                 loggedInUserProjectContactRecord = projectContactItems.FirstOrDefault();
             }
 
+            if (loggedInUserProjectContactRecord == null)
+            {
+                return new Dictionary<long, List<FeedDocument>>();
+            }
+
             // Accessibility is resolved against the contact's first project membership on this
             // project, keyed by its project contact id.
             return _unitOfWork.FeedDocuments.GetAccessibleFeedItemsForDocumentVersion(organisationId, loggedInUserContactId, loggedInUserProjectContactRecord.Id, documentVersionIds);
@@ -182,7 +187,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // Only a Transmittal item that has a transmittal record can be served as a bundle. Any
             // other item yields exactly one download entry.
-            if (feedItem != null && transmittal != null && feedDocumentRecord.FeedItem.Type == "Transmittal")
+            if (feedItem != null && transmittal != null && feedItem.Type == "Transmittal")
             {
                 if (transmittal.ZipDocumentId.HasValue)
                 {
@@ -246,11 +251,11 @@ namespace Bralario.Business.Practice.Concrete
                     });
                 }
 
-                if (feedItem != null && feedItem.Type == "Transmittal")
+                if (feedItem != null && transmittal != null && feedItem.Type == "Transmittal")
                 {
                     // The transmittal display number comes from the first transmittal of the item,
                     // which is the same one chosen for the bundle above.
-                    auditLogStrings.Add(string.Format("{0} has been downloaded by {1} as part of transmittal {2}", eachItemInMap.Value.FileWithExtension, loggedInUserFullName, feedItem.Transmittal.FirstOrDefault().DisplayNumber));
+                    auditLogStrings.Add(string.Format("{0} has been downloaded by {1} as part of transmittal {2}", eachItemInMap.Value.FileWithExtension, loggedInUserFullName, transmittal.DisplayNumber));
                 }
                 else
                 {
