@@ -403,6 +403,12 @@ namespace Bralario.Business.Practice.Concrete
                     contactsInContext.AddRange(staffContacts.Select(s => s.Id));
                     listForContacts.Add(contactsInContext);
                 }
+
+                // when there are no external contacts, create a single record with the staff, as is
+                if (listForContacts.Count == 0)
+                {
+                    listForContacts.Add(projectContactIds);
+                }
             }
             else
             {
