@@ -223,7 +223,7 @@ namespace Bralario.Business.Practice.Concrete
             var signedPolicy = new SharedAccessBlobPolicy();
             signedPolicy.SharedAccessStartTime = DateTime.UtcNow.AddMinutes(-5);
             signedPolicy.SharedAccessExpiryTime = DateTime.UtcNow.AddHours(expireInHours);
-            signedPolicy.Permissions = SharedAccessBlobPermissions.Read | SharedAccessBlobPermissions.Write;          
+            signedPolicy.Permissions = SharedAccessBlobPermissions.Read;          
 
             var blob = _context.Container(container).GetBlockBlobReference(filePath);
             string sasContainerToken=string.Empty;
