@@ -98,8 +98,8 @@ namespace Bralario.Business.Practice.Concrete
                 }
                 else
                 {
-                    // Child paths start with a doubled backslash, since the parent walk begins
-                    // with "\"; e.g. parent "Clients" and child "Tax" give "\\Clients\Tax".
+                    // Child paths start with a single backslash, like roots; e.g. parent
+                    // "Clients" and child "Tax" give "\Clients\Tax".
                     folderTemplate.DisplayPath = GetParentFolder(folderTemplate.OrganisationId, folderTemplate.ParentFolderId) + "\\" + folderTemplate.Name;
                 }
             }
@@ -110,10 +110,10 @@ namespace Bralario.Business.Practice.Concrete
 
         private string GetParentFolder(long organisationId, long? parentFolderId)
         {
-            // The root returns a lone backslash that prefixes the whole chain.
+            // The root returns an empty string; each level adds its own leading backslash.
             if (parentFolderId == null)
             {
-                return "\\";
+                return "";
             }
 
             // A parent id that is not found yields null and the next line throws.
@@ -158,8 +158,8 @@ namespace Bralario.Business.Practice.Concrete
 
             if (folderId != null)
             {
-                // Looks the parent up among Folders, not FolderTemplate.
-                var folder = _unitOfWork.Folders.GetById(organisationId, folderId.Value);
+                // Looks the parent up among FolderTemplate.
+                var folder = _unitOfWork.FolderTemplate.GetbyId(organisationId, folderId.Value);
                 if (folder != null)
                 {
                     return folder.SecurityLevelId ?? defaultSecurityLevelId;
