@@ -1230,15 +1230,15 @@ namespace Bralario.Business.Practice.Concrete
                     case 10:
                         originalForecastValue = stage.Fee;
                         stage.Fee = updatedStage.RevenueForecast;
-                        if (stage.ContractAmount == decimal.Zero)
+                        if (stage.ContractAmount == decimal.Zero || stage.ContractPercent == 0)
                         {
                             stage.ContractPercent = 0;
                         }
                         else
                         {
                             // The contract amount is worked out back from the fee, for example a
-                            // fee of 500 at 50 percent gives 1000. This throws if ContractPercent
-                            // is 0 while ContractAmount is not.
+                            // fee of 500 at 50 percent gives 1000. A ContractPercent of 0 is
+                            // handled above.
                             stage.ContractAmount = stage.Fee * 100 / stage.ContractPercent;
                         }
                         break;
