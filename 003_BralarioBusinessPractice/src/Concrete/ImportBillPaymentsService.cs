@@ -144,7 +144,7 @@ namespace Bralario.Business.Practice.Concrete
 
                     // A missing column or an empty cell gives null. Lookup by column name matches
                     // headers after trimming and lower-casing.
-                    object cellValue = (excelColumnForTheProperty == null || eachRow[excelColumnForTheProperty.ColumnName] is DBNull) ? null : eachRow[columnNameToBeMatched];
+                    object cellValue = (excelColumnForTheProperty == null || eachRow[excelColumnForTheProperty.ColumnName] is DBNull) ? null : eachRow[excelColumnForTheProperty.ColumnName];
 
                     if (p.PropertyType == typeof(string) && cellValue != null)
                     {
@@ -411,9 +411,9 @@ namespace Bralario.Business.Practice.Concrete
                         var parsedDate = DateTime.Now;
                         if (billPaymentRow.PaidDate != null)
                         {
-                            // This uses DateTime.TryParse with the current culture rather than
-                            // ParseDate. If it fails, the bill keeps its existing PaidDate.
-                            if (DateTime.TryParse(billPaymentRow.PaidDate, out parsedDate))
+                            // This uses ParseDate, as parsing did. If it fails, the bill keeps
+                            // its existing PaidDate.
+                            if (ParseDate(billPaymentRow.PaidDate, out parsedDate))
                             {
                                 bill.PaidDate = parsedDate;
                             }
@@ -624,11 +624,16 @@ namespace Bralario.Business.Practice.Concrete
             return null;
         }
         /// <summary>
-        /// This first tries DateTime.Parse with the current culture, then falls back to the exact
-        /// formats under the invariant culture. Only the time-free date is kept by callers.
+        /// This first tries the exact formats under the invariant culture, then falls back to
+        /// DateTime.Parse with the current culture. Only the time-free date is kept by callers.
         /// </summary>
         private bool ParseDate(string dateString, out DateTime parsed)
         {
+            if (DateTime.TryParseExact(dateString, _allowedDateformats, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
+            {
+                return true;
+            }
+
             try
             {
                 parsed = DateTime.Parse(dateString);
@@ -636,10 +641,10 @@ namespace Bralario.Business.Practice.Concrete
             }
             catch (Exception)
             {
-                //ignore this exception. Try out the allowed date formats.
+                //ignore this exception. None of the accepted forms matched.
             }
 
-            return DateTime.TryParseExact(dateString, _allowedDateformats, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed);
+            return false;
         }
 
     }

@@ -687,20 +687,25 @@ namespace Bralario.Business.Practice.Concrete
 
         private bool ParseDate(string dateString, out DateTime parsed)
         {
+            // The exact formats accept day-first dates with slashes, or dashes with full month
+            // names in English, such as "5-March-2021". They are tried first, so an ambiguous date
+            // like 03/04 is read day-first whatever the server culture.
+            if (DateTime.TryParseExact(dateString, _allowedDateformats, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
+            {
+                return true;
+            }
+
             try
             {
-                // DateTime.Parse uses the current culture, so an ambiguous date like 03/04 is read
-                // by the server's day/month order. The exact invariant formats are tried only when
-                // that parse throws.
+                // DateTime.Parse uses the current culture; it is tried only when no exact format
+                // matches.
                 parsed = DateTime.Parse(dateString);
                 return true;
             }
             catch (Exception)
             {
             }
-            // The exact formats accept day-first dates with slashes, or dashes with full month
-            // names in English, such as "5-March-2021".
-            return DateTime.TryParseExact(dateString, _allowedDateformats, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed);
+            return false;
         }
     }
 }
