@@ -1793,9 +1793,8 @@ namespace Bralario.Business.Practice.Concrete
       }
 
       var assignedStatusForImport = importContactRow.Status;
-      // Whatever non-empty status the row names, the lookup is always for the status named
-      // "active". The row's own value is used only in the error message.
-      var foundStatus = allStatus.Where(s => s.Name.ToLower() == "active").FirstOrDefault();
+      // The lookup is for the status the row names, ignoring case and surrounding spaces.
+      var foundStatus = allStatus.Where(s => s.Name.ToLower() == assignedStatusForImport.Trim().ToLower()).FirstOrDefault();
       if (foundStatus == null)
       {
         importContactRow.Errors.Add(string.Format(Strings.ContactStatusInvalidSetToActiveOrInactive, assignedStatusForImport));
