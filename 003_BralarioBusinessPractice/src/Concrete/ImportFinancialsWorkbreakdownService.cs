@@ -125,7 +125,7 @@ namespace Bralario.Business.Practice.Concrete
                 // missing, the stage has no cost centre or discipline.
                 newStage.CostCentreId = eachFinancialRow.DatabaseCostCentreId ?? defaultCostCenter?.Id;
                 newStage.DisciplineId = eachFinancialRow.DatabaseDisciplineId ?? defaultDiscipline?.Id;
-                newStage.RateGroupId = eachFinancialRow.DatabaseRateGroupId ?? 0;
+                newStage.RateGroupId = eachFinancialRow.DatabaseRateGroupId ?? newStage.RateGroupId;
                 newStage.IsActive = true;
 
                 // Fee type 10 takes the contract percentage and value as well as the fee. Type 40
