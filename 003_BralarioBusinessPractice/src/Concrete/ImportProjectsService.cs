@@ -375,7 +375,7 @@ namespace Bralario.Business.Practice.Concrete
                     }
                     else
                     {
-                        value = eachRow[columnName];
+                        value = eachRow[matchingColumn.ColumnName];
                     }
 
                     if (p.PropertyType == typeof(string) && value != null)
@@ -1219,12 +1219,18 @@ namespace Bralario.Business.Practice.Concrete
         }
 
         /// <summary>
-        /// A culture-dependent parse is tried first. Only if it throws are the fixed formats tried
-        /// with the invariant culture. The same text can therefore be read differently depending on
-        /// the server culture.
+        /// The fixed formats are tried first with the invariant culture. Only if none matches is a
+        /// culture-dependent parse tried, so text outside those formats can still be read
+        /// differently depending on the server culture.
         /// </summary>
         private bool ParseDate(string dateString, out DateTime parsed)
         {
+            if (DateTime.TryParseExact(dateString, _allowedDateformats, CultureInfo.InvariantCulture,
+                DateTimeStyles.None, out parsed))
+            {
+                return true;
+            }
+
             try
             {
                 parsed = DateTime.Parse(dateString);
@@ -1234,8 +1240,7 @@ namespace Bralario.Business.Practice.Concrete
             {
             }
 
-            return DateTime.TryParseExact(dateString, _allowedDateformats, CultureInfo.InvariantCulture,
-                DateTimeStyles.None, out parsed);
+            return false;
         }
 
         #region Class
