@@ -234,10 +234,10 @@ namespace Bralario.Business.Practice.Concrete
 
 			if (skipped)
 			{
-				// Skipping cascades: every error-free row whose ReportsTo equals this row's email,
-				// excluding this row by UniqueID, is skipped too, and so are their own
-				// subordinates in turn. Selecting a row does not cascade.
-				foreach (var subordinate in importStaffRows.Where(x => x.HasError == false && x.UniqueID.ToUpperInvariant() != staff.UniqueID.ToUpperInvariant() && !String.IsNullOrEmpty(x.ReportsTo) && email == x.ReportsTo.ToUpperInvariant()).ToList())
+				// Skipping cascades: every error-free row not already skipped whose ReportsTo equals
+				// this row's email, excluding this row by UniqueID, is skipped too, and so are their
+				// own subordinates in turn. Selecting a row does not cascade.
+				foreach (var subordinate in importStaffRows.Where(x => x.HasError == false && x.Skipped == false && x.UniqueID.ToUpperInvariant() != staff.UniqueID.ToUpperInvariant() && !String.IsNullOrEmpty(x.ReportsTo) && email == x.ReportsTo.ToUpperInvariant()).ToList())
 				{
 					ToggleStaffSelect(organisationId, loggedInUserId, jobId, subordinate, skipped);
 				}
@@ -365,7 +365,7 @@ namespace Bralario.Business.Practice.Concrete
 					// A row whose ReportsTo is its own email does not wait for a superior and is
 					// imported with whatever superior the lookup returns, possibly none. Any other
 					// row whose superior is not saved yet is kept for a later pass.
-					if (excelRow.Email != excelRow.ReportsTo && superior == null)
+					if (!string.Equals(excelRow.Email, excelRow.ReportsTo, StringComparison.OrdinalIgnoreCase) && superior == null)
 					{
 						// Staff Detail in excel have superior not aspecified in the list , still it's referenced
 						// So we skipped(not imported) this staff detail 
@@ -391,6 +391,9 @@ namespace Bralario.Business.Practice.Concrete
 				}
 
 			} while (listLengthBeforeSortProcess != validRecordsToImport.Count() && validRecordsToImport.Count() != 0); // if loop executed so that no staffs are ckecked , So exit the loop 
+
+			// Rows still waiting for a superior that was never saved are reported as failed.
+			result.FailedRecords.AddRange(validRecordsToImport);
 
 			AddTagsToImportedStaffMembers(organisationId, result.Tag, staffsListSortedBasedOnReportToHierarchy); // Finally add import tag to all import staff list
 
@@ -696,7 +699,8 @@ namespace Bralario.Business.Practice.Concrete
 			if (!string.IsNullOrEmpty(parsedStaffRow.StartDate))
 			{
 				DateTime date;
-				if (DateTime.TryParse(parsedStaffRow.StartDate, out date))
+				if (DateTime.TryParseExact(parsedStaffRow.StartDate, _allowedDateformats, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
+					|| DateTime.TryParse(parsedStaffRow.StartDate, out date))
 				{
 					parsedStaffRow.ParsedStartDate = date;
 				}
@@ -716,7 +720,8 @@ namespace Bralario.Business.Practice.Concrete
 			if (!string.IsNullOrEmpty(parsedStaffRow.EndDate))
 			{
 				DateTime date;
-				if (DateTime.TryParse(parsedStaffRow.EndDate, out date))
+				if (DateTime.TryParseExact(parsedStaffRow.EndDate, _allowedDateformats, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
+					|| DateTime.TryParse(parsedStaffRow.EndDate, out date))
 				{
 					parsedStaffRow.ParsedEndDate = date;
 				}
@@ -1402,8 +1407,8 @@ namespace Bralario.Business.Practice.Concrete
 
 			Func<string, decimal, decimal> createCalendarHoursStaffData =
 				(string s, decimal hours) => {
-					// Calendar hours are parsed with the current culture.
-					return string.IsNullOrEmpty(s) ? hours : decimal.Parse(s, NumberStyles.Float, CultureInfo.CurrentCulture);
+					// Calendar hours are parsed with the invariant culture, as in validation.
+					return string.IsNullOrEmpty(s) ? hours : decimal.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
 				};
 
 			var staffCalendarEntity = new ContactCalendar()
