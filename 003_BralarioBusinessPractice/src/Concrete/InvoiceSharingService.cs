@@ -231,9 +231,13 @@ namespace Bralario.Business.Practice.Concrete
 
             var invoice = _invoiceService.GetById(organisationId, sharing.InvoiceId);
             DocumentVersion pdfDocumentCurrentVersion;
-            // Document and version are both null when the invoice has no PDF document id. The
-            // email builder then fails when it reads them, so a PDF is expected to exist here.
+            // Document and version are both null when the invoice has no PDF document id, which
+            // is refused here, as the email builder reads them.
             var invoiceDocumentDetails = GetInvoiceDocumentDetails(invoice, out pdfDocumentCurrentVersion);
+            if (invoiceDocumentDetails == null || pdfDocumentCurrentVersion == null)
+            {
+                throw new ValidationException("Invoice PDF not found");
+            }
             SendEmailWithInvoicePdf(currentUser, invoice, sharing, new List<Contact> { sharing.Contact }, invoiceDocumentDetails, pdfDocumentCurrentVersion);
 
             sharing.SentOn = DateTime.UtcNow.Date;
@@ -286,6 +290,10 @@ namespace Bralario.Business.Practice.Concrete
 
             DocumentVersion pdfDocumentCurrentVersion;
             var invoiceDocumentDetails = GetInvoiceDocumentDetails(invoice, out pdfDocumentCurrentVersion);
+            if (invoiceDocumentDetails == null || pdfDocumentCurrentVersion == null)
+            {
+                throw new ValidationException("Invoice PDF not found");
+            }
 
             var contactsToShareWith = _unitOfWork.Contacts.MultipleById(organisationId, contactIds);
 
