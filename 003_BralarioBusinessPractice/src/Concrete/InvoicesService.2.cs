@@ -245,7 +245,7 @@ namespace Bralario.Business.Practice.Concrete
 
 			// Audit entries are written only after SaveChanges, so nothing is recorded for a
 			// delete that failed.
-			childInvoices.ForEach(eachCredit =>
+			childInvoices?.ForEach(eachCredit =>
 			{
 				var auditText = Strings.XYZWasDeleted.FormatString(Strings.CreditNote + ": CANCELLED - " + eachCredit.Date.ToShortDateString() + " - " + eachCredit.AmountIncTax.ToString());
 				_table.ProjectAudits.Add(organisationId, eachCredit.ProjectId, _unitOfWork.CurrentUser.UserName, _userIdentityService.GetUserFullName(_unitOfWork.CurrentUser.UserName), auditText);
