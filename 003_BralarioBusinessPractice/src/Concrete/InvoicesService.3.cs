@@ -354,7 +354,7 @@ namespace Bralario.Business.Practice.Concrete
                                 transaction.InvoiceDate = invoice.Date;
                                 transaction.InvoiceNumber = invoice.InvoiceNumber;
                                 transaction.InvoiceLocked = false;
-                                transaction.InvoiceUnits = transaction.Rate.TypeId == 2 ? 1 : stageIdAndInvoiceValueMap[eachStage.Id];
+                                transaction.InvoiceUnits = transaction.Rate.TypeId == 2 ? 1 : (stageIdAndInvoiceValueMap.ContainsKey(eachStage.Id) ? stageIdAndInvoiceValueMap[eachStage.Id] : transaction.InvoiceUnits);
                                 transaction.InvoiceValue = transaction.Value;
                                 // When the stage has an entry in the value map, that amount
                                 // replaces the transaction's own total for both the value total
