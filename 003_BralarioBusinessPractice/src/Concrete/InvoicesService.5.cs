@@ -191,14 +191,14 @@ namespace Bralario.Business.Practice.Concrete
 							Math.Round(eligible.Where(e => e.StageId == (invoiceStage.StageId > 0 ? invoiceStage.StageId : e.StageId)
 	                        && e.SpecificStageId == (invoiceStage.SpecificStageId ?? e.SpecificStageId)).Sum(e => e.AgreedValueChargeTotalIncTax), 2);
 
+						invoiceStageForAdjusting.TotalExTax -= (invoiceStageForAdjusting.AmountExTax - invoiceTransactionsAmountExTax);
+						invoiceStageForAdjusting.TotalIncTax -= (invoiceStageForAdjusting.AmountIncTax - invoiceTransactionsAmountIncTax);
+						invoiceStageForAdjusting.TotalTax -= (invoiceStageForAdjusting.AmountTax - Math.Round(invoiceTransactionsAmountIncTax - invoiceTransactionsAmountExTax, 2));
+
 						invoiceStageForAdjusting.AmountExTax = invoiceTransactionsAmountExTax;
 						invoiceStageForAdjusting.AmountIncTax = invoiceTransactionsAmountIncTax;
 						// Tax is derived as inc minus ex, so the three amounts always reconcile.
 						invoiceStageForAdjusting.AmountTax = Math.Round(invoiceStageForAdjusting.AmountIncTax - invoiceStageForAdjusting.AmountExTax, 2);
-
-						invoiceStageForAdjusting.TotalExTax -= (invoiceStageForAdjusting.AmountExTax - invoiceTransactionsAmountExTax);
-						invoiceStageForAdjusting.TotalIncTax -= (invoiceStageForAdjusting.AmountIncTax - invoiceTransactionsAmountIncTax);
-						invoiceStageForAdjusting.TotalTax -= (invoiceStageForAdjusting.AmountTax - invoiceStageForAdjusting.AmountExTax - (invoiceStageForAdjusting.AmountIncTax - invoiceStageForAdjusting.AmountExTax));
 					});
 
 				// WE JUST MANUALLY CHANGED THIS USING THE FEE SO WE WANT TO SHOW IT
