@@ -145,9 +145,9 @@ namespace Bralario.Business.Practice.Concrete
                 });
             });
 
-            // The format arguments look swapped against the wording. Placeholder {0} is given the
-            // credit's number and {1} the reversal's.
-            auditer.AddText(string.Format("Reversal {0} created for credit note '{1}'. Original invoice '{2}'", invoiceCredit.InvoiceNumber, reversalInvoice.InvoiceNumber, originalInvoice.InvoiceNumber));
+            // The format arguments follow the wording. Placeholder {0} is given the
+            // reversal's number and {1} the credit's.
+            auditer.AddText(string.Format("Reversal {0} created for credit note '{1}'. Original invoice '{2}'", reversalInvoice.InvoiceNumber, invoiceCredit.InvoiceNumber, originalInvoice.InvoiceNumber));
 
             if (!string.IsNullOrEmpty(auditer.ToString()))
             {
