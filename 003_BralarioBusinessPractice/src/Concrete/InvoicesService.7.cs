@@ -66,6 +66,14 @@ namespace Bralario.Business.Practice.Concrete
 
             DocumentVersion latestVersion = _unitOfWork.DocumentVersions.GetLatestByDocumentId(organisationId, invoice.DocumentId);
 
+            if (latestVersion == null)
+            {
+                result.HasPDF = false;
+                result.Preview = new DocumentPreview() { HasPreview = false };
+                m.Stop();
+                return result;
+            }
+
             // Unity has not updated the doc based on the attachment template text
             if (Convert.ToInt32(latestVersion.Revision) < invoice.RevisionNumber)
             {
