@@ -291,8 +291,8 @@ namespace Bralario.Business.Practice.Concrete
                 measureDuration.Progress(prefixMsg + "-After-Invoice-Stage-Update");
 
                 // This runs for every stage, including unselected ones that were never saved.
-                // s.Transactions is not null-checked here, unlike in the delete branch.
-                s.Transactions.ToList().ForEach(t =>
+                // s.Transactions is null-checked here, as in the delete branch.
+                s.Transactions?.ToList().ForEach(t =>
                 {
                     var existingTransaction = GetByTransactionId(dictTransactionIds, t.Id);
                     _unitOfWork.Transactions.Update(invoice.OrganisationId, t.Id, true, (Transaction transaction) =>
