@@ -148,7 +148,7 @@ namespace Bralario.Business.Practice.Concrete
             var invoice = CreateDraftInvoice(organisationId, projectId);
             validateDraftInvoice(draft);
             updateDraftInvoice(draft, invoice);
-            validateDraftPostUpdate(draft);
+            validateDraftPostUpdate(invoice);
             _unitOfWork.SaveChanges();
             return RecalculateDraftbasedOnWipDates(organisationId, invoice.Id);
         }
