@@ -278,6 +278,9 @@ namespace Bralario.Business.Practice.Concrete
                 // Fields are written only if something changed; if nothing differs, even ContactId
                 // and the estimate link are left untouched.
                 if (update.StageId != leave.StageId ||
+                update.ContactId != leave.ContactId ||
+                createdResourcingEstimate != null ||
+                update.ResourcingEstimateId != ((updatedStatusId == PendingLeaveStatusId) ? updatedResourcingEstimateId : null) ||
                 update.TaskId != leave.TaskId ||
                 update.StartDate.CompareTo(leave.StartDate) != 0 ||
                 update.EndDate.CompareTo(leave.EndDate) != 0 ||
