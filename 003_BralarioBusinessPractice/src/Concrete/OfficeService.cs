@@ -49,6 +49,11 @@ namespace Bralario.Business.Practice.Concrete
 
             var createdOffice = _db.Offices.Create(office);
             _db.SaveChanges();
+            if (createdOffice.IsDefault)
+            {
+                _db.Offices.SetNonDefaultOffices(createdOffice.Id, createdOffice.OrganisationId);
+                _db.SaveChanges();
+            }
             return createdOffice;
         }
 
