@@ -110,6 +110,7 @@ namespace Bralario.Business.Practice.Concrete
                     queueMessageItem = JsonConvert.DeserializeObject<OnBoardingQueueMessage>(message);
                     Trace.TraceInformation(string.Format("Processing OnBoarding Queue - {0}", queueMessageItem.Type.ToString()));
                     ProcessQueueItem(queueMessageItem);
+                    queueMessages.Add(queueMessageItem);
                 }
                 catch (Exception ex)
                 {
@@ -119,8 +120,8 @@ namespace Bralario.Business.Practice.Concrete
                 }
                 message = queue.PopMessage(false);
             }
-            // Processed messages are never added to this list, so callers always receive an empty
-            // list.
+            // Messages processed without an exception are added to this list and returned to the
+            // caller.
             return queueMessages;
         }
 
