@@ -99,13 +99,14 @@ namespace Bralario.Business.Practice.Concrete
                 staff.OrganisationId = org.Id;
                foreach (var item in _db.Staff.GetAll(staff)) {
                    // Only staff with a termination date are touched. Each match is passed to Edit,
-                   // and this method makes no SaveChanges call.
-                   if (item.DateTermination != null && item.DateTermination >= DateTime.Now) {
+                   // and the changes are saved once all organisations are processed.
+                   if (item.DateTermination != null && item.DateTermination <= DateTime.Now) {
                        item.IsActive = false;
                        _db.Staff.Edit(item);
                   }
               }
           }
+            _db.SaveChanges();
         }
 
 
