@@ -539,7 +539,11 @@ namespace Bralario.Business.Practice.Concrete
                             OrganisationId = organisationId,
                             ProjectId = projectId,
                             ProjectContactId = eachParticipant.Id,
-                            FeedItem = feedItem
+                            FeedItem = feedItem,
+                            UpdatedBy = feedItem.UpdatedBy,
+                            UpdatedDate = feedItem.UpdatedDate,
+                            CreatedBy = feedItem.CreatedBy,
+                            CreatedDate = feedItem.CreatedDate
                         });
                     });
                 }
@@ -638,14 +642,15 @@ namespace Bralario.Business.Practice.Concrete
 
             likes.ForEach(eachLike =>
             {
-                // ContactId comes from the owning item or reply, not from the like itself. A
+                // ContactId comes from the contact whose username created the like, falling back
+                // to the owning item or reply when none is found. A
                 // feedItem of null means the like belongs to feedItemReply, so exactly one of the
                 // two must be non-null.
                 var feedItemLike = new FeedItemLike
                 {
                     OrganisationId = feedItem == null ? feedItemReply.OrganisationId : feedItem.OrganisationId,
                     ProjectId = projectId,
-                    ContactId = feedItem == null ? feedItemReply.ContactId : feedItem.ContactId,
+                    ContactId = this._unitOfWork.Contacts.GetContactByUserName(feedItem == null ? feedItemReply.OrganisationId : feedItem.OrganisationId, eachLike.CreatedBy)?.Id ?? (feedItem == null ? feedItemReply.ContactId : feedItem.ContactId),
                     FeedItem = feedItem,
                     FeedItemReply = feedItemReply,
                     CreatedBy = eachLike.CreatedBy,
