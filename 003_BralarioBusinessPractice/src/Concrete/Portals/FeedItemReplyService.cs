@@ -180,9 +180,9 @@ namespace Bralario.Business.Practice.Concrete.Portals
                     {
                         throw new UnauthorizedAccessException(Strings.AccessDenied);
                     }
-                    // Runs after the new contacts are added, so a caller who lists their own
-                    // project contact in ReplyContactIds passes this check.
-                    if (feedItem.FeedContacts.Join(projectContactResults, eachFeedContact => eachFeedContact.ProjectContactId, eachProjectContact => eachProjectContact.Id, (eachFeedContact, eachProjectContact) => eachFeedContact).Any() == false)
+                    // Contacts added by this reply are left out, so only existing feed contacts
+                    // count towards this check.
+                    if (feedItem.FeedContacts.Where(eachFeedContact => !contactsToAdd.Contains(eachFeedContact.ProjectContactId)).Join(projectContactResults, eachFeedContact => eachFeedContact.ProjectContactId, eachProjectContact => eachProjectContact.Id, (eachFeedContact, eachProjectContact) => eachFeedContact).Any() == false)
                     {
                         throw new UnauthorizedAccessException(Strings.AccessDenied);
                     }
