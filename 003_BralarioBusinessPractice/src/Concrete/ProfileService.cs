@@ -190,6 +190,9 @@ namespace Bralario.Business.Practice.Concrete
             long profileId = codeParts[0].ToLong();
             string profileUserName = codeParts[1];
 
+            if (string.Equals(profileUserName, _db.CurrentUser.UserName, StringComparison.OrdinalIgnoreCase))
+                throw new ValidationException("Code is not valid");
+
             var currentProfile = _identity.GetUser(_db.CurrentUser.UserName);
             var currentEmails = _identity.GetEmailsByUserName(_db.CurrentUser.UserName);
             var emailsToMerge = _identity.GetEmailsByUserName(profileUserName);
@@ -198,14 +201,14 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // Emails the current profile already holds are skipped. Each moved email needs
                 // re-verification, so a verification mail is sent to it under the current user's
-                // display name.
+                // user name.
                 var matchedEmail = currentEmails.Where(l => l.ClaimEmail == synergylogin.ClaimEmail).FirstOrDefault();
                 if (matchedEmail == null)
                 {
                     var userIdentityResult = _identity.MoveEmailToProfile(_db.CurrentUser.UserName, synergylogin.ClaimEmail);
                     if (userIdentityResult != null)
                     {
-                        SendEmailVerificationForNewLogin(currentProfile.DisplayName,synergylogin.ClaimEmail, userIdentityResult.ValidationToken);
+                        SendEmailVerificationForNewLogin(_db.CurrentUser.UserName,synergylogin.ClaimEmail, userIdentityResult.ValidationToken);
                     }
                 }
             });
