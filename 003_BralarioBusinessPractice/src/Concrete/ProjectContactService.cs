@@ -376,7 +376,7 @@ namespace Bralario.Business.Practice.Concrete
             });
             if (hasPortalAccessChanged)
             {
-                var auditMessage = updated.HasPortalAccess ? Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString) : Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString);
+                var auditMessage = updated.HasPortalAccess ? Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString) : Strings.ABCHasBeenRemovedForXYZ.FormatString(Strings.PortalAccess, contactString);
                 auditer.AddText(auditMessage);
             }
             _unitOfWork.SaveChanges();
@@ -431,7 +431,7 @@ namespace Bralario.Business.Practice.Concrete
                         original.HasPortalAccess = true;
                     if (original.HasPortalAccess != projectContact.HasPortalAccess)
                     {
-                        var auditMessage = projectContact.HasPortalAccess ? Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString) : Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString);
+                        var auditMessage = projectContact.HasPortalAccess ? Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString) : Strings.ABCHasBeenRemovedForXYZ.FormatString(Strings.PortalAccess, contactString);
                         auditer.AddText(auditMessage);
                     }
 
@@ -536,7 +536,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 var auditMessage = projectContact.HasPortalAccess
                     ? Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString)
-                    : Strings.PortalAccessHasBeenGrantedToXYZ.FormatString(contactString);
+                    : Strings.ABCHasBeenRemovedForXYZ.FormatString(Strings.PortalAccess, contactString);
 
                 auditer.AddText(auditMessage);
 
