@@ -421,7 +421,7 @@ namespace Bralario.Business.Practice.Concrete
                             IsActive = true,
                             Name = stageTemplate.WorkbreakdownPhaseTemplate.Name,
                             Stages = new List<Stage>(),
-                            Position = tempTemplateProject.Phases.Count == 0 ? 1 : tempTemplateProject.Phases.Max(p => p.Position) + 1,
+                            Position = tempWorkbreakdown.Phases.Count == 0 ? 1 : tempWorkbreakdown.Phases.Max(p => p.Position) + 1,
                             Color = stageTemplate.WorkbreakdownPhaseTemplate.Color,
                             Sort = sort = sort + 10,
                         };
@@ -508,7 +508,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     newStage.Tasks.Add(new Task
                     {
-                        Id = -(stageTemplate.Id),
+                        Id = -(taskTemplate.Id),
                         OrganisationId = organisationId,
                         ProjectId = tempTemplateProject.Id,
                         OfficeId = tempTemplateProject.OfficeId,
@@ -530,7 +530,7 @@ namespace Bralario.Business.Practice.Concrete
             _workBreakdownService.UpdateWorkBreakdownStructure(workBreakdownTemplate.OrganisationId,
                                                                tempTemplateProject.Id,
                                                                tempWorkbreakdown);
-            _db.WorkBreakdown.UpdatePositions(organisationId, tempTemplateProject.Id, tempTemplateProject.Phases.Count > 1 ? true : false);
+            _db.WorkBreakdown.UpdatePositions(organisationId, tempTemplateProject.Id, tempWorkbreakdown.Phases.Count > 1 ? true : false);
         }
 
         private WorkBreakdownStructure GetEmptyWbStructure(long projectId, long organisationId, long ownerId)
@@ -1040,6 +1040,8 @@ namespace Bralario.Business.Practice.Concrete
                         stageToUpdate.StartDate = newStageStartDate;
                         stageToUpdate.EndDate = newStageEndDate;
                     });
+                    newStage.StartDate = newStageStartDate;
+                    newStage.EndDate = newStageEndDate;
 
                     // Due to caching/compounding effects, wait till this update happens again on task level
                     if (stageMap.OldTaskAndNewTask.Count > 0)
