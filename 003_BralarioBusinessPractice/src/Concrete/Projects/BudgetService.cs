@@ -153,7 +153,7 @@ namespace Bralario.Business.Practice.Concrete.Projects
                         }
 
                         // Get the task if exist
-                        taskRateStaff.Task = _unitOfWork.Tasks.GetById(organisationId, item.TaskId);
+                        taskRateStaff.Task = taskRateStaff.Task ?? _unitOfWork.Tasks.GetById(organisationId, item.TaskId);
 
 
                         // Determine if the user has decided on a variation
