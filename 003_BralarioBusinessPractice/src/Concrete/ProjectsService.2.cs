@@ -103,7 +103,7 @@ namespace Bralario.Business.Practice.Concrete
                 IsBillable = true,
                 Fee = 0.0m,
                 HasCustomProjectNumber = false,
-                HasStaffDefaultProjectNumber = loggedInStaff.DefaultProjectNumberId.HasValue,
+                HasStaffDefaultProjectNumber = loggedInStaff?.DefaultProjectNumberId.HasValue ?? false,
                 ExchangeRateType = (int)ExchangeRateType.Current,
                 ExchangeRate = 1.0m,
             };
@@ -148,10 +148,10 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             // Prefill with stuff default office record
-            var allStaffOffices = _db.StaffOffices.GetForStaff(loggedInStaff.Id);
+            var allStaffOffices = loggedInStaff != null ? _db.StaffOffices.GetForStaff(loggedInStaff.Id) : null;
             // The staff member's default office is used. The numbering fallback below depends on
             // it, so this must come first.
-            projectCreate.Office = allStaffOffices.Where(so => so.IsDefault).Select(so => so.Office).FirstOrDefault();
+            projectCreate.Office = allStaffOffices?.Where(so => so.IsDefault).Select(so => so.Office).FirstOrDefault();
 
             // Prefill with loggedInStaff's default project numbering record, 
             // or default project numbering for selected project office,
@@ -185,7 +185,7 @@ namespace Bralario.Business.Practice.Concrete
 
             // A staff rule only wins if its id is found in the list that was passed in. A dangling
             // id falls through to the office rule and then to the organisation default.
-            if (loggedInStaff.DefaultProjectNumberId.HasValue)
+            if (loggedInStaff != null && loggedInStaff.DefaultProjectNumberId.HasValue)
             {
                 defaultProjectNumbering = allProjectNumberings.Where(a => a.Id == loggedInStaff.DefaultProjectNumberId.Value).FirstOrDefault();
             }
@@ -380,9 +380,12 @@ namespace Bralario.Business.Practice.Concrete
 
             TraceLogger.LogTrace($"ProjectsService ==> Set default portal access");
             var config = _db.Organisations.GetConfigurationById(project.OrganisationId);
-            // Portal access is always taken from the organisation configuration, so any value set
+            // When a configuration exists, portal access is taken from it, so any value set
             // by the caller is overwritten.
-            project.HasPortalAccess = config.AllowPortalAccess;
+            if (config != null)
+            {
+                project.HasPortalAccess = config.AllowPortalAccess;
+            }
 
             Project newProject = this._db.Projects.Create(project);
             builder.AddText(Strings.XYZWasCreated.FormatString(newProject.Name));
@@ -450,10 +453,10 @@ namespace Bralario.Business.Practice.Concrete
             if (project.Status.IsActiveType)
             {
                 var statusChangeFrom = this._db.ProjectStatus.GetDefault(project.OrganisationId);
-                // GetDefault is dereferenced here without a null check. Create only reaches this
+                // GetDefault may return null here. Create only reaches this
                 // point after a status has been resolved, but that status may not be the default
                 // one.
-                if (statusChangeFrom.StatusTypeId != 10)
+                if (statusChangeFrom == null || statusChangeFrom.StatusTypeId != 10)
                 {
                     var availableStatus = this._db.ProjectStatus.GetAll(new ProjectStatusCriteria { OrganisationId = project.OrganisationId });
                     statusChangeFrom = availableStatus.Where(s => s.StatusTypeId == 10 && s.IsActive).OrderBy(s => s.CreatedDate).FirstOrDefault();
