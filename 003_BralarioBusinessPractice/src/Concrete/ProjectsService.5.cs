@@ -131,8 +131,7 @@ namespace Bralario.Business.Practice.Concrete
                         _db.Projects.CalculateFinancials(project.OrganisationId, project.Id);
                         _db.SaveChanges();
                         // Reset runs after each project so tracked entities don't build up across
-                        // a whole organisation. If an exception skips it, the next project reuses
-                        // whatever the context still holds.
+                        // a whole organisation. A failing project also resets the context below.
                         _db.Reset();
 
                         TraceLogger.LogTrace($"End -> RecalculateFinancials OrgId: {organisationId} ProjectId: {project.Id}");
@@ -142,6 +141,8 @@ namespace Bralario.Business.Practice.Concrete
                         // A failing project is logged and skipped. The loop moves on to the next
                         // project and the exception is not rethrown to the caller.
                         TraceLogger.LogTrace($"Error -> RecalculateFinancials OrgId: {organisationId} ProjectId: {project.Id} Message: {ex.Message}");
+                        _db.Reset();
+                        _db.SuppressAPITasks = false;
                     }
 
                 });
