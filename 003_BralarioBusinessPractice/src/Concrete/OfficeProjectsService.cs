@@ -284,10 +284,10 @@ namespace Bralario.Business.Practice.Concrete
                 p.Name = project.Name;
                 p.ReferenceName = project.ReferenceName;
                 p.ClientRefNumber = project.ClientRefNumber;
-                // When no manager contact exists, one is always created, even with a managerId of
-                // zero; an existing manager changes only for a non-zero id.
+                // When no manager contact exists, one is created unless managerId is zero; an
+                // existing manager changes only for a non-zero id.
                 var managerProjectContact = p.ProjectContacts.Where(c => c.IsManager).FirstOrDefault();
-                if (managerProjectContact == null)
+                if (managerProjectContact == null && managerId != 0)
                 {
                     var newContact = _db.ProjectContacts.Create(project.OrganisationId, project.Id, pc =>
                     {
@@ -297,7 +297,7 @@ namespace Bralario.Business.Practice.Concrete
                     });
                     objectAuditer.AddText($"{newContact.Contact.Name} added as Manager");
                 }
-                else if (managerProjectContact.ContactId != managerId && managerId != 0)
+                else if (managerProjectContact != null && managerProjectContact.ContactId != managerId && managerId != 0)
                 {
                     var newContact = _db.Contacts.GetById(managerProjectContact.OrganisationId, managerId);
                     objectAuditer.AddText($"'Manager' changed from {managerProjectContact.Contact.Name} to {newContact.Name}");

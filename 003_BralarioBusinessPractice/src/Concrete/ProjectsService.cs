@@ -323,8 +323,8 @@ namespace Bralario.Business.Practice.Concrete
             var projectResult = _db.Projects.Update(project.OrganisationId, project.Id, (p) =>
             {
                 audit.Audit(
+                        project,
                         p,
-                        originalProject,
                         new List<string>() { "StartDate", "EndDate", "ProjectTypeId", "Name", "ReferenceName", "ClientRefNumber", "Scope", "Number", "Fee", "CurrencyId", "ExchangeRate", "ExchangeRateType" },
                         "Project");
 
@@ -365,13 +365,15 @@ namespace Bralario.Business.Practice.Concrete
                 didProjectOfficeChange = originalOfficeId != newOfficeId;
                 p.OfficeId = project.OfficeId;
                 p.ExchangeRate = project.ExchangeRate;
+                p.CurrencyId = project.CurrencyId;
+                p.ExchangeRateType = project.ExchangeRateType;
 
                 // A project is treated as having at most one manager contact; the first one found
                 // is the one replaced.
                 var currentManager = p.ProjectContacts.Where(c => c.IsManager).FirstOrDefault();
-                // With no manager contact yet, one is always created with the given id, even when
-                // managerId is 0.
-                if (currentManager == null)
+                // With no manager contact yet, one is created with the given id unless managerId
+                // is 0.
+                if (currentManager == null && managerId != 0)
                 {
                     _db.ProjectContacts.Create(project.OrganisationId, project.Id, (pc) =>
                     {
@@ -383,7 +385,7 @@ namespace Bralario.Business.Practice.Concrete
                         pc.IsActive = true;
                     });
                 }
-                else if (currentManager.ContactId != managerId && managerId != 0)
+                else if (currentManager != null && currentManager.ContactId != managerId && managerId != 0)
                 {
                     currentManager.IsManager = false;
                     currentManager.ContactRole = _roleService.GetStaffDefault(project.OrganisationId);
