@@ -212,8 +212,10 @@ namespace Bralario.Business.Practice.Concrete
             if (document != null)
             {
                 // A null or zero DocumentId both mean no document has been filed yet, so a new
-                // document is added. Otherwise a new version of the existing one is uploaded.
-                if (updatedProposal.DocumentId == null || updatedProposal.DocumentId == 0)
+                // document is added, as it is when the linked document has since been removed.
+                // Otherwise a new version of the existing one is uploaded.
+                if (updatedProposal.DocumentId == null || updatedProposal.DocumentId == 0
+                    || _documentsService.GetDocument(organisationId, updatedProposal.DocumentId.Value) == null)
                 {
                     // upload the document for the first time
                     var project = unitOfWork.Projects.GetById(updatedProposal.ProjectId);
