@@ -42,7 +42,7 @@ namespace Bralario.Business.Practice.Concrete
                     // copy then fills in its non-empty accounts and non-zero ids.
                     if ((qboItem = qboItems.Where(x => x.Name == itemName && x.SynergyInvoiceId != 0).FirstOrDefault()) == null)
                     {
-                        qboItem = qboItems.Where(x => x.Name == itemName && x.SynergyBillId != 0).FirstOrDefault();
+                        qboItem = qboItems.Where(x => x.Name == itemName && x.SynergyBillId != 0).FirstOrDefault() ?? qboItems.Where(x => x.Name == itemName).FirstOrDefault();
                     };
                     if (qboItem.SynergyInvoiceId != 0)
                         itemToMerge = qboItems.Where(x => x.Name == itemName && x.SynergyBillId != 0).FirstOrDefault();
