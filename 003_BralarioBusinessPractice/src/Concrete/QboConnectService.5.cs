@@ -144,7 +144,16 @@ namespace Bralario.Business.Practice.Concrete
                         case ConnectOption.ExpenseTypeAccountCode:
                             var expenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
                             // If the line's expense type is not among the organisation's expense
-                            // types, Find returns null and this dereference throws.
+                            // types, Find returns null and the bill gets a validation error.
+                            if (expenseType == null)
+                            {
+                                sValidationMessage = "A bill line does not have a valid expense type, so no Account code can be set.";
+                                if (!billItem.ValidationErrors.Exists(a => a == sValidationMessage))
+                                {
+                                    billItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                                break;
+                            }
                             var expenseTypeAccountCode = expenseType.AccountCode;
                             if (string.IsNullOrWhiteSpace(expenseTypeAccountCode))
                             {
@@ -316,7 +325,7 @@ namespace Bralario.Business.Practice.Concrete
             switch (syncSettings.BillSyncSettings.LineDescriptionOptionId)
             {
                 case ConnectOption.ExpenseTypeInBillLines:
-                    line.Description = billLine.ExpenseType.Name ?? "";
+                    line.Description = billLine.ExpenseType?.Name ?? "";
                     break;
                 case ConnectOption.BillCommentInBillLines:
                     line.Description = billLine.Notes ?? "";
