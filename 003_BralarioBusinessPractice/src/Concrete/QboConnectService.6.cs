@@ -234,9 +234,9 @@ namespace Bralario.Business.Practice.Concrete
                             break;
                         case Libraries.EXPENSE_ACCOUNT_SOURCES.EXPENSE_TYPE:
                             // Find returns null when the expense type was not loaded or not found.
-                            // The next line dereferences it without a check.
+                            // A missing expense type is reported as having no account code.
                             ExpenseType lExpenseType = SynergyExpenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
-                            string expenseTypeAccountCode = lExpenseType.AccountCode;
+                            string expenseTypeAccountCode = lExpenseType?.AccountCode;
                             if (string.IsNullOrWhiteSpace(expenseTypeAccountCode) == false)
                             {
                                 QboAccount eAccount = _Qbo.FetchAllAccounts()
@@ -258,7 +258,7 @@ namespace Bralario.Business.Practice.Concrete
                             }
                             else
                             {
-                                string eAccount_ValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", lExpenseType.Name);
+                                string eAccount_ValidationMessage = string.Format("Expense type \"{0}\" does not have Account code set.", lExpenseType?.Name);
                                 if (expenseItem.ValidationErrors.Exists(a => a == eAccount_ValidationMessage) == false)
                                 {
                                     expenseItem.ValidationErrors.Add(eAccount_ValidationMessage);
