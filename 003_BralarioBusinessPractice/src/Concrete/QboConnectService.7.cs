@@ -115,6 +115,12 @@ namespace Bralario.Business.Practice.Concrete
                         case 68:
 
                             Discipline discipline = ListOfDiscipline.Find(a => a.Id == lineItem.DisciplineId);
+                            if (discipline == null)
+                            {
+                                sValidationMessage = "A line item's discipline is inactive or does not exist.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage)) invoiceItem.ValidationErrors.Add(sValidationMessage);
+                                break;
+                            }
 
                             // Disciplines were loaded only as active ones (ActiveId = 2). A line
                             // whose discipline is not in that list makes Find return null here.
@@ -147,6 +153,12 @@ namespace Bralario.Business.Practice.Concrete
 
 
                             CostCentre costCentre = ListOfCostCentre.Find(a => a.Id == lineItem.CostCentreId);
+                            if (costCentre == null)
+                            {
+                                sValidationMessage = "A line item's cost centre is inactive or does not exist.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage)) invoiceItem.ValidationErrors.Add(sValidationMessage);
+                                break;
+                            }
 
                             AccountCode = costCentre.AccountCode;
                             if (string.IsNullOrWhiteSpace(AccountCode))
@@ -183,7 +195,13 @@ namespace Bralario.Business.Practice.Concrete
                             lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, Id = "0", Name = "(None)" };
                             break;
                         case 2: // Disciple
-                            string sDisciplineName = ListOfDiscipline.Find(a => a.Id == lineItem.DisciplineId).Name;
+                            Discipline oLineDiscipline = ListOfDiscipline.Find(a => a.Id == lineItem.DisciplineId);
+                            if (oLineDiscipline == null)
+                            {
+                                sValidationMessage = "A line item's discipline is inactive or does not exist.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage)) invoiceItem.ValidationErrors.Add(sValidationMessage);
+                            }
+                            string sDisciplineName = oLineDiscipline?.Name ?? string.Empty;
                             // Items are matched by exact name only. When none matches, a new
                             // unsaved item (no Id) carries the discipline name so it can be
                             // created on the service side.
@@ -208,7 +226,13 @@ namespace Bralario.Business.Practice.Concrete
                             }
                             break;
                         case 3: // Cost Centre
-                            string sCostCentreName = ListOfCostCentre.Find(a => a.Id == lineItem.CostCentreId).Name;
+                            CostCentre oLineCostCentre = ListOfCostCentre.Find(a => a.Id == lineItem.CostCentreId);
+                            if (oLineCostCentre == null)
+                            {
+                                sValidationMessage = "A line item's cost centre is inactive or does not exist.";
+                                if (!invoiceItem.ValidationErrors.Exists(a => a == sValidationMessage)) invoiceItem.ValidationErrors.Add(sValidationMessage);
+                            }
+                            string sCostCentreName = oLineCostCentre?.Name ?? string.Empty;
                             QboItem oCostCentreItem = ListOfQboItems.Find(a => a.Name == sCostCentreName);
                             if (oCostCentreItem != null)
                             {
@@ -289,14 +313,14 @@ namespace Bralario.Business.Practice.Concrete
                     var allNumberingList = GetInvoiceAndCreditNumbering(OrganisationId);
                     foreach (var numberingIdItem in syncSettings.InvoiceSyncSettings.InvoicePrefixNumberingIds)
                     {
-                        // Find returns null for a numbering id no longer in the list, and reading
-                        // .Text then throws.
-                        string prefix = allNumberingList.Find(a => a.Value == numberingIdItem).Text;
+                        // A numbering id no longer in the list has no prefix and is skipped.
+                        var numbering = allNumberingList.Find(a => a.Value == numberingIdItem);
+                        if (numbering == null) continue;
+                        string prefix = numbering.Text;
 
-                        // Matches the prefix anywhere in the number, not only at the start. A note
-                        // whose number contains two selected prefixes is added once per prefix,
-                        // giving duplicates.
-                        foreach (var filteredCreditNote in CreditNoteInvoices.Where(a => a.InvoiceNumber.Contains(prefix)).ToList())
+                        // Matches the prefix at the start of the number only. A note already
+                        // added for another selected prefix is not added again.
+                        foreach (var filteredCreditNote in CreditNoteInvoices.Where(a => a.InvoiceNumber.StartsWith(prefix, StringComparison.Ordinal) && !CreditNotesToExport.Exists(c => c.SynergyInvoiceId == a.Id)).ToList())
                         {
                             CreditNotesToExport.Add(SynergyInvoiceToQboCredit(OrganisationId, filteredCreditNote, syncSettings, QboCountry));
                         }
