@@ -379,9 +379,18 @@ namespace Bralario.Business.Practice.Concrete
                             }
                             break;
                         case (int)eQBOServicesAccountSources.Discipline:
-                            // This Find assumes the discipline was loaded and is active. A null
-                            // result makes the next line throw.
+                            // A line whose discipline is missing or inactive is reported as a
+                            // validation error.
                             var discipline = disciplines.Find(delegate (Discipline a) { return a.Id == lineItem.DisciplineId; });
+                            if (discipline == null)
+                            {
+                                sValidationMessage = "Credit note #" + creditNoteItem.DocNumber + " has a line with a missing or inactive discipline.";
+                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
+                                {
+                                    creditNoteItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                                break;
+                            }
                             var disciplineAccountCode = discipline.AccountCode;
                             if (string.IsNullOrWhiteSpace(disciplineAccountCode))
                             {
@@ -413,9 +422,18 @@ namespace Bralario.Business.Practice.Concrete
 
                             break;
                         case (int)eQBOServicesAccountSources.CostCentre:
-                            // The cost centre must be loaded and active, or the next line throws
-                            // on a null.
+                            // A line whose cost centre is missing or inactive is reported as a
+                            // validation error.
                             var costCentre = costCenters.Find(delegate (CostCentre a) { return a.Id == lineItem.CostCentreId; });
+                            if (costCentre == null)
+                            {
+                                sValidationMessage = "Credit note #" + creditNoteItem.DocNumber + " has a line with a missing or inactive cost centre.";
+                                if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
+                                {
+                                    creditNoteItem.ValidationErrors.Add(sValidationMessage);
+                                }
+                                break;
+                            }
                             var coastCentreAccountCode = costCentre.AccountCode;
                             if (string.IsNullOrWhiteSpace(coastCentreAccountCode))
                             {
@@ -467,7 +485,17 @@ namespace Bralario.Business.Practice.Concrete
                             {
                                 // Items are matched to the discipline by exact name. When no item
                                 // matches, a new unsaved item is built with no Id.
-                                var disciplineName = disciplines.Find(delegate (Discipline a) { return a.Id == lineItem.DisciplineId; }).Name;
+                                var itemDiscipline = disciplines.Find(delegate (Discipline a) { return a.Id == lineItem.DisciplineId; });
+                                if (itemDiscipline == null)
+                                {
+                                    sValidationMessage = "Credit note #" + creditNoteItem.DocNumber + " has a line with a missing or inactive discipline.";
+                                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
+                                    {
+                                        creditNoteItem.ValidationErrors.Add(sValidationMessage);
+                                    }
+                                    continue;
+                                }
+                                var disciplineName = itemDiscipline.Name;
                                 QboItem elem = existingItemsAtQbo.Find(delegate (QboItem itm) { return itm.Name == disciplineName; });
                                 if (elem != null)
                                 {
@@ -488,7 +516,17 @@ namespace Bralario.Business.Practice.Concrete
                             break;
                         case (int)eQboInvoiceItemSetting.CostCentre:
                             {
-                                var costCentreName = costCenters.Find(delegate (CostCentre a) { return a.Id == lineItem.CostCentreId; }).Name;
+                                var itemCostCentre = costCenters.Find(delegate (CostCentre a) { return a.Id == lineItem.CostCentreId; });
+                                if (itemCostCentre == null)
+                                {
+                                    sValidationMessage = "Credit note #" + creditNoteItem.DocNumber + " has a line with a missing or inactive cost centre.";
+                                    if (!creditNoteItem.ValidationErrors.Exists(new Predicate<QboValidationError>(delegate (QboValidationError a) { return (a == sValidationMessage); })))
+                                    {
+                                        creditNoteItem.ValidationErrors.Add(sValidationMessage);
+                                    }
+                                    continue;
+                                }
+                                var costCentreName = itemCostCentre.Name;
                                 QboItem elem = existingItemsAtQbo.Find(delegate (QboItem itm) { return itm.Name == costCentreName; });
                                 if (elem != null)
                                 {
