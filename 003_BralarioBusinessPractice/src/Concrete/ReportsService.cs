@@ -677,7 +677,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // Template results are turned into a table that uses the design's column headers
                 // and its HideRows setting.
-                var template = this.GetTemplateById(organisationId, reportId);
+                var template = this.GetTemplateById(organisationId, (-1 * reportId));
                 columns = this.ProcessColumnHeaders(organisationId, template.CurrentDesign).Columns.ToList();
                 reportResultsDataTable = reportResult.AsDataTable(columns, template.CurrentDesign.HideRows);
             }
@@ -708,7 +708,7 @@ namespace Bralario.Business.Practice.Concrete
             BlobDownloadModel logoStream;
             if (reportId < 0)
             {
-                var template = this.GetTemplateById(organisationId, reportId);
+                var template = this.GetTemplateById(organisationId, (-1 * reportId));
                 if (template != null)
                 {
                     report = new Report()
@@ -1068,9 +1068,9 @@ namespace Bralario.Business.Practice.Concrete
             string reportUrl = null
             )
         {
-            // A completion time is stamped only for Error. Every other status clears CompletedAt.
+            // A completion time is stamped for Error or when a report URL is given. Any other update clears CompletedAt.
             DateTime? completedDate = null;
-            if (status == WellKnownConstants.UserQueueJobStatus.Error)
+            if (status == WellKnownConstants.UserQueueJobStatus.Error || reportUrl != null)
                 completedDate = DateTime.UtcNow;
 
             this._unitOfWork.UserJobQueue.Update(queueId, jobRecordToUpdate =>
@@ -1082,7 +1082,7 @@ namespace Bralario.Business.Practice.Concrete
                 // A job moved back to Pending is always reopened. Any other status leaves Closed
                 // as it was.
                 jobRecordToUpdate.Closed = status == WellKnownConstants.UserQueueJobStatus.Pending ? false : jobRecordToUpdate.Closed;
-                if (status == WellKnownConstants.UserQueueJobStatus.Error)
+                if (reportUrl != null)
                     jobRecordToUpdate.Result = "{ \"name\": \"" + reportName + "\",\"downloadUrl\": \"" + reportUrl + "\"}";
                 else
                     jobRecordToUpdate.Result = "{ \"name\": \"" + reportName + "\"}";
@@ -1170,7 +1170,7 @@ namespace Bralario.Business.Practice.Concrete
             string result = null;
             if (reportId < 0)
             {
-                result = this.GetTemplateById(organisationId, reportId).Title;
+                result = this.GetTemplateById(organisationId, (-1 * reportId)).Title;
             }
             else
             {
