@@ -1536,7 +1536,7 @@ namespace Bralario.Business.Practice.Concrete
                     // With no contract amount the percentage is reset to zero; otherwise the
                     // amount is derived from the fee and the existing percentage. Example: fee
                     // 9000 at 90% gives 10000.
-                    if (stage.ContractAmount == 0)
+                    if (stage.ContractAmount == 0 || stage.ContractPercent == 0)
                     {
                         stage.ContractPercent = 0;
                     }
@@ -1792,8 +1792,8 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     var rateVariation = GetRateVariation(organisationId, budgetLine.RateId, project, stage, rateDate);
 
-                    decimal newBudgetAmount = default(decimal);
-                    decimal newBudgetUnits = default(decimal);
+                    decimal newBudgetAmount = budgetLine.BudgetAmount;
+                    decimal newBudgetUnits = budgetLine.BudgetUnits;
 
                     // Lines already on the current variation keep their values.
                     if (rateVariation.Id != budgetLine.RateVariationId)
@@ -1805,8 +1805,8 @@ namespace Bralario.Business.Practice.Concrete
                         }
                         else
                         {
-                            // Unit-rate lines keep their total, but both amount and units are
-                            // written as zero here because neither was assigned on this path.
+                            // Unit-rate lines keep their total, amount and units; only the
+                            // variation changes on this path.
                             if (budgetLine.Rate.TypeId == (long)WellKnownConstants.RateType.DisbursementOrUnitRate)
                             {
                                 // the total remains the same, however, the rate variation changes
@@ -1947,8 +1947,8 @@ namespace Bralario.Business.Practice.Concrete
                     if (splitOffResourceEstimate != null) // allocate to splits
                         Allocate(organisationId, splitOffResourceEstimate, staffId, splitOffResourceEstimate.Hours);
 
-                    // A failed split gives null, which this check does not guard.
-                    if (splitOffResourceEstimate.StaffPercent > oneInt)
+                    // A failed split gives null, which is skipped here.
+                    if (splitOffResourceEstimate != null && splitOffResourceEstimate.StaffPercent > oneInt)
                         SplitStaffResourceOverOneHundred(organisationId, splitOffResourceEstimate, splitResources); // must split
                 }
             }
@@ -1999,6 +1999,12 @@ namespace Bralario.Business.Practice.Concrete
                 // Pieces leave the original summary here and get a new one from the caller.
                 splitOff.StageResourcingSummaryId = null; // offload for future assignment
                 splitOff.StaffPercent = oneInt;
+                splitOff.Hours = resource.Hours / resource.StaffPercent.Value;
+                splitOff.Percent = resource.Percent / resource.StaffPercent.Value;
+                splitOff.StaffHoursPerDay = resource.StaffHoursPerDay / resource.StaffPercent.Value;
+                resource.Hours -= splitOff.Hours;
+                resource.Percent -= splitOff.Percent;
+                resource.StaffHoursPerDay -= splitOff.StaffHoursPerDay;
 
                 if (splitResources.ContainsKey(i))
                     splitResources[i].Add(splitOff);
