@@ -149,7 +149,11 @@ namespace Bralario.Business.Practice.Concrete
                 throw new Exception(Strings.DeleteNotAllowedThereMustBeOneRecord);
             }
 
-            // Delete takes only the id. The organisation is checked only by the two guards above.
+            // Delete takes only the id, so the role must first be found within the organisation.
+            if (_unitOfWork.Roles.GetById(organisationId, id) == null)
+            {
+                return;
+            }
             _unitOfWork.Roles.Delete(id);
 
             _unitOfWork.SaveChanges();
