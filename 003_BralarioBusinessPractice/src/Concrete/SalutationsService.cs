@@ -50,9 +50,9 @@ namespace Bralario.Business.Practice.Concrete
 
         public System.Collections.Generic.IList<ListItem> GetActiveItems(long organisationId)
         {
-            // Uses GetAll rather than an active-only query, so the list holds every salutation the
-            // repository returns, sorted by name.
-            var result = _unitOfWork.Salutations.GetAll(organisationId)
+            // Uses GetAll and keeps only the active salutations the repository returns, sorted by
+            // name.
+            var result = _unitOfWork.Salutations.GetAll(organisationId).Where(s => s.IsActive == true)
                 .Select(s => new ListItem { Value = s.Id, Text = s.Name }).OrderBy(s => s.Text);
             return result.ToList();
         }
