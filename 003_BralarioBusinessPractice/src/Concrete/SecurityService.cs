@@ -200,17 +200,17 @@ namespace Bralario.Business.Practice.Concrete
                 var organisationUser = _unitOfWork.Organisations.GetOrganisationUserBySlugAndUserName(slug, userName);
 
                 matrix.ContactSubscriptionsRead = slug == "gartanor";
-                matrix.ContactSubscriptionsEdit = matrix.ContactSubscriptionsRead && organisationUser.BaseAccessLevel >= 9;
-                matrix.DataFixing = slug == "gartanor" && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 7;
+                matrix.ContactSubscriptionsEdit = matrix.ContactSubscriptionsRead && organisationUser != null && organisationUser.BaseAccessLevel >= 9;
+                matrix.DataFixing = slug == "gartanor" && organisationUser != null && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 7;
                 matrix.Internal = slug == "gartanor";
-                matrix.ReportMaintenance = slug == "gartanor" && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 5;
+                matrix.ReportMaintenance = slug == "gartanor" && organisationUser != null && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 5;
                 matrix.MarketingDetailsRead = slug == "gartanor";
-                matrix.RestrictContactResults = slug == "gartanor" && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
-                matrix.RestrictReportResults = slug == "gartanor" && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
+                matrix.RestrictContactResults = slug == "gartanor" && organisationUser != null && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
+                matrix.RestrictReportResults = slug == "gartanor" && organisationUser != null && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
                 matrix.SubscriptionComponentRead = slug == "gartanor";
                 matrix.UsageStatisticsRead = slug == "gartanor";
                 matrix.Migrations = false;
-                if (organisationUser.Slug == "gartanor")
+                if (organisationUser != null && organisationUser.Slug == "gartanor")
                 {
                     if (Convert.ToInt32(organisationUser.BaseAccessLevel) >= 7)
                     {
@@ -227,7 +227,7 @@ namespace Bralario.Business.Practice.Concrete
                     }
                 }
 
-                matrix.AnnouncementManagement = organisationUser.Slug == "gartanor" && (Convert.ToInt32(organisationUser.BaseAccessLevel) == 9 || (organisationUser.Username != null && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 6 && (organisationUser.Username.ToLower().Equals("announcer1") || organisationUser.Username.ToLower().Equals("announcer2"))));
+                matrix.AnnouncementManagement = organisationUser != null && organisationUser.Slug == "gartanor" && (Convert.ToInt32(organisationUser.BaseAccessLevel) == 9 || (organisationUser.Username != null && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 6 && (organisationUser.Username.ToLower().Equals("announcer1") || organisationUser.Username.ToLower().Equals("announcer2"))));
 
                 if (ConfigurationManager.AppSettings["SynergyEnvironment"] == "sandbox")
                 {
@@ -289,18 +289,18 @@ namespace Bralario.Business.Practice.Concrete
                 SecurityMatrix matrix = new SecurityMatrix();
                 var organisationUser = _unitOfWork.Organisations.GetOrganisationUserByIdAndUserName(organistaionId, _unitOfWork.CurrentUser.UserName);
 
-                matrix.ContactSubscriptionsRead = organisationUser.Slug == "gartanor";
+                matrix.ContactSubscriptionsRead = organisationUser != null && organisationUser.Slug == "gartanor";
                 matrix.ContactSubscriptionsEdit = matrix.ContactSubscriptionsRead && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 9;
-                matrix.DataFixing = organisationUser.Slug == "gartanor" && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 7;
-                matrix.Internal = organisationUser.Slug == "gartanor";
-                matrix.ReportMaintenance = organisationUser.Slug == "gartanor" && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 5;
-                matrix.MarketingDetailsRead = organisationUser.Slug == "gartanor";
-                matrix.RestrictContactResults = organisationUser.Slug == "gartanor" && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
-                matrix.RestrictReportResults = organisationUser.Slug == "gartanor" && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
-                matrix.SubscriptionComponentRead = organisationUser.Slug == "gartanor";
-                matrix.UsageStatisticsRead = organisationUser.Slug == "gartanor";
+                matrix.DataFixing = organisationUser != null && organisationUser.Slug == "gartanor" && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 7;
+                matrix.Internal = organisationUser != null && organisationUser.Slug == "gartanor";
+                matrix.ReportMaintenance = organisationUser != null && organisationUser.Slug == "gartanor" && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 5;
+                matrix.MarketingDetailsRead = organisationUser != null && organisationUser.Slug == "gartanor";
+                matrix.RestrictContactResults = organisationUser != null && organisationUser.Slug == "gartanor" && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
+                matrix.RestrictReportResults = organisationUser != null && organisationUser.Slug == "gartanor" && !(Convert.ToInt32(organisationUser.BaseAccessLevel) > 5);
+                matrix.SubscriptionComponentRead = organisationUser != null && organisationUser.Slug == "gartanor";
+                matrix.UsageStatisticsRead = organisationUser != null && organisationUser.Slug == "gartanor";
                 matrix.Migrations = false;
-                if (organisationUser.Slug == "gartanor")
+                if (organisationUser != null && organisationUser.Slug == "gartanor")
                 {
                     if (Convert.ToInt32(organisationUser.BaseAccessLevel) >= 7)
                     {
@@ -317,7 +317,7 @@ namespace Bralario.Business.Practice.Concrete
                     }
                 }
 
-                matrix.AnnouncementManagement = organisationUser.Slug == "gartanor" && (Convert.ToInt32(organisationUser.BaseAccessLevel) == 9 || (organisationUser.Username != null && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 6 && (organisationUser.Username.ToLower().Equals("announcer1") || organisationUser.Username.ToLower().Equals("announcer2"))));
+                matrix.AnnouncementManagement = organisationUser != null && organisationUser.Slug == "gartanor" && (Convert.ToInt32(organisationUser.BaseAccessLevel) == 9 || (organisationUser.Username != null && Convert.ToInt32(organisationUser.BaseAccessLevel) >= 6 && (organisationUser.Username.ToLower().Equals("announcer1") || organisationUser.Username.ToLower().Equals("announcer2"))));
 
                 if (ConfigurationManager.AppSettings["SynergyEnvironment"] == "sandbox")
                 {
@@ -504,11 +504,13 @@ namespace Bralario.Business.Practice.Concrete
             // starts the same way.
             ApplicationDataCache.ClearStartsWith("security_matrix_" + organisation.Slug);
             ApplicationDataCache.ClearStartsWith("security_matrix_allowed_permissions_" + organisation.Slug);
+            ApplicationDataCache.ClearStartsWith("security_matrix__username_" + organisation.Slug + "_");
+            ApplicationDataCache.ClearStartsWith("security_matrix__id_" + organisationId + "_");
         }
 
         /// <summary>
-        /// Only username-keyed cached matrices are cleared here. Other cached styles keep their old
-        /// overrides until they are cleared or replaced.
+        /// Username-keyed cached matrices are cleared here, together with the current-user and
+        /// id-keyed matrices of this organisation.
         /// </summary>
         public void ResetCustomisations(long organisationId)
         {
@@ -518,6 +520,9 @@ namespace Bralario.Business.Practice.Concrete
             }
             _unitOfWork.SaveChanges();
             ApplicationDataCache.ClearStartsWith("security_matrix__username");
+            var organisation = _unitOfWork.Organisations.GetById(organisationId);
+            ApplicationDataCache.ClearStartsWith(string.Format("security_matrix_{0}_", organisation.Slug));
+            ApplicationDataCache.ClearStartsWith("security_matrix__id_" + organisationId + "_");
         }
 
         /// <summary>
