@@ -103,7 +103,7 @@ namespace Bralario.Business.Practice.Concrete
             var previous = _unitOfWork.ContactCalendars.GetByStaffId(calendar.OrganisationId, calendar.ContactId).ToList().FirstOrDefault();
             // A start date earlier than the latest calendar's start is rejected. The same start
             // date falls through to the update branch.
-            if (previous != null && previous.Start + 1 > calendar.Start)
+            if (previous != null && previous.Start > calendar.Start)
             {
                 throw new ValidationException(Strings.DateMustBeLaterThan.FormatString(DateTimeExtensions.IntToDate(previous.Start).ToShortDateString()));
             }
