@@ -1102,7 +1102,7 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         oContact = this.GetById(OrganisationId, x.Id);
                         oContact.StaffId = x.StaffId;
-                        this.Update(oContact, "", false);
+                        this.Update(oContact, false);
                         lAllcontacts.Where(a => a.Id == x.Id).FirstOrDefault().StaffId = x.StaffId;
                     }
                 }
