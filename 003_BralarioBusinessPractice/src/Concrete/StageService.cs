@@ -442,11 +442,10 @@ namespace Bralario.Business.Practice.Concrete
             ApplicationDataCache.Clear(string.Format("ProjectsRepository_IsAutoBudget_Organisation_{0}_projectId_{1}", updatedStage.OrganisationId, updatedStage.ProjectId));
             ApplicationDataCache.Clear(string.Format("WorkbreakdownStatus_organisationId_{0}_projectId_{1}", updatedStage.OrganisationId, updatedStage.ProjectId));
             Project project = _unitOfWork.Projects.GetById(updatedStage.OrganisationId, updatedStage.ProjectId, false, false, false);
-            // The fee type is changed only on the incoming object after the update has already
-            // been applied, so it does not reach the stored stage.
+            // Office projects force the fee type of the stored stage to 30 before it is saved.
             if (project != null && project.IsOfficeProject)
             {
-                stage.FeeTypeId = 30;
+                updatedStage.FeeTypeId = 30;
             }
 
             // Only a missing stage manager is created. An existing one is reassigned only when a
