@@ -142,15 +142,16 @@ namespace Bralario.Business.Practice.Concrete.Statistics
                 var today = _unitOfWork.CurrentUser.UserNow.Date;
                 Configuration configuration = _unitOfWork.Organisations.GetConfigurationById(organisationId);
                 var organisation = _unitOfWork.Organisations.GetById(organisationId);
-                if (organisation != null)
+                if (organisation == null)
                 {
-                    o.Name = organisation.Name;
+                    return o;
                 }
+                o.Name = organisation.Name;
                 var staffMember = _unitOfWork.Staff.FindByUserName(organisationId, _unitOfWork.CurrentUser.UserName);
 
                 // Projects is the sum of both kinds. For example, 12 billable plus 3 non-billable
-                // gives 15, with 12 external and 3 internal. This line is reached even when
-                // organisation is null.
+                // gives 15, with 12 external and 3 internal. This line is reached only when
+                // organisation was found.
                 o.Projects = organisation.ActiveBillableProjects + organisation.ActiveNonBillableProjects;
                 o.ExternalProjects = organisation.ActiveBillableProjects;
                 o.InternalProjects = organisation.ActiveNonBillableProjects;
