@@ -308,7 +308,7 @@ namespace Bralario.Business.Practice.Concrete
                         {
                             Id = -1 * t.Id,
                             Name = t.Name,
-                            StageId = stage.Id,
+                            StageId = stageId,
                             Group = "General Project Tasks",
                             GroupId = 2
                         });
