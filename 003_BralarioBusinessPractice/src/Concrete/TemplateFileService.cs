@@ -41,7 +41,8 @@ namespace Bralario.Business.Practice.Concrete
 
             template.CurrentTemplateFile = TemplateFile.Map(templateFile).FirstOrDefault();
 
-            template.CurrentTemplateFile.TemplateBody = GetTemplateBody(template.CurrentTemplateFile.Location);
+            if (template.CurrentTemplateFile != null)
+                template.CurrentTemplateFile.TemplateBody = GetTemplateBody(template.CurrentTemplateFile.Location);
 
             return template.CurrentTemplateFile;
         }
