@@ -41,10 +41,11 @@ namespace Bralario.Business.Practice.Concrete.Templates
         {
             WordTemplate t = null;
             // A templateId of zero picks the organisation's default template for the type. The
-            // stored type is lowercased before comparison, so a type with capitals never matches.
+            // stored type and the given type are both lowercased before comparison.
             if (templateId == 0)
             {
-                t = _unitOfWork.WordTemplates.GetAll(organisationId).Where(template => template.DocumentType.ToLower() == type && template.IsDefault).FirstOrDefault();
+                var lowerType = type?.ToLower();
+                t = _unitOfWork.WordTemplates.GetAll(organisationId).Where(template => template.DocumentType.ToLower() == lowerType && template.IsDefault).FirstOrDefault();
             }
             else
             {
