@@ -462,8 +462,11 @@ namespace Bralario.Business.Practice.Concrete
             if (timerTimesheet.RateId == 0)
             {
                 var primaryStaffRate = contact.StaffRates.Where(r => r.IsDefault).FirstOrDefault();
-                transaction.Rate = primaryStaffRate.Rate;
-                transaction.RateId = primaryStaffRate.RateId;
+                if (primaryStaffRate != null)
+                {
+                    transaction.Rate = primaryStaffRate.Rate;
+                    transaction.RateId = primaryStaffRate.RateId;
+                }
             }
 
             var transactions = new List<Transaction>() { transaction };
@@ -472,7 +475,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 CommitTimesheets(organisationId, transactions);
 
-                return transaction;
+                return result.Item;
             }
             else
             {
@@ -564,8 +567,11 @@ namespace Bralario.Business.Practice.Concrete
                 current.StageId == t.StageId &&
                 current.ExpenseTypeId == t.ExpenseTypeId &&
                 current.RateId == t.RateId &&
+                current.TaskId == t.TaskId &&
+                current.EnteredTaxRuleId == t.TaxRuleId &&
                 (current.Note == t.Note || current.StatusId == 55 || current.StatusId == 60) &&
-                current.Units == t.Units)
+                current.Units == t.Units &&
+                (current.ExternalId == t.ExternalId || t.ExternalId == null))
             {
                 return false;
             }
@@ -910,6 +916,10 @@ namespace Bralario.Business.Practice.Concrete
                             update.StageId = t.StageId;
                             update.ExpenseTypeId = t.ExpenseTypeId;
                             if (t.RateId != 0) { update.RateId = t.RateId; }
+                            update.TaskId = t.TaskId;
+                            update.EnteredTaxRuleId = t.TaxRuleId;
+                            update.TaxRuleId = t.TaxRuleId;
+                            update.ExternalId = t.ExternalId;
                             update.Note = t.Note;
                             update.Units = t.Units;
                             if (current.StageId != update.StageId)
@@ -1180,7 +1190,7 @@ namespace Bralario.Business.Practice.Concrete
                 contactId = currentUser.ContactId;
             }
             data.HasPrimaryRate = false;
-            var contact = _staffService.GetById(currentUser.Id, currentUser.ContactId);
+            var contact = _staffService.GetById(currentUser.Id, contactId);
             if (contact != null)
             {
                 var primaryStaffRate = contact.StaffRates.Where(s => s.IsDefault).FirstOrDefault();
@@ -1191,7 +1201,8 @@ namespace Bralario.Business.Practice.Concrete
             }
             
             data.StaffId = contactId;
-            data.Staff = currentUser.FullName;
+            var staff = _unitOfWork.Staff.GetById(currentUser.Id, contactId);
+            data.Staff = staff != null ? staff.Name : currentUser.FullName;
             data.Date = DateOrCurrentFirstDayOfTheWeek(dateAsInt);
             data.DateAsInt = data.Date.DateToInt();
             data.NextDateAsInt = data.Date.AddDays(7).DateToInt();
