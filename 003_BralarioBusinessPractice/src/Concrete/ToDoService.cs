@@ -87,7 +87,7 @@ namespace Bralario.Business.Practice.Concrete {
 					// Links are checked in a fixed order and only the first non-zero id is copied,
 					// so a link carrying both a project and a task id becomes a project link only.
 					if (link.StaffId == -1) {
-						newLink.StaffId = newLink.ContactId;
+						newLink.StaffId = _unitOfWork.Staff.Current(organisationId).Id;
 					} else if (link.ProjectId.GetValueOrDefault() != 0) {
 						newLink.ProjectId = link.ProjectId;
 					} else if (link.StageId.GetValueOrDefault() != 0) {
