@@ -19,7 +19,8 @@ namespace Bralario.Business.Practice.Concrete
 
         public void Update(long organisationId, Transaction transaction)
         {
-            db.RateVariations.GetById(organisationId, transaction.RateVariationId, false);
+            var rate = db.RateVariations.GetById(organisationId, transaction.RateVariationId, false);
+            calculateTotal(rate, transaction);
             if (transaction.RateVariationId != transaction.CostRateVariationId)
             {
                 db.RateVariations.GetById(organisationId, transaction.CostRateVariationId, false);
@@ -48,9 +49,9 @@ namespace Bralario.Business.Practice.Concrete
         /// Sets cost, charge and markup from the rate. The rate type picks one of three ways:
         /// markup on cost, a flat charge total, or a per-unit charge.
         /// </summary>
-        private void calculateTotal(RateVariationSummary rate, Transaction transaction)
+        private void calculateTotal(RateVariation rate, Transaction transaction)
         {
-            var rateType = db.RateTypes.GetById(rate.RateTypeId);
+            var rateType = db.RateTypes.GetById(rate.Rate.TypeId);
 
             if (rateType.IsMarkup)
             {
