@@ -343,7 +343,7 @@ namespace Bralario.Business.Practice.Concrete
             var subscription = _subscriptionsRepository.GetByOrganisationSlug(slug);
             if (subscription != null)
             {
-                var fetchedData = _tableUnitOfWork.UsageStatistics.All(subscription.Id, "WEEK", weeks);
+                var fetchedData = _tableUnitOfWork.UsageStatistics.All(subscription.Id, "WEEK", weeks + 1);
                 // Asks for weeks + 1 rows so the current week counts on top of the requested
                 // number; for 4 weeks and 2 stored rows, 3 empty rows are added.
                 fetchedData = PopulateDummyWeekRecords(subscription.Id, fetchedData, weeks + 1);
