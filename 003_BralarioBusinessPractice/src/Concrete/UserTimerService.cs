@@ -665,12 +665,13 @@ namespace Bralario.Business.Practice.Concrete
 			{
 				var project = _db.Projects.GetById(organisationId, userTimer.ProjectId, false, false, false);
 
-				timerEntity.OrganisationId = project.OrganisationId;
-				timerEntity.OrganisationName = project.Organisation.Name;
-
-				timerEntity.ProjectId = project.Id;
+				timerEntity.ProjectId = userTimer.ProjectId;
 				if (project != null)
 				{
+					timerEntity.OrganisationId = project.OrganisationId;
+					timerEntity.OrganisationName = project.Organisation.Name;
+
+					timerEntity.ProjectId = project.Id;
 					timerEntity.ProjectName = project.Name;
 					userTimer.ProjectName = project.Name; //for the view - not saved to timer
 					timerEntity.OrganisationSlug = project.Organisation.Slug;
@@ -684,7 +685,7 @@ namespace Bralario.Business.Practice.Concrete
 				{
 					if (string.IsNullOrEmpty(userTimer.TaskName))
 					{
-						var task = _db.Tasks.GetById(project.OrganisationId, userTimer.TaskId);
+						var task = _db.Tasks.GetById(organisationId, userTimer.TaskId);
 						if (task != null)
 						{
 							timerEntity.TaskId = task.Id;
@@ -702,7 +703,7 @@ namespace Bralario.Business.Practice.Concrete
 				{
 					if (string.IsNullOrEmpty(userTimer.StageName))
 					{
-						var stage = _db.Stages.GetById(project.OrganisationId, userTimer.StageId);
+						var stage = _db.Stages.GetById(organisationId, userTimer.StageId);
 						if (stage != null)
 						{
 							timerEntity.StageId = stage.Id;
