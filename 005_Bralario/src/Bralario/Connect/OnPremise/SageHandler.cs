@@ -116,11 +116,7 @@ namespace Bralario.Connect.OnPremise
                     break;
 
                 case SageRequestedData.StdConnectPayment:
-                    var stdConnectPayments = new List<StdConnectPayment>() {
-                        new StdConnectPayment() {
-                            AccountName = "test"
-                        }
-                    };
+                    var stdConnectPayments = new List<StdConnectPayment>();
                     using (var sageProxy = new SageOnPremiseProxy())
                     {
                         try
