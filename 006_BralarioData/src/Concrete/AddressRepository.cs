@@ -108,6 +108,7 @@ namespace Bralario.Data.Concrete
                 throw new KeyNotFoundException(Strings.RecordNotFound);
             }
 
+            aInDb.AddressTypeId = address.AddressTypeId;
             aInDb.Address1 = address.Address1;
             aInDb.Address2 = address.Address2;
             aInDb.Town = address.Town;
