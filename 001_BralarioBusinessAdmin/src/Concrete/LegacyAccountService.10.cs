@@ -249,7 +249,7 @@ namespace Bralario.Business.Admin.Concrete
                 });
                 _unitOfWork.SaveChanges();
 
-                if (import.CompanyLogo != null)
+                if (import.CompanyLogo != null && import.CompanyLogo.Data != null)
                 {
                     byte[] logoData = import.CompanyLogo.Data;
                     IBlobSet logoSet = context.ContactLogoSet();
@@ -261,7 +261,7 @@ namespace Bralario.Business.Admin.Concrete
                     _unitOfWork.SaveChanges();
                 }
 
-                if (import.ReportLogo != null)
+                if (import.ReportLogo != null && import.ReportLogo.Data != null)
                 {
                     byte[] reportLogoData = import.ReportLogo.Data;
                     IBlobSet reportLogoSet = context.ReportLogoSet();

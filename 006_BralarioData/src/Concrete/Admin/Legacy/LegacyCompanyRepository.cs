@@ -60,8 +60,8 @@ namespace Bralario.Data.Concrete.Admin.Legacy
             {
                 company.CompanyLogo = new Logo();
                 company.CompanyLogo.Source = dataList.Rows[0].StringValue("dFilePath");
-                // The cast expects a non-null byte array; a DBNull image value throws here.
-                company.CompanyLogo.Data = (byte[])dataList.Rows[0]["dImage"];
+                // A DBNull image value leaves the logo data null.
+                company.CompanyLogo.Data = dataList.Rows[0]["dImage"] as byte[];
             }
 
             // Same shape as the company logo query, for the logo used on reports.
@@ -72,7 +72,7 @@ namespace Bralario.Data.Concrete.Admin.Legacy
             {
                 company.ReportLogo = new Logo();
                 company.ReportLogo.Source = dataList.Rows[0].StringValue("dFilePath");
-                company.ReportLogo.Data = (byte[])dataList.Rows[0]["dImage"];
+                company.ReportLogo.Data = dataList.Rows[0]["dImage"] as byte[];
             }
 
             return company;
