@@ -54,9 +54,8 @@ namespace Bralario.Data.Concrete.Announcements
 
             if (announcement.IsPublished)
             {
-                // The stamp goes onto the incoming object, not the new entity, so the created row
-                // never gets a published date.
-                announcement.PublishedDate = id_utcNow;
+                // The stamp goes onto the new entity so the created row carries its published date.
+                newAnnouncement.PublishedDate = id_utcNow;
             }
 
             newAnnouncement.Subject = announcement.Subject;
@@ -137,9 +136,9 @@ namespace Bralario.Data.Concrete.Announcements
             }
 
 
-            // The flag is read from the stored entity before the new values are copied, so the
-            // stamp depends on state already tracked on it.
-            if (existingAnnouncement.HasIsPublishedChanged && existingAnnouncement.IsPublished)
+            // The stamp is set when the stored entity goes from unpublished to published, compared
+            // before the new values are copied.
+            if (!existingAnnouncement.IsPublished && announcement.IsPublished)
             {
                 DateTime id_utcNow = _db.Database.SqlQuery<DateTime>("SELECT GETUTCDATE()").FirstOrDefault();
                 existingAnnouncement.PublishedDate = id_utcNow;
