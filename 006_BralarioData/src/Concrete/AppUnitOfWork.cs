@@ -33,6 +33,7 @@ namespace Bralario.Data.Concrete
             // The replacement is always a new AppDbContext, whatever implementation was injected.
             // Clearing the repositories afterwards stops them from holding the disposed context.
             Context = Activator.CreateInstance<AppDbContext>();
+            Context.CurrentUser = CurrentUser;
             clearRepositories();
         }
 
