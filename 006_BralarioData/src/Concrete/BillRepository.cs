@@ -233,7 +233,7 @@ namespace Bralario.Data.Concrete
         /// <exception cref="KeyNotFoundException">If the Bill is not found this exception is thrown.</exception>
         public Bill Update(Bill bill)
         {
-            var item = _context.Bills.SingleOrDefault(x => x.Id == bill.Id && bill.OrganisationId == bill.OrganisationId);
+            var item = _context.Bills.SingleOrDefault(x => x.Id == bill.Id && x.OrganisationId == bill.OrganisationId);
 
             if (item == null)
             {
@@ -251,8 +251,8 @@ namespace Bralario.Data.Concrete
         /// <exception cref="ValidationException">If the bill criteria does not contain a valid organisationId validation exception is thrown.</exception>
         public long GetBillCount(BillsCriteria criteria)
         {
-            // An organisation Id of 1 is rejected as missing.
-            if (criteria != null && criteria.OrganisationId == 1) { throw new ValidationException(string.Format(Strings.XYZIsRequired, Strings.Organisation)); }
+            // An organisation Id below 1 is rejected as missing.
+            if (criteria != null && criteria.OrganisationId < 1) { throw new ValidationException(string.Format(Strings.XYZIsRequired, Strings.Organisation)); }
 
             var basequery = ReadQuery<Bill>().Where(a => a.OrganisationId == criteria.OrganisationId);
 
@@ -327,8 +327,8 @@ namespace Bralario.Data.Concrete
         /// <returns>The created bill.</returns>
         public Bill Create(long organisationId, Bill bill)
         {
-            // Organisation Id 1 is rejected as missing, the same rule as in GetBillCount.
-            if (organisationId == 1)
+            // An organisation Id below 1 is rejected as missing, the same rule as in GetBillCount.
+            if (organisationId < 1)
             {
                 throw new ValidationException(string.Format(Strings.XYZIsRequired, Strings.Organisation));
             }
