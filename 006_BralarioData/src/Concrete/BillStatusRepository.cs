@@ -56,8 +56,8 @@ namespace Bralario.Data.Concrete
         /// <returns>The default BillStatus <see cref="BillStatus"/></returns>
         public BillStatus GetDefault()
         {
-            // Matches Id 1 only, and returns null when no entry has that Id.
-            return _data.Where(d => d.Id == 1).FirstOrDefault();
+            // The first entry, Open, is the default.
+            return _data.FirstOrDefault();
         }
     }
 }
