@@ -42,7 +42,7 @@ namespace Bralario.Data.Concrete.Common
 
             // When the line values already equal the amount to spread, each non-balance line takes
             // its own Value. Example: lines 40 and 60 with a total of 100.
-            if (lineTotal == totalValueWithoutLocked && result.Count() > 0)
+            if (lineTotal == totalValue && result.Count() > 0)
             {
                 lines.Where(l => !l.IsBalanceLine).ToList().ForEach(t =>
                 {
@@ -111,7 +111,7 @@ namespace Bralario.Data.Concrete.Common
                     if (totalValueWithoutLocked <= 0.02M)
                     {
                         // Is there any line whose cents are short of a whole dollar by the small cent value ?
-                        var eligibleDrawDown = lines.Where(eachLine =>
+                        var eligibleDrawDown = result.Where(eachLine =>
                         {
                             decimal dollarCentsLeft = eachLine.Result - Math.Truncate(eachLine.Result);
                             decimal compareResult = 1.00M - dollarCentsLeft;
