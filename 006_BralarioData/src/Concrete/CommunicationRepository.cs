@@ -213,7 +213,7 @@ namespace Bralario.Data.Concrete
         public Communication Update(Communication entity)
         {
             // The loaded row is not used further.
-            var itemForUpdate = _context.Communications.Where(a => a.Id == entity.Id).SingleOrDefault();
+            var itemForUpdate = _context.Communications.AsNoTracking().Where(a => a.Id == entity.Id).SingleOrDefault();
 
             ValidateEntity(entity);
             _context.Communications.Attach(entity);
