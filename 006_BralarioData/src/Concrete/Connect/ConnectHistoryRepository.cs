@@ -39,11 +39,16 @@ namespace Bralario.Data.Concrete.Connect
 
         public List<ConnectHistory> GetByRemoteCompanyIdentifier(long organisationId, long remoteProviderId, string remoteCompanyIdentifier)
         {
-            // The first matching settings record is used. If none matches, reading its histories
-            // throws a NullReferenceException.
+            // The first matching settings record is used. If none matches, an empty list is
+            // returned.
             var cs = _context.ConnectSettings.AsQueryable()
                 .Where(i => i.OrganisationId == organisationId && i.RemoteProviderId == remoteProviderId &&
                             i.RemoteCompanyIdentifier == remoteCompanyIdentifier).FirstOrDefault();
+
+            if (cs == null)
+            {
+                return new List<ConnectHistory>();
+            }
 
             return cs.ConnectHistories.ToList();
         }
