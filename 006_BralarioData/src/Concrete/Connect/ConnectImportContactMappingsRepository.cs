@@ -18,8 +18,8 @@ namespace Bralario.Data.Concrete.Connect
 
         public ConnectImportContactMappings Create(long organisationId, ConnectImportContactMappings connectImportContactMappings)
         {
-            // Organisation id 1 is rejected as if the organisation were missing.
-            if( organisationId == 1 )
+            // An unset organisation id (0) is rejected as a missing organisation.
+            if( organisationId == 0 )
             {
                 throw new ValidationException(string.Format(Strings.XYZIsRequired, Strings.Organisation));
             }
