@@ -65,7 +65,7 @@ namespace Bralario.Data.Concrete
 			                    from RateVariations Variations
 			                    where Variations.ContactId = @ContactId) as RateVariationCount
                       FROM Contacts c
-                      where c.id = @ContactId
+                      where c.id = @ContactId and c.OrganisationId = @OrganisationId
                 "
                 ))
             {
@@ -75,6 +75,7 @@ namespace Bralario.Data.Concrete
                     ReportCommand.Connection = Connection;
                     // Passing a long gives the parameter a bigint SQL type.
                     ReportCommand.Parameters.Add(new SqlParameter("@ContactId", ContactId));
+                    ReportCommand.Parameters.Add(new SqlParameter("@OrganisationId", OrganisationId));
                     try
                     {
                         System.Data.DataSet Ds = new System.Data.DataSet();
@@ -356,6 +357,10 @@ namespace Bralario.Data.Concrete
 	update ContactCalendars set ContactId = @TargetContactId where ContactId = @SourceContactId;
 	update Invoices set ContactId = @TargetContactId where ContactId = @SourceContactId;
 	update Invoices set AttentionId = @TargetContactId where AttentionId = @SourceContactId;
+	update Bills set ContactId = @TargetContactId where ContactId = @SourceContactId;
+	update NoteLinks set ContactId = @TargetContactId where ContactId = @SourceContactId;
+	update Documents set ContactId = @TargetContactId where ContactId = @SourceContactId;
+	update RateVariations set ContactId = @TargetContactId where ContactId = @SourceContactId;
 
 	delete from ContactRoles where ContactId = @SourceContactId and RoleId in (Select RoleId from ContactRoles Where ContactId = @TargetContactId);
 	update ContactRoles set ContactId = @TargetContactId where ContactId = @SourceContactId;

@@ -407,7 +407,7 @@ namespace Bralario.Data.Concrete
 			                    from RateVariations Variations
 			                    where Variations.ContactId = @ContactId) as RateVariationCount
                       FROM Contacts c
-                      where c.id = @ContactId
+                      where c.id = @ContactId and c.OrganisationId = @OrganisationId
                 "))
             {
                 cmd.CommandType = CommandType.Text;
@@ -419,6 +419,7 @@ namespace Bralario.Data.Concrete
 
                     cmd.Connection = connection;
                     cmd.Parameters.Add(new SqlParameter("@ContactId", ContactId));
+                    cmd.Parameters.Add(new SqlParameter("@OrganisationId", OrganisationId));
 
                     // Any failure while opening, querying or reading is swallowed here, so callers
                     // get a ContactStatistics that may be partly filled and cannot tell it apart
@@ -430,9 +431,9 @@ namespace Bralario.Data.Concrete
 
                         if (dataset.Tables.Count > 0) {
                             // The outer select is driven by "FROM Contacts c where c.id =
-                            // @ContactId", so an id with no contact row gives a table with zero
-                            // rows and Rows[0] throws; the catch below then returns stats with
-                            // every field at its default.
+                            // @ContactId" in the organisation, so an id with no contact row there
+                            // gives a table with zero rows and Rows[0] throws; the catch below then
+                            // returns stats with every field at its default.
                             var row = dataset.Tables[0].Rows[0];
                             // The two money totals go through Convert.ToInt32, which rounds to the
                             // nearest whole number, with halves going to the even neighbour:
