@@ -143,6 +143,10 @@ namespace Bralario.Data.Concrete
                     .ToList()
                     .ForEach(t => t.IsDefault = false);
             }
+            else
+            {
+                currency.IsDefault = false;
+            }
 
             currency.OrganisationId = organisationId;
 
