@@ -494,7 +494,7 @@ namespace Bralario.Data.Concrete
             {
                 // This deduplicates by URL plus ToString of the content, the same rule as the
                 // other overload.
-                if (t.Key == url && t.Value.ToString() == content.ToString())
+                if (t.Key == url && ((t.Value == null && content == null) || (t.Value != null && content != null && t.Value.ToString() == content.ToString())))
                 {
                     exists = true;
                 }
