@@ -87,7 +87,7 @@ namespace Bralario.Data.Concrete
 				// Only subscriptions of organisations with LegacyOfficeId 0 are deactivated, even
 				// if others share them.
 				runCommand(command, "UPDATE Subscriptions SET OwnerEmail = 'developer@company.example', ManagerEmail = '', IsActive = 0, legacyid = 0, UpdatedDate = GETUTCDATE(), UpdatedBy = 'system' where id IN (Select SubscriptionId from Organisations WHERE slug = @slug AND LegacyOfficeId = 0)");
-				runCommand(command, "UPDATE Contacts SET CardId = LEFT('slugPrefix|' + slug, 50) FROM Contacts INNER JOIN Organisations ON (Contacts.CardId = Organisations.Slug) WHERE Contacts.OrganisationId = 1 AND Organisations.Slug = @slug");
+				runCommand(command, $"UPDATE Contacts SET CardId = LEFT('trash{dateTime}|' + slug, 50) FROM Contacts INNER JOIN Organisations ON (Contacts.CardId = Organisations.Slug) WHERE Contacts.OrganisationId = 1 AND Organisations.Slug = @slug");
 				// The prefix 'trash' plus 14 digits and a bar leaves 30 characters of the slug.
 				runCommand(command, $"UPDATE Organisations SET IsActive = 0, Slug = Left('trash{dateTime}|' + slug, 50), UpdatedDate = GETUTCDATE(), UpdatedBy = 'system' where Slug = @slug and IsActive = 1");
 
