@@ -60,7 +60,7 @@ namespace Bralario.Data.Concrete
 
         public DocumentShare GetDocumentShareByUserEmail(long organisationId, long documentId, List<string> userEmails)
         {
-            var items = Context.DocumentShares.Where(o => o.OrganisationId == organisationId && o.DocumentId == documentId && o.CreatedBy.Contains(_context.CurrentUser.UserName));
+            var items = Context.DocumentShares.Where(o => o.OrganisationId == organisationId && o.DocumentId == documentId && o.CreatedBy == _context.CurrentUser.UserName);
             var result = items;
 
             if (userEmails != null)
