@@ -235,18 +235,21 @@ namespace Bralario.Data.Concrete
             var name = Path.GetFileNameWithoutExtension(documentVersion.UniqueName);
             // Precondition: UniqueName must contain "_V", or IndexOf returns -1 and Substring
             // throws. Only the text before the first "_V" is kept. For example, "Report_V3.docx"
-            // becomes "Report" and then "Report_V4.docx".
+            // becomes "Report" and then "Report_V{next}.docx".
             name = name.Substring(0, name.IndexOf("_V"));
-            string uniqueName = string.Format("{0}_V{1}{2}", name, documentVersion.Version + 1, documentVersion.Extension);
-            // The new row copies the source version's metadata with Version + 1. It is only marked
-            // Added, so it is written when the caller saves the context.
+            var nextVersion = Context.DocumentVersions
+                        .Where(o => o.DocumentId == documentVersion.DocumentId)
+                        .Max(o => o.Version) + 1;
+            string uniqueName = string.Format("{0}_V{1}{2}", name, nextVersion, documentVersion.Extension);
+            // The new row copies the source version's metadata with the document's next version
+            // number. It is only marked Added, so it is written when the caller saves the context.
             return Context.DocumentVersions.Add(new DocumentVersion
             {
                 OrganisationId = organisationId,
                 DocumentId = documentVersion.DocumentId,
-                FilePath = documentVersion.FilePath.Replace(string.Format("_V{0}", documentVersion.Version), string.Format("_V{0}", (documentVersion.Version + 1))),
+                FilePath = documentVersion.FilePath.Replace(string.Format("_V{0}", documentVersion.Version), string.Format("_V{0}", nextVersion)),
                 UniqueName = uniqueName,
-                Version = documentVersion.Version + 1, // use Version
+                Version = nextVersion, // use Version
                 Description = "",
                 Name = document.Name,
                 Extension = documentVersion.Extension,
@@ -395,7 +398,7 @@ namespace Bralario.Data.Concrete
                 newDocumentVersion.Name = document.Name;
             }
 
-            if (messageDetails != null)
+            if (messageDetails != null && newDocumentVersion != null)
             {
                 newDocumentVersion.EmailFromAddress = messageDetails.Sender.Email ?? messageDetails.Sender.FullName;
 
@@ -415,8 +418,7 @@ namespace Bralario.Data.Concrete
                     recipientCount++;
                 });
             }
-            // Returns null when the document has no checked-out version and no message details
-            // were given.
+            // Returns null when the document has no checked-out version.
             return newDocumentVersion;
         }
 
