@@ -180,11 +180,12 @@ namespace Bralario.Data.Concrete
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
-            // Runs even when the name query fails, because the empty catch leaves the list partly
-            // filled or empty and the tag search still adds its own matches.
+            // A failing name query throws above, so the tag search only adds to complete name
+            // results.
             return mergeTagSearch(search, searchList);
         }
 
@@ -277,6 +278,7 @@ namespace Bralario.Data.Concrete
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }

@@ -112,7 +112,7 @@ order by
                                     match.Slug = row.StringValue("Slug");
                                     match.Logo = row.StringValue("Logo");
                                     match.HasLogo = row.BooleanValue("HasLogo");
-                                    match.BaseSecurityLevel = row.LongValue("BaseSecurityLevel");
+                                    match.BaseSecurityLevel = row.LongValue("BaseAccessLevel");
                                     match.SecurityLevelId = row.LongValue("SecurityLevelId");
                                     match.DocumentId = row.LongValue("Id");
                                     match.Name = row.StringValue("Name");
@@ -138,6 +138,7 @@ order by
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
