@@ -293,7 +293,7 @@ namespace Bralario.Data.Concrete
 				int recipientCount = 0;
 				messageDetails.Recipients.ForEach(a =>
 				{
-					if (messageDetails.Recipients.IndexOf(a) < messageDetails.Recipients.Count() - 1 && messageDetails.Recipients.IndexOf(a) > 0)
+					if (recipientCount > 0)
 					{
 						version.EmailToAddress += ", ";
 					}
@@ -416,6 +416,11 @@ namespace Bralario.Data.Concrete
 			// The lookup is scoped to the given organisation.
 			var entity = Context.Documents.Where(o => o.OrganisationId == organisationId && o.Id == id).FirstOrDefault();
 
+			if (entity == null)
+			{
+				return null;
+			}
+
 			SetDocumentAndVersionsActiveStatus(entity);
 
 			if (entity.EmailHeader)
@@ -455,6 +460,11 @@ namespace Bralario.Data.Concrete
 		/// </summary>
 		private static void SetDocumentAndVersionsActiveStatus(Document entity, bool active = false, long? folderId = null)
 		{
+			if (entity == null)
+			{
+				return;
+			}
+
 			foreach (var version in entity.DocumentVersions)
 			{
 				version.Active = active;
