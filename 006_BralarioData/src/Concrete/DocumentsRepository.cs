@@ -160,7 +160,7 @@ namespace Bralario.Data.Concrete
             }
 
             // get invoice number and date
-            var invoices = Context.Invoices.Where(i => i.OrganisationId == criteria.OrganisationId && i.ProjectId == criteria.ProjectId && i.DocumentId > 0).ToList();
+            var invoices = Context.Invoices.Where(i => i.OrganisationId == criteria.OrganisationId && i.ProjectId == criteria.ProjectId && (i.DocumentId > 0 || i.PDFDocumentId > 0)).ToList();
             var docs = query.ToList();
             docs.ForEach(d =>
             {
