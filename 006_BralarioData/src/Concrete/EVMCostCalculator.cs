@@ -12,10 +12,10 @@ namespace Bralario.Data.Concrete
 
         public static Decimal? CPI(Decimal? EstimatedValue, Decimal? ActualCost, Decimal? BudgetAtCompleted)
         {
-            // ActualCost and EstimatedValue are unwrapped before any null test, so a null in
-            // either throws here; the later null checks only guard the substitute value.
-            var actualCost = ActualCost.Value;
-            var estimatedValue = EstimatedValue.Value;
+            // A null ActualCost or EstimatedValue is read as zero here; the later null checks
+            // only guard the substitute value.
+            var actualCost = ActualCost.GetValueOrDefault();
+            var estimatedValue = EstimatedValue.GetValueOrDefault();
 
             // When earned value is missing or zero but cost exists, a substitute is taken as
             // BAC*AC/(AC+BAC). Example: BAC 1000, AC 250 gives 200, so CPI 0.8. BudgetAtCompleted
@@ -37,10 +37,9 @@ namespace Bralario.Data.Concrete
         }
         public static Decimal? SPI(Decimal? EstimatedValue, Int32? PlannedDuration, Decimal? PlannedValue, Int32? ActualTime)
         {
-            // Both inputs are unwrapped unconditionally, so null PlannedValue or EstimatedValue
-            // throws.
-            var plannedValue = PlannedValue.Value;
-            var estimatedValue = EstimatedValue.Value;
+            // A null PlannedValue or EstimatedValue is read as zero.
+            var plannedValue = PlannedValue.GetValueOrDefault();
+            var estimatedValue = EstimatedValue.GetValueOrDefault();
 
             if (EstimatedValue == null || EstimatedValue.Value == Decimal.Zero)
             {
@@ -53,7 +52,7 @@ namespace Bralario.Data.Concrete
 
             // With earned value but no planned value, planned value is set equal to earned value,
             // so SPI comes out as 1.
-            if (EstimatedValue.Value > Decimal.Zero && PlannedValue.Value == Decimal.Zero)
+            if (EstimatedValue > Decimal.Zero && PlannedValue == Decimal.Zero)
                 plannedValue = EstimatedValue.Value;
 
             return Decimal.Round((plannedValue == Decimal.Zero) ? Decimal.One : (estimatedValue / plannedValue), 4);
@@ -121,9 +120,9 @@ namespace Bralario.Data.Concrete
         }
         public static Int32? EstimatedDuration(Decimal? SPI, Decimal? EstimatedValue, Decimal? PlannedValue, Decimal? PlannedDuration)
         {
-            // This divides by EstimatedValue, not SPI, so a zero or null EstimatedValue throws
-            // even when SPI is positive.
-            return (SPI.HasValue && SPI.Value > Decimal.Zero && PlannedDuration.HasValue) ? Decimal.ToInt32(Decimal.Round(PlannedDuration.Value * PlannedValue.Value / EstimatedValue.Value, 0)) : 0;
+            // This divides by EstimatedValue when it is non-zero, otherwise the planned duration
+            // is divided by SPI.
+            return (SPI.HasValue && SPI.Value > Decimal.Zero && PlannedDuration.HasValue) ? Decimal.ToInt32(Decimal.Round((EstimatedValue.GetValueOrDefault() != Decimal.Zero) ? PlannedDuration.Value * PlannedValue.Value / EstimatedValue.Value : PlannedDuration.Value / SPI.Value, 0)) : 0;
         }
         public static Int32? StageEstimatedDuration(Decimal? SPI, Int32? PlannedDuration)
         {
