@@ -181,6 +181,23 @@ namespace Bralario.Tests.Data
             Assert.Equal("DRAFT", data.Invoice.Status);
         }
 
+        /// <summary>
+        /// A draft whose open transactions already add up to the stage total less the locked one
+        /// still bills the whole stage total: the locked one keeps its value and the open ones
+        /// share the rest (the remainder to the largest).
+        /// </summary>
+        [Fact]
+        public void DraftInvoice_SpreadsTheWholeTotalBesideALockedTransaction()
+        {
+            var data = Invoice(700m, 100m, 200m, 300m);
+            data.Invoice.Status = "DRAFT";
+            ((Transaction)data.Transactions[0]).DraftInvoiceLocked = true;
+
+            new InvoiceCalculator().Calculate(data);
+
+            Assert.Equal(new[] { 100m, 200m, 400m }, data.Transactions.Select(t => t.DraftInvoiceValueTotal));
+        }
+
         #endregion
 
         #region Project financials

@@ -123,5 +123,23 @@ namespace Bralario.Tests.Practice
 
             Assert.Equal(new decimal[] { exTax, tax, incTax }, new[] { stage.TotalExTax, stage.TotalTax, stage.TotalIncTax });
         }
+
+        /// <summary>
+        /// Job: a supplier bill still open (status 2, as the bill job stores an unpaid bill) is
+        /// deleted.
+        /// </summary>
+        [Fact]
+        public void DeleteBill_RemovesAnOpenBill()
+        {
+            var organisation = PracticeDb.NewOrganisation("Bills", false);
+            var supplier = new Contact { OrganisationId = organisation.Id, Name = "Supplier", IsActive = true, Phones = new Bralario.Infrastructure.Models.Phones() };
+            PracticeSetup.Add(supplier);
+            var bill = new Bill { OrganisationId = organisation.Id, ContactId = supplier.Id, StatusId = 2, BillNumber = "B-1" };
+            PracticeSetup.Add(bill);
+
+            new PracticeKit().Resolve<IBillsService>().Delete(organisation.Id, bill.Id);
+
+            Assert.False(PracticeDb.Read(db => db.Bills.Any(b => b.Id == bill.Id)));
+        }
     }
 }
