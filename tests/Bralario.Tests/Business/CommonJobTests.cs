@@ -64,6 +64,26 @@ namespace Bralario.Tests.Business
         }
 
         /// <summary>
+        /// A reader who unfollows a note and follows it again is back on the note's notification
+        /// list.
+        /// </summary>
+        [Fact]
+        public void Follow_AfterUnfollowPutsTheReaderBackOnTheNotesList()
+        {
+            var org = BizDb.NewOrg();
+            var contact = PracticeDb.NewStaff(org.Id, "ann@practice.test").Id;
+            var note = new Bralario.Models.Note { OrganisationId = org.Id, ContactId = contact, Subject = "Site", IsActive = true };
+            note.NoteNotifications = new List<NoteNotification> { new NoteNotification { OrganisationId = org.Id, ContactId = contact, IsActive = true } };
+            PracticeDb.Add(note);
+
+            new BizDb().Resolve<IEntityNonFollowerService>().UnFollow(7, note.Id);
+            new BizDb().Resolve<IEntityNonFollowerService>().Follow(7, note.Id);
+
+            Assert.True(PracticeDb.Read(db => db.NoteNotifications.Single(n => n.NoteId == note.Id && n.ContactId == contact).IsActive));
+            Assert.Empty(PracticeDb.Read(db => db.EntityNonFollowers.Where(f => f.ParentEntityId == note.Id).ToList()));
+        }
+
+        /// <summary>
         /// The template follows the group (once per person and type): created, updated, one reply
         /// or several, assigned to the reader; leave notices by type.
         /// </summary>

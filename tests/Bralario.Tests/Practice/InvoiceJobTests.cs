@@ -141,5 +141,26 @@ namespace Bralario.Tests.Practice
 
             Assert.False(PracticeDb.Read(db => db.Bills.Any(b => b.Id == bill.Id)));
         }
+
+        /// <summary>
+        /// Job: a supplier's bill whose line comes without a disbursement list (null, as a form
+        /// may send it) is stored with its line and no disbursements.
+        /// </summary>
+        [Fact]
+        public void CreateBill_StoresALineThatComesWithoutDisbursements()
+        {
+            var org = PracticeSetupB.Organisation("Bills Pty").Id;
+            var supplier = PracticeSetupB.Contact(org, "Supplier").Id;
+            var discipline = new Discipline { OrganisationId = org, Code = "ARC", Name = "Architecture", Active = true };
+            PracticeDb.Add(discipline);
+            var ids = PracticeDb.Read(db => new[] { db.CostCentres.First(c => c.OrganisationId == org).Id, discipline.Id, db.ExpenseTypes.First(e => e.OrganisationId == org).Id, db.TaxRules.First(t => t.OrganisationId == org).Id });
+            var line = new BillItem { Notes = "Prints", Units = 2, UnitAmount = 50, AmountExTax = 100, AmountIncTax = 100, ExpenseTypeId = ids[2], TaxRuleId = ids[3], Transactions = null };
+            var bill = new Bill { ContactId = supplier, BillNumber = "B-1", StatusId = 2, Date = new DateTime(2024, 3, 1), DueDate = new DateTime(2024, 3, 31), CostCentreId = ids[0], DisciplineId = ids[1], SubTotal = 100, TotalIncTax = 100, BillItems = new List<BillItem> { line } };
+
+            var created = new PracticeKit().Resolve<IBillsService>().Create(org, bill);
+
+            var lines = PracticeDb.Read(db => db.BillItems.Where(i => i.BillId == created.Id).Select(i => new { i.Notes, i.Units, Disbursements = i.Transactions.Count }).ToList());
+            Assert.Equal(new object[] { "Prints", 2m, 0 }, new object[] { lines.Single().Notes, lines.Single().Units, lines.Single().Disbursements });
+        }
     }
 }

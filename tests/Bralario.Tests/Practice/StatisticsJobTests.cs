@@ -57,5 +57,36 @@ namespace Bralario.Tests.Practice
             Assert.Equal(new object[] { "Stats Pty", 2L, 1L, 1L, 1L, 1L, 1L, 2L, false }, new object[] { figures.Name, figures.Projects, figures.ExternalProjects, figures.InternalProjects, figures.Contacts, figures.Staff, figures.DraftInvoices, figures.UnpaidInvoices, figures.IsRebuilding });
             Assert.Equal(colour, figures.UnpaidInvoicesColor);
         }
+
+        /// <summary>
+        /// An organisation that saves no aged-debtor bands (all four limits 0, which the settings
+        /// accept) sees an overdue invoice aged "0+" in the first band's colour.
+        /// </summary>
+        [Fact]
+        public void OpenInvoice_WithNoAgedDebtorBandsIsAgedFromZero()
+        {
+            var org = PracticeSetupB.Organisation("Ageing Pty").Id;
+            var project = PracticeSetupB.Project(org, "Harbour House");
+            var client = PracticeSetupB.Contact(org, "Client").Id;
+            Configuration configuration;
+            using (var scope = PracticeDb.Scope())
+            {
+                var settings = scope.Resolve<IConfigurationService>();
+                configuration = settings.GetByOrganisationId(org);
+                configuration.AgedDebtorDueDate = true;
+                configuration.AgedDebtorTo1 = configuration.AgedDebtorTo2 = configuration.AgedDebtorTo3 = configuration.AgedDebtorTo4 = 0;
+                settings.Update(configuration);
+            }
+            var invoice = new Invoice { OrganisationId = org, ProjectId = project.Id, ContactId = client, AttentionId = client, CurrencyId = project.CurrencyId, InvoiceType = "I", Status = "OWING", Date = DateTime.Today.AddDays(-40), DueDate = DateTime.Today.AddDays(-10) };
+            PracticeDb.Change(db =>
+            {
+                invoice.InvoiceTermId = db.InvoiceTerms.First(t => t.OrganisationId == org).Id;
+                db.Invoices.Add(invoice);
+            });
+
+            var opened = new PracticeKit().Resolve<IInvoicesService>().GetById(org, invoice.Id);
+
+            Assert.Equal(new[] { "0+", configuration.AgedDebtorColor1 }, new[] { opened.AgedDebtor, opened.AgedDebtorColor });
+        }
     }
 }
