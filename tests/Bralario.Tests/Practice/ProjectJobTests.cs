@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Tests.Support;
@@ -76,6 +78,39 @@ namespace Bralario.Tests.Practice
             var expected = refusal == "Name" ? Strings.Name : refusal == "End" ? Strings.EndDateCannotBeEarlierThanStartDate : refusal == "Prefix" ? Strings.Prefix : name;
             Assert.Contains(expected, refused.Message);
             Assert.Equal("Existing", PracticeDb.Read(db => db.Projects.Single(p => p.OrganisationId == org).Name));
+        }
+
+        /// <summary>
+        /// Job: a new drop-down custom field of projects is stored with its options, each one
+        /// the field's own.
+        /// </summary>
+        [Fact]
+        public void CreateCustomField_StoresItsOptions()
+        {
+            var org = PracticeDb.NewOrganisation("Fields", onboard: false).Id;
+            var options = new[] { "Health", "Retail" }.Select((name, i) => new CustomFieldOption { Name = name, Sort = i, IsActive = true }).ToList();
+
+            var created = new PracticeKit().Resolve<ICustomFieldService>().Create(new CustomField { OrganisationId = org, Name = "Sector", ParentTypeId = (int)CustomFieldParentType.Project, DataTypeId = CustomFieldDataTypes.DropDown, CustomFieldOptions = options });
+
+            Assert.Equal(new[] { "Health", "Retail" }, PracticeDb.Read(db => db.CustomFieldOptions.Where(o => o.CustomFieldId == created.Id).OrderBy(o => o.Sort).Select(o => o.Name).ToList()));
+        }
+
+        /// <summary>
+        /// Saving a project's custom fields deletes a value sent back unselected only when it is
+        /// that project's own: another project's value, sent by its id, stays.
+        /// </summary>
+        [Fact]
+        public void SaveCustomFieldValues_DeletesOnlyTheProjectsOwnValues()
+        {
+            var org = PracticeDb.NewOrganisation("Fields", onboard: false).Id;
+            var field = new CustomField { OrganisationId = org, Name = "Client ref", ParentTypeId = (int)CustomFieldParentType.Project, DataTypeId = CustomFieldDataTypes.Text, IsActive = true };
+            var values = new[] { 101L, 102L }.Select(project => new CustomFieldValue { OrganisationId = org, CustomField = field, ParentId = project, ParentTypeId = (int)CustomFieldParentType.Project, Value = "R-" + project }).ToArray();
+            PracticeDb.Add(values);
+            var sent = values.Select(v => new CustomFieldAndValue { CustomField = new CustomField { Id = field.Id }, CustomFieldValue = new CustomFieldValue { Id = v.Id }, IsSelected = false }).ToList();
+
+            new PracticeKit().Resolve<ICustomFieldValueService>().SaveFieldsAndValuesByParentId(org, 102, (long)CustomFieldParentType.Project, sent);
+
+            Assert.Equal(new[] { "R-101" }, PracticeDb.Read(db => db.CustomFieldValues.Where(v => v.OrganisationId == org).Select(v => v.Value).ToList()));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Business.Admin.Abstract;
+using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
 using Bralario.Data.Word.Concrete;
 using Bralario.Models;
@@ -49,6 +50,23 @@ namespace Bralario.Tests.Practice
             var fees = moved.WordTemplateBookmarks.Single(b => b.Name == "FEES_TABLE");
             Assert.Equal(table, blobs.WordTemplates(to).GetText(moved.Id + "-" + fees.Id + ".json"));
             Assert.Contains(blobs.WordTemplates(to).GetContents(), name => name.StartsWith(moved.Id + "-") && name.EndsWith(".docx"));
+        }
+
+        /// <summary>
+        /// Job: the organisation's document folders listed without a folder are its top-level
+        /// folders (those with no parent), not the folders inside them.
+        /// </summary>
+        [Fact]
+        public void FindAllForOrgansiation_ListsTheTopLevelFolders()
+        {
+            var org = PracticeDb.NewOrganisation("Folders", onboard: false).Id;
+            var letters = new Folder { OrganisationsId = org, Name = "Letters" };
+            PracticeDb.Add(letters, new Folder { OrganisationsId = org, Name = "Admin" });
+            PracticeDb.Add(new Folder { OrganisationsId = org, Name = "Sent", ParentFolderId = letters.Id });
+
+            var contents = new PracticeKit().Resolve<IDocumentsAndFoldersService>().FindAllForOrgansiation(org, null);
+
+            Assert.Equal(new[] { "Admin", "Letters" }, contents.SubFolders.Select(f => f.Name));
         }
     }
 }
