@@ -4,6 +4,7 @@ using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Business.Practice.Concrete;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
 using Bralario.Tests.Support;
@@ -38,6 +39,24 @@ namespace Bralario.Tests.Practice
                 Assert.Contains("CC-77", text);
                 Assert.Contains("CostCentres", text);
             }
+        }
+
+        /// <summary>
+        /// Job: a report download job marked complete with its file's link keeps the link in its
+        /// result and is stamped as completed.
+        /// </summary>
+        [Fact]
+        public void UpdateUserQueueJob_KeepsTheLinkOfACompletedDownload()
+        {
+            var org = PracticeDb.NewOrganisation("Reports", false).Id;
+            var service = new PracticeKit().Resolve<IReportsService>();
+            var queueId = service.CreateUserJobQueue(org, "ann@reports.test", 0, "Fees");
+
+            service.UpdateUserQueueJob(queueId, WellKnownConstants.UserQueueJobStatus.Complete, 100, "Your report is ready.", "Fees", "https://files.test/fees.xlsx");
+
+            var job = PracticeDb.Read(db => db.UserJobQueues.Single(j => j.Id == queueId));
+            Assert.Equal("{ \"name\": \"Fees\",\"downloadUrl\": \"https://files.test/fees.xlsx\"}", job.Result);
+            Assert.NotNull(job.CompletedAt);
         }
 
         /// <summary>

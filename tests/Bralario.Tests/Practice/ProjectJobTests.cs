@@ -52,6 +52,25 @@ namespace Bralario.Tests.Practice
         }
 
         /// <summary>
+        /// Job: the forecast header of a project with no stages yet is built, with and without
+        /// the monthly totals: no fee, no fee type, non-billable, the project's own status type.
+        /// </summary>
+        [Fact]
+        public void GetForecastProjectHeader_BuildsTheHeaderOfAProjectWithNoStages()
+        {
+            var kit = Kit(out var org, out _);
+            var created = kit.Resolve<IProjectsService>().Create(new Project { OrganisationId = org, Name = "Harbour House" }, false);
+            var statusType = PracticeDb.Read(db => db.Projects.Single(p => p.Id == created.Id).StatusTypeId);
+            var service = kit.Resolve<IProjectsService>();
+
+            var header = service.GetForecastProjectHeader(org, created.Id);
+            var monthly = service.GetForecastProjectHeaderWithMonthlyForecast(org, created.Id, new DateTime(2024, 3, 1));
+
+            Assert.Equal(new object[] { 0, 0m, 0m, 0L, true }, new object[] { header.StageCount, header.MinimumFee, header.MaximumFee, header.FeeTypeId, header.NonBillable });
+            Assert.Equal(new object[] { 0L, statusType, true }, new object[] { monthly.FeeTypeId, monthly.StatusTypeId, monthly.NonBillable });
+        }
+
+        /// <summary>
         /// A project needs a name that is not the reserved "Internal" (in any case) and not
         /// already used, may not end before it starts, and needs a numbering rule; a refused
         /// project is not stored.
