@@ -328,6 +328,56 @@ namespace Bralario.Tests.Accounts
         }
 
         /// <summary>
+        /// An invoice held back because its contact is refused keeps its payment back too; the
+        /// payment of an invoice sent before still goes.
+        /// </summary>
+        [Fact]
+        public void SyncData_HoldsBackThePaymentOfAnInvoiceDroppedForItsContact()
+        {
+            var settings = new ConnectSettings { OrganisationId = user.Id, RemoteProviderId = 2 };
+            PracticeDb.Add(settings);
+            var service = Service(company.Profile());
+            var refused = new MyobContact { ContactID = Guid.NewGuid(), Name = "Firm 102", CardID = "C-102", SynergyInvoiceId = 102, SynergyContactId = 102 };
+            refused.ValidationErrors.Add("Card id C-102 is in use");
+            MyobPayment Payment(long invoice) => new MyobPayment { SynergyPaymentID = invoice * 10, SynergyInvoiceId = invoice, InvoiceNumber = "00000" + invoice, InvoiceDate = new DateTime(2024, 3, 6), Date = new DateTime(2024, 4, 2), Amount = 110m, Memo = "Paid " + invoice, Contact = new MyobContact { CardID = "C-" + invoice } };
+            var data = new MyobExportData
+            {
+                ExportContacts = new List<MyobContact> { refused },
+                ExportInvoices = new List<MyobInvoice> { new MyobInvoice { SynergyInvoiceId = 102, InvoiceNumber = "00000102", Date = new DateTime(2024, 4, 1), Contact = refused, Lines = new List<MyobInvoiceLine> { new MyobInvoiceLine { Description = "Fees", Total = 110m } } } },
+                ExportPayments = new List<MyobPayment> { Payment(100), Payment(102) }
+            };
+            ApplicationDataCache.Set(((MyobConnectService)service).GetCacheKeyForExportData(user, user.Id), data);
+            var sync = new ConnectSyncData { IncludedInvoiceIds = new List<long> { 102 }, IncludedExportPaymentIds = new List<long> { 1000, 1020 } };
+
+            Assert.True(service.SyncData(sync, user, user.Id, settings.Id));
+
+            service.RemoveCacheForExportData(user, user.Id);
+            Assert.Empty(Sent("POST", "Sale/Invoice/Service"));
+            Assert.Equal(new[] { "Paid 100" }, Sent("POST", "Sale/CustomerPayment").Select(r => (string)JObject.Parse(r.Body)["Memo"]));
+        }
+
+        /// <summary>
+        /// A sync that fails part-way (the company file sign-in is gone, so the first call to send
+        /// fails) still ends with the settings' status at END, not processing.
+        /// </summary>
+        [Fact]
+        public void SyncData_ThatFails_StillEndsTheStatus()
+        {
+            var settings = new ConnectSettings { OrganisationId = user.Id, RemoteProviderId = 2 };
+            PracticeDb.Add(settings);
+            var profile = company.Profile();
+            profile.CompanyFile = null;
+            var service = Service(profile);
+            ApplicationDataCache.Set(((MyobConnectService)service).GetCacheKeyForExportData(user, user.Id), new MyobExportData());
+
+            Assert.ThrowsAny<Exception>(() => service.SyncData(new ConnectSyncData(), user, user.Id, settings.Id));
+
+            service.RemoveCacheForExportData(user, user.Id);
+            var stored = PracticeDb.Read(db => db.ConnectSettings.Single(c => c.Id == settings.Id));
+            Assert.Equal(new object[] { false, "END" }, new object[] { stored.IsProcessing, stored.StatusMessage });
+        }
+
+        /// <summary>
         /// Tokens are renewed with the refresh token once 15 minutes old, and the new ones stored;
         /// younger tokens are used as they are.
         /// </summary>
