@@ -60,6 +60,22 @@ namespace Bralario.Tests.Practice
         }
 
         /// <summary>
+        /// Job: the projects sheet marks an office project Yes and any other No, and keeps its
+        /// rows when a project has no manager contact of its own (as the project job leaves it).
+        /// </summary>
+        [Fact]
+        public void ProjectsSheet_MarksOfficeProjectsAndKeepsProjectsWithoutAManager()
+        {
+            var org = PracticeSetupB.Organisation("Export").Id;
+            PracticeSetupB.Project(org, "Harbour House");
+            PracticeSetupB.Project(org, "Studio", p => p.IsOfficeProject = true);
+
+            var table = new PracticeKit().Resolve<ProjectsExportDataBuilderService>().GenerateData(org, "Projects").Single();
+
+            Assert.Equal(new[] { "Harbour House No", "Studio Yes" }, table.Rows.Cast<System.Data.DataRow>().Select(r => r["Name"] + " " + r["IsOfficeProject"]).OrderBy(r => r));
+        }
+
+        /// <summary>
         /// Job: in the sandbox the sender sends nothing and keeps each message body as an HTML
         /// file of the notification set; a message without organisation or slug is dropped.
         /// </summary>

@@ -71,6 +71,37 @@ namespace Bralario.Tests.Practice
         }
 
         /// <summary>
+        /// Job: a user with no staff record in the organisation (which Create allows) still gets
+        /// a new project numbered from the organisation's default rule, with no manager.
+        /// </summary>
+        [Fact]
+        public void Create_WithoutAStaffRecordNumbersFromTheOrganisationsRule()
+        {
+            var org = PracticeDb.NewOrganisation("Projects Pty").Id;
+
+            var created = new PracticeKit().Resolve<IProjectsService>().Create(new Project { OrganisationId = org, Name = "Harbour House" }, false);
+
+            var rule = PracticeDb.Read(db => db.Numberings.Single(n => n.OrganisationId == org && n.NumberingType == "Project" && n.IsDefault).Id);
+            var project = PracticeDb.Read(db => db.Projects.Select(p => new { p.Id, p.NumberingId, Manager = p.ProjectContacts.Any(c => c.IsManager) }).Single(p => p.Id == created.Id));
+            Assert.Equal(new object[] { rule, false }, new object[] { project.NumberingId, project.Manager });
+        }
+
+        /// <summary>
+        /// Job: a new office made the default takes the default from the office that had it, so
+        /// new projects keep one default office to fall back on.
+        /// </summary>
+        [Fact]
+        public void CreateOffice_AsTheDefaultLeavesItTheOnlyDefault()
+        {
+            var kit = Kit(out var org, out _);
+            var current = PracticeDb.Read(db => db.Offices.Single(o => o.OrganisationId == org && o.IsDefault));
+
+            var created = kit.Resolve<IOfficeService>().CreateOffice(new Office { OrganisationId = org, Name = "Harbour Office", IsDefault = true, IsActive = true, ProjectNumberingId = current.ProjectNumberingId, InvoiceNumberingId = current.InvoiceNumberingId, CreditNumberingId = current.CreditNumberingId, PurchaseOrderNumberingId = current.PurchaseOrderNumberingId, DefaultRateGroupId = current.DefaultRateGroupId });
+
+            Assert.Equal(new[] { created.Id }, PracticeDb.Read(db => db.Offices.Where(o => o.OrganisationId == org && o.IsDefault).Select(o => o.Id).ToList()));
+        }
+
+        /// <summary>
         /// A project needs a name that is not the reserved "Internal" (in any case) and not
         /// already used, may not end before it starts, and needs a numbering rule; a refused
         /// project is not stored.
