@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Bralario.Business.Practice.Abstract;
+using Bralario.Business.Practice.Concrete;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.L10n;
@@ -161,6 +165,35 @@ namespace Bralario.Tests.Practice
             new PracticeKit().Resolve<ICustomFieldValueService>().SaveFieldsAndValuesByParentId(org, 102, (long)CustomFieldParentType.Project, sent);
 
             Assert.Equal(new[] { "R-101" }, PracticeDb.Read(db => db.CustomFieldValues.Where(v => v.OrganisationId == org).Select(v => v.Value).ToList()));
+        }
+
+        /// <summary>
+        /// Job: parsing a projects sheet on a month-first server finds a column whose header has
+        /// spaces around it and reads the start date day-first, as the sheet asks: 03/04/2024 is
+        /// 3 April.
+        /// </summary>
+        [Fact]
+        public void CreateImportJob_ReadsADayFirstDateUnderAHeaderWithSpaces()
+        {
+            var kit = Kit(out var org, out var staff);
+            var sheet = new DataTable();
+            sheet.Columns.Add(Strings.ImportProjectColumn_Name);
+            sheet.Columns.Add(" " + Strings.ImportProjectColumn_StartDate + " ");
+            sheet.Rows.Add("Harbour House", "03/04/2024");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            string jobId;
+            try
+            {
+                jobId = kit.Resolve<IImportProjectsService>().CreateJob(org, staff.Id, sheet);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var row = kit.Resolve<IImportsRepository>().GetAll<ImportProjectRow>(org, staff.Id, jobId, ImportProjectsService.JobType).Single();
+            Assert.Equal(new DateTime(2024, 4, 3), row.ParsedStartDate);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
@@ -42,6 +43,30 @@ namespace Bralario.Tests.Practice
             var history = PracticeDb.Read(db => db.StageStatusChange.Single(h => h.StageId == stage.Id));
             Assert.Equal(new[] { current.Id, 20L, next.Id, statusType }, new[] { history.FromStatusId, history.FromStatusTypeId, history.ToStatusId, history.ToStatusTypeId });
             Assert.Contains(kit.Resolve<ITableUnitOfWork>().ProjectAudits.All(project.OrganisationId, project.Id), a => a.Text.Contains("Design") && a.Text.Contains("New status"));
+        }
+
+        /// <summary>
+        /// Job: importing a work breakdown's stages gives a stage whose row names no rate group
+        /// the project's default rate group.
+        /// </summary>
+        [Fact]
+        public void ImportStages_GivesAStageWithoutARateGroupTheProjectDefault()
+        {
+            var project = PracticeSetup.NewProject("Imported stages", out _);
+            var current = PracticeSetup.NewStatus(project, "Current", 20);
+            var group = new RateGroup { OrganisationId = project.OrganisationId, Description = "Standard", IsActive = true };
+            PracticeSetup.Add(group);
+            var rateGroupId = project.DefaultRateGroupId = group.Id;
+            PracticeDb.Change(db => db.Projects.Single(p => p.Id == project.Id).DefaultRateGroupId = rateGroupId);
+            var taxRuleId = PracticeDb.Read(db => db.TaxRules.Where(r => r.OrganisationId == project.OrganisationId).OrderByDescending(r => r.IsDefault).Select(r => r.Id).First());
+            var row = new ImportFinancialsRow { Id = -1, ProjectId = project.Id, StageName = "Design", FeeTypeId = FeeType.Agreed, StageStatusId = current.Id, StageStatusTypeId = 20, TaxCodeId = taxRuleId };
+            var kit = new PracticeKit();
+            // The project's financials go to their API task: recalculated inline, they read through T-SQL.
+            kit.UnitOfWork.AsyncProjectFinancialCalculations = true;
+
+            kit.Resolve<IImportFinancialsWorkbreakdownService>().ImportStages(project.OrganisationId, new List<ProjectStatus> { current }, new List<Project> { project }, new Dictionary<long, Contact>(), null, null, new List<ImportFinancialsRow> { row });
+
+            Assert.Equal(rateGroupId, PracticeDb.Read(db => db.Stages.Single(s => s.Id == row.DatabaseId).RateGroupId));
         }
     }
 }
