@@ -68,5 +68,22 @@ namespace Bralario.Tests.Practice
 
             Assert.Equal(rateGroupId, PracticeDb.Read(db => db.Stages.Single(s => s.Id == row.DatabaseId).RateGroupId));
         }
+
+        /// <summary>
+        /// Job: a stage of an office project is saved as non billed, whatever fee type the
+        /// update brings.
+        /// </summary>
+        [Fact]
+        public void Update_OfAnOfficeProjectStage_StoresItNonBilled()
+        {
+            var project = PracticeSetupB.Project(PracticeSetupB.Organisation("Office Pty").Id, "Studio", p => p.IsOfficeProject = true);
+            var stage = PracticeSetup.NewStage(project, PracticeSetup.NewStatus(project, "Current", 20));
+            var kit = new PracticeKit();
+            kit.UnitOfWork.AsyncProjectFinancialCalculations = true;
+
+            kit.Resolve<IStageService>().Update(stage, 0);
+
+            Assert.Equal(FeeType.NonBillable, PracticeDb.Read(db => db.Stages.Single(s => s.Id == stage.Id).FeeTypeId));
+        }
     }
 }

@@ -88,5 +88,20 @@ namespace Bralario.Tests.Practice
 
             Assert.Equal(new[] { "0+", configuration.AgedDebtorColor1 }, new[] { opened.AgedDebtor, opened.AgedDebtorColor });
         }
+
+        /// <summary>
+        /// The dashboard of an organisation id that is not stored gets empty figures.
+        /// </summary>
+        [Fact]
+        public void Organisation_ForAnIdNotStored_GivesEmptyFigures()
+        {
+            var missing = PracticeDb.Read(db => db.Organisations.Max(o => o.Id)) + 1000;
+            var kit = new PracticeKit();
+            ApplicationDataCache.Clear($"auto_organisationid_{missing}_{kit.User.UserName}_organisation_statistics");
+
+            var figures = kit.Resolve<IStatisticsService>().Organisation(missing);
+
+            Assert.Equal(new object[] { null, 0L, 0L }, new object[] { figures.Name, figures.Projects, figures.Staff });
+        }
     }
 }

@@ -62,5 +62,24 @@ namespace Bralario.Tests.Practice
             Assert.Contains(expected, Assert.Throws<ValidationException>(create).Message);
             Assert.Equal(1, PracticeDb.Read(db => db.TaxLines.Count(l => l.TaxRuleId == rule.Id)));
         }
+
+        /// <summary>
+        /// Job: a role is deleted only within the caller's organisation; the id of another
+        /// organisation's role leaves that role as it is.
+        /// </summary>
+        [Fact]
+        public void DeleteRole_RemovesOnlyARoleOfTheOrganisation()
+        {
+            var org = PracticeDb.NewOrganisation("Roles", onboard: false).Id;
+            var other = PracticeDb.NewOrganisation("Other roles", onboard: false).Id;
+            var own = new Role { OrganisationId = org, Name = "Architect", IsContact = true, IsActive = true };
+            var foreign = new Role { OrganisationId = other, Name = "Engineer", IsContact = true, IsActive = true };
+            PracticeDb.Add(own, new Role { OrganisationId = org, Name = "Builder", IsContact = true, IsActive = true }, foreign);
+
+            new PracticeKit().Resolve<IRoleService>().Delete(org, foreign.Id);
+            new PracticeKit().Resolve<IRoleService>().Delete(org, own.Id);
+
+            Assert.Equal(new[] { false, true }, PracticeDb.Read(db => new[] { own.Id, foreign.Id }.Select(id => db.Roles.Any(r => r.Id == id)).ToArray()));
+        }
     }
 }
