@@ -106,12 +106,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             string expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId)?.Name;
                             if (expenseTypeName == null)
                             {
-                                sValidationMessage = "Expense type is missing on bill line '" + lineItem.Description + "'";
-
-                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
-                                }
+                                AddError(billItem.Errors, "Expense type is missing on bill line '" + lineItem.Description + "'");
                                 break;
                             }
                             // Names longer than 30 characters cannot be used as item codes. The
@@ -151,12 +146,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var discipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
                             if (discipline == null)
                             {
-                                sValidationMessage = "Discipline is missing or inactive on bill line '" + lineItem.Description + "'";
-
-                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
-                                }
+                                AddError(billItem.Errors, "Discipline is missing or inactive on bill line '" + lineItem.Description + "'");
                                 break;
                             }
                             string sDisciplineName = discipline.Name;
@@ -192,12 +182,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var costCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                             if (costCentre == null)
                             {
-                                sValidationMessage = "Cost centre is missing or inactive on bill line '" + lineItem.Description + "'";
-
-                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
-                                }
+                                AddError(billItem.Errors, "Cost centre is missing or inactive on bill line '" + lineItem.Description + "'");
                                 break;
                             }
                             string sCostCentreName = costCentre.Name;
@@ -241,12 +226,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var billItemExpenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
                             if (billItemExpenseType == null)
                             {
-                                sValidationMessage = "Expense type is missing on bill line '" + lineItem.Description + "'";
-
-                                if (!billItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    billItem.Errors.Add(new XeroValidationError { Message = sValidationMessage });
-                                }
+                                AddError(billItem.Errors, "Expense type is missing on bill line '" + lineItem.Description + "'");
                                 break;
                             }
                             // A missing account code is recorded as an error, but the line still

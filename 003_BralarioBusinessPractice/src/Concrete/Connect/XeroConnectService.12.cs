@@ -84,11 +84,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId)?.Name;
                             if (expenseTypeName == null)
                             {
-                                sValidationMessage = "Expense type for line item could not be found.";
-                                if (!expenseItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    expenseItem.Errors.Add(new XeroValidationError() { Message = sValidationMessage });
-                                }
+                                AddError(expenseItem.Errors, "Expense type for line item could not be found.");
                                 break;
                             }
                             // Item codes are limited to 30 characters; a longer name gets a
@@ -136,11 +132,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var project = projects.Find(a => a.Id == lineItem.ProjectId);
                             if (project == null)
                             {
-                                sValidationMessage = "Project for line item could not be found.";
-                                if (!expenseItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    expenseItem.Errors.Add(new XeroValidationError() { Message = sValidationMessage });
-                                }
+                                AddError(expenseItem.Errors, "Project for line item could not be found.");
                                 break;
                             }
                             if(project.Number.Length > 30)
@@ -194,11 +186,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             var expenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
                             if (expenseType == null)
                             {
-                                sValidationMessage = "Expense type for line item could not be found.";
-                                if (!expenseItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    expenseItem.Errors.Add(new XeroValidationError() { Message = sValidationMessage });
-                                }
+                                AddError(expenseItem.Errors, "Expense type for line item could not be found.");
                                 break;
                             }
                             if(string.IsNullOrEmpty(expenseType.AccountCode))

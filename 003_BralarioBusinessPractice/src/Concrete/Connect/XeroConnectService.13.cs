@@ -128,25 +128,25 @@ namespace Bralario.Business.Practice.Concrete.Connect
             {
                 if (payment.Date.Date <= xeroLockDate.Date)
                 {
-                    AddPaymentError(payment, "Payment date " + payment.Date.ToShortDateString() + " cannot be earlier than the Xero lock date of " + xeroLockDate.ToShortDateString() + ".");
+                    AddError(payment.Errors, "Payment date " + payment.Date.ToShortDateString() + " cannot be earlier than the Xero lock date of " + xeroLockDate.ToShortDateString() + ".");
                 }
 
                 if (invoicesToExport.Where(i => i.SynergyInvoiceId == payment.SynergyInvoiceId).FirstOrDefault() == null)
                 {
                     if (skippedInvoiceIds.Contains(payment.SynergyInvoiceId))
                     {
-                        AddPaymentError(payment, "Payment cannot be processed because Synergy invoice #" + payment.Invoice.Number + " is skipped.");
+                        AddError(payment.Errors, "Payment cannot be processed because Synergy invoice #" + payment.Invoice.Number + " is skipped.");
                     }
                     else
                     {
                         XeroInvoice invoiceFound = ExistingInvoicesAtXero.Where(x => x.Number == payment.Invoice.Number).FirstOrDefault();
                         if (invoiceFound == null)
                         {
-                            AddPaymentError(payment, "Payment cannot be processed because invoice #" + payment.Invoice.Number + " not found in Xero.");
+                            AddError(payment.Errors, "Payment cannot be processed because invoice #" + payment.Invoice.Number + " not found in Xero.");
                         }
                         else if (invoiceFound.AmountDue < payment.Amount)
                         {
-                            AddPaymentError(payment, "Synergy Payment amount of " + payment.Amount.GetValueOrDefault().ToString("C") + " is greater than the Xero invoice owing amount of " + invoiceFound.AmountDue.GetValueOrDefault().ToString("C") + ".");
+                            AddError(payment.Errors, "Synergy Payment amount of " + payment.Amount.GetValueOrDefault().ToString("C") + " is greater than the Xero invoice owing amount of " + invoiceFound.AmountDue.GetValueOrDefault().ToString("C") + ".");
                         }
                     }
                 }
@@ -165,18 +165,18 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 payment.Account = account;
                 if (account == null)
                 {
-                    AddPaymentError(payment, "Account code not mapped for payment type '" + payment.SynergyPaymentTypeName + "'.");
+                    AddError(payment.Errors, "Account code not mapped for payment type '" + payment.SynergyPaymentTypeName + "'.");
                 }
             }
 
             return payments;
         }
 
-        private static void AddPaymentError(XeroPayment payment, string message)
+        private static void AddError(List<XeroValidationError> errors, string message)
         {
-            if (!payment.Errors.Exists(e => e.Message == message))
+            if (!errors.Exists(e => e.Message == message))
             {
-                payment.Errors.Add(new XeroValidationError { Message = message });
+                errors.Add(new XeroValidationError { Message = message });
             }
         }
     }

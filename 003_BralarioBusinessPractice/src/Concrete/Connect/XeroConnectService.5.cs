@@ -231,14 +231,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 var lineDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
                                 if (lineDiscipline == null)
                                 {
-                                    sValidationMessage = "Discipline for stage " + lineItem.StageName + " is not set or is not active.";
-                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                    {
-                                        invoiceItem.Errors.Add(new XeroValidationError()
-                                        {
-                                            Message = sValidationMessage
-                                        });
-                                    }
+                                    AddError(invoiceItem.Errors, "Discipline for stage " + lineItem.StageName + " is not set or is not active.");
                                     break;
                                 }
                                 var sDisciplineName = lineDiscipline.Name;
@@ -295,14 +288,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 var lineCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                                 if (lineCostCentre == null)
                                 {
-                                    sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is not set or is not active.";
-                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                    {
-                                        invoiceItem.Errors.Add(new XeroValidationError()
-                                        {
-                                            Message = sValidationMessage
-                                        });
-                                    }
+                                    AddError(invoiceItem.Errors, "Cost centre for stage " + lineItem.StageName + " is not set or is not active.");
                                     break;
                                 }
                                 var sCostCentreName = lineCostCentre.Name;
@@ -352,14 +338,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 var project = projects.Find(a => a.Id == lineItem.ProjectId);
                                 if (project == null)
                                 {
-                                    sValidationMessage = "Project for stage " + lineItem.StageName + " is not set or was not found.";
-                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                    {
-                                        invoiceItem.Errors.Add(new XeroValidationError()
-                                        {
-                                            Message = sValidationMessage
-                                        });
-                                    }
+                                    AddError(invoiceItem.Errors, "Project for stage " + lineItem.StageName + " is not set or was not found.");
                                     break;
                                 }
                                 if (project.Number.Length > 30)
@@ -422,14 +401,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 var discipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
                                 if (discipline == null)
                                 {
-                                    sValidationMessage = "Discipline for stage " + lineItem.StageName + " is not set or is not active.";
-                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                    {
-                                        invoiceItem.Errors.Add(new XeroValidationError()
-                                        {
-                                            Message = sValidationMessage
-                                        });
-                                    }
+                                    AddError(invoiceItem.Errors, "Discipline for stage " + lineItem.StageName + " is not set or is not active.");
                                     break;
                                 }
 
@@ -469,14 +441,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 var costCenter = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                                 if (costCenter == null)
                                 {
-                                    sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is not set or is not active.";
-                                    if (!invoiceItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                    {
-                                        invoiceItem.Errors.Add(new XeroValidationError()
-                                        {
-                                            Message = sValidationMessage
-                                        });
-                                    }
+                                    AddError(invoiceItem.Errors, "Cost centre for stage " + lineItem.StageName + " is not set or is not active.");
                                     break;
                                 }
                                 //check account code exsits

@@ -245,14 +245,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             Discipline lineItemDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
                             if (lineItemDiscipline == null)
                             {
-                                sValidationMessage = "Discipline for stage " + lineItem.StageName + " is inactive or does not exist.";
-                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    creditNoteItem.Errors.Add(new XeroValidationError()
-                                    {
-                                        Message = sValidationMessage
-                                    });
-                                }
+                                AddError(creditNoteItem.Errors, "Discipline for stage " + lineItem.StageName + " is inactive or does not exist.");
                                 break;
                             }
                             string sDisciplineName = lineItemDiscipline.Name;
@@ -302,14 +295,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             CostCentre lineItemCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                             if (lineItemCostCentre == null)
                             {
-                                sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is inactive or does not exist.";
-                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    creditNoteItem.Errors.Add(new XeroValidationError()
-                                    {
-                                        Message = sValidationMessage
-                                    });
-                                }
+                                AddError(creditNoteItem.Errors, "Cost centre for stage " + lineItem.StageName + " is inactive or does not exist.");
                                 break;
                             }
                             string sCostCentreName = lineItemCostCentre.Name;
@@ -357,14 +343,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             Project project = allProjects.Find(a => a.Id == lineItem.ProjectId);
                             if (project == null)
                             {
-                                sValidationMessage = "Project for stage " + lineItem.StageName + " is not set or was not found.";
-                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    creditNoteItem.Errors.Add(new XeroValidationError()
-                                    {
-                                        Message = sValidationMessage
-                                    });
-                                }
+                                AddError(creditNoteItem.Errors, "Project for stage " + lineItem.StageName + " is not set or was not found.");
                                 break;
                             }
                             // For projects the item code is the project number and the description
@@ -431,14 +410,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             Discipline lineDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
                             if (lineDiscipline == null)
                             {
-                                sValidationMessage = "Discipline for stage " + lineItem.StageName + " is inactive or does not exist.";
-                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    creditNoteItem.Errors.Add(new XeroValidationError()
-                                    {
-                                        Message = sValidationMessage
-                                    });
-                                }
+                                AddError(creditNoteItem.Errors, "Discipline for stage " + lineItem.StageName + " is inactive or does not exist.");
                                 break;
                             }
                             // A missing account code only adds an error, and the line's
@@ -478,14 +450,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             CostCentre lineCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                             if (lineCostCentre == null)
                             {
-                                sValidationMessage = "Cost centre for stage " + lineItem.StageName + " is inactive or does not exist.";
-                                if (!creditNoteItem.Errors.Exists(a => a.Message == sValidationMessage))
-                                {
-                                    creditNoteItem.Errors.Add(new XeroValidationError()
-                                    {
-                                        Message = sValidationMessage
-                                    });
-                                }
+                                AddError(creditNoteItem.Errors, "Cost centre for stage " + lineItem.StageName + " is inactive or does not exist.");
                                 break;
                             }
                             if (string.IsNullOrEmpty(lineCostCentre.AccountCode))
