@@ -132,8 +132,7 @@ namespace Bralario.Tests.Practice
         public void DeleteBill_RemovesAnOpenBill()
         {
             var organisation = PracticeDb.NewOrganisation("Bills", false);
-            var supplier = new Contact { OrganisationId = organisation.Id, Name = "Supplier", IsActive = true, Phones = new Bralario.Infrastructure.Models.Phones() };
-            PracticeSetup.Add(supplier);
+            var supplier = PracticeSetupB.Contact(organisation.Id, "Supplier");
             var bill = new Bill { OrganisationId = organisation.Id, ContactId = supplier.Id, StatusId = 2, BillNumber = "B-1" };
             PracticeSetup.Add(bill);
 
