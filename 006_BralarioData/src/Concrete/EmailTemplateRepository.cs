@@ -4,6 +4,8 @@ using ProjectContactInvitation = Bralario.Resources.EmailTemplates.ProjectContac
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
 using Bralario.Data.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure;
@@ -219,9 +221,33 @@ namespace Bralario.Data.Concrete
                 
             };
 
-            var template = TemplateBuilder.RenderFromString(templateRazorSyntax, model);
+            var template = RenderStaffTemplate(templateRazorSyntax, model);
 
             return new EmailSend { Email = email, Title = templateName, Content = template };
+        }
+
+        private static string RenderStaffTemplate(string templateText, NewStaff model)
+        {
+            if (string.IsNullOrEmpty(templateText))
+                return templateText;
+
+            // The @model line that ConvertTemplateBodyToRazor puts first is a directive, not text.
+            templateText = Regex.Replace(templateText, @"^@model [^\r\n]*\r?\n?", string.Empty);
+
+            var values = new Dictionary<string, string>
+            {
+                { "FirstName", model.FirstName },
+                { "LastName", model.LastName },
+                { "FullName", model.FullName },
+                { "Url", model.Url }
+            };
+
+            return Regex.Replace(templateText, @"@(?:\(Model\.(\w+)\)|Model\.(\w+))", m =>
+            {
+                string name = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value;
+                string value;
+                return values.TryGetValue(name, out value) ? WebUtility.HtmlEncode(value ?? "") : m.Value;
+            });
         }
 
         public EmailSend PortalInvitation(string baseUrl, string senderName, string senderFirstName, string senderOrganisationName, long projectId, string externalProjectTitle, string recipientFullName, string recipientEmailAddress, string token, string slug, string InvitationArea = null , string Subject = null)
