@@ -557,6 +557,10 @@ namespace Bralario.Business.Practice.Concrete
         public Folder UpdateFolderName(long organisationId, long folderId, string name)
         {
             var folder = db.Folders.UpdateFolderName(organisationId, folderId, name);
+            if (folder == null)
+            {
+                return folder;
+            }
 
             db.SaveChanges();
 

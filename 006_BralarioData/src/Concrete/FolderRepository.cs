@@ -237,6 +237,10 @@ namespace Bralario.Data.Concrete
         public Folder UpdateFolderName(long organisationId, long folderId, string name)
         {
             var updatedFolder = _context.Folder.Where(f => f.OrganisationsId == organisationId && f.Id==folderId).FirstOrDefault();
+            if (updatedFolder == null)
+            {
+                return updatedFolder;
+            }
             // Unlike Update, this check does not look at project or contact. Any folder in the
             // organisation with the same parent and name blocks the rename, so with a null parent
             // every top-level folder in the organisation counts.

@@ -69,6 +69,10 @@ namespace Bralario.Data.Concrete
                 updatedFolderTemplate.SecurityLevelId = folderTemplate.SecurityLevelId;
                 updatedFolderTemplate.ParentFolderId = folderTemplate.ParentFolderId;
             }
+            else
+            {
+                return updatedFolderTemplate;
+            }
            
             // The incoming flag always wins. True also clears the flag on every other folder of
             // the same organisation and type, so only one default remains.
@@ -213,6 +217,10 @@ namespace Bralario.Data.Concrete
         public FolderTemplate UpdateFolderName(long organisationId,long id, string name)
         {
             var updatedFolder = Context.FolderTemplate.Where(f => f.OrganisationId == organisationId && f.Id == id).FirstOrDefault();
+            if (updatedFolder == null)
+            {
+                return updatedFolder;
+            }
 
             //check if the folder with the same name already exist in the same parentfolder
             var item = Context.FolderTemplate.Where(f => f.OrganisationId == organisationId && f.ParentFolderId == updatedFolder.ParentFolderId
