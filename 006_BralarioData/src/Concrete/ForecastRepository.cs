@@ -290,12 +290,15 @@ namespace Bralario.Data.Concrete
                     }
                 }
 
-                // If no group matched a migrated stage, both bounds stay DateTime.MinValue and are
-                // written to the project as such.
-                Project project = databaseUnitOfWork.Projects.GetById(projectId);
+                // If no group matched a migrated stage, both bounds stay DateTime.MinValue and the
+                // project dates are left as they are.
+                if (updatedStages.Any())
+                {
+                    Project project = databaseUnitOfWork.Projects.GetById(projectId);
 
-                project.StartDate = minProjectDate ;
-                project.EndDate = maxProjectDate;
+                    project.StartDate = minProjectDate ;
+                    project.EndDate = maxProjectDate;
+                }
             }
         }
 
