@@ -37,8 +37,6 @@ namespace Bralario.Data.Concrete
                 step.CompletedByUserName = gettingStartedStep.CompletedByUserName;
                 this.Set(step);
             }
-
-            this.Set(gettingStartedStep);
         }
     }
 }
