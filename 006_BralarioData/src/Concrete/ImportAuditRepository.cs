@@ -25,7 +25,7 @@ namespace Bralario.Data.Concrete
         {
             var result = Query(organisationId.ToString());
 
-            // A non-null but empty list leaves typeFilters empty before it is combined here.
+            // A non-null but empty list leaves typeFilters empty, and then no type condition is added.
             if (criteria.ImportTypeIds != null)
             {
                 string typeFilters = string.Empty;
@@ -39,7 +39,10 @@ namespace Bralario.Data.Concrete
 
                 // The Or group is combined with And onto the organisation filter, so results stay
                 // within the organisation.
-                result.Filter = TableQuery.CombineFilters(result.Filter, TableOperators.And, typeFilters);
+                if (typeFilters != string.Empty)
+                {
+                    result.Filter = TableQuery.CombineFilters(result.Filter, TableOperators.And, typeFilters);
+                }
             }
 
             var collection = result.ToList();
