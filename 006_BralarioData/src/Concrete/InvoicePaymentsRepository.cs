@@ -40,9 +40,9 @@ namespace Bralario.Data.Concrete
 
         public InvoicePayment Update(InvoicePayment payment)
         {
-            // Looks up by id alone, not by organisation; SingleOrDefault throws if more than one
-            // row matches.
-            var existingPayment = _context.InvoicePayments.SingleOrDefault(x => x.Id == payment.Id);
+            // Looks up by id within the incoming payment's organisation; SingleOrDefault throws if
+            // more than one row matches.
+            var existingPayment = _context.InvoicePayments.SingleOrDefault(x => x.Id == payment.Id && x.OrganisationId == payment.OrganisationId);
             if (existingPayment == null)
                 throw new KeyNotFoundException(Strings.RecordNotFound);
             // Only amount, note and payment type are copied; date, invoice and organisation on the
