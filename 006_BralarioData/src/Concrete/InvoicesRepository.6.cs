@@ -57,12 +57,16 @@ namespace Bralario.Data.Concrete
                         // value is left in place.
                         contact.InvoicePaymentDays = paidInvoices.Sum(i => i.PaymentDays) / paidInvoices.Count;
                     }
-                    // With no owing invoices the earliest due and invoice dates keep their
-                    // previous values rather than being cleared.
+                    // With no owing invoices the earliest due and invoice dates are cleared.
                     if ( owingInvoices.Count > 0 ) 
                     {
                         contact.MinOwingDueDate = owingInvoices.Min(i => i.DueDate);
                         contact.MinOwingInvoiceDate = owingInvoices.Min(i => i.Date);
+                    }
+                    else
+                    {
+                        contact.MinOwingDueDate = null;
+                        contact.MinOwingInvoiceDate = null;
                     }
                 }
             }
@@ -75,9 +79,9 @@ namespace Bralario.Data.Concrete
         private void updatePersonnelPaymentDaysKPI(Invoice invoice)
         {
             // Same as the contact update but keyed on AttentionId, so the attention person's
-            // contact record gets totals from invoices whose ContactId is that person.
+            // contact record gets totals from invoices whose AttentionId is that person.
             var invoices = _db.Invoices
-                .Where(i => i.OrganisationId == invoice.OrganisationId && i.InvoiceType == "I" && i.ContactId == invoice.AttentionId).ToList();
+                .Where(i => i.OrganisationId == invoice.OrganisationId && i.InvoiceType == "I" && i.AttentionId == invoice.AttentionId).ToList();
 
             var paidInvoices = invoices.Where(i => i.Status == "PAID").ToList();
             var owingInvoices = invoices.Where(i => i.Status == "OWING").ToList();
@@ -120,6 +124,11 @@ namespace Bralario.Data.Concrete
                         contact.MinOwingDueDate = owingInvoices.Min(i => i.DueDate);
                         contact.MinOwingInvoiceDate = owingInvoices.Min(i => i.Date);
                     }
+                    else
+                    {
+                        contact.MinOwingDueDate = null;
+                        contact.MinOwingInvoiceDate = null;
+                    }
                 }
             }
         }
@@ -143,8 +152,9 @@ namespace Bralario.Data.Concrete
             var project = _db.Projects.Where(p => p.Id == invoice.ProjectId && p.OrganisationId == invoice.OrganisationId).FirstOrDefault();
             if (project != null)
             {
-                // Clearing happens only when the project has no invoices at all; otherwise each
-                // figure below changes only when its own subset is non-empty.
+                // Everything is cleared when the project has no invoices at all; otherwise payment
+                // days change only when some invoice is paid, and the owing dates are cleared when
+                // none is owing.
                 if (invoices.Count == 0)
                 {
                     project.InvoicePaymentDays = 0;
@@ -162,6 +172,11 @@ namespace Bralario.Data.Concrete
                     {
                         project.MinOwingDueDate = owingInvoices.Min(i => i.DueDate);
                         project.MinOwingInvoiceDate = owingInvoices.Min(i => i.Date);
+                    }
+                    else
+                    {
+                        project.MinOwingDueDate = null;
+                        project.MinOwingInvoiceDate = null;
                     }
                 }
             }
