@@ -74,12 +74,12 @@ namespace Bralario.Data.Concrete
         {
             // Only "I" rows count toward the invoice total, so other invoice types shown in the
             // same page add nothing here.
-            return query.Where(t => t.InvoiceType == "I").Sum(t => t.InvoiceTotalExTax);
+            return query.Where(t => t.InvoiceType == "I").Sum(t => (decimal?)t.InvoiceTotalExTax) ?? 0m;
         }
 
         private decimal DisplayInvoiceTotalIncTaxConditionalSum(IQueryable<Invoice> query)
         {
-            return query.Where(t => t.InvoiceType == "I").Sum(t => t.InvoiceTotalIncTax);
+            return query.Where(t => t.InvoiceType == "I").Sum(t => (decimal?)t.InvoiceTotalIncTax) ?? 0m;
         }
 
         private decimal DisplayCreditTotalExTaxConditionalSum(IQueryable<Invoice> query)
@@ -87,14 +87,14 @@ namespace Bralario.Data.Concrete
             // Credits are split by type: an "I" row contributes its credits plus write-offs, and
             // any other type contributes its negated TotalExTax. For example, a credit note with
             // TotalExTax 50 adds -(50) = -50.
-            return query.Sum(t => t.InvoiceType == "I" ? t.CreditsExTax + t.WriteOffExTax : -1 * (t.TotalExTax));
+            return query.Sum(t => (decimal?)(t.InvoiceType == "I" ? t.CreditsExTax + t.WriteOffExTax : -1 * (t.TotalExTax))) ?? 0m;
         }
 
         private decimal DisplayCreditTotalIncTaxConditionalSum(IQueryable<Invoice> query)
         {
             // Same split as the ex-tax credit total, using the inc-tax amounts, so the two columns
             // stay consistent row for row.
-            return query.Sum(t => t.InvoiceType == "I" ? t.CreditsIncTax + t.WriteOffIncTax : -1 * (t.TotalIncTax));
+            return query.Sum(t => (decimal?)(t.InvoiceType == "I" ? t.CreditsIncTax + t.WriteOffIncTax : -1 * (t.TotalIncTax))) ?? 0m;
         }
 
         public IPagingList<Invoice> GetPagedInvoices(InvoicesCriteria criteria)
