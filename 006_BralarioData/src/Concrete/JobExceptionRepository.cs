@@ -29,7 +29,7 @@ namespace Bralario.Data.Concrete
 
         public IList<JobException> All(int take)
         {
-            return Query("all").ToList(100);
+            return Query("all").ToList(take);
         }
     }
 }
