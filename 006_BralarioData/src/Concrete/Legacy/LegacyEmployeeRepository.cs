@@ -19,7 +19,7 @@ namespace Bralario.Data.Concrete.Legacy
 
             // Access level comes from an arbitrary SecurityAccess row for the employee, as top 1
             // has no ORDER BY, and is 0 when none exists.
-            string sql = string.Format(@"SELECT *, isnull((select top 1 dAccessLevel from [{0}].SecurityAccess Where SecurityAccess.dEmployeeCounter = Employees.dCounter), 0) as [dAccessLevel] FROM [{0}].Employees ORDER BY dCounter", connection.Slug);
+            string sql = string.Format(@"SELECT *, isnull((select top 1 dAccessLevel from [{0}].SecurityAccess Where SecurityAccess.dEmployeeCounter = Employees.dCounter), 0) as [dAccessLevel] FROM [{0}].Employees ORDER BY dCounter", connection.Slug?.Replace("]", "]]"));
             var ds = this.getSQLAsDataSet(sql, connection.ConnectionString);
 
             if (ds != null)

@@ -36,8 +36,8 @@ namespace Bralario.Data.Concrete.Legacy
                 _connection.ForEachRow(@"
                                     " + _connection.SetMigrateFromDate() + @"
                                     SELECT Projects.dProjectNumber, Projects.dName, ComboStatus.dStatusType, Projects." + fieldName + @" AS V4Total
-                                    FROM [" + _connection.Slug + @"].Projects
-                                    INNER JOIN [" + _connection.Slug + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
+                                    FROM [" + _connection.Slug?.Replace("]", "]]") + @"].Projects
+                                    INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
                                     WHERE Projects.dOfficeCounter IN (" + _connection.MultiOfficeIds + @")
                                     AND Projects.dCounter <> 1000000000
                                     AND " + _connection.FilterProjectsWithouOffice() + @"
@@ -54,8 +54,8 @@ namespace Bralario.Data.Concrete.Legacy
                 _connection.ForEachRow(@"
                                     " + _connection.SetMigrateFromDate() + @"
                                     SELECT Projects.dProjectNumber, Projects.dName, ComboStatus.dStatusType, Projects." + fieldName + @" AS V4Total
-                                    FROM [" + _connection.Slug + @"].Projects
-                                    INNER JOIN [" + _connection.Slug + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
+                                    FROM [" + _connection.Slug?.Replace("]", "]]") + @"].Projects
+                                    INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
                                     WHERE Projects.dOfficeCounter IN (" + _connection.MultiOfficeIds + @")
                                     AND Projects.dCounter <> 1000000000
                                     AND " + _connection.FilterProjectsWithouOffice() + @"
@@ -76,9 +76,9 @@ namespace Bralario.Data.Concrete.Legacy
             _connection.ForEachRow(@"
                                     " + _connection.SetMigrateFromDate() + @"
                                     SELECT Projects.dProjectNumber, Projects.dName, ComboStatus.dStatusType, SUM(ISNULL(ProjectDetails." + fieldName + @", 0)) AS V4Total
-                                    FROM [" + _connection.Slug + @"].Projects
-                                    INNER JOIN [" + _connection.Slug + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
-                                    INNER JOIN [" + _connection.Slug + @"].ProjectDetails on (Projects.dCounter = ProjectDetails.dProjectCounter)
+                                    FROM [" + _connection.Slug?.Replace("]", "]]") + @"].Projects
+                                    INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
+                                    INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ProjectDetails on (Projects.dCounter = ProjectDetails.dProjectCounter)
                                     WHERE Projects.dOfficeCounter IN (" + _connection.MultiOfficeIds + @")
                                     AND Projects.dCounter <> 1000000000
                                     AND ProjectDetails.dComboBillingCounter <> 1000000003
@@ -97,8 +97,8 @@ namespace Bralario.Data.Concrete.Legacy
         {
             var reconciliationDataErrors = new List<MigrationDataContractorCostError>();
             _connection.ForEachRow(@"SELECT Employees.dRefName, EmployeeSalary.dFromDate, EmployeeSalary.dToDate, EmployeeSalary.dSuper, EmployeeSalary.dSalaryPlus
-                                    FROM [" + _connection.Slug + @"].EmployeeSalary
-                                    INNER JOIN [" + _connection.Slug + @"].Employees ON (Employees.dCounter = EmployeeSalary.dEmployeeCounter)
+                                    FROM [" + _connection.Slug?.Replace("]", "]]") + @"].EmployeeSalary
+                                    INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].Employees ON (Employees.dCounter = EmployeeSalary.dEmployeeCounter)
                                     WHERE EmployeeSalary.dTypeCounter = 100000004
                                     AND (EmployeeSalary.dSuper > 0 OR EmployeeSalary.dSalaryPlus > 0)
                                     ORDER BY Employees.dRefName", (ds) =>
@@ -124,9 +124,9 @@ namespace Bralario.Data.Concrete.Legacy
             _connection.ForEachRow(@"
                                         " + _connection.SetMigrateFromDate() + @"
                                         SELECT Projects.dProjectNumber, Projects.dName, ComboStatus.dStatusType, SUM(" + fieldName + @") AS V4Total
-                                        FROM [" + _connection.Slug + @"].Invoices
-                                        INNER JOIN [" + _connection.Slug + @"].Projects ON (Projects.dCounter = Invoices.dProjectCounter)
-                                        INNER JOIN [" + _connection.Slug + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
+                                        FROM [" + _connection.Slug?.Replace("]", "]]") + @"].Invoices
+                                        INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].Projects ON (Projects.dCounter = Invoices.dProjectCounter)
+                                        INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
                                         WHERE dInvoiceType = 'I'
                                         AND dStatus <> 'DRAFT'
                                         AND Projects.dCounter <> 1000000000
@@ -150,9 +150,9 @@ namespace Bralario.Data.Concrete.Legacy
             _connection.ForEachRow(@"
                                         " + _connection.SetMigrateFromDate() + @"
                                         SELECT Projects.dProjectNumber, Projects.dName, ComboStatus.dStatusType, SUM(" + fieldName + @") AS V4Total
-                                        FROM [" + _connection.Slug + @"].Costs
-                                        INNER JOIN [" + _connection.Slug + @"].Projects ON (Projects.dCounter = Costs.dProjectCounter)
-                                        INNER JOIN [" + _connection.Slug + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
+                                        FROM [" + _connection.Slug?.Replace("]", "]]") + @"].Costs
+                                        INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].Projects ON (Projects.dCounter = Costs.dProjectCounter)
+                                        INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
                                         WHERE Projects.dCounter > 1000000000 AND dStatus IN ('a', 's')
                                         AND Projects.dOfficeCounter IN (" + _connection.MultiOfficeIds + @")
                                         AND " + _connection.FilterProjectsWithouOffice() + @"
@@ -178,9 +178,9 @@ namespace Bralario.Data.Concrete.Legacy
             _connection.ForEachRow(@"
                                         " + _connection.SetMigrateFromDate() + @"
                                         SELECT Projects.dProjectNumber, Projects.dName, ComboStatus.dStatusType, SUM(" + fieldName + @") AS V4Total
-                                        FROM [" + _connection.Slug + @"].Costs
-                                        INNER JOIN [" + _connection.Slug + @"].Projects ON (Projects.dCounter = Costs.dProjectCounter)
-                                        INNER JOIN [" + _connection.Slug + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
+                                        FROM [" + _connection.Slug?.Replace("]", "]]") + @"].Costs
+                                        INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].Projects ON (Projects.dCounter = Costs.dProjectCounter)
+                                        INNER JOIN [" + _connection.Slug?.Replace("]", "]]") + @"].ComboStatus ON (ComboStatus.dCounter = Projects.dComboStatusCounter)
                                         WHERE Projects.dCounter > 1000000000 AND dStatus IN ('a', 's')
                                         " + otTypeClause + @"
                                         AND Projects.dOfficeCounter IN (" + _connection.MultiOfficeIds + @")
