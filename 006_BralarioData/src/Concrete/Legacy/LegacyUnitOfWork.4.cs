@@ -260,7 +260,7 @@ namespace Bralario.Data.Concrete.Legacy
                                             {this._connection.IncludedExpenses()}
                                             select 
                                                 Costs.dCounter, Costs.dInvoice, Costs.dInvoiceNumber, Costs.dExpenseCounter, Costs.dProjectCounter, 
-                                                Projects.dOfficeCounter as [dOfficeCounter], Costs.dNote, Costs.dNoUnits, Costs.dTaxRuleCounter, Costs.dExpenseTypeCounter, 
+                                                Projects.dOfficeCounter as [dOfficeCounter], Costs.dNote, Costs.dNoUnits, Costs.dTaxRuleCounter, Costs.dEnteredTaxRuleCounter, Costs.dExpenseTypeCounter, 
                                                 Costs.dCost, Costs.dEDate, Costs.dEUser, Costs.dUDate, Costs.dUUser 
                                             from 
                                                 {this._connection.Slug}.Costs 
@@ -322,7 +322,7 @@ namespace Bralario.Data.Concrete.Legacy
                 else
                 {
                     // Only filter bills we are loading in this office
-                    bill.Lines = bill.Lines.Where(l => _connection.MultiOfficeIds.Contains(l.OfficeId.ToString()) || (l.ProjectId == 0 && l.OfficeId == defaultOffice)).ToList();
+                    bill.Lines = bill.Lines.Where(l => _connection.MultiOfficeIds.ConvertToListOfLong().Contains(l.OfficeId) || (l.ProjectId == 0 && l.OfficeId == defaultOffice)).ToList();
 
                     // There are still lines that need to be added from this organisation
                     if (bill.Lines.Count > 0)
