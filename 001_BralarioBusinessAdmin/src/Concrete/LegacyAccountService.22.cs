@@ -27,7 +27,7 @@ namespace Bralario.Business.Admin.Concrete
 
             // Positional arguments fill the placeholders in the script below. {0} is the
             // organisation, {1} is the creator name whose firm-wide rate variations are left out,
-            // and {2} is the month start formatted as "MMMM d yyyy" for CONVERT. {3} to {6} and
+            // and {2} is the month start formatted as "yyyyMMdd" for CONVERT. {3} to {6} and
             // {7} to {10} are the transaction status ids for the standard and non-standard
             // overtime cost sums. Adding a placeholder means adding its argument in exactly that
             // position.
@@ -432,7 +432,7 @@ namespace Bralario.Business.Admin.Concrete
                 FROM Transmittals
                 WHERE OrganisationId = @OrgId
                 
-                SET @ForecastCurrentMonth = CONVERT(datetime, '{2}')
+                SET @ForecastCurrentMonth = CONVERT(datetime, '{2}', 112)
                 
                 SELECT  @ForecastCount = COUNT(Forecasts.Id),
                         @ForecastAmount = SUM(Forecasts.Amount)
@@ -557,7 +557,7 @@ namespace Bralario.Business.Admin.Concrete
                 ", 
                 organisationId, 
                 "appdeveloper",
-                monthStartDate.ToString("MMMM d yyyy"),
+                monthStartDate.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
                 20L, 
                 50L,
                 55L,

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using Bralario.Data.Abstract.Legacy;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
@@ -25,8 +26,8 @@ namespace Bralario.Data.Concrete.Legacy
             // The forecast queries use this as their lower bound. It is the first day of the
             // current month in the account's own timezone, not in UTC. For example, 23:30 UTC on
             // 31 January for an account at UTC+10 is 09:30 on 1 February locally, so this gives 1
-            // February, where UTC alone would give 1 January. It is written into the SQL as month
-            // name, day and four-digit year.
+            // February, where UTC alone would give 1 January. It is written into the SQL as
+            // four-digit year, month and day in yyyyMMdd form.
             var currentMonth = DateTime.UtcNow.AsLocalTime(connection.Timezone).Date.FirstDayOfMonth();
 
             //project prefix count
@@ -1309,7 +1310,7 @@ namespace Bralario.Data.Concrete.Legacy
             FROM " + _connection.Slug + @".Forecast AS f
             LEFT JOIN " + _connection.Slug + @".ProjectDetails AS s on s.dCounter = f.dSubCounter 
             " + _connection.JoinIncludedProjectDetails("f.dSubCounter") + @"
-            WHERE f.dForecast > 0 AND s.dCounter IS NOT NULL AND f.dForecastDate >= CONVERT(datetime, '" + currentMonth.ToString("MMMM d yyyy") + @"')
+            WHERE f.dForecast > 0 AND s.dCounter IS NOT NULL AND f.dForecastDate >= CONVERT(datetime, '" + currentMonth.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + @"', 112)
             
             SELECT @ForecastCount AS ForecastCount", delegate (DataRow row)
                 {
@@ -1328,7 +1329,7 @@ namespace Bralario.Data.Concrete.Legacy
             FROM " + _connection.Slug + @".Forecast AS f
             LEFT JOIN " + _connection.Slug + @".ProjectDetails AS s on s.dCounter = f.dSubCounter 
             " + _connection.JoinIncludedProjectDetails("f.dSubCounter") + @"
-            WHERE s.dCounter IS NOT NULL AND f.dForecastDate >= CONVERT(datetime, '" + currentMonth.ToString("MMMM d yyyy") + @"')
+            WHERE s.dCounter IS NOT NULL AND f.dForecastDate >= CONVERT(datetime, '" + currentMonth.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + @"', 112)
             
             SELECT @ForecastAmount AS ForecastAmount", delegate (DataRow row)
                 {
