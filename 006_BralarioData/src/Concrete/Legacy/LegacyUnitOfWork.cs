@@ -192,9 +192,9 @@ namespace Bralario.Data.Concrete.Legacy
                     row =>
                     {
                         // The office's own prefix and start are used unless it is a real office
-                        // (non-zero id) that has dInvNoUseDefault cleared. In that case the
+                        // (non-zero id) that has dInvNoUseDefault set. In that case the
                         // settings are read from office 0 instead.
-                        if (FirstOfficeId != 0 && !row.BooleanValue("dInvNoUseDefault"))
+                        if (FirstOfficeId != 0 && row.BooleanValue("dInvNoUseDefault"))
                         {
                             _connection
                                 .FirstRow($"select top 1 dInvNoUseDefault, dInvNoPrefix, dInvNoStart from {_connection.Slug}.offices where dCounter = 0",
@@ -283,7 +283,7 @@ namespace Bralario.Data.Concrete.Legacy
                     {
                         // This uses the same office-0 fallback rule as InvoiceNumbers, applied to
                         // the credit note columns.
-                        if (FirstOfficeId != 0 && !row.BooleanValue("dCreditNoUseDefault"))
+                        if (FirstOfficeId != 0 && row.BooleanValue("dCreditNoUseDefault"))
                         {
                             _connection
                                 .FirstRow($"select top 1 dCreditNoUseDefault, dCreditNoPrefix, dCreditNoStart from {_connection.Slug}.offices where dCounter = 0",
