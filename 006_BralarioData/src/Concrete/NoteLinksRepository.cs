@@ -38,7 +38,7 @@ namespace Bralario.Data.Concrete
         /// <returns>IList&lt;NoteLink&gt;.</returns>
         public IList<NoteLink> AllForParents(long organisationId, NoteTypes parentTypeId, List<long> parentId)
         {
-            // Throws when parentTypeId is neither stage nor task, because the internal query is
+            // Throws when parentTypeId is not handled by the internal query, because the query is
             // null and ToList is called on it.
             return AllForParentsInternal(organisationId, parentTypeId, parentId).ToList();
         }
@@ -67,6 +67,26 @@ namespace Bralario.Data.Concrete
                 case NoteTypes.task:
                     retVal = Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId && listOfIds.Contains(c.TaskId.Value));
                     break;
+
+                case NoteTypes.project:
+                    retVal = Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId && listOfIds.Contains(c.ProjectId.Value));
+                    break;
+
+                case NoteTypes.staff:
+                    retVal = Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId && listOfIds.Contains(c.StaffId.Value));
+                    break;
+
+                case NoteTypes.contact:
+                    retVal = Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId && listOfIds.Contains(c.ContactId.Value));
+                    break;
+
+                case NoteTypes.portal:
+                    retVal = Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId && listOfIds.Contains(c.PortalId.Value));
+                    break;
+
+                case NoteTypes.invoice:
+                    retVal = Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId && listOfIds.Contains(c.InvoiceId.Value));
+                    break;
             }
             return retVal;
         }
@@ -81,9 +101,9 @@ namespace Bralario.Data.Concrete
         public Dictionary<long, IEnumerable<Note>> GetNotesForParents(long organisationId, NoteTypes parentTypeId, List<long> parentIds)
         {
             Dictionary<long, IEnumerable<Note>> retVal = null;
-            // AllForParentsInternal returns null for every type except stage and task, so the
-            // other types start from all links of the organisation and rely on the Contains filter
-            // below to narrow them.
+            // AllForParentsInternal returns null for any type it does not handle, so such types
+            // start from all links of the organisation and rely on the Contains filter below to
+            // narrow them.
             var sourceList = AllForParentsInternal(organisationId, parentTypeId, parentIds)
                 ?? Context.NoteLinks.AsQueryable().Where(c => c.OrganisationId == organisationId);
 
