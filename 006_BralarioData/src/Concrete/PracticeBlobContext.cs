@@ -97,19 +97,30 @@ namespace Bralario.Data.Concrete
         }
 
         /// <summary>
-        /// Passes fixed names to DropAllSets one after another; an exception from one call stops
-        /// the remaining calls.
+        /// Drops the fixed containers by name and the per-organisation ones by their name prefix,
+        /// one after another; an exception from one call stops the remaining calls.
         /// </summary>
         public void ClearAllSets()
         {
             DropAllSets("template");
             DropAllSets("contactlogo");
+            DropAllSets("notification");
+            DropAllSetsStartingWith("importcontacts-");
+            DropAllSetsStartingWith(string.Format(Strings.ForecastReportBlobContainerName, string.Empty));
             DropAllSets("userimage");
             DropAllSets("reportlogo");
-            DropAllSets("wordtemplates");
-            DropAllSets("wordtemplatemigration");
-            DropAllSets("noteattachments");
-            DropAllSets("dataexports");
+            DropAllSetsStartingWith("wordtemplate-");
+            DropAllSetsStartingWith("wordtemplatemigrations-");
+            DropAllSetsStartingWith("noteattachment-");
+            DropAllSetsStartingWith("dataexports-");
+        }
+
+        private void DropAllSetsStartingWith(string prefix)
+        {
+            foreach (var container in GetClient().ListContainers(prefix))
+            {
+                DropAllSets(container.Name);
+            }
         }
     }
 }
