@@ -976,10 +976,10 @@ namespace Bralario.Data.Concrete
                 }
                 catch (Exception e)
                 {
-                    // Any failure is logged and swallowed. The caller then gets whatever rows were
-                    // added before the error, or an empty list, and no exception. An empty result
-                    // therefore does not prove the query returned no rows.
+                    // Any failure is logged and then rethrown, so the caller never receives a
+                    // partial or empty list in place of an error.
                     TraceLogger.LogException(e);
+                    throw;
                 }
             }
             return list;
