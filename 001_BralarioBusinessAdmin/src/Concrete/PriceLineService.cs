@@ -113,6 +113,7 @@ namespace Bralario.Business.Admin.Concrete
         public PriceLineSummary GetPriceLineSummary(long id)
         {
             var ln = _db.PriceLines.GetPriceLineSummary(id);
+            if (ln == null) return null;
             ln.ProductName = _db.Products.GetByProductId(ln.ProductId).ProductName;
             ln.BillingCurrency = GetBillingCurrencyString(ln.BillingCurrencyId);
 

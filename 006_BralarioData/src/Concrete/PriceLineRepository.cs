@@ -630,6 +630,7 @@ namespace Bralario.Data.Concrete {
             });
 
             var priceline = q.FirstOrDefault();
+            if (priceline == null) return null;
 
             // The count and the variation list cover all lines of the pair, including the
             // requested one and inactive ones.
