@@ -711,9 +711,9 @@ namespace Bralario.Data.Concrete
                 stage.BudgetRemaining = stage.TransactionOriginalValue.CalculateRemaining(stage.Budget);
                 stage.BudgetUsed = stage.TransactionOriginalValue.CalculateUsed(stage.Budget);
                 stage.PercentBudgetUsed = stage.BudgetUsed.CalculatePercentUsedTo100(stage.Budget, 2);
-                // The remaining percentage is measured against BudgetRemaining itself, not against
-                // Budget, the same as at project level.
-                stage.PercentBudgetRemaining = stage.BudgetRemaining.CalculatePercentRemainingTo100(stage.BudgetRemaining);
+                // The remaining percentage is measured against Budget, the same as at project
+                // level.
+                stage.PercentBudgetRemaining = stage.BudgetUsed.CalculatePercentRemainingTo100(stage.Budget);
             });
         }
         
@@ -910,10 +910,11 @@ namespace Bralario.Data.Concrete
                                         {
                                             // This is the share of planned business days that have
                                             // passed, counted up to completion or today. For
-                                            // example, 10 of 40 days gives 25. A stage whose start
-                                            // and end fall on the same business day divides by
-                                            // zero, which the outer catch swallows.
-                                            stage.PlannedValuePercentage = Math.Round((100 * (decimal) stage.StartDate.Value.Date.BusinessDaysUntil(stage.CompletedDate?.Date ?? currentDate.Date)) / (decimal) stage.StartDate.Value.Date.BusinessDaysUntil(stage.EndDate.Value.Date), 4);
+                                            // example, 10 of 40 days gives 25. A stage with no
+                                            // business day from its start to its end (a weekend)
+                                            // counts as fully planned.
+                                            var plannedBusinessDays = (decimal) stage.StartDate.Value.Date.BusinessDaysUntil(stage.EndDate.Value.Date);
+                                            stage.PlannedValuePercentage = plannedBusinessDays == 0m ? 100m : Math.Round((100 * (decimal) stage.StartDate.Value.Date.BusinessDaysUntil(stage.CompletedDate?.Date ?? currentDate.Date)) / plannedBusinessDays, 4);
                                         }
                                         else
                                         {
@@ -1133,7 +1134,7 @@ namespace Bralario.Data.Concrete
                         // MaxStageEstimatedCompletionDate
                         data.Project.EstimatedCompletionDate = data.Project.Stages.Any(s => s.EstimatedCompletionDate.HasValue) ? data.Project.Stages.Where(s => s.EstimatedCompletionDate.HasValue).Max(s => s.EstimatedCompletionDate.Value.Date) : (DateTime?)null;
                         // EstimatedDuration = business days from Project Start to Max Stage EstimatedCompletionDate
-                        data.Project.EstimatedDuration = data.Project.StartDate.Value.Date.BusinessDaysUntil(data.Project.EstimatedCompletionDate.Value.Date);
+                        data.Project.EstimatedDuration = data.Project.EstimatedCompletionDate != null ? data.Project.StartDate.Value.Date.BusinessDaysUntil(data.Project.EstimatedCompletionDate.Value.Date) : (int?)null;
                         //EstimatedDurationVariance
                         data.Project.EstimatedDurationVariance = EVMCostCalculator.EstimatedDurationVariance(currentDate.Date, data.Project.EstimatedCompletionDate,
                                                                                                                 projectCompletedDate, data.Project.ActualTime,
@@ -1246,7 +1247,7 @@ namespace Bralario.Data.Concrete
                 data.Project.BudgetRemaining = data.Project.TransactionOriginalValue.CalculateRemaining(data.Project.Budget);
                 data.Project.BudgetUsed = data.Project.TransactionOriginalValue.CalculateUsed(data.Project.Budget);
                 data.Project.PercentBudgetUsed = data.Project.BudgetUsed.CalculatePercentUsedTo100(data.Project.Budget, 2);
-                data.Project.PercentBudgetRemaining = data.Project.BudgetRemaining.CalculatePercentRemainingTo100(data.Project.BudgetRemaining);
+                data.Project.PercentBudgetRemaining = data.Project.BudgetUsed.CalculatePercentRemainingTo100(data.Project.Budget);
 
                 data.Project.ProfitBudget = data.Stages.Sum(s => s.ProfitBudget);
                 data.Project.ProfitActual = data.Stages.Sum(s => s.ProfitActual);
