@@ -66,11 +66,10 @@ namespace Bralario.Data.Concrete
 
         public void Update(ProjectTemplate template)
         {
-            // Writes back the stored copy found by id; fields of the passed template are not
-            // copied onto it.
+            // Looks up the stored copy by id, then writes the passed template over it.
             var databaseTemplate = FindByUniqueId(template.Id);
 
-            Set(databaseTemplate);
+            Set(template);
         }
     }
 }
