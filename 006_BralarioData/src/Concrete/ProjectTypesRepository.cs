@@ -88,7 +88,7 @@ namespace Bralario.Data.Concrete
 
         public IList<ProjectType> GetActive(long organisationId)
         {
-            return ReadQuery<ProjectType>().Where(x => x.OrganisationId == organisationId).OrderBy(x => x.Name).ToList();
+            return ReadQuery<ProjectType>().Where(x => x.OrganisationId == organisationId && x.IsActive).OrderBy(x => x.Name).ToList();
         }
 
         /// <summary>
