@@ -432,7 +432,7 @@ namespace Bralario.Data.Concrete
                 {
                     rate.RateType = rateType.Name;
                     rate.IsMarkup = rateType.IsMarkup;
-                    rate.HasCost = rateType.IsChargeOnly && !rateType.IsMarkup;
+                    rate.HasCost = !rateType.IsChargeOnly && !rateType.IsMarkup;
                 }
 
                 // The current variation is the baseline for the rate group on the given date,
