@@ -26,7 +26,7 @@ namespace Bralario.Data.Concrete
             }
             // Counts the columns written so far. A ", " is only written when it is not zero, so
             // the first column gets no leading comma.
-            int columnCount = 0;
+            int columnCount = design.Columns.Count == 0 ? 1 : 0;
             design.Columns.ForEach(delegate (ReportDesignColumn column)
             {
                 List<ExpressionColumn> expressionColumns = column.ExpressionColumns();
@@ -75,13 +75,13 @@ namespace Bralario.Data.Concrete
                     if (!requiredColumns)
                     {
                         while (columnMergeFunctions.ContainsKey(column.GetUniqueColumn())) column.Count++;
-                        if (columnCount != 0)
-                        {
-                            sql.Append(", ");
-                        }
                         Tuple<ReportTable, ReportTableColumn> tableAndColumn = findReportTableAndColumn(column.Column);
                         if (tableAndColumn != null)
                         {
+                            if (columnCount != 0)
+                            {
+                                sql.Append(", ");
+                            }
                             string actualColumn = column.GetColumn();
                             if (design.ForceActualCosts && !String.IsNullOrEmpty(tableAndColumn.Item2.ActualCostColumn)) actualColumn = tableAndColumn.Item1.Name + "." + tableAndColumn.Item2.ActualCostColumn;
                             sql.AppendLine(aliasColumn(actualColumn, column.GetPath())+ " as " + quoteAlias(column.GetUniqueColumn()));
