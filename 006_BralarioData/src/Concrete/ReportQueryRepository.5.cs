@@ -190,7 +190,7 @@ namespace Bralario.Data.Concrete
                             // An existing column already inside the leading block stays where it
                             // is. One further down is moved to the block's end, keeping group
                             // order.
-                            if(index > groupStartIndex)
+                            if(index >= groupStartIndex)
                             {
                                 builder.QueryColumns.RemoveAt(index);
                                 builder.QueryColumns.Insert(groupStartIndex, queryColumn);
