@@ -574,7 +574,7 @@ namespace Bralario.Data.Concrete
                 var id = row.LongValue("BudgetActuals.Id");
                 if (id != 0)
                 {
-                    var stageId = row.LongValue("StageId");
+                    var stageId = row.LongValue("BudgetActuals.StageId");
                     var rateId = row.LongValue("BudgetActuals.RateId");
                     var taskId = row.LongValue("BudgetActuals.TaskId");
                     var staffId = row.LongValue("BudgetActuals.StaffId");
