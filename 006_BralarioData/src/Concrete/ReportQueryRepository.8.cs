@@ -349,7 +349,7 @@ namespace Bralario.Data.Concrete
                       FilterType = "ID",
                       Operation = "IS NULL",
                       Display = "Forecast Id",
-                      FilterOnColumn = "Forecast.Id",
+                      FilterOnColumn = "Forecasts.Id",
                     }
                 );
 
