@@ -339,8 +339,12 @@ namespace Bralario.Data.Concrete
 					{
 						flag = columnSecurity[column.Column];
 					}
-					// The text is always empty here, so this cell gets only the formatting and the
-					// security mask.
+					// Visible columns join the non-empty row values with commas; the cell then gets
+					// the formatting and the security mask.
+					if (flag)
+					{
+						text = string.Join(",", list.Select(r => r.Cells[cellIndex].Display).Where(d => !string.IsNullOrEmpty(d)));
+					}
 					Tuple<string, object> tuple1 = this.valueFormat(text, column, flag);
 					reportRow.Cells.Add(new ReportCell
 					{
@@ -521,12 +525,20 @@ namespace Bralario.Data.Concrete
 					{
 						TraceLogger.LogException(ex);
 					}
-					// Expression columns are always shown here. Otherwise a column absent from
-					// columnSecurity is hidden rather than throwing.
+					// Expression columns are shown only if every [Name] they reference is visible.
+					// A column absent from columnSecurity is hidden rather than throwing.
 					bool flag = false;
 					if (column.Source == "EXPRESSION")
 					{
 						flag = true;
+						foreach (Match item in Regex.Matches(column.Expression ?? "", "\\[(.*?)\\]"))
+						{
+							string key = item.Groups[1].Value;
+							if (!columnSecurity.ContainsKey(key) || !columnSecurity[key])
+							{
+								flag = false;
+							}
+						}
 					}
 					else if (columnSecurity.ContainsKey(column.Column))
 					{
@@ -640,11 +652,11 @@ namespace Bralario.Data.Concrete
 							list.ForEach(delegate(ReportRow row)
 							{
 								decimal result2 = 0m;
-								if ((decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2) && !isFirstItemSet) || result2 > value)
+								if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2) && (!isFirstItemSet || result2 > value))
 								{
 									value = result2;
+									isFirstItemSet = true;
 								}
-								isFirstItemSet = true;
 							});
 						}
 						catch (Exception ex)
@@ -723,11 +735,11 @@ namespace Bralario.Data.Concrete
 							list.ForEach(delegate(ReportRow row)
 							{
 								decimal result2 = 0m;
-								if ((decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2) && !isFirstItemSet) || result2 < value)
+								if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2) && (!isFirstItemSet || result2 < value))
 								{
 									value = result2;
+									isFirstItemSet = true;
 								}
-								isFirstItemSet = true;
 							});
 						}
 						catch (Exception ex)
