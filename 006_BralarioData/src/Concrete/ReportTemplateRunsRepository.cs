@@ -23,13 +23,13 @@ namespace Bralario.Data.Concrete
         // CUSTOM - deletes single record
         public void Delete(long id, long organisationId)
         {
-            var report = Context.ReportShares
+            var report = Context.ReportTemplateRuns
                             .Where(a => a.Id == id && a.OrganisationId == organisationId)
                             .FirstOrDefault();
 
             if (report != null)
             {
-                Context.ReportShares.Remove(report);
+                Context.ReportTemplateRuns.Remove(report);
             }
         }
 
