@@ -168,8 +168,8 @@ namespace Bralario.Data.Concrete
             // The query runs here; access checks and paging below work in memory.
             var res = reportTemplates.OrderBy(o => o.Title).ToList();
 
-            // Criteria is dereferenced here without the null check used above.
-            if (criteria.OrganisationId != 0)
+            // Criteria is checked for null here as it is above.
+            if (criteria != null && criteria.OrganisationId != 0)
             {
                 var currentUser = _databaseUnitOfWork.Staff.Current(criteria.OrganisationId);
                 if (currentUser != null)
@@ -184,7 +184,7 @@ namespace Bralario.Data.Concrete
             }
 
 
-            return res.ToPagingList(criteria);
+            return res.ToPagingList(criteria ?? new ReportTemplateCriteria());
         }
 
         public bool IsUnique(long id, string title, long? organisationId)
