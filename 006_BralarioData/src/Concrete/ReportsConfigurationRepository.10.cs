@@ -439,7 +439,7 @@ namespace Bralario.Data.Concrete
             });
             table.AddString("ClaimNote", Strings.ClaimNote, "ProjectSummaryFinancials").Tee(column =>
             {
-                column.RequiredColumns = "RateId|Note|Units|Value";
+                column.RequiredColumns = "RateId|Note|Units|Value|TransactionTypeId";
                 column.CanFilter = false;
                 column.CanSort = false;
                 column.PrepareValues = (t, c) =>
@@ -544,8 +544,12 @@ namespace Bralario.Data.Concrete
                     // Only project ids go into the IN list. Stages and tasks are matched to each
                     // row by id after the query returns. Stages and tasks both join on ProjectId,
                     // so the result holds one row per stage and task pair of each project. If
-                    // projectIds is empty, the IN list has nothing in it, because this method only
-                    // returns early when the table has no rows.
+                    // projectIds is empty, the method returns before the query is built.
+                    if (projectIds.Count == 0)
+                    {
+                        return;
+                    }
+
                     var query =
                         @"SELECT Projects.Id AS [ProjectId], Projects.Name AS [ProjectName], Stages.Id AS [StageId], Stages.Name AS [StageName], Tasks.Id AS [TaskId], Tasks.Name AS [TaskName]
                                     FROM Projects 
@@ -620,8 +624,13 @@ namespace Bralario.Data.Concrete
                     }
 
                     // Only project ids are used to filter. Stage names are matched to rows by id
-                    // afterwards. As in PayrollDetails, projectIds can be empty here, because the
-                    // method only returns early when the table has no rows.
+                    // afterwards. As in PayrollDetails, the method returns before the query when
+                    // projectIds is empty.
+                    if (projectIds.Count == 0)
+                    {
+                        return;
+                    }
+
                     var query =
                         @"SELECT Projects.Id AS ProjectId, Projects.Name AS [ProjectName], Stages.Id AS [StageId], Stages.Name AS [StageName]
                                     FROM Projects 
