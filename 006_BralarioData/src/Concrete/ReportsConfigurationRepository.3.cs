@@ -17,7 +17,7 @@ namespace Bralario.Data.Concrete
 			{
 				Display = L10n.Strings.Personnel,
 				ColumnPrefix = L10n.Strings.Personnel,
-				Filter = "Contacts.IsStaff = 0",
+				Filter = "Personnel.IsStaff = 0",
 				DefaultSecurity = Constants.SecurityNames.ContactRead,
 				CanStartFrom = false,
 			};
