@@ -92,9 +92,9 @@ namespace Bralario.Data.Concrete
                        foreach (DataRow row in t.Rows)
                        {
                          var stageId = row.LongValue("Forecasts.StageId");
-                         // Unlike the whole-amount column, this indexer has no fallback: a StageId
-                         // absent from the likelihood map throws instead of weighting at 1.0.
-                         var w = stageLikelyhood[stageId];
+                         // As in the whole-amount column, a StageId absent from the likelihood map
+                         // is weighted at 1.0.
+                         var w = stageLikelyhood.ContainsKey(stageId) ? stageLikelyhood[stageId] : 1.0M;
                          var v = this.GetForecastValue(row, configuration, monthOffset, w);
                          row[$"Forecasts.ForecastMonth{monthOffset + 1} (Weighted)"] = v;
                        }
@@ -168,9 +168,9 @@ namespace Bralario.Data.Concrete
                 {
                   var amount = row.DecimalValue("Forecasts.Amount");
                   var stageId = row.LongValue("Forecasts.StageId");
-                  // Same indexer without a fallback; a row whose stage has no likelihood entry
-                  // throws here.
-                  var w = stageLikelyhood[stageId];
+                  // Same fallback; a row whose stage has no likelihood entry is weighted at
+                  // 1.0.
+                  var w = stageLikelyhood.ContainsKey(stageId) ? stageLikelyhood[stageId] : 1.0M;
                   // Rounded with no decimal places, unlike the two-place weighted amount; e.g.
                   // 1234.56 at 0.5 gives 617.28 there but 617 here.
                   var v = Math.Round(amount * w);
