@@ -53,9 +53,9 @@ namespace Bralario.Data.Concrete
             table.AddCurrency("NetInvoiceTotalExTax", Strings.NetInvoiceTotalExTax);
             table.AddCurrency("NetInvoiceTotalIncTax", Strings.NetInvoiceTotalIncTax);
             table.AddCurrency("NetInvoiceTotalTax", Strings.NetInvoiceTotalTax);
-            table.AddCurrency("CreditsExTax", Strings.CreditsTotalExTax);
-            table.AddCurrency("CreditsIncTax", Strings.CreditsTotalIncTax);
-            table.AddCurrency("CreditsTax", Strings.CreditsTotalTax);
+            table.AddCurrency("CreditTotalExTax", Strings.CreditsTotalExTax);
+            table.AddCurrency("CreditTotalIncTax", Strings.CreditsTotalIncTax);
+            table.AddCurrency("CreditTotalTax", Strings.CreditsTotalTax);
             table.AddCurrency("RevenueTotalExTax", Strings.RevenueTotalExTax);
             table.AddCurrency("RevenueTotalIncTax", Strings.RevenueTotalIncTax);
             table.AddCurrency("RevenueTotalTax", Strings.RevenueTotalTax);
