@@ -81,7 +81,7 @@ namespace Bralario.Data.Concrete
           "SELECT Id as [Id], Code as [Description] FROM ProjectTypes WHERE OrganisationId = @1", "");
       p.AddList("ProjectTypes.Name", "ProjectTypeId", Strings.TypeName,
           "SELECT Id as [Id], Name as [Description] FROM ProjectTypes WHERE OrganisationId = @1", "");
-      p.AddList("RateGroups.Description", "RateGroupId", Strings.Default + " " + Strings.RateGroup,
+      p.AddList("RateGroups.Description", "DefaultRateGroupId", Strings.Default + " " + Strings.RateGroup,
           "SELECT Id as [Id], Description as [Description] FROM RateGroups WHERE OrganisationId = @1", "");
       p.AddDate("StartDate", Strings.StartDate, "");
       p.AddDate("EndDate", Strings.EndDate, "");
@@ -467,7 +467,7 @@ namespace Bralario.Data.Concrete
       // note, which can inflate totals of project-level figures when notes are selected.
       p.Joins.Add(new ReportJoin("Notes", "[j].NoteId = [Notes].Id") { PreJoin = "LEFT OUTER JOIN [NoteLinks] as [j] ON [Projects].Id = [j].ProjectId", Join = "LEFT OUTER" });
       // LEFT OUTER keeps projects that have no default rate group; the join reads
-      // DefaultRateGroupId, while the RateGroups list above filters on RateGroupId.
+      // DefaultRateGroupId, as does the RateGroups list above.
       p.Joins.Add(new ReportJoin("RateGroups", "[Projects].DefaultRateGroupId = [RateGroups].Id") { Join = "LEFT OUTER" });
       p.Joins.Add(new ReportJoin("ProjectResourcingSummary", "[ProjectResourcingSummary].ProjectId = [Projects].Id"));
       p.Joins.Add(new ReportJoin("Offices", "[Offices].Id = [Projects].OfficeId"));
