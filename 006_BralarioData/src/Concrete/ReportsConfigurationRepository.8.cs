@@ -185,7 +185,7 @@ namespace Bralario.Data.Concrete
             // The currency code list keys on CurrencyId and is limited to the organisation's
             // currencies through @1.
             table.AddList("Currencies.Code", "CurrencyId", Strings.Currency, "SELECT C.Id as [Id], C.Code as [Description] FROM Currencies C WHERE C.OrganisationId = @1", "");
-            table.AddList("Currencies.Symbol", "Id", Strings.Symbol, "SELECT C.Id as [Id], C.Symbol as [Description] FROM Currencies C WHERE C.OrganisationId = @1", "");
+            table.AddList("Currencies.Symbol", "CurrencyId", Strings.Symbol, "SELECT C.Id as [Id], C.Symbol as [Description] FROM Currencies C WHERE C.OrganisationId = @1", "");
             table
                 .AddForeignCurrency("InvoiceTotalExTaxForeignCurrency", Strings.InvoiceTotalExTaxForeignCurrency, "")
                 .Tee(column =>
@@ -469,7 +469,7 @@ namespace Bralario.Data.Concrete
                     r.PrepareValue = (row, configuration, t, c) =>
                         {
                             var debtorsGroups = configuration.GetAgedDebtorGroups();
-                            if (debtorsGroups.Count >= 4 &&
+                            if (debtorsGroups.Count >= 5 &&
                                 configuration
                                     .GetAgedDebtorGroup(row.DateValue("Invoices.Date"), row.DateValue("Invoices.DueDate"), row.StringValue("Invoices.Status"), decimal.Zero)
                                     .Range == debtorsGroups.Last().Range)
