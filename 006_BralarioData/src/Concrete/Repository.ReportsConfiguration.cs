@@ -134,8 +134,8 @@ namespace Bralario.Data.Concrete {
       table.AddDate ("DateEmployment", Strings.StartDate, "");
       table.AddDate ("DateTermination", Strings.EndDate, "");
       // Outer joins keep staff rows that have no salutation or security level set.
-      table.Joins.Add (new ReportJoin ("Salutations", "[Salutations].Id = [Staff].SalutationId") { Join = "LEFT OUTER" });
-      table.Joins.Add (new ReportJoin ("SecurityLevels", "[SecurityLevels].Id = [Staff].SecurityLevelId") { Join = "LEFT OUTER" });
+      table.Joins.Add (new ReportJoin ("Salutations", "[Salutations].Id = [ReportsTo].SalutationId") { Join = "LEFT OUTER" });
+      table.Joins.Add (new ReportJoin ("SecurityLevels", "[SecurityLevels].Id = [ReportsTo].SecurityLevelId") { Join = "LEFT OUTER" });
       return table;
     }
 
