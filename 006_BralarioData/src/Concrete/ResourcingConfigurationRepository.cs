@@ -36,14 +36,12 @@ namespace Bralario.Data.Concrete
         }
 
         /// <summary>
-        /// The cache key uses the first day of the month, while the query filters by the exact day.
-        /// Any date in a month within the minute can therefore get the result first cached for
-        /// another day of that month.
+        /// The cache key uses the exact day, matching the day the query filters by.
         /// </summary>
         public IList<ResourcingConfiguration> GetByDate(long organisationId, DateTime date)
         {
             return ApplicationDataCache.InMemoryGetOrAddSeconds<IList<ResourcingConfiguration>>(
-                $"ResourcingConfiguration_GetByDate_Organisation_{organisationId}_date_{date.FirstDayOfMonth().ToString("yyyy-MM-dd")}",
+                $"ResourcingConfiguration_GetByDate_Organisation_{organisationId}_date_{date.ToString("yyyy-MM-dd")}",
                 cacheIntervalInSeconds: 1 * 60,
                 getExpensiveObject: () =>
                 {
