@@ -59,9 +59,9 @@ namespace Bralario.Data.Concrete
 
         public IList<ResourcingEstimate> GetByRateIdForDates(long organisationId, DateTime startDate, DateTime endDate, long rateId)
         {
-            // Both date bounds are inclusive. An estimate matches only when its start or its end
-            // falls inside the range. Estimates in template stages are excluded.
-            var result = Context.ResourcingEstimates.Where(x => x.OrganisationId == organisationId && x.RateId == rateId && x.Stage.IsTemplate == false && ((x.StartDate >= startDate && x.StartDate <= endDate) || (x.EndDate >= startDate && x.EndDate <= endDate))).ToList();
+            // Both date bounds are inclusive. An estimate matches when its start or its end
+            // falls inside the range, or when it spans the whole range. Estimates in template stages are excluded.
+            var result = Context.ResourcingEstimates.Where(x => x.OrganisationId == organisationId && x.RateId == rateId && x.Stage.IsTemplate == false && ((x.StartDate >= startDate && x.StartDate <= endDate) || (x.EndDate >= startDate && x.EndDate <= endDate) || (x.StartDate <= startDate && x.EndDate >= endDate))).ToList();
             return result;
         }
     }
