@@ -270,15 +270,15 @@ namespace Bralario.Data.Concrete
 
       role.IsActive = category.IsActive;
 
-      // When the role loses the contact default, it passes to the first other active role by name.
+      // When the role loses the contact default, it passes to the first other active contact role by name.
       // If none exists, the organisation is left with no contact default.
       if (category.IsDefault == false && isDefault == true)
       {
         // there needs to be a default so find another
         role.IsDefault = false;
 
-        // This picks any active role, whether or not it is a contact role.
-        var other = _context.Roles.Where(s => s.OrganisationId == category.OrganisationId && s.IsActive == true && !s.Id.Equals(category.Id))
+        // Only an active contact role can take over the contact default.
+        var other = _context.Roles.Where(s => s.OrganisationId == category.OrganisationId && s.IsActive == true && s.IsContact == true && !s.Id.Equals(category.Id))
             .OrderBy(t => t.Name)
             .FirstOrDefault();
 
@@ -308,7 +308,7 @@ namespace Bralario.Data.Concrete
         // there needs to be a default so find another
         role.IsStaffDefault = false;
 
-        var other = _context.Roles.Where(s => s.OrganisationId == category.OrganisationId && s.IsActive == true && !s.Id.Equals(category.Id))
+        var other = _context.Roles.Where(s => s.OrganisationId == category.OrganisationId && s.IsActive == true && s.IsStaff == true && !s.Id.Equals(category.Id))
             .OrderBy(t => t.Name)
             .FirstOrDefault();
 
