@@ -366,11 +366,11 @@ namespace Bralario.Data.Concrete
                     // Staff with no default rate sort on a null rate name.
                     if (criteria.OrderByFieldAscending)
                     {
-                        query = query.OrderBy(s => s.StaffRates.Where(eachStaffRate=> eachStaffRate.IsDefault==true).FirstOrDefault().Rate.Name);
+                        query = query.OrderBy(s => s.StaffRates.Where(eachStaffRate=> eachStaffRate.IsDefault==true).Select(eachStaffRate => eachStaffRate.Rate.Name).FirstOrDefault());
                     }
                     else
                     {
-                        query = query.OrderByDescending(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).FirstOrDefault().Rate.Name);
+                        query = query.OrderByDescending(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).Select(eachStaffRate => eachStaffRate.Rate.Name).FirstOrDefault());
                     }
 
                 }
@@ -394,7 +394,7 @@ namespace Bralario.Data.Concrete
                         }
 
                         orderedQuery = orderedQuery
-                           .ThenBy(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).FirstOrDefault().Rate.Name)
+                           .ThenBy(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).Select(eachStaffRate => eachStaffRate.Rate.Name).FirstOrDefault())
                            .ThenBy(s => s.FirstName);
 
                         query = orderedQuery;
@@ -404,13 +404,13 @@ namespace Bralario.Data.Concrete
                         if (criteria.OrderByFieldAscending)
                         {
                             query = query.OrderBy(s => s.DefaultRate)
-                           .ThenBy(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).FirstOrDefault().Rate.Name)
+                           .ThenBy(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).Select(eachStaffRate => eachStaffRate.Rate.Name).FirstOrDefault())
                            .ThenBy(s => s.FirstName);
                         }
                         else
                         {
                             query = query.OrderByDescending(s => s.DefaultRate)
-                                       .ThenBy(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).FirstOrDefault().Rate.Name)
+                                       .ThenBy(s => s.StaffRates.Where(eachStaffRate => eachStaffRate.IsDefault == true).Select(eachStaffRate => eachStaffRate.Rate.Name).FirstOrDefault())
                                        .ThenBy(s => s.FirstName);
                         }
                     }
@@ -772,7 +772,7 @@ namespace Bralario.Data.Concrete
 
         /// <summary>
         /// Unlike GetByIdFast, this loads costs, rates, security level and salutation; a missing id
-        /// gives null, which Clean is then called on.
+        /// gives null.
         /// </summary>
         public Contact GetById(long organistaionId, long id)
         {
@@ -781,7 +781,10 @@ namespace Bralario.Data.Concrete
                 .Include(s => s.SecurityLevel).Include(s => s.Salutation)
                 .FirstOrDefault();
 
-            p.Clean();
+            if (p != null)
+            {
+                p.Clean();
+            }
 
             return p;
         }
@@ -816,7 +819,10 @@ namespace Bralario.Data.Concrete
             // Reads from the per-organisation cache, so the result may be an earlier load of the
             // contact.
             Contact contact = Cache(organisationId).Where(c => c.Id == id && c.IsStaff == true).FirstOrDefault();
-            contact.Clean();
+            if (contact != null)
+            {
+                contact.Clean();
+            }
             return contact;
         }
 
