@@ -686,7 +686,7 @@ namespace Bralario.Data.Concrete
 						case "RevenueTotalExTax":
 						case "RevenueTotalIncTax":
 							isProjectField = true;
-							orderByField = criteria.ShowProfitGross ? "ProfitActual" : "ProfitBudget";
+							orderByField = criteria.OrderByField;
 							break;
 					}
 
