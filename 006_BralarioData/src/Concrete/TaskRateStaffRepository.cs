@@ -80,6 +80,13 @@ namespace Bralario.Data.Concrete
             // missing rate would throw there once a variation is found.
             newItem.Rate = _unitOfWork.Rates.GetById(organisationId, newItem.RateId);
 
+            if (newItem.Stage == null)
+            {
+                newItem.Stage = _db.Stages
+                                   .Where(t => t.Id == newItem.StageId && t.OrganisationId == organisationId)
+                                   .FirstOrDefault();
+            }
+
             //Access Stages.RatesForDate if not null
             //Access Stages.BudgetDate if RatesForDate is null
             //Access Tasks.StartDate if RatesForDate and BudgetDate are null
@@ -111,15 +118,18 @@ namespace Bralario.Data.Concrete
                 }
             }
 
-            // When a task is set, this block overrides the date picked above: it restarts from
-            // Task.CreatedDate and only the task's stage RatesForDate can replace it.
+            // When a task is set and no stage was found, the date restarts from Task.CreatedDate
+            // and only the task's stage RatesForDate can replace it.
             if (newItem.Task != null)
             {
-                usethisdate = newItem.Task.CreatedDate;
-
-                if (newItem.Task.Stage != null)
+                if (newItem.Stage == null)
                 {
-                    usethisdate = newItem.Task.Stage.RatesForDate ?? usethisdate;
+                    usethisdate = newItem.Task.CreatedDate;
+
+                    if (newItem.Task.Stage != null)
+                    {
+                        usethisdate = newItem.Task.Stage.RatesForDate ?? usethisdate;
+                    }
                 }
 
                 // Stage is dereferenced for ProjectId and Id, so this path requires newItem.Stage
