@@ -74,7 +74,7 @@ namespace Bralario.Data.Concrete
                 TraceLogger.LogError(string.Format("Could not find task {0} when project Id is {1}", id, projectId));
             }
 
-            return _caches[id];
+            return _caches.ContainsKey(id) ? _caches[id] : null;
         }
 
         private IQueryable<Task> QueryAll(long organisationId)
@@ -172,9 +172,8 @@ namespace Bralario.Data.Concrete
                 }
             }
 
-            // This line reads criteria outside the null check above, so a null criteria object
-            // throws here.
-            if (!string.IsNullOrWhiteSpace(criteria.OrderByField))
+            // A null criteria object falls back to the default order below.
+            if (criteria != null && !string.IsNullOrWhiteSpace(criteria.OrderByField))
             {
                 switch (criteria.OrderByField.Trim().ToLower())
                 {
@@ -225,7 +224,7 @@ namespace Bralario.Data.Concrete
                 // order from one page to the next.
                 queryable = queryable.OrderByDescending(x => x.CreatedDate).ThenByDescending(x => x.Id);
             }
-            return queryable.ToPagingList(criteria);
+            return queryable.ToPagingList(criteria ?? new TaskCriteria());
         }
 
         public List<Task> GetAll(long organisationId)
