@@ -65,6 +65,10 @@ namespace Bralario.Data.Concrete
         public void RemoveNotificationFromToDo(long organisationId, long toDoId, long toDoNotificationId)
         {
             var toDoItem = _db.ToDos.Where(t => t.Id == toDoId && t.OrganisationId == organisationId).FirstOrDefault();
+            if (toDoItem == null)
+            {
+                return;
+            }
             var notification =
                 _db.ToDoNotifications.Where(
                         eachContact =>
