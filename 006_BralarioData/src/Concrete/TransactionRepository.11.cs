@@ -79,9 +79,9 @@ namespace Bralario.Data.Concrete
         /// <returns></returns>
         private Rate SystemRate(long organisationId)
         {
-            // systemRate is a field, so the first lookup or created rate is reused for every later
-            // call on this repository, whatever organisationId is passed then.
-            if (systemRate == null)
+            // systemRate is a field, so the last lookup or created rate is reused for later calls
+            // on this repository while the same organisationId is passed.
+            if (systemRate == null || systemRate.OrganisationId != organisationId)
             {
                 systemRate = db.Rates.Where(r => r.OrganisationId == organisationId && r.TypeId == 99).FirstOrDefault();
                 if (systemRate == null)
