@@ -164,7 +164,7 @@ namespace Bralario.Data.Concrete
                                           (x.TransactionTypeId == TransactionType.Bill && x.Contact != null && x.Contact.Name.Contains(criteria.Search)) ||
                                           x.InvoiceNumber.Contains(criteria.Search) ||
                                           x.RateVariation.Rate.Name.Contains(criteria.Search) ||
-                                          (x.ExpenseType != null && criteria.Search.Contains(x.ExpenseType.Name)) ||
+                                          (x.ExpenseType != null && x.ExpenseType.Name.Contains(criteria.Search)) ||
                                           x.Stage.Name.Contains(criteria.Search) ||
                                           (x.Project != null && x.Project.Name.Contains(criteria.Search)) ||
                                           x.ReasonCode.Code.Contains(criteria.Search));
