@@ -123,7 +123,7 @@ namespace Bralario.Data.Concrete
 							}
 						}
 					}
-					catch (Exception) { }
+					catch (Exception) { throw; }
 				}
 			}
 
