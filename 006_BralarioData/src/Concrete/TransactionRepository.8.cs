@@ -420,17 +420,16 @@ namespace Bralario.Data.Concrete
             else if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Cash)
             {
                 // The entered figure includes tax, so cost is backed out to the ex-tax value.
-                // Per-unit values divide by Units, which validate requires to be positive only for
-                // some types.
+                // Per-unit values divide by Units, and zero units give zero, as the charge does.
                 var calculation = unitOfWork.TaxRules.CalculateFromValueIncTax(transaction.OrganisationId, transaction.EnteredTaxRuleId, transaction.Date, transaction.CostIncTax);
                 transaction.Cost = calculation.ValueExTax;
 
                 transaction.OverheadAdjustment = 0;
-                transaction.ActualCost = transaction.Cost / transaction.Units;
+                transaction.ActualCost = transaction.Units == 0 ? 0 : transaction.Cost / transaction.Units;
                 transaction.ActualCostTotal = transaction.Cost ;
                 transaction.TargetCharge = 0;
                 transaction.TargetChargeTotal = 0;
-                transaction.StandardCost = transaction.Cost / transaction.Units;
+                transaction.StandardCost = transaction.Units == 0 ? 0 : transaction.Cost / transaction.Units;
                 transaction.StandardCostTotal = transaction.Cost;
 
                 
@@ -470,11 +469,11 @@ namespace Bralario.Data.Concrete
                 transaction.CostIncTax = calculation.ValueIncTax;
 
                 transaction.OverheadAdjustment = 0;
-                transaction.ActualCost = transaction.Cost / transaction.Units;
+                transaction.ActualCost = transaction.Units == 0 ? 0 : transaction.Cost / transaction.Units;
                 transaction.ActualCostTotal = transaction.Cost;
                 transaction.TargetCharge = 0;
                 transaction.TargetChargeTotal = 0;
-                transaction.StandardCost = transaction.Cost / transaction.Units;
+                transaction.StandardCost = transaction.Units == 0 ? 0 : transaction.Cost / transaction.Units;
                 transaction.StandardCostTotal = transaction.Cost;
             }
         }
