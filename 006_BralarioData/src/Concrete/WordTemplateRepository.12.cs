@@ -284,9 +284,9 @@ namespace Bralario.Data.Concrete
         {
             if (wordTemplate.IsDefault)
             {
-                // Filters on wordTemplate.OrganisationId, which is assigned from organisationId
-                // only further down. Any value set by the caller is the one used here.
-                context.WordTemplates.Where(t => t.OrganisationId == wordTemplate.OrganisationId && t.IsDefault == true && wordTemplate.DocumentType == t.DocumentType).ToList().ForEach(t =>
+                // Filters on the organisationId argument, which is assigned to the template only
+                // further down.
+                context.WordTemplates.Where(t => t.OrganisationId == organisationId && t.IsDefault == true && wordTemplate.DocumentType == t.DocumentType).ToList().ForEach(t =>
                 {
                     t.IsDefault = false;
                 });
@@ -347,7 +347,7 @@ namespace Bralario.Data.Concrete
 
                 // The Id and DocumentType come from the incoming object, not from the stored one,
                 // so the caller must send the template's real document type.
-                List<WordTemplate> templates = context.WordTemplates.Where(t => t.OrganisationId == wordTemplate.OrganisationId && t.Id != wordTemplate.Id && t.DocumentType == wordTemplate.DocumentType).ToList();
+                List<WordTemplate> templates = context.WordTemplates.Where(t => t.OrganisationId == organisationId && t.Id != wordTemplate.Id && t.DocumentType == wordTemplate.DocumentType).ToList();
                 templates.ForEach(t =>
                 {
                     t.IsDefault = false;
@@ -374,7 +374,7 @@ namespace Bralario.Data.Concrete
                 // template of the same type.
                 existing.IsDefault = true;
 
-                context.WordTemplates.Where(t => t.OrganisationId == wordTemplate.OrganisationId && t.Id != wordTemplate.Id && t.IsDefault == true && t.DocumentType == wordTemplate.DocumentType).ToList().ForEach(t =>
+                context.WordTemplates.Where(t => t.OrganisationId == organisationId && t.Id != wordTemplate.Id && t.IsDefault == true && t.DocumentType == wordTemplate.DocumentType).ToList().ForEach(t =>
                 {
                     t.IsDefault = false;
                 });
