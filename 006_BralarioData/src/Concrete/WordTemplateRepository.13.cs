@@ -319,19 +319,22 @@ namespace Bralario.Data.Concrete
                     }
                     // Stages are re-sorted by Sort so table and bookmark output lists stages in
                     // that order whatever order they were loaded in.
-                    project.Stages = project.Stages.OrderBy(s => s.Sort).ToList();
+                    if (project != null)
+                    {
+                        project.Stages = project.Stages.OrderBy(s => s.Sort).ToList();
+                    }
                     if (wordTemplate.DocumentType.ToLower() == "letter")
                     {
                         // With no attention-to contact given, a letter is addressed to the
                         // project's primary contact.
-                        if (!attnToContactId.HasValue)
+                        if (!attnToContactId.HasValue && project != null)
                         {
                             attnToContactId = project.PrimaryContact.Id;
                         }
 
                         if (attnToContactId.HasValue)
                         {
-                            attnTo = context.Contacts.AsNoTracking().Where(c => c.OrganisationId == organisationId && c.Id == attnToContactId.Value).Include(c => c.ParentContact).AsNoTracking().FirstOrDefault();
+                            attnTo = context.Contacts.AsNoTracking().Where(c => c.OrganisationId == organisationId && c.Id == attnToContactId.Value).Include(c => c.ParentContact).AsNoTracking().FirstOrDefault() ?? new Contact();
                         }
                     }
                 }
@@ -358,7 +361,10 @@ namespace Bralario.Data.Concrete
                     InitialiseContactForPrinting(ref parentContact, ref organisation, false);
                     attnTo.ParentContact = parentContact;
                 }
-                InitialiseProjectForPrinting(ref project, ref organisation);
+                if (project != null)
+                {
+                    InitialiseProjectForPrinting(ref project, ref organisation);
+                }
             }
 
             Contact contact = new Contact();
@@ -380,10 +386,13 @@ namespace Bralario.Data.Concrete
                     contact = unitOfWork.SampleData.GetSampleContact(organisationId);
                 }
 
-                attentionTo = GetAttenToContactForContactLetter(ref contact);
+                if (contact != null)
+                {
+                    attentionTo = GetAttenToContactForContactLetter(ref contact);
 
-                InitialiseContactForPrinting(ref contact, ref organisation, false);
-                InitialiseContactForPrinting(ref attentionTo, ref organisation, false);
+                    InitialiseContactForPrinting(ref contact, ref organisation, false);
+                    InitialiseContactForPrinting(ref attentionTo, ref organisation, false);
+                }
             }
 
             Contact staff = new Contact();
@@ -398,7 +407,10 @@ namespace Bralario.Data.Concrete
                     staff = unitOfWork.SampleData.GetSampleStaff(organisationId);
                 }
 
-                InitialiseContactForPrinting(ref staff, ref organisation, false);
+                if (staff != null)
+                {
+                    InitialiseContactForPrinting(ref staff, ref organisation, false);
+                }
             }
 
             // Sample previews are shown as coming from the subscription owner, or failing that the
