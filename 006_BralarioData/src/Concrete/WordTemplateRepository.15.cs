@@ -33,7 +33,7 @@ namespace Bralario.Data.Concrete
             {
                 proposal.Address.Formatted = FormatAddress(organisation, proposal.Address);
 
-                if (proposal.Address.ContactAddresses != null)
+                if (proposal.Address.ContactAddresses != null && proposal.Address.ContactAddresses.Any())
                 {
                     // Only the first linked contact address decides the care-of prefix; when that
                     // contact is not the addressee, the name goes on its own line above the
