@@ -97,7 +97,7 @@ namespace Bralario.Data.Concrete
                 OrganisationId = organisationId,
                 IsDefault = false,
                 Versions = 0,
-                FileName = string.Format("{0}{1}", L10n.Strings.InvoiceSummary, ".docx"),
+                FileName = string.Format("{0}{1}", L10n.Strings.InvoiceWithTransactionsTable, ".docx"),
                 Active = true,
                 LatestVersion = DateTime.Now
             };
