@@ -33,7 +33,7 @@ namespace Bralario.Data.Concrete
                 Description = Strings.CreditNoteSummaryDescription,
                 DocumentType = "credit",
                 IsDefault = true,
-                FileName = $"{Strings.CreditNoteWithStageBreakdown}.docx",
+                FileName = $"{Strings.CreditNoteSummary}.docx",
                 LatestVersion = DateTime.Now,
                 SecurityLevelId = unitOfWork.SecurityLevels.GetUserSecurityLevel(organisationId).Id,
                 Active = true,
