@@ -30,8 +30,8 @@ namespace Bralario.Data.Concrete
 
         /// <summary>
         /// Adds one template type to an organisation that has already been onboarded. Rows are
-        /// saved first and then the layout and document blobs are uploaded. Errors never reach the
-        /// caller.
+        /// saved first and then the layout and document blobs are uploaded. Errors are traced and
+        /// passed on to the caller.
         /// </summary>
         public void OnBoardTemplate(long organisationId,string documentType)
         {
@@ -69,8 +69,8 @@ namespace Bralario.Data.Concrete
                             // never uploaded under a later bookmark's blob name.
                             tableJSON = string.Empty;
                             // Source must not be null here, because ToUpper would throw. Inside
-                            // this method that exception is swallowed by the catch below, which
-                            // also stops all remaining uploads.
+                            // this method that exception is traced by the catch below and passed
+                            // on, which also stops all remaining uploads.
                             switch (b.Source.ToUpper())
                             {
                                 case "DISTRIBUTION_LIST_TABLE":
@@ -120,7 +120,11 @@ namespace Bralario.Data.Concrete
                     }
                 });
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                TraceLogger.LogTrace("OnBoarding - WordTemplateRepository.OnBoardTemplate - failed: " + ex.Message);
+                throw;
+            }
         }
 
         /// <summary>
