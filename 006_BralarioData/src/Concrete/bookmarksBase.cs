@@ -143,7 +143,7 @@ namespace Bralario.Data.Concrete
                 var placeHolderEnd = 9999;
                 while (placeHolderStart >= 0)
                 {
-                    placeHolderEnd = cellText.IndexOf(">", currentPosition);
+                    placeHolderEnd = cellText.IndexOf(">", placeHolderStart);
                     newCellText = string.Format("{0}{1}", newCellText, cellText.Substring(currentPosition, placeHolderStart - currentPosition));
                     bookmarkText = cellText.Substring(placeHolderStart + 1, placeHolderEnd - (placeHolderStart + 1));
                     bookmarkTableCell.BookmarkNames.Add(bookmarkText);
