@@ -186,17 +186,19 @@ namespace Bralario.Data.Concrete
 
             var bookMarkSource = wordTemplateBookmark.Source.Split('|');
 
-            // Attention To fields are resolved against the attnTo contact with a fresh instance.
-            // That instance receives no attnTo, so it cannot recurse again. Without an attnTo
-            // contact, resolution continues with the main contact.
+            // Attention To fields are resolved against the attnTo contact, or its parent for
+            // Attention To Parent Contact fields, with a fresh instance. That instance receives no
+            // attnTo, so it cannot recurse again. Without an attnTo contact, resolution continues
+            // with the main contact.
             if (bookMarkSource[0].Contains("Attention To") && attnTo != null)
             {
+                bool isAttnToParent = bookMarkSource[0].Contains("Attention To Parent Contact");
                 bookmarksForContact attentionToContactBookmarks = new bookmarksForContact    
                 {                                                                            
-                    Prefix = "Attention To"                                                  
+                    Prefix = isAttnToParent ? "Attention To Parent Contact" : "Attention To"
                 };                                                                           
 
-                result = attentionToContactBookmarks.GetBookmarkValue(organisation, attnTo, wordTemplateBookmark, securityMatrix, currentUser, tables);
+                result = attentionToContactBookmarks.GetBookmarkValue(organisation, isAttnToParent ? attnTo.ParentContact : attnTo, wordTemplateBookmark, securityMatrix, currentUser, tables);
 
                 return result;
             }
@@ -421,7 +423,7 @@ namespace Bralario.Data.Concrete
             }
 
             // Custom Fields
-            if (wordTemplateBookmark.Source.Contains("Contact Custom Fields") || wordTemplateBookmark.Source.Contains("Personnel Custom Fields"))
+            if (wordTemplateBookmark.Source.Contains("Contact Custom Fields") || wordTemplateBookmark.Source.Contains("Personnel Custom Fields") || wordTemplateBookmark.Source.Contains($"{Prefix} Custom Fields"))
             {
                 bookmarksForCustomFields customFields = new bookmarksForCustomFields();
                 result = customFields.GetBookmarkValue(organisation, wordTemplateBookmark, currentUser, contact.Id);
@@ -585,10 +587,9 @@ namespace Bralario.Data.Concrete
 
                 #region Details section
                 // This is true only when the invoices span more than one currency code. A null
-                // invoice list gives a null count, and the comparison with 1 is then false. Any
-                // invoice with a null Currency throws here, and the catch below then returns a
-                // table that holds only the header.
-                bool isMultiCurrencyUsed = contact.ContactInvoices?.Select(x => x.Currency.Code).Distinct().Count() > 1;
+                // invoice list gives a null count, and the comparison with 1 is then false. An
+                // invoice with no Currency of its own counts under its project's currency.
+                bool isMultiCurrencyUsed = contact.ContactInvoices?.Select(x => x.Currency != null ? x.Currency.Code : x.Project.Currency.Code).Distinct().Count() > 1;
 
                 // If ContactInvoices is null this throws even though the line above tolerated
                 // null. The catch then leaves tableResult with the header section only. An empty
@@ -677,13 +678,13 @@ namespace Bralario.Data.Concrete
                             if (invoice != null)
                                 bookmarkValue = invoice.Currency != null ? invoice.Currency.Symbol : invoice.Project.Currency.Symbol;
                             else if (contact.ContactInvoices != null && contact.ContactInvoices.Count > 0 && !isMultiCurrencyUsed)
-                                bookmarkValue = contact.ContactInvoices[0].Currency.Symbol;
+                                bookmarkValue = contact.ContactInvoices[0].Currency != null ? contact.ContactInvoices[0].Currency.Symbol : contact.ContactInvoices[0].Project.Currency.Symbol;
                             break;
                         case "CURRENCY CODE":
                             if (invoice != null)
                                 bookmarkValue = invoice.Currency != null ? invoice.Currency.Code : invoice.Project.Currency.Code;
                             else if (contact.ContactInvoices != null && contact.ContactInvoices.Count > 0 && !isMultiCurrencyUsed)
-                                bookmarkValue = contact.ContactInvoices[0].Currency.Code;
+                                bookmarkValue = contact.ContactInvoices[0].Currency != null ? contact.ContactInvoices[0].Currency.Code : contact.ContactInvoices[0].Project.Currency.Code;
                             break;
                         case "INVOICE NUMBER":
                             bookmarkValue = invoice.InvoiceNumberDisplay;
