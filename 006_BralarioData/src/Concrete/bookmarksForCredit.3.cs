@@ -49,7 +49,7 @@ namespace Bralario.Data.Concrete
                             // seen, so stages must arrive grouped by phase or the same phase
                             // heading repeats. A null or zero phase id never triggers a heading
                             // and leaves phaseId unchanged.
-                            if (phaseId != projectPhaseId && projectPhaseId != 0)
+                            if (projectPhaseId.HasValue && phaseId != projectPhaseId && projectPhaseId != 0)
                             {
                                 phaseId = projectPhaseId.Value;
                                 string phaseSearch = "";
