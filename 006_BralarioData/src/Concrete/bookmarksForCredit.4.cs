@@ -137,10 +137,10 @@ namespace Bralario.Data.Concrete
 
                             if (tFee > 0)
                             {
-                                // Unlike the overall figure this is a plain ratio, not multiplied
-                                // by 100: 300 previously invoiced of 1,200 shows 0.25. Only a
+                                // Like the overall figure this is multiplied by 100: 300
+                                // previously invoiced of 1,200 shows 25.00. Only a
                                 // positive fee divides; zero or negative fees leave 0.
-                                percent = creditStages.Sum(s => s.PreviouslyInvoiced) / tFee;
+                                percent = (creditStages.Sum(s => s.PreviouslyInvoiced) / tFee) * 100;
                             }
 
                             displayText = percent.ToString("N2");
@@ -269,8 +269,7 @@ namespace Bralario.Data.Concrete
 
                         case BookmarkCustomType.CreditedFeePercentage:
                             // Here the percentage is multiplied by 100, e.g. 300 of 1,200 gives
-                            // 25.00, unlike the ratio form used for previous percentage in the
-                            // phase table.
+                            // 25.00, as for previous percentage in the phase table.
                             displayText = GetPercent(creditStage.AgreedFee, Math.Abs(creditStage.PreviouslyInvoiced)).ToString("N2");
                             break;
 
@@ -291,7 +290,7 @@ namespace Bralario.Data.Concrete
                             // Timesheet units and money totals are drawn from every transaction on
                             // every stage of the parent invoice, not only the stage being
                             // credited.
-                            displayText = parentInvoice?.InvoiceStages?.SelectMany(s => s.Transactions).Sum(t => t.InvoiceUnits).ToString("N2");
+                            displayText = parentInvoice?.InvoiceStages?.SelectMany(s => s.Transactions).Sum(t => t.InvoiceTotalIncTax).ToString("N2");
                             break;
 
                         case BookmarkCustomType.OwnerRequisitionSum:
