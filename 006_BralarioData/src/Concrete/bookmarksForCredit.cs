@@ -25,7 +25,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public override List<WordTemplateBookmark> Available(long organisationId, bool customFieldsRead, bool includeTables = false)
         {
-            var ret = base.Available(organisationId, includeTables);
+            var ret = base.Available(organisationId, customFieldsRead);
             AddBookmark(ret, "Credit_Number", Strings.CreditInvoiceNumber);
             AddBookmark(ret, "Credit_Date", Strings.CreditInvoiceDate);
             AddBookmark(ret, "Credit_Date_Long", Strings.CreditInvoiceDateLong);
