@@ -113,14 +113,14 @@ namespace Bralario.Data.Concrete
                         {
                             case "EQUALS":
                                 // Matching ignores case by upper-casing both sides.
-                                ids.AddRange(CustomFieldValues.Where(cfv => (cfv.Value.ToUpper() == filter.Value1.ToUpper())).Select(cfv => (cfv.ParentId)).ToList());
+                                ids.AddRange(CustomFieldValues.Where(cfv => ((cfv.Value ?? "").ToUpper() == filter.Value1.ToUpper())).Select(cfv => (cfv.ParentId)).ToList());
                                 break;
                             case "DOES NOT EQUAL":
-                                ids.AddRange(CustomFieldValues.Where(cfv => (cfv.Value.ToUpper() != filter.Value1.ToUpper())).Select(cfv => (cfv.ParentId)).ToList());
+                                ids.AddRange(CustomFieldValues.Where(cfv => ((cfv.Value ?? "").ToUpper() != filter.Value1.ToUpper())).Select(cfv => (cfv.ParentId)).ToList());
                                 break;
                             case "CONTAINS":
                                 // Unlike EQUALS, this comparison is case-sensitive.
-                                ids.AddRange(CustomFieldValues.Where(cfv => (cfv.Value.Contains(filter.Value1))).Select(cfv => (cfv.ParentId)).ToList());
+                                ids.AddRange(CustomFieldValues.Where(cfv => ((cfv.Value ?? "").Contains(filter.Value1))).Select(cfv => (cfv.ParentId)).ToList());
                                 break;
                             case "IS EMPTY":
                                 // A stage with no stored value for this field counts as empty, as
@@ -186,9 +186,8 @@ namespace Bralario.Data.Concrete
                         switch (filter.Operation.ToUpper())
                         {
                             case "INCLUDES":
-                                // These parent ids are not limited to filteredStageIds or to stage
-                                // parents; the result can hold ids outside the filtered set.
-                                ids.AddRange(records.Select(record => record.CustomFieldValue.ParentId).ToList());
+                                // Only stage parents within filteredStageIds are kept.
+                                ids.AddRange(records.Where(record => record.CustomFieldValue.ParentTypeId == (long)ParentTypes.Stage && filteredStageIds.Contains(record.CustomFieldValue.ParentId)).Select(record => record.CustomFieldValue.ParentId).ToList());
                                 break;
                             case "DOES NOT INCLUDE":
                                 // Options are matched across all values in the organisation, not
