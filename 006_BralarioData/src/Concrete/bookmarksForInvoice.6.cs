@@ -137,8 +137,10 @@ namespace Bralario.Data.Concrete
                             // never appear when phase rendering is off.
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)   // Check Phase Rendering is switched on for this Invoice
                             {
-                                if (showPhaseFooter)
+                                var index = timeTransactions.IndexOf(time);
+                                if (showPhaseFooter && (index == timeTransactions.Count - 1 || timeTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
                                 {
+                                    showPhaseFooter = false;
                                     sectionName = $"STAFF_PHASE_FOOTER-{phaseId}";
                                     section = GetWordTableSection("STAFF_PHASE_FOOTER", sectionName, table);
                                     cells = GetSectionCells("STAFF_PHASE_FOOTER", sectionName, table);
@@ -204,8 +206,10 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                if (showPhaseFooter)
+                                var index = travelTransactions.IndexOf(travel);
+                                if (showPhaseFooter && (index == travelTransactions.Count - 1 || travelTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
                                 {
+                                    showPhaseFooter = false;
                                     sectionName = $"TRAVEL_PHASE_FOOTER-{phaseId}";
                                     section = GetWordTableSection("TRAVEL_PHASE_FOOTER", sectionName, table);
                                     cells = GetSectionCells("TRAVEL_PHASE_FOOTER", sectionName, table);
@@ -264,8 +268,10 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                if (showPhaseFooter)
+                                var index = cashTransactions.IndexOf(cash);
+                                if (showPhaseFooter && (index == cashTransactions.Count - 1 || cashTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
                                 {
+                                    showPhaseFooter = false;
                                     sectionName = $"CASH_PHASE_FOOTER-{phaseId}";
                                     section = GetWordTableSection("CASH_PHASE_FOOTER", sectionName, table);
                                     cells = GetSectionCells("CASH_PHASE_FOOTER", sectionName, table);
@@ -325,8 +331,10 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                if (showPhaseFooter)
+                                var index = supplierTransactions.IndexOf(supplier);
+                                if (showPhaseFooter && (index == supplierTransactions.Count - 1 || supplierTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
                                 {
+                                    showPhaseFooter = false;
                                     sectionName = $"SUPPLIER_PHASE_FOOTER-{phaseId}";
                                     section = GetWordTableSection("SUPPLIER_PHASE_FOOTER", sectionName, table);
                                     cells = GetSectionCells("SUPPLIER_PHASE_FOOTER", sectionName, table);
@@ -386,8 +394,10 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                if (showPhaseFooter)
+                                var index = officeTransactions.IndexOf(office);
+                                if (showPhaseFooter && (index == officeTransactions.Count - 1 || officeTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
                                 {
+                                    showPhaseFooter = false;
                                     sectionName = $"OFFICE_PHASE_FOOTER-{phaseId}";
                                     section = GetWordTableSection("OFFICE_PHASE_FOOTER", sectionName, table);
                                     cells = GetSectionCells("OFFICE_PHASE_FOOTER", sectionName, table);
