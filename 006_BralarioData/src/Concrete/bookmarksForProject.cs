@@ -488,8 +488,8 @@ namespace Bralario.Data.Concrete
             
             contactBookmarks.Prefix = "Invoice Contact";
             // When there are several invoice contacts, the one whose name sorts first is used, so
-            // the choice is stable. OrderBy reads p.Contact.Name before the null check on Contact.
-            var invoiceContact = project.ProjectContacts.Where(p=> p.IsInvoice == true).OrderBy(p => p.Contact.Name).FirstOrDefault();
+            // the choice is stable. Entries with no Contact sort last.
+            var invoiceContact = project.ProjectContacts.Where(p=> p.IsInvoice == true).OrderBy(p => p.Contact == null).ThenBy(p => p.Contact == null ? null : p.Contact.Name).FirstOrDefault();
             if(invoiceContact != null && invoiceContact.Contact != null)
             {
                 result = contactBookmarks.GetBookmarkValue(organisation, invoiceContact.Contact, wordTemplateBookmark, securityMatrix, currentUser, tables, null);
