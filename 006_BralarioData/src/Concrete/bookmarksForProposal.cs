@@ -646,9 +646,8 @@ namespace Bralario.Data.Concrete
 
             Boolean ratesDetailsPrinted = false;
 
-            // Any exception here is swallowed, so a failure partway through returns the rows built
-            // so far. For example, the header and earlier stages are kept while the totals row may
-            // be missing.
+            // Any exception here is passed on to the caller, so a partly built table, for example
+            // one with the header and earlier stages but no totals row, is never returned.
             try
             {
                 String sectionName = "HEADER";
@@ -877,6 +876,7 @@ namespace Bralario.Data.Concrete
             }
             catch (Exception)
             {
+                throw;
             }
 
             return tableResult;
@@ -1017,6 +1017,7 @@ namespace Bralario.Data.Concrete
             }
             catch (Exception)
             {
+                throw;
             }
 
             return tableResult;
