@@ -348,6 +348,10 @@ namespace Bralario.Data.Concrete
                     bookmarkResult.WasFound = true;
                     bookmarkResult.Value = contact.Phones.SkypeName;
                     break;
+                case "Unique_ID":
+                    bookmarkResult.WasFound = true;
+                    bookmarkResult.Value = contact.StaffId;
+                    break;
 
             }
 
