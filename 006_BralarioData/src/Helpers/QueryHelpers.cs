@@ -50,9 +50,9 @@ namespace Bralario.Data.Helpers
                     }
                     catch (System.Exception ex)
                     {
-                        // Failures are logged and swallowed; the caller then gets the rows read so
-                        // far, often an empty list, with no error.
+                        // Failures are logged and then passed on to the caller.
                         TraceLogger.LogException(ex);
+                        throw;
                     }
                 }
             }
