@@ -6,9 +6,9 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     {
         public override void Up()
         {
-            // Self-reference: each numbering points at a Numberings row. Existing rows get 0,
-            // which must match some Id before the key is added.
-            AddColumn("dbo.Numberings", "DefaultInvoiceNumberId", c => c.Long(nullable: false));
+            // Self-reference: a numbering may point at a Numberings row. Existing rows are left
+            // with none, so the key can be added.
+            AddColumn("dbo.Numberings", "DefaultInvoiceNumberId", c => c.Long());
             CreateIndex("dbo.Numberings", "DefaultInvoiceNumberId");
             AddForeignKey("dbo.Numberings", "DefaultInvoiceNumberId", "dbo.Numberings", "Id");
         }
