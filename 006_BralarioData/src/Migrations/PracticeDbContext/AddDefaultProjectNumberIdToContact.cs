@@ -6,9 +6,8 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     {
         public override void Up()
         {
-            // Existing contacts get 0, which the foreign key below requires to match a Numberings
-            // Id.
-            AddColumn("dbo.Contacts", "DefaultProjectNumberId", c => c.Long(nullable: false));
+            // Existing contacts are left with no default, so the foreign key below can be added.
+            AddColumn("dbo.Contacts", "DefaultProjectNumberId", c => c.Long());
             CreateIndex("dbo.Contacts", "DefaultProjectNumberId");
             AddForeignKey("dbo.Contacts", "DefaultProjectNumberId", "dbo.Numberings", "Id");
         }
