@@ -35,7 +35,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
                         Id = c.Long(nullable: false, identity: true),
                         Code = c.String(maxLength: 255),
                         Country = c.String(maxLength: 255),
-                        Currency = c.String(maxLength: 10),
+                        Currency = c.String(maxLength: 255),
                         Symbol = c.String(maxLength: 10),
                     })
                 .PrimaryKey(t => t.Id);
