@@ -22,7 +22,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
 	                0.0 as [ActualUnits], 
 	                0.0 as [ActualTotal] 
                 from TaskRateStaffs
-                UNION
+                UNION ALL
                 select 
 	                Transactions.OrganisationId, 
 	                Transactions.StageId,
