@@ -74,10 +74,10 @@ namespace Bralario.Data.Migrations.PracticeDbContext
             AlterColumn("Leave.LeaveRequests", "WeeklyPenaltyAmount", c => c.Decimal(nullable: false, precision: 18, scale: 4));
             AlterColumn("Leave.LeaveRequests", "UncertifiedHours", c => c.Decimal(nullable: false, precision: 18, scale: 4));
             AlterColumn("Leave.LeaveRequests", "UnpaidLeaveAmountIncurred", c => c.Decimal(nullable: false, precision: 18, scale: 4));
-            // This is the one column held at two decimal places. A supporting-document day count
-            // of 1.125 would be stored here as 1.13, so it cannot always match RequestedLeaveDays
+            // This column takes the same four decimal places. A supporting-document day count
+            // of 1.125 is stored here as 1.1250, so it can match RequestedLeaveDays
             // or AcceptedLeaveDays exactly.
-            AlterColumn("Leave.LeaveRequestSupportingDocuments", "NumberOfDays", c => c.Decimal(nullable: false, precision: 18, scale: 2));
+            AlterColumn("Leave.LeaveRequestSupportingDocuments", "NumberOfDays", c => c.Decimal(nullable: false, precision: 18, scale: 4));
             AlterColumn("Leave.UnauthorisedAbsence", "CurrentTotal", c => c.Decimal(nullable: false, precision: 18, scale: 4));
             AlterColumn("Leave.UnauthorisedAbsence", "CurrentTotalAccepted", c => c.Decimal(nullable: false, precision: 18, scale: 4));
         }
