@@ -83,7 +83,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
                         NewValue = c.Long(nullable: false),
                         OldValueDecimal = c.Decimal(nullable: false, precision: 18, scale: 2),
                         NewValueDecimal = c.Decimal(nullable: false, precision: 18, scale: 2),
-                        OldValueText = c.String(maxLength: 10),
+                        OldValueText = c.String(maxLength: 100),
                         OldValueBool = c.Int(nullable: false),
                         NewValueBool = c.Boolean(nullable: false),
                         NewValueText = c.String(maxLength: 100),
