@@ -8,7 +8,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     [GeneratedCode("EntityFramework.Migrations", "6.2.0-61023")]
     public sealed partial class MissingIndexes1 : IMigrationMetadata
     {
-        private readonly ResourceManager Resources = new ResourceManager(typeof(MissingIndexes));
+        private readonly ResourceManager Resources = new ResourceManager(typeof(MissingIndexes1));
         
         string IMigrationMetadata.Id
         {
