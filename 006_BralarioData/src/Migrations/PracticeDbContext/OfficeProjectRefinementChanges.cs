@@ -21,7 +21,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
                 WHERE s.ProjectId IN (SELECT Id FROM Projects WHERE Number = '<Office>' AND s.DisciplineId IS NULL)");
 
             // Must run after both stage updates, since they find the project by its old number.
-            Sql("UPDATE\u00A0[dbo].[Projects] SET Number = 'Internal', Name = 'Internal', ReferenceName = 'Internal' WHERE Number = '<Office>'");
+            Sql("UPDATE [dbo].[Projects] SET Number = 'Internal', Name = 'Internal', ReferenceName = 'Internal' WHERE Number = '<Office>'");
         }
         
         public override void Down()
