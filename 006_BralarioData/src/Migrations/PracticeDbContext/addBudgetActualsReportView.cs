@@ -32,7 +32,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
 	TaskRateStaffs.Note as [Note]
 from TaskRateStaffs
 	INNER JOIN Stages on TaskRateStaffs.StageId = Stages.Id
-UNION
+UNION ALL
 select 
 	0 as [Id],
 	Transactions.OrganisationId, 
