@@ -6,8 +6,8 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     {
         public override void Up()
         {
-             // Non-nullable with no default given, so EF fills existing transactions with 0.
-             AddColumn("dbo.Transactions", "WriteOffStaffId", c => c.Long(nullable: false));
+             // Nullable, so existing transactions are left with no staff id rather than 0.
+             AddColumn("dbo.Transactions", "WriteOffStaffId", c => c.Long(nullable: true));
         }
         
         public override void Down()
