@@ -16,7 +16,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
                         Id = c.Long(nullable: false, identity: true),
                         OrganisationId = c.Long(nullable: false),
                         DocumentVersionId = c.Long(nullable: false),
-                        Email = c.Boolean(nullable: false),
+                        Email = c.String(maxLength: 100),
                         DisplayName = c.Boolean(nullable: false),
                         AddressFormat = c.String(maxLength: 100),
                     })
