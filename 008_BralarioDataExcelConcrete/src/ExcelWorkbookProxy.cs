@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -297,8 +298,23 @@ namespace Bralario.Data.Excel.Concrete
 
                         // ReadExcel replaces response.Table, so the retry starts from an empty
                         // table. No rows from the failed first attempt remain.
-                        ReadExcel(fixedStream, sheetName, columnNamesWithDateValues, response);
+                        try
+                        {
+                            ReadExcel(fixedStream, sheetName, columnNamesWithDateValues, response);
+                        }
+                        catch (Exception retryEx)
+                        {
+                            TraceLogger.LogException(retryEx);
+                            response.Message = retryEx.Message;
+                            response.Result = false;
+                        }
                     }
+                }
+                else
+                {
+                    TraceLogger.LogException(ex);
+                    response.Message = ex.Message;
+                    response.Result = false;
                 }
             }
             catch (Exception ex)
@@ -311,7 +327,7 @@ namespace Bralario.Data.Excel.Concrete
         }
 
         /// <summary>
-        /// The first row that contains cells gives the column names, in cell order. Each later row
+        /// The first row that contains cells gives the column names, placed by column letter. Each later row
         /// is placed by the column letter of each cell, so a gap in a sparse row keeps the values
         /// in their columns. Cells to the right of the last header are dropped. Rows whose cells
         /// are all empty or whitespace are not added.
@@ -385,6 +401,11 @@ namespace Bralario.Data.Excel.Concrete
                                 {
                                     //5.4 If this is the first row store the Excel column(i.e. cell) text
                                     //as the column names in the DataRow.
+                                    int headerIndex = GetColumnIndex(re.Match(cell.CellReference, 0).Value) - 1;
+                                    while (response.Table.Columns.Count < headerIndex)
+                                    {
+                                        response.Table.Columns.Add();
+                                    }
                                     response.Table.Columns.Add(cellText);
                                 }
                                 else
@@ -597,7 +618,7 @@ namespace Bralario.Data.Excel.Concrete
             }
             else if (cell.DataType != null && cell.DataType.HasValue && cell.DataType.Value != CellValues.SharedString)
             {
-                value = cell.CellValue.InnerText;
+                value = cell.CellValue != null ? cell.CellValue.InnerText : cell.InnerText;
             }
             else if (cell.CellValue != null && !string.IsNullOrEmpty(cell.CellValue.InnerText))
             {
@@ -657,7 +678,7 @@ namespace Bralario.Data.Excel.Concrete
                     //look up the shared string via it's index
                     int ssid = c.CellValue.InnerText.ToInt();
                     SharedStringItem item = GetSharedStringItemById(spreadSheetDocument.WorkbookPart, ssid);
-                    string text = item.Text.InnerText;
+                    string text = item.Text != null ? item.Text.InnerText : item.InnerText;
 
                     if (!result.ContainsKey(GetColumnName(c)))
                     {
@@ -790,7 +811,7 @@ namespace Bralario.Data.Excel.Concrete
 
             try
             {
-                DateTime dt = DateTime.FromOADate(Double.Parse(value));
+                DateTime dt = DateTime.FromOADate(Double.Parse(value, CultureInfo.InvariantCulture));
                 return dt.ToString("dd/MM/yyyy");
             }
             catch (Exception)
