@@ -348,7 +348,7 @@ namespace Bralario.Data.Excel.Concrete
                         value = datarow.DecimalValue(dataColumn.ColumnName);
                         Cell cellData = new Cell() { CellReference = $"{startColumn.Number2Alphabet()}{(startingrow + r).ToString()}", StyleIndex = colStyle };
                         CellValue valueCell = new CellValue();
-                        valueCell.Text = value.ToString();
+                        valueCell.Text = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         cellData.Append(valueCell);
                         rowData.Append(cellData);
                     }
