@@ -378,7 +378,7 @@ namespace Bralario.Data.Excel.Concrete
                 OddHeader oddHeader1 = new OddHeader();
 
                 oddHeader1.Text = "&C&\"Arial,Regular\"&8" + reportData.WarningMessage;
-                headerFooter1.Append(oddHeader1);
+                headerFooter1.PrependChild(oddHeader1);
             }
      
             Drawing drawing1 = new Drawing() { Id = "rId2" };
