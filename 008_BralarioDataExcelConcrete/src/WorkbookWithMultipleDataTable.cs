@@ -6,6 +6,7 @@ namespace Bralario.Data.Excel.Concrete
 	using Bralario.Infrastructure;
 	using System;
 	using System.Data;
+	using System.Globalization;
 	using System.IO;
 
 	/// <summary>
@@ -326,9 +327,9 @@ namespace Bralario.Data.Excel.Concrete
 
 			if (row.DateValue(column.ColumnName).HasValue)
 			{
-				// The date is written with the current culture's ToString form. When no value is
+				// The date is written in the sortable ISO 8601 form. When no value is
 				// present the cell is left with no value.
-				dataCell.CellValue = new CellValue(row[column].ToString());
+				dataCell.CellValue = new CellValue(row.DateValue(column.ColumnName).Value.ToString("s", CultureInfo.InvariantCulture));
 			}
 			return dataCell;
 		}
@@ -350,7 +351,7 @@ namespace Bralario.Data.Excel.Concrete
 					// 0.125 and shown as 12.5%.
 					decValue = decValue / 100;
 
-					dataCell.CellValue = new CellValue(decValue.ToString());
+					dataCell.CellValue = new CellValue(decValue.ToString(CultureInfo.InvariantCulture));
 				}
 				else
 				{
@@ -362,7 +363,7 @@ namespace Bralario.Data.Excel.Concrete
 			{
 				// Columns not marked as percentages are written through DecimalValue, including
 				// when the row value is null.
-				dataCell.CellValue = new CellValue(row.DecimalValue(column.ColumnName).ToString());
+				dataCell.CellValue = new CellValue(row.DecimalValue(column.ColumnName).ToString(CultureInfo.InvariantCulture));
 			}
 
 			return dataCell;
