@@ -77,6 +77,13 @@ namespace Bralario.Data.MailChimp.Concrete
             // If not existing we want to create a subscribed member
             if (existingMember == null)
             {
+                var lookup = new RestRequest("lists/{listId}/members/{subscriber_hash}");
+                lookup.AddUrlSegment("listId", listId);
+                lookup.AddUrlSegment("subscriber_hash", GetMD5Hash(mailChimpMember.email_address));
+                if (restClient.Execute(lookup).StatusCode != HttpStatusCode.NotFound)
+                {
+                    return null;
+                }
                 // Existing members get no status, so an update never resubscribes someone who
                 // opted out.
                 newMember.status = "subscribed";
@@ -141,7 +148,7 @@ namespace Bralario.Data.MailChimp.Concrete
                         if (member.status == "unsubscribed")
                         {
                             // One extra request per unsubscribed member on the page.
-                            var memberActivity = this.GetMemberActivity(member.email_address);
+                            var memberActivity = this.GetMemberActivity(member.email_address, targetListId);
                             if (memberActivity != null)
                             {
                                 member.activity = memberActivity;
@@ -260,11 +267,18 @@ namespace Bralario.Data.MailChimp.Concrete
         /// </summary>
         private List<Entities.Activity> GetMemberActivity(string emailAddress)
         {
+            return GetMemberActivity(emailAddress, ConfigurationManager.AppSettings["MailChimpListId"]);
+        }
+
+
+        /// <summary>
+        /// Same as GetMemberActivity but against the given list.
+        /// </summary>
+        private List<Entities.Activity> GetMemberActivity(string emailAddress, string listId)
+        {
             string apiKey = ConfigurationManager.AppSettings["MailChimpApiKey"];
             string fullBaseUrl = ConfigurationManager.AppSettings["MailChimpBaseUrl"];
-            string listId = ConfigurationManager.AppSettings["MailChimpListId"];
             var dataCentre = apiKey.Substring(apiKey.IndexOf("-") + 1);
-
             var restClient = new RestClient(string.Format(fullBaseUrl, dataCentre));
             restClient.Authenticator = new HttpBasicAuthenticator("apiuser", apiKey);
 
@@ -274,13 +288,8 @@ namespace Bralario.Data.MailChimp.Concrete
             request.AddUrlSegment("subscriber_hash", GetMD5Hash(emailAddress));
 
             var response = restClient.Execute<Entities.ActivityResponse>(request);
-            if (response.StatusCode == HttpStatusCode.OK)
-            {
-                return response.Data.activity;
-            }
-            return null;
+            return response.StatusCode == HttpStatusCode.OK ? response.Data.activity : null;
         }
-
 
         /// <summary>
         /// PATCH changes only the status and leaves merge fields untouched.
