@@ -1713,8 +1713,11 @@ namespace Bralario.Data.MyobArl.Concrete
                             result.Add(newMyobContact);
 
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            TraceLogger.LogError(createExceptionString(e));
+                            x.ValidationErrors.Add(e.Message);
+                            result.Add(x);
                         }
                     }
                     else if (oCustomer.UID != Guid.Empty)
@@ -1762,8 +1765,11 @@ namespace Bralario.Data.MyobArl.Concrete
                             result.Add(newMyobContact);
 
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            TraceLogger.LogError(createExceptionString(e));
+                            x.ValidationErrors.Add(e.Message);
+                            result.Add(x);
                         }
                     }
 
@@ -1833,8 +1839,11 @@ namespace Bralario.Data.MyobArl.Concrete
                             }
                             result.Add(supplier);
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            TraceLogger.LogError(createExceptionString(e));
+                            supplier.ValidationErrors.Add(e.Message);
+                            result.Add(supplier);
                         }
                     }
                     else
@@ -1878,8 +1887,11 @@ namespace Bralario.Data.MyobArl.Concrete
                             }
                             result.Add(supplier);
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            TraceLogger.LogError(createExceptionString(e));
+                            supplier.ValidationErrors.Add(e.Message);
+                            result.Add(supplier);
                         }
                     }
 
