@@ -69,8 +69,8 @@ namespace Bralario.Data.QBO.Concrete
         }
 
         /// <summary>
-        /// Builds the application bill from a service Bill. TotalIncTax is taken from Balance,
-        /// which is the amount still owing rather than the total.
+        /// Builds the application bill from a service Bill. TotalIncTax is taken from TotalAmt,
+        /// which is the bill total rather than the amount still owing.
         /// </summary>
         private StdConnectBill BillToQboBill(Bill bill)
         {
@@ -83,7 +83,7 @@ namespace Bralario.Data.QBO.Concrete
                 QboVendorId = bill.VendorRef == null ? "" : bill.VendorRef.Value,
                 QboVendorName = bill.VendorRef == null ? "" : bill.VendorRef.name,
                 BillToEmail = bill.BillEmail?.Address,
-                TotalIncTax = bill.Balance
+                TotalIncTax = bill.TotalAmt
             };
 
             qboBill.BillLines = new List<QboBillLine>();
@@ -141,16 +141,18 @@ namespace Bralario.Data.QBO.Concrete
 
                     billLine.Description = lineDetail.Description;
                     billLine.TotalAmount = lineDetail.Amount;
-                    // itemBasedExpenseLineDetail is read here even when the null branch above has
-                    // only logged, so a line whose AnyIntuitObject is not set fails at this point.
-                    if (itemBasedExpenseLineDetail.AnyIntuitObject != null)
+                    // Price and quantity are only read when the line detail is present.
+                    if (itemBasedExpenseLineDetail != null && itemBasedExpenseLineDetail.AnyIntuitObject != null)
                     {
                         // Convert.ToDecimal accepts the boxed decimal or numeric value the SDK
                         // holds in this choice field.
                         billLine.UnitPrice = Convert.ToDecimal(itemBasedExpenseLineDetail.AnyIntuitObject);
                     }
 
-                    billLine.Qty = itemBasedExpenseLineDetail.Qty;
+                    if (itemBasedExpenseLineDetail != null)
+                    {
+                        billLine.Qty = itemBasedExpenseLineDetail.Qty;
+                    }
 
                     qboBill.BillLines.Add(billLine);
                 }
