@@ -224,9 +224,9 @@ namespace Bralario.Data.QBO.Concrete
 
             if (Payment.PaymentMethodRef != null)
             {
-                // Find returns null when no method matches the reference, and oPaymentMethod.Name
-                // is read unguarded when the payment is built.
-                oPaymentMethod = FetchAllPaymentMethods().Find(a => a.QboId == Payment.PaymentMethodRef.Value);
+                // Find returns null when no method matches the reference, so an empty method is
+                // used in that case.
+                oPaymentMethod = FetchAllPaymentMethods().Find(a => a.QboId == Payment.PaymentMethodRef.Value) ?? new StdConnectPaymentMethod();
             }
 
             if (Payment.Line != null)
@@ -400,7 +400,7 @@ namespace Bralario.Data.QBO.Concrete
 
             if (Payment.PaymentMethodRef != null)
             {
-                oPaymentMethod = FetchAllPaymentMethods().Find(a => a.QboId == Payment.PaymentMethodRef.Value);
+                oPaymentMethod = FetchAllPaymentMethods().Find(a => a.QboId == Payment.PaymentMethodRef.Value) ?? new StdConnectPaymentMethod();
             }
 
             string strInvoiceNumber = string.Empty;
@@ -408,7 +408,7 @@ namespace Bralario.Data.QBO.Concrete
             StdConnectInvoice oInvoice = null;
 
             // Line Item (only one line per payment even when it has multiple credits/invoices)
-            Line payment_line = Payment.Line.FirstOrDefault(); 
+            Line payment_line = Payment.Line?.FirstOrDefault(); 
             if (payment_line != null)
             {
                 LinkedTxn linkedTran = payment_line.LinkedTxn.FirstOrDefault();
@@ -441,7 +441,7 @@ namespace Bralario.Data.QBO.Concrete
                 AccountId = Payment.DepositToAccountRef?.Value,
                 AccountName = Payment.DepositToAccountRef?.name,
                 // For split payment 
-                LineItems = Payment.Line.Where(f => f.DetailType == LineDetailTypeEnum.PaymentLineDetail).Select(a => new QboPaymentLineItem()
+                LineItems = (Payment.Line ?? new Line[0]).Where(f => f.DetailType == LineDetailTypeEnum.PaymentLineDetail).Select(a => new QboPaymentLineItem()
                 {
                     QboItemId = a.Id,
                     Amount = a.Amount,
