@@ -582,9 +582,10 @@ namespace Bralario.Data.QBO.Concrete
 
         public List<StdConnectAccount> FetchAllExpenseAccounts()
         {
-            // This returns exactly the same income and other-income accounts as
-            // FetchAllRevenueAccounts.
-            return FetchAllRevenueAccounts();
+            QboAccountTypeEnum[] AccountTypes = new QboAccountTypeEnum[] { QboAccountTypeEnum.Expense, QboAccountTypeEnum.OtherExpense, QboAccountTypeEnum.CostofGoodsSold };
+            // Expense, other-expense and cost-of-goods-sold accounts count as expense, and the
+            // result is sorted by name.
+            return QboAccounts.Where(a => AccountTypes.Contains(a.AccountType)).OrderBy(y => y.AccountName).ToList();
         }
 
         public List<StdConnectClass> FetchAllCategories() //used for Classes in QBO
