@@ -117,7 +117,7 @@ namespace Bralario.Data.QBO.Concrete
                 ErrorObject errorObject;
                 // When the body parses as a service error, its code and message are thrown as
                 // "code:message". Otherwise the HTTP status is reported.
-                if (TryParseErrorObject(response.Content, out errorObject))
+                if (TryParseErrorObject(response.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -147,7 +147,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject))
+                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -172,7 +172,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject))
+                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -196,7 +196,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject))
+                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -240,7 +240,7 @@ namespace Bralario.Data.QBO.Concrete
             if (response.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(response.Content, out errorObject))
+                if (TryParseErrorObject(response.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -280,7 +280,7 @@ namespace Bralario.Data.QBO.Concrete
             if (response.StatusCode != HttpStatusCode.NoContent)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(response.Content, out errorObject))
+                if (TryParseErrorObject(response.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -313,7 +313,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.NoContent)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject))
+                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
