@@ -206,10 +206,10 @@ namespace Bralario.Data.QBO.Concrete
 		}
 		private TModel DeleteWiiseObject<TModel>(string suffix, string odataEtag) where TModel : EndpointModelBase
 		{
-			// Deletes prefer the session profile and fall back to the stored one only when there
-			// is no session.
+			// Deletes prefer the session profile and fall back to the stored one when there is no
+			// session or the session profile holds no token.
 			RestProfile restProfile = CurrentRestProfile;
-			if (restProfile == null)
+			if (restProfile == null || String.IsNullOrEmpty(restProfile.OAuthAccessToken))
 			{
 				restProfile = GetRestProfile(_organisationUser);
 			}
@@ -670,11 +670,11 @@ namespace Bralario.Data.QBO.Concrete
 					var suffix = string.Format("salesCreditMemos?$select=number,creditMemoDate&$filter=creditMemoDate ge {0}&$count=true&$skip={1}",
 							dateFrom.ToString("yyyy-MM-dd"), skipCount);
 					response = FetchWiiseResponse<SalesCreditMemo>(suffix);
-					totalCount += response.OdataCount;
+					totalCount += response.Value.Count;
 					offset += 1;
 					skipCount = 5000 * offset;
 				}
-				while (response.OdataCount >= 5000);
+				while (response.Value.Count >= 5000);
 				return totalCount;
 			});
 			qBOConnectRetry.QueryAllData("Get all credits from date range", (page) =>
@@ -720,7 +720,7 @@ namespace Bralario.Data.QBO.Concrete
 					// example, "Credit Memo CR-20" gives "CR-20".
 					string originalCreditNumber = generalLedgerEntry.Description.Split(' ').Last();
 					// Duplicate check
-					if (model.Any(inv => inv.InvoiceNumber == originalCreditNumber))
+					if (model.Any(inv => inv.DocNumber == originalCreditNumber))
 					{
 						continue;
 					}
@@ -849,7 +849,7 @@ namespace Bralario.Data.QBO.Concrete
 						offset += 1;
 						skipCount = 5000 * offset;
 					}
-					while (response.OdataCount >= 5000);
+					while (response.Value.Count >= 5000);
 					return allinvoices.Count();
 				});
 				qboConnectRetry.QueryAllData("Get all invoices from date range", (page) =>
@@ -2010,11 +2010,11 @@ namespace Bralario.Data.QBO.Concrete
 						suffix += " and invoiceDate le " + dateTo.Value.ToString("yyyy-MM-dd");
 					}
 					response = FetchWiiseResponse<SalesInvoice>(suffix);
-					totalCount += response.OdataCount;
+					totalCount += response.Value.Count;
 					offset += 1;
 					skipCount = 5000 * offset;
 				}
-				while (response.OdataCount >= 5000);
+				while (response.Value.Count >= 5000);
 				return totalCount;
 			});
 			qBOConnectRetry.QueryAllData("Get all invoices from date range", (page) =>
