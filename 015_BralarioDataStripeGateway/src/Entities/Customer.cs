@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 namespace Bralario.Data.StripeGateway.Entities
@@ -6,7 +7,7 @@ namespace Bralario.Data.StripeGateway.Entities
     /// Form model for a card customer; CardNumber and CardCvc hold masked "X" text when read back
     /// from the service.
     /// </summary>
-    public class Customer
+    public class Customer : IValidatableObject
     {
         public string Id { get; set; }
 
@@ -42,9 +43,16 @@ namespace Bralario.Data.StripeGateway.Entities
         /// Card token from the client; raw card numbers are rejected on save, so this or
         /// PaymentMethodId carries the card.
         /// </summary>
-        [Required(ErrorMessage = "Required")]
         public string TokenID { get; set; }
 
         public string PaymentMethodId { get; set; }
+
+        public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+        {
+            if (string.IsNullOrWhiteSpace(TokenID) && string.IsNullOrWhiteSpace(PaymentMethodId))
+            {
+                yield return new ValidationResult("Required", new[] { nameof(TokenID), nameof(PaymentMethodId) });
+            }
+        }
     }
 }
