@@ -48,14 +48,13 @@ namespace Bralario.Data.StripeGateway.Entities
 
                 if (model.BalanceTransaction.FeeDetails != null)
                 {
-                    // Tax fees add up, but any other fee overwrites, so only the last non-tax fee
-                    // is kept; e.g. fees 30 and 20 give 20.
+                    // Tax fees and other fees are each summed; e.g. fees 30 and 20 give 50.
                     foreach (var f in model.BalanceTransaction.FeeDetails)
                     {
                         if (f.Type.ToUpper() == "TAX")
                             p.FeeTaxInCents += f.Amount;
                         else
-                            p.FeeAmountInCents = f.Amount;
+                            p.FeeAmountInCents += f.Amount;
                     }
                 }
             }
@@ -87,10 +86,11 @@ namespace Bralario.Data.StripeGateway.Entities
 
             if (model.Source != null)
             {
-                // Cast before the object-type check below, so a non-charge source here throws.
-                var converted = (Charge)model.Source;
+                // Only a charge source carries a payment intent id.
+                var converted = model.Source as Charge;
 
-                p.PaymentIntentId = converted.PaymentIntentId;
+                if (converted != null)
+                    p.PaymentIntentId = converted.PaymentIntentId;
             }
 
             if (model.FeeDetails != null)
@@ -100,7 +100,7 @@ namespace Bralario.Data.StripeGateway.Entities
                     if (f.Type.ToUpper() == "TAX")
                         p.FeeTaxInCents += f.Amount;
                     else
-                        p.FeeAmountInCents = f.Amount;
+                        p.FeeAmountInCents += f.Amount;
                 }
             }
 
