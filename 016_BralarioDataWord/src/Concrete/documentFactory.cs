@@ -351,9 +351,9 @@ namespace Bralario.Data.Word.Concrete
             try
             {
                 using (MemoryStream stream1 = new MemoryStream(document1))
-                using (WordprocessingDocument doc1 = WordprocessingDocument.Open(stream1, true))
+                using (WordprocessingDocument doc1 = WordprocessingDocument.Open(stream1, false))
                 using (MemoryStream stream2 = new MemoryStream(document2))
-                using (WordprocessingDocument doc2 = WordprocessingDocument.Open(stream2, true))
+                using (WordprocessingDocument doc2 = WordprocessingDocument.Open(stream2, false))
                 {
 
                     bool differences = false;
@@ -682,14 +682,14 @@ namespace Bralario.Data.Word.Concrete
 
                                     if(cell.Columns!=1){
                                         for(int i=1;i<cell.Columns;i++){
-                                            if(colno<columnWidths.Count){
+                                            if(colno+1<columnWidths.Count){
                                                 colno++;
                                                 // Spanned cells absorb the widths of the grid
                                                 // columns they cover, and colno moves past them. For
                                                 // example, widths ["2000","3000","4000"] with
                                                 // Columns = 2 starting at column 0 give 2000 + 3000
                                                 // = "5000", and colno ends at 1. The loop stops
-                                                // growing once colno reaches the list count, so a
+                                                // growing once colno reaches the last grid column, so a
                                                 // span beyond the grid keeps the width gathered so
                                                 // far.
                                                 tcw.Width=(int.Parse(tcw.Width)+int.Parse(columnWidths[colno])).ToString();
