@@ -18,7 +18,7 @@ namespace Bralario.Data.Xero_Net.Models
                 Email = model.Email,
                 FirstName = model.FirstName,
                 Gender = model.Gender,
-                HomeAddress = XeroHomeAddress.ConvertFromModel(model.HomeAddress),
+                HomeAddress = model.HomeAddress == null ? null : XeroHomeAddress.ConvertFromModel(model.HomeAddress),
                 Id = model.Id,
                 LastName = model.LastName,
                 MiddleNames = model.MiddleNames,
