@@ -219,7 +219,10 @@ namespace Bralario.Data.Zendesk.Concrete
                     IndividualUserResponse zendeskResponse = api.Users.CreateUser(zendeskUser);
                     // Adding the new user keeps allUsers current, so a repeated email later in the
                     // list is treated as existing.
-                    allUsers.Add(zendeskResponse.User);
+                    if (zendeskResponse.User != null)
+                    {
+                        allUsers.Add(zendeskResponse.User);
+                    }
                     TraceLogger.LogTrace($"ZENDESK PROXY: New user [{zendeskUser.Name}] created and linked to orgnaisation ({zendeskUser.OrganizationId})");
                 }
             });
