@@ -34,7 +34,7 @@ namespace Bralario.Identity.Models
             Username = dictionary["username"].ToString();
             Email = dictionary["email"].ToString();
             Tenant = dictionary["tenant"].ToString();
-            Expires = new DateTime(dictionary["code_expires"].ToString().ToLong());
+            Expires = new DateTime((dictionary.ContainsKey("code_expires") ? dictionary["code_expires"] : dictionary["refresh_expires"]).ToString().ToLong());
             Salt = "";
             if (dictionary.ContainsKey("salt"))
             {
