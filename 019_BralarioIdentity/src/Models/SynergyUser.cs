@@ -18,6 +18,8 @@ namespace Bralario.Identity.Models
         {
             this.Phones = new Phones();
             this.Address = new Address();
+            this.SendImmediateNotificationEmail = true;
+            this.SendDailyNotificationEmail = true;
         }
 
         #endregion Construction
