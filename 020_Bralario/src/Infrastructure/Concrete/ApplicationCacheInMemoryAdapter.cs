@@ -222,9 +222,9 @@ namespace Bralario.Infrastructure.Concrete
                 var result = (T)Cache[key];
                 if (result != null)
                 {
-                    // The value from onFound is not written back, so this change sticks only when
-                    // onFound alters the cached object itself.
+                    // The value from onFound is written back with a fresh expiry of the given hours.
                     result = onFound(result);
+                    if (result != null) Cache.Set(key, result, DateTime.Now.AddHours(hours));
                 }
                 else
                 {
