@@ -80,8 +80,8 @@ namespace Bralario.Infrastructure.Concrete
             // never changes the container's access level.
             var config = new BlobSetConfig(containerNameIncludingSandbox, false);
             // The container reference is reused for 5 minutes, so CreateIfNotExists runs at most
-            // once per name in that window.
-            var dbContainer = ApplicationDataCache.InMemoryGetOrAddMinutes($"blob-context-container-{containerName}",
+            // once per account and name in that window.
+            var dbContainer = ApplicationDataCache.InMemoryGetOrAddMinutes($"blob-context-container-{_blobClient.BaseUri}-{containerName}",
                 5,
                 () =>
                 {
