@@ -93,7 +93,7 @@ namespace Bralario.Infrastructure.Concrete
             var result = new List<string>();
             do
             {
-                var getContentsTask = AsyncContext.Run(() => _container.ListBlobsSegmentedAsync(null, token));
+                var getContentsTask = AsyncContext.Run(() => _container.ListBlobsSegmentedAsync(null, true, BlobListingDetails.None, default(int?), token, null, null));
                 // Strips the container URI and the following slash, leaving each blob's name
                 // relative to the container.
                 result.AddRange(getContentsTask.Results.Select(x => x.Uri.ToString().Substring(baseUri.Length + 1)));
@@ -222,8 +222,8 @@ namespace Bralario.Infrastructure.Concrete
             var blob = _container.GetBlockBlobReference(name);
             AsyncContext.Run(() => blob.FetchAttributesAsync());
 
-            // The cast to int wraps sizes above 2 GB before the value is widened back to long.
-            return (int)blob.Properties.Length;
+            // The length is returned as a long, so sizes above 2 GB are kept intact.
+            return blob.Properties.Length;
         }
 
         public FileDetails UploadFromFile(string name, string uniqueName, string filePath, string contentType = null)
