@@ -62,16 +62,16 @@ namespace Bralario.Infrastructure.Concrete
         public string Filter { get; set; }
 
         /// <summary>
-        /// Follows continuation tokens until storage returns none, so the whole filtered result is
-        /// loaded into memory.
+        /// Follows continuation tokens until storage returns none or count items are held, so without
+        /// count the whole filtered result is loaded into memory.
         /// </summary>
         public IList<T> ConvertToList(int? count = null)
         {
             var query = new TableQuery().Where(Filter);
             if (count.HasValue)
             {
-                // Take limits each segment request, not the total, so the list can hold more than
-                // count items when several segments come back.
+                // Take limits each segment request, not the total; the loop below stops once count
+                // items are held.
                 query = query.Take(count);
             }
 
@@ -83,10 +83,14 @@ namespace Bralario.Infrastructure.Concrete
                 var result = AsyncContext.Run(() => _table.ExecuteQuerySegmentedAsync(query, DomainAdapter<T>.AdapterResolver, token));
                 foreach (var entity in result.Results)
                 {
+                    if (count.HasValue && list.Count >= count.Value)
+                    {
+                        break;
+                    }
                     list.Add(entity);
                 }
                 token = result.ContinuationToken;
-            } while (token != null);
+            } while (token != null && !(count.HasValue && list.Count >= count.Value));
 
             return list;
         }
