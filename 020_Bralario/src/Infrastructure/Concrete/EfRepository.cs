@@ -246,9 +246,10 @@ namespace Bralario.Infrastructure.Concrete
         /// <param name="update">Command.</param>
         public static UpdateCommand<TEntity, TCommand> All<TEntity, TCommand>(this UpdateCommand<TEntity, TCommand> update) where TEntity : class where TCommand : class
         {
-            // This copies the command's values again. It does not change the entry's state or its
-            // modified markers.
+            // This copies the command's values again and, like the entry-level All, sets the state
+            // to Modified so that every mapped column is written.
             update.Entry.CurrentValues.SetValues(update.Command);
+            update.Entry.State = EntityState.Modified;
             return update;
         }
 
