@@ -81,6 +81,61 @@ namespace CacheManager.Core
             return true;
         }
 
+        public T AddOrUpdate(CacheItem<T> addItem, Func<T, T> updateValue)
+        {
+            while (!Add(addItem))
+            {
+                if (_redis == null)
+                {
+                    lock (_memory)
+                    {
+                        var held = _memory.Get(addItem.Key);
+                        if (held != null)
+                        {
+                            var updated = updateValue((T)held);
+                            _memory.Set(addItem.Key, updated, Policy(addItem.ExpirationMode, addItem.ExpirationTimeout));
+                            return updated;
+                        }
+                    }
+                    continue;
+                }
+                var raw = Retry(() => _redis.StringGet(addItem.Key));
+                if (raw.IsNullOrEmpty)
+                {
+                    continue;
+                }
+                var stored = JsonConvert.DeserializeObject<StoredValue>(raw);
+                var type = System.Type.GetType(stored.Type, false) ?? typeof(T);
+                var value = updateValue((T)JsonConvert.DeserializeObject(stored.Json, type, _configuration.DeserializationSettings));
+                stored.Type = value.GetType().AssemblyQualifiedName;
+                stored.Json = JsonConvert.SerializeObject(value, _configuration.SerializationSettings);
+                // Written only while the key still holds what was read; else read and update again.
+                var json = JsonConvert.SerializeObject(stored);
+                if (Retry(() =>
+                {
+                    var transaction = _redis.CreateTransaction();
+                    transaction.AddCondition(Condition.StringEqual(addItem.Key, raw));
+                    transaction.StringSetAsync(addItem.Key, json, Expiry(stored.Mode, new TimeSpan(stored.TimeoutTicks)));
+                    return transaction.Execute();
+                }))
+                {
+                    _memory?.Remove(addItem.Key);
+                    Publish(addItem.Key);
+                    return value;
+                }
+            }
+            return addItem.Value;
+        }
+
+        public bool Exists(string key)
+        {
+            if (_memory != null && _memory.Contains(key))
+            {
+                return true;
+            }
+            return _redis != null && Retry(() => _redis.KeyExists(key));
+        }
+
         public T Get(string key)
         {
             if (_memory != null)

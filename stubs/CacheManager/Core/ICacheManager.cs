@@ -9,6 +9,14 @@ namespace CacheManager.Core
         bool Add(CacheItem<T> item);
 
         /// <summary>
+        /// Adds the item when the key holds nothing yet; else stores updateValue of the value held,
+        /// again over a value that another writer changed in between. Gives the value stored.
+        /// </summary>
+        T AddOrUpdate(CacheItem<T> addItem, System.Func<T, T> updateValue);
+
+        bool Exists(string key);
+
+        /// <summary>
         /// The value held for the key, or default when there is none.
         /// </summary>
         T Get(string key);

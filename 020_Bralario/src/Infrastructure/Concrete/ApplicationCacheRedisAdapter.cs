@@ -758,11 +758,12 @@ namespace Bralario.Infrastructure.Concrete
         {
             if (useKeyOfKeys == KeyOfKeysUsage.None)
             {
-                useKeyOfKeys = KeyOfKeysUsage.InMemory;
+                var usage = KeyOfKeysUsage.InMemory;
                 if (System.Configuration.ConfigurationManager.AppSettings["KeyOfKeys"] == "1")
                 {
-                    useKeyOfKeys = KeyOfKeysUsage.RedisKeyOfKeys;
+                    usage = KeyOfKeysUsage.RedisKeyOfKeys;
                 }
+                useKeyOfKeys = usage;
                 TraceLogger.LogTraceOnce("Using "+ useKeyOfKeys.ToString(), null);
             }
                 return useKeyOfKeys;
@@ -795,13 +796,13 @@ namespace Bralario.Infrastructure.Concrete
                 if (keyDictionaryUsage > 10000)
                 {
                     keyDictionaryUsage = 0;
-                    // Keys not refreshed for two hours are dropped even if their cache entry lives
-                    // longer (3-day or multi-day expiry). After that, such entries no longer show
-                    // up in StartsWith or ClearStartsWith.
+                    // Keys not refreshed for two hours are dropped once their cache entry is gone.
+                    // Keys whose entry still lives (3-day or multi-day expiry) are kept, so they
+                    // still show up in StartsWith and ClearStartsWith.
                     foreach (var item in keyDictionary)
                     {
-                        // remove keys older than two hours
-                        if ((DateTime.UtcNow - item.Value).TotalSeconds > 2 * 60 * 60)
+                        // remove keys older than two hours whose entry has expired
+                        if ((DateTime.UtcNow - item.Value).TotalSeconds > 2 * 60 * 60 && !GetCache().Exists(item.Key))
                         {
                             DateTime dateTime;
                             keyDictionary.TryRemove(item.Key, out dateTime);
@@ -811,34 +812,37 @@ namespace Bralario.Infrastructure.Concrete
             }
             else
             {
-                // Read-modify-write of one shared string with no lock. Concurrent updates from
-                // this or other processes can overwrite each other, and the last write wins.
+                // The shared string is changed through AddOrUpdate, which reapplies the change
+                // when another update from this or other processes happened in between.
                 string actualKeyOfKeys = GetActualKey(_keysOfKey);
-                var keyOfKeys = (string)GetCache()[actualKeyOfKeys];
-                if (string.IsNullOrEmpty(keyOfKeys))
+                Func<object, object> applyChange = current =>
                 {
-                    keyOfKeys = string.Empty;
-                }
-                // Splitting an empty string gives one empty element. That empty item is kept and
-                // written back, so the stored list can start with "|".
-                var listOfKey = keyOfKeys.Split('|').ToList();
-                if (listOfKey.Any(k => k == key))
-                {
-                    if (isKeyRemoved)
+                    var keyOfKeys = current as string;
+                    if (string.IsNullOrEmpty(keyOfKeys))
                     {
-                        listOfKey.RemoveAll(val => val == key);
+                        keyOfKeys = string.Empty;
                     }
-                }
-                else
-                {
-                    if (!isKeyRemoved)
-                        listOfKey.Add(key);
-                }
+                    // Splitting an empty string gives one empty element. That empty item is kept and
+                    // written back, so the stored list can start with "|".
+                    var listOfKey = keyOfKeys.Split('|').ToList();
+                    if (listOfKey.Any(k => k == key))
+                    {
+                        if (isKeyRemoved)
+                        {
+                            listOfKey.RemoveAll(val => val == key);
+                        }
+                    }
+                    else
+                    {
+                        if (!isKeyRemoved)
+                            listOfKey.Add(key);
+                    }
+                    return string.Join("|", listOfKey);
+                };
                 // Sliding expiry, so the list lasts as long as it is touched at least once every 2
-                // days. It is removed before Add because Add will not replace it.
-                var keyOfKeysItem = new CacheItem<object>(actualKeyOfKeys, string.Join("|", listOfKey), ExpirationMode.Sliding, TimeSpan.FromDays(2));
-                GetCache().Remove(actualKeyOfKeys);
-                GetCache().Add(keyOfKeysItem);
+                // days. A missing list is added; an existing one is updated in place.
+                var keyOfKeysItem = new CacheItem<object>(actualKeyOfKeys, applyChange(null), ExpirationMode.Sliding, TimeSpan.FromDays(2));
+                GetCache().AddOrUpdate(keyOfKeysItem, applyChange);
             }
 
         }
