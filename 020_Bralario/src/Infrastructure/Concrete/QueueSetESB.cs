@@ -159,7 +159,7 @@ namespace Bralario.Infrastructure.Concrete
             try
             {
                 var message =
-                    Task.Run(async () => await _receiver.PeekAsync()).Result;
+                    Task.Run(async () => await _receiver.PeekBySequenceNumberAsync(0)).Result;
                 if (message != null)
                 {
                     return Encoding.UTF8.GetString(message.Body);
@@ -178,7 +178,7 @@ namespace Bralario.Infrastructure.Concrete
         {
             try
             {
-                var message = Task.Run(async () => await _receiver.PeekAsync()).Result;
+                var message = Task.Run(async () => await _receiver.PeekBySequenceNumberAsync(0)).Result;
                 if (message != null)
                 {
                     return Encoding.UTF8.GetString(message.Body);
