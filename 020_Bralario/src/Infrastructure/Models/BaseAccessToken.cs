@@ -81,8 +81,9 @@ namespace Bralario.Infrastructure.Models
             this.Username = values["username"]?.ToString();
             this.Email = values["email"]?.ToString();
             this.Tenant = values["tenant"].ToString();
-            // code_expires holds DateTime ticks, as written by CreateRefresh.
-            this.Expires = new DateTime(values["code_expires"].ToString().ToLong());
+            // code_expires holds DateTime ticks, as written by CreateRefresh; a token from Renew
+            // holds refresh_expires instead.
+            this.Expires = new DateTime((values.ContainsKey("code_expires") ? values["code_expires"] : values["refresh_expires"]).ToString().ToLong());
 
             if (values.ContainsKey("user_type"))
             {
