@@ -126,15 +126,15 @@ namespace Bralario.Infrastructure
             }
             catch (System.Net.WebException ex)
             {
-                // A timeout carries no response, so only the URL and the message are reported.
-                if (ex.Status == WebExceptionStatus.Timeout)
+                // A timeout, or a failure such as a DNS or connection error, carries no response,
+                // so only the URL and the message are reported.
+                if (ex.Status == WebExceptionStatus.Timeout || ex.Response == null)
                 {
                     throw new Exception("Error calling " + fullUrl + ex.Message, ex);
                 }
                 else
                 {
-                    // Other WebExceptions are expected to carry a response; ex.Response is null
-                    // for failures such as DNS or connection errors.
+                    // Other WebExceptions carry a response.
                     using (var stream = ex.Response.GetResponseStream())
                     {
                         using (var reader = new System.IO.StreamReader(stream))
@@ -191,7 +191,7 @@ namespace Bralario.Infrastructure
             }
             catch (System.Net.WebException ex)
             {
-                if (ex.Status == WebExceptionStatus.Timeout)
+                if (ex.Status == WebExceptionStatus.Timeout || ex.Response == null)
                 {
                     throw new Exception("Error calling " + fullUrl + ex.Message, ex);
                 }
@@ -215,8 +215,8 @@ namespace Bralario.Infrastructure
         }
 
         /// <summary>
-        /// PUT follows the same pattern as DoPost, but every WebException, timeouts included, is
-        /// read for a response body.
+        /// PUT follows the same pattern as DoPost, but every WebException that carries a response,
+        /// timeouts included, is read for a response body.
         /// </summary>
         public static string DoPut(string accessToken, string fullUrl, string message)
         {
@@ -253,6 +253,11 @@ namespace Bralario.Infrastructure
             }
             catch (System.Net.WebException ex)
             {
+                if (ex.Response == null)
+                {
+                    throw new Exception("Error calling " + fullUrl + ex.Message, ex);
+                }
+
                 using (var stream = ex.Response.GetResponseStream())
                 {
                     using (var reader = new System.IO.StreamReader(stream))
@@ -308,6 +313,11 @@ namespace Bralario.Infrastructure
             }
             catch (System.Net.WebException ex)
             {
+                if (ex.Response == null)
+                {
+                    throw new Exception("Error calling " + fullUrl + ex.Message, ex);
+                }
+
                 using (var stream = ex.Response.GetResponseStream())
                 {
                     using (var reader = new System.IO.StreamReader(stream))
