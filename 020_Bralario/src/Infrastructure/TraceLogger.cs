@@ -178,7 +178,7 @@ namespace Bralario.Infrastructure
                                              DateTimeOffset.Now,                             // DateTime
                                              TimeSpan.FromMilliseconds(Convert.ToDouble(ms)),// Duration
                                              responseCode.ToString(),                        // ResponseCode
-                                             true // success
+                                             responseCode < 400 // success
         )
         {
           Url = url
