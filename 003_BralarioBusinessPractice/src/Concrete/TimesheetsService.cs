@@ -145,7 +145,7 @@ namespace Bralario.Business.Practice.Concrete
             var duration = new MeasureDuration("TimesheetService.timesheetSummaryAllStaff");
 
             var today = _unitOfWork.CurrentUser.UserNow.Date;
-            var timesheetWeekCompleteWithMissingStaffs = _unitOfWork.TimesheetWeekCompleteWithMissing.GetByDate(organisationId, int.Parse(fromDate.ToString("yyyyMMdd")), int.Parse(toDate.ToString("yyyyMMdd"))).Select(s => new { StaffId = s.StaffId, Week = s.Week });
+            var timesheetWeekCompleteWithMissingStaffs = _unitOfWork.TimesheetWeekCompleteWithMissing.GetByDate(organisationId, fromDate.ToRateIntFormat(), toDate.ToRateIntFormat()).Select(s => new { StaffId = s.StaffId, Week = s.Week });
             var allStaff = _unitOfWork.Staff.GetAllWithCalendars(organisationId).ToList();
             var transactions = _unitOfWork.Transactions.GetTimesheetsByDateRange(organisationId, fromDate.FirstDayOfWeek().Date, toDate.LastDayOfMonth().Date, (long?)null);
             var timesheetSummaries = new List<TimesheetSummary>();
@@ -237,7 +237,7 @@ namespace Bralario.Business.Practice.Concrete
             var duration = new MeasureDuration("TimesheetService.timesheetSummaryPerStaff");
 
             var today = _unitOfWork.CurrentUser.UserNow.Date;
-            var timesheetWeekCompleteWithMissingStaffs = _unitOfWork.TimesheetWeekCompleteWithMissing.GetByDateAndStaffId(organisationId, int.Parse(fromDate.ToString("yyyyMMdd")), int.Parse(toDate.ToString("yyyyMMdd")), staffId).Select(s => new { StaffId = s.StaffId, Week = s.Week });
+            var timesheetWeekCompleteWithMissingStaffs = _unitOfWork.TimesheetWeekCompleteWithMissing.GetByDateAndStaffId(organisationId, fromDate.ToRateIntFormat(), toDate.ToRateIntFormat(), staffId).Select(s => new { StaffId = s.StaffId, Week = s.Week });
             var staff = _unitOfWork.Staff.GetByIdWithCalendar(organisationId, staffId);
             var transactions = _unitOfWork.Transactions.GetTimesheetsByDateRange(organisationId, fromDate.FirstDayOfWeek().Date, toDate.LastDayOfMonth().Date, staffId);
             var timesheetSummaries = new List<TimesheetSummary>();

@@ -11,14 +11,14 @@ namespace Bralario.Infrastructure
     {
         public static string ToRateFormat(this DateTime dateTime)
         {
-            return dateTime.ToString("yyyyMMdd");
+            return dateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
         }
 
         public static int ToRateIntFormat(this DateTime dateTime)
         {
-            // Uses the current culture; still digit-only under Gregorian calendars, so int.Parse
+            // Uses the invariant culture; digit-only under its Gregorian calendar, so int.Parse
             // succeeds.
-            return int.Parse(dateTime.ToString("yyyyMMdd"));
+            return int.Parse(dateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         }
 
         public static DateTime ParseRateDate(this String dateString)
