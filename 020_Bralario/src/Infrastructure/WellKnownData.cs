@@ -70,8 +70,8 @@ namespace Bralario.Infrastructure
                         new Country { Id = 1, Name = "Australia", Culture="en-AU", TimezoneId="AUS Eastern Standard Time", Currency="AUD", CreditCardSurCharge=3, TaxRatePercentage=10, SurchargeIncludesTax=true },
                         new Country { Id = 2, Name = "New Zealand", Culture="en-NZ", TimezoneId="New Zealand Standard Time", Currency="NZD", CreditCardSurCharge=4.0M, TaxRatePercentage=0, SurchargeIncludesTax=true },
                         new Country { Id = 3, Name = "United States", Culture="en-US", TimezoneId="Eastern Standard Time", Currency="USD", CreditCardSurCharge=2.0M, TaxRatePercentage=0, SurchargeIncludesTax=false },
-                        new Country { Id = 4, Name = "United Kingdom", Culture="en-UK", TimezoneId="GMT Standard Time", Currency="GBP", CreditCardSurCharge=3.0M, TaxRatePercentage=0, SurchargeIncludesTax=false },
-                        new Country { Id = 5, Name = "Europe", Culture="en-UK", TimezoneId="GMT Standard Time", Currency="EUR", CreditCardSurCharge=3.0M, TaxRatePercentage=0, SurchargeIncludesTax=false }
+                        new Country { Id = 4, Name = "United Kingdom", Culture="en-GB", TimezoneId="GMT Standard Time", Currency="GBP", CreditCardSurCharge=3.0M, TaxRatePercentage=0, SurchargeIncludesTax=false },
+                        new Country { Id = 5, Name = "Europe", Culture="en-GB", TimezoneId="GMT Standard Time", Currency="EUR", CreditCardSurCharge=3.0M, TaxRatePercentage=0, SurchargeIncludesTax=false }
                     };
                 }
                 return _countries;
