@@ -87,7 +87,7 @@ namespace Bralario.Models.Api.v2
                 BillingOptionId = 1,
                 BillingOptionDescription = Strings.Invoice,
                 Units = model.Units,
-                UnitValue = model.Cost / model.Units,
+                UnitValue = model.Units == 0 ? 0m : model.Cost / model.Units,
                 Date = model.Date,
                 TotalValue = model.Cost,
                 CanChange = model.CanChange,
