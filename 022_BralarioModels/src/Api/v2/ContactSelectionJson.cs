@@ -44,7 +44,7 @@ namespace Bralario.Models.Api.v2
                 Name = isParent ? Strings.TheManager : model.Name,
                 TypeDisplay = model.TypeDisplay,
                 OrganisationId = model.OrganisationId,
-                ParentContactID = model.Id,
+                ParentContactID = model.ParentContact == null ? 0 : model.ParentContact.Id,
                 ParentContactName = model.ParentContact == null ? "" : model.ParentContact.Name,
                 Email = model.Email,
                 ContactTypeId = model.ContactTypeId,
