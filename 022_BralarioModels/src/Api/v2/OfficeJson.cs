@@ -199,9 +199,8 @@ namespace Bralario.Models.Api.v2
             if(office.Organisation != null)
                 officeJson.OrganisationName = office.Organisation.Name;
 
-            // Tests the address copied by name, but reads office.Address, which must then be
-            // non-null.
-            if (officeJson.Address != null)
+            // Copies the record's address only when it is loaded.
+            if (office.Address != null)
             {
                 officeJson.Address = new AddressJson();
                 office.Address.CopyPropertiesTo(officeJson.Address);
