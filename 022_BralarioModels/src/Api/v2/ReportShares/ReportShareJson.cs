@@ -155,9 +155,9 @@ namespace Bralario.Models.Api.v2.ReportShares
                 j.SecurityLevels.Add(new ReportShareSecurityLevelJson { Selected = selected, SecurityLevelId = l.Id, Name = l.Name, BaseAccessLevel = l.BaseAccessLevel, IsReadOnly = isReadOnly });
             });
 
-            // True when at least one listed level is NOT selected; with no levels listed it is
+            // True when every listed level is selected; with no levels listed it is
             // false.
-            j.AllSecurityLevels = j.SecurityLevels.Where(l => !l.Selected).FirstOrDefault() != null;
+            j.AllSecurityLevels = j.SecurityLevels.Count > 0 && j.SecurityLevels.Where(l => !l.Selected).FirstOrDefault() == null;
 
             return j;
         }
