@@ -59,9 +59,13 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static void UpdateFromTaskRateStaffJson(TaskRateStaff taskRateStaff, TaskRateStaffJson taskRateStaffJson)
         {
-            // RateId is copied as posted, so a row serialised with showBudgetAndRates false comes
-            // back with RateId zero.
-            taskRateStaff.RateId = taskRateStaffJson.RateId;
+            // A row serialised with showBudgetAndRates false comes back with RateId zero, so the
+            // stored rate and budget figures are kept in that case.
+            var hasRates = taskRateStaffJson.RateId != 0;
+            if (hasRates)
+            {
+                taskRateStaff.RateId = taskRateStaffJson.RateId;
+            }
             if (taskRateStaffJson.ContactId != 0)
             {
                 taskRateStaff.ContactId = taskRateStaffJson.ContactId;
@@ -81,8 +85,11 @@ namespace Bralario.Models.Api.v2
                 taskRateStaff.TaskId = null;
                 taskRateStaff.Task = null;
             }
-            taskRateStaff.BudgetAmount = taskRateStaffJson.BudgetAmount;
-            taskRateStaff.BudgetUnits = taskRateStaffJson.BudgetUnits;
+            if (hasRates)
+            {
+                taskRateStaff.BudgetAmount = taskRateStaffJson.BudgetAmount;
+                taskRateStaff.BudgetUnits = taskRateStaffJson.BudgetUnits;
+            }
             taskRateStaff.Delete = taskRateStaffJson.Delete;
             taskRateStaff.EstimatedProgress = taskRateStaffJson.EstimatedProgress;
         }
