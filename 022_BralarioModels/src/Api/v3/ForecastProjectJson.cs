@@ -255,9 +255,9 @@ namespace Bralario.Models.Api.v3
                 var lastMonth = now.AddMonths(-1).FirstDayOfMonth();
 
                 var sumOfCompleteMonthTotals = model.ForecastMonthTotalsExcludingComplete.Where(x => lastMonth < x.Date).Select(forecast => forecast.GrossNetInvoiceTotalExTax).DefaultIfEmpty(0).Sum();
-                // Status types 50, 55 and 60 are the ones summed here. The cast to decimal would
-                // throw if NetInvoiceTotalExTax is null, unlike the ?? 0m guard on the next line.
-                var sumOfClosedStagesAndProject = model.ProjectStages.Where(stage => stage.StatusTypeId == 60L || stage.StatusTypeId == 50L || stage.StatusTypeId == 55L).Select(stage => (decimal)stage.NetInvoiceTotalExTax).DefaultIfEmpty(0).Sum();
+                // Status types 50, 55 and 60 are the ones summed here. A null NetInvoiceTotalExTax
+                // counts as zero, as with the ?? 0m guard on the next line.
+                var sumOfClosedStagesAndProject = model.ProjectStages.Where(stage => stage.StatusTypeId == 60L || stage.StatusTypeId == 50L || stage.StatusTypeId == 55L).Select(stage => stage.NetInvoiceTotalExTax ?? 0m).DefaultIfEmpty(0).Sum();
                 var sumOfAllStagesFeesExpenses = model.ProjectStages.Sum(ps => ps.NetInvoiceTotalExTax ?? 0m);
 
                 // Total stage invoicing, less invoicing already counted in recent months, less
