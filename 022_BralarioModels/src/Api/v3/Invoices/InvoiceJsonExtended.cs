@@ -205,7 +205,7 @@ namespace Bralario.Models.Api.v3.Invoices
 
             model.LastSentDate = invoice.SentDate;
 
-            var currency = invoice.Project.Currency;
+            var currency = preferredCurrency;
 
             if (baseCurrency != null)
             {
@@ -213,8 +213,8 @@ namespace Bralario.Models.Api.v3.Invoices
                 model.BaseCurrencySymbol = baseCurrency.Symbol;
             }
 
-            // This reads the project currency directly, with no fallback. A project without a
-            // currency fails here, even though preferredCurrency above covers that case.
+            // This reads the preferred currency, which falls back as above when the project has
+            // no currency.
             model.ForeignCurrencyCode = currency.Code;
             model.ForeignCurrencySymbol = currency.Symbol;
 
@@ -430,12 +430,15 @@ namespace Bralario.Models.Api.v3.Invoices
                             }
                             else
                             {
-                                // Deselecting a stage deselects all of its transactions. Unlike
-                                // the selected branch, this does not check Transactions for null.
-                                invoiceStage.Transactions.ForEach(t =>
+                                // Deselecting a stage deselects all of its transactions. Like
+                                // the selected branch, this checks Transactions for null.
+                                if (invoiceStage.Transactions != null)
                                 {
-                                    t.Selected = false;
-                                });
+                                    invoiceStage.Transactions.ForEach(t =>
+                                    {
+                                        t.Selected = false;
+                                    });
+                                }
                             }
                         }
                     }
