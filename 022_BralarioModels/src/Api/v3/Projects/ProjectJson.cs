@@ -125,6 +125,10 @@ namespace Bralario.Models.Api.v3.Projects
             {
                 projectJson.Rating = project.Rating;
             }
+            else
+            {
+                projectJson.Rating = 0;
+            }
             // The address fields and HasAddress are only assigned when the project has an address.
             if (project.Address != null)
             {
