@@ -120,7 +120,7 @@ namespace Bralario.Models.Api.v3
             var totalStaffPercent = resourceEstimate.StaffPercent.GetValueOrDefault();
 
             // Keeps the unreduced fraction for the 5% skip rule and SplitTotalPercent, because
-            // percent is capped and then decremented in the loop.
+            // percent is decremented in the loop.
             var totalPercentNotReduced = percent;
 
             //Percentage may be reduced to 0 why interger (e.g. 2 --> 1 = 50%) - add a split line with 0%
@@ -169,9 +169,12 @@ namespace Bralario.Models.Api.v3
                 //For percentage over 100% (weirdly some old records still have this and must be handled through this algorithm - new resourcing line splits will never exceed 100% in a line)
                 if (percent > 100)
                 {
-                    // Capped at one full resource, so a stored 250% yields a single 100% line, not
-                    // three.
-                    percent = 100;
+                    // Rescaled from the whole-number scale to a fraction, so a stored 250 yields
+                    // 100%, 100% and 50% lines.
+                    percent = percent / 100;
+                    totalPercent = totalPercent / 100;
+                    totalStaffPercent = totalStaffPercent / 100;
+                    totalPercentNotReduced = percent;
                 }
 
                 // Rate mode emits one line per whole unit. Example: 2.5 gives 100%, 100% and 50%
