@@ -274,6 +274,7 @@
 
                                     var newSplit = summary.CopyToNew<StageResourcingSummaryJson>();
                                     newSplit.SplitId = item.SplitId;
+                                    newSplit.Resources = new List<ResourcingEstimateJson>();
                                     newSplit.WeeklyHours = new List<ResourcingEstimateWeeklyDataJson>() { item };
                                     estimates.Add(newSplit);
                                 }
