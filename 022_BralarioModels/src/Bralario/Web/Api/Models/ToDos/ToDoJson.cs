@@ -239,7 +239,7 @@ namespace Bralario.Web.Api.Models.ToDos
 
                     // Matching ignores case, so "task" and "Task" map alike. An unknown type
                     // leaves every target empty, and the link is still added.
-                    switch (from.ParentType.ToUpper())
+                    switch ((from.ParentType ?? String.Empty).ToUpper())
                     {
                         case "PROJECT":
                             lnk.ProjectId = from.ParentId;
