@@ -598,7 +598,8 @@ namespace Bralario.Models
             }
             else
             {
-                return HoursPerMonthExcludingAvailability * utilisationDefault;
+                ContactCalendar currentCC = ContactCalendars == null ? null : ContactCalendars.Where(c => UserToday.IsBetween(c.Start, c.End)).FirstOrDefault();
+                return currentCC == null ? 0M : (currentCC.HoursPerWeek * 52 / 12) * utilisationDefault;
             }
         }
 
