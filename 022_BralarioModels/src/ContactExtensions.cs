@@ -42,7 +42,8 @@ namespace Bralario.Models
                     FinancialControl financialControl = CurrentFinancialControl(currentStaffCost);
                     // Percentage to fraction, e.g. an AvailabilityFactor of 80 gives 0.8. The
                     // result is decimal, so no integer truncation occurs.
-                    availability = financialControl.AvailabilityFactor / 100;
+                    if (financialControl != null)
+                        availability = financialControl.AvailabilityFactor / 100;
                 }
                 else
                 {
@@ -62,7 +63,7 @@ namespace Bralario.Models
             int dateAsInt = currentDate.DateToInt();
             Organisation org = currentStaffCost.Contact.Organisation;
             // FirstOrDefault returns null when no control has started yet, and
-            // CalculateAvailability then dereferences the result.
+            // CalculateAvailability then leaves availability at 0.
             FinancialControl financialControl = org.FinancialControls.AsQueryable()
                 .Where(f => f.OrganisationId == org.Id
                     && f.Start <= dateAsInt)
