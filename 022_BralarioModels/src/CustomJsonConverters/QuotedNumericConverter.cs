@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Bralario.Models.CustomJsonConverters
@@ -27,10 +28,10 @@ namespace Bralario.Models.CustomJsonConverters
                 var val = (string)reader.Value;
                 decimal i;
 
-                // Parses with the current culture, so "1,5" or "1.5" reads differently by locale;
+                // Parses with the invariant culture, so "1.5" reads the same in every locale;
                 // the value is parsed as decimal first and then converted, e.g. "42" becomes 42m
                 // and then the int 42.
-                if (decimal.TryParse(val, out i))
+                if (decimal.TryParse(val, NumberStyles.Number, CultureInfo.InvariantCulture, out i))
                 {
                     // ChangeType throws OverflowException when the value does not fit, e.g. "300"
                     // for a byte.
@@ -56,9 +57,9 @@ namespace Bralario.Models.CustomJsonConverters
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            // Every value is written as a quoted string, using the current culture's number
+            // Every value is written as a quoted string, using the invariant culture's number
             // format.
-            writer.WriteValue(string.Format("{0}", value));
+            writer.WriteValue(string.Format(CultureInfo.InvariantCulture, "{0}", value));
         }
     }
 }
