@@ -180,10 +180,10 @@ namespace Bralario.Models
                 IsBillableOptions.ForEach(o =>
                 {
                     // TryParse writes 0 on failure, so the "All" option with an empty value parses
-                    // to 0. A null option therefore maps to 1 and selects Billable, not All.
+                    // to 0. A null option therefore maps to 0 and selects All.
                     int o_int = 1;
                     int.TryParse(o.Value, out o_int);
-                    o.Selected = _isBillableOption.GetValueOrDefault(1) == o_int;
+                    o.Selected = _isBillableOption.GetValueOrDefault(0) == o_int;
                 });
             }
         }
