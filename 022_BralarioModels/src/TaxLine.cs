@@ -109,9 +109,8 @@ namespace Bralario.Models
             {
                 if (!To.HasValue)
                 {
-                    // Only this open-ended branch converts From to local time first, so the two
-                    // branches can disagree near midnight.
-                    if (From.ToLocalTime().Date <= DateTime.Now.Date)
+                    // Both branches compare From as stored against today's local date.
+                    if (From.Date <= DateTime.Now.Date)
                         return true;
                     else
                         return false;
