@@ -375,9 +375,9 @@ namespace Bralario.Models
                 if (!IsMissing) return 0;
 
                 if (Total != 0 && Capacity != 0) {
-                    // This is the entered share, not the missing share. For example, 6 hours
-                    // against 8 gives 0.75. The zero-total case returns 1.
-                    return Math.Round((Total / Capacity), 2);
+                    // This is the missing share. For example, 6 hours
+                    // against 8 gives 0.25. The zero-total case returns 1.
+                    return Math.Round((1 - (Total / Capacity)), 2);
                 } else if (Capacity != 0 && Total == 0) {
                     return 1;
                 } else {
