@@ -29,9 +29,10 @@ namespace Bralario.Models
         {
             get
             {
-                // Dotted number such as "2.3.4" (phase.stage.task), or "3.4" without a phase. It
-                // dereferences Stage with no null check, although StageId is nullable, so a task
-                // with no loaded stage throws here.
+                // Dotted number such as "2.3.4" (phase.stage.task), or "3.4" without a phase. A task
+                // with no stage, or whose stage is not loaded, returns its own position only.
+                if (this.Stage == null)
+                    return Position.ToString();
                 return this.Stage.PhaseId.HasValue ? Stage.Phase.Position.ToString() + "."
                     + Stage.Position.ToString() + "." + Position.ToString() : Stage.Position.ToString() + "." + Position.ToString();
             }
