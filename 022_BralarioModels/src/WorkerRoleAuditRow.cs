@@ -62,7 +62,7 @@ namespace Bralario.Models
 			return new WorkerRoleAudit
 			{
 				Key = x.Key, Name = x.Name, Date = x.Date, Duration = x.Duration, IsError = x.IsError,
-				Type = x.Type, FormattedDate = x.Date.ToString("yyyyMMddhhmmss"), Message = x.Message
+				Type = x.Type, FormattedDate = x.Date.ToString("yyyyMMddHHmmss"), Message = x.Message
 			};
 		}
 	}

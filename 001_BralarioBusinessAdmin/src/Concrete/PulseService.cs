@@ -38,7 +38,7 @@ namespace Bralario.Business.Admin.Concrete
                     newAudit.IsError = false;
                     newAudit.Duration = 10;
                     newAudit.Date = DateTime.UtcNow;
-                    newAudit.FormattedDate = DateTime.UtcNow.ToString("yyyyMMddhhmmss");
+                    newAudit.FormattedDate = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
                 });
             }
             else

@@ -53,9 +53,7 @@ namespace Bralario.Business.Admin.Concrete
                             newAudit.IsError = false;
                             newAudit.Duration = 10;
                             newAudit.Date = DateTime.UtcNow;
-                            // "hh" is the 12-hour clock, so morning and evening times give the
-                            // same text.
-                            newAudit.FormattedDate = DateTime.UtcNow.ToString("yyyyMMddhhmmss");
+                            newAudit.FormattedDate = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
                         });
                     else
                     {
@@ -90,7 +88,7 @@ namespace Bralario.Business.Admin.Concrete
                             newAudit.IsError = false;
                             newAudit.Duration = 10;
                             newAudit.Date = DateTime.UtcNow;
-                            newAudit.FormattedDate = DateTime.UtcNow.ToString("yyyyMMddhhmmss");
+                            newAudit.FormattedDate = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
                         });
                     else
                     {
