@@ -77,7 +77,7 @@ namespace BralarioRequests
                 Identifier = identifier
             };
             string jsondata = JsonConvert.SerializeObject( requestData );
-            string response = RestUtils.DoPost( "", myUri, jsondata );
+            string response = RestUtils.DoPost( Constants.REQUEST_TOKEN, myUri, jsondata );
             return ParseAndVerifyResult<RequestResultToAgent>( response );
         }
         /// <summary>
