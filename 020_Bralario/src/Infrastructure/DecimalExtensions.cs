@@ -19,33 +19,33 @@ namespace Bralario.Infrastructure
 			string retVal = "";
 			string decString = value.ToString();
 
-			if (value >= 0m && value <= 999)
+			if (value >= 0m && value < 1000)
 			{
 				retVal = value.ToString("0.##");
 			}
-			else if (value >= 1000 && value <= 9999)
+			else if (value >= 1000 && value < 10000)
 			{
 				retVal = string.Format("{0}k", Math.Round((float)(float)value / 1000f, 1));
 			}
-			else if (value >= 10000 && value <= 999999)
+			else if (value >= 10000 && value < 1000000)
 			{
 				// This band rounds to whole thousands, so 999999 gives "1000k" rather than moving
 				// to "m".
 				retVal = string.Format("{0}k", Math.Round((float)(float)(value / 1000), 0));
 			}
-			else if (value >= 1000000 && value <= 99999999)
+			else if (value >= 1000000 && value < 100000000)
 			{
 				retVal = string.Format("{0}m", Math.Round((float)(float)value / 1000000f, 1));
 			}
-			else if (value >= 100000000 && value <= 999999999)
+			else if (value >= 100000000 && value < 1000000000)
 			{
 				retVal = string.Format("{0}m", Math.Round((float)(float)value / 1000000f, 0));
 			}
-			else if (value >= 1000000000 && value <= 99999999999)
+			else if (value >= 1000000000 && value < 100000000000)
 			{
 				retVal = string.Format("{0}b", Math.Round((float)(float)value / 1000000000f, 1));
 			}
-			else if (value >= 100000000000 && value <= 999999999999)
+			else if (value >= 100000000000 && value < 1000000000000)
 			{
 				retVal = string.Format("{0}b", Math.Round((float)(float)value / 1000000000f, 0));
 			}
@@ -71,34 +71,34 @@ namespace Bralario.Infrastructure
 
             string decString = value.ToString();
 
-            if (value >= 0m && value <= 999)
+            if (value >= 0m && value < 1000)
             {
 				retVal = value.ToString("N1").WrapWith("(", ")", isNegative);
             }
-            else if (value >= 1000 && value <= 9999)
+            else if (value >= 1000 && value < 10000)
             {
                 retVal = Math.Round((float)(float)value / 1000f, 1).ToString("N1").Suffix("k", true).WrapWith("(", ")", isNegative);
 			}
-            else if (value >= 10000 && value <= 999999)
+            else if (value >= 10000 && value < 1000000)
             {
                 retVal = Math.Round((float)(float)(value / 1000), 0).ToString("N1").Suffix("k", true).WrapWith("(", ")", isNegative);
 			}
-            else if (value >= 1000000 && value <= 99999999)
+            else if (value >= 1000000 && value < 100000000)
             {
                 double results1 = Math.Round((float)(float)value / 1000000f, 1);
                 retVal = results1.ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
 			}
-            else if (value >= 100000000 && value <= 999999999)
+            else if (value >= 100000000 && value < 1000000000)
             {
                 double results2 = Math.Round((float)(float)value / 1000000f, 0);
                 retVal = results2.ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
             }
-            else if (value >= 1000000000 && value <= 99999999999)
+            else if (value >= 1000000000 && value < 100000000000)
             {
                 double results3 = Math.Round((float)(float)value / 1000000000f, 1);
                 retVal = results3.ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
             }
-            else if (value >= 100000000000 && value <= 999999999999)
+            else if (value >= 100000000000 && value < 1000000000000)
             {
                 double results4 = Math.Round((float)(float)value / 1000000000f, 0);
                 retVal = results4.ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
@@ -120,33 +120,33 @@ namespace Bralario.Infrastructure
 			string retVal = "";
 			string decString = value.ToString();
 
-			if (value >= 0m && value <= 999)
+			if (value >= 0m && value < 1000)
 			{
 				retVal = string.Format("{0:C0}", value);
 			}
-			else if (value >= 1000 && value <= 9999)
+			else if (value >= 1000 && value < 10000)
 			{
 				// The Replace drops a trailing ".0" only where the culture's decimal separator is
 				// a period. For example, 1000 formats as "$1.0k" and becomes "$1k" under en-AU.
 				retVal = string.Format("{0:C1}k", Math.Round((float)(float)value / 1000f, 1)).Replace(".0k", "k");
 			}
-			else if (value >= 10000 && value <= 999999)
+			else if (value >= 10000 && value < 1000000)
 			{
 				retVal = string.Format("{0:C1}k", Math.Round((float)(float)(value / 1000), 1)).Replace(".0k", "k");
 			}
-			else if (value >= 1000000 && value <= 99999999)
+			else if (value >= 1000000 && value < 100000000)
 			{
 				retVal = string.Format("{0:C1}m", Math.Round((float)(float)value / 1000000f, 1)).Replace(".0m", "m");
 			}
-			else if (value >= 100000000 && value <= 999999999)
+			else if (value >= 100000000 && value < 1000000000)
 			{
 				retVal = string.Format("{0:C1}m", Math.Round((float)(float)value / 1000000f, 0)).Replace(".0m", "m");
 			}
-			else if (value >= 1000000000 && value <= 99999999999)
+			else if (value >= 1000000000 && value < 100000000000)
 			{
 				retVal = string.Format("{0:C1}b", Math.Round((float)(float)value / 1000000000f, 1)).Replace(".0b", "b");
 			}
-			else if (value >= 100000000000 && value <= 999999999999)
+			else if (value >= 100000000000 && value < 1000000000000)
 			{
 				retVal = string.Format("{0:C1}b", Math.Round((float)(float)value / 1000000000f, 0)).Replace(".0b", "b");
 			}
@@ -477,8 +477,8 @@ namespace Bralario.Infrastructure
 		private static string fmt_negative = "negative {0}";
 		#region Words needing translation
 		/// <summary>
-		/// These are rewritten by CurrencyToWords on every call before being built into
-		/// fmt_dollars_and_cents, so their start values never reach the output.
+		/// CurrencyToWords picks its own words on every call and builds its own format from
+		/// them, so these start values never reach the output.
 		/// </summary>
 		private static string fmt_dollars = "";
 		private static string fmt_cents = "";
@@ -583,6 +583,7 @@ namespace Bralario.Infrastructure
 			// Cents are truncated, not rounded, so 12.345 gives 34.
 			var fraction = (int)((number - integer) * 100);
 			string scale = "s";
+			string fmt_dollars = "", fmt_cents = "";
 			#region Words translatable
 			switch (currencyCode)
 			{
@@ -637,9 +638,8 @@ namespace Bralario.Infrastructure
 					break;
 			}
 			#endregion Words translatable
-			// Must be rebuilt after the switch because the field was composed from earlier word
-			// values.
-			fmt_dollars_and_cents = "{0} " + fmt_dollars + " and {1} " + fmt_cents;
+			// Built after the switch from the word values chosen above.
+			var fmt_dollars_and_cents = "{0} " + fmt_dollars + " and {1} " + fmt_cents;
 
 			return String.Format(fmt_dollars_and_cents, ToWords(integer), ToWords(fraction));
 		}
