@@ -226,7 +226,8 @@ namespace Bralario.Tests.Data
         /// <summary>
         /// A fixed-fee stage: invoices and credits (drafts left out) make its revenue and the
         /// project's owing amount, its transactions its WIP and costs, and from them its residual,
-        /// percent complete, profit and budget use.
+        /// percent complete, profit and budget use, and the share of the budget left (300 of 1000
+        /// used leaves 70 percent).
         /// </summary>
         [Fact]
         public void ProjectFinancials_FixedFeeStageFromInvoicesAndTransactions()
@@ -250,6 +251,10 @@ namespace Bralario.Tests.Data
             new ProjectFinancialsCalculator().Calculate(data);
             Assert.Equal(300m, stage.RevenueTotalExTax);
             Assert.Equal(130m, data.Project.OwingTotalIncTax);
+
+            data.Transactions.RemoveAt(1);
+            new ProjectFinancialsCalculator().Calculate(data);
+            Assert.Equal(new[] { 300m, 70m, 70m }, new[] { stage.BudgetUsed, stage.PercentBudgetRemaining, data.Project.PercentBudgetRemaining });
         }
 
         /// <summary>
@@ -273,6 +278,24 @@ namespace Bralario.Tests.Data
             Assert.Equal(new decimal?[] { 500m, 0.8m, -100m }, new[] { stage.PlannedValue, stage.SPI, stage.ScheduleVariance });
             Assert.Equal(30m, stage.InvoicedValuePercentage);
             Assert.Null(stage.CompletedDate);
+        }
+
+        /// <summary>
+        /// A started stage over a weekend, with no business day planned, counts as fully planned,
+        /// and the project's earned value is still brought up to date.
+        /// </summary>
+        [Fact]
+        public void ProjectEarnedValue_WeekendStageIsFullyPlanned()
+        {
+            var stage = new Stage { Id = 7, FeeTypeId = 50, Fee = 1000m, EstimatedProgress = 40m, StartDate = new DateTime(2024, 1, 13), EndDate = new DateTime(2024, 1, 14) };
+            var data = Project(stage, new DateTime(2024, 1, 15));
+            data.Project.StartDate = stage.StartDate;
+            data.Project.EndDate = stage.EndDate;
+
+            new ProjectFinancialsCalculator().Calculate(data);
+
+            Assert.Equal(new decimal?[] { 100m, 1000m }, new[] { stage.PlannedValuePercentage, stage.PlannedValue });
+            Assert.NotNull(data.Project.EVMUpdateDate);
         }
 
         #endregion
