@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
 using Bralario.Models;
+using Bralario.Tests.Practice;
 using Bralario.Tests.Support;
+using Unity;
 using Xunit;
 
 namespace Bralario.Tests.Repositories
@@ -73,6 +76,29 @@ namespace Bralario.Tests.Repositories
 
             Assert.Throws<KeyNotFoundException>(() => RepositoryKit.Work(w => w.CommunicationCategory.Update(organisationId, new CommunicationCategory { Id = ids[3], Name = "Note" })));
             Assert.Equal("Memo", name(3));
+        }
+
+        /// <summary>
+        /// A role that gives up the contact and staff defaults passes each to the first other
+        /// active role of its kind by name: a staff-only role does not take the contact default.
+        /// </summary>
+        [Fact]
+        public void RoleUpdate_PassesEachDefaultToARoleOfItsKind()
+        {
+            var organisationId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var roles = new[]
+            {
+                new Role { OrganisationId = organisationId, Name = "Admin", IsStaff = true, IsActive = true },
+                new Role { OrganisationId = organisationId, Name = "Builder", IsContact = true, IsActive = true },
+                new Role { OrganisationId = organisationId, Name = "Client", IsContact = true, IsStaff = true, IsDefault = true, IsStaffDefault = true, IsActive = true }
+            };
+            PracticeDb.Add(roles);
+
+            RepositoryKit.Work(w => w.Roles.Update(new Role { Id = roles[2].Id, OrganisationId = organisationId, Name = "Client", IsContact = true, IsStaff = true, IsActive = true }));
+
+            var defaults = PracticeDb.Read(db => db.Roles.Where(r => r.OrganisationId == organisationId).ToList());
+            Assert.Equal("Builder", defaults.Single(r => r.IsDefault).Name);
+            Assert.Equal("Admin", defaults.Single(r => r.IsStaffDefault).Name);
         }
 
         /// <summary>
@@ -198,6 +224,28 @@ namespace Bralario.Tests.Repositories
         }
 
         /// <summary>
+        /// A bill of no units is recalculated at its whole cost with a per-unit cost of 0, as its
+        /// charge is.
+        /// </summary>
+        [Fact]
+        public void BillOfNoUnits_IsRecalculatedWithNoUnitCost()
+        {
+            var project = PracticeSetup.NewProject("Bills", out _);
+            var stage = PracticeSetup.NewStage(project, PracticeSetup.NewStatus(project, "Current", 20));
+            var date = new DateTime(2024, 3, 4);
+            var bill = PracticeSetup.NewWork(stage, 20, date, 0, t => { t.Units = 0; t.Cost = 100; t.CostDate = t.RateDate = date; });
+
+            using (var scope = PracticeDb.Scope())
+            {
+                var transactions = scope.Resolve<IDatabaseUnitOfWork>().Transactions;
+                transactions.Recalculate(project.OrganisationId, bill.Id);
+                var recalculated = transactions.GetById(project.OrganisationId, bill.Id);
+
+                Assert.Equal(new[] { 0m, 0m, 100m, 100m }, new[] { recalculated.ActualCost, recalculated.StandardCost, recalculated.ActualCostTotal, recalculated.StandardCostTotal });
+            }
+        }
+
+        /// <summary>
         /// Subscriptions due to end are found by the database's date arithmetic: paid ones ending
         /// within seven days, trials within five; later ones are not.
         /// </summary>
@@ -214,6 +262,46 @@ namespace Bralario.Tests.Repositories
 
             Assert.Equal(new[] { ids[0] }, paid);
             Assert.Equal(new[] { ids[2] }, trials);
+        }
+
+        /// <summary>
+        /// Rate configurations in force on a day, asked for two days of one month within the
+        /// cache's minute: one starting mid-month applies to the later day only.
+        /// </summary>
+        [Fact]
+        public void ResourcingConfigurations_InForceOnTheDayAsked_AreListed()
+        {
+            var organisationId = PracticeDb.NewOrganisation(onboard: false).Id;
+            PracticeDb.Add(new ResourcingConfiguration { OrganisationId = organisationId, PrimaryRateId = 1, StaffCount = 3, Start = 20240315, End = 99999999 });
+
+            Assert.Empty(RepositoryKit.Work(w => w.ResourcingConfigurations.GetByDate(organisationId, new DateTime(2024, 3, 1))));
+            Assert.Equal(3, RepositoryKit.Work(w => w.ResourcingConfigurations.GetByDate(organisationId, new DateTime(2024, 3, 20))).Single().StaffCount);
+        }
+
+        /// <summary>
+        /// Estimates of a rate for the resourcing graph's dates: those starting, ending or running
+        /// through the dates (hours 1, 2, 3), not one ending before them or one of another rate.
+        /// </summary>
+        [Fact]
+        public void ResourcingEstimates_OfTheRateOverlappingTheDates_AreListed()
+        {
+            var project = RepositoryKit.NewProject("Resourcing");
+            var organisationId = project.OrganisationId;
+            var taxRuleId = PracticeDb.Read(db => db.TaxRules.First(t => t.OrganisationId == organisationId).Id);
+            var stage = new Stage { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, StatusId = project.StatusId, TaxRuleId = taxRuleId, Name = "Design" };
+            var rateIds = PracticeDb.Read(db => db.Rates.Where(r => r.OrganisationId == organisationId).OrderBy(r => r.Id).Select(r => r.Id).Take(2).ToList());
+            Func<long, int, int, int, int, decimal, ResourcingEstimate> estimate = (rateId, fromMonth, fromDay, toMonth, toDay, hours) =>
+                new ResourcingEstimate { OrganisationId = organisationId, ProjectId = project.Id, Stage = stage, RateId = rateId, Hours = hours, StartDate = new DateTime(2024, fromMonth, fromDay), EndDate = new DateTime(2024, toMonth, toDay) };
+            RepositoryKit.AddAsGiven(
+                estimate(rateIds[0], 3, 15, 4, 5, 1),
+                estimate(rateIds[0], 3, 1, 3, 12, 2),
+                estimate(rateIds[0], 2, 1, 4, 30, 3),
+                estimate(rateIds[0], 2, 1, 3, 5, 4),
+                estimate(rateIds[1], 2, 1, 4, 30, 5));
+
+            var listed = RepositoryKit.Work(w => w.ResourcingEstimates.GetByRateIdForDates(organisationId, new DateTime(2024, 3, 10), new DateTime(2024, 3, 20), rateIds[0]));
+
+            Assert.Equal(new[] { 1m, 2m, 3m }, listed.Select(e => e.Hours).OrderBy(h => h));
         }
     }
 }
