@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bralario.Data.Concrete;
@@ -5,6 +6,7 @@ using Bralario.Data.Word.Concrete;
 using Bralario.Models;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
+using TransactionType = Bralario.Infrastructure.WellKnownConstants.TransactionType;
 
 namespace Bralario.Tests.Data.Word
 {
@@ -20,6 +22,20 @@ namespace Bralario.Tests.Data.Word
         private static Contact Person(string name, string email)
         {
             return new Contact { Name = name, Email = email };
+        }
+
+        /// <summary>A table layout of the given section types, each one row holding its own name.</summary>
+        private static WordTable Layout(string source, params string[] sectionTypes)
+        {
+            var layout = new WordTable(source, source, 1);
+            foreach (var type in sectionTypes)
+            {
+                var section = new WordTableSection(type, type);
+                section.Rows.Add(new WordTableRow());
+                layout.Sections.Add(section);
+                layout.Cells.Add(new WordTableCell { Section = type, Column = 1, Row = 1, Text = type });
+            }
+            return layout;
         }
 
         /// <summary>
@@ -84,6 +100,78 @@ namespace Bralario.Tests.Data.Word
             Assert.Equal(new[] { "Contact name", "Personnel name", "Email address" }, result.Table.Cells.Where(c => c.Section == "HEADER").OrderBy(c => c.Column).Select(c => c.Text));
             Assert.Equal(new[] { "Acme Pty Ltd", "Tom Barnes", "tom@acme.test" }, result.Table.Cells.Where(c => c.Section == "DETAILS0").OrderBy(c => c.Column).Select(c => c.Text));
             Assert.Equal(new[] { "", "Jo Citizen", "jo@home.test" }, result.Table.Cells.Where(c => c.Section == "DETAILS2").OrderBy(c => c.Column).Select(c => c.Text));
+        }
+
+        /// <summary>
+        /// A contact statement whose invoices bill in their project's currency (none of their
+        /// own): one details row per invoice in that currency, then the footer's total owing.
+        /// </summary>
+        [Fact]
+        public void ContactStatement_InvoicesInTheirProjectsCurrencyAreListed()
+        {
+            var project = new Project { Name = "Newtown Library", Currency = new Currency { Code = "AUD", Symbol = "$" } };
+            var contact = Person("Acme Pty Ltd", "info@acme.test");
+            contact.ContactInvoices = new List<Invoice>
+            {
+                new Invoice { Project = project, Date = new DateTime(2024, 3, 1), TotalIncTax = 1100m, OwingIncTax = 1100m, ExchangeRate = 1m },
+                new Invoice { Project = project, Date = new DateTime(2024, 4, 1), TotalIncTax = 550m, OwingIncTax = 550m, ExchangeRate = 1m },
+            };
+            var fields = new bookmarksForContact();
+            var bookmark = new WordTemplateBookmark { Id = 7, Name = "CONTACT_STATEMENT_TABLE", Source = "CONTACT_STATEMENT_TABLE" };
+            var layouts = new Dictionary<long, WordTable> { { 7, fields.GetTableLayout(bookmark.Name, bookmark.Source, new SecurityMatrix()) } };
+
+            var result = fields.GetBookmarkValue(Practice, contact, bookmark, new SecurityMatrix(), Person("Anna Lee", "anna@bralario.test"), layouts);
+
+            Assert.Equal(new[] { "HEADER", "DETAILS0", "DETAILS1", "FOOTER" }, result.Table.Sections.Select(s => s.SectionName));
+            Assert.Equal(new[] { "$1,100.00", "$550.00", "$1,650.00" }, new[] { "DETAILS0", "DETAILS1", "FOOTER" }.Select(s => result.Table.Cells.Single(c => c.Section == s && c.Column == 6).Text));
+        }
+
+        /// <summary>
+        /// A credit's fee details table on a project with phases, where one credited stage is in
+        /// no phase: that stage gets its details row without a phase heading, the phased stage
+        /// gets its heading and row, and the summary closes the table.
+        /// </summary>
+        [Fact]
+        public void CreditFeeDetails_StageWithoutAPhaseHasNoPhaseHeading()
+        {
+            var credit = new Invoice { InvoiceStages = new List<InvoiceStage>
+            {
+                new InvoiceStage { FeeTypeId = 50, Stage = new Stage { PhaseId = null } },
+                new InvoiceStage { FeeTypeId = 50, Stage = new Stage { PhaseId = 3 } },
+            } };
+            var bookmark = new WordTemplateBookmark { Id = 8, Name = "FEE_DETAILS_TABLE", Source = "FEE_DETAILS_TABLE" };
+            var layouts = new Dictionary<long, WordTable> { { 8, Layout("FEE_DETAILS_TABLE", "HEADER", "FIXED_PHASE", "FIXED_DETAILS", "SUMMARY") } };
+
+            var result = new bookmarksForCredit().GetBookmarkValue(Practice, credit, bookmark, null, new SecurityMatrix { ProjectPhases = true }, layouts, null);
+
+            Assert.Equal(new[] { "HEADER", "FIXED_DETAILS0", "FIXED_PHASE1", "FIXED_DETAILS1", "SUMMARY" }, result.Table.Sections.Select(s => s.SectionName));
+        }
+
+        /// <summary>
+        /// An invoice's transaction table on a project with phases: within each transaction
+        /// group, a phase with several entries gets its heading before them and one footer after
+        /// the last.
+        /// </summary>
+        [Fact]
+        public void InvoiceTransactions_EachPhaseHasOneFooterAfterItsEntries()
+        {
+            var stage = new InvoiceStage { Stage = new Stage { PhaseId = 3 }, Transactions = new List<Transaction>() };
+            foreach (var type in new[] { TransactionType.Time, TransactionType.Time, TransactionType.Travel, TransactionType.Travel })
+            {
+                stage.Transactions.Add(new Transaction { TransactionTypeId = (int)type, InvoiceStage = stage });
+            }
+            var invoice = new Invoice { Project = new Project { EnablePhases = true }, InvoiceStages = new List<InvoiceStage> { stage } };
+            var bookmark = new WordTemplateBookmark { Id = 9, Name = "TRANSACTION_TABLE", Source = "TRANSACTION_TABLE" };
+            var layouts = new Dictionary<long, WordTable> { { 9, Layout("TRANSACTION_TABLE", "HEADER",
+                "STAFF_HEADER", "STAFF_PHASE_HEADER", "STAFF_DETAILS", "STAFF_PHASE_FOOTER", "STAFF_FOOTER",
+                "TRAVEL_HEADER", "TRAVEL_PHASE_HEADER", "TRAVEL_DETAILS", "TRAVEL_PHASE_FOOTER", "TRAVEL_FOOTER", "SUMMARY") } };
+
+            var result = new bookmarksForInvoice().GetBookmarkValue(Practice, invoice, bookmark, null, new SecurityMatrix { ProjectPhases = true }, layouts, null);
+
+            Assert.Equal(new[] { "HEADER",
+                "STAFF_HEADER", "STAFF_PHASE_HEADER-3", "STAFF_DETAILS0", "STAFF_DETAILS1", "STAFF_PHASE_FOOTER-3", "STAFF_FOOTER",
+                "TRAVEL_HEADER", "TRAVEL_PHASE_HEADER-3", "TRAVEL_DETAILS0", "TRAVEL_DETAILS1", "TRAVEL_PHASE_FOOTER-3", "TRAVEL_FOOTER", "SUMMARY" },
+                result.Table.Sections.Select(s => s.SectionName));
         }
     }
 }
