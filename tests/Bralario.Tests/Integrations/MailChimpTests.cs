@@ -54,6 +54,24 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
+        /// Job: when the look-up of an address fails for another reason than "not found" (a server
+        /// error), nothing is put, so one who opted out is not subscribed again.
+        /// </summary>
+        [Fact]
+        public void AddEmailToList_PutsNothingWhenTheLookupFails()
+        {
+            using (var mailChimp = new LocalHttpServer(r => r.Method == "GET"
+                ? IntegKit.Json(new { status = 500 }, 500)
+                : IntegKit.Json(new { id = "m1", email_address = "ann@example.com", status = "subscribed" }), 18763))
+            {
+                var member = new Member { email_address = "ann@example.com" };
+
+                Assert.Null(IntegKit.Resolve<IMailChimpProxy>().AddEmailToList(member));
+                Assert.Empty(mailChimp.Sent("PUT", Members));
+            }
+        }
+
+        /// <summary>
         /// Job: members changed between two dates are read in pages of 100 until total_items is
         /// reached; an unsubscribed member is given its activity.
         /// </summary>

@@ -140,6 +140,38 @@ namespace Bralario.Tests.Data.Excel
         }
 
         /// <summary>
+        /// A sheet written by another program, with inline strings and a header row that leaves
+        /// out an empty cell, reads with each value under the header of its own column.
+        /// </summary>
+        [Fact]
+        public void SheetWithInlineStringsAndAHeaderGap_IsImportedByColumn()
+        {
+            Func<string, string, Cell> text = (reference, value) => new Cell(new InlineString(new Text(value))) { CellReference = reference, DataType = CellValues.InlineString };
+            byte[] workbook;
+            using (var stream = new MemoryStream())
+            {
+                using (var document = SpreadsheetDocument.Create(stream, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+                {
+                    var part = document.AddWorkbookPart();
+                    part.Workbook = new Workbook(new Sheets());
+                    var sheetPart = part.AddNewPart<WorksheetPart>();
+                    sheetPart.Worksheet = new Worksheet(new SheetData(
+                        new Row(text("A1", "Name"), text("C1", "Since")) { RowIndex = 1 },
+                        new Row(text("A2", "Ada"), new Cell(new CellValue("43861")) { CellReference = "C2" }) { RowIndex = 2 }));
+                    part.Workbook.Sheets.Append(new Sheet { Id = part.GetIdOfPart(sheetPart), SheetId = 1, Name = "Contacts" });
+                }
+                workbook = stream.ToArray();
+            }
+
+            var fast = new ExcelWorkbookProxy().ImportDataTableFast(workbook, "Contacts", new List<string> { "Since" });
+
+            Assert.True(fast.Result, fast.Message);
+            Assert.Equal(3, fast.Table.Columns.Count);
+            Assert.Equal("Ada", fast.Table.Rows.Cast<DataRow>().Single()["Name"]);
+            Assert.Equal("31/01/2020", fast.Table.Rows[0]["Since"]);
+        }
+
+        /// <summary>
         /// The landscape report (turned into the PDF report): title, merged headers, a row per
         /// group and its rows, the totals and the filter line, on A3 when asked; a result with no
         /// data fails with a message instead of throwing.
