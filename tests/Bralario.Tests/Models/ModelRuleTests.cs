@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using Bralario.Models;
+using Bralario.Models.Api.v3;
+using Bralario.Models.Api.v3.Projects;
 using Xunit;
 
 namespace Bralario.Tests.Models
@@ -81,6 +84,31 @@ namespace Bralario.Tests.Models
                 SaveForFuturePayment = savedCard
             };
             Assert.Equal(status, subscription.CompanyStatus);
+        }
+
+        /// <summary>
+        /// A project's rating reaches the client only for a user with performance rights.
+        /// </summary>
+        [Theory]
+        [InlineData(true, 4)]
+        [InlineData(false, 0)]
+        public void ProjectJson_ShowsTheRatingOnlyWithPerformanceRights(bool performance, int rating)
+        {
+            var project = new Project { Id = 1, Name = "Rated", Rating = 4 };
+            Assert.Equal(rating, ProjectJson.ConvertProjectToJson(project, 1, "rated", performance).Rating);
+        }
+
+        /// <summary>
+        /// An old estimate stored on the whole-number scale (250 for 250%) splits into full
+        /// resources and a remainder that share its hours.
+        /// </summary>
+        [Fact]
+        public void ResourcingEstimate_SplitsALegacyWholeNumberPercent()
+        {
+            var estimate = new ResourcingEstimateByRate { Percent = 250, Hours = 100, StartDate = new DateTime(2024, 1, 1), EndDate = new DateTime(2024, 1, 31) };
+            var lines = ResourcingEstimateJson.ConvertToJson(estimate, new Configuration());
+            Assert.Equal(new[] { 100m, 100m, 50m }, lines.Select(l => l.Percent).ToArray());
+            Assert.Equal(new[] { 40m, 40m, 20m }, lines.Select(l => l.Hours).ToArray());
         }
     }
 }
