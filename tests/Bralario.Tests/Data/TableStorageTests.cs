@@ -146,5 +146,18 @@ namespace Bralario.Tests.Data
             Assert.Equal("timeout", recorded.Text);
             Assert.InRange(recorded.ErrorDateTime.ToUniversalTime(), before, DateTime.UtcNow.AddSeconds(1));
         }
+
+        /// <summary>
+        /// The latest job exceptions are listed up to the number asked for, however many are held.
+        /// </summary>
+        [Fact]
+        public void JobExceptions_AreListedUpToTheNumberAskedFor()
+        {
+            var tables = new TableUnitOfWork(null);
+            tables.JobExceptions.Add("RunZendeskUpdate.Users", "site-" + Run, "timeout");
+            tables.JobExceptions.Add("RunZendeskUpdate.Organisation", "site-" + Run, "refused");
+
+            Assert.Single(tables.JobExceptions.All(1));
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Bralario.Business.Practice.Concrete;
 using Bralario.Data.Concrete;
 using Bralario.Infrastructure;
@@ -69,6 +70,21 @@ namespace Bralario.Tests.Infrastructure
             Assert.Null(ApplicationDataCache.Get<CacheInt>(prefix + "rates"));
             Assert.False(InRedis(prefix + "staff"));
             Assert.Equal(3, ApplicationDataCache.Get<CacheInt>(other).Value);
+        }
+
+        /// <summary>
+        /// With KeyOfKeys "1" the keys are listed in one Redis entry that every process shares;
+        /// keys set from several threads at once are all listed, and clearing their prefix removes
+        /// them all.
+        /// </summary>
+        [Fact]
+        public void KeyListInRedis_KeepsKeysSetAtOnceForClearing()
+        {
+            var prefix = NewKey() + "_org7_";
+            using (var keyList = new SettingsDomain("KeyOfKeys", "1"))
+            {
+                Assert.Equal(new[] { 40, 0 }, keyList.Create<CacheHost>().SetAtOnceThenClear(prefix, 40));
+            }
         }
 
         /// <summary>
@@ -144,6 +160,18 @@ namespace Bralario.Tests.Infrastructure
         public string AdapterName()
         {
             return ApplicationDataCache.TestOnlyGetCache().GetType().Name;
+        }
+
+        /// <summary>
+        /// The keys listed under the prefix after setting count keys from several threads at once,
+        /// and the values left after clearing the prefix.
+        /// </summary>
+        public int[] SetAtOnceThenClear(string prefix, int count)
+        {
+            Parallel.For(0, count, new ParallelOptions { MaxDegreeOfParallelism = 8 }, i => ApplicationDataCache.SetMinutes(prefix + i, new CacheInt { Value = i }, 5));
+            var listed = ApplicationDataCache.StartsWith(prefix).Count;
+            ApplicationDataCache.ClearStartsWith(prefix);
+            return new[] { listed, Enumerable.Range(0, count).Count(i => ApplicationDataCache.Get<CacheInt>(prefix + i) != null) };
         }
 
         /// <summary>

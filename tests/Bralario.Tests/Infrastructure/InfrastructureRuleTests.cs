@@ -204,5 +204,17 @@ namespace Bralario.Tests.Infrastructure
         {
             Assert.Equal(words, ForeignCurrencyConverter.BaseToForeign(total, rate).SpellNumber(code, symbol));
         }
+
+        /// <summary>
+        /// Short amounts (k, m, b) give a label for amounts with cents just below a band's start
+        /// too.
+        /// </summary>
+        [Theory]
+        [InlineData(999.5, "999.5")]
+        [InlineData(9999.5, "10k")]
+        public void ShortFormat_LabelsAmountsBetweenBands(decimal amount, string label)
+        {
+            Assert.Equal(label, amount.ToShortFormat());
+        }
     }
 }
