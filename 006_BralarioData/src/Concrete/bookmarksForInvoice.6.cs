@@ -137,8 +137,7 @@ namespace Bralario.Data.Concrete
                             // never appear when phase rendering is off.
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)   // Check Phase Rendering is switched on for this Invoice
                             {
-                                var index = timeTransactions.IndexOf(time);
-                                if (showPhaseFooter && (index == timeTransactions.Count - 1 || timeTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
+                                if (showPhaseFooter && IsLastOfPhase(timeTransactions, time, phaseId))
                                 {
                                     showPhaseFooter = false;
                                     sectionName = $"STAFF_PHASE_FOOTER-{phaseId}";
@@ -206,8 +205,7 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                var index = travelTransactions.IndexOf(travel);
-                                if (showPhaseFooter && (index == travelTransactions.Count - 1 || travelTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
+                                if (showPhaseFooter && IsLastOfPhase(travelTransactions, travel, phaseId))
                                 {
                                     showPhaseFooter = false;
                                     sectionName = $"TRAVEL_PHASE_FOOTER-{phaseId}";
@@ -268,8 +266,7 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                var index = cashTransactions.IndexOf(cash);
-                                if (showPhaseFooter && (index == cashTransactions.Count - 1 || cashTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
+                                if (showPhaseFooter && IsLastOfPhase(cashTransactions, cash, phaseId))
                                 {
                                     showPhaseFooter = false;
                                     sectionName = $"CASH_PHASE_FOOTER-{phaseId}";
@@ -331,8 +328,7 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                var index = supplierTransactions.IndexOf(supplier);
-                                if (showPhaseFooter && (index == supplierTransactions.Count - 1 || supplierTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
+                                if (showPhaseFooter && IsLastOfPhase(supplierTransactions, supplier, phaseId))
                                 {
                                     showPhaseFooter = false;
                                     sectionName = $"SUPPLIER_PHASE_FOOTER-{phaseId}";
@@ -394,8 +390,7 @@ namespace Bralario.Data.Concrete
 
                             if (securityMatrix.ProjectPhases && invoice.Project.EnablePhases)     // Check Phase Rendering is switched on for this Invoice
                             {
-                                var index = officeTransactions.IndexOf(office);
-                                if (showPhaseFooter && (index == officeTransactions.Count - 1 || officeTransactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId))
+                                if (showPhaseFooter && IsLastOfPhase(officeTransactions, office, phaseId))
                                 {
                                     showPhaseFooter = false;
                                     sectionName = $"OFFICE_PHASE_FOOTER-{phaseId}";
@@ -437,6 +432,16 @@ namespace Bralario.Data.Concrete
                 TraceLogger.LogException(ex);
             }
             return tableResult;
+        }
+
+        /// <summary>
+        /// Whether the entry is the last of its phase in its phase-ordered group: the group ends
+        /// after it, or the next entry is in another phase.
+        /// </summary>
+        private static bool IsLastOfPhase(List<Transaction> transactions, Transaction entry, long phaseId)
+        {
+            var index = transactions.IndexOf(entry);
+            return index == transactions.Count - 1 || transactions[index + 1].InvoiceStage.Stage.PhaseId != phaseId;
         }
     }
 }

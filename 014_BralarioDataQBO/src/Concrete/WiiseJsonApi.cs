@@ -117,7 +117,7 @@ namespace Bralario.Data.QBO.Concrete
                 ErrorObject errorObject;
                 // When the body parses as a service error, its code and message are thrown as
                 // "code:message". Otherwise the HTTP status is reported.
-                if (TryParseErrorObject(response.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(response.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -147,7 +147,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(result.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -172,7 +172,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(result.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -196,7 +196,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(result.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -240,7 +240,7 @@ namespace Bralario.Data.QBO.Concrete
             if (response.StatusCode != HttpStatusCode.OK)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(response.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(response.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -280,7 +280,7 @@ namespace Bralario.Data.QBO.Concrete
             if (response.StatusCode != HttpStatusCode.NoContent)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(response.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(response.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -313,7 +313,7 @@ namespace Bralario.Data.QBO.Concrete
             if (result.StatusCode != HttpStatusCode.NoContent)
             {
                 ErrorObject errorObject;
-                if (TryParseErrorObject(result.Content, out errorObject) && errorObject != null && errorObject.Error != null)
+                if (TryParseErrorObject(result.Content, out errorObject))
                 {
                     throw new Exception(errorObject.Error.Code + ":" + errorObject.Error.Message);
                 }
@@ -347,7 +347,7 @@ namespace Bralario.Data.QBO.Concrete
             return success;
         }
 
-        public static bool TryParseErrorObject<T>(string str, out T result)
+        public static bool TryParseErrorObject(string str, out ErrorObject result)
         {
             var success = true;
             var serializerSettings = new JsonSerializerSettings
@@ -365,9 +365,9 @@ namespace Bralario.Data.QBO.Concrete
             // MissingMemberHandling.Error makes any property the error type lacks fail the parse,
             // so a normal entity body is not taken for an error. The Error handler swallows each
             // failure and only clears success, so result may still be a partly filled object when
-            // false is returned.
-            result = JsonConvert.DeserializeObject<T>(str, serializerSettings);
-            return success;
+            // false is returned. An empty body, or one without an error member, is no error either.
+            result = JsonConvert.DeserializeObject<ErrorObject>(str, serializerSettings);
+            return success && result != null && result.Error != null;
         }
     }
 }

@@ -105,8 +105,7 @@ namespace CacheManager.Core
                     continue;
                 }
                 var stored = JsonConvert.DeserializeObject<StoredValue>(raw);
-                var type = System.Type.GetType(stored.Type, false) ?? typeof(T);
-                var value = updateValue((T)JsonConvert.DeserializeObject(stored.Json, type, _configuration.DeserializationSettings));
+                var value = updateValue(ValueOf(stored));
                 stored.Type = value.GetType().AssemblyQualifiedName;
                 stored.Json = JsonConvert.SerializeObject(value, _configuration.SerializationSettings);
                 // Written only while the key still holds what was read; else read and update again.
@@ -157,8 +156,7 @@ namespace CacheManager.Core
                 return default(T);
             }
             var stored = JsonConvert.DeserializeObject<StoredValue>(raw);
-            var type = System.Type.GetType(stored.Type, false) ?? typeof(T);
-            var value = (T)JsonConvert.DeserializeObject(stored.Json, type, _configuration.DeserializationSettings);
+            var value = ValueOf(stored);
 
             var timeout = new TimeSpan(stored.TimeoutTicks);
             if (stored.Mode == ExpirationMode.Sliding && timeout > TimeSpan.Zero)
@@ -224,6 +222,15 @@ namespace CacheManager.Core
                 return;
             }
             _memory.Remove(text.Substring(separator + 1));
+        }
+
+        /// <summary>
+        /// The value a stored entry holds, read as the type it was written with.
+        /// </summary>
+        private T ValueOf(StoredValue stored)
+        {
+            var type = System.Type.GetType(stored.Type, false) ?? typeof(T);
+            return (T)JsonConvert.DeserializeObject(stored.Json, type, _configuration.DeserializationSettings);
         }
 
         private static TimeSpan? Expiry(ExpirationMode mode, TimeSpan timeout)
