@@ -95,7 +95,7 @@ namespace Bralario.Tests.Practice
         [Fact]
         public void Organisation_ForAnIdNotStored_GivesEmptyFigures()
         {
-            var missing = PracticeDb.Read(db => db.Organisations.Max(o => o.Id)) + 1000;
+            var missing = PracticeDb.Read(db => db.Organisations.Max(o => (long?)o.Id) ?? 0) + 1000;
             var kit = new PracticeKit();
             ApplicationDataCache.Clear($"auto_organisationid_{missing}_{kit.User.UserName}_organisation_statistics");
 
