@@ -8,7 +8,7 @@ namespace Bralario.Data.Migrations.PracticeDbContext
         public static bool SkipInitialCreate = false;
 
         /// <summary>
-        /// The source holds only this migration's Down (InitialCreate.2.cs), not the Up that
+        /// The source holds only this migration's Down (InitialCreate.Down.cs), not the Up that
         /// created the tables, so a database that lacks them cannot be built from here; a
         /// database that already has them sets SkipInitialCreate.
         /// </summary>
