@@ -4,9 +4,7 @@ using System.Data.Entity.Core.Mapping;
 
 namespace Edm_EntityMappingGeneratedViews
 {
-    using QueryCache = System.Data.Entity.Infrastructure.MappingViews.DbMappingViewCache;
-
-    internal sealed partial class ViewsForBaseEntitySets28b18e180f62153195896c74846e5dd4e72ff4aadc79ce01b14fbdfe09a83f53 : QueryCache
+    internal sealed partial class ViewsForBaseEntitySets28b18e180f62153195896c74846e5dd4e72ff4aadc79ce01b14fbdfe09a83f53 : DbMappingViewCache
     {
         /// <summary>
         /// Returns the Staff update view. The numbering of these GetView methods is used by the
