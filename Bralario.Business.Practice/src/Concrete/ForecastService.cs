@@ -759,7 +759,7 @@ namespace Bralario.Business.Practice.Concrete
                 {
                     var stage = stageService.GetById(organisationId, updatedStage.Id);
                     
-                    //CRMLINK-37 - Stage start dates are updated to the resource of the stage to the update.
+                    //Stage start dates are updated to the resource of the stage to the update.
                     var recalculationSource = WellKnownConstants.ResourcingRecalculationSource.ForecastingCreateFirstStage;
                     // A changed start date selects the stage-date source for the resourcing
                     // recalculation.
@@ -1360,7 +1360,7 @@ namespace Bralario.Business.Practice.Concrete
         }
 
         /// <summary>
-        /// this is to repair some customer data due to CRM-103:
+        /// this is to repair some customer data:
         /// if the historical data is zero, it is restored using the same system as ResourcingConfigurationValueCalculator.
         /// </summary>
         public void CopyCurrentPerDayValueToPastMonths(long organisationId)
@@ -1766,7 +1766,7 @@ namespace Bralario.Business.Practice.Concrete
                     var recalculationSource = WellKnownConstants.ResourcingRecalculationSource.ForecastingCreateFirstStage;
                     if (requireStageDateUpdate == true)
                     {
-                        //CRMLINK-37 - Stage start dates are updated to the resource of the stage to the update.
+                        //Stage start dates are updated to the resource of the stage to the update.
                         recalculationSource = WellKnownConstants.ResourcingRecalculationSource.ForecastingStageDateUpdate;
                     }
 

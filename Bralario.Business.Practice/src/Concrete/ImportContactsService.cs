@@ -1344,7 +1344,7 @@ namespace Bralario.Business.Practice.Concrete
       var existingIndividualNames = new List<Tuple<string, string>>();
       var existingPersonnels = new Dictionary<long, List<ContactItemForImport>>();
 
-      // PSA-36452: Getting all contacts using the GetAll function was resulting in a memory over use exception. 
+      // Getting all contacts using the GetAll function was resulting in a memory over use exception. 
       // We're now using the GetforImport function which uses SP-side paging, resulting in a significantly smaller amount 
       // of memory being used on this step
       List<ContactItemForImport> existingContacts = GetAllContacts(orgId);
@@ -1450,7 +1450,7 @@ namespace Bralario.Business.Practice.Concrete
       var existingIndividualNames = new List<Tuple<string, string>>();
       var existingPersonnels = new Dictionary<long, List<ContactItemForImport>>();
 
-      // PSA-36452: Getting all contacts using the GetAll function was resulting in a memory over use exception. 
+      // Getting all contacts using the GetAll function was resulting in a memory over use exception. 
       // We're now using the GetforImport function which uses SP-side paging, resulting in a significantly smaller amount 
       // of memory being used on this step
       List<ContactItemForImport> existingContacts = GetAllContacts(orgId);
@@ -1534,7 +1534,7 @@ namespace Bralario.Business.Practice.Concrete
       var existingCompanyNames = new List<string>();
       var existingIndividualNames = new List<Tuple<string, string>>();
 
-      // PSA-36452: Getting all contacts using the GetAll function was resulting in a memory over use exception. 
+      // Getting all contacts using the GetAll function was resulting in a memory over use exception. 
       // We're now using the GetforImport function which uses SP-side paging, resulting in a significantly smaller amount 
       // of memory being used on this step
       List<ContactItemForImport> existingContacts = GetAllContacts(orgId);
@@ -1619,7 +1619,7 @@ namespace Bralario.Business.Practice.Concrete
       var existingIndividualNames = new List<Tuple<string, string>>();
       var existingPersonnels = new Dictionary<long, List<ContactItemForImport>>();
 
-      // PSA-36452: Getting all contacts using the GetAll function was resulting in a memory over use exception. 
+      // Getting all contacts using the GetAll function was resulting in a memory over use exception. 
       // We're now using the GetforImport function which uses SP-side paging, resulting in a significantly smaller amount 
       // of memory being used on this step
       List<ContactItemForImport> existingContacts = GetAllContacts(orgId);

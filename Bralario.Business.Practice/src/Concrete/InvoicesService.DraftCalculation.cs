@@ -119,7 +119,7 @@ namespace Bralario.Business.Practice.Concrete
                     invoice.ExchangeRate = 1.0M;
                 }
 
-                //for invoices created on the last day of a month do not use tomorrow's date - ticket # 9278
+                //for invoices created on the last day of a month do not use tomorrow's date
                 invoice.Date = _unitOfWork.CurrentUser.UserNow.Date;
                 // Without a payment term the due date stays equal to the invoice date.
                 invoice.DueDate = invoice.Date;
@@ -479,7 +479,7 @@ namespace Bralario.Business.Practice.Concrete
                 // do not include it.
                 invoiceStage.TotalIncTax = taxCalculation.ValueExTax + taxCalculation.ValueTax + invoiceStage.AmountAdjustment;
 
-                //#4324 Copying totals to amount fields for 5.9.7 : this is correcting an issue
+                //Copying totals to amount fields for 5.9.7 : this is correcting an issue
                 //where a new invoice is calculated from estimate transcations and the amount fields are not updated
                 invoiceStage.AmountExTax = invoiceStage.TotalExTax;
                 invoiceStage.AmountIncTax = invoiceStage.TotalIncTax;

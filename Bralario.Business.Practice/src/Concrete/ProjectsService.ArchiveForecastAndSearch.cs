@@ -34,7 +34,7 @@ namespace Bralario.Business.Practice.Concrete
             // find the folder
             var folder = _documentsAndFoldersService.GetFolderTreeForProject(organisationId, projectId, false, false).Where(f => f.DisplayPath == projectFolderName).FirstOrDefault();
 
-            // append .docx for good measure from SCM-9321
+            // append .docx for good measure
             if (filename.ToLower().IndexOf(".docx") == -1)
             {
                 filename += ".docx";

@@ -914,7 +914,6 @@ namespace Bralario.Business.Practice.Concrete
             }
             else
             {
-                //Bug 10331 
 
                 if (source == WellKnownConstants.ResourcingRecalculationSource.BudgetChanged)
                 {
@@ -1181,7 +1180,7 @@ namespace Bralario.Business.Practice.Concrete
             var organisation = GetOrganisation(organisationId);
             var hasStartAndEnd = false;
 
-            //Fix for Bug 7108; use always fixed dates instead of StageScope, because of Bug 7900
+            //use always fixed dates instead of StageScope
             DateTime startDate = DateTime.UtcNow.AsLocalTime(organisation.TimeZoneId);
             DateTime endDate = DateTime.UtcNow.AsLocalTime(organisation.TimeZoneId).AddMonths(1);
             var datesSpecified = false;
@@ -1270,7 +1269,6 @@ namespace Bralario.Business.Practice.Concrete
 
                     foreach (var eachRate in resourcingConfig)
                     {
-                        // Bug 13768
                         // Issue: rate variation must scoped to the date of the resourcing
 
                         var variation = GetRateVariation(organisationId, eachRate.PrimaryRateId, project, stage, rateDate);
@@ -1424,7 +1422,7 @@ namespace Bralario.Business.Practice.Concrete
                                     var contact = unitOfWork.Contacts.GetById(organisationId, budget.ContactId.Value);
                                     ContactExtensions.ContactCostParams staffCost = contact.GetCostParams(todayInOrganisation.DateToInt(), financialControl);
 
-                                    // Bug 10081: Do not calculate resourcing for members with zero (to be turned off utilisation amount)
+                                    // Do not calculate resourcing for members with zero (to be turned off utilisation amount)
                                     if (staffCost.Utilisation == decimal.Zero)
                                         return;
 
@@ -1710,7 +1708,7 @@ namespace Bralario.Business.Practice.Concrete
             var syncronisedBudgetLines = currentBudget.Where(b => b.Rate.TypeId != (long)WellKnownConstants.RateType.DirectResource).Sum(l => l.Total); // Cost optimisation buffer
             var fixedIncosts = currentBudget.Where(b => b.Rate.TypeId == (long)WellKnownConstants.RateType.FixedContingency).Sum(l => l.Total);
 
-            // bug 9746 - use configuration of the requested date, scoped to the organisation (don't use cache): Primary rate may be different by OFFICE
+            // use configuration of the requested date, scoped to the organisation (don't use cache): Primary rate may be different by OFFICE
             ReadOrganisationRateVariation(organisationId, resourcingConfig.Select(rc => rc.PrimaryRateId).ToList());
             var updatedList = new List<long>();
 
@@ -1783,7 +1781,7 @@ namespace Bralario.Business.Practice.Concrete
 
         private List<TaskRateStaff> UpdateBudgetWithNewRateVariation(long organisationId, Project project, Stage stage, List<ResourcingConfiguration> resourcingConfig, DateTime stageStartDate, DateTime stageEndDate, DateTime rateDate)
         {
-            // bug 9746 - use configuration of the requested date, scoped to the organisation (don't use cache): Primary rate may be different by OFFICE
+            // use configuration of the requested date, scoped to the organisation (don't use cache): Primary rate may be different by OFFICE
             ReadOrganisationRateVariation(organisationId, resourcingConfig.Select(rc => rc.PrimaryRateId).ToList());
 
             stage.TaskRateStaffs.ToList().ForEach(budgetLine =>
@@ -2282,7 +2280,6 @@ namespace Bralario.Business.Practice.Concrete
             {
                 foreach (var eachResult in results)
                 {
-                    // Bug 12425
                     var percentage = eachResult.StaffId > 0 && eachResult.StaffPercent >= 0 ? eachResult.StaffPercent : eachResult.Percent;
 
                     var orignalPercentage = percentage;
@@ -2386,7 +2383,6 @@ namespace Bralario.Business.Practice.Concrete
         {
             foreach (var eachWeeklyData in weeklyDataList)
             {
-                //Bug 11635
                 //Goal should be no staff in the org at any time are allowed accept a working day more than 100% doing something
 
                 //First identify the first and last day of the week
@@ -2472,7 +2468,6 @@ namespace Bralario.Business.Practice.Concrete
             List<ResourcingEstimate> updatedEstimates;
             ResourcingEstimate finalState;
 
-            // Bug 12324 Fix
             if (isSplit == true)
             {
                 // Only one estimate can be split at a time; after the split the new piece replaces
@@ -2487,7 +2482,6 @@ namespace Bralario.Business.Practice.Concrete
                 resourcingEstimateIds.Clear();
                 resourcingEstimateIds.Add(splitOffResourceEstimate.Id); // This is so that the later code is applied correctly - the desired record is updated correctly
             }
-            // Bug 12324 end
 
             updatedEstimates = unitOfWork.ResourcingEstimates.GetByMultipleIds(organisationId, resourcingEstimateIds).ToList();
             var weekStartDate = year.FirstDateOfWeekISO8601(weekNo);

@@ -699,7 +699,7 @@ namespace Bralario.Business.Practice.Concrete
             matrix.ProjectTransactionQuery = accessLevel > 5;
             matrix.ProjectTransactionLock = accessLevel > 5;
             matrix.ProjectTransactionsDelete = accessLevel >= 9;
-            matrix.ProjectTransactionForceApprove = accessLevel >= 9;//as per Solutions Team request for ticket 253064, default to false for Level 6
+            matrix.ProjectTransactionForceApprove = accessLevel >= 9;//as per Solutions Team request, default to false for Level 6
             matrix.ProjectStatusChange = accessLevel >= 6;
             matrix.ProjectInvoice = accessLevel >= 5;
             matrix.ProjectRecalculateFinancials = development || beta || sandBox || preProd;
@@ -891,10 +891,10 @@ namespace Bralario.Business.Practice.Concrete
             matrix.StaffFolderTemplatesEdit = accessLevel >= 8;
             matrix.StaffFolderTemplatesDelete = accessLevel >= 8;
 
-            matrix.TimesheetTaskCreate = accessLevel >= 7; //as per Marketing request for Ticket#232233, default to false for Level 6
-            matrix.TimesheetTaskRead = accessLevel >= 7;//as per Marketing request for Ticket#232233, default to false for Level 6
-            matrix.TimesheetTaskDelete = accessLevel >= 7;//as per Marketing request for Ticket#232233, default to false for Level 6
-            matrix.TimesheetTaskEdit = accessLevel >= 7;//as per Marketing request for Ticket#232233, default to false for Level 6
+            matrix.TimesheetTaskCreate = accessLevel >= 7; //as per Marketing request, default to false for Level 6
+            matrix.TimesheetTaskRead = accessLevel >= 7;//as per Marketing request, default to false for Level 6
+            matrix.TimesheetTaskDelete = accessLevel >= 7;//as per Marketing request, default to false for Level 6
+            matrix.TimesheetTaskEdit = accessLevel >= 7;//as per Marketing request, default to false for Level 6
 
             matrix.TimesheetTaskSubmitTimesheetForOthers = accessLevel >= 9;
 
@@ -1073,7 +1073,7 @@ namespace Bralario.Business.Practice.Concrete
             matrix.OfficeTransactionQuery = accessLevel > 5;
             matrix.OfficeTransactionLock = accessLevel > 5;
             matrix.OfficeTransactionsDelete = accessLevel >= 9;
-            matrix.OfficeTransactionForceApprove = accessLevel >= 9;//as per Solutions Team request for ticket 253064, default to false for Level 6, changed on 29 Oct 2021
+            matrix.OfficeTransactionForceApprove = accessLevel >= 9;//as per Solutions Team request, default to false for Level 6, changed on 29 Oct 2021
 
             matrix.CurrencyCreate = development;
             matrix.CurrencyRead = development;
@@ -1123,8 +1123,8 @@ namespace Bralario.Business.Practice.Concrete
             matrix.ReportsOData = accessLevel == 7 || accessLevel >= 9;
             matrix.ReportsCustomise = accessLevel >= 1;
             matrix.ReportsCreate = false;
-            matrix.ReportsCustomColumns = false; //as per Ticket#248809, default to false on this release for Level 6 and above
-            matrix.ReportsCustomGrouping = false; //as per Ticket#248809, default to false on this release for Level 6 and above
+            matrix.ReportsCustomColumns = false; //default to false on this release for Level 6 and above
+            matrix.ReportsCustomGrouping = false; //default to false on this release for Level 6 and above
 
             matrix.EmailTemplate = false;
             matrix.EmailTemplatesRead = accessLevel >= 8;
@@ -1423,10 +1423,10 @@ namespace Bralario.Business.Practice.Concrete
             matrix.DocumentTemplateCreateLayout = accessLevel >= 8;
             matrix.DocumentTemplateReadLayout = accessLevel >= 8;
 
-            matrix.TimesheetTaskCreate = accessLevel >= 7; //as per Marketing request for Ticket#232233, default to false for Level 6
-            matrix.TimesheetTaskRead = accessLevel >= 7;//as per Marketing request for Ticket#232233, default to false for Level 6
-            matrix.TimesheetTaskDelete = accessLevel >= 7;//as per Marketing request for Ticket#232233, default to false for Level 6
-            matrix.TimesheetTaskEdit = accessLevel >= 7;//as per Marketing request for Ticket#232233, default to false for Level 6
+            matrix.TimesheetTaskCreate = accessLevel >= 7; //as per Marketing request, default to false for Level 6
+            matrix.TimesheetTaskRead = accessLevel >= 7;//as per Marketing request, default to false for Level 6
+            matrix.TimesheetTaskDelete = accessLevel >= 7;//as per Marketing request, default to false for Level 6
+            matrix.TimesheetTaskEdit = accessLevel >= 7;//as per Marketing request, default to false for Level 6
 
             matrix.TimesheetsOvertime = true;
             // This repeats the 7-or-9 rule already reached through StaffCreate above, so the final
@@ -1588,11 +1588,11 @@ namespace Bralario.Business.Practice.Concrete
             matrix.OfficeTransactionQuery = accessLevel > 5;
             matrix.OfficeTransactionLock = accessLevel > 5;
             matrix.OfficeTransactionsDelete = accessLevel >= 9;
-            matrix.OfficeTransactionForceApprove = accessLevel >= 9; //as per Solutions Team request for ticket 253064, default to false for Level 6, changed on 29 Oct 2021
+            matrix.OfficeTransactionForceApprove = accessLevel >= 9; //as per Solutions Team request, default to false for Level 6, changed on 29 Oct 2021
 
             matrix.AuditCanView = accessLevel == 7 || accessLevel == 9;
 
-            //as per Ticket#311451, default to false for Bus level
+            //default to false for Bus level
             matrix.CurrencyCreate = development;
             // The Bus tier grants currency only in dev. The Enterprise tier then forces it off in
             // every environment.
@@ -1700,7 +1700,7 @@ namespace Bralario.Business.Practice.Concrete
             matrix.OfficeEdit = accessLevel >= 8;
             matrix.ShowOfficeExpenseInTimesheets = false;
 
-            //as per #351043, this dashboard panel will only be displayed on the Enterprise plan
+            //this dashboard panel will only be displayed on the Enterprise plan
             matrix.DashboardPanelWinVsLoss = accessLevel >= 6;
         }
 
