@@ -228,7 +228,7 @@ namespace Bralario.Business.Practice.Concrete
             foreach (BillTransaction billTran in billTrans)
             {
                 var tranEntry = new TransactionEntry();
-                tranEntry.TransactionTypeId = (long)WellKnownData.AllocateTransactionType.Id;
+                tranEntry.TransactionTypeId = WellKnownData.AllocateTransactionType.Id;
                 tranEntry.RateVariationId = billTran.RateVariationId;
                 tranEntry.ContactId = billTran.ContactId;
                 tranEntry.ProjectId = billTran.ProjectId;

@@ -695,7 +695,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             // The original row supplies the project, contact, staff and parent ids used to clear
             // caches. These are the values from before the update.
-            var original = this.db.Folders.GetById(folder.OrganisationsId, (long)folder.Id);
+            var original = this.db.Folders.GetById(folder.OrganisationsId, folder.Id);
 
             if (original == null)
             {

@@ -194,7 +194,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 if (row != null)
                 {
-                    row.DatabaseId = (long)eachKeyValue.Value.Id;
+                    row.DatabaseId = eachKeyValue.Value.Id;
                 }
             }
 

@@ -155,7 +155,7 @@ namespace Bralario.Business.Practice.Concrete
             Contact contact = _unitOfWork.Staff.GetById(organisationId, id);
             if (contact == null)
                 return contact;
-            contact.Tags = _tagService.GetTagsForParent((int)contact.OrganisationId, (int)Convert.ToInt32(Bralario.Models.Tag.TagType.Staff), (int)contact.Id);
+            contact.Tags = _tagService.GetTagsForParent((int)contact.OrganisationId, Convert.ToInt32(Bralario.Models.Tag.TagType.Staff), (int)contact.Id);
 
             FinancialControl fc = _unitOfWork.FinancialControls.Current(organisationId);
             if (contact != null && fc != null)
