@@ -190,8 +190,7 @@ namespace Bralario.Business.Practice.Concrete
             {
                 // Drafts and items still sending are hidden from a contact's view; any other
                 // status, including null, is returned.
-                var communications = _unitOfWork.Communication.GetAllForProjectContact(organisationId, projectId, projectContact.Id).Where(a => a.Status != "Draft" && a.Status != "Sending").ToList();
-                return communications;
+                return _unitOfWork.Communication.GetAllForProjectContact(organisationId, projectId, projectContact.Id).Where(a => a.Status != "Draft" && a.Status != "Sending").ToList();
             }
             return new List<Communication>();
         }

@@ -83,8 +83,7 @@ namespace Bralario.Business.Practice.Concrete
             }
 
             var projectRows = this.Parse(organisationId, tableWithProjects);
-            var jobId = _importsRepository.CreateJob(JobType, organisationId, loggedInUserId, projectRows);
-            return jobId;
+            return _importsRepository.CreateJob(JobType, organisationId, loggedInUserId, projectRows);
         }
 
         public void Parse(long organisationId, long loggedInUserId, string jobId, DataTable tableWithProjects)

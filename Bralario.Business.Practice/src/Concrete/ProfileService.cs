@@ -157,8 +157,7 @@ namespace Bralario.Business.Practice.Concrete
             if (string.IsNullOrEmpty(email))
                 return null;
 
-            var user = _identity.GetUserByEmailIncludingNonValid(email);
-            return user;
+            return _identity.GetUserByEmailIncludingNonValid(email);
         }
 
         public string MergeProfileCode()

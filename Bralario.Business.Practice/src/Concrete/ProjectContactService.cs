@@ -1010,8 +1010,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public List<ProjectContact> GetMultipleById(long organisationId, long projectId, List<long> projectContactIds)
         {
-            var result = _unitOfWork.ProjectContacts.GetMultipleById(organisationId, projectId, projectContactIds).ToList();
-            return result;
+            return _unitOfWork.ProjectContacts.GetMultipleById(organisationId, projectId, projectContactIds).ToList();
         }
 
         public void UpdateProjectContactProjectManagerDuplicate(long organisationId)

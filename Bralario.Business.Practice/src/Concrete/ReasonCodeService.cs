@@ -25,8 +25,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public IPagingList<ReasonCode> GetPagedReasonCodes(long organisationId, FilterCriteria criteria)
         {
-            var reasonCode = db.ReasonCodes.GetPaged(organisationId, criteria);
-            return reasonCode;
+            return db.ReasonCodes.GetPaged(organisationId, criteria);
         }
 
         public ReasonCode Get(long organisationId, long id)

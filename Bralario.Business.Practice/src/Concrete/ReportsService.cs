@@ -1161,8 +1161,7 @@ namespace Bralario.Business.Practice.Concrete
             // The link points to the newest version that is not checked out, and it stays valid
             // for 720 hours.
             var lastVersion = repordDocument.DocumentVersions.Where(o => o.CheckOutDate == null).OrderByDescending(a => a.Id).Take(1).FirstOrDefault();
-            var reportUrl = this.filesService.GetDownloadUrl(repordDocument.BlobContainerName, lastVersion.UniqueName, fileName, 720);
-            return reportUrl;
+            return this.filesService.GetDownloadUrl(repordDocument.BlobContainerName, lastVersion.UniqueName, fileName, 720);
         }
 
         public string GetReportTitle(long organisationId, long reportId)

@@ -24,8 +24,7 @@ namespace Bralario.Business.Practice.Concrete
         /// </summary>
         public List<StageResourcingSummary> CalculateResourcingSummaryForStage(long organisationId, long stageId)
         {
-            var summaries = unitOfWork.StageResourcingSummaries.CalculateResourcingSummaryForStage(organisationId, stageId);
-            return summaries;
+            return unitOfWork.StageResourcingSummaries.CalculateResourcingSummaryForStage(organisationId, stageId);
 
         }
 

@@ -448,8 +448,7 @@ namespace Bralario.Business.Practice.Concrete
 
 		public IList<DomainModel> GetTimersByGroupId(string username, string groupId)
 		{
-			IList<DomainModel> history = _table.UserTimers.GetTimersByGroupId(username, groupId);
-			return history;
+			return _table.UserTimers.GetTimersByGroupId(username, groupId);
 		}
 
 		public DomainModel UpdateTime(string id, double duration)

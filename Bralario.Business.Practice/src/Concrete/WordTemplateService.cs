@@ -903,8 +903,7 @@ namespace Bralario.Business.Practice.Concrete
             using (var stream = new MemoryStream())
             {
                 _blobs.WordTemplates(organisationId).DownloadToStream(templateFilename, stream);
-                var dataByteArray = stream.ToArray();
-                return dataByteArray;
+                return stream.ToArray();
             }
         }
 

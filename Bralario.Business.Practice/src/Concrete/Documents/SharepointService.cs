@@ -131,8 +131,7 @@ namespace Bralario.Business.Practice.Concrete.Documents
             }
             _documentsAndFoldersService.GetFullFolderName(org, docFolder, docProject, fullNewFileList);
 
-            var URL = await GetFolderUrlAndGenerateFolder(org.Id, fullNewFileList);
-            return URL;
+            return await GetFolderUrlAndGenerateFolder(org.Id, fullNewFileList);
         }
 
         public async Task CreateNewVersionFromSharepoint(long organisationId, long documentId)
