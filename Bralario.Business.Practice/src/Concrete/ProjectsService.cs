@@ -539,12 +539,12 @@ namespace Bralario.Business.Practice.Concrete
                 }
             }
 
-            var number0 = _db.Numberings.GetProjectNumber(organisationId, numberingId, number, createdDate, isTemplate);
+            var numberingResult = _db.Numberings.GetProjectNumber(organisationId, numberingId, number, createdDate, isTemplate);
             // Saving here stores whatever the numbering repository changed while producing the
             // number.
             _db.SaveChanges();
 
-            return number0;
+            return numberingResult;
         }
 
 
