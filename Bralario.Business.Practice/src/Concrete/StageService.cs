@@ -723,7 +723,7 @@ namespace Bralario.Business.Practice.Concrete
 
                     // Forecast distribution type 2 is treated as custom, so its monthly forecasts
                     // are moved to the new dates.
-                    if (stage.ForecastDistributionTypeId == 2)
+                    if (stage.ForecastDistributionTypeId == (long)ForecastDistributionType.Custom)
                     {
                         this.AdjustCustomForecast(organisationId, stage, startDate, endDate);
                     }
@@ -790,7 +790,7 @@ namespace Bralario.Business.Practice.Concrete
                             newEndDate = stage.EndDate.Value.AddDays(daysMoved);
                         }
 
-                        if (stage.ForecastDistributionTypeId == 2)
+                        if (stage.ForecastDistributionTypeId == (long)ForecastDistributionType.Custom)
                         {
                             this.AdjustCustomForecast(organisationId, stage, newStartDate, newEndDate);
                         }
@@ -965,7 +965,7 @@ namespace Bralario.Business.Practice.Concrete
                     }
             
                     // Custom forecasts are moved only for stages that already had both dates.
-                    if (stage.StartDate != null && stage.EndDate != null && stage.ForecastDistributionTypeId == 2)
+                    if (stage.StartDate != null && stage.EndDate != null && stage.ForecastDistributionTypeId == (long)ForecastDistributionType.Custom)
                     {
                         this.AdjustCustomForecast(organisationId, stage, childResult.NewStartDate, childResult.NewEndDate);
                     }
