@@ -325,10 +325,10 @@ namespace Bralario.Business.Practice.Concrete
                 audit.AddText(string.Format("added new file '{0}' -", documentVersion.FileWithExtension));
                 string sslname = document.SecurityLevelId == null ? "Default" : _db.SecurityLevels.GetById(document.OrganisationId, document.SecurityLevelId.Value).Name;
                 audit.AddText(string.Format("security set to '{0}' -", sslname));
-                var roofFolderName = _documentsAndFoldersService.GetRootFolder(document.OrganisationId, document.ProjectId, document.ContactId, document.StaffId);
+                var rootFolderName = _documentsAndFoldersService.GetRootFolder(document.OrganisationId, document.ProjectId, document.ContactId, document.StaffId);
                 // A document with no folder sits in the root folder of its project, contact or
                 // staff scope.
-                var folderConstant = document.FolderId == null ? roofFolderName : _db.Folders.GetById(document.OrganisationId, document.FolderId.Value).Name;
+                var folderConstant = document.FolderId == null ? rootFolderName : _db.Folders.GetById(document.OrganisationId, document.FolderId.Value).Name;
                 audit.AddText(string.Format("stored in folder '{0}' -", folderConstant));
                 if (!string.IsNullOrEmpty(audit.ToString()))
                 {
@@ -437,8 +437,8 @@ namespace Bralario.Business.Practice.Concrete
                 audit.AddText(string.Format("added new file '{0}' -", documentVersion.FileWithExtension));
                 string sslname = doc.SecurityLevelId == null ? "Default" : _db.SecurityLevels.GetById(doc.OrganisationId, doc.SecurityLevelId.Value).Name;
                 audit.AddText(string.Format("security set to '{0}' -", sslname));
-                var roofFolderName = _documentsAndFoldersService.GetRootFolder(doc.OrganisationId, doc.ProjectId, doc.ContactId, doc.StaffId);
-                var folderConstant = doc.FolderId == null ? roofFolderName : _db.Folders.GetById(doc.OrganisationId, doc.FolderId.Value).Name;
+                var rootFolderName = _documentsAndFoldersService.GetRootFolder(doc.OrganisationId, doc.ProjectId, doc.ContactId, doc.StaffId);
+                var folderConstant = doc.FolderId == null ? rootFolderName : _db.Folders.GetById(doc.OrganisationId, doc.FolderId.Value).Name;
                 audit.AddText(string.Format("stored in folder '{0}' -", folderConstant));
                 if (!string.IsNullOrEmpty(audit.ToString()))
                 {
@@ -539,8 +539,8 @@ namespace Bralario.Business.Practice.Concrete
                 audit.AddText(string.Format("uploaded new version file '{0}' -", documentVersion.FileWithExtension));
                 string sslname = documentVersion.Document.SecurityLevelId == null ? "Default" : _db.SecurityLevels.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.SecurityLevelId.Value).Name;
                 audit.AddText(string.Format("security set to '{0}' -", sslname));
-                var roofFolderName = _documentsAndFoldersService.GetRootFolder(documentVersion.Document.OrganisationId, documentVersion.Document.ProjectId, documentVersion.Document.ContactId, documentVersion.Document.StaffId);
-                var folderConstant = documentVersion.Document.FolderId == null ? roofFolderName : _db.Folders.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.FolderId.Value).Name;
+                var rootFolderName = _documentsAndFoldersService.GetRootFolder(documentVersion.Document.OrganisationId, documentVersion.Document.ProjectId, documentVersion.Document.ContactId, documentVersion.Document.StaffId);
+                var folderConstant = documentVersion.Document.FolderId == null ? rootFolderName : _db.Folders.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.FolderId.Value).Name;
                 audit.AddText(string.Format("stored in folder '{0}'.", folderConstant));
                 if (!string.IsNullOrEmpty(audit.ToString()))
                 {
@@ -623,8 +623,8 @@ namespace Bralario.Business.Practice.Concrete
                 audit.AddText(string.Format("added new file '{0}' -", documentVersion.FileWithExtension));
                 string sslname = document.SecurityLevelId == null ? "Default" : _db.SecurityLevels.GetById(document.OrganisationId, document.SecurityLevelId.Value).Name;
                 audit.AddText(string.Format("security set to '{0}' -", sslname));
-                var roofFolderName = _documentsAndFoldersService.GetRootFolder(document.OrganisationId, document.ProjectId, document.ContactId, document.StaffId);
-                var folderConstant = document.FolderId == null ? roofFolderName : _db.Folders.GetById(document.OrganisationId, document.FolderId.Value).Name;
+                var rootFolderName = _documentsAndFoldersService.GetRootFolder(document.OrganisationId, document.ProjectId, document.ContactId, document.StaffId);
+                var folderConstant = document.FolderId == null ? rootFolderName : _db.Folders.GetById(document.OrganisationId, document.FolderId.Value).Name;
                 audit.AddText(string.Format("stored in folder '{0}' -", folderConstant));
                 if (!string.IsNullOrEmpty(audit.ToString()))
                 {
@@ -678,8 +678,8 @@ namespace Bralario.Business.Practice.Concrete
                 audit.AddText(string.Format("uploaded new version file '{0}' -", documentVersion.FileWithExtension));
                 string sslname = documentVersion.Document.SecurityLevelId == null ? "Default" : _db.SecurityLevels.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.SecurityLevelId.Value).Name;
                 audit.AddText(string.Format("security set to '{0}' -", sslname));
-                var roofFolderName = _documentsAndFoldersService.GetRootFolder(documentVersion.Document.OrganisationId, documentVersion.Document.ProjectId, documentVersion.Document.ContactId, documentVersion.Document.StaffId);
-                var folderConstant = documentVersion.Document.FolderId == null ? roofFolderName : _db.Folders.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.FolderId.Value).Name;
+                var rootFolderName = _documentsAndFoldersService.GetRootFolder(documentVersion.Document.OrganisationId, documentVersion.Document.ProjectId, documentVersion.Document.ContactId, documentVersion.Document.StaffId);
+                var folderConstant = documentVersion.Document.FolderId == null ? rootFolderName : _db.Folders.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.FolderId.Value).Name;
                 audit.AddText(string.Format("stored in folder '{0}'.", folderConstant));
                 if (!string.IsNullOrEmpty(audit.ToString()))
                 {
@@ -777,8 +777,8 @@ namespace Bralario.Business.Practice.Concrete
                 audit.AddText(string.Format("uploaded new version file '{0}' -", documentVersion.FileWithExtension));
                 string sslname = documentVersion.Document.SecurityLevelId == null ? "Default" : _db.SecurityLevels.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.SecurityLevelId.Value).Name;
                 audit.AddText(string.Format("security set to '{0}' -", sslname));
-                var roofFolderName = _documentsAndFoldersService.GetRootFolder(documentVersion.Document.OrganisationId, documentVersion.Document.ProjectId, documentVersion.Document.ContactId, documentVersion.Document.StaffId);
-                var folderConstant = documentVersion.Document.FolderId == null ? roofFolderName : _db.Folders.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.FolderId.Value).Name;
+                var rootFolderName = _documentsAndFoldersService.GetRootFolder(documentVersion.Document.OrganisationId, documentVersion.Document.ProjectId, documentVersion.Document.ContactId, documentVersion.Document.StaffId);
+                var folderConstant = documentVersion.Document.FolderId == null ? rootFolderName : _db.Folders.GetById(documentVersion.Document.OrganisationId, documentVersion.Document.FolderId.Value).Name;
                 audit.AddText(string.Format("stored in folder '{0}'.", folderConstant));
                 if (!string.IsNullOrEmpty(audit.ToString()))
                 {
@@ -1369,9 +1369,9 @@ namespace Bralario.Business.Practice.Concrete
             }
             if (dbDocument.FolderId.GetValueOrDefault(0) != document.FolderId.GetValueOrDefault(0))
             {
-                var roofFolder = _documentsAndFoldersService.GetRootFolder(document.OrganisationId, dbDocument.ProjectId, dbDocument.ContactId, dbDocument.StaffId);
-                var thisFolder = dbDocument.FolderId == null ? roofFolder : _db.Folders.GetById(dbDocument.OrganisationId, dbDocument.FolderId.Value).Name;
-                var otherFolder = document.FolderId == null ? roofFolder : _db.Folders.GetById(document.OrganisationId, document.FolderId.Value).Name;
+                var rootFolder = _documentsAndFoldersService.GetRootFolder(document.OrganisationId, dbDocument.ProjectId, dbDocument.ContactId, dbDocument.StaffId);
+                var thisFolder = dbDocument.FolderId == null ? rootFolder : _db.Folders.GetById(dbDocument.OrganisationId, dbDocument.FolderId.Value).Name;
+                var otherFolder = document.FolderId == null ? rootFolder : _db.Folders.GetById(document.OrganisationId, document.FolderId.Value).Name;
                 audit.AddText(string.Format("Moved file from folder {0} to {1}", thisFolder, otherFolder));
             }
 
@@ -1683,9 +1683,9 @@ namespace Bralario.Business.Practice.Concrete
         public void MoveFileToFolder(long organisationId, long fileId, long? folderId)
         {
             var doc = _db.Documents.GetById(organisationId, fileId);
-            var roofFolder = _documentsAndFoldersService.GetRootFolder(organisationId, doc.ProjectId, doc.ContactId, doc.StaffId);
-            var thisFolder = doc.FolderId == null ? roofFolder : _db.Folders.GetById(organisationId, doc.FolderId.Value).Name;
-            var otherFolder = folderId == null ? roofFolder : _db.Folders.GetById(organisationId, folderId.Value).Name;
+            var rootFolder = _documentsAndFoldersService.GetRootFolder(organisationId, doc.ProjectId, doc.ContactId, doc.StaffId);
+            var thisFolder = doc.FolderId == null ? rootFolder : _db.Folders.GetById(organisationId, doc.FolderId.Value).Name;
+            var otherFolder = folderId == null ? rootFolder : _db.Folders.GetById(organisationId, folderId.Value).Name;
             var document = _db.Documents.MoveFileToFolder(organisationId, fileId, folderId);
 
             var dupFileNames = _db.Documents.GetDocumentsWithMatchingName(new DocumentsCriteria()

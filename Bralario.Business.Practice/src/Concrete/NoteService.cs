@@ -1189,12 +1189,12 @@ namespace Bralario.Business.Practice.Concrete
 
         public bool IsNoteLikedByContact(long organisationId, long noteId, long contactId)
         {
-            var _entOne = _unitOfWork.Notes.GetById(organisationId, noteId);
-            if (_entOne != null)
+            var note = _unitOfWork.Notes.GetById(organisationId, noteId);
+            if (note != null)
             {
-                if (_entOne.NoteLikes != null)
+                if (note.NoteLikes != null)
                 {
-                    var likes = _entOne.NoteLikes.Where(o => o.ContactId == contactId).FirstOrDefault();
+                    var likes = note.NoteLikes.Where(o => o.ContactId == contactId).FirstOrDefault();
                     if (likes != null)
                     {
                         return true;
@@ -1214,14 +1214,14 @@ namespace Bralario.Business.Practice.Concrete
 
         public bool IsNoteFollowedByContact(long organisationId, long noteId, long contactId)
         {
-            var _entOne = _unitOfWork.Notes.GetById(organisationId, noteId);
-            if (_entOne != null)
+            var note = _unitOfWork.Notes.GetById(organisationId, noteId);
+            if (note != null)
             {
-                if (_entOne.NoteNotifications != null)
+                if (note.NoteNotifications != null)
                 {
                     // Only an active notification counts as following. An inactive row means the
                     // contact has unfollowed.
-                    var notification = _entOne.NoteNotifications.Where(o => o.ContactId == contactId && o.IsActive == true).FirstOrDefault();
+                    var notification = note.NoteNotifications.Where(o => o.ContactId == contactId && o.IsActive == true).FirstOrDefault();
                     if (notification != null)
                     {
                         // following
@@ -1244,12 +1244,12 @@ namespace Bralario.Business.Practice.Concrete
 
         public bool IsNoteCommentLikedByContact(long organisationId, long noteCommentId, long contactId)
         {
-            var _entOne = _unitOfWork.NoteComments.GetById(organisationId, noteCommentId);
-            if (_entOne != null)
+            var noteComment = _unitOfWork.NoteComments.GetById(organisationId, noteCommentId);
+            if (noteComment != null)
             {
-                if (_entOne.NoteLikes != null)
+                if (noteComment.NoteLikes != null)
                 {
-                    var likes = _entOne.NoteLikes.Where(o => o.ContactId == contactId).FirstOrDefault();
+                    var likes = noteComment.NoteLikes.Where(o => o.ContactId == contactId).FirstOrDefault();
                     if (likes != null)
                     {
                         return true;

@@ -247,10 +247,10 @@ namespace Bralario.Business.Practice.Concrete
                 re.StaffPercent = newPercent;
                 re.StaffHoursPerDay = staffHoursPerDay * newPercent;
                 var stdHoursPerDayForToday = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(organisationId, re.RateId, null);
-                var worDays = stdHoursPerDayForToday * numberOfWorkingDays;
+                var workingDaysHours = stdHoursPerDayForToday * numberOfWorkingDays;
                 // Example: 8 staff hours a day over 10 working days at 0.5 gives 40 hours; with a
                 // standard 7.5 hours a day, Percent = 40 / 75 = 0.5333.
-                re.Percent = re.Hours / worDays;
+                re.Percent = re.Hours / workingDaysHours;
             }
             else
             {
@@ -1411,8 +1411,8 @@ namespace Bralario.Business.Practice.Concrete
                                 };
 
                                 var localHoursPerDay = unitOfWork.ResourcingEstimates.GetHoursPerDayForToday(organisationId, budget.RateId);
-                                var worDays = localHoursPerDay * numberOfWorkingDays;
-                                resourcingEstimate.Percent = Math.Round(resourcingEstimate.Hours / worDays, 4);
+                                var workingDaysHours = localHoursPerDay * numberOfWorkingDays;
+                                resourcingEstimate.Percent = Math.Round(resourcingEstimate.Hours / workingDaysHours, 4);
                             }
 
                             if (resourcingEstimate != null)

@@ -348,8 +348,8 @@ namespace Bralario.Business.Practice.Concrete
 
 			var runningGroupIds = allTimers.Where(x => x.IsRunning).Select(t => t.GroupId).ToList();
 			
-			var all2 = allTimers.Where(s => runningGroupIds.Contains(s.GroupId)).OrderByDescending(user => user.StartDate);
-			var list = all2.ToList();
+			var runningGroupTimers = allTimers.Where(s => runningGroupIds.Contains(s.GroupId)).OrderByDescending(user => user.StartDate);
+			var list = runningGroupTimers.ToList();
 			if (list == null)
 				return null;
 
@@ -374,13 +374,13 @@ namespace Bralario.Business.Practice.Concrete
 
 			List<string> runningGroupIds = all.Where(x => x.IsRunning).Select(t => t.GroupId).ToList();
 
-			List<DomainModel> all2 = all.Where(s => !runningGroupIds.Contains(s.GroupId)).OrderByDescending(user => user.StartDate).ToList();
+			List<DomainModel> pausedTimers = all.Where(s => !runningGroupIds.Contains(s.GroupId)).OrderByDescending(user => user.StartDate).ToList();
 
-			if (all2 == null)
+			if (pausedTimers == null)
 				return null;
 
 			//Group timers
-			List<UserTimer> list = groupTimers(all2).ToList();
+			List<UserTimer> list = groupTimers(pausedTimers).ToList();
 
 			//Apply filtering here
 			switch (criteria.FilterType)
@@ -414,12 +414,12 @@ namespace Bralario.Business.Practice.Concrete
 			
 			List<string> runningGroupIds = all.Where(x => x.IsRunning).Select(t => t.GroupId).ToList();
 
-			List<DomainModel> all2 = all.Where(s => !runningGroupIds.Contains(s.GroupId)).OrderByDescending(user => user.StartDate).ToList();
+			List<DomainModel> pausedTimers = all.Where(s => !runningGroupIds.Contains(s.GroupId)).OrderByDescending(user => user.StartDate).ToList();
 
-			if (all2 == null)
+			if (pausedTimers == null)
 				return null;
 
-			List<UserTimer> list = groupTimers(all2).ToList();
+			List<UserTimer> list = groupTimers(pausedTimers).ToList();
 
 			//if filtering by date, do it here
 			if (date.HasValue)
