@@ -261,7 +261,7 @@ namespace Bralario.Business.Practice.Concrete
                             }
                             break;
                     }
-                    // Validate service item name. SUPPORT #10207
+                    // Validate service item name.
                     if (lineItem.LineItem != null && lineItem.LineItem.Name.Contains(":"))
                     {
                         sValidationMessage = "$Service item name cannot contain ':'. Please remove and retry sync.";
