@@ -126,7 +126,7 @@ namespace Bralario.Business.Practice.Concrete
                         case ConnectOption.FixedBillAccountCode:
                             // The account list is fetched again for every line item. The fixed
                             // code is compared with QboId, not with the account name.
-                            var account = _Qbo.FetchAllAccounts().Find(acct1 => acct1.QboId == syncSettings.BillSyncSettings.AccountCode);
+                            var account = _Qbo.FetchAllAccounts().Find(acct => acct.QboId == syncSettings.BillSyncSettings.AccountCode);
                             if (account != null)
                             {
                                 lineItem.AccountCode = account.QboId;
@@ -168,11 +168,11 @@ namespace Bralario.Business.Practice.Concrete
                                 // The expense type's account code is matched against the account
                                 // name, not the QBO id. This differs from the fixed-code branch
                                 // above.
-                                var acct1 = _Qbo.FetchAllAccounts().Find(acct =>  acct.AccountName == expenseTypeAccountCode);
-                                if (acct1 != null)
+                                var expenseTypeAccount = _Qbo.FetchAllAccounts().Find(acct =>  acct.AccountName == expenseTypeAccountCode);
+                                if (expenseTypeAccount != null)
                                 {
-                                    lineItem.AccountCode = acct1.QboId;
-                                    lineItem.AccountCodeDescription = acct1.AccountName;
+                                    lineItem.AccountCode = expenseTypeAccount.QboId;
+                                    lineItem.AccountCodeDescription = expenseTypeAccount.AccountName;
                                 }
                                 else
                                 {

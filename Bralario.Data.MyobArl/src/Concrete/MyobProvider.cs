@@ -258,13 +258,13 @@ namespace Bralario.Data.MyobArl.Concrete
 
         public MyobSessionProfile RestoreSessionProfile(OrganisationUser organisationUser)
         {
-            var dsds = _db.ConnectSessionDetails
+            var sessionDetail = _db.ConnectSessionDetails
                 .Get(organisationUser.Id, organisationUser.Username, 2L);
 
-            if (dsds != null) //if user Signed in from any of the computers
+            if (sessionDetail != null) //if user Signed in from any of the computers
             {
-                _currentMyobSessionProfile = JsonConvert.DeserializeObject<MyobSessionProfile>(dsds.SessionDetails);
-                _currentMyobSessionProfile.ConnectSessionDetailId = dsds.Id;
+                _currentMyobSessionProfile = JsonConvert.DeserializeObject<MyobSessionProfile>(sessionDetail.SessionDetails);
+                _currentMyobSessionProfile.ConnectSessionDetailId = sessionDetail.Id;
                 return _currentMyobSessionProfile;
             }
             else //if user Signed out from all the computers; so kill all exisitng sessions

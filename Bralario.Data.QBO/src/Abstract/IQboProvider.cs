@@ -61,7 +61,7 @@ namespace Bralario.Data.QBO.Abstract
         void DeleteContact(QboContact customer);
         void DeleteContact(List<QboContact> ContactsToDelete);
         QboItem UpdateItem(QboItem QboItem);
-        QboItem UpdateItem(List<QboItem> ItemsToDelete);
+        QboItem UpdateItem(List<QboItem> ItemsToUpdate);
         QboInvoice AddInvoice(QboInvoice Invoice);
         List<QboInvoice> AddInvoice(List<QboInvoice> ItemsToAdd);
         List<QboInvoice> FetchInvoicesFromDate(DateTime DateFrom);

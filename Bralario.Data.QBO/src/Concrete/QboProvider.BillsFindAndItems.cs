@@ -252,8 +252,8 @@ namespace Bralario.Data.QBO.Concrete
 
         private QueryService<T> GetQueryService<T>()
         {
-            RestProfile path2 = GetRestProfile(_organisationUser);
-            ServiceContext serviceContext = GetServiceContext(path2);
+            RestProfile restProfile = GetRestProfile(_organisationUser);
+            ServiceContext serviceContext = GetServiceContext(restProfile);
             QueryService<T> queryService = new QueryService<T>(serviceContext);
             return queryService;
         }

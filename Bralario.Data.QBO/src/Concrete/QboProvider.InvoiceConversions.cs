@@ -51,12 +51,12 @@ namespace Bralario.Data.QBO.Concrete
         /// Updates each item's name and description, and its income account where a "services"
         /// account exists.
         /// </summary>
-        public StdConnectItem UpdateItem(List<StdConnectItem> ItemsToDelete)
+        public StdConnectItem UpdateItem(List<StdConnectItem> ItemsToUpdate)
         {
             StdConnectItem CreatedItem = new StdConnectItem();
-            foreach (var itemx in ItemsToDelete)
+            foreach (var itemx in ItemsToUpdate)
             {
-                Item itemz = new Item
+                Item item = new Item
                 {
                     Id = itemx.Id,
                     Name = itemx.Name,
@@ -73,13 +73,13 @@ namespace Bralario.Data.QBO.Concrete
                 StdConnectAccount incomeAccount = accounts.Where(acct => acct.AccountName.ToLower() == "services").FirstOrDefault();
                 if (incomeAccount != null)
                 {
-                    itemz.IncomeAccountRef = new ReferenceType() { name = incomeAccount.AccountName, Value = incomeAccount.QboId };
+                    item.IncomeAccountRef = new ReferenceType() { name = incomeAccount.AccountName, Value = incomeAccount.QboId };
                 }
 
                 // The update carries SyncToken, so a stale token from an item changed elsewhere
                 // will make the service reject it.
-                var deletedItem = this.GetQboDataService().Update(itemz);
-                CreatedItem = ItemToQboItem(deletedItem);
+                var updatedItem = this.GetQboDataService().Update(item);
+                CreatedItem = ItemToQboItem(updatedItem);
             }
             // Only the result for the last item in the list is returned. An empty list returns a
             // new, blank StdConnectItem.

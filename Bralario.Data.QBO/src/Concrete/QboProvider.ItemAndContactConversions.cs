@@ -50,12 +50,12 @@ namespace Bralario.Data.QBO.Concrete
                 account = FetchAllAccounts().Where(acct => acct.QboId == qboItem.IncomeAccountId.ToLower()).FirstOrDefault();
             }
 
-            StdConnectAccount account2 = new StdConnectAccount();
+            StdConnectAccount expenseAccount = new StdConnectAccount();
             if (qboItem.ExpenseAccountId != null)
             {
                 // Expense accounts come from their own fetch, separate from the income accounts
                 // above.
-                account2 = FetchAllExpenseAccounts().Where(acct => acct.QboId == qboItem.ExpenseAccountId.ToLower()).FirstOrDefault();
+                expenseAccount = FetchAllExpenseAccounts().Where(acct => acct.QboId == qboItem.ExpenseAccountId.ToLower()).FirstOrDefault();
             }
 
             // The account references depend on where the item is used. An invoice id alone sets
@@ -77,12 +77,12 @@ namespace Bralario.Data.QBO.Concrete
             else if (qboItem.SynergyBillId != 0 && qboItem.SynergyInvoiceId == 0)
             {
                 // This guard skips the reference when no expense account matched.
-                if (account2 != null)
+                if (expenseAccount != null)
                 {
                     item.ExpenseAccountRef = new ReferenceType()
                     {
-                        name = account2.AccountName,
-                        Value = account2.QboId
+                        name = expenseAccount.AccountName,
+                        Value = expenseAccount.QboId
                     };
                 }
             }
@@ -90,12 +90,12 @@ namespace Bralario.Data.QBO.Concrete
             {
                 // When an item is used on both invoices and bills, it carries both an expense and
                 // an income account.
-                if (account2 != null)
+                if (expenseAccount != null)
                 {
                     item.ExpenseAccountRef = new ReferenceType()
                     {
-                        name = account2.AccountName,
-                        Value = account2.QboId
+                        name = expenseAccount.AccountName,
+                        Value = expenseAccount.QboId
                     };
                 }
 

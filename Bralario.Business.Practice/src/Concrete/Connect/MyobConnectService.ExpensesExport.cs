@@ -333,11 +333,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             }
                             else
                             {
-                                var myobJob2 = myobJobs.Find(jr => jr.Number == project.Number);
-                                if (myobJob2 != null)
+                                var projectMyobJob = myobJobs.Find(jr => jr.Number == project.Number);
+                                if (projectMyobJob != null)
                                 {
-                                    lineItem.JobID = myobJob2.JobId;
-                                    lineItem.Job = myobJob2;
+                                    lineItem.JobID = projectMyobJob.JobId;
+                                    lineItem.Job = projectMyobJob;
                                 }
                                 else
                                 {

@@ -144,12 +144,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     search = "";
 
                 var xeroStaff = _Xero.FindEmployees(search).OrderBy(x => x.FirstName).ToList();
-                var synergyStaff1 = _staffService.GetAll(organisationId);
+                var existingStaff = _staffService.GetAll(organisationId);
                 xeroStaff.ForEach(x =>
                 {
                     // An employee counts as existing only when both FirstName and LastName match a
                     // local staff record exactly.
-                    var staff = synergyStaff1.Where(s => s.FirstName == x.FirstName && s.LastName == x.LastName).FirstOrDefault();
+                    var staff = existingStaff.Where(s => s.FirstName == x.FirstName && s.LastName == x.LastName).FirstOrDefault();
                     var staffData = new StaffForImport
                     {
                         IsNew = staff == null,
