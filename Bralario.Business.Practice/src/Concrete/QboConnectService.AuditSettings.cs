@@ -295,10 +295,10 @@ namespace Bralario.Business.Practice.Concrete
                             case 63:
                                 serviceOption = "Project";
                                 break;
-                            case 2:
+                            case (int)eQboInvoiceItemSetting.Discipline:
                                 serviceOption = "Discipline";
                                 break;
-                            case 3:
+                            case (int)eQboInvoiceItemSetting.CostCentre:
                                 serviceOption = "Cost centre";
                                 break;
                         }
@@ -334,13 +334,13 @@ namespace Bralario.Business.Practice.Concrete
                         // as empty.
                         switch (accountSourceId)
                         {
-                            case 67:
+                            case (int)eQBOServicesAccountSources.SpecifyBelow:
                                 accountSource = "Fixed";
                                 break;
-                            case 68:
+                            case (int)eQBOServicesAccountSources.Discipline:
                                 accountSource = "Discipline";
                                 break;
-                            case 69:
+                            case (int)eQBOServicesAccountSources.CostCentre:
                                 accountSource = "Cost centre";
                                 break;
                         }
@@ -615,22 +615,22 @@ namespace Bralario.Business.Practice.Concrete
                                 // logs as ''.
                                 switch (synergyTrackingOptionId)
                                 {
-                                    case 70:
+                                    case (int)ConnectSettingsOptionEnumType.NoTracking:
                                         synergyTrackingOption = "None";
                                         break;
-                                    case 71:
+                                    case (int)ConnectSettingsOptionEnumType.ProjectManager:
                                         synergyTrackingOption = "Project manager";
                                         break;
-                                    case 72:
+                                    case (int)ConnectSettingsOptionEnumType.AccountManager:
                                         synergyTrackingOption = "Contact account manager";
                                         break;
-                                    case 73:
+                                    case (int)ConnectSettingsOptionEnumType.StageManager:
                                         synergyTrackingOption = "Stage manager";
                                         break;
-                                    case 74:
+                                    case (int)ConnectSettingsOptionEnumType.Discipline:
                                         synergyTrackingOption = "Discipline";
                                         break;
-                                    case 75:
+                                    case (int)ConnectSettingsOptionEnumType.CostCentre:
                                         synergyTrackingOption = "Cost centre";
                                         break;
                                 }
@@ -679,21 +679,21 @@ namespace Bralario.Business.Practice.Concrete
                                         // turns into "None".
                                         switch (synergyTrackingOptionId)
                                         {
-                                            case 70:
+                                            case (int)ConnectSettingsOptionEnumType.NoTracking:
                                                 recordOptionName = "None";
                                                 break;
-                                            case 71:
-                                            case 72:
-                                            case 73:
+                                            case (int)ConnectSettingsOptionEnumType.ProjectManager:
+                                            case (int)ConnectSettingsOptionEnumType.AccountManager:
+                                            case (int)ConnectSettingsOptionEnumType.StageManager:
                                                 // The ?. means a staff member, discipline or cost
                                                 // centre that no longer exists shows as "None"
                                                 // instead of throwing.
                                                 recordOptionName = allStaff.Find(s => s.Value.ToString() == recordOptionId)?.Text;
                                                 break;
-                                            case 74:
+                                            case (int)ConnectSettingsOptionEnumType.Discipline:
                                                 recordOptionName = allDisciplines.Find(s => s.Value.ToString() == recordOptionId)?.Text;
                                                 break;
-                                            case 75:
+                                            case (int)ConnectSettingsOptionEnumType.CostCentre:
                                                 recordOptionName = allCostCentres.Find(s => s.Value.ToString() == recordOptionId)?.Text;
                                                 break;
                                         }
@@ -728,18 +728,18 @@ namespace Bralario.Business.Practice.Concrete
                                 string origText = string.Empty;
                                 switch (classLine.Value.SynergyTrackingOptionId)
                                 {
-                                    case 70:
+                                    case (int)ConnectSettingsOptionEnumType.NoTracking:
                                         origText = "None";
                                         break;
-                                    case 71:
-                                    case 72:
-                                    case 73:
+                                    case (int)ConnectSettingsOptionEnumType.ProjectManager:
+                                    case (int)ConnectSettingsOptionEnumType.AccountManager:
+                                    case (int)ConnectSettingsOptionEnumType.StageManager:
                                         origText = allStaff.Find(s => s.Value.ToString() == option.Value).Text;
                                         break;
-                                    case 74:
+                                    case (int)ConnectSettingsOptionEnumType.Discipline:
                                         origText = allDisciplines.Find(s => s.Value.ToString() == option.Value).Text;
                                         break;
-                                    case 75:
+                                    case (int)ConnectSettingsOptionEnumType.CostCentre:
                                         origText = allCostCentres.Find(s => s.Value.ToString() == option.Value).Text;
                                         break;
                                 }
@@ -758,22 +758,22 @@ namespace Bralario.Business.Practice.Concrete
                         string origText = string.Empty;
                         switch (classLine.Value.SynergyTrackingOptionId)
                         {
-                            case 70:
+                            case (int)ConnectSettingsOptionEnumType.NoTracking:
                                 origText = "None";
                                 break;
-                            case 71:
+                            case (int)ConnectSettingsOptionEnumType.ProjectManager:
                                 origText = "Project manager";
                                 break;
-                            case 72:
+                            case (int)ConnectSettingsOptionEnumType.AccountManager:
                                 origText = "Contact account manager";
                                 break;
-                            case 73:
+                            case (int)ConnectSettingsOptionEnumType.StageManager:
                                 origText = "Stage manager";
                                 break;
-                            case 74:
+                            case (int)ConnectSettingsOptionEnumType.Discipline:
                                 origText = "Discipline";
                                 break;
-                            case 75:
+                            case (int)ConnectSettingsOptionEnumType.CostCentre:
                                 origText = "Cost centre";
                                 break;
                         }
@@ -808,16 +808,16 @@ namespace Bralario.Business.Practice.Concrete
                         // invoice ids. An unknown id prints as ''.
                         switch (serviceOptionId)
                         {
-                            case 125:
+                            case ConnectOption.NoService:
                                 serviceOption = "None";
                                 break;
-                            case 127:
+                            case ConnectOption.DisciplineService:
                                 serviceOption = "Discipline";
                                 break;
-                            case 128:
+                            case ConnectOption.CostCentreService:
                                 serviceOption = "Cost centre";
                                 break;
-                            case 126:
+                            case ConnectOption.ExpenseTypesService:
                                 serviceOption = "Expense type";
                                 break;
                         }
@@ -857,10 +857,10 @@ namespace Bralario.Business.Practice.Concrete
                         // empty.
                         switch (accountSourceId)
                         {
-                            case 123:
+                            case ConnectOption.FixedBillAccountCode:
                                 accountSource = "Fixed";
                                 break;
-                            case 124:
+                            case ConnectOption.ExpenseTypeAccountCode:
                                 accountSource = "Expense type";
                                 break;
                         }
@@ -923,10 +923,10 @@ namespace Bralario.Business.Practice.Concrete
                         // print empty.
                         switch (lineDescriptionOptionId)
                         {
-                            case 121:
+                            case ConnectOption.ExpenseTypeInBillLines:
                                 lineDescriptionOption = "Expense type";
                                 break;
-                            case 122:
+                            case ConnectOption.BillCommentInBillLines:
                                 lineDescriptionOption = "Bill line description";
                                 break;
                         }
@@ -971,13 +971,13 @@ namespace Bralario.Business.Practice.Concrete
                         // the bill and invoice ranges.
                         switch (serviceOptionId)
                         {
-                            case 136:
+                            case Libraries.SERVICE_SOURCES.NONE:
                                 serviceOption = "None";
                                 break;
-                            case 137:
+                            case Libraries.SERVICE_SOURCES.Project:
                                 serviceOption = "Project";
                                 break;
-                            case 138:
+                            case Libraries.SERVICE_SOURCES.ExpenseType:
                                 serviceOption = "Expense type";
                                 break;
                         }
@@ -1017,10 +1017,10 @@ namespace Bralario.Business.Practice.Concrete
                         // print empty.
                         switch (accountSourceId)
                         {
-                            case 134:
+                            case Libraries.EXPENSE_ACCOUNT_SOURCES.FIXED:
                                 accountSource = "Fixed";
                                 break;
-                            case 135:
+                            case Libraries.EXPENSE_ACCOUNT_SOURCES.EXPENSE_TYPE:
                                 accountSource = "Expense type";
                                 break;
                         }
@@ -1082,19 +1082,19 @@ namespace Bralario.Business.Practice.Concrete
                         // range is logged as an empty label.
                         switch (lineDescriptionOptionId)
                         {
-                            case 129:
+                            case Libraries.EXPENSE_LINE_DESCRIPTION_OPTIONS.Project_Stage_Rate_ExpType:
                                 lineDescriptionOption = "Project, stage, rate and expense type";
                                 break;
-                            case 130:
+                            case Libraries.EXPENSE_LINE_DESCRIPTION_OPTIONS.Project_Stage:
                                 lineDescriptionOption = "Project and stage";
                                 break;
-                            case 131:
+                            case Libraries.EXPENSE_LINE_DESCRIPTION_OPTIONS.Rate_ExpType:
                                 lineDescriptionOption = "Rate and expense type";
                                 break;
-                            case 132:
+                            case Libraries.EXPENSE_LINE_DESCRIPTION_OPTIONS.ExpenseType:
                                 lineDescriptionOption = "Expense type";
                                 break;
-                            case 133:
+                            case Libraries.EXPENSE_LINE_DESCRIPTION_OPTIONS.Notes:
                                 lineDescriptionOption = "Expense note";
                                 break;
                         }

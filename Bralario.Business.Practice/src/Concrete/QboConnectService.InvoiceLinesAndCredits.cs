@@ -35,7 +35,7 @@ namespace Bralario.Business.Practice.Concrete
 
             ListOfQboItems = _Qbo.FetchAllItems();
 
-            if (QboSyncSettings.InvoiceSyncSettings.ServiceOptionId == 2 || QboSyncSettings.InvoiceSyncSettings.AccountSourceId == 68)
+            if (QboSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)eQboInvoiceItemSetting.Discipline || QboSyncSettings.InvoiceSyncSettings.AccountSourceId == (int)eQBOServicesAccountSources.Discipline)
             {
                 // Lists are loaded only when a setting below will read them; otherwise they stay
                 // empty and the matching switch cases are never entered. Option 2 or account
@@ -43,7 +43,7 @@ namespace Bralario.Business.Practice.Concrete
                 ListOfDiscipline = _Discipline.GetAll(OrganisationId, new FilterCriteria { ActiveId = 2 }).ToList();
             }
 
-            if (QboSyncSettings.InvoiceSyncSettings.ServiceOptionId == 3 || QboSyncSettings.InvoiceSyncSettings.AccountSourceId == 69)
+            if (QboSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)eQboInvoiceItemSetting.CostCentre || QboSyncSettings.InvoiceSyncSettings.AccountSourceId == (int)eQBOServicesAccountSources.CostCentre)
             {
                 ListOfCostCentre = _CostCentre.GetAll(OrganisationId, new FilterCriteria { ActiveId = 2 }).ToList();
             }
@@ -95,7 +95,7 @@ namespace Bralario.Business.Practice.Concrete
                     string AccountCode;
                     switch (QboSyncSettings.InvoiceSyncSettings.AccountSourceId)
                     {
-                        case 67: 
+                        case (int)eQBOServicesAccountSources.SpecifyBelow: 
                             // FetchAllAccounts is called once per line item rather than once per
                             // run.
                             var qboaccount = _Qbo.FetchAllAccounts().Find(acct => acct.QboId == QboSyncSettings.InvoiceSyncSettings.AccountCode);
@@ -112,7 +112,7 @@ namespace Bralario.Business.Practice.Concrete
                             }
                                 
                             break;
-                        case 68:
+                        case (int)eQBOServicesAccountSources.Discipline:
 
                             Discipline discipline = ListOfDiscipline.Find(a => a.Id == lineItem.DisciplineId);
                             if (discipline == null)
@@ -149,7 +149,7 @@ namespace Bralario.Business.Practice.Concrete
                             }
                             break;
 
-                        case 69:
+                        case (int)eQBOServicesAccountSources.CostCentre:
 
 
                             CostCentre costCentre = ListOfCostCentre.Find(a => a.Id == lineItem.CostCentreId);
@@ -194,7 +194,7 @@ namespace Bralario.Business.Practice.Concrete
                         case 1: // None
                             lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, Id = "0", Name = "(None)" };
                             break;
-                        case 2: // Disciple
+                        case (int)eQboInvoiceItemSetting.Discipline: // Disciple
                             Discipline oLineDiscipline = ListOfDiscipline.Find(a => a.Id == lineItem.DisciplineId);
                             if (oLineDiscipline == null)
                             {
@@ -225,7 +225,7 @@ namespace Bralario.Business.Practice.Concrete
                                 lineItem.LineItem = new QboItem { SynergyInvoiceId = invoiceItem.SynergyInvoiceId, IncomeAccountId = lineItem.AccountCode, Name = sDisciplineName };
                             }
                             break;
-                        case 3: // Cost Centre
+                        case (int)eQboInvoiceItemSetting.CostCentre: // Cost Centre
                             CostCentre oLineCostCentre = ListOfCostCentre.Find(a => a.Id == lineItem.CostCentreId);
                             if (oLineCostCentre == null)
                             {

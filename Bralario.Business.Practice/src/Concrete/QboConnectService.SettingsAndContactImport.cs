@@ -191,21 +191,21 @@ namespace Bralario.Business.Practice.Concrete
             currentSettings.BillSyncSettings.ExportBills = true;
             currentSettings.BillSyncSettings.BillNoteAsZeroLineItem = true;
             currentSettings.BillSyncSettings.ImportPaidStatus = false;
-            currentSettings.BillSyncSettings.ServiceOptionId = 126;
-            currentSettings.BillSyncSettings.AccountSourceId = 123;
+            currentSettings.BillSyncSettings.ServiceOptionId = ConnectOption.ExpenseTypesService;
+            currentSettings.BillSyncSettings.AccountSourceId = ConnectOption.FixedBillAccountCode;
             // The default bill account is the first expense account by name, or null when there
             // are none.
             currentSettings.BillSyncSettings.AccountCode = (_Qbo.FetchAllExpenseAccounts().OrderBy(a => a.AccountName).ToList()).FirstOrDefault()?.QboId;
-            currentSettings.BillSyncSettings.LineDescriptionOptionId = 122;
+            currentSettings.BillSyncSettings.LineDescriptionOptionId = ConnectOption.BillCommentInBillLines;
 
             currentSettings.ExpenseSyncSettings.ExportExpenses = true;
             currentSettings.ExpenseSyncSettings.ExpenseNoteAsLineItem = true;
-            currentSettings.ExpenseSyncSettings.ServiceOptionId = 137;
-            currentSettings.ExpenseSyncSettings.AccountSourceId = 134;
+            currentSettings.ExpenseSyncSettings.ServiceOptionId = Libraries.SERVICE_SOURCES.Project;
+            currentSettings.ExpenseSyncSettings.AccountSourceId = Libraries.EXPENSE_ACCOUNT_SOURCES.FIXED;
             // The expense default uses the same choice as bills: the first expense account by
             // name.
             currentSettings.ExpenseSyncSettings.AccountCode = (_Qbo.FetchAllExpenseAccounts().OrderBy(a => a.AccountName).ToList()).FirstOrDefault()?.QboId;
-            currentSettings.ExpenseSyncSettings.LineDescriptionOptionId = 129;
+            currentSettings.ExpenseSyncSettings.LineDescriptionOptionId = Libraries.EXPENSE_LINE_DESCRIPTION_OPTIONS.Project_Stage_Rate_ExpType;
 
             return currentSettings;
         }

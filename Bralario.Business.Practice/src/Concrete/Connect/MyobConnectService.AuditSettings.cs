@@ -67,10 +67,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             case 54:
                                 optEnum = "None";
                                 break;
-                            case 55:
+                            case (int)InvoiceTextOption.AddAsCommentField:
                                 optEnum = "In comment field";
                                 break;
-                            case 56:
+                            case (int)InvoiceTextOption.AddAsLineItem:
                                 optEnum = "As header transaction line";
                                 break;
 
@@ -101,10 +101,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             case 57:
                                 optEnum = "None";
                                 break;
-                            case 58:
+                            case (int)InvoiceReferenceType.ProjectName:
                                 optEnum = "Synergy project name";
                                 break;
-                            case 59:
+                            case (int)InvoiceReferenceType.ProjectReferenceName:
                                 optEnum = "Synergy project external name";
                                 break;
 
@@ -320,16 +320,16 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         switch (invoiceSyncsourceId)
                         {
-                            case 40:
+                            case (int)InvoiceIntegrationLevel.SynergyId:
                                 optEnum = "None";
                                 break;
-                            case 39:
+                            case (int)InvoiceIntegrationLevel.Project:
                                 optEnum = "Project";
                                 break;
-                            case 29:
+                            case (int)InvoiceIntegrationLevel.Discipline:
                                 optEnum = "Discipline";
                                 break;
-                            case 30:
+                            case (int)InvoiceIntegrationLevel.CostCentre:
                                 optEnum = "Cost centre";
                                 break;
                         }
@@ -354,13 +354,13 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         switch (invoiceSyncsourceId)
                         {
-                            case 60:
+                            case (int)AccountCodeSource.ExportMyobRevenueAccount:
                                 optEnum = "Fixed";
                                 break;
-                            case 61:
+                            case (int)AccountCodeSource.Discipline:
                                 optEnum = "Discipline";
                                 break;
-                            case 62:
+                            case (int)AccountCodeSource.CostCentre:
                                 optEnum = "Cost centre";
                                 break;
                         }
@@ -580,16 +580,16 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         switch (billsSyncoptionId)
                         {
-                            case 102:
+                            case ConnectServiceConstants.Ignore:
                                 optEnum = "None";
                                 break;
-                            case 104:
+                            case ConnectServiceConstants.Discipline:
                                 optEnum = "Discipline";
                                 break;
-                            case 105:
+                            case ConnectServiceConstants.CostCentre:
                                 optEnum = "Cost centre";
                                 break;
-                            case 103:
+                            case ConnectServiceConstants.ExpenseType:
                                 optEnum = "Expense type";
                                 break;
 
@@ -613,10 +613,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                         switch (billsSyncoptionId)
                         {
-                            case 100:
+                            case ConnectAccountSourceConstants.Fixed:
                                 optEnum = "Fixed";
                                 break;
-                            case 101:
+                            case ConnectAccountSourceConstants.ExpenseType:
                                 optEnum = "Expense type";
                                 break;
                         }

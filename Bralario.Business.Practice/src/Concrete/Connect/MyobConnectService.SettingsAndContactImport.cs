@@ -28,11 +28,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
             currentSettings.ContactSyncSettings.StaffUniqueIdPrefix = "E-";
             currentSettings.ContactSyncSettings.SupplierUniqueIdPrefix = "S-";
 
-            currentSettings.InvoiceSyncSettings.InvoiceTextOptionId = 56;
-            currentSettings.InvoiceSyncSettings.ReferenceSourceId = 58;
+            currentSettings.InvoiceSyncSettings.InvoiceTextOptionId = (int)InvoiceTextOption.AddAsLineItem;
+            currentSettings.InvoiceSyncSettings.ReferenceSourceId = (int)InvoiceReferenceType.ProjectName;
             currentSettings.InvoiceSyncSettings.InvoiceSourceId = 37;
-            currentSettings.InvoiceSyncSettings.ServiceOptionId = 39;
-            currentSettings.InvoiceSyncSettings.AccountSourceId = 60;
+            currentSettings.InvoiceSyncSettings.ServiceOptionId = (int)InvoiceIntegrationLevel.Project;
+            currentSettings.InvoiceSyncSettings.AccountSourceId = (int)AccountCodeSource.ExportMyobRevenueAccount;
 
             // The default account is the revenue account with the lowest DisplayID. With no
             // revenue accounts, FirstOrDefault is null and reading AccountID throws.
@@ -102,8 +102,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
             currentSettings.BillSyncSettings.ExportBills = true;
             currentSettings.BillSyncSettings.BillNoteAsZeroLineItem = true;
             currentSettings.BillSyncSettings.ImportPaidStatus = false;
-            currentSettings.BillSyncSettings.ServiceOptionId = 103;
-            currentSettings.BillSyncSettings.AccountSourceId = 100;
+            currentSettings.BillSyncSettings.ServiceOptionId = ConnectServiceConstants.ExpenseType;
+            currentSettings.BillSyncSettings.AccountSourceId = ConnectAccountSourceConstants.Fixed;
             // Bills and expenses both default to the expense account with the lowest DisplayID.
             currentSettings.BillSyncSettings.MyobAccountId = _myob.FetchExpenseAccounts().OrderBy(a => a.DisplayID).FirstOrDefault().AccountID;
             currentSettings.BillSyncSettings.LineDescriptionOptionId = 99;
