@@ -322,11 +322,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
            // value keeps item.Notes from the initialiser.
            switch (syncSettings.BillSyncSettings.LineDescriptionOptionId)
             {
-                case 79: //Expense Type
+                case (int)SynergyStrings.BillLineDesc_ExpenseType: //Expense Type
                     // Only a null Name is covered here. ExpenseType itself must be loaded.
                     lineItem.Description = item.ExpenseType.Name ?? "";
                     break;
-                case 80: //Item Notes
+                case (int)SynergyStrings.BillLineDesc_BillNote: //Item Notes
                     lineItem.Description = item.Notes ?? "";
                     break;
             }

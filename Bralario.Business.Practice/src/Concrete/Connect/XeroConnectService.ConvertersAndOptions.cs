@@ -241,15 +241,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // unset on the invoice.
             switch (syncSettings.InvoiceSyncSettings.ReferenceSourceId)
             {
-                case 41: // Invoice Description
+                case (int)SynergyStrings.ReferenceSourceInvoiceDescription: // Invoice Description
                     oXeroInvoice.Reference = Invoice.Text;
                     break;
 
-                case 42: // Project Number
+                case (int)SynergyStrings.ReferenceSourceProjectNumber: // Project Number
                     oXeroInvoice.Reference = Invoice.ProjectNumberDisplay;
                     break;
 
-                case 43: // Project Order Number
+                case (int)SynergyStrings.ReferenceSourceClientReference: // Project Order Number
                     oXeroInvoice.Reference = Invoice.Project.ClientRefNumber;
                     break;
 

@@ -29,7 +29,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // Option 48 produces no tracking entry at all, so the method returns null for it. Any
             // other option whose category id is not among the fetched Xero categories also returns
             // null, so callers must handle a null result.
-            if (category.SynergyTrackingOptionId != 48)
+            if (category.SynergyTrackingOptionId != (int)SynergyStrings.TrackingCategoryNone)
             {
                 XeroTrackingCategory XeroTrackingCategory = xeroTrackingCategories.Where(t => t.Id.ToString() == categoryId).FirstOrDefault();
                 if (XeroTrackingCategory != null)
@@ -44,23 +44,23 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // and Option ends up as an empty string.
                     switch (category.SynergyTrackingOptionId)
                     {
-                        case 49:
+                        case (int)SynergyStrings.TrackingCategoryProjectManager:
                             // Each manager, discipline and cost centre case assumes a matching
                             // option exists; FirstOrDefault returns null when none matches, and
                             // reading Key then throws. The option's Key is the Xero option id as a
                             // string, and Value is the local record id.
                             optionId = category.Options.Where(o => o.Value == projectManagerId.ToString()).FirstOrDefault().Key;
                             break;
-                        case 51:
+                        case (int)SynergyStrings.TrackingCategoryStageManager:
                             optionId = category.Options.Where(o => o.Value == stageManagerId.ToString()).FirstOrDefault().Key;
                             break;
-                        case 50:
+                        case (int)SynergyStrings.TrackingCategoryContactAccountManager:
                             optionId = category.Options.Where(o => o.Value == accountManagerId.ToString()).FirstOrDefault().Key;
                             break;
-                        case 52:
+                        case (int)SynergyStrings.TrackingCategoryDiscipline:
                             optionId = category.Options.Where(o => o.Value == disciplineId.ToString()).FirstOrDefault().Key;
                             break;
-                        case 53:
+                        case (int)SynergyStrings.TrackingCategoryCostCenter:
                             optionId = category.Options.Where(o => o.Value == costCentreId.ToString()).FirstOrDefault().Key;
                             break;
                         default:
@@ -108,15 +108,15 @@ namespace Bralario.Business.Practice.Concrete.Connect
             // item codes and account source 45 for account codes. The cost centre block and the
             // project block below follow the same rule, using 19 and 46 for cost centres and 38
             // for projects. The later Find calls depend on these lists having been filled.
-            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == 18 || XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == 45)
+            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)SynergyStrings.InventoryItemSelectedDiscipline || XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == (int)SynergyStrings.AccountSourceDiscipline)
             {
                 disciplines = _db.Disciplines.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
-            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == 19 || XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == 46)
+            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)SynergyStrings.InventoryItemSelectedCostCenter || XeroSyncSettings.InvoiceSyncSettings.AccountSourceId == (int)SynergyStrings.AccountSourceCostCenter)
             {
                 costCentres = _db.CostCentres.GetAll(OrganisationId, new FilterCriteria() { ActiveId = (int)ActiveFilter.Active }).ToList();
             }
-            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == 38)
+            if (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId == (int)SynergyStrings.InventoryItemSelectedProject)
             {
                 allProjects = _projects.GetProjectsByOrganisation(OrganisationId).ToList();
             }
@@ -235,10 +235,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     switch (XeroSyncSettings.InvoiceSyncSettings.ServiceOptionId)
                     {
                         // Option 26 sends the literal code "(None)" on every line.
-                        case 26:
+                        case (int)SynergyStrings.InventoryItemSelectedNone:
                             lineItem.ItemCode = "(None)";
                             break;
-                        case 18:
+                        case (int)SynergyStrings.InventoryItemSelectedDiscipline:
                             // Find returns null if a line's discipline is not among the active
                             // disciplines, and an error is then added for the line. The cost centre
                             // lookup and the project lookup below behave the same way.
@@ -291,7 +291,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 }
                             }
                             break;
-                        case 19:
+                        case (int)SynergyStrings.InventoryItemSelectedCostCenter:
                             CostCentre lineItemCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                             if (lineItemCostCentre == null)
                             {
@@ -339,7 +339,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             }
                             break;
 
-                        case 38:
+                        case (int)SynergyStrings.InventoryItemSelectedProject:
                             Project project = allProjects.Find(a => a.Id == lineItem.ProjectId);
                             if (project == null)
                             {
@@ -403,10 +403,10 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     {
                         // Option 44 applies the single account code from the settings to every
                         // line, and that code is not checked against Xero here.
-                        case 44:
+                        case (int)SynergyStrings.AccountSourceFixedId:
                             lineItem.AccountCode = XeroSyncSettings.InvoiceSyncSettings.AccountCode;
                             break;
-                        case 45:
+                        case (int)SynergyStrings.AccountSourceDiscipline:
                             Discipline lineDiscipline = disciplines.Find(a => a.Id == lineItem.DisciplineId);
                             if (lineDiscipline == null)
                             {
@@ -446,7 +446,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                                 }
                             }
                             break;
-                        case 46:
+                        case (int)SynergyStrings.AccountSourceCostCenter:
                             CostCentre lineCostCentre = costCentres.Find(a => a.Id == lineItem.CostCentreId);
                             if (lineCostCentre == null)
                             {

@@ -34,14 +34,14 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
             // Projects are loaded only when the item code comes from the project number (option
             // 94); otherwise the list stays empty.
-            if (syncSettings.ExpenseSyncSettings.ServiceOptionId == 94)
+            if (syncSettings.ExpenseSyncSettings.ServiceOptionId == (int)SynergyStrings.ExpenseInventoryItemSelectedProject)
             {
                 projects = _projects.GetProjectsByOrganisation(organisationId).ToList();
             }
 
             // Expense types are needed both for item codes from expense types (option 95) and for
             // account codes from expense types (source 92), so either setting loads them.
-            if (syncSettings.ExpenseSyncSettings.ServiceOptionId == 95 || syncSettings.ExpenseSyncSettings.AccountSourceId == 92)
+            if (syncSettings.ExpenseSyncSettings.ServiceOptionId == (int)SynergyStrings.ExpenseInventoryItemSelectedExpenseType || syncSettings.ExpenseSyncSettings.AccountSourceId == (int)SynergyStrings.ExpenseAccountSourceExpenseType)
             {
                 expenseTypes = _db.ExpenseTypes.GetAll(organisationId).ToList();
             }
@@ -74,11 +74,11 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 {
                     switch (syncSettings.ExpenseSyncSettings.ServiceOptionId)
                     {
-                        case 93: //NONE
+                        case (int)SynergyStrings.ExpenseInventoryItemSelectedNone: //NONE
                             lineItem.ItemCode = "(None)";
                             break;
 
-                        case 95: //Expense Types
+                        case (int)SynergyStrings.ExpenseInventoryItemSelectedExpenseType: //Expense Types
                             // Find returns null when the line's expense type is not in the
                             // organisation's list, which is recorded as a validation error.
                             var expenseTypeName = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId)?.Name;
@@ -126,7 +126,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                             }
                             break;
 
-                        case 94: //PROJECT CODE
+                        case (int)SynergyStrings.ExpenseInventoryItemSelectedProject: //PROJECT CODE
                             // Find returns null when the line's project is not among the
                             // organisation's projects, which is recorded as a validation error.
                             var project = projects.Find(a => a.Id == lineItem.ProjectId);
@@ -177,12 +177,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
                     switch (syncSettings.ExpenseSyncSettings.AccountSourceId)
                     {
-                        case 91:    //Account
+                        case (int)SynergyStrings.ExpenseAccountSourceFixedId:    //Account
                             // One account code from the sync settings is used for every line.
                             lineItem.AccountCode = syncSettings.ExpenseSyncSettings.AccountCode;
                             break;
 
-                        case 92:    //Expense Type
+                        case (int)SynergyStrings.ExpenseAccountSourceExpenseType:    //Expense Type
                             var expenseType = expenseTypes.Find(a => a.Id == lineItem.ExpenseTypeId);
                             if (expenseType == null)
                             {

@@ -591,12 +591,12 @@ namespace Bralario.Business.Practice.Concrete.Connect
             currentSettings.ExportFromDate = DateTimeExtensions.FirstDayOfMonth(DateTime.Now);
             //invoice default settings
             currentSettings.InvoiceSyncSettings.InvoiceSourceId = 15;
-            currentSettings.InvoiceSyncSettings.ReferenceSourceId = 42;
-            currentSettings.InvoiceSyncSettings.AccountSourceId = 44;
+            currentSettings.InvoiceSyncSettings.ReferenceSourceId = (int)SynergyStrings.ReferenceSourceProjectNumber;
+            currentSettings.InvoiceSyncSettings.AccountSourceId = (int)SynergyStrings.AccountSourceFixedId;
             // The lowest account code is taken, for example "200" over "400". This is a string
             // order, and the result is null when no revenue account exists.
             currentSettings.InvoiceSyncSettings.AccountCode =  _Xero.FetchRevenueAccounts().OrderBy(a => a.Code).FirstOrDefault()?.Code;
-            currentSettings.InvoiceSyncSettings.ServiceOptionId = 38;
+            currentSettings.InvoiceSyncSettings.ServiceOptionId = (int)SynergyStrings.InventoryItemSelectedProject;
             currentSettings.InvoiceSyncSettings.InvoiceTextAsLineItem = true;
 
             //tax mapping
@@ -674,7 +674,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // the keys are the category ids as strings.
                     currentSettings.TrackingCategorySettings.TrackingCategoryMapping.Add(trackingCategory.Id.ToString(), new Bralario.Models.TrackingCategoryRow()
                     {
-                        SynergyTrackingOptionId = 48
+                        SynergyTrackingOptionId = (int)SynergyStrings.TrackingCategoryNone
                     });
 
                 }
@@ -682,17 +682,17 @@ namespace Bralario.Business.Practice.Concrete.Connect
             currentSettings.BillSyncSettings.ExportBills = true;
             currentSettings.BillSyncSettings.BillNoteAsZeroLineItem = true;
             currentSettings.BillSyncSettings.ImportPaidStatus = true;            
-            currentSettings.BillSyncSettings.ServiceOptionId = 85;
-            currentSettings.BillSyncSettings.AccountSourceId = 81;
+            currentSettings.BillSyncSettings.ServiceOptionId = (int)SynergyStrings.BillInventoryItemSelectedExpenseType;
+            currentSettings.BillSyncSettings.AccountSourceId = (int)SynergyStrings.BillAccountSourceFixedId;
             currentSettings.BillSyncSettings.AccountCode = "300";
-            currentSettings.BillSyncSettings.LineDescriptionOptionId = 80;
+            currentSettings.BillSyncSettings.LineDescriptionOptionId = (int)SynergyStrings.BillLineDesc_BillNote;
 
             currentSettings.ExpenseSyncSettings.ExportExpenses = true;
             currentSettings.ExpenseSyncSettings.ExpenseNoteAsLineItem = true;
-            currentSettings.ExpenseSyncSettings.ServiceOptionId = 94;
-            currentSettings.ExpenseSyncSettings.AccountSourceId = 91;
+            currentSettings.ExpenseSyncSettings.ServiceOptionId = (int)SynergyStrings.ExpenseInventoryItemSelectedProject;
+            currentSettings.ExpenseSyncSettings.AccountSourceId = (int)SynergyStrings.ExpenseAccountSourceFixedId;
             currentSettings.ExpenseSyncSettings.AccountCode = "429";
-            currentSettings.ExpenseSyncSettings.LineDescriptionOptionId = 86;
+            currentSettings.ExpenseSyncSettings.LineDescriptionOptionId = (int)SynergyStrings.ExpenseLineDesc_ProjectStageRateExpenseType;
 
 
             return currentSettings;
