@@ -82,7 +82,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
         public List<ConnectSettings> GetByRemoteProviderId(long organisationId, int remoteProviderId)
         {
-            return _Db.ConnectSettings.GetByRemoteProviderId(organisationId, (long)remoteProviderId);
+            return _Db.ConnectSettings.GetByRemoteProviderId(organisationId, remoteProviderId);
         }
 
         public void SetProcessingStatus(long organisationId, long connectSettingsId, bool isProcessing, string statusMessage)
