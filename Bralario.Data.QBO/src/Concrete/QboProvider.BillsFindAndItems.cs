@@ -126,14 +126,12 @@ namespace Bralario.Data.QBO.Concrete
         public Customer FindCustomerByNames(
             string displayName)
         {
-            var QboCustomer = QboCustomers.Find(customer => customer.DisplayName == displayName);
-            return QboCustomer;
+            return QboCustomers.Find(customer => customer.DisplayName == displayName);
         }
         public Vendor FindVendorByNames(
             string displayName)
         {
-            var QboVendor = QboVendors.Find(vendor => vendor.DisplayName == displayName);
-            return QboVendor;
+            return QboVendors.Find(vendor => vendor.DisplayName == displayName);
         }
         private Item FindItemByName(string name)
         {
@@ -254,8 +252,7 @@ namespace Bralario.Data.QBO.Concrete
         {
             RestProfile restProfile = GetRestProfile(_organisationUser);
             ServiceContext serviceContext = GetServiceContext(restProfile);
-            QueryService<T> queryService = new QueryService<T>(serviceContext);
-            return queryService;
+            return new QueryService<T>(serviceContext);
         }
 
         private IReadOnlyCollection<IntuitBatchResponse> AddQboObjects(List<IEntity> QboObjectsToAdd, OperationEnum action, int firstId = 0)

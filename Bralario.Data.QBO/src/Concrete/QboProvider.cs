@@ -398,8 +398,7 @@ namespace Bralario.Data.QBO.Concrete
             // first.
             RestProfile profile = GetRestProfile(_organisationUser);
             ServiceContext context = GetServiceContext(profile);
-            DataService dataService = new DataService(context);
-            return dataService;
+            return new DataService(context);
         }
 
         public bool ResetConnection()

@@ -855,8 +855,7 @@ namespace Bralario.Data.QBO.Concrete
                 EndDate = endDate
             };
 
-            List<T> theResult = sender.PostRequestAndPullResponseList<T>(_identifier, theRequest.ToJson());
-            return theResult;
+            return sender.PostRequestAndPullResponseList<T>(_identifier, theRequest.ToJson());
 
         }
         public StdConnectItem AddLineItems(StdConnectItem item)
@@ -968,9 +967,7 @@ namespace Bralario.Data.QBO.Concrete
                     AdditionalRequestPayload = ItemsToAdd.ToJson()
                 };
 
-                List<StdConnectInvoice> theResult = sender.PostRequestAndPullResponseList<StdConnectInvoice>(_identifier, theRequest.ToJson());
-
-                return theResult;
+                return sender.PostRequestAndPullResponseList<StdConnectInvoice>(_identifier, theRequest.ToJson());
             }
         }
 
@@ -998,9 +995,7 @@ namespace Bralario.Data.QBO.Concrete
                     AdditionalRequestPayload = ItemsToAdd.ToJson()
                 };
 
-                List<StdConnectCredit> theResult = sender.PostRequestAndPullResponseList<StdConnectCredit>(_identifier, theRequest.ToJson());
-
-                return theResult;
+                return sender.PostRequestAndPullResponseList<StdConnectCredit>(_identifier, theRequest.ToJson());
             }
         }
         //Add a Single Payment
@@ -1113,9 +1108,7 @@ namespace Bralario.Data.QBO.Concrete
         {
             // The capabilities are registered under the Sage provider value, with only the first
             // flag set to true.
-            var connectCapabilities = new StdConnectCapabilities((int)StdConnectProvider.Sage, true, false, false, false, false, false);
-
-            return connectCapabilities;
+            return new StdConnectCapabilities((int)StdConnectProvider.Sage, true, false, false, false, false, false);
         }
 
         #region Not Implemented

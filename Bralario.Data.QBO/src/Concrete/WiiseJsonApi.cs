@@ -180,8 +180,7 @@ namespace Bralario.Data.QBO.Concrete
             }
             // A single-record read returns the entity at the top level, not wrapped in "value", so
             // PathAndQuery must address one record.
-            var response = JsonConvert.DeserializeObject<TModel>(result.Content);
-            return response;
+            return JsonConvert.DeserializeObject<TModel>(result.Content);
         }
 
         public Response<TModel> GetResponse<TModel>() where TModel : EndpointModelBase
@@ -203,8 +202,7 @@ namespace Bralario.Data.QBO.Concrete
                 throw new Exception("Get " + typeof(TModel).Name + " failed with status code " + result.StatusCode);
             }
             // Returns the whole wrapper so callers can read more than the rows, unlike Get.
-            var response = JsonConvert.DeserializeObject<Response<TModel>>(result.Content);
-            return response;
+            return JsonConvert.DeserializeObject<Response<TModel>>(result.Content);
         }
 
         public TModel Update<TModel>(TModel entityToUpdate, string odataEtag) where TModel : EndpointModelBase

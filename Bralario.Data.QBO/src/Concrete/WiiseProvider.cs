@@ -165,8 +165,7 @@ namespace Bralario.Data.QBO.Concrete
 			WiiseJsonApi wiiseApi = new WiiseJsonApi(restProfile.OAuthAccessToken, _isBCConnect);
 			wiiseApi.TenantId = TenantId;
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix;
-			TModel model = wiiseApi.Create<TModel>(entity);
-			return model;
+			return wiiseApi.Create<TModel>(entity);
 		}
 		private List<TModel> FetchWiiseObjects<TModel>(string suffix) where TModel : EndpointModelBase
 		{
@@ -174,8 +173,7 @@ namespace Bralario.Data.QBO.Concrete
 			WiiseJsonApi wiiseApi = new WiiseJsonApi(restProfile.OAuthAccessToken, _isBCConnect);
 			wiiseApi.TenantId = TenantId;
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix;
-			List<TModel> model = wiiseApi.Get<TModel>();
-			return model;
+			return wiiseApi.Get<TModel>();
 		}
 		private TModel FetchWiiseObjectById<TModel>(string suffix) where TModel : EndpointModelBase
 		{
@@ -183,8 +181,7 @@ namespace Bralario.Data.QBO.Concrete
 			WiiseJsonApi wiiseApi = new WiiseJsonApi(restProfile.OAuthAccessToken, _isBCConnect);
 			wiiseApi.TenantId = TenantId;
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix;
-			TModel model = wiiseApi.GetById<TModel>();
-			return model;
+			return wiiseApi.GetById<TModel>();
 		}
 		private Response<TModel> FetchWiiseResponse<TModel>(string suffix) where TModel : EndpointModelBase
 		{
@@ -192,8 +189,7 @@ namespace Bralario.Data.QBO.Concrete
 			WiiseJsonApi wiiseApi = new WiiseJsonApi(restProfile.OAuthAccessToken, _isBCConnect);
 			wiiseApi.TenantId = TenantId;
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix;
-			Response<TModel> model = wiiseApi.GetResponse<TModel>();
-			return model;
+			return wiiseApi.GetResponse<TModel>();
 		}
 		private TModel UpdateWiiseObject<TModel>(TModel entity, string suffix, string odataEtag) where TModel : EndpointModelBase
 		{
@@ -201,8 +197,7 @@ namespace Bralario.Data.QBO.Concrete
 			WiiseJsonApi wiiseApi = new WiiseJsonApi(restProfile.OAuthAccessToken, _isBCConnect);
 			wiiseApi.TenantId = TenantId;
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix;
-			TModel model = wiiseApi.Update<TModel>(entity, odataEtag);
-			return model;
+			return wiiseApi.Update<TModel>(entity, odataEtag);
 		}
 		private TModel DeleteWiiseObject<TModel>(string suffix, string odataEtag) where TModel : EndpointModelBase
 		{
@@ -216,8 +211,7 @@ namespace Bralario.Data.QBO.Concrete
 			WiiseJsonApi wiiseApi = new WiiseJsonApi(restProfile.OAuthAccessToken, _isBCConnect);
 			wiiseApi.TenantId = TenantId;
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix;
-			TModel model = wiiseApi.Delete<TModel>(odataEtag);
-			return model;
+			return wiiseApi.Delete<TModel>(odataEtag);
 		}
 		private TModel FinaliseWiiseObject<TModel>(string suffix) where TModel : EndpointModelBase
 		{
@@ -227,8 +221,7 @@ namespace Bralario.Data.QBO.Concrete
 			// Appending the post action turns the draft document into a posted one on the remote
 			// side.
 			wiiseApi.PathAndQuery = "companies(" + restProfile.RemoteCompanyIdentifier + ")/" + suffix + "/Microsoft.NAV.post";
-			TModel model = wiiseApi.Finalise<TModel>();
-			return model;
+			return wiiseApi.Finalise<TModel>();
 		}
 		#endregion
 		#region IQBOConnectProvider
@@ -452,8 +445,7 @@ namespace Bralario.Data.QBO.Concrete
 		public List<StdConnectContact> FetchAllCustomers()
 		{
 			List<Customer> customers = FetchWiiseObjects<Customer>("customers");
-			List<StdConnectContact> model = CustomerToStdConnectContact(customers);
-			return model;
+			return CustomerToStdConnectContact(customers);
 		}
 		private List<StdConnectContact> CustomerToStdConnectContact(List<Customer> customers)
 		{
@@ -489,8 +481,7 @@ namespace Bralario.Data.QBO.Concrete
 		public List<StdConnectContact> FetchAllSuppliers()
 		{
 			List<Vendor> vendors = FetchWiiseObjects<Vendor>("vendors");
-			List<StdConnectContact> model = VendorsToStdConnectContacts(vendors);
-			return model;
+			return VendorsToStdConnectContacts(vendors);
 		}
 		private StdConnectContact VendorToStdConnectContact(Vendor vendor)
 		{
@@ -601,8 +592,7 @@ namespace Bralario.Data.QBO.Concrete
 		}
 		private List<StdConnectContact> FindContacts(string queryString, string whereString)
 		{
-			List<StdConnectContact> contactList = new List<StdConnectContact>();
-			return contactList;
+			return new List<StdConnectContact>();
 		}
 		public List<StdConnectContact> FindVendorsByDisplayName(string name)
 		{
@@ -612,13 +602,11 @@ namespace Bralario.Data.QBO.Concrete
 		}
 		private List<StdConnectContact> FindVendors(string queryString, string whereString)
 		{
-			List<StdConnectContact> contactList = new List<StdConnectContact>();
-			return contactList;
+			return new List<StdConnectContact>();
 		}
 		private StdConnectInvoice FetchInvoiceById(string id)
 		{
-			var model = Invoices.Where(i => i.QboId == id).FirstOrDefault();
-			return model;
+			return Invoices.Where(i => i.QboId == id).FirstOrDefault();
 		}
 		private StdConnectInvoice FetchInvoiceByNumber(string number)
 		{
@@ -644,13 +632,11 @@ namespace Bralario.Data.QBO.Concrete
 		#region FetchInvoices
 		public List<StdConnectInvoice> FetchInvoicesFromDate(DateTime dateFrom)
 		{
-			List<StdConnectInvoice> response = FetchInvoicesByDate(dateFrom);
-			return response;
+			return FetchInvoicesByDate(dateFrom);
 		}
 		public List<StdConnectInvoice> FetchInvoicesFromDateRange(DateTime dateFrom, DateTime dateTo)
 		{
-			List<StdConnectInvoice> response = FetchInvoicesByDate(dateFrom, dateTo);
-			return response;
+			return FetchInvoicesByDate(dateFrom, dateTo);
 		}
 		#endregion
 		#region FetchCredits
@@ -965,8 +951,7 @@ namespace Bralario.Data.QBO.Concrete
 		#endregion
 		private StdConnectContact FindCustomerByNames(string displayName)
 		{
-			StdConnectContact model = Customers.Find(customer => customer.DisplayName == displayName);
-			return model;
+			return Customers.Find(customer => customer.DisplayName == displayName);
 		}
 		private Item FindItemByName(string name)
 		{
@@ -1872,9 +1857,8 @@ namespace Bralario.Data.QBO.Concrete
 			// The state carries the user's slug, so the authorize callback can tell which
 			// organisation the code belongs to.
 			string state = organisationUser.Slug + "|connect";
-			string url2 = string.Format(url, this.TenantId, this.ClientId, HttpUtility.UrlEncode(redirectUrl),
+			return string.Format(url, this.TenantId, this.ClientId, HttpUtility.UrlEncode(redirectUrl),
 				HttpUtility.UrlEncode("https://api.businesscentral.dynamics.com"), state);
-			return url2;
 		}
 		public RestProfile GetAccessTokenUsingCode(OrganisationUser organisationUser, string code, string realmId)
 		{
@@ -2089,15 +2073,13 @@ namespace Bralario.Data.QBO.Concrete
 			// This suffix starts with a slash, so the request path has a double slash after the
 			// company segment.
 			string suffix = "/salesInvoices(" + invoiceId + ")/salesInvoiceLines";
-			List<SalesInvoiceLines> salesInvoiceLines = FetchWiiseObjects<SalesInvoiceLines>(suffix);
-			return salesInvoiceLines;
+			return FetchWiiseObjects<SalesInvoiceLines>(suffix);
 		}
 		private List<SalesInvoiceLines> FindCreditLinesByCredit(string creditId)
 		{
 			TraceLogger.LogTrace(_provider + "-" + _organisationUser.Username + " -> FindCreditLinesByCredit() -> " + creditId);
 			string suffix = "/salesCreditMemos(" + creditId + ")/salesCreditMemoLines";
-			List<SalesInvoiceLines> salesInvoiceLines = FetchWiiseObjects<SalesInvoiceLines>(suffix);
-			return salesInvoiceLines;
+			return FetchWiiseObjects<SalesInvoiceLines>(suffix);
 		}
 		private long GetRemoteProviderId()
 		{

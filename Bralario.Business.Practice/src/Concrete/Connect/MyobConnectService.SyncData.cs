@@ -234,8 +234,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
             if (place == -1)
                 return source;
 
-            string result = source.Remove(place, find.Length).Insert(place, replace);
-            return result;
+            return source.Remove(place, find.Length).Insert(place, replace);
         }
     }
 }
