@@ -238,7 +238,7 @@ namespace Bralario.Business.Practice.Concrete
         /// it through SetProcessingStatus. The first call of a step appends a line, and the second
         /// call (replace set) rewrites that same line in place.
         /// </summary>
-        private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false, List<QboValidationError> e = null, List<string> w = null)
+        private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false, List<QboValidationError> errors = null, List<string> warnings = null)
         {
             string message = previousMessage;
 
@@ -253,7 +253,7 @@ namespace Bralario.Business.Practice.Concrete
                     // gives "Importing". A state with no space throws here, so every call with
                     // replace set passes two words.
                     var messageReplace = System.Text.RegularExpressions.Regex.Replace(processingState.Split(' ')[1], @"\b[a-z]", m => m.Value.ToUpper());
-                    if ((e == null || e.Count == 0) && (w == null || w.Count == 0))
+                    if ((errors == null || errors.Count == 0) && (warnings == null || warnings.Count == 0))
                         message = ReplaceLastOccurrence(message, messageReplace, processingState);
                     else
                         message = ReplaceLastOccurrence(message, messageReplace, "(Error) " + messageReplace);

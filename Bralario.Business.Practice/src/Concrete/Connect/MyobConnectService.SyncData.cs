@@ -185,7 +185,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
         /// accumulate.
         /// </summary>
         private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false,
-            List<string> e = null, List<string> w = null)
+            List<string> errors = null, List<string> warnings = null)
         {
             string message = previousMessage;
 
@@ -199,7 +199,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // word is capitalised to match the text appended by the earlier
                     // "Exporting"/"Importing" call, e.g. "Finished exporting" gives "Exporting".
                     string entity = Regex.Replace(processingState.Split(' ')[1], @"\b[a-z]", m => m.Value.ToUpper());
-                    if (e != null && e.Count > 0 || w != null && w.Count > 0)
+                    if (errors != null && errors.Count > 0 || warnings != null && warnings.Count > 0)
                     {
                         // Any error or warning marks the line as failed, e.g. "Exporting 3
                         // invoices" becomes "(Error) Exporting 3 invoices", instead of showing it

@@ -16,7 +16,7 @@ namespace Bralario.Business.Practice.Concrete.Connect
 
     public partial class XeroConnectService : BaseConnectService, IXeroConnectService
     {
-        private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false, List<XeroValidationError> e = null, List<XeroWarning> w = null)
+        private string UpdateStatusMessage(long organisationId, long connectSettingId, string entityName, string processingState, int recordCount, string previousMessage = "", bool replace = false, List<XeroValidationError> errors = null, List<XeroWarning> warnings = null)
         {
             string message = previousMessage;
 
@@ -31,9 +31,9 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // IndexOutOfRangeException here.
                     string word = Regex.Replace(processingState.Split(' ')[1], @"\b[a-z]", m => m.Value.ToUpper());
 
-                    // e and w default to null, so a replace call must pass both lists or this
-                    // throws.
-                    if (e.Count == 0 && w.Count == 0)
+                    // errors and warnings default to null, so a replace call must pass both lists or
+                    // this throws.
+                    if (errors.Count == 0 && warnings.Count == 0)
                     {
                         // With no errors or warnings, the last occurrence of the capitalised word
                         // in the message is swapped for the full processingState, so an earlier
