@@ -365,9 +365,9 @@ namespace Bralario.Data.MyobArl.Concrete
                 {
 
                     loginStatus.IsLoggedIn = true;
-                    var _cf = myobSessionProfile.CompanyFile;
-                    loginStatus.CompanyFileName = _cf.CompanyFile.Name;
-                    loginStatus.RemoteCompanyIdentifier = _cf.CompanyFile.Id.ToString();
+                    var companyFile = myobSessionProfile.CompanyFile;
+                    loginStatus.CompanyFileName = companyFile.CompanyFile.Name;
+                    loginStatus.RemoteCompanyIdentifier = companyFile.CompanyFile.Id.ToString();
                 }
                 else
                 {
@@ -525,11 +525,11 @@ namespace Bralario.Data.MyobArl.Concrete
 
                 //get the financial year from accounting service properties
                 var accProvider = new AccountingPropertiesService(config, null, keyService);
-                AccountingProperties _props = accProvider.Get(selection, selection.Id, myobCredentials);
-                if (_props != null)
+                AccountingProperties accountingProperties = accProvider.Get(selection, selection.Id, myobCredentials);
+                if (accountingProperties != null)
                 {
-                    int currentFinacialYear = _props.CurrentFinancialYear;
-                    int endMonth = _props.LastMonthFinancialYear;
+                    int currentFinacialYear = accountingProperties.CurrentFinancialYear;
+                    int endMonth = accountingProperties.LastMonthFinancialYear;
                     FinancialYearEndDate = new DateTime(currentFinacialYear - 1,
                         endMonth, DateTime.DaysInMonth(currentFinacialYear - 1, endMonth));
                 }

@@ -54,14 +54,14 @@ namespace Bralario.Data.QBO.Concrete
         public StdConnectItem UpdateItem(List<StdConnectItem> ItemsToUpdate)
         {
             StdConnectItem CreatedItem = new StdConnectItem();
-            foreach (var itemx in ItemsToUpdate)
+            foreach (var qboItem in ItemsToUpdate)
             {
                 Item item = new Item
                 {
-                    Id = itemx.Id,
-                    Name = itemx.Name,
-                    Description = itemx.Description,
-                    SyncToken = itemx.SyncToken, //Need to be aware of this value!
+                    Id = qboItem.Id,
+                    Name = qboItem.Name,
+                    Description = qboItem.Description,
+                    SyncToken = qboItem.SyncToken, //Need to be aware of this value!
                 };
 
                 // All accounts are fetched again on each pass of the loop, once per item.
