@@ -116,7 +116,7 @@ namespace Bralario.Data.Concrete
         public IPagingList<ContactItemForImport> GetForImport(long organisationId, PagingCriteria pagingCriteria) {
 
 
-            var pagingList = OrganisationContactsQueryable(organisationId, true)
+            return OrganisationContactsQueryable(organisationId, true)
                 .Select(eachContact => new ContactItemForImport {
                     Id = eachContact.Id,
                     ParentContactId = eachContact.ParentContactId,
@@ -130,8 +130,6 @@ namespace Bralario.Data.Concrete
                     CardId = eachContact.CardId
                 })
                 .ToPagingList(pagingCriteria);
-
-            return pagingList;
         }
 
 

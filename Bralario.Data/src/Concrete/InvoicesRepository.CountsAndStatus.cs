@@ -21,12 +21,10 @@ namespace Bralario.Data.Concrete {
     /// <param name="organisationId"></param>
     /// <returns></returns>
     public long GetOrganisationTotalDraftInvoices(long organisationId) {
-      long totalDraftInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.OrganisationId == organisationId)
         .Where(x => x.Status == "DRAFT")
         .Count();
-
-      return totalDraftInvoices;
     }
 
     /// <summary>
@@ -35,12 +33,10 @@ namespace Bralario.Data.Concrete {
     /// <param name="organisationId"></param>
     /// <returns></returns>
     public long GetOrganisationTotalUnpaidInvoices(long organisationId) {
-      long totalDraftInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.OrganisationId == organisationId)
         .Where(x => x.Status == "OWING")
         .Count();
-
-      return totalDraftInvoices;
     }
 
     public InvoiceCountsByStatus GetInvoiceCountsByStatus(long organisationId) {
@@ -99,13 +95,11 @@ namespace Bralario.Data.Concrete {
     public long GetProjectTotalInvoices(long organisationId, long projectId) {
       // Counts only issued invoices, leaving out drafts, cancelled and credited ones.
       string[] excludedStatuses = new string[] { "DRAFT", "CANCELLED", "CREDITED" };
-      long totalInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.OrganisationId == organisationId)
         .Where(x => x.ProjectId == projectId)
         .Where(x => !excludedStatuses.Contains(x.Status))
         .Count();
-
-      return totalInvoices;
     }
 
     /// <summary>
@@ -115,13 +109,11 @@ namespace Bralario.Data.Concrete {
     /// <param name="projectId"></param>
     /// <returns></returns>
     public long GetProjectTotalDraftInvoices(long organisationId, long projectId) {
-      long totalDraftInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.OrganisationId == organisationId)
         .Where(x => x.ProjectId == projectId)
         .Where(x => x.Status == "DRAFT")
         .Count();
-
-      return totalDraftInvoices;
     }
 
     /// <summary>
@@ -131,13 +123,11 @@ namespace Bralario.Data.Concrete {
     /// <param name="projectId"></param>
     /// <returns></returns>
     public long GetProjectTotalUnpaidInvoices(long organisationId, long projectId) {
-      long totalDraftInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.OrganisationId == organisationId)
         .Where(x => x.ProjectId == projectId)
         .Where(x => x.Status == "OWING")
         .Count();
-
-      return totalDraftInvoices;
     }
 
     /// <summary>
@@ -146,11 +136,9 @@ namespace Bralario.Data.Concrete {
     /// <param name="projectId"></param>
     /// <returns></returns>
     public long GetProjectTotalInvoices(long projectId) {
-      long totalInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.ProjectId == projectId)
         .Count();
-
-      return totalInvoices;
     }
 
     /// <summary>
@@ -160,20 +148,16 @@ namespace Bralario.Data.Concrete {
     /// <returns></returns>
     public decimal GetProjectTotalUnpaidInvoicesAmount(long projectId) {
       // Sum over an empty set of nullable amounts gives null, which becomes 0.
-      decimal totalUnpaidAmount = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.ProjectId == projectId)
         .Where(x => x.Status == "OWING")
         .Sum(x => (decimal?)x.OwingIncTax) ?? 0;
-
-      return totalUnpaidAmount;
     }
 
     public long GetContactTotalInvoices(long contactId) {
-      long totalInvoices = ReadQuery<Invoice>()
+      return ReadQuery<Invoice>()
         .Where(x => x.ContactId == contactId)
         .Count();
-
-      return totalInvoices;
     }
 
     public Dictionary<long, int> GetStagesDraftInvoicesCountByProjectId(long organisationId, long projectId) {

@@ -208,23 +208,20 @@ namespace Bralario.Data.Concrete
         public List<Invoice> GetChildInvoices(long organisationId, long invoiceId) 
         {
             // Any invoice type or status whose parent is the given invoice.
-            var childInvoices = _db.Invoices.Where(invoice => invoice.OrganisationId == organisationId && invoice.ParentInvoiceId == invoiceId).ToList();
-            return childInvoices;
+            return _db.Invoices.Where(invoice => invoice.OrganisationId == organisationId && invoice.ParentInvoiceId == invoiceId).ToList();
         }
 
         public Invoice GetDraftCredit(long organisationId, long invoiceId) 
         {
             // Only the first draft credit under the parent is returned; null when there is none.
-            var childInvoices = _db.Invoices.Where(invoice => invoice.OrganisationId == organisationId && invoice.ParentInvoiceId == invoiceId && invoice.InvoiceType == "C" && invoice.Status == "DRAFT").FirstOrDefault();
-            return childInvoices;
+            return _db.Invoices.Where(invoice => invoice.OrganisationId == organisationId && invoice.ParentInvoiceId == invoiceId && invoice.InvoiceType == "C" && invoice.Status == "DRAFT").FirstOrDefault();
         }
 
         public Invoice DraftCreditExistsForProject(long organisationId, long projectId) 
         {
             // Returns the first draft credit on the project or null, not a bool, despite the
             // method name.
-            var childInvoices = _db.Invoices.Where(invoice => invoice.OrganisationId == organisationId && invoice.InvoiceType == "C" && invoice.Status == "DRAFT" && invoice.ProjectId == projectId).FirstOrDefault();
-            return childInvoices;
+            return _db.Invoices.Where(invoice => invoice.OrganisationId == organisationId && invoice.InvoiceType == "C" && invoice.Status == "DRAFT" && invoice.ProjectId == projectId).FirstOrDefault();
         }
 
         public IList<Invoice> GetAllForExport(long organisationId)

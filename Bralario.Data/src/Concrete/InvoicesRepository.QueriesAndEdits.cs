@@ -368,10 +368,9 @@ namespace Bralario.Data.Concrete
 
 		public Invoice GetByIdNoIncludes(long organisationId, long id)
 		{
-			var model = ReadQuery<Invoice>()
+			return ReadQuery<Invoice>()
 							.Where(i => i.OrganisationId == organisationId && i.Id == id )
 							.FirstOrDefault();
-			return model;
 		}
 
         /// <summary>
@@ -383,14 +382,12 @@ namespace Bralario.Data.Concrete
         /// <returns>Invoice</returns>
         public Invoice GetByIdForConnect(long organisationId, long id)
         {
-            var model = ReadQuery<Invoice>()
+            return ReadQuery<Invoice>()
                             .Where(i => i.OrganisationId == organisationId && i.Id == id)
                             .Include(i => i.Project)
                             .Include(i => i.Contact)
                             .Include(i => i.Currency)
                             .FirstOrDefault();
-            
-            return model;
         }
 
         /// <summary>
@@ -506,14 +503,11 @@ namespace Bralario.Data.Concrete
 		/// </summary>
 		public long GetLastUsedInvoiceNumber(long organisationId, long numberingId)
 		{
-		    long retval = 0;
-            retval = _db.Invoices
+            return _db.Invoices
 							.Where(x => x.OrganisationId == organisationId && x.InvoiceType == "I" && x.NumberingId == numberingId)
 							.Select(x => x.Number)
 							.DefaultIfEmpty()
 							.Max();
-            
-            return retval;
 		}
 
 		/// <summary>
@@ -521,13 +515,11 @@ namespace Bralario.Data.Concrete
 		/// </summary>
 		public long GetLastUsedCreditNumber(long organisationId, long numberingId)
 		{
-            long retval = 0;
-            retval = _db.Invoices
+            return _db.Invoices
 							.Where(x => x.OrganisationId == organisationId && x.InvoiceType == "C" && x.NumberingId == numberingId)
 							.Select(x => x.Number)
 							.DefaultIfEmpty()
 							.Max();
-            return retval;
 		}
         #endregion
     }

@@ -151,12 +151,10 @@ namespace Bralario.Data.Concrete
         {
             // Unlike the other lookups, this one does not exclude drafts or other invoice types,
             // and returns null when nothing matches.
-            Invoice invoice = ReadQuery<Invoice>()
+            return ReadQuery<Invoice>()
                                 .Where(p => p.OrganisationId == organisationId
                                         && p.DocumentId == documentId)
                                 .FirstOrDefault();
-
-            return invoice;
         }
 
         /// <summary>
@@ -181,10 +179,9 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public IList<Invoice> GetInvoicesByOrganisationId(long organisationId)
         {
-            IList<Invoice> invoices = Context.Invoices
+            return Context.Invoices
                                        .Where(i => i.OrganisationId == organisationId && i.Status != "DRAFT" && i.InvoiceType == "I")
                                        .ToList();
-            return invoices;
         }
 
         /// <summary>
@@ -193,20 +190,17 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public IList<Invoice> GetInvoicesByInvoiceNumbers(long organisationId, List<string> invoiceNumbers)
         {
-            IList<Invoice> invoices = Context.Invoices.Where(i => i.OrganisationId == organisationId && i.Status != "DRAFT" && i.InvoiceType == "I"
+            return Context.Invoices.Where(i => i.OrganisationId == organisationId && i.Status != "DRAFT" && i.InvoiceType == "I"
                                                                             && invoiceNumbers.Contains(i.InvoiceNumber))
                                        .ToList();
-            return invoices;
         }
 
         public int GetInvoiceCount(long organisationId)
         {
-            var count = Context.Invoices.Where(i => i.OrganisationId == organisationId
+            return Context.Invoices.Where(i => i.OrganisationId == organisationId
                                                     && i.Status != "DRAFT"
                                                     && i.InvoiceType == "I")
                                        .Count();
-
-            return count;
         }
 
         /// <summary>
@@ -233,10 +227,8 @@ namespace Bralario.Data.Concrete
                 query = query.Where(i => i.ProjectId == projectId);
             }
 
-            var list = query.OrderByDescending(i => i.Date)
+            return query.OrderByDescending(i => i.Date)
                                        .ToList();
-
-            return list;
         }
         #endregion
     }

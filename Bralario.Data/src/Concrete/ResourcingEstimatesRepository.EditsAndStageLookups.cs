@@ -96,7 +96,7 @@ namespace Bralario.Data.Concrete
             // RateValue is taken from the default variation of the rate, meaning one with every
             // scope id at 0 that isn't deleted, choosing the latest End. A missing summary id is
             // reported as 0.
-            var estimates = Context.ResourcingEstimates.Where(item => item.StageId == stageId && item.OrganisationId == organisationId)
+            return Context.ResourcingEstimates.Where(item => item.StageId == stageId && item.OrganisationId == organisationId)
                        .Select(est => new ResourcingEstimateByRate
                        {
                            ResourcingEstimateLineId = est.Id,
@@ -116,15 +116,13 @@ namespace Bralario.Data.Concrete
                            ProjectId = est.ProjectId,
                            StageId = est.StageId
                        }).ToList();
-
-            return estimates;
         }
 
         public IList<ResourcingEstimateByRate> GetDTOByStageResourcingSummaryId(long organisationId, long stageResourcingSummaryId)
         {
             // Uses the same projection as GetDTOByStageId but selects by resourcing summary, so
             // the two need to be kept in step.
-            var estimates = Context.ResourcingEstimates.Where(item => item.StageResourcingSummaryId == stageResourcingSummaryId && item.OrganisationId == organisationId)
+            return Context.ResourcingEstimates.Where(item => item.StageResourcingSummaryId == stageResourcingSummaryId && item.OrganisationId == organisationId)
                        .Select(est => new ResourcingEstimateByRate
                        {
                            ResourcingEstimateLineId = est.Id,
@@ -144,8 +142,6 @@ namespace Bralario.Data.Concrete
                            ProjectId = est.ProjectId,
                            StageId = est.StageId
                        }).ToList();
-
-            return estimates;
         }
     }
 }

@@ -52,17 +52,15 @@ namespace Bralario.Data.Concrete
         public IList<ResourcingEstimate> GetByProjectIds(long organisationId, List<long> projectIds)
         {
             // Contains becomes an IN list, so an empty projectIds list returns no rows.
-            var resourceEstimates = Context.ResourcingEstimates
+            return Context.ResourcingEstimates
             .Where(item => projectIds.Contains(item.ProjectId) && item.OrganisationId == organisationId).ToList();
-            return resourceEstimates;
         }
 
         public IList<ResourcingEstimate> GetByRateIdForDates(long organisationId, DateTime startDate, DateTime endDate, long rateId)
         {
             // Both date bounds are inclusive. An estimate matches when its start or its end
             // falls inside the range, or when it spans the whole range. Estimates in template stages are excluded.
-            var result = Context.ResourcingEstimates.Where(x => x.OrganisationId == organisationId && x.RateId == rateId && x.Stage.IsTemplate == false && ((x.StartDate >= startDate && x.StartDate <= endDate) || (x.EndDate >= startDate && x.EndDate <= endDate) || (x.StartDate <= startDate && x.EndDate >= endDate))).ToList();
-            return result;
+            return Context.ResourcingEstimates.Where(x => x.OrganisationId == organisationId && x.RateId == rateId && x.Stage.IsTemplate == false && ((x.StartDate >= startDate && x.StartDate <= endDate) || (x.EndDate >= startDate && x.EndDate <= endDate) || (x.StartDate <= startDate && x.EndDate >= endDate))).ToList();
         }
     }
 }

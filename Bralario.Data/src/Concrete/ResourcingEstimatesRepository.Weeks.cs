@@ -21,7 +21,7 @@ namespace Bralario.Data.Concrete
             var endAsInt = DateTimeExtensions.DateToInt(endDate);
 
             // Both bounds are inclusive. If no dates fall in range, an empty list is returned.
-            var possibleWeeks = Context.DateDimensions.Where(eachDate => eachDate.DateInt >= startAsInt && eachDate.DateInt <= endAsInt)
+            return Context.DateDimensions.Where(eachDate => eachDate.DateInt >= startAsInt && eachDate.DateInt <= endAsInt)
                 .Select(eachDate => new
                     {
                         Week = SqlFunctions.DatePart("ISO_WEEK", eachDate.Date),
@@ -35,8 +35,6 @@ namespace Bralario.Data.Concrete
                         EndDate = DateTimeExtensions.FirstDateOfWeekISO8601(eachGrouped.Key.Year.Value, eachGrouped.Key.Week.Value).AddDays(6),
                     }).OrderBy(line => line.Year).ThenBy(line => line.WeekNo)
                 .ToList();
-
-            return possibleWeeks;
         }
         private class HoursPerDayCacheResult
         {

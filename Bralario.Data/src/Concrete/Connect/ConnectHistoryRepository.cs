@@ -20,10 +20,9 @@ namespace Bralario.Data.Concrete.Connect
         /// </summary>
         public ConnectHistory GetById(long organisationId, long id)
         {
-            var connectHistory = _context.ConnectHistory.AsQueryable()
+            return _context.ConnectHistory.AsQueryable()
                 .Where(i => i.OrganisationId == organisationId && i.Id == id)
                 .FirstOrDefault();
-            return connectHistory;
         }
 
         /// <summary>
@@ -31,10 +30,9 @@ namespace Bralario.Data.Concrete.Connect
         /// </summary>
         public int GetConnectHistoryCountByRemoteProviderId(long organisationId, long remoteProviderId)
         {
-            int connectHistoryCount = _context.ConnectSettings.AsQueryable()
+            return _context.ConnectSettings.AsQueryable()
                 .Where(i => i.OrganisationId == organisationId && i.RemoteProviderId == remoteProviderId)
                 .SelectMany(p => p.ConnectHistories).Count();
-            return connectHistoryCount;
         }
 
         public List<ConnectHistory> GetByRemoteCompanyIdentifier(long organisationId, long remoteProviderId, string remoteCompanyIdentifier)
@@ -58,12 +56,11 @@ namespace Bralario.Data.Concrete.Connect
         /// </summary>
         public List<ConnectHistory> GetRecentByConnectSettingsId(long organisationId, long connectSettingsId)
         {
-            var connectHistory = _context.ConnectHistory
+            return _context.ConnectHistory
                 .Where(h => h.OrganisationId == organisationId && h.ConnectSettingsId == connectSettingsId)
                 .OrderByDescending(h => h.SyncDateTime)
                 .ThenByDescending(h => h.Id)
                 .Take(10).ToList();
-            return connectHistory;
         }
 
         /// <summary>

@@ -38,11 +38,9 @@ namespace Bralario.Data.Concrete.Connect
         /// </summary>
         public ConnectSettings GetByRemoteCompanyIdentifier(long organisationId, long remoteProviderId, string remoteCompanyIdentifier)
         {
-            var connectSettings = _context.ConnectSettings.AsQueryable()
+            return _context.ConnectSettings.AsQueryable()
                 .Where(i => i.OrganisationId == organisationId && i.RemoteProviderId == remoteProviderId && i.RemoteCompanyIdentifier == remoteCompanyIdentifier)
                 .FirstOrDefault();
-
-            return connectSettings;
         }
 
         public ConnectSettings Create(ConnectSettings connectSettings)

@@ -21,10 +21,9 @@ namespace Bralario.Data.Concrete.Connect
         /// </summary>
         public ConnectSkippedRecord GetById(long organisationId, long id)
         {
-            var connectSkippedRecord = _context.ConnectSkippedRecords.AsQueryable()
+            return _context.ConnectSkippedRecords.AsQueryable()
                 .Where(i => i.OrganisationId == organisationId && i.Id == id)
                 .FirstOrDefault();
-            return connectSkippedRecord;
         }
 
         /// <summary>

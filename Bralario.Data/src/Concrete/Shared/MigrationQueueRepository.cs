@@ -36,9 +36,7 @@ namespace Bralario.Data.Concrete.Shared
             string queueName = message.Type.ToString();
 
             //get the queue set   
-            var queueSet = _context.QueueSet(queueName);
-
-            return queueSet;
+            return _context.QueueSet(queueName);
         }
 
         /// <summary>
