@@ -76,7 +76,7 @@ namespace Bralario.Data.Concret
         private IQueueSet GetQueue()
         {
             // Every method uses this one queue name, so writers and readers must agree on it.
-            return ((IQueueContext)_queueContext).QueueSet("notifications-message-queue");
+            return _queueContext.QueueSet("notifications-message-queue");
         }
 
         #endregion Private Methods
