@@ -3,7 +3,7 @@ using Bralario.Infrastructure.Abstract;
 using Bralario.Models.Notifications;
 using System.Collections.Generic;
 
-namespace Bralario.Data.Concret
+namespace Bralario.Data.Concrete
 {
     /// <summary>
     /// Reads, queues and deletes notification messages as JSON strings on one named queue.
