@@ -9,6 +9,7 @@ using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 
 using WellKnownConstants = Bralario.Infrastructure.WellKnownConstants;
+using ContactTypes = Bralario.Infrastructure.Models.ContactTypeEnum;
 using Bralario.Data.Abstract;
 
 namespace Bralario.Data.Concrete
@@ -72,7 +73,7 @@ namespace Bralario.Data.Concrete
       var newContact = new Contact()
       {
         Organisation = organisation,
-        ContactTypeId = 20,
+        ContactTypeId = (long)ContactTypes.ContactCompany,
         IsPublic = true,
         IsActive = true,
         IsStaff = false,
@@ -157,7 +158,7 @@ namespace Bralario.Data.Concrete
 
         var statistics = new ContactStatistics();
         // Type 31 contacts use personnel statistics; every other type uses contact statistics.
-        if (contact.ContactTypeId == 31)
+        if (contact.ContactTypeId == (long)ContactTypes.Personnel)
         {
           statistics = _parentUnitOfWork.Contacts.GetPersonnelStatistics(organisationId, contactId);
         }

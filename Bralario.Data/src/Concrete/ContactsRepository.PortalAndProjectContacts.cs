@@ -132,9 +132,9 @@ namespace Bralario.Data.Concrete
         public IList<ListItem> GetParentContactList(long organisationId)
         {
             return OrganisationContactsQueryable(organisationId, false)
-                .Where(a => a.IsActive && (a.ContactTypeId == 20L
-                                       || a.ContactTypeId == 30L
-                                       || a.ContactTypeId == 21L)
+                .Where(a => a.IsActive && (a.ContactTypeId == (long)ContactTypeEnum.ContactCompany
+                                       || a.ContactTypeId == (long)ContactTypeEnum.SubOffice
+                                       || a.ContactTypeId == (long)ContactTypeEnum.Individual)
                             )
                 .Select(s => new ListItem { Value = s.Id, Text = s.Name }).ToList();
         }
@@ -153,7 +153,7 @@ namespace Bralario.Data.Concrete
             // timestamp is excluded.
             return _db.Contacts.Where(contact => (contact.IsStaff == false) &&
                 (contact.UpdatedDate > updateFromDate) && (contact.Organisation.Id == organisationId)
-                && contact.ContactTypeId == 31L).ToList();
+                && contact.ContactTypeId == (long)ContactTypeEnum.Personnel).ToList();
         }
     }
 }

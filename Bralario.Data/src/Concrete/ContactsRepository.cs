@@ -223,7 +223,7 @@ namespace Bralario.Data.Concrete
 			if (!String.IsNullOrEmpty(criteria.Tags))
 			{
 				var tagCol = criteria.Tags.Split(',');
-				var contactIdTags = _db.Tags.Where(a => a.ParentTypeId == 3 && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())))
+				var contactIdTags = _db.Tags.Where(a => a.ParentTypeId == (long)WellKnownConstants.TagParentType.Contact && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())))
 									.Select(p => p.ParentId);
 				query = query.Where(p => contactIdTags.Contains(p.Id));
 			}
