@@ -345,11 +345,11 @@ namespace Bralario.Data.Concrete
 					{
 						text = string.Join(",", list.Select(r => r.Cells[cellIndex].Display).Where(d => !string.IsNullOrEmpty(d)));
 					}
-					Tuple<string, object> tuple1 = this.valueFormat(text, column, flag);
+					Tuple<string, object> formatted = this.valueFormat(text, column, flag);
 					reportRow.Cells.Add(new ReportCell
 					{
-						Display = tuple1.Item1,
-						Value = tuple1.Item2,
+						Display = formatted.Item1,
+						Value = formatted.Item2,
 						Width = column.Width,
 						Alignment = column.Alignment.ToLower()
 					});
@@ -404,9 +404,9 @@ namespace Bralario.Data.Concrete
 					{
 						list.ForEach(delegate(ReportRow row)
 						{
-							decimal result2 = 0m;
-							decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2);
-							value += result2;
+							decimal rowValue = 0m;
+							decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out rowValue);
+							value += rowValue;
 						});
 					}
 					catch (Exception ex)
@@ -414,15 +414,15 @@ namespace Bralario.Data.Concrete
 						TraceLogger.LogException(ex);
 					}
 					bool flag = true;
-					Tuple<string, object> tuple2;
+					Tuple<string, object> formatted;
 					if (!string.IsNullOrEmpty(column.Expression))
 					{
 						string pattern = "\\[(.*?)\\]";
 						MatchCollection matchCollection = Regex.Matches(column.Expression, pattern);
                         foreach (Match item in matchCollection)
                         {
-                            string value2 = item.Groups[1].Value;
-                            if (!columnSecurity[value2])
+                            string key = item.Groups[1].Value;
+                            if (!columnSecurity[key])
                             {
                                 flag = false;
                             }
@@ -432,11 +432,11 @@ namespace Bralario.Data.Concrete
 					{
 						flag = columnSecurity[column.Column];
 					}
-					tuple2 = this.valueFormat(value, column, flag);
+					formatted = this.valueFormat(value, column, flag);
 					reportRow.Cells.Add(new ReportCell
 					{
-						Display = tuple2.Item1,
-						Value = tuple2.Item2,
+						Display = formatted.Item1,
+						Value = formatted.Item2,
 						Width = column.Width,
 						Alignment = column.Alignment.ToLower()
 					});
@@ -449,22 +449,22 @@ namespace Bralario.Data.Concrete
 					try
 					{
 						// A group with no rows leaves the value as an empty string.
-						ReportRow reportRow2 = list.FirstOrDefault<ReportRow>();
-						if (reportRow2 != null)
+						ReportRow firstRow = list.FirstOrDefault<ReportRow>();
+						if (firstRow != null)
 						{
-							_ = reportRow2.Cells[cellIndex].Display;
-							text = reportRow2.Cells[cellIndex].Value;
+							_ = firstRow.Cells[cellIndex].Display;
+							text = firstRow.Cells[cellIndex].Value;
 						}
 					}
 					catch (Exception ex)
 					{
 						TraceLogger.LogException(ex);
 					}
-					Tuple<string, object> tuple3 = this.valueFormat(text, column, columnSecurity[column.Column]);
+					Tuple<string, object> formatted = this.valueFormat(text, column, columnSecurity[column.Column]);
 					reportRow.Cells.Add(new ReportCell
 					{
-						Display = tuple3.Item1,
-						Value = tuple3.Item2,
+						Display = formatted.Item1,
+						Value = formatted.Item2,
 						Width = column.Width,
 						Alignment = column.Alignment.ToLower()
 					});
@@ -476,22 +476,22 @@ namespace Bralario.Data.Concrete
 					object text = "";
 					try
 					{
-						ReportRow reportRow3 = list.LastOrDefault<ReportRow>();
-						if (reportRow3 != null)
+						ReportRow lastRow = list.LastOrDefault<ReportRow>();
+						if (lastRow != null)
 						{
-							_ = reportRow3.Cells[cellIndex].Display;
-							text = reportRow3.Cells[cellIndex].Value;
+							_ = lastRow.Cells[cellIndex].Display;
+							text = lastRow.Cells[cellIndex].Value;
 						}
 					}
 					catch (Exception ex)
 					{
 						TraceLogger.LogException(ex);
 					}
-					Tuple<string, object> tuple4 = this.valueFormat(text, column, columnSecurity[column.Column]);
+					Tuple<string, object> formatted = this.valueFormat(text, column, columnSecurity[column.Column]);
 					reportRow.Cells.Add(new ReportCell
 					{
-						Display = tuple4.Item1,
-						Value = tuple4.Item2,
+						Display = formatted.Item1,
+						Value = formatted.Item2,
 						Width = column.Width,
 						Alignment = column.Alignment.ToLower()
 					});
@@ -506,13 +506,13 @@ namespace Bralario.Data.Concrete
 					{
 						list.ForEach(delegate(ReportRow row)
 						{
-							decimal result2 = 0m;
+							decimal rowValue = 0m;
 							// Only values that parse as numbers count toward the average, so 2,
 							// "x" and 4 give 6 / 2 = 3. With no parsable values the result stays 0
 							// rather than dividing by zero.
-							if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2))
+							if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out rowValue))
 							{
-								value += result2;
+								value += rowValue;
 								count += 1m;
 							}
 						});
@@ -544,11 +544,11 @@ namespace Bralario.Data.Concrete
 					{
 						flag = columnSecurity[column.Column];
 					}
-					Tuple<string, object> tuple5 = this.valueFormat(value, column, flag);
+					Tuple<string, object> formatted = this.valueFormat(value, column, flag);
 					reportRow.Cells.Add(new ReportCell
 					{
-						Display = tuple5.Item1,
-						Value = tuple5.Item2,
+						Display = formatted.Item1,
+						Value = formatted.Item2,
 						Width = column.Width,
 						Alignment = column.Alignment.ToLower()
 					});
@@ -563,8 +563,8 @@ namespace Bralario.Data.Concrete
 					{
 						list.ForEach(delegate(ReportRow row)
 						{
-							decimal result2 = 0m;
-							if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2))
+							decimal rowValue = 0m;
+							if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out rowValue))
 							{
 								count += 1m;
 							}
@@ -574,11 +574,11 @@ namespace Bralario.Data.Concrete
 					{
 						TraceLogger.LogException(ex);
 					}
-					Tuple<string, object> tuple6 = this.valueFormat(count, column, columnSecurity[column.Column]);
+					Tuple<string, object> formatted = this.valueFormat(count, column, columnSecurity[column.Column]);
 					reportRow.Cells.Add(new ReportCell
 					{
-						Display = tuple6.Item1,
-						Value = tuple6.Item2,
+						Display = formatted.Item1,
+						Value = formatted.Item2,
 						Width = column.Width,
 						Alignment = column.Alignment.ToLower()
 					});
@@ -594,9 +594,9 @@ namespace Bralario.Data.Concrete
 						bool isFirstItemSet = false;
 						try
 						{
-						    foreach (ReportRow reportRow10 in list)
+						    foreach (ReportRow eachRow in list)
                             {
-                                var incomingValue = reportRow10.Cells[cellIndex].Value;
+                                var incomingValue = eachRow.Cells[cellIndex].Value;
 						        DateTime? parsedValue = null;
 						        // Values that are already DateTime are used as they are. Anything
 						        // else is parsed from its text form, and values that fail to parse
@@ -633,11 +633,11 @@ namespace Bralario.Data.Concrete
 						{
 							TraceLogger.LogException(ex);
 						}
-						Tuple<string, object> tuple7 = this.valueFormat(value, column, columnSecurity[column.Column]);
+						Tuple<string, object> formatted = this.valueFormat(value, column, columnSecurity[column.Column]);
 						reportRow.Cells.Add(new ReportCell
 						{
-							Display = tuple7.Item1,
-							Value = tuple7.Item2,
+							Display = formatted.Item1,
+							Value = formatted.Item2,
 							Width = column.Width,
 							Alignment = column.Alignment.ToLower()
 						});
@@ -651,10 +651,10 @@ namespace Bralario.Data.Concrete
 						{
 							list.ForEach(delegate(ReportRow row)
 							{
-								decimal result2 = 0m;
-								if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2) && (!isFirstItemSet || result2 > value))
+								decimal rowValue = 0m;
+								if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out rowValue) && (!isFirstItemSet || rowValue > value))
 								{
-									value = result2;
+									value = rowValue;
 									isFirstItemSet = true;
 								}
 							});
@@ -663,11 +663,11 @@ namespace Bralario.Data.Concrete
 						{
 							TraceLogger.LogException(ex);
 						}
-						Tuple<string, object> tuple8 = this.valueFormat(value, column, columnSecurity[column.Column]);
+						Tuple<string, object> formatted = this.valueFormat(value, column, columnSecurity[column.Column]);
 						reportRow.Cells.Add(new ReportCell
 						{
-							Display = tuple8.Item1,
-							Value = tuple8.Item2,
+							Display = formatted.Item1,
+							Value = formatted.Item2,
 							Width = column.Width,
 							Alignment = column.Alignment.ToLower()
 						});
@@ -684,9 +684,9 @@ namespace Bralario.Data.Concrete
 						bool isFirstItemSet = false;
 						try
 						{
-							foreach (ReportRow reportRow4 in list)
+							foreach (ReportRow eachRow in list)
 							{
-								var incomingValue = reportRow4.Cells[cellIndex].Value;
+								var incomingValue = eachRow.Cells[cellIndex].Value;
 								DateTime? parsedValue = null;
 								parsedValue = incomingValue as DateTime?;
 								if (parsedValue == null)
@@ -716,11 +716,11 @@ namespace Bralario.Data.Concrete
 						{
 							TraceLogger.LogException(ex);
 						}
-						Tuple<string, object> tuple9 = this.valueFormat(value, column, columnSecurity[column.Column]);
+						Tuple<string, object> formatted = this.valueFormat(value, column, columnSecurity[column.Column]);
 						reportRow.Cells.Add(new ReportCell
 						{
-							Display = tuple9.Item1,
-							Value = tuple9.Item2,
+							Display = formatted.Item1,
+							Value = formatted.Item2,
 							Width = column.Width,
 							Alignment = column.Alignment.ToLower()
 						});
@@ -734,10 +734,10 @@ namespace Bralario.Data.Concrete
 						{
 							list.ForEach(delegate(ReportRow row)
 							{
-								decimal result2 = 0m;
-								if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out result2) && (!isFirstItemSet || result2 < value))
+								decimal rowValue = 0m;
+								if (decimal.TryParse(row.Cells[cellIndex].Value.ToString(), out rowValue) && (!isFirstItemSet || rowValue < value))
 								{
-									value = result2;
+									value = rowValue;
 									isFirstItemSet = true;
 								}
 							});
@@ -746,11 +746,11 @@ namespace Bralario.Data.Concrete
 						{
 							TraceLogger.LogException(ex);
 						}
-						Tuple<string, object> tuple10 = this.valueFormat(value, column, columnSecurity[column.Column]);
+						Tuple<string, object> formatted = this.valueFormat(value, column, columnSecurity[column.Column]);
 						reportRow.Cells.Add(new ReportCell
 						{
-							Display = tuple10.Item1,
-							Value = tuple10.Item2,
+							Display = formatted.Item1,
+							Value = formatted.Item2,
 							Width = column.Width,
 							Alignment = column.Alignment.ToLower()
 						});
