@@ -35,7 +35,7 @@ namespace Bralario.Data
                 LastName = lastName,
                 Email = email,
                 IsActive = true,
-                ContactTypeId = 21    // Individual
+                ContactTypeId = (long)Bralario.Infrastructure.Models.ContactTypeEnum.Individual
             };
             // The contact is only built here, not saved; the caller owns persisting it.
             return c;
