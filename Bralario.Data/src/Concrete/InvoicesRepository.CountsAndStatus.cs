@@ -210,7 +210,7 @@ namespace Bralario.Data.Concrete {
       // Loads persisted transactions for this invoice, then unions tracked ones for the project,
       // and only then filters by invoice and by status 55 or 60, so unsaved transactions on this
       // invoice are included too.
-      transactionsOnInvoice = Context.Set<Transaction>().Local.Where(t => t.ProjectId == invoice.ProjectId).ToList().Union(transactionsOnInvoice).Where(t => t.InvoiceId == invoice.Id && (t.StatusId == 55 || t.StatusId == 60)).ToList();
+      transactionsOnInvoice = Context.Set<Transaction>().Local.Where(t => t.ProjectId == invoice.ProjectId).ToList().Union(transactionsOnInvoice).Where(t => t.InvoiceId == invoice.Id && (t.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice || t.StatusId == WellKnownConstants.TransactionStatus.Billed)).ToList();
       transactionsOnInvoice.ForEach(t => data.Transactions.Add(t));
       performance.Progress(performanceKey + "-transactions retrieved");
 
@@ -237,7 +237,7 @@ namespace Bralario.Data.Concrete {
             // Transactions of type 700 are left out of the monthly totals, and the rest are
             // grouped by the last day of their month, so each month gets one offset dated at month
             // end.
-            creditsOnInvoiceStage.Where(t=>t.TransactionTypeId != 700).GroupBy(t => t.Date.LastDayOfMonth()).ToList().ForEach(monthTransaction => {
+            creditsOnInvoiceStage.Where(t=>t.TransactionTypeId != (int)WellKnownConstants.TransactionType.Balance).GroupBy(t => t.Date.LastDayOfMonth()).ToList().ForEach(monthTransaction => {
               // Sums are negated to offset the month: transactions totalling 300 in a month give
               // an offset of -300.
               var totalExTax = monthTransaction.Sum(t => t.RevenueTotalExTax) * -1;

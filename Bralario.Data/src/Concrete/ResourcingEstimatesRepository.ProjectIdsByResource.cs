@@ -30,7 +30,7 @@ namespace Bralario.Data.Concrete
           q.eachLine.StaffHoursPerDay != null &&
           q.eachLine.StaffId != null &&
           q.eachDate.Date >= q.eachLine.StartDate && q.eachDate.Date <= q.eachLine.EndDate &&
-          q.eachLine.Stage.StatusTypeId != 50 && q.eachLine.Stage.StatusTypeId != 60 &&
+          q.eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Complete && q.eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Unsuccessful &&
           q.eachDate.Date >= startDate && q.eachDate.Date <= endDate)
         .Select(eachLine => new { eachLine.eachLine.Stage.ProjectId })
         .GroupBy(eachGrouped => eachGrouped.ProjectId)

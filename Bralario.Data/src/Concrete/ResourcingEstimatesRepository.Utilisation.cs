@@ -41,7 +41,7 @@ namespace Bralario.Data.Concrete
                       && eachDate.Date <= SqlFunctions.DateAdd("dd",
                           SqlFunctions.DateDiff("dd", System.DateTime.MinValue, eachLine.EndDate),
                           System.DateTime.MinValue)
-                      && eachLine.Stage.StatusTypeId != 50 && eachLine.Stage.StatusTypeId != 60
+                      && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Complete && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Unsuccessful
                       && eachLine.Stage.IsTemplate == false
                       && eachDate.Date >= startDate && eachDate.Date <= endDate
                       && dateList.Contains(SqlFunctions.DatePart("WEEKDAY", eachDate.Date).Value)
@@ -123,7 +123,7 @@ namespace Bralario.Data.Concrete
                               && eachDate.Date <= SqlFunctions.DateAdd("dd",
                                   SqlFunctions.DateDiff("dd", System.DateTime.MinValue, eachLine.EndDate),
                                   System.DateTime.MinValue)
-                              && eachLine.Stage.StatusTypeId != 50 && eachLine.Stage.StatusTypeId != 60
+                              && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Complete && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Unsuccessful
                               && eachLine.Stage.IsTemplate == false
                               && eachDate.Date >= startDate && eachDate.Date <= endDate
                               && dateList.Contains(SqlFunctions.DatePart("WEEKDAY", eachDate.Date).Value)

@@ -145,11 +145,11 @@ namespace Bralario.Data.Concrete
                             // Time and similar item types show their own display description, type
                             // 400 shows the fixed office-expense text, and every other type falls
                             // back to the expense type's name.
-                            if (tran.TransactionTypeId == 100 || tran.TransactionTypeId == 300 || tran.TransactionTypeId == 200 || tran.TransactionTypeId == 500)
+                            if (tran.TransactionTypeId == (int)WellKnownConstants.TransactionType.Time || tran.TransactionTypeId == (int)WellKnownConstants.TransactionType.Travel || tran.TransactionTypeId == (int)WellKnownConstants.TransactionType.Cash || tran.TransactionTypeId == (int)WellKnownConstants.TransactionType.Bill)
                             {
                                 value = tran.DisplayDescription;
                             }
-                            else if (tran.TransactionTypeId == 400)
+                            else if (tran.TransactionTypeId == (int)WellKnownConstants.TransactionType.OfficeExpense)
                             {
                                 value = L10n.Strings.OfficeExpense;
                             }

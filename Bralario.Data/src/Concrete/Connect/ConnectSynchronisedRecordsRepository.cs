@@ -81,7 +81,7 @@ namespace Bralario.Data.Concrete.Connect
                 // Transactions of type 300 or 200 dated on or after recordDate are loaded into
                 // memory as a list of IDs first.
                 List<long> expenseIds = _context.Transactions.Where(x => x.OrganisationId == organisationId)
-                    .Where(x => x.TransactionTypeId ==300 || x.TransactionTypeId ==200)
+                    .Where(x => x.TransactionTypeId == (int)Infrastructure.WellKnownConstants.TransactionType.Travel || x.TransactionTypeId == (int)Infrastructure.WellKnownConstants.TransactionType.Cash)
                     .Where(x => x.Date >= recordDate)
                     .Select(expense => expense.Id).ToList();
 
