@@ -146,8 +146,7 @@ namespace Bralario.Models
         {
             get
             {
-                string a = JoinString(Address1, Address2, Town, State, ZipCode, Country);
-                return a;
+                return JoinString(Address1, Address2, Town, State, ZipCode, Country);
             }
         }
 
@@ -199,8 +198,7 @@ namespace Bralario.Models
         {
             get
             {
-                string a = JoinString(Address1, Address2, Town, State, ZipCode, Country);
-                return a;
+                return JoinString(Address1, Address2, Town, State, ZipCode, Country);
             }
         }
 

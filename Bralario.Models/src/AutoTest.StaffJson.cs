@@ -487,7 +487,7 @@ namespace Bralario.Models
         /// </summary>
         public static AutoTestStaffRateJson CopyFromModel(StaffRate model)
         {
-            AutoTestStaffRateJson json = new AutoTestStaffRateJson
+            return new AutoTestStaffRateJson
             {
                 Id = model.Id,
                 RateId = model.RateId,
@@ -497,8 +497,6 @@ namespace Bralario.Models
                 IsDefault = model.IsDefault,
                 IsSelected = model.Selected
             };
-
-            return json;
         }
     }
 

@@ -31,7 +31,7 @@ namespace Bralario.Models
         /// </summary>
         public static AutoTestContactCalendarJson CopyToJson(ContactCalendar model)
         {
-            var result = new AutoTestContactCalendarJson()
+            return new AutoTestContactCalendarJson()
             {
                 Id = model.Id,
                 ContactId = model.ContactId,
@@ -47,8 +47,6 @@ namespace Bralario.Models
                 Tuesday = model.Tuesday,
                 Wednesday = model.Wednesday,
             };
-
-            return result;
         }
     }
 
@@ -308,7 +306,7 @@ namespace Bralario.Models
         /// </summary>
         public static AutoTestStaffCostJson CopyToJson(StaffCost model)
         {
-            var result = new AutoTestStaffCostJson()
+            return new AutoTestStaffCostJson()
             {
                 Id = model.Id,
                 ActualCost = model.ActualCost,
@@ -339,8 +337,6 @@ namespace Bralario.Models
                 TargetProfit = model.TargetProfit,
                 Utilisation = model.Utilisation,
             };
-
-            return result;
         }
     }
 

@@ -64,13 +64,11 @@ namespace Bralario.Models
             Organisation org = currentStaffCost.Contact.Organisation;
             // FirstOrDefault returns null when no control has started yet, and
             // CalculateAvailability then leaves availability at 0.
-            FinancialControl financialControl = org.FinancialControls.AsQueryable()
+            return org.FinancialControls.AsQueryable()
                 .Where(f => f.OrganisationId == org.Id
                     && f.Start <= dateAsInt)
                 .OrderByDescending(f => f.Start)
                 .FirstOrDefault();
-
-            return financialControl;
         }
 
         /// <summary>
@@ -153,9 +151,7 @@ namespace Bralario.Models
             decimal standardTotalHourlyCost = ((HoursPerDay(contact, financialControls) * contact.PrimaryRateValue) / (1 + targetProfit));
 
             // Then multiply by utilisation (the targetProfit must also be incorporated)
-            decimal standardCost = (standardTotalHourlyCost * costParams.Utilisation);
-
-            return standardCost;
+            return (standardTotalHourlyCost * costParams.Utilisation);
         }
 
         public static decimal ChargableHoursPerDay(this Contact contact, FinancialControl financialControl)

@@ -33,8 +33,7 @@ namespace Bralario.Models
 
         public static OvertimesJson CopyFromModel(Overtime model)
         {
-            var json = model.CopyToNew<OvertimesJson>();
-            return json;
+            return model.CopyToNew<OvertimesJson>();
         }
 
         public static void CopyFromJson(OvertimesJson json, Overtime overtime)

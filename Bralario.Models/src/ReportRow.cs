@@ -59,7 +59,7 @@ namespace Bralario.Models {
     /// null.
     /// </summary>
     public ReportRow Clone() {
-      var result = new ReportRow {
+      return new ReportRow {
                                    DataRow = DataRow,
                                    GroupLevel = GroupLevel,
                                    GroupKey = GroupKey,
@@ -67,8 +67,6 @@ namespace Bralario.Models {
                                    IsExpanded = IsExpanded,
                                    Cells = Cells.Select(x => x.Clone()).ToList()
                                  };
-
-      return result;
     }
   }
 }

@@ -53,7 +53,7 @@ namespace Bralario.Models
         /// </summary>
         public static StaffResourceDTO ConvertToJson(Contact model)
         {
-            var result = new StaffResourceDTO()
+            return new StaffResourceDTO()
             {
                 Id = model.Id,
                 Name = model.Name,
@@ -62,7 +62,6 @@ namespace Bralario.Models
                 Email = model.Email,
                 PrimaryRateName = model.PrimaryRateName
             };
-            return result;
         }
 
     }

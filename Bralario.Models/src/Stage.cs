@@ -418,8 +418,7 @@ namespace Bralario.Models
             {
                 // The ratio is scaled to a percentage and rounded to 2 places, with halves rounded
                 // away from zero. Example: 0.123456 becomes 12.35, and -0.12345 becomes -12.35.
-                decimal Percentage = Math.Round(RecoveryRatio * 100, 2, MidpointRounding.AwayFromZero);
-                return Percentage;
+                return Math.Round(RecoveryRatio * 100, 2, MidpointRounding.AwayFromZero);
             }
         }
 

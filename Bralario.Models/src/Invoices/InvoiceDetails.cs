@@ -511,7 +511,7 @@ namespace Bralario.Models.Invoices
         {
             if (model == null) return new InvoiceDisplayTransaction();
 
-            var result = new InvoiceDisplayTransaction
+            return new InvoiceDisplayTransaction
             {
                 Id = model.Id,
                 TransactionTypeId = model.TransactionTypeId,
@@ -525,8 +525,6 @@ namespace Bralario.Models.Invoices
                 Units = model.Units,
                 TotalExTax = model.TotalExTax
             };
-
-            return result;
         }
     }
 

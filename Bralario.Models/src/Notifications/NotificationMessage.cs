@@ -25,8 +25,7 @@ namespace Bralario.Models.Notifications
         /// </summary>
         public string ToJsonString()
         {
-            string json = JsonConvert.SerializeObject(this);
-            return json;
+            return JsonConvert.SerializeObject(this);
         }
 
         /// <summary>

@@ -19,12 +19,10 @@ namespace Bralario.Models.Outlook
         /// </summary>
         public static Project CopyToJson(Bralario.Models.Project model, long autoSelectId)
         {
-            Project projectJson = new Project()
+            return new Project()
             {
                 Id = model.Id, Number = model.Number, Name = model.Name, Selected = model.Id == autoSelectId
             };
-
-            return projectJson;
         }
     }
 }

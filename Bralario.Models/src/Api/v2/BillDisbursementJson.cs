@@ -67,7 +67,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static BillDisbursementJson ConvertToJson(Transaction model)
         {
-            BillDisbursementJson jsonModel = new BillDisbursementJson()
+            return new BillDisbursementJson()
             {
                 Id = model.Id,
                 BillId = model.BillId,
@@ -93,7 +93,6 @@ namespace Bralario.Models.Api.v2
                 CanChange = model.CanChange,
                 CanChangeMessage = model.CanChangeMessage
             };
-            return jsonModel;
         }
 
         /// <summary>
@@ -102,7 +101,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static Transaction ConvertFromJson(BillDisbursementJson disbursementJson)
         {
-            Transaction model = new Transaction
+            return new Transaction
             {
                 Id = disbursementJson.Id,
                 BillId = disbursementJson.BillId,
@@ -117,8 +116,6 @@ namespace Bralario.Models.Api.v2
                 Date = disbursementJson.Date,
                 CanChange = disbursementJson.CanChange
             };
-
-            return model;
         }
     }
 }

@@ -58,7 +58,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static BillItemJson ConvertToJson(BillItem model)
         {
-            BillItemJson jsonModel = new BillItemJson
+            return new BillItemJson
             {
                 Id = model.Id,
                 BillId = model.BillId,
@@ -78,7 +78,6 @@ namespace Bralario.Models.Api.v2
                 ExpenseTypeId = model.ExpenseTypeId.GetValueOrDefault(0),
                 ExpenseTypeName = model.ExpenseType?.Name
             };
-            return jsonModel;
         }
 
         /// <summary>

@@ -28,8 +28,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static ContactSelectionJson CopyToJson(ContactSummary model)
         {
-            var json = model.CopyToNew<ContactSelectionJson>();
-            return json;
+            return model.CopyToNew<ContactSelectionJson>();
         }
 
          /// <summary>

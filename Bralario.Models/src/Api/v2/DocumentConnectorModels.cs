@@ -163,7 +163,7 @@ namespace Bralario.Models.Api.v2
 
         public static NoteDocumentJson CopyToJson(NoteDocument document)
         {
-            var documentJson = new NoteDocumentJson
+            return new NoteDocumentJson
             {
                 Id = document.Id,
                 NoteId = (long)document.NoteId,
@@ -174,8 +174,6 @@ namespace Bralario.Models.Api.v2
                 FileSize = document.FileSize,
                 BlobFileName = string.Format("{0}-{1}{2}", document.Id, document.LatestVersion.Value.ToString("yyyyMMddHHmmss"), document.Extension)
             };
-
-            return documentJson;
         }
 
         /// <summary>
@@ -184,7 +182,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static NoteDocumentJson CopyToJson(FeedDocument document)
         {
-            var documentJson = new NoteDocumentJson
+            return new NoteDocumentJson
             {
                 Id = document.Id,
                 NoteId = (long)document.FeedItemId,
@@ -195,8 +193,6 @@ namespace Bralario.Models.Api.v2
                 FileSize = document.Document.FileSize,
                 BlobFileName = document.DocumentVersion.UniqueName
             };
-
-            return documentJson;
         }
     }
 }

@@ -278,7 +278,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static FeedCommentDocument CopyFromModel(FeedDocument document)
         {
-            var result = new FeedCommentDocument
+            return new FeedCommentDocument
             {
                 Id = document.Id,
                 NoteId = document.FeedItemId ?? 0,
@@ -290,8 +290,6 @@ namespace Bralario.Models.Api.v2
                 FileSize = document.Document.FileSize,
                 BlobFileName = document.DocumentVersion.UniqueName
             };
-
-            return result;
         }
 
         /// <summary>
@@ -301,7 +299,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static FeedCommentDocument CopyFromModel(NoteDocument document)
         {
-            var result = new FeedCommentDocument
+            return new FeedCommentDocument
             {
                 Id = document.Id,
                 NoteId = document.NoteId ?? 0,
@@ -313,8 +311,6 @@ namespace Bralario.Models.Api.v2
                 FileSize = document.FileSize,
                 BlobFileName = string.Format("{0}-{1}{2}", document.Id, document.LatestVersion.Value.ToString("yyyyMMddHHmmss"), document.Extension)
             };
-
-            return result;
         }
 
     }

@@ -43,7 +43,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static FeedInvoiceJson CopyFromModel(Invoice invoice)
         {
-            var result = new FeedInvoiceJson
+            return new FeedInvoiceJson
             {
                 InvoiceId = invoice.Id,
                 InvoiceNumber = invoice.InvoiceNumber,
@@ -58,8 +58,6 @@ namespace Bralario.Models.Api.v2
                 AgedDebtorColor = invoice.AgedDebtorColor,
                 ProjectId = invoice.ProjectId
             };
-
-            return result;
         }
     }
 }

@@ -558,14 +558,12 @@ namespace Bralario.Models.Api.v2
         /// <returns></returns>
         public static ResourcingNoteLinkJson CopyToJson(NoteLink link)
         {
-            var json = new ResourcingNoteLinkJson
+            return new ResourcingNoteLinkJson
             {
                 Id = link.Id,
                 ResourcedStaffId = link.ResourcedStaffId,
                 ResourcedRateId = link.ResourcedRateId
             };
-
-            return json;
         }
     }
 }

@@ -136,7 +136,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static Numbering CopyFromJson(NumberingJson numberingJson)
         {
-            var numbering = new Numbering
+            return new Numbering
             {
                 Id = numberingJson.Id,
                 NumberingType = numberingJson.NumberingType,
@@ -145,17 +145,13 @@ namespace Bralario.Models.Api.v2
                 Format = numberingJson.Format,
                 IsDefault = numberingJson.IsDefault
             };
-
-            return numbering;
         }
 
         public static NumberingJson CopyToJson(Numbering numbering)
         {
             // Copies matching properties by name, so a renamed record property silently stops
             // reaching the JSON.
-            var numberingJson = numbering.CopyToNew<NumberingJson>();
-
-            return numberingJson;
+            return numbering.CopyToNew<NumberingJson>();
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static OfficeLeavePolicy CopyFromJson(OfficeLeavePolicyJson json)
         {
-            var officeLeavePolicy = new OfficeLeavePolicy
+            return new OfficeLeavePolicy
             {
                 Id = json.Id,
                 OrganisationId = json.OrganisationId,
@@ -63,8 +63,6 @@ namespace Bralario.Models.Api.v2
                 UpdatedBy = json.UpdatedBy,
                 UpdatedDate = json.UpdatedDate
             };
-
-            return officeLeavePolicy;
         }
     }
 }

@@ -13,13 +13,12 @@ namespace Bralario.Models.Api.v2
 
         public static PublicHolidayCalendarJson ToJson(PublicHolidayCalendar calendar)
         {
-            var json = new PublicHolidayCalendarJson
+            return new PublicHolidayCalendarJson
             {
                 Id = calendar.Id,
                 OrganisationId = calendar.OrganisationId,
                 Name = calendar.Name
             };
-            return json;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Bralario.Models.Api.v2
         {
             // Message line breaks become spaces so the preview stays on one line; a null Message
             // stays null.
-            var returnModel = new RecentChatJson
+            return new RecentChatJson
             {
                 Id = model.Id,
                 Subject = model.Subject,
@@ -42,7 +42,6 @@ namespace Bralario.Models.Api.v2
                 Members = model.Members,
                 Url = string.Format("/Project/{0}/{1}/feed?searchText={2}#/Feed/Chat/", slug, model.ProjectId, model.Subject),
             };
-            return returnModel;
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static SearchResultItemJson CopyToJson(SearchResultItem from)
         {
-            SearchResultItemJson to = new SearchResultItemJson
+            return new SearchResultItemJson
             {
                 OrganisationId = from.OrganisationId,
                 Id = from.DbId,
@@ -72,8 +72,6 @@ namespace Bralario.Models.Api.v2
 
                 Score = from.Score
             };
-
-            return to;
         }
     }
 }

@@ -132,13 +132,11 @@ namespace Bralario.Models.Api.v2
 
             // The query is deferred, so Sum and ToList each run it again. The total equals the sum
             // of the rows, and an empty input gives a total of 0 and an empty list.
-            var swsJson = new SelectedWipSummaryJson()
+            return new SelectedWipSummaryJson()
             {
                 TotalWipValue = list.Sum(d => d.WipValue),
                 SelectedWipDetails = list.ToList()
             };
-
-            return swsJson;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Bralario.Models.Api.v2
         public bool Active { get; set; }
 
         public static SimpleDocumentTemplateJson CopyToJson (WordTemplate model) {
-            var json = new SimpleDocumentTemplateJson()
+            return new SimpleDocumentTemplateJson()
             {
                 Id = model.Id,
                 Name = model.Name,
@@ -27,7 +27,6 @@ namespace Bralario.Models.Api.v2
                 IsDraft = model.IsDraft,
                 Active = model.Active
             };
-            return json;
         }
 
         /// <summary>
@@ -35,7 +34,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static WordTemplate CopyFromJson(SimpleDocumentTemplateJson json)
         {
-            var model = new WordTemplate
+            return new WordTemplate
             {
                 Id = json.Id,
                 Name = json.Name,
@@ -45,7 +44,6 @@ namespace Bralario.Models.Api.v2
                 IsDefault = json.IsDefault,
                 IsDraft = json.IsDraft
             };
-            return model;
         }
 
     }

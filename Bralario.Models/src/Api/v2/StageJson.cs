@@ -296,7 +296,7 @@ namespace Bralario.Models.Api.v2
                 stageNo = model.Phase.Position.ToString() + "." + model.Position.ToString();
             }                
 
-            var result = new StageJson
+            return new StageJson
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
@@ -349,8 +349,6 @@ namespace Bralario.Models.Api.v2
                 CreatedDate = model.CreatedDate,
                 Percent = model.PercentComplete
             };
-            
-            return result;
         }
 
 

@@ -31,7 +31,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static TaskRateStaffJson CopyFromTaskRateStaff(TaskRateStaff model, bool showBudgetAndRates = false)
         {
-            var taskRateJson = new TaskRateStaffJson
+            return new TaskRateStaffJson
             {
                 Id = model.Id,
                 StageId = model.StageId,
@@ -48,8 +48,6 @@ namespace Bralario.Models.Api.v2
                 BudgetAmount = showBudgetAndRates ? model.BudgetAmount : 0,
                 BudgetUnits = showBudgetAndRates ? model.BudgetUnits : 0
             };
-
-            return taskRateJson;
         }
 
         /// <summary>

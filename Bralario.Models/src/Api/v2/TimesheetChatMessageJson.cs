@@ -20,7 +20,7 @@ namespace Bralario.Models.Api.v2
         /// </summary>
         public static TimesheetChatMessageJson Map(FeedItemReply source, Contact currentViewer)
         {
-            var mapped = new TimesheetChatMessageJson
+            return new TimesheetChatMessageJson
             {
                 Id = source.Id,
                 Message = source.ReplyMessage,
@@ -28,7 +28,6 @@ namespace Bralario.Models.Api.v2
                 DateDisplay = source.CreatedDate.AsLocalTime(currentViewer.TimezoneId).ToString("g"),
                 FeedItemId = source.FeedItemId,
             };
-            return mapped;
         }
     }
 }

@@ -16,12 +16,11 @@ namespace Bralario.Models.Api.v2
 
         public static TimesheetChatSenderJson Map(Contact contact)
         {
-            var mapped = new TimesheetChatSenderJson()
+            return new TimesheetChatSenderJson()
             {
                 Email = contact.Email,
                 Name = contact.Name
             };
-            return mapped;
         }
     }
 }

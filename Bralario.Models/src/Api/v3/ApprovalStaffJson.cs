@@ -15,15 +15,13 @@
 			/// </summary>
 			public static ApprovalStaffJson CopyToJson(Contact model, string imageUrl, string group)
 			{
-				ApprovalStaffJson contactGroupJson = new ApprovalStaffJson
+				return new ApprovalStaffJson
 				{
 					Id = model.Id,
 					Description = model.Name,
 					Image = imageUrl,
 					Group = group
 				};
-
-				return contactGroupJson;
 			}
 		}
 	}

@@ -12,15 +12,13 @@ namespace Bralario.Models.Api.v3
 
         public static ForecastOfficeJson ConvertToJson(Office model)
         {
-            ForecastOfficeJson result = new ForecastOfficeJson
+            return new ForecastOfficeJson
             {
                 Id = model.Id,
                 Name = model.Name,
                 IsDefault = model.IsDefault,
                 IsActive = model.IsActive
             };
-
-            return result;
         }
     }
 }

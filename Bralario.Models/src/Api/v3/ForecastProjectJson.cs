@@ -418,7 +418,7 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         public static ForecastProjectJson ConvertToJson(ProjectCreate model)
         {
-            var forecastJson = new ForecastProjectJson
+            return new ForecastProjectJson
             {
                 Id = 0,
                 Number = "",
@@ -448,7 +448,6 @@ namespace Bralario.Models.Api.v3
                 Office = model.Office?.Name,
                 OfficeId = model.Office?.Id
             };
-            return forecastJson;
         }
 
         public static Project ConvertFromJson(Project project, ForecastProjectJson json)
@@ -473,8 +472,7 @@ namespace Bralario.Models.Api.v3
         private static decimal IgnoreMinorResidual(decimal actual)
         {
             var minorResidual = actual % 1.0m;
-            var adjustedValue = minorResidual >= 0.05m ? actual : actual - minorResidual;
-            return adjustedValue;
+            return minorResidual >= 0.05m ? actual : actual - minorResidual;
         }
 
         public static List<ProjectResourcingSummaryView> Split(List<ProjectResourcingSummaryView> projectResourcingSummary)
@@ -535,11 +533,9 @@ namespace Bralario.Models.Api.v3
 
             // The final order is highest rate first, then rate name, then highest utilisation
             // percentage, so the split rows of one rate stay together.
-            var finalSummaries = splitSummaries.OrderByDescending(s => s.RateValue)
+            return splitSummaries.OrderByDescending(s => s.RateValue)
                 .ThenBy(s => s.RateName)
                 .ThenByDescending(s => s.PercentUtilisation).ToList();
-
-            return finalSummaries;
         }
 
         private static void ApplyRoundingToUtilisationValues(List<ProjectResourcingSummaryView> splitSummaries)
@@ -556,7 +552,7 @@ namespace Bralario.Models.Api.v3
         public bool CanSelect { get; set; }
         public static ForecastProjectStatusJson ConvertToJson(ProjectStatus model)
         {
-            var forecastJson = new ForecastProjectStatusJson
+            return new ForecastProjectStatusJson
             {
                 Id = model.Id,
                 StatusTypeId = model.StatusTypeId,
@@ -564,8 +560,6 @@ namespace Bralario.Models.Api.v3
                 SuccessFactor = model.StatusTypeId == 10L ? model.SuccessFactor : 1m,
                 CanSelect = model.StatusTypeId == 10L || (model.StatusTypeId == 20L && model.IsDefault == true)
             };
-
-            return forecastJson;
         }
     }
 
@@ -576,13 +570,11 @@ namespace Bralario.Models.Api.v3
 
         public static ForecastProjectTypeJson ConvertToJson(ProjectType model)
         {
-            var forecastJson = new ForecastProjectTypeJson
+            return new ForecastProjectTypeJson
             {
                 Id = model.Id,
                 Name = model.Name
             };
-
-            return forecastJson;
         }
     }
 
@@ -593,13 +585,11 @@ namespace Bralario.Models.Api.v3
 
         public static ForecastRateTypeJson ConvertToJson(Rate model)
         {
-            var forecastJson = new ForecastRateTypeJson()
+            return new ForecastRateTypeJson()
             {
                 Id = model.Id,
                 Name = model.Name
             };
-
-            return forecastJson;
         }
     }
 

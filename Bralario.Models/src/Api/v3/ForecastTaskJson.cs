@@ -67,7 +67,7 @@ namespace Bralario.Models.Api.v3
         {
             // This copies fields one for one, and the nullable dates and completion date pass
             // through unchanged.
-            var json = new ForecastTaskJson
+            return new ForecastTaskJson
             {
                 Id = model.Id,
                 StageId = model.StageId,
@@ -80,7 +80,6 @@ namespace Bralario.Models.Api.v3
                 CompletedTodoCount = model.CompletedTodoCount,
                 TotalTodoCount = model.TotalTodoCount
             };
-            return json;
         }
     }
 }

@@ -61,13 +61,12 @@ namespace Bralario.Models.Api.v3
         {
             // Only phases and the stage dependency id lists are filled. StaffId, RateId,
             // ProjectId, InternalProject and OverutilisedThreshold stay at their defaults.
-            var result = new ForecastWorkBreakdownJson()
+            return new ForecastWorkBreakdownJson()
             {
                 Phases = ForecastPhaseJson.ConvertToJson(model.Phases, configuration, timezoneId, isRevenueForecasting),
                 StagePredecessorIds = model.StagePredecessorIds,
                 StageSuccessorIds = model.StageSuccessorIds
             };
-            return result;
         }
 
         /// <summary>
@@ -79,13 +78,12 @@ namespace Bralario.Models.Api.v3
         {
             // This is the same mapping without configuration or timezone, so the phases carry only
             // basic data. Phases must not be null, because ToList would throw.
-            var result = new ForecastWorkBreakdownJson()
+            return new ForecastWorkBreakdownJson()
             {
                 Phases = ForecastPhaseJson.ConvertBasicToJson(model.Phases.ToList()),
                 StagePredecessorIds = model.StagePredecessorIds,
                 StageSuccessorIds = model.StageSuccessorIds
             };
-            return result;
         }
     }
 }

@@ -221,7 +221,7 @@ namespace Bralario.Models.Api.v3
 
             // Without a loaded Contact, the name is empty and the manager id is 0. StartDateAsInt,
             // EndDateAsInt and RequestedDays are not filled here.
-            var result = new LeaveJson
+            return new LeaveJson
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
@@ -240,7 +240,6 @@ namespace Bralario.Models.Api.v3
                 Type = model.Type,
                 BusinessDays = model.BusinessDays
             };
-            return result;
         }
 
         /// <summary>
@@ -252,7 +251,7 @@ namespace Bralario.Models.Api.v3
         {
             // Only the integer dates are read here, so StartDate and EndDate sent as DateTime are
             // ignored, and display text and permissions are not stored.
-            var result = new Bralario.Models.Leave
+            return new Bralario.Models.Leave
             {
                 Id = from.Id,
                 OrganisationId = from.OrganisationId,
@@ -267,7 +266,6 @@ namespace Bralario.Models.Api.v3
                 RequestedDays = from.RequestedDays,
                 Type = from.Type
             };
-            return result;
         }
     }
 }

@@ -31,14 +31,13 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         public static LeaveTask ConvertToJson(Task model)
         {
-            var result = new LeaveTask
+            return new LeaveTask
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
                 StageId = model.StageId,
                 Name = model.Name
             };
-            return result;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Bralario.Models.Api.v3
 		/// </summary>
 		public static NumberingJson CopyToJson(Numbering model)
 		{
-			NumberingJson json = new NumberingJson
+			return new NumberingJson
 			{
 				Id = model.Id,
 				Prefix = model.Prefix,
@@ -34,7 +34,6 @@ namespace Bralario.Models.Api.v3
 				NumberingType = model.NumberingType,
 				DisplayOption = model.DisplayOption
 			};
-			return json;
 		}
 
 		/// <summary>
@@ -43,7 +42,7 @@ namespace Bralario.Models.Api.v3
 		/// </summary>
 		public static Numbering CopyFromJson(NumberingJson json)
 		{
-			var model = new Numbering
+			return new Numbering
 			{
 				Id = json.Id,
 				Prefix = json.Prefix,
@@ -54,8 +53,6 @@ namespace Bralario.Models.Api.v3
 				IsDefault = json.IsDefault,
 				NumberingType = json.NumberingType
 			};
-
-			return model;
 		}
 	}
 }

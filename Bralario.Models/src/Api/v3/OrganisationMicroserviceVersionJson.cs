@@ -25,7 +25,7 @@ namespace Bralario.Models.Api.v3
 		/// </summary>
 		public static OrganisationMicroserviceVersionJson ConvertToJson(Organisation model)
 		{
-			var json = new OrganisationMicroserviceVersionJson
+			return new OrganisationMicroserviceVersionJson
 			{
 				Id = model.Id,
 				Name = model.Name,
@@ -39,8 +39,6 @@ namespace Bralario.Models.Api.v3
 				ProductTypeId = model.Subscription.ProductTypeId,
 				TimezoneId = model.TimeZoneId,
 			};
-
-			return json;
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace Bralario.Models.Api.v3
 		/// </summary>
 		public static InvoiceTerm CopyFromJson(PaymentTermJson json)
 		{
-			var model = new InvoiceTerm
+			return new InvoiceTerm
 			{
 				Id = json?.Id ?? 0,
 				OrganisationId = json.OrganisationId,
@@ -62,8 +62,6 @@ namespace Bralario.Models.Api.v3
 				IsDefault = json.IsDefault,
 				InvoiceTermTypeId = json.PaymentTermType.Id
 			};
-
-			return model;
 		}
 	}
 }

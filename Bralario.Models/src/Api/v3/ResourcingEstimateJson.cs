@@ -352,7 +352,7 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         public static ResourcingEstimateJson ConvertEmptyToJson(long projectId, long stageId, long stageResourceSummaryId, long rateId, long? staffId, DateTime startDate, DateTime endDate, long id, decimal totalHours, decimal percent, int splitCount, bool isSplit, int splitId, DateTime currentDate)
         {
-            var output = new ResourcingEstimateJson
+            return new ResourcingEstimateJson
             {
                 Id = id,
                 IsEmpty = true,
@@ -375,8 +375,6 @@ namespace Bralario.Models.Api.v3
                 ShowEmpty = (endDate >= currentDate),
                 SplitId = splitId
             };
-
-            return output;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Bralario.Models.Api.v3
 		/// </summary>
 		public static SharepointProjectGroupJson CopyFromModel(SharepointProjectGroup model)
 		{
-			var json = new SharepointProjectGroupJson()
+			return new SharepointProjectGroupJson()
 			{
 				Id = model.Id,
 				OrganisationId = model.OrganisationId,
@@ -49,7 +49,6 @@ namespace Bralario.Models.Api.v3
 				IsUnifiedWorkspace = model.IsUnifiedWorkspace,
 				WorkspaceType = (model.WorkspaceType == null) ? null : (int?)model.WorkspaceType,
 			};
-			return json;
 		}
 	}
 }

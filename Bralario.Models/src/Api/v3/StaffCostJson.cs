@@ -93,7 +93,7 @@
                         break;
                   }
 
-                var json = new StaffCostDTO
+                return new StaffCostDTO
                 {
                     Id = staffCost.Id,
                     OrganisationId = staffCost.OrganisationId,
@@ -134,8 +134,6 @@
                     UpdatedDate = staffCost.UpdatedDate,
                     SetCost = staffCost.SetCost
                 };
-
-                return json;
             }
         }
 

@@ -31,7 +31,7 @@ namespace Bralario.Models.Api.v3
 		/// </summary>
 		public static StaffProjectContactJson CopyToJson(ProjectContact model)
 		{
-			var json = new StaffProjectContactJson()
+			return new StaffProjectContactJson()
 			{
 				Id = model.Id,
 				OrganisationId = model.OrganisationId,
@@ -50,8 +50,6 @@ namespace Bralario.Models.Api.v3
 				Email3 = model.Contact.Email3,
 				Email4 = model.Contact.Email4,
 			};
-
-			return json;
 		}
 	}
 }

@@ -328,11 +328,9 @@
                     }
                 }
 
-                var orderedEstimates = estimates.OrderByDescending(r => r.RateValue).ThenBy(r => r.RateNameAbbreviation).ThenByDescending(r => r.StaffId)
+                return estimates.OrderByDescending(r => r.RateValue).ThenBy(r => r.RateNameAbbreviation).ThenByDescending(r => r.StaffId)
                                            .ThenBy(r => r.StaffName)
                                            .ThenBy(r => r.Id).ToList();
-
-                return orderedEstimates;
             }
 
         }

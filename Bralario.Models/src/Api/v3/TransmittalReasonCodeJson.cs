@@ -18,7 +18,7 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         public static TransmittalReasonCodeJson CopyFromModel(TransmittalReason model)
         {
-            var result = new TransmittalReasonCodeJson()
+            return new TransmittalReasonCodeJson()
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
@@ -26,7 +26,6 @@ namespace Bralario.Models.Api.v3
                 Description = model.Description,
                 IsActive = model.IsActive
             };
-            return result;
         }
 
         /// <summary>
@@ -35,7 +34,7 @@ namespace Bralario.Models.Api.v3
         /// </summary>
         public static TransmittalReason CopyToModel(TransmittalReasonCodeJson json)
         {
-            var result = new TransmittalReason()
+            return new TransmittalReason()
             {
                 Id = json.Id,
                 OrganisationId = json.OrganisationId,
@@ -43,7 +42,6 @@ namespace Bralario.Models.Api.v3
                 Description = json.Description,
                 IsActive = json.IsActive
             };
-            return result;
         }
     }
 }

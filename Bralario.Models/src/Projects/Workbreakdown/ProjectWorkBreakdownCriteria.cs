@@ -23,7 +23,7 @@ namespace Bralario.Models.Projects.Workbreakdown
         /// </summary>
         public static StageCriteria ConvertToStageCriteria(ProjectWorkBreakdownCriteria criteria)
         {
-            var stageCriteria = new StageCriteria
+            return new StageCriteria
             {
                 ProjectId = criteria.ProjectId,
                 Page = criteria.Page,
@@ -38,8 +38,6 @@ namespace Bralario.Models.Projects.Workbreakdown
                 DisciplineId = criteria.DisciplineId,
                 CostCentreId = criteria.CostCentreId
             };
-
-            return stageCriteria;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Bralario.Models.Api.v2.Notes
         /// </summary>
         public static MostRecentActivityJson CopyToJson(Note note)
         {
-            MostRecentActivityJson noteJson = new MostRecentActivityJson
+            return new MostRecentActivityJson
             {
                 Date = note.ActivityDate,
                 Type = note.NoteTypeId == 0 ? "" : ((WellKnownConstants.NoteType)note.NoteTypeId).ToString(),
@@ -36,8 +36,6 @@ namespace Bralario.Models.Api.v2.Notes
                 },
                 LinkedContacts = note.NoteLinks.Where(x => x.Contact != null).Select(x => new MostRecentActivityContact { Name = x.Contact.Name, ContactId = x.Contact.Id, Email = x.Contact.Email }).ToList()
             };
-
-            return noteJson;
         }
 
         #region Inner classed

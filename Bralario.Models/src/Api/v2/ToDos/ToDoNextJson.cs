@@ -13,7 +13,7 @@ namespace Bralario.Models.Api.v2.ToDos
 
         public static ToDoNextJson CopyToJson(ToDo todo)
         {
-            ToDoNextJson jsonTodo = new ToDoNextJson
+            return new ToDoNextJson
             {
                 Date = todo.DueDate,
                 Name = todo.Subject,
@@ -25,8 +25,6 @@ namespace Bralario.Models.Api.v2.ToDos
                 },
                 LinkedContacts = todo.ToDoLinks.Where(x => x.Contact != null).Select(x => new ToDoContact { Name = x.Contact.Name, ContactId = x.Contact.Id,  Email = x.Contact.Email }).ToList()
             };
-
-            return jsonTodo;
         }
 
     }

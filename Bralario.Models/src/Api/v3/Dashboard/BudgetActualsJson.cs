@@ -46,13 +46,12 @@ namespace Bralario.Models.Api.v3.Dashboard
             var opActual = projects.Sum(o => o.ExternalChargeTotal);
             var expenseActual = projects.Sum(o => o.ExpensesChargeTotal);
 
-            var result = new List<BudgetActualsJson>()
+            return new List<BudgetActualsJson>()
             {
                 new BudgetActualsJson() { RateCategory = "Internal", BudgetValue = income, ActualValue = incomeActual },
                 new BudgetActualsJson() { RateCategory = "External", BudgetValue = op, ActualValue = opActual },
                 new BudgetActualsJson() { RateCategory = "Expenses", BudgetValue = expense, ActualValue = expenseActual },
             };
-            return result;
         }
         #endregion Methods
     }

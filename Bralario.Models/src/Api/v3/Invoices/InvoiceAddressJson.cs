@@ -33,7 +33,7 @@ namespace Bralario.Models.Api.v3.Invoices
         /// </summary>
         public static InvoiceAddressJson CopyFromAddress(Address address)
         {
-            InvoiceAddressJson ija = new InvoiceAddressJson
+            return new InvoiceAddressJson
             {
                 Id = address.Id,
                 Address1 = address.Address1,
@@ -44,8 +44,6 @@ namespace Bralario.Models.Api.v3.Invoices
                 Country = address.Country,
                 Singleline = address.Singleline
             };
-
-            return ija;
         }
     }
 }

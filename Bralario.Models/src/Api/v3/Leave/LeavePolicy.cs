@@ -51,7 +51,7 @@ namespace Bralario.Models.Api.v3.Leave
         /// </summary>
         public static LeavePolicyJson ConvertToJson(LeavePolicy model)
         {
-            var result = new LeavePolicyJson
+            return new LeavePolicyJson
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
@@ -71,8 +71,6 @@ namespace Bralario.Models.Api.v3.Leave
                 IsActive = model.IsActive,
                 IsHideLeaveBalance = model.IsHideLeaveBalance
             };
-
-            return result;
         }
 
         /// <summary>

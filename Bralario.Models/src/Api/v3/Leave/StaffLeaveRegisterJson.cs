@@ -32,7 +32,7 @@ namespace Bralario.Models.Api.v3.Leave
         /// </summary>
         public static StaffLeaveRegisterJson ConvertToJson(Bralario.Models.Leave model)
         {
-            var result = new StaffLeaveRegisterJson
+            return new StaffLeaveRegisterJson
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
@@ -50,8 +50,6 @@ namespace Bralario.Models.Api.v3.Leave
                 TypeOfLeave = model.Type.ToString(),
                 BusinessDays = model.BusinessDays
             };
-
-            return result;
         }
 
         /// <summary>
@@ -60,7 +58,7 @@ namespace Bralario.Models.Api.v3.Leave
         /// </summary>
         public static Bralario.Models.Leave ConvertFromJson(StaffLeaveRegisterJson staffLeaveRegisterJson)
         {
-            var result = new Bralario.Models.Leave
+            return new Bralario.Models.Leave
             {
                 Id = staffLeaveRegisterJson.Id,
                 OrganisationId = staffLeaveRegisterJson.OrganisationId,
@@ -72,8 +70,6 @@ namespace Bralario.Models.Api.v3.Leave
                 EndDate = staffLeaveRegisterJson.EndDateAsInt.IntToDate(),
                 Comment = staffLeaveRegisterJson.Comment
             };
-
-            return result;
         }
 
         /// <summary>

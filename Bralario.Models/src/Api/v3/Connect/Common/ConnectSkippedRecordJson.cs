@@ -42,7 +42,7 @@ namespace Bralario.Models.Api.v3.Connect.Common
         /// </summary>
         public static ConnectSkippedRecordJson ConvertToJson(ConnectSkippedRecord model)
         {
-            var json = new ConnectSkippedRecordJson()
+            return new ConnectSkippedRecordJson()
             {
                 Id = model.Id,
                 RecordDataType = model.RecordDataType,
@@ -52,8 +52,6 @@ namespace Bralario.Models.Api.v3.Connect.Common
                 RecordId = model.RecordId,
                 ConnectSettingId = model.ConnectSettingId,
             };
-
-            return json;
         }
 
         /// <summary>
@@ -62,7 +60,7 @@ namespace Bralario.Models.Api.v3.Connect.Common
         /// </summary>
         public static ConnectSkippedRecord ConvertFromJson(ConnectSkippedRecordJson json)
         {
-            var model = new ConnectSkippedRecord()
+            return new ConnectSkippedRecord()
             {
                 Id = json.Id,
                 RecordDataType = json.RecordDataType,
@@ -71,8 +69,6 @@ namespace Bralario.Models.Api.v3.Connect.Common
                 RecordId = json.RecordId,
                 ConnectSettingId = json.ConnectSettingId,
             };
-
-            return model;
         }
     }
 }

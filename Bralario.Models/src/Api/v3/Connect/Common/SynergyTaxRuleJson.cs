@@ -16,12 +16,11 @@ namespace Bralario.Models.Api.v3.Connect.Common
         /// </summary>
         public static SynergyTaxRuleJson ConvertToJson(TaxRule model)
         {
-            SynergyTaxRuleJson jsonModel = new SynergyTaxRuleJson
+            return new SynergyTaxRuleJson
             {
                 Id = model.Id,
                 Description = model.Description
             };
-            return jsonModel;
         }
     }
 }

@@ -390,7 +390,7 @@ namespace Bralario.Web.Api.Models.ToDos
         /// </summary>
         public static ToDoLinkJson ConvertToJson(ToDoLink model)
         {
-            var m = new ToDoLinkJson
+            return new ToDoLinkJson
             {
                 Id = model.Id,
                 ToDoId = model.ToDoId,
@@ -404,8 +404,6 @@ namespace Bralario.Web.Api.Models.ToDos
                 TransactionId = model.TransactionId,
                 IsPrimary = model.IsPrimary
             };
-
-            return m;
         }
     }
 
@@ -426,26 +424,22 @@ namespace Bralario.Web.Api.Models.ToDos
         /// </summary>
         public static ToDoNotificationJson ConvertToJson(ToDoNotification notification)
         {
-            var m = new ToDoNotificationJson
+            return new ToDoNotificationJson
             {
                 ToDoId = notification.ToDoId,
                 Id = notification.ContactId,
                 Name = notification.Contact == null ? null : notification.Contact.Name
             };
-
-            return m;
         }
 
         public static ToDoNotificationJson ConvertDTOToJson(ToDoNotificationDTO notification)
         {
-            var m = new ToDoNotificationJson
+            return new ToDoNotificationJson
             {
                 ToDoId = notification.ToDoId,
                 Id = notification.ContactId,
                 Name = notification.Name
             };
-
-            return m;
         }
     }
 
@@ -468,7 +462,7 @@ namespace Bralario.Web.Api.Models.ToDos
         /// </summary>
         public static ToDoReplyJson ConvertToJson(ToDoReply reply)
         {
-            var m = new ToDoReplyJson
+            return new ToDoReplyJson
             {
                 Id = reply.Id,
                 ToDoId = reply.ToDoId,
@@ -478,8 +472,6 @@ namespace Bralario.Web.Api.Models.ToDos
                 ContactName = reply.Contact != null ? reply.Contact.Name : "",
                 Text = reply.Text
             };
-
-            return m;
         }
 
         /// <summary>
@@ -487,15 +479,13 @@ namespace Bralario.Web.Api.Models.ToDos
         /// </summary>
         public static ToDoReply ConvertFromJson(ToDoReplyJson replyJson)
         {
-            var m = new ToDoReply
+            return new ToDoReply
             {
                 Id = replyJson.Id,
                 ToDoId = replyJson.ToDoId,
                 Text = replyJson.Text,
                 ContactId = replyJson.ContactId
             };
-
-            return m;
         }
     }
 }

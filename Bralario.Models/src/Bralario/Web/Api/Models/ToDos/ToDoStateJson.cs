@@ -23,7 +23,7 @@ namespace Bralario.Web.Api.Models.ToDos
         /// </summary>
         public static ToDoStateJson ConvertToJson(Bralario.Models.ToDoState model)
         {
-            var m = new ToDoStateJson
+            return new ToDoStateJson
             {
                 Id = model.Id,
                 OrganisationId = model.OrganisationId,
@@ -34,8 +34,6 @@ namespace Bralario.Web.Api.Models.ToDos
                 IsDefault = model.IsDefault,
                 Columns = model.Columns ?? 1
             };
-
-            return m;
         }
     }
 }
