@@ -29,13 +29,13 @@ namespace Bralario.Models
             set
             {
                 _publishedOption = value;
-                // int.TryParse sets tmp to 0 on failure, so the "All" option is matched by id 0. A
+                // int.TryParse sets optionId to 0 on failure, so the "All" option is matched by id 0. A
                 // null id defaults to 1 and selects Published, not All.
                 PublishedOptions.ForEach(o =>
                 {
-                    int tmp = 1;
-                    int.TryParse(o.Value, out tmp);
-                    o.Selected = _publishedOption.GetValueOrDefault(1) == tmp;
+                    int optionId = 1;
+                    int.TryParse(o.Value, out optionId);
+                    o.Selected = _publishedOption.GetValueOrDefault(1) == optionId;
                 });
             }
         }

@@ -678,13 +678,13 @@ namespace Bralario.Models
         {
             get
             {
-                Address hAdd = new Address();
+                Address oAdd = new Address();
 
                 if (this.ContactAddress != null && this.ContactAddress.Any())
                 {
-                    hAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == 40).FirstOrDefault()?.Address;
+                    oAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == 40).FirstOrDefault()?.Address;
                 }
-                return hAdd;
+                return oAdd;
             }
         }
 

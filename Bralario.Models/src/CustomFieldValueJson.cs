@@ -108,21 +108,21 @@ namespace Bralario.Models
         /// </summary>
         public static CustomFieldAndValue CopyFromJson(CustomFieldValueJson json)
         {
-            DateTime? result = null;
+            DateTime? dateValue = null;
             // DateAsInt of 0 gives a null DateValue; Date is not read.
             if (json.DateAsInt != 0)
             {
-                result = json.DateAsInt.IntToDate();
+                dateValue = json.DateAsInt.IntToDate();
             }
 
-            var result2 = new CustomFieldAndValue
+            var result = new CustomFieldAndValue
             {
                 CustomField = new CustomField { Id = json.CustomFieldId },
                 CustomFieldValue =
                     new CustomFieldValue()
                     {
                         Id = json.Id,
-                        DateValue = result,
+                        DateValue = dateValue,
                         NumericValue = json.Number ?? 0,
                         Value = json.Value
                     },
@@ -130,14 +130,14 @@ namespace Bralario.Models
             };
 
             // Only selected options are kept; Id 0 marks a selection that has not been stored.
-            result2.CustomFieldValue.CustomFieldValueSelections =
+            result.CustomFieldValue.CustomFieldValueSelections =
                 json.Selections.Where(s => s.IsSelected).Select(s => new CustomFieldValueSelection
                 {
                     Id = s.Id,
                     CustomFieldOptionId = s.CustomFieldOptionId
                 }).ToList();
 
-            return result2;
+            return result;
         }
     }
 }

@@ -75,11 +75,11 @@ namespace Bralario.Models
 			{
 				securityLevelOptions.ForEach(o =>
 				{
-					long _o = 0;
+					long optionId = 0;
 					// Values that fail to parse count as 0, so with no id selected they become
 					// Selected.
-					long.TryParse(o.Value, out _o);
-					o.Selected = _securityLevelId.GetValueOrDefault(0) == _o;
+					long.TryParse(o.Value, out optionId);
+					o.Selected = _securityLevelId.GetValueOrDefault(0) == optionId;
 				});
 			}
 		}
@@ -113,9 +113,9 @@ namespace Bralario.Models
 			{
 				_offices.ForEach(o =>
 				{
-					long _o = 0;
-					long.TryParse(o.Value, out _o);
-					o.Selected = _officeId.GetValueOrDefault(0) == _o;
+					long optionId = 0;
+					long.TryParse(o.Value, out optionId);
+					o.Selected = _officeId.GetValueOrDefault(0) == optionId;
 				});
 			}
 		}
@@ -149,9 +149,9 @@ namespace Bralario.Models
 			{
 				staffTypeOptions.ForEach(o =>
 				{
-					long _o = 0;
-					long.TryParse(o.Value, out _o);
-					o.Selected = _staffTypeId.GetValueOrDefault(0) == _o;
+					long optionId = 0;
+					long.TryParse(o.Value, out optionId);
+					o.Selected = _staffTypeId.GetValueOrDefault(0) == optionId;
 				});
 			}
 		}

@@ -39,17 +39,17 @@ namespace Bralario.Models.Api.v3.Dashboard
             // An empty list gives three rows of zero. A null list throws, and a decimal sum past
             // its range throws OverflowException.
             var income = projects.Sum(o => o.InternalBudgetTotal);
-            var op = projects.Sum(o => o.ExternalBudgetTotal);
+            var external = projects.Sum(o => o.ExternalBudgetTotal);
             var expense = projects.Sum(o => o.ExpensesBudgetTotal);
 
             var incomeActual = projects.Sum(o => o.InternalChargeTotal);
-            var opActual = projects.Sum(o => o.ExternalChargeTotal);
+            var externalActual = projects.Sum(o => o.ExternalChargeTotal);
             var expenseActual = projects.Sum(o => o.ExpensesChargeTotal);
 
             return new List<BudgetActualsJson>()
             {
                 new BudgetActualsJson() { RateCategory = "Internal", BudgetValue = income, ActualValue = incomeActual },
-                new BudgetActualsJson() { RateCategory = "External", BudgetValue = op, ActualValue = opActual },
+                new BudgetActualsJson() { RateCategory = "External", BudgetValue = external, ActualValue = externalActual },
                 new BudgetActualsJson() { RateCategory = "Expenses", BudgetValue = expense, ActualValue = expenseActual },
             };
         }
