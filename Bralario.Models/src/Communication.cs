@@ -175,14 +175,11 @@ namespace Bralario.Models
             {
                 if (this.Recipients != null && this.Recipients.Count > 0)
                 {
-                    string _return = null;
                     IEnumerable<string> contacts;
 
                     // Each recipient's Contact has to be loaded, or reading Name throws.
                     contacts = this.Recipients.Select(a => a.Contact.Name);
-                    _return = string.Join(",", contacts);
-
-                    return _return;
+                    return string.Join(",", contacts);
                 }
                 else
                     return null;
