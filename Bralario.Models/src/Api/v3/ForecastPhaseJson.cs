@@ -90,9 +90,9 @@ namespace Bralario.Models.Api.v3
                 // Stages charged on stage, or with the status Exception or Excluded, are left out
                 // of the phase budget totals. The same filter is used for all three types. The
                 // single & evaluates both sides, and that does no harm here.
-                result.InternalBudgetTotal = result.Stages.Where(stage => stage.FeeTypeId != (long)FeeType.OnStage && stage.StatusTypeId != (long)RevenueForecastStatusType.Exception && stage.StatusTypeId != (long)RevenueForecastStatusType.Excluded).Sum(s => s.InternalBudgetTotal);
-                result.ExternalBudgetTotal = result.Stages.Where(stage => stage.FeeTypeId != (long)FeeType.OnStage && stage.StatusTypeId != (long)RevenueForecastStatusType.Exception && stage.StatusTypeId != (long)RevenueForecastStatusType.Excluded).Sum(s => s.ExternalBudgetTotal);
-                result.ExpensesBudgetTotal = result.Stages.Where(stage => stage.FeeTypeId != (long)FeeType.OnStage && stage.StatusTypeId != (long)RevenueForecastStatusType.Exception && stage.StatusTypeId != (long)RevenueForecastStatusType.Excluded).Sum(s => s.ExpensesBudgetTotal);
+                result.InternalBudgetTotal = result.Stages.Where(stage => stage.FeeTypeId != FeeType.OnStage && stage.StatusTypeId != (long)RevenueForecastStatusType.Exception && stage.StatusTypeId != (long)RevenueForecastStatusType.Excluded).Sum(s => s.InternalBudgetTotal);
+                result.ExternalBudgetTotal = result.Stages.Where(stage => stage.FeeTypeId != FeeType.OnStage && stage.StatusTypeId != (long)RevenueForecastStatusType.Exception && stage.StatusTypeId != (long)RevenueForecastStatusType.Excluded).Sum(s => s.ExternalBudgetTotal);
+                result.ExpensesBudgetTotal = result.Stages.Where(stage => stage.FeeTypeId != FeeType.OnStage && stage.StatusTypeId != (long)RevenueForecastStatusType.Exception && stage.StatusTypeId != (long)RevenueForecastStatusType.Excluded).Sum(s => s.ExpensesBudgetTotal);
             }
             else
             {
