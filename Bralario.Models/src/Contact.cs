@@ -637,7 +637,7 @@ namespace Bralario.Models
                     // If the collection is non-empty but has no type 10 entry, this gives null
                     // rather than the empty Address. Callers below check for null for that reason.
                     // Types used here are 10 home, 20 work, 30 postal and 40 other.
-                    hAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == 10).FirstOrDefault()?.Address;
+                    hAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == ContactAddressType.Home).FirstOrDefault()?.Address;
                 }
                 return hAdd;
             }
@@ -652,7 +652,7 @@ namespace Bralario.Models
 
                 if (this.ContactAddress != null && this.ContactAddress.Any())
                 {
-                    wAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == 20).FirstOrDefault()?.Address;
+                    wAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == ContactAddressType.Work).FirstOrDefault()?.Address;
                 }
                 return wAdd;
             }
@@ -667,7 +667,7 @@ namespace Bralario.Models
 
                 if (this.ContactAddress != null && this.ContactAddress.Any())
                 {
-                    pAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == 30).FirstOrDefault()?.Address;
+                    pAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == ContactAddressType.Postal).FirstOrDefault()?.Address;
                 }
                 return pAdd;
             }
@@ -682,7 +682,7 @@ namespace Bralario.Models
 
                 if (this.ContactAddress != null && this.ContactAddress.Any())
                 {
-                    oAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == 40).FirstOrDefault()?.Address;
+                    oAdd = this.ContactAddress.Where(a => a.ContactAddressTypeId == ContactAddressType.Other).FirstOrDefault()?.Address;
                 }
                 return oAdd;
             }
