@@ -178,7 +178,7 @@ namespace Bralario.Models
         /// </summary>
         public Contact CopyToContact(Contact contactToCopyTo)
         {
-            if (ContactTypeId == 20)
+            if (ContactTypeId == Contact.Company)
             {
                 contactToCopyTo.Name = CompanyName;
                 contactToCopyTo.Position = null;

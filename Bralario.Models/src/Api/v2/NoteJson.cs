@@ -116,7 +116,7 @@ namespace Bralario.Models.Api.v2
 
                     // The ContactId > 0 test and the loaded Contact test are both needed. A link
                     // can carry an id while its navigation property is not loaded.
-                    if (link.ContactId.GetValueOrDefault(0) > 0 && link.Contact != null && link.Contact.ContactTypeId != 20 && link.Contact.ContactTypeId != 21)
+                    if (link.ContactId.GetValueOrDefault(0) > 0 && link.Contact != null && link.Contact.ContactTypeId != Contact.Company && link.Contact.ContactTypeId != Contact.Individual)
                     {
                         note.NoteContacts.Add(new ContactSelectionJson { Id = link.Contact.Id, Name = link.Contact.Name, Email = link.Contact.Email, ContactTypeId = link.Contact.ContactTypeId });
                     }
