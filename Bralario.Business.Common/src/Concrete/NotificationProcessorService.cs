@@ -866,13 +866,13 @@ namespace Bralario.Business.Common.Concrete {
             };
             // These icons are looked up by resource name. The first one is requested without a
             // file extension, unlike the other icon loads in this class.
-            byte[] errorIconImageBytes = ResourceLoader.BytesFromResourceImage("i-announcement");
-            byte[] infoIconImageBytes = ResourceLoader.BytesFromResourceImage("i-alert.png");
+            byte[] infoIconImageBytes = ResourceLoader.BytesFromResourceImage("i-announcement");
+            byte[] errorIconImageBytes = ResourceLoader.BytesFromResourceImage("i-alert.png");
 
             // Both streams stay open until SendHTML has returned, because the attachments read
             // from them while the message is sent.
-            using (var infoMs = new MemoryStream(errorIconImageBytes)) {
-                using (var errorms = new MemoryStream(infoIconImageBytes)) {
+            using (var infoMs = new MemoryStream(infoIconImageBytes)) {
+                using (var errorms = new MemoryStream(errorIconImageBytes)) {
                     var infoIconAttachment = new Attachment(infoMs, "noticeIcon");
                     infoIconAttachment.ContentId = "noticeIcon";
                     infoIconAttachment.ContentType = new ContentType("image/*");
