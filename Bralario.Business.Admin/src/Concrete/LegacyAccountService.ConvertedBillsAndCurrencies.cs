@@ -301,7 +301,7 @@ namespace Bralario.Business.Admin.Concrete
                                     newBillItemObject.TaxRuleId = lineItem.NewTaxRuleId;
                                     newBillItemObject.AmountIncTax = Math.Round(lineItem.TotalIncTax,2);
                                     newBillItemObject.AmountExTax = Math.Round(lineItem.TotalExTax,2);
-                                    newBillItemObject.BillOptionId = (long)lineItem.BillingOption;
+                                    newBillItemObject.BillOptionId = lineItem.BillingOption;
                                     newBillItemObject.ExpenseTypeId = lineItem.NewExpenseTypeId;
                                 });
 

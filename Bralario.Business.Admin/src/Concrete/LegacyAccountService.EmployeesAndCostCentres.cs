@@ -347,7 +347,7 @@ namespace Bralario.Business.Admin.Concrete
                         // The save has to happen before staff.Id is read, because the new id is
                         // only known after insert.
                         _unitOfWork.SaveChanges();
-                        key.KeylongValue = (long)staff.Id;
+                        key.KeylongValue = staff.Id;
 
                         // We can't just map the reportsTo field as we may not have created the new record for staff yet
                         // For now default to oneself, and it is resolved after all records have been inserted
@@ -416,7 +416,7 @@ namespace Bralario.Business.Admin.Concrete
 
                         CostCentre created = _unitOfWork.CostCentres.Create(c);
                         _unitOfWork.SaveChanges();
-                        key.KeylongValue = (long)created.Id;
+                        key.KeylongValue = created.Id;
                         return key;
                     });
 
@@ -459,7 +459,7 @@ namespace Bralario.Business.Admin.Concrete
 
                         Discipline created = _unitOfWork.Disciplines.Create(d);
                         _unitOfWork.SaveChanges();
-                        key.KeylongValue = (long)created.Id;
+                        key.KeylongValue = created.Id;
                         return key;
                     });
 
@@ -496,7 +496,7 @@ namespace Bralario.Business.Admin.Concrete
                         _unitOfWork.SaveChanges();
                         // The id is read from the entity itself after SaveChanges, so it has to
                         // come after the save.
-                        key.KeylongValue = (long)c.Id;
+                        key.KeylongValue = c.Id;
                         return key;
                     });
         }

@@ -263,7 +263,7 @@ namespace Bralario.Business.Admin.Concrete
                     newItem.CostFactor = (item.Id == 100000000) ? 1 : item.Cost;
                 });
                 _unitOfWork.SaveChanges();
-                key.KeylongValue = (long)newRate.Id;
+                key.KeylongValue = newRate.Id;
                 return key;
             });
         }

@@ -34,7 +34,7 @@ namespace Bralario.Business.Admin.Concrete {
 
                     // The new row's id is stored on the key translation so later steps can map the
                     // legacy key to it.
-                    key.KeylongValue = (long)item1.Id;
+                    key.KeylongValue = item1.Id;
 
                     return key;
                 });
@@ -72,7 +72,7 @@ namespace Bralario.Business.Admin.Concrete {
                     Bralario.Models.PaymentType item1 = this._unitOfWork.PaymentTypes.Create(organisationId, paymentType);
                     this._unitOfWork.SaveChanges();
 
-                    key.KeylongValue = (long)item1.Id;
+                    key.KeylongValue = item1.Id;
 
                     return key;
                 });
@@ -110,7 +110,7 @@ namespace Bralario.Business.Admin.Concrete {
                     Bralario.Models.ProposalSuccessFactor item1 = this._unitOfWork.ProposalSuccessFactors.Create(proposalFactor);
                     this._unitOfWork.SaveChanges();
 
-                    key.KeylongValue = (long)item1.Id;
+                    key.KeylongValue = item1.Id;
 
                     return key;
                 });
@@ -145,7 +145,7 @@ namespace Bralario.Business.Admin.Concrete {
                     Bralario.Models.ReasonCode item1 = this._unitOfWork.ReasonCodes.Create(reasonCode);
                     this._unitOfWork.SaveChanges();
 
-                    key.KeylongValue = (long)item1.Id;
+                    key.KeylongValue = item1.Id;
 
                     return key;
                 });
@@ -182,7 +182,7 @@ namespace Bralario.Business.Admin.Concrete {
                     Bralario.Models.TimesheetTask item1 = this._unitOfWork.TimesheetTasks.Create(task);
                     this._unitOfWork.SaveChanges();
 
-                    key.KeylongValue = (long)item1.Id;
+                    key.KeylongValue = item1.Id;
 
                     return key;
                 });
@@ -247,7 +247,7 @@ namespace Bralario.Business.Admin.Concrete {
 
                     this._unitOfWork.SaveChanges();
 
-                    key.KeylongValue = (long)stage.Id;
+                    key.KeylongValue = stage.Id;
 
                     return key;
                 });
@@ -413,7 +413,7 @@ namespace Bralario.Business.Admin.Concrete {
 
                     this._unitOfWork.SaveChanges();
 
-                    key.KeylongValue = (long)task.Id;
+                    key.KeylongValue = task.Id;
 
                     return key;
                 });

@@ -786,7 +786,7 @@ namespace Bralario.Business.Admin.Concrete
             connectedProductIds.ForEach(addOn =>
                 {
                     string addOnName = string.Empty;
-                    switch ((long)addOn)
+                    switch (addOn)
                     {
                         case (long)RemoteProviderType.Xero:
                             addOnName = "Xero";
