@@ -360,9 +360,7 @@ namespace Bralario.Business.Admin.Concrete
 
 			
 
-			var apps = ids.Select(p => p).OrderBy(a => a.ApplicationName).ToList();
-
-			return apps;
+			return ids.Select(p => p).OrderBy(a => a.ApplicationName).ToList();
 
 		}
 

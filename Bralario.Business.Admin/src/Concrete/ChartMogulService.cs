@@ -1156,8 +1156,7 @@ namespace Bralario.Business.Admin.Concrete
             // Prorates the monthly change by the share of the period still to run. For example, a
             // 30-day previous period with 15 days left gives a fraction of 2, so an
             // AmountChangeMonthly of 20.00 becomes 10.00.
-            decimal newAmount = paymentLine.AmountChangeMonthly / (decimal)percentageFraction;
-            return newAmount;
+            return paymentLine.AmountChangeMonthly / (decimal)percentageFraction;
         }
 
         private void CalculateChartMogulProrataAmountForProductChange(SubscriptionPaymentLine paymentLine, DateTime startDate, IChartMogulRestClient client, out decimal oldValue, out decimal newValue)

@@ -254,16 +254,14 @@ namespace Bralario.Business.Admin.Concrete
         {
             var eWayClient = MapClient(paymentGatewayClient);
 
-            var result = _paymentGatewayProxy.ProcessPayment(eWayClient, payment);
-            return result;
+            return _paymentGatewayProxy.ProcessPayment(eWayClient, payment);
         }
 
         public Bralario.Data.eWay.Entities.Payment ProcessPaymentWithCCV(PaymentGatewayClient paymentGatewayClient, Data.eWay.Entities.Payment payment, string ccv)
         {
             var eWayClient = MapClient(paymentGatewayClient);
 
-            var result = _paymentGatewayProxy.ProcessPaymentWithCCV(eWayClient, payment, ccv);
-            return result;
+            return _paymentGatewayProxy.ProcessPaymentWithCCV(eWayClient, payment, ccv);
         }
     }
 }

@@ -163,9 +163,7 @@ namespace Bralario.Business.Common.Concrete
         public IPagingList<Announcement> GetAnnouncements(AnnouncementsCriteria criteria)
         {
 
-            var pagedData = unitOfWork.Announcements.GetAnnouncements(unitOfWork.CurrentUser, criteria);
-
-            return pagedData;
+            return unitOfWork.Announcements.GetAnnouncements(unitOfWork.CurrentUser, criteria);
         }
     }
 }

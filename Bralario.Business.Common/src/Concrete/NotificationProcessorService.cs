@@ -552,8 +552,7 @@ namespace Bralario.Business.Common.Concrete {
             var pageNo = 1;
             var pageSize = MAX_ITEMS_IN_DAILY_EMAIL;
             var criteria = new AnnouncementsCriteria() { Page = pageNo, PageSize = pageSize };
-            var orgAnnouncements = _db.Announcements.GetAnnouncements(siteName, criteria);
-            return orgAnnouncements;
+            return _db.Announcements.GetAnnouncements(siteName, criteria);
         }
 
         /// <summary>
@@ -900,8 +899,7 @@ namespace Bralario.Business.Common.Concrete {
                 var imageUrl = _userImageService.UserImageUrl(PROFILE_PIC_WIDTH, email, name);
                 using (var wc = new WebClient()) {
                     try {
-                        var bytesOfProfilePicture = wc.DownloadData(imageUrl);
-                        return bytesOfProfilePicture;
+                        return wc.DownloadData(imageUrl);
                     }
                     catch {
                         return null;
@@ -920,8 +918,7 @@ namespace Bralario.Business.Common.Concrete {
         private byte[] GetBlankProfilePic(string imageUrl) {
             try {
                 using (var wc = new WebClient()) {
-                    var bytesOfImage = wc.DownloadData(imageUrl);
-                    return bytesOfImage;
+                    return wc.DownloadData(imageUrl);
                 }
             }
             catch (Exception ex) {
@@ -980,8 +977,7 @@ namespace Bralario.Business.Common.Concrete {
                 return null;
             }
             using (var wc   = new WebClient()) {
-                var bytesOfProfilePicture = wc.DownloadData(imageUrl);
-                return bytesOfProfilePicture;
+                return wc.DownloadData(imageUrl);
             };
         }
         #region Process Leave things 
@@ -1624,8 +1620,7 @@ namespace Bralario.Business.Common.Concrete {
         private string GetDetailInfoUrlForToDO(long organisationId, string toDoSubject) {
             Organisation organisation = _db.Organisations.GetById(organisationId);
             if (organisation != null) {
-                var url = "/Organisation/" + organisation.Slug + "/Home/App?searchText=" + toDoSubject + "#/todos";
-                return url;
+                return "/Organisation/" + organisation.Slug + "/Home/App?searchText=" + toDoSubject + "#/todos";
             }
             return string.Empty;
         }

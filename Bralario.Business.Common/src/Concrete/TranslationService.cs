@@ -55,9 +55,7 @@ namespace Bralario.Business.Common.Concrete
                     var serializedJsonObject = Serializer.Serialize(localisationDictionaryItems);
                     // The doubled braces produce literal braces in string.Format.
                     // "synergyResources || {}" keeps any object that already exists on the page.
-                    var jsOutput = string.Format("var synergyResources = synergyResources || {{}}; synergyResources.TRANSLATIONS = {0};", serializedJsonObject);
-
-                    return jsOutput;
+                    return string.Format("var synergyResources = synergyResources || {{}}; synergyResources.TRANSLATIONS = {0};", serializedJsonObject);
                 });
 
             }
