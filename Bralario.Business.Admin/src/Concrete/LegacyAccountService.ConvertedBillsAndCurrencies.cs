@@ -14,6 +14,7 @@ using Bralario.L10n;
 using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Business.Admin.Abstract;
+using Bralario.Business.Admin.Concrete.Legacy;
 using Transaction = Bralario.Models.Legacy.Transaction;
 using BillLine = Bralario.Models.Admin.Legacy.BillLine;
 
@@ -217,16 +218,16 @@ namespace Bralario.Business.Admin.Concrete
                                 // Paid takes precedence over locked, and both take precedence over
                                 // the unset case. Every converted bill is created locked and
                                 // unpaid, so it takes the locked status here.
-                                newBill.StatusId = 3;
+                                newBill.StatusId = (long)EnumBillStatus.Paid;
                             }
                             else if (item.IsLocked)
                             {
-                                newBill.StatusId = 5;
+                                newBill.StatusId = (long)EnumBillStatus.Locked;
                             }
                             else
                             {
                                 // also condition in teh event that nothing is set.
-                                newBill.StatusId = 2;
+                                newBill.StatusId = (long)EnumBillStatus.AwaitingPayment;
                             }
 
                             // Lines are summed first and rounded once, so the header totals can

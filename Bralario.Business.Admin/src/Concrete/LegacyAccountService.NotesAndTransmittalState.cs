@@ -151,7 +151,7 @@ namespace Bralario.Business.Admin.Concrete
 
             // NewParentId stays 0 when no key translation was found, so 0 here means the parent
             // was not migrated.
-            var emptyprojectnotes = noteLinks.Where(l => l.NewParentId == 0 && l.ParentTypeId == 3).Select(l => l.NoteId).Distinct()
+            var emptyprojectnotes = noteLinks.Where(l => l.NewParentId == 0 && l.ParentTypeId == (int) ParentType.Projects).Select(l => l.NoteId).Distinct()
                 .ToDictionary(x => x, x => x);
 
             // A note with any unresolved project link (parent type 3) is dropped entirely, even if
