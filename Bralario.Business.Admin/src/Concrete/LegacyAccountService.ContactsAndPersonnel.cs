@@ -123,11 +123,11 @@ namespace Bralario.Business.Admin.Concrete
                     if (item.IsCompany)
                     {
                         // Companies get contact type 20 and people 21; personnel below use 31.
-                        createdContact.ContactTypeId = 20;
+                        createdContact.ContactTypeId = ContactType.Company;
                     }
                     else
                     {
-                        createdContact.ContactTypeId = 21;
+                        createdContact.ContactTypeId = ContactType.Individual;
                     }
 
                     createdContact.Email = prepareEmail(item.Email);
@@ -294,7 +294,7 @@ namespace Bralario.Business.Admin.Concrete
                     createdContact.CardId = item.CardID;
                     createdContact.LastName = item.LastName;
                     createdContact.FirstName = item.FirstName;
-                    createdContact.ContactTypeId = 31;
+                    createdContact.ContactTypeId = ContactType.Personnel;
                     createdContact.Email = prepareEmail(item.Email);
                     createdContact.Email2 = prepareEmail(item.PrivateEmail);
                     createdContact.Website = item.Web;
