@@ -648,7 +648,7 @@ namespace Bralario.Business.Common.Concrete {
             }
             else {
                 if (contact.IsStaff) return $"<strong>{organisation.Name}</strong> {Strings.Isnt.ToLower()}";
-                else if (contact.ContactTypeId == 31) return $"<strong>{contact.ParentContactNameDisplay}</strong> {Strings.Isnt.ToLower()}";
+                else if (contact.ContactTypeId == ContactType.Personnel) return $"<strong>{contact.ParentContactNameDisplay}</strong> {Strings.Isnt.ToLower()}";
                 else return Strings.You.ToLower() + " " + Strings.Arent.ToLower();
             }
         }
