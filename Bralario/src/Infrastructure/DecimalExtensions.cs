@@ -25,33 +25,33 @@ namespace Bralario.Infrastructure
 			}
 			else if (value >= 1000 && value < 10000)
 			{
-				retVal = string.Format("{0}k", Math.Round((float)(float)value / 1000f, 1));
+				retVal = string.Format("{0}k", Math.Round((float)value / 1000f, 1));
 			}
 			else if (value >= 10000 && value < 1000000)
 			{
 				// This band rounds to whole thousands, so 999999 gives "1000k" rather than moving
 				// to "m".
-				retVal = string.Format("{0}k", Math.Round((float)(float)(value / 1000), 0));
+				retVal = string.Format("{0}k", Math.Round((float)(value / 1000), 0));
 			}
 			else if (value >= 1000000 && value < 100000000)
 			{
-				retVal = string.Format("{0}m", Math.Round((float)(float)value / 1000000f, 1));
+				retVal = string.Format("{0}m", Math.Round((float)value / 1000000f, 1));
 			}
 			else if (value >= 100000000 && value < 1000000000)
 			{
-				retVal = string.Format("{0}m", Math.Round((float)(float)value / 1000000f, 0));
+				retVal = string.Format("{0}m", Math.Round((float)value / 1000000f, 0));
 			}
 			else if (value >= 1000000000 && value < 100000000000)
 			{
-				retVal = string.Format("{0}b", Math.Round((float)(float)value / 1000000000f, 1));
+				retVal = string.Format("{0}b", Math.Round((float)value / 1000000000f, 1));
 			}
 			else if (value >= 100000000000 && value < 1000000000000)
 			{
-				retVal = string.Format("{0}b", Math.Round((float)(float)value / 1000000000f, 0));
+				retVal = string.Format("{0}b", Math.Round((float)value / 1000000000f, 0));
 			}
 			else if (value >= 1000000000000)
 			{
-				retVal = string.Format("{0}t", Math.Round((float)(float)value / 1000000000000f, 1));
+				retVal = string.Format("{0}t", Math.Round((float)value / 1000000000000f, 1));
 			}
 			return retVal;
 		}
@@ -77,35 +77,35 @@ namespace Bralario.Infrastructure
             }
             else if (value >= 1000 && value < 10000)
             {
-                retVal = Math.Round((float)(float)value / 1000f, 1).ToString("N1").Suffix("k", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)value / 1000f, 1).ToString("N1").Suffix("k", true).WrapWith("(", ")", isNegative);
 			}
             else if (value >= 10000 && value < 1000000)
             {
-                retVal = Math.Round((float)(float)(value / 1000), 0).ToString("N1").Suffix("k", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)(value / 1000), 0).ToString("N1").Suffix("k", true).WrapWith("(", ")", isNegative);
 			}
             else if (value >= 1000000 && value < 100000000)
             {
-                double results1 = Math.Round((float)(float)value / 1000000f, 1);
+                double results1 = Math.Round((float)value / 1000000f, 1);
                 retVal = results1.ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
 			}
             else if (value >= 100000000 && value < 1000000000)
             {
-                double results2 = Math.Round((float)(float)value / 1000000f, 0);
+                double results2 = Math.Round((float)value / 1000000f, 0);
                 retVal = results2.ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
             }
             else if (value >= 1000000000 && value < 100000000000)
             {
-                double results3 = Math.Round((float)(float)value / 1000000000f, 1);
+                double results3 = Math.Round((float)value / 1000000000f, 1);
                 retVal = results3.ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
             }
             else if (value >= 100000000000 && value < 1000000000000)
             {
-                double results4 = Math.Round((float)(float)value / 1000000000f, 0);
+                double results4 = Math.Round((float)value / 1000000000f, 0);
                 retVal = results4.ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
             }
             else if (value >= 1000000000000)
             {
-                double results5 = Math.Round((float)(float)value / 1000000000000f, 1);
+                double results5 = Math.Round((float)value / 1000000000000f, 1);
                 retVal = results5.ToString("N1").Suffix("t", true).WrapWith("(", ")", isNegative);
 			}
             return retVal;
@@ -128,31 +128,31 @@ namespace Bralario.Infrastructure
 			{
 				// The Replace drops a trailing ".0" only where the culture's decimal separator is
 				// a period. For example, 1000 formats as "$1.0k" and becomes "$1k" under en-AU.
-				retVal = string.Format("{0:C1}k", Math.Round((float)(float)value / 1000f, 1)).Replace(".0k", "k");
+				retVal = string.Format("{0:C1}k", Math.Round((float)value / 1000f, 1)).Replace(".0k", "k");
 			}
 			else if (value >= 10000 && value < 1000000)
 			{
-				retVal = string.Format("{0:C1}k", Math.Round((float)(float)(value / 1000), 1)).Replace(".0k", "k");
+				retVal = string.Format("{0:C1}k", Math.Round((float)(value / 1000), 1)).Replace(".0k", "k");
 			}
 			else if (value >= 1000000 && value < 100000000)
 			{
-				retVal = string.Format("{0:C1}m", Math.Round((float)(float)value / 1000000f, 1)).Replace(".0m", "m");
+				retVal = string.Format("{0:C1}m", Math.Round((float)value / 1000000f, 1)).Replace(".0m", "m");
 			}
 			else if (value >= 100000000 && value < 1000000000)
 			{
-				retVal = string.Format("{0:C1}m", Math.Round((float)(float)value / 1000000f, 0)).Replace(".0m", "m");
+				retVal = string.Format("{0:C1}m", Math.Round((float)value / 1000000f, 0)).Replace(".0m", "m");
 			}
 			else if (value >= 1000000000 && value < 100000000000)
 			{
-				retVal = string.Format("{0:C1}b", Math.Round((float)(float)value / 1000000000f, 1)).Replace(".0b", "b");
+				retVal = string.Format("{0:C1}b", Math.Round((float)value / 1000000000f, 1)).Replace(".0b", "b");
 			}
 			else if (value >= 100000000000 && value < 1000000000000)
 			{
-				retVal = string.Format("{0:C1}b", Math.Round((float)(float)value / 1000000000f, 0)).Replace(".0b", "b");
+				retVal = string.Format("{0:C1}b", Math.Round((float)value / 1000000000f, 0)).Replace(".0b", "b");
 			}
 			else if (value >= 1000000000000)
 			{
-				retVal = string.Format("{0:C1}t", Math.Round((float)(float)value / 1000000000000f, 1)).Replace(".0t", "t");
+				retVal = string.Format("{0:C1}t", Math.Round((float)value / 1000000000000f, 1)).Replace(".0t", "t");
 			}
 			return retVal;
 		}
