@@ -17,7 +17,6 @@ namespace Bralario.Infrastructure
 		public static string ToShortFormat(this decimal value)
 		{
 			string retVal = "";
-			string decString = value.ToString();
 
 			if (value >= 0m && value < 1000)
 			{
@@ -69,8 +68,6 @@ namespace Bralario.Infrastructure
             if (isNegative)
                 value = Math.Abs(value);
 
-            string decString = value.ToString();
-
             if (value >= 0m && value < 1000)
             {
 				retVal = value.ToString("N1").WrapWith("(", ")", isNegative);
@@ -85,28 +82,23 @@ namespace Bralario.Infrastructure
 			}
             else if (value >= 1000000 && value < 100000000)
             {
-                double results1 = Math.Round((float)value / 1000000f, 1);
-                retVal = results1.ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)value / 1000000f, 1).ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
 			}
             else if (value >= 100000000 && value < 1000000000)
             {
-                double results2 = Math.Round((float)value / 1000000f, 0);
-                retVal = results2.ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)value / 1000000f, 0).ToString("N1").Suffix("m", true).WrapWith("(", ")", isNegative);
             }
             else if (value >= 1000000000 && value < 100000000000)
             {
-                double results3 = Math.Round((float)value / 1000000000f, 1);
-                retVal = results3.ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)value / 1000000000f, 1).ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
             }
             else if (value >= 100000000000 && value < 1000000000000)
             {
-                double results4 = Math.Round((float)value / 1000000000f, 0);
-                retVal = results4.ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)value / 1000000000f, 0).ToString("N1").Suffix("b", true).WrapWith("(", ")", isNegative);
             }
             else if (value >= 1000000000000)
             {
-                double results5 = Math.Round((float)value / 1000000000000f, 1);
-                retVal = results5.ToString("N1").Suffix("t", true).WrapWith("(", ")", isNegative);
+                retVal = Math.Round((float)value / 1000000000000f, 1).ToString("N1").Suffix("t", true).WrapWith("(", ")", isNegative);
 			}
             return retVal;
 		}
@@ -118,7 +110,6 @@ namespace Bralario.Infrastructure
 		public static string ToShortCurrencyFormat(this decimal value)
 		{
 			string retVal = "";
-			string decString = value.ToString();
 
 			if (value >= 0m && value < 1000)
 			{
