@@ -1,4 +1,5 @@
 using System;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {
@@ -14,9 +15,9 @@ namespace Bralario.Models
         /// this issue was solved by seperating the creation and posting - creation of string is culture aware and number formats are independent
         /// so we convert them to numbers - send them through ajax and convert them back
         /// </summary>
-        public DateFilterOption() { FilterType = 3; }
+        public DateFilterOption() { FilterType = Constants.FilterTypes.Date; }
 
-        public DateFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = 3; }
+        public DateFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = Constants.FilterTypes.Date; }
 
         public DateTime? Date1 { get; set; }
         public int Date1AsInt { get; set; }

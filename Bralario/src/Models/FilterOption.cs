@@ -54,46 +54,46 @@ namespace Bralario.Models
                     {
                         // Date1AsInt and Date2AsInt are not copied. Only the nullable dates and
                         // the comparison type carry over.
-                        case 3:
+                        case Constants.FilterTypes.Date:
                             {
                                 ((DateFilterOption)reference).Date1 = ((DateFilterOption)saved).Date1;
                                 ((DateFilterOption)reference).Date2 = ((DateFilterOption)saved).Date2;
                                 ((DateFilterOption)reference).ComparisonType = ((DateFilterOption)saved).ComparisonType;
                                 break;
                             }
-                        case 1:
+                        case Constants.FilterTypes.MultiSelect:
                             {
                                 ((MultiSelectFilterOption)reference).SelectedIds = ((MultiSelectFilterOption)saved).SelectedIds;
                                 ((MultiSelectFilterOption)reference).SelectedValues = ((MultiSelectFilterOption)saved).SelectedValues;
                                 break;
                             }
-                        case 4:
+                        case Constants.FilterTypes.Text:
                             {
                                 ((TextFilterOption)reference).Value = ((TextFilterOption)saved).Value;
                                 break;
                             }
-                        case 2:
+                        case Constants.FilterTypes.TreeSelect:
                             {
                                 ((TreeSelectFilterOption)reference).SelectedIds = ((TreeSelectFilterOption)saved).SelectedIds;
                                 break;
                             }
-                        case 5:
+                        case Constants.FilterTypes.SingleSelect:
                             {
                                 ((SingleSelectFilterOption)reference).SelectedId = ((SingleSelectFilterOption)saved).SelectedId;
                                 break;
                             }
-                        case 6:
+                        case Constants.FilterTypes.Boolean:
                             {
                                 ((BooleanFilterOption)reference).Value = ((BooleanFilterOption)saved).Value;
                                 break;
                             }
-                        case 7:
+                        case Constants.FilterTypes.Value:
                             {
                                 ((ValueFilterOption)reference).Min = ((ValueFilterOption)saved).Min;
                                 ((ValueFilterOption)reference).Max = ((ValueFilterOption)saved).Max;
                                 break;
                             }
-                        case 8:
+                        case Constants.FilterTypes.CustomField:
                             {
                                 ((CustomFieldFilterOption)reference).SelectedId = ((CustomFieldFilterOption)saved).SelectedId;
                                 ((CustomFieldFilterOption)reference).SelectedDataTypeId = ((CustomFieldFilterOption)saved).SelectedDataTypeId;
@@ -124,42 +124,42 @@ namespace Bralario.Models
             {
                 switch (option.FilterType)
                 {
-                    case 3:
+                    case Constants.FilterTypes.Date:
                         {
                             newList.Add(option.CopyToNew<DateFilterOption>());
                             break;
                         }
-                    case 1:
+                    case Constants.FilterTypes.MultiSelect:
                         {
                             newList.Add(option.CopyToNew<MultiSelectFilterOption>());
                             break;
                         }
-                    case 4:
+                    case Constants.FilterTypes.Text:
                         {
                             newList.Add(option.CopyToNew<TextFilterOption>());
                             break;
                         }
-                    case 2:
+                    case Constants.FilterTypes.TreeSelect:
                         {
                             newList.Add(option.CopyToNew<TreeSelectFilterOption>());
                             break;
                         }
-                    case 5:
+                    case Constants.FilterTypes.SingleSelect:
                         {
                             newList.Add(option.CopyToNew<SingleSelectFilterOption>());
                             break;
                         }
-                    case 6:
+                    case Constants.FilterTypes.Boolean:
                         {
                             newList.Add(option.CopyToNew<BooleanFilterOption>());
                             break;
                         }
-                    case 7:
+                    case Constants.FilterTypes.Value:
                         {
                             newList.Add(option.CopyToNew<ValueFilterOption>());
                             break;
                         }
-                    case 8:
+                    case Constants.FilterTypes.CustomField:
                         {
                             newList.Add(option.CopyToNew<CustomFieldFilterOption>());
                             break;
@@ -218,14 +218,14 @@ namespace Bralario.Models
         {
             switch (filterType)
             {
-                case 1: return typeof(MultiSelectFilterOption);
-                case 2: return typeof(TreeSelectFilterOption);
-                case 3: return typeof(DateFilterOption);
-                case 4: return typeof(TextFilterOption);
-                case 5: return typeof(SingleSelectFilterOption);
-                case 6: return typeof(BooleanFilterOption);
-                case 7: return typeof(ValueFilterOption);
-                case 8: return typeof(CustomFieldFilterOption);
+                case Constants.FilterTypes.MultiSelect: return typeof(MultiSelectFilterOption);
+                case Constants.FilterTypes.TreeSelect: return typeof(TreeSelectFilterOption);
+                case Constants.FilterTypes.Date: return typeof(DateFilterOption);
+                case Constants.FilterTypes.Text: return typeof(TextFilterOption);
+                case Constants.FilterTypes.SingleSelect: return typeof(SingleSelectFilterOption);
+                case Constants.FilterTypes.Boolean: return typeof(BooleanFilterOption);
+                case Constants.FilterTypes.Value: return typeof(ValueFilterOption);
+                case Constants.FilterTypes.CustomField: return typeof(CustomFieldFilterOption);
                 default: return typeof(FilterOption);
             }
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {
@@ -11,13 +12,13 @@ namespace Bralario.Models
         public MultiSelectFilterOption() {
             SelectedIds = new List<long>();
             SelectedValues = new List<string>();
-            FilterType = 1;
+            FilterType = Constants.FilterTypes.MultiSelect;
         }
 
         public MultiSelectFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) {
             SelectedIds = new List<long>();
             SelectedValues = new List<string>();
-            FilterType = 1;
+            FilterType = Constants.FilterTypes.MultiSelect;
         }
 
         public List<long> SelectedIds { get; set; }

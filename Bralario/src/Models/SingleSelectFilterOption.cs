@@ -1,3 +1,5 @@
+using Bralario.Infrastructure;
+
 namespace Bralario.Models
 {
     /// <summary>
@@ -6,9 +8,9 @@ namespace Bralario.Models
     /// </summary>
     public class SingleSelectFilterOption : FilterOption
     {
-        public SingleSelectFilterOption() { FilterType = 5; }
+        public SingleSelectFilterOption() { FilterType = Constants.FilterTypes.SingleSelect; }
 
-        public SingleSelectFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = 5; }
+        public SingleSelectFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = Constants.FilterTypes.SingleSelect; }
 
         public long SelectedId { get; set; }
 

@@ -1,3 +1,5 @@
+using Bralario.Infrastructure;
+
 namespace Bralario.Models
 {
     /// <summary>
@@ -6,8 +8,8 @@ namespace Bralario.Models
     /// </summary>
     public class TextFilterOption : FilterOption
     {
-        public TextFilterOption() { FilterType = 4; }
-        public TextFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = 4; }
+        public TextFilterOption() { FilterType = Constants.FilterTypes.Text; }
+        public TextFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = Constants.FilterTypes.Text; }
 
         public string Value { get; set; }
         public override bool HasValue

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bralario.Infrastructure;
 
 namespace Bralario.Models
 {
@@ -10,12 +11,12 @@ namespace Bralario.Models
     {
         public TreeSelectFilterOption() {
             SelectedIds = new List<long>();
-            FilterType = 2;
+            FilterType = Constants.FilterTypes.TreeSelect;
         }
 
         public TreeSelectFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) {
             SelectedIds = new List<long>();
-            FilterType = 2;
+            FilterType = Constants.FilterTypes.TreeSelect;
         }
 
         public List<long> SelectedIds { get; set; }

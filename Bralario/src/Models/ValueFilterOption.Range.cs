@@ -1,3 +1,5 @@
+using Bralario.Infrastructure;
+
 namespace Bralario.Models
 {
     /// <summary>
@@ -6,9 +8,9 @@ namespace Bralario.Models
     /// </summary>
     public class ValueFilterOption : FilterOption
     {
-        public ValueFilterOption() { FilterType = 7; }
+        public ValueFilterOption() { FilterType = Constants.FilterTypes.Value; }
 
-        public ValueFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = 7; }
+        public ValueFilterOption(int entityType, long minimumProductLevel = 300) : base(entityType, minimumProductLevel) { FilterType = Constants.FilterTypes.Value; }
 
         public long? Min { get; set; }
         public long? Max { get; set; }
