@@ -40,13 +40,12 @@ namespace Bralario.Connect.OnPremise
         private static ApplicationInsightsTarget logAppinsights = null;
         public static string GetConfigDirectoryName()
         {
-            var directoryPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),ConfigDirectory);
-            return directoryPath;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),ConfigDirectory);
         }
 
         static public void CreateConfigDirectory()
         {
-            var createDir = Directory.CreateDirectory(GetConfigDirectoryName());
+            Directory.CreateDirectory(GetConfigDirectoryName());
         }
 
         /// <summary>
