@@ -38,7 +38,7 @@ namespace Bralario.Data.Zendesk.Concrete
 
         public long AddOrUpdateOrganistaion(Entity.Organisation organisation)
         {
-            Organization organistaion = null;
+            Organization zendeskOrganization = null;
 
             // search for an organisation with the external Id
             GroupOrganizationResponse zendeskResponse = api.Organizations.SearchForOrganizations(organisation.ExternalId);
@@ -48,8 +48,8 @@ namespace Bralario.Data.Zendesk.Concrete
             if (zendeskResponse.Count == 1)
             {
                 // organisation already exists. update it
-                organistaion = zendeskResponse.Organizations[0];
-                organistaion.Name = organisation.Name;
+                zendeskOrganization = zendeskResponse.Organizations[0];
+                zendeskOrganization.Name = organisation.Name;
                 // The fields dictionary replaces the existing custom fields wholesale, so an empty
                 // Country sends no org_country entry.
                 Dictionary<string, object> fields = new Dictionary<string, object>();
@@ -57,25 +57,25 @@ namespace Bralario.Data.Zendesk.Concrete
                 {
                     fields.Add("org_country", organisation.Country);
                 }
-                organistaion.OrganizationFields = fields;
+                zendeskOrganization.OrganizationFields = fields;
                 // if the domain is missing, add it
                 organisation.Domain_Names.ForEach(n =>
                 {
                     // Compares with ToString, so domain matching is case-sensitive; a domain
                     // already present is not added twice.
-                    if (organistaion.DomainNames.Where(o => o.ToString() == n).FirstOrDefault() == null)
+                    if (zendeskOrganization.DomainNames.Where(o => o.ToString() == n).FirstOrDefault() == null)
                     {
-                        organistaion.DomainNames.Add(n);
+                        zendeskOrganization.DomainNames.Add(n);
                     }
                 });
-                IndividualOrganizationResponse zendeskResponse2 = api.Organizations.UpdateOrganization(organistaion);
+                IndividualOrganizationResponse updateResponse = api.Organizations.UpdateOrganization(zendeskOrganization);
             
                 // A null organisation in the response means the call failed; the method then
                 // returns 0.
-                if (zendeskResponse2.Organization != null)
+                if (updateResponse.Organization != null)
                 {
                     //organisation updated
-                    return zendeskResponse2.Organization.Id.GetValueOrDefault(0);
+                    return updateResponse.Organization.Id.GetValueOrDefault(0);
                 }
             }
             else if (zendeskResponse.Count == 0)
@@ -89,22 +89,22 @@ namespace Bralario.Data.Zendesk.Concrete
                     fields.Add("org_country", organisation.Country);
                 }
 
-                organistaion = new Organization() { Name = organisation.Name, ExternalId = organisation.ExternalId, OrganizationFields = fields, SharedTickets = true, SharedComments = true };
+                zendeskOrganization = new Organization() { Name = organisation.Name, ExternalId = organisation.ExternalId, OrganizationFields = fields, SharedTickets = true, SharedComments = true };
                 // DomainNames is initialised here in case the new Organization leaves it null,
                 // since Add follows.
-                if (organistaion.DomainNames == null)
+                if (zendeskOrganization.DomainNames == null)
                 {
-                    organistaion.DomainNames = new List<object>();
+                    zendeskOrganization.DomainNames = new List<object>();
                 }
                 organisation.Domain_Names.ForEach(n =>
                 {
-                    organistaion.DomainNames.Add(n);
+                    zendeskOrganization.DomainNames.Add(n);
                 });
-                IndividualOrganizationResponse zendeskResponse2 = api.Organizations.CreateOrganization(organistaion);
-                if (zendeskResponse2.Organization != null)
+                IndividualOrganizationResponse createResponse = api.Organizations.CreateOrganization(zendeskOrganization);
+                if (createResponse.Organization != null)
                 {
                     //organisation created
-                    return zendeskResponse2.Organization.Id.GetValueOrDefault(0);
+                    return createResponse.Organization.Id.GetValueOrDefault(0);
                 }
             }
             // Zero means no organisation id was obtained, including when the search found several
@@ -132,72 +132,72 @@ namespace Bralario.Data.Zendesk.Concrete
             users.ForEach(u =>
             {                              
                 // try to find this user in zendesk by email, both overall and within this organisation
-                User udpatedUser = api.Users.SearchByEmail(u.Email).Users.FirstOrDefault();
+                User userByEmail = api.Users.SearchByEmail(u.Email).Users.FirstOrDefault();
 
                 // Matches case-insensitively against this organisation's users; a null Email on
                 // either side throws here.
-                User existingUserOnOtherOrg = allUsers.Where(z => z.Email.ToLower() == u.Email.ToLower()).FirstOrDefault();
+                User existingUserInOrganisation = allUsers.Where(z => z.Email.ToLower() == u.Email.ToLower()).FirstOrDefault();
 
                 // if the user already exsists in this org
 
                 GroupOrganizationMembershipResponse existingMembership;
 
-                if (existingUserOnOtherOrg != null)
+                if (existingUserInOrganisation != null)
                 {
                     // does this user have more than one organisation already assigned to them
-                    existingMembership = api.Organizations.GetOrganizationMembershipsByUserId(existingUserOnOtherOrg.Id.Value, null, null);
+                    existingMembership = api.Organizations.GetOrganizationMembershipsByUserId(existingUserInOrganisation.Id.Value, null, null);
                     // Users with more than one membership keep their existing memberships, which
                     // are re-sent through the membership endpoint.
                     if (existingMembership.Count > 1)
                     {
                         // this user has more than 1 organisation, so we need to use the memebership endpoint to manage it.
-                        existingUserOnOtherOrg.Name = u.Name;
-                        existingUserOnOtherOrg.Phone = u.Phone;
-                        api.Users.UpdateUser(existingUserOnOtherOrg);
+                        existingUserInOrganisation.Name = u.Name;
+                        existingUserInOrganisation.Phone = u.Phone;
+                        api.Users.UpdateUser(existingUserInOrganisation);
 
                         api.Organizations.CreateManyOrganizationMemberships(existingMembership.OrganizationMemberships);
                     }
                     else
                     {
                         // just a simple user. update their details                        
-                        existingUserOnOtherOrg.Name = u.Name;
+                        existingUserInOrganisation.Name = u.Name;
                         // A time zone of exactly UTC is treated as unset and does not overwrite
                         // the stored one; null is still written.
                         if (u.Time_zone != "UTC")
                         {
-                            existingUserOnOtherOrg.TimeZone = u.Time_zone;
+                            existingUserInOrganisation.TimeZone = u.Time_zone;
                         }
-                        existingUserOnOtherOrg.Phone = u.Phone;
-                        api.Users.UpdateUser(existingUserOnOtherOrg);
+                        existingUserInOrganisation.Phone = u.Phone;
+                        api.Users.UpdateUser(existingUserInOrganisation);
                     }
                 }
-                else if (udpatedUser != null)
+                else if (userByEmail != null)
                 {
                     // user exists but doesnt belong to any organisation
-                    if (!udpatedUser.OrganizationId.HasValue)
+                    if (!userByEmail.OrganizationId.HasValue)
                     {
                         // update their org
-                        udpatedUser.OrganizationId = organisation_id;
-                        udpatedUser.Name = u.Name;
-                        udpatedUser.Phone = u.Phone;
-                        api.Users.UpdateUser(udpatedUser);
+                        userByEmail.OrganizationId = organisation_id;
+                        userByEmail.Name = u.Name;
+                        userByEmail.Phone = u.Phone;
+                        api.Users.UpdateUser(userByEmail);
                         // Only users with no organisation at all are linked directly by
                         // OrganizationId.
-                        TraceLogger.LogTrace($"ZENDESK PROXY: No organisation found for Zendesk user [{udpatedUser.Name}]. Now linking them to organisation ({organisation_id}) ");
+                        TraceLogger.LogTrace($"ZENDESK PROXY: No organisation found for Zendesk user [{userByEmail.Name}]. Now linking them to organisation ({organisation_id}) ");
                     }
                     else
                     {
                         // user already exists and has an organisation. Create an additional organisation membership
-                        api.Organizations.CreateOrganizationMembership(udpatedUser.Id.Value, new OrganizationMembership()
+                        api.Organizations.CreateOrganizationMembership(userByEmail.Id.Value, new OrganizationMembership()
                         {
-                            UserId = udpatedUser.Id.Value,
+                            UserId = userByEmail.Id.Value,
                             OrganizationId = organisation_id,
                             Default = false
                         });
 
                         // The extra membership is non-default, so the user's existing default
                         // organisation is left unchanged.
-                        TraceLogger.LogTrace($"ZENDESK PROXY: Zendesk user [{udpatedUser.Name}] already has an organisation ({udpatedUser.OrganizationId}). Adding user to the following additional organisation [{organisation_id}] ");
+                        TraceLogger.LogTrace($"ZENDESK PROXY: Zendesk user [{userByEmail.Name}] already has an organisation ({userByEmail.OrganizationId}). Adding user to the following additional organisation [{organisation_id}] ");
                     }
                 }
                 else
