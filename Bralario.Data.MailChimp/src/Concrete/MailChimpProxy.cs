@@ -108,7 +108,6 @@ namespace Bralario.Data.MailChimp.Concrete
         {
             string apiKey = ConfigurationManager.AppSettings["MailChimpApiKey"];
             string fullBaseUrl = ConfigurationManager.AppSettings["MailChimpBaseUrl"];
-            string targetListId = listId;
             var dataCentre = apiKey.Substring(apiKey.IndexOf("-") + 1);
             var fullUrl = string.Format(fullBaseUrl, dataCentre);
             var members = new List<Entities.Member>();
@@ -127,7 +126,7 @@ namespace Bralario.Data.MailChimp.Concrete
             do
             {
                 var request = new RestRequest("lists/{listId}/members");
-                request.AddUrlSegment("listId", targetListId);
+                request.AddUrlSegment("listId", listId);
                 request.AddQueryParameter("offset", offset.ToString());
                 request.AddQueryParameter("count", count.ToString());
                 // K adds the offset only for Local or Utc kinds, so an Unspecified date is sent
@@ -148,7 +147,7 @@ namespace Bralario.Data.MailChimp.Concrete
                         if (member.status == "unsubscribed")
                         {
                             // One extra request per unsubscribed member on the page.
-                            var memberActivity = this.GetMemberActivity(member.email_address, targetListId);
+                            var memberActivity = this.GetMemberActivity(member.email_address, listId);
                             if (memberActivity != null)
                             {
                                 member.activity = memberActivity;
