@@ -131,8 +131,7 @@ namespace BralarioRequests
             // Spaces are removed only from the company name, so ("42", "My Firm", "orders") gives
             // "42:MyFirm:orders". Colons inside a part are kept as they are and add extra fields
             // when the string is split by ':'.
-            string value = organisationId + ":" + connectCompanyName.Replace( " ", "" ) + ":" + key;
-            return value;
+            return organisationId + ":" + connectCompanyName.Replace( " ", "" ) + ":" + key;
         }
 
     }

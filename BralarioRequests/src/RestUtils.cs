@@ -60,7 +60,6 @@ namespace BralarioRequests
 
         public static string DoPost( string accessToken, string fullUrl, string message )
         {
-            string data = message;
             HttpWebRequest request = ( HttpWebRequest ) WebRequest.Create( fullUrl );
 
             request.ContentType = "application/json";
@@ -77,7 +76,7 @@ namespace BralarioRequests
             // StreamWriter encodes it as UTF-8 without a byte order mark.
             using ( var stream = new StreamWriter( request.GetRequestStream() ) )
             {
-                stream.Write( data );
+                stream.Write( message );
                 stream.Flush();
                 stream.Close();
             }
@@ -90,8 +89,7 @@ namespace BralarioRequests
                 {
                     using ( var reader = new StreamReader( response.GetResponseStream() ) )
                     {
-                        var responseValue = reader.ReadToEnd();
-                        return responseValue;
+                        return reader.ReadToEnd();
                     }
                 }
             }
@@ -107,7 +105,6 @@ namespace BralarioRequests
 
         public static string DoPut( string accessToken, string fullUrl, string message )
         {
-            string data = message;
             HttpWebRequest request = ( HttpWebRequest ) WebRequest.Create( fullUrl );
 
             request.ContentType = "application/json";
@@ -120,7 +117,7 @@ namespace BralarioRequests
 
             using ( var stream = new StreamWriter( request.GetRequestStream() ) )
             {
-                stream.Write( data );
+                stream.Write( message );
                 stream.Flush();
                 stream.Close();
             }
@@ -131,8 +128,7 @@ namespace BralarioRequests
                 {
                     using ( var reader = new StreamReader( response.GetResponseStream() ) )
                     {
-                        var responseValue = reader.ReadToEnd();
-                        return responseValue;
+                        return reader.ReadToEnd();
                     }
                 }
             }
@@ -160,7 +156,6 @@ namespace BralarioRequests
 
         public static string DoDelete( string accessToken, string fullUrl, string message )
         {
-            string data = message;
             HttpWebRequest request = ( HttpWebRequest ) WebRequest.Create( fullUrl );
 
             request.ContentType = "application/json";
@@ -174,7 +169,7 @@ namespace BralarioRequests
 
             using ( var stream = new StreamWriter( request.GetRequestStream() ) )
             {
-                stream.Write( data );
+                stream.Write( message );
                 stream.Flush();
                 stream.Close();
             }
@@ -185,8 +180,7 @@ namespace BralarioRequests
                 {
                     using ( var reader = new StreamReader( response.GetResponseStream() ) )
                     {
-                        var responseValue = reader.ReadToEnd();
-                        return responseValue;
+                        return reader.ReadToEnd();
                     }
                 }
             }

@@ -185,8 +185,7 @@ namespace BralarioRequests
         {
             // Must build the same string as AgentUtils.BuildIdentifier, since both sides address
             // requests by this identifier.
-            string value = organisationId + ":" + connectCompanyName.Replace( " ", "" ) + ":" + key;
-            return value;
+            return organisationId + ":" + connectCompanyName.Replace( " ", "" ) + ":" + key;
         }
 
     }
