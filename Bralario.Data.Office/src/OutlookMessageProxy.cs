@@ -180,8 +180,7 @@ namespace Bralario.Data.Office
                     foreach (Attachment att in msg.Attachments)
                     {
 
-                        byte[] attachment = att.Data;
-                        result.Add(attachment);
+                        result.Add(att.Data);
                     }
 
                     // Returning inside the using block still disposes the message before the list
