@@ -375,8 +375,7 @@ namespace Bralario.Infrastructure
         {
             if (ConfigurationManager.AppSettings["MultiTenantDemo"] == "true")
             {
-                string serverKey = string.Format("{0}_{1}", serverName, key);
-                return serverKey;
+                return string.Format("{0}_{1}", serverName, key);
             }
 
             return key;

@@ -25,8 +25,7 @@ namespace Bralario.Infrastructure
         {
             // Throws FormatException unless the string is exactly eight digits in that order; null
             // throws ArgumentNullException.
-            var date =  DateTime.ParseExact(dateString, "yyyyMMdd", CultureInfo.InvariantCulture,DateTimeStyles.None);
-            return date;
+            return DateTime.ParseExact(dateString, "yyyyMMdd", CultureInfo.InvariantCulture,DateTimeStyles.None);
         }
     }
 }

@@ -692,8 +692,7 @@ namespace Bralario.Infrastructure.Concrete
             if (GetUseKeyOfKeys() == KeyOfKeysUsage.InMemory)
             {
                 string actualStartOfKey = GetActualKey(startOfKey);
-                var keys= keyDictionary.Keys.Where(a => a.StartsWith(actualStartOfKey)).Select(a => GetPassedKey( a)).ToList();
-                return keys;
+                return keyDictionary.Keys.Where(a => a.StartsWith(actualStartOfKey)).Select(a => GetPassedKey( a)).ToList();
             }
             else
             {
@@ -706,8 +705,7 @@ namespace Bralario.Infrastructure.Concrete
                 }
                 var listOfKey = keyOfKeys.Split('|').ToList();
 
-                var keys = listOfKey.Where(a => a.StartsWith(actualStartOfKey)).Select(a => GetPassedKey(a)).ToList();
-                return keys;
+                return listOfKey.Where(a => a.StartsWith(actualStartOfKey)).Select(a => GetPassedKey(a)).ToList();
                
             }
         }
@@ -853,8 +851,7 @@ namespace Bralario.Infrastructure.Concrete
         private string GetActualKey(string key)
         {
 
-            var actualApplicationName = string.Format("{0}_{1}", _applicationName, key);
-            return actualApplicationName;
+            return string.Format("{0}_{1}", _applicationName, key);
         }
 
         /// <summary>
@@ -864,8 +861,7 @@ namespace Bralario.Infrastructure.Concrete
         private string GetPassedKey(string actualKey)
         {
             var applicationNameWithSeparator = string.Format("{0}_", _applicationName);
-            var passedKey = actualKey.Remove(0, applicationNameWithSeparator.Length);
-            return passedKey;
+            return actualKey.Remove(0, applicationNameWithSeparator.Length);
         }
     }
 }

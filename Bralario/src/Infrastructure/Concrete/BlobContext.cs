@@ -162,8 +162,7 @@ namespace Bralario.Infrastructure.Concrete
             // dictionary is not locked, so concurrent callers can race on Add.
             if (_containers.Keys.Contains(config.ContainerName.ToLower()))
             {
-                var bSet = _containers[config.ContainerName.ToLower()];
-                return bSet;
+                return _containers[config.ContainerName.ToLower()];
             }
 
             var blobSet = new BlobSet(_blobClient, config);

@@ -156,8 +156,7 @@ namespace Bralario.Infrastructure.Concrete
             {
                 if (!string.IsNullOrEmpty(key))
                 {
-                    var blobExists = AsyncContext.Run(() => _container.GetBlockBlobReference(key).ExistsAsync());
-                    return blobExists;
+                    return AsyncContext.Run(() => _container.GetBlockBlobReference(key).ExistsAsync());
                 }
             }
             catch
@@ -259,8 +258,7 @@ namespace Bralario.Infrastructure.Concrete
                 onSaveToBlobStream(stream);
                 size = stream.Position;
             }
-            var fileDetails = GetFileDetails(name, blockBlob, size);
-            return fileDetails;
+            return GetFileDetails(name, blockBlob, size);
         }
 
         public FileDetails UploadFromBytes(string name, string uniqueName, byte[] bytes, string contentType = null)

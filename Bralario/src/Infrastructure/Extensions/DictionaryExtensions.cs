@@ -21,8 +21,7 @@ namespace Bralario.Infrastructure.Extensions
         public static Dictionary<string, object> ConvertToDictioanry<T>(T obj)
         {
             var json = JsonConvert.SerializeObject(obj);
-            var dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
-            return dic;
+            return JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
         }
 
         /// <summary>
