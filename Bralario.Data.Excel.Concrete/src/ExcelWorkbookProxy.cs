@@ -272,7 +272,7 @@ namespace Bralario.Data.Excel.Concrete
                 // is repaired once and read again. Only this one message triggers the retry.
                 if (ex.ToString().Contains("Invalid Hyperlink"))
                 {
-                    byte[] bboArray;
+                    byte[] fixedBytes;
                     //1. Validting and Correcting Uri
                     using (MemoryStream firstBytesStream = new MemoryStream())
                     {
@@ -288,13 +288,13 @@ namespace Bralario.Data.Excel.Concrete
 
                         // ToArray is taken after the repair, so the second read sees the corrected
                         // package and never the original bytes.
-                        bboArray = firstBytesStream.ToArray();
+                        fixedBytes = firstBytesStream.ToArray();
                     }
 
                     //2. Reading Excel File after Correcting Invalid Uri
                     using (MemoryStream fixedStream = new MemoryStream())
                     {
-                        fixedStream.Write(bboArray, 0, bboArray.Length);
+                        fixedStream.Write(fixedBytes, 0, fixedBytes.Length);
 
                         // ReadExcel replaces response.Table, so the retry starts from an empty
                         // table. No rows from the failed first attempt remain.

@@ -378,11 +378,11 @@ namespace Bralario.Data.Word.Concrete
                                     byte[] f2 = null;
 
                                     doc1.MainDocumentPart.HeaderParts.ToList()[i].RootElement.Save(stream1a);
-                                    var f1ba = stream1a.ToArray();
+                                    var f1 = stream1a.ToArray();
                                     doc2.MainDocumentPart.HeaderParts.ToList()[i].RootElement.Save(stream2a);
                                     f2 = stream2a.ToArray();
 
-                                    differences = !f1ba.SequenceEqual(f2);
+                                    differences = !f1.SequenceEqual(f2);
 
                                     if (differences)
                                     {
@@ -754,8 +754,8 @@ namespace Bralario.Data.Word.Concrete
                                         // A colour value is written as six upper-case hex digits,
                                         // for example 16711680 becomes "FF0000". A value of -1 or
                                         // null leaves the fill at "auto".
-                                        var ER = Convert.ToInt32(cell.BackgroundColour);
-                                        colour = ER.ToString("X6");
+                                        var colourValue = Convert.ToInt32(cell.BackgroundColour);
+                                        colour = colourValue.ToString("X6");
                                     }
 
                                     Shading _shading = new Shading
@@ -828,8 +828,8 @@ namespace Bralario.Data.Word.Concrete
                                         if (cell.ForegroundColour != null && cell.ForegroundColour != -1)
                                         {
                                             var _color = new Color();
-                                            var ER = Convert.ToInt32(cell.ForegroundColour);
-                                            _color.Val = ER.ToString("X6");
+                                            var colourValue = Convert.ToInt32(cell.ForegroundColour);
+                                            _color.Val = colourValue.ToString("X6");
                                             run.Append(_color);
                                         }
 
