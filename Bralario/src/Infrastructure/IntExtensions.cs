@@ -70,9 +70,9 @@ namespace Bralario.Infrastructure {
             if (value == 0 || total == 0) {
                 return value;
             }
-            decimal total2 = System.Math.Round(System.Math.Round(total / value, 2) * value, 2);
+            decimal rebuiltTotal = System.Math.Round(System.Math.Round(total / value, 2) * value, 2);
 
-            if (total != total2) {
+            if (total != rebuiltTotal) {
                 return 1;
             }
             return value;
