@@ -82,7 +82,6 @@ namespace Bralario.Infrastructure {
         public static string ToShortFormat(this int value) {
 
             string ret = "";
-            var temp = value.ToString();
 
             // Negative numbers and numbers above 999,999,999 match no range and give an empty
             // string.
