@@ -1009,8 +1009,6 @@ namespace Bralario.Data.Word.Concrete
 
             TableIndentation tableIndent = documentTable.GetFirstDescendant<TableIndentation>();
 
-            var tableShading = documentTable.GetFirstChild<Shading>();
-
             TableLayout _layout = new TableLayout()
             {
                 Type = TableLayoutValues.Autofit

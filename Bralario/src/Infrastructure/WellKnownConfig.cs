@@ -27,7 +27,6 @@ namespace Bralario.Infrastructure
                 if (_blobUri==null)
                 {
                     CloudStorageAccount storageAccount = CloudStorageAccount.Parse(ConfigurationManager.ConnectionStrings["StorageConnectionString"].ConnectionString);
-                    var primaryBlobEndPoint = storageAccount.BlobEndpoint;
 
                     if (OnDebugMode)
                     {

@@ -68,9 +68,8 @@ namespace Bralario.Infrastructure.Concrete
                             criteria.SumTotals[e.Key] = (decimal)query.AsQueryable().Sum(e.Key);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var msg = ex.Message;
                     }
 
                 }
