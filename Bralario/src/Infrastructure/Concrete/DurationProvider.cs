@@ -128,8 +128,7 @@ namespace Bralario.Infrastructure.Concrete
                 {
                     if (localMessages.Count > 0)
                     {
-                        string tempMessages = string.Join(Environment.NewLine, localMessages);
-                        chunks.Add(tempMessages);
+                        chunks.Add(string.Join(Environment.NewLine, localMessages));
                         localMessages.Clear();
                     }
 
@@ -140,8 +139,7 @@ namespace Bralario.Infrastructure.Concrete
                 {
                     if (localMessages.Sum(s => s.Length) + messages[i].Length > chunkSize)
                     {
-                        string tempMessages = string.Join(Environment.NewLine, localMessages);
-                        chunks.Add(tempMessages);
+                        chunks.Add(string.Join(Environment.NewLine, localMessages));
                         localMessages.Clear();
                         localMessages.Add(messages[i]);
                     }
@@ -151,8 +149,7 @@ namespace Bralario.Infrastructure.Concrete
 
             if (localMessages.Count > 0)
             {
-                string tempMessages = string.Join(Environment.NewLine, localMessages);
-                chunks.Add(tempMessages);
+                chunks.Add(string.Join(Environment.NewLine, localMessages));
                 localMessages.Clear();
             }
 
