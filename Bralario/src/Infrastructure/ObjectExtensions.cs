@@ -190,9 +190,9 @@ namespace Bralario.Infrastructure
         /// </summary>
         public static string ReflectionObjectToString(this object reflectedObject)
         {
-            string temp = "";
+            string description = "";
 
-            temp = "Type: " + reflectedObject.GetType().ToString() + " ";
+            description = "Type: " + reflectedObject.GetType().ToString() + " ";
 
             // Properties whose getter throws are left out, not reported.
             foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(reflectedObject))
@@ -205,7 +205,7 @@ namespace Bralario.Infrastructure
 
                     if (value != null)
                     {
-                        temp += string.Format("{0}={1},", name, value);
+                        description += string.Format("{0}={1},", name, value);
                     }
                 }
                 catch
@@ -214,7 +214,7 @@ namespace Bralario.Infrastructure
                 }
             }
 
-            return temp;
+            return description;
         }
 
 
