@@ -579,7 +579,7 @@ namespace Bralario.Data.Concrete {
 				ProrataLine balanceNetInvoice = prorataNetInvoiceResult.Where( r => r.IsBalanceLine ).FirstOrDefault();
 				invoiceStage.AmountTransactionNetInvoiceBalance = balanceNetInvoice == null ? 0 : balanceNetInvoice.Result;
 
-				/* Bug #4338 - Payment is not shown in GUI for prebilled invoice with offset option
+				/* So that payment is shown in GUI for prebilled invoice with offset option
 				   We recalculate the prebilled amount to fit the offset
 				*/
 				if ( originalPeBillTransaction != null && originalPeBillTransaction.Count > 0 ) {
