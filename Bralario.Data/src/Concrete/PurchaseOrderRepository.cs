@@ -66,7 +66,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         /// 
 
-        private IQueryable<PurchaseOrder> GetFilteredBills(PurchaseOrderCriteria criteria)
+        private IQueryable<PurchaseOrder> GetFilteredPurchaseOrders(PurchaseOrderCriteria criteria)
         {
 
             // Every query is scoped to one organisation before any other filter, so results never
@@ -100,7 +100,7 @@ namespace Bralario.Data.Concrete
 
         public IList<PurchaseOrder> GetPurchaseOrdersByOrganisationId(long organisationId)
         {
-            return GetFilteredBills(new PurchaseOrderCriteria() {
+            return GetFilteredPurchaseOrders(new PurchaseOrderCriteria() {
                 OrganisationId = organisationId
             }).ToList();
         }
@@ -115,14 +115,14 @@ namespace Bralario.Data.Concrete
         {
             // Ordering by descending id is applied before paging so that pages stay stable between
             // requests.
-            return GetFilteredBills(criteria).ToPagingList(criteria, true);
+            return GetFilteredPurchaseOrders(criteria).ToPagingList(criteria, true);
         }
 
         /// <summary>
         /// Creates the purchase order.
         /// </summary>
         /// <param name="organisationId">The Organisation Id.</param>
-        /// <param name="purchaseOrder">The bill.</param>
+        /// <param name="purchaseOrder">The purchase order.</param>
         /// <param name="purchaseOrderNumber">The next purchase order number</param>
         /// <returns>A Purchase Order.</returns>
         public PurchaseOrder Create(long organisationId, PurchaseOrder purchaseOrder, string purchaseOrderNumber)
@@ -137,7 +137,7 @@ namespace Bralario.Data.Concrete
             // A new entity is built rather than adding the caller's object, so its Id, item links
             // and any other fields it carries never reach the database; only the fields listed
             // here are kept.
-            var b = new PurchaseOrder
+            var newPurchaseOrder = new PurchaseOrder
             {
                 OrganisationId = organisationId,
                 SupplierId = purchaseOrder.SupplierId,
@@ -158,33 +158,33 @@ namespace Bralario.Data.Concrete
                 purchaseOrder.PurchaseOrderItems = new List<PurchaseOrderItem>();
             }
 
-            foreach (PurchaseOrderItem bi in purchaseOrder.PurchaseOrderItems)
+            foreach (PurchaseOrderItem item in purchaseOrder.PurchaseOrderItems)
             {
                 // Only items whose units times unit amount is above zero are copied, so zero,
                 // negative or empty lines are dropped. For example, 0 units at 50.00 or 2 units at
                 // -10.00 are both skipped.
-                if ((bi.Units * bi.UnitAmount) > 0)
+                if ((item.Units * item.UnitAmount) > 0)
                 {
-                    var ii = new PurchaseOrderItem()
+                    var newItem = new PurchaseOrderItem()
                     {
                         OrganisationId = organisationId,
-                        Units = bi.Units,
-                        UnitAmount = Math.Round(bi.UnitAmount, 2),
-                        Description = bi.Description,
-                        TaxAmount = Math.Round(bi.TaxAmount, 2),
-                        TaxRuleId = bi.TaxRuleId,
-                        AmountIncTax = Math.Round(bi.AmountIncTax, 2),
-                        AmountExTax = Math.Round(bi.AmountExTax, 2),
+                        Units = item.Units,
+                        UnitAmount = Math.Round(item.UnitAmount, 2),
+                        Description = item.Description,
+                        TaxAmount = Math.Round(item.TaxAmount, 2),
+                        TaxRuleId = item.TaxRuleId,
+                        AmountIncTax = Math.Round(item.AmountIncTax, 2),
+                        AmountExTax = Math.Round(item.AmountExTax, 2),
                         ProjectId = purchaseOrder.ProjectId
                     };
-                    b.PurchaseOrderItems.Add(ii);
+                    newPurchaseOrder.PurchaseOrderItems.Add(newItem);
                 }
             }
 
             // The order and its items are only queued here; the Id stays unset until the caller
             // saves the context.
-            _context.PurchaseOrders.Add(b);
-            return b;
+            _context.PurchaseOrders.Add(newPurchaseOrder);
+            return newPurchaseOrder;
         }
 
         /// <summary>
@@ -234,15 +234,15 @@ namespace Bralario.Data.Concrete
             // Items are removed before their order so both deletions are queued in the same
             // context; nothing is written until the caller saves. An id that matches no items or
             // order, or belongs to another organisation, leaves the context unchanged.
-            foreach (var ii in _context.PurchaseOrderItems.Where(x => x.OrganisationId == organisationId && x.PurchaseOrderId == id).ToList())
+            foreach (var item in _context.PurchaseOrderItems.Where(x => x.OrganisationId == organisationId && x.PurchaseOrderId == id).ToList())
             {
-                _context.PurchaseOrderItems.Remove(ii);
+                _context.PurchaseOrderItems.Remove(item);
             }
 
-            var bill = _context.PurchaseOrders.SingleOrDefault(x => x.OrganisationId == organisationId && x.Id == id);
-            if (bill != null)
+            var purchaseOrder = _context.PurchaseOrders.SingleOrDefault(x => x.OrganisationId == organisationId && x.Id == id);
+            if (purchaseOrder != null)
             {
-                _context.PurchaseOrders.Remove(bill);
+                _context.PurchaseOrders.Remove(purchaseOrder);
             }
 
 
@@ -255,13 +255,13 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public void ChangePurchaseOrderStatus(PurchaseOrder purchaseOrder, long purchaseOrderStatusId)
         {
-            var bill = _context.PurchaseOrders.SingleOrDefault(x => x.OrganisationId == purchaseOrder.OrganisationId && x.Id == purchaseOrder.Id);
-            if (bill == null)
+            var trackedPurchaseOrder = _context.PurchaseOrders.SingleOrDefault(x => x.OrganisationId == purchaseOrder.OrganisationId && x.Id == purchaseOrder.Id);
+            if (trackedPurchaseOrder == null)
             {
                 throw new KeyNotFoundException(Strings.RecordNotFound);
             }
             // change status
-            bill.StatusId = purchaseOrderStatusId;
+            trackedPurchaseOrder.StatusId = purchaseOrderStatusId;
 
 
         }
