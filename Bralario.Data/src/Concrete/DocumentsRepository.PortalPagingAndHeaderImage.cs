@@ -15,10 +15,10 @@ namespace Bralario.Data.Concrete
     {
         public IPagingList<DocumentShareSet> GetMySharedPortalPagedDocuments(DocumentsCriteria criteria, IList<string> emails)
         {
-            var query1 = (IDbSet<DocumentShare>)_context.DocumentShares;
-            var query2 = (IDbSet<Document>)_context.Documents;
+            var documentShares = (IDbSet<DocumentShare>)_context.DocumentShares;
+            var documents = (IDbSet<Document>)_context.Documents;
 
-            var query = query1.Join(query2
+            var query = documentShares.Join(documents
                         , ds => ds.DocumentId
                         , d => d.Id
                         , (ds, d) => new { ds = ds, d = d }

@@ -184,17 +184,17 @@ namespace Bralario.Data.Concrete
 
             // Page is 1-based: page 2 with a page size of 20 skips 20 groups. A page size below 1
             // applies no Take, so every group from the skip onward is returned.
-            var query2 = grouped
+            var groupsQuery = grouped
                                      .OrderByDescending(eachRecord => eachRecord.MostRecentNotification)
                                      .Skip((criteria.Page - 1) * criteria.PageSize);
             if (criteria.PageSize >= 1)
             {
-                query2 = query2.Take(criteria.PageSize);
+                groupsQuery = groupsQuery.Take(criteria.PageSize);
             }
-            var tmp2 = query2.ToList();
+            var pagedGroups = groupsQuery.ToList();
             var groupedList = new List<List<Notification>>();
 
-            tmp2.ToList().ForEach(eachQueryResult => groupedList.Add(eachQueryResult.GroupedNotifications));
+            pagedGroups.ToList().ForEach(eachQueryResult => groupedList.Add(eachQueryResult.GroupedNotifications));
 
 
             return new PagingList<List<Notification>>(count, criteria.Page, criteria.PageSize, groupedList);

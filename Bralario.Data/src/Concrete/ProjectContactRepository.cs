@@ -156,14 +156,14 @@ namespace Bralario.Data.Concrete
                 // IsManager is always false, so this path never displaces a manager. The cast to
                 // int truncates ProjectId values above Int32.MaxValue before the duplicate check.
                 var tagCol = criteria.Tags.Split(new Char[] { ',' });
-                var ht = query.ToList();
+                var loadedContacts = query.ToList();
                 // Reads a.Project.Id from rows loaded with Include(Project), so a row without a
                 // loaded Project throws here.
-                var ProjectIds = ht.Select(a => a.Project.Id).ToArray();
+                var ProjectIds = loadedContacts.Select(a => a.Project.Id).ToArray();
 
                 var matchedTags = _db.Tags.Where(a => a.ParentTypeId == 2L && ProjectIds.Contains(a.ParentId) && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())));
                 ProjectIds = matchedTags.Select(a => a.ParentId).ToArray();
-                query = ht.Where(a => ProjectIds.Contains(a.ProjectId)).AsQueryable();
+                query = loadedContacts.Where(a => ProjectIds.Contains(a.ProjectId)).AsQueryable();
             }
 
             if (criteria.CreatedDateFrom.HasValue)

@@ -516,9 +516,9 @@ namespace Bralario.Data.Concrete
                             // already includes tax from earlier lines. Other lines take it of the
                             // net value. For net 100 with 10% then 5% PreSubTotal, the tax is 10 +
                             // 5.5 = 15.5.
-                            var calcDunno1 = tl.RateAsPercent * (tl.PreSubTotal ? precalctotal : val);
-                            precalctotal += calcDunno1;
-                            totalTax += calcDunno1;
+                            var lineTax = tl.RateAsPercent * (tl.PreSubTotal ? precalctotal : val);
+                            precalctotal += lineTax;
+                            totalTax += lineTax;
                             break;
 
                         case TaxLine.MethodIds.MethodMinMaxBand:
@@ -683,9 +683,9 @@ namespace Bralario.Data.Concrete
                     switch (tl.Method)
                     {
                         case TaxLine.MethodIds.MethodBillPercentage:
-                            var calcDunno1 = tl.RateAsPercent * (tl.PreSubTotal ? precalctotal : val);
-                            precalctotal += calcDunno1;
-                            totalTax += calcDunno1;
+                            var lineTax = tl.RateAsPercent * (tl.PreSubTotal ? precalctotal : val);
+                            precalctotal += lineTax;
+                            totalTax += lineTax;
                             break;
 
                         case TaxLine.MethodIds.MethodMinMaxBand:
