@@ -15,8 +15,8 @@ namespace Bralario.Data.Concrete
     {
         public IPagingList<DocumentShareSet> GetMySharedPortalPagedDocuments(DocumentsCriteria criteria, IList<string> emails)
         {
-            var documentShares = (IDbSet<DocumentShare>)_context.DocumentShares;
-            var documents = (IDbSet<Document>)_context.Documents;
+            var documentShares = _context.DocumentShares;
+            var documents = _context.Documents;
 
             var query = documentShares.Join(documents
                         , ds => ds.DocumentId

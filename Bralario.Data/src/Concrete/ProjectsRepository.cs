@@ -1545,7 +1545,7 @@ namespace Bralario.Data.Concrete
         private IPagingList<ProjectDetail> toDetails(IOrderedQueryable<Project> query, int page, int pageSize)
         {
             var total = query.Count();
-            var rows = (pageSize > 0 ? query.Skip(Math.Max(page - 1, 0) * pageSize).Take(pageSize) : (IQueryable<Project>)query)
+            var rows = (pageSize > 0 ? query.Skip(Math.Max(page - 1, 0) * pageSize).Take(pageSize) : query)
                 .Select(p => new
                 {
                     Project = p,

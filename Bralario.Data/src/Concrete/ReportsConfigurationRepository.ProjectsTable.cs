@@ -66,7 +66,7 @@ namespace Bralario.Data.Concrete
       // is a placeholder that is never shown as data.
       p.AddBoolean("IAmTheManager", Strings.IAmTheManager, "").Tee(c =>
       {
-        c.PrepareValue = (row, configuration, t, tc) => (object)"?";
+        c.PrepareValue = (row, configuration, t, tc) => "?";
         c.CanSelect = false;
         c.CanGroup = false;
         c.CanSort = false;
@@ -193,7 +193,7 @@ namespace Bralario.Data.Concrete
             // TransactionRevenueMarkupExTax, so both names give the same number.
             c.RequiredColumns = "TransactionRevenueMarkupExTax";
             c.CanSelect = false;
-            c.PrepareValue = (row, configuration, t, tc) => (object)row.DecimalValue("Projects.TransactionRevenueMarkupExTax");
+            c.PrepareValue = (row, configuration, t, tc) => row.DecimalValue("Projects.TransactionRevenueMarkupExTax");
           });
       p.AddCurrency("TransactionRevenueMarkupExTax", Strings.TransactionRevenueMarkupValue, "ProjectSummaryFinancials").Tee(c => { c.FilterSubtotalWarning = true; });
       p.AddDecimal("WriteUpRatio", Strings.MarkupRatio, "ProjectSummaryFinancials").Tee(c =>
@@ -400,32 +400,32 @@ namespace Bralario.Data.Concrete
       p.AddFixedList("HasTransactionsWithStatus", "Id", Strings.HasTransactionsWithStatus,
           WellKnownConstants.TransactionStatuses, "").Tee(c =>
           {
-            c.PrepareValue = (row, configuration, t, tc) => (object)"?";
+            c.PrepareValue = (row, configuration, t, tc) => "?";
             c.CanSelect = false;
           });
       // Has* flags are filter-only criteria with the same "?" placeholder pattern.
       p.AddBoolean("HasProjectManager", Strings.HasProjectManager, "").Tee(c =>
       {
-        c.PrepareValue = (row, configuration, t, tc) => (object)"?";
+        c.PrepareValue = (row, configuration, t, tc) => "?";
         c.CanSelect = false;
       });
       p.AddBoolean("HasPrimaryContact", Strings.HasPrimaryContact, "").Tee(c =>
       {
-        c.PrepareValue = (row, configuration, t, tc) => (object)"?";
+        c.PrepareValue = (row, configuration, t, tc) => "?";
         c.CanSelect = false;
       });
       // Unlike the other Has* flags, CanSelect is left at its default here, so this column may
       // appear in output showing "?".
       p.AddBoolean("HasInvoiceContact", Strings.HasInvoiceContact,
-          "").PrepareValue = (row, configuration, t, tc) => (object)"?";
+          "").PrepareValue = (row, configuration, t, tc) => "?";
       p.AddBoolean("HasProjectSpecificRates", Strings.HasProjectSpecificRates, "").Tee(c =>
       {
-        c.PrepareValue = (row, configuration, t, tc) => (object)"?";
+        c.PrepareValue = (row, configuration, t, tc) => "?";
         c.CanSelect = false;
       });
       p.AddBoolean("HasStageSpecificRates", Strings.HasStageSpecificRates, "").Tee(c =>
       {
-        c.PrepareValue = (row, configuration, t, tc) => (object)"?";
+        c.PrepareValue = (row, configuration, t, tc) => "?";
         c.CanSelect = false;
       });
       p.AddDate("LastInvoiceDate", Strings.LastInvoiceDate, "ProjectSummaryFinancials");

@@ -96,7 +96,7 @@ namespace Bralario.Data.Concrete
             {
                 transaction.ReasonCodeId = writeOffDetails.ReasonCode;
                 transaction.ReasonComment = writeOffDetails.ReasonMessage;
-                transaction.InvoiceDate = (DateTime)writeOffDetails.WriteOffDate;
+                transaction.InvoiceDate = writeOffDetails.WriteOffDate;
             }
         }
 
@@ -107,8 +107,8 @@ namespace Bralario.Data.Concrete
         public void ResetTransactionWriteOffDetails(Transaction transaction)
         {
             transaction.WriteOffStaffId = null;
-            transaction.InvoiceDate = (DateTime?)null;
-            transaction.ReasonCodeId = (long?)null;
+            transaction.InvoiceDate = null;
+            transaction.ReasonCodeId = null;
             transaction.ReasonComment = "";
         }
         /// <summary>
