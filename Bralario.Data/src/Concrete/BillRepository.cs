@@ -221,8 +221,7 @@ namespace Bralario.Data.Concrete
         public long GetUnAllocatedItemCount(Bill bill)
         {
             // Counts bills rather than items, so the result is always 0 or 1.
-            long count = _context.Bills.Where(b => b.TransactionId == null && b.OrganisationId == bill.OrganisationId && b.Id == bill.Id).Count();
-            return count;
+            return _context.Bills.Where(b => b.TransactionId == null && b.OrganisationId == bill.OrganisationId && b.Id == bill.Id).Count();
         }
 
         /// <summary>

@@ -206,8 +206,7 @@ namespace Bralario.Data.Concrete
         public Communication Add(Communication entity)
         {
             ValidateEntity(entity);
-            var response = _context.Communications.Add(entity);
-            return response;
+            return _context.Communications.Add(entity);
         }
 
         public Communication Update(Communication entity)

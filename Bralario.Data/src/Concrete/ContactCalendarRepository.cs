@@ -54,8 +54,7 @@ namespace Bralario.Data.Concrete
 
         public ContactCalendar Create(ContactCalendar contactCalendar)
         {
-            var response=_context.ContactCalendars.Add(contactCalendar);
-            return response;
+            return _context.ContactCalendars.Add(contactCalendar);
         }
         /// <summary>
         /// Deleting an id that does not exist is a silent no-op.

@@ -101,8 +101,7 @@ namespace Bralario.Data.Concrete
 
         public CustomField GetbyNameAndParentType(long organisationId, string name, int parentTypeId)
         {
-            var obj = _db.CustomFields.Where(f => f.OrganisationId == organisationId && f.Name == name && f.ParentTypeId == parentTypeId).Include(f => f.CustomFieldOptions).FirstOrDefault();
-            return obj;
+            return _db.CustomFields.Where(f => f.OrganisationId == organisationId && f.Name == name && f.ParentTypeId == parentTypeId).Include(f => f.CustomFieldOptions).FirstOrDefault();
         }
 
         public IList<CustomField> GetAll(long organisationId)

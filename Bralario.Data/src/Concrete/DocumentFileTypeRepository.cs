@@ -108,14 +108,13 @@ namespace Bralario.Data.Concrete
             if (entity != null)
             {
                 // Returns a new detached copy, so edits to it do not reach the tracked entity.
-                var item = new DocumentFileType()
+                return new DocumentFileType()
                 {
                     Id = entity.Id,
                     OrganisationId = entity.OrganisationId,
                     IsActive = entity.IsActive,
                     Description = entity.Description
                 };
-                return item;
             }
             return null;
         }

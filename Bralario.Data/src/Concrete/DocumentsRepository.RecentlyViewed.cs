@@ -128,8 +128,7 @@ namespace Bralario.Data.Concrete
                 
                 // Paging runs on the query after it has been filtered and ordered, so the page
                 // boundaries follow the chosen sort.
-                var page = documentsShare.ToPagingList(criteria, true);
-                return page;
+                return documentsShare.ToPagingList(criteria, true);
             }
             catch (Exception)
             {

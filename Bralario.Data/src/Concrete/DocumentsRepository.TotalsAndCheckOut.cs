@@ -233,7 +233,7 @@ namespace Bralario.Data.Concrete
             //Both email and document attachments contain Image records
             var allowedImageExtensions = new List<string>() { ".png", ".jpg", ".jpeg", ".gif", ".bmp" };
 
-            var total = _context.Documents.Where(o =>
+            return _context.Documents.Where(o =>
                     o.OrganisationId == organisationId
                     && o.ContactId == contactId
                     && o.StaffId == staffId
@@ -242,7 +242,6 @@ namespace Bralario.Data.Concrete
                     && allowedImageExtensions.Contains(o.Extension)
                     && (o.EmailHeader == true || (o.EmailHeader == false && o.EmailId == null)))
                      .Count();
-            return total;
         }
 
         /// <summary>
@@ -332,8 +331,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public long GetOrganisationRootFolderDocumentTotal(long organisationId)
         {
-            var rootTotal = GetRootDocumentTotals(organisationId);
-            return rootTotal;
+            return GetRootDocumentTotals(organisationId);
         }
 
         /// <summary>
@@ -341,8 +339,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public long GetContactRootFolderDocumentTotal(long organisationId, long contactId)
         {
-            var rootTotal = GetRootDocumentTotals(organisationId, contactId);
-            return rootTotal;
+            return GetRootDocumentTotals(organisationId, contactId);
         }
 
         /// <summary>
@@ -350,8 +347,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public long GetStaffRootFolderDocumentTotal(long organisationId, long staffId)
         {
-            var rootTotal = GetRootDocumentTotals(organisationId, staffId: staffId);
-            return rootTotal;
+            return GetRootDocumentTotals(organisationId, staffId: staffId);
         }
 
         /// <summary>
@@ -359,8 +355,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public long GetProjectRootFolderDocumentTotal(long organisationId, long projectId)
         {
-            var rootTotal = GetRootDocumentTotals(organisationId, projectId: projectId);
-            return rootTotal;
+            return GetRootDocumentTotals(organisationId, projectId: projectId);
         }
 
         private long GetRootDocumentTotals(long organisationId, long? contactId = null, long? staffId = null, long? projectId = null)

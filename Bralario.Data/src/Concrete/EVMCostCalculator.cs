@@ -221,8 +221,7 @@ namespace Bralario.Data.Concrete
             }
 
             // No valued work gives an IPI of 1, a neutral value, instead of dividing by zero.
-            var ipi = (valuedToDate != Decimal.Zero) ? Decimal.Round(invoicedToDate / valuedToDate, 4) : 1;
-            return ipi;
+            return (valuedToDate != Decimal.Zero) ? Decimal.Round(invoicedToDate / valuedToDate, 4) : 1;
         }
 
         static class Percentage

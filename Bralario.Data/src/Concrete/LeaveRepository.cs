@@ -98,8 +98,7 @@ namespace Bralario.Data.Concrete
 
         public IPagingList<Leave> GetPagedLeave(LeaveCriteria criteria)
         {
-            var query = GetFilteredLeave(criteria).ToPagingList(criteria, true);
-            return query;
+            return GetFilteredLeave(criteria).ToPagingList(criteria, true);
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace Bralario.Data.Concrete
             {
                 // This field list must stay in step with Update and GetbyContactId, or a new field
                 // will read back with its default value.
-                var odataUserPreferenceItem = new ODataUserPreference()
+                return new ODataUserPreference()
                 {
                     Id = theOdataUserPreference.Id,
                     OrganisationId = theOdataUserPreference.OrganisationId,
@@ -115,7 +115,6 @@ namespace Bralario.Data.Concrete
                     IncludeWriteOffCredits = theOdataUserPreference.IncludeWriteOffCredits,
                     IncludeCancelledInvoices = theOdataUserPreference.IncludeCancelledInvoices,
                 };
-                return odataUserPreferenceItem;
             }
             return null;
         }
@@ -129,7 +128,7 @@ namespace Bralario.Data.Concrete
             var theOdataUserPreference = _context.ODataUserPreferences.AsQueryable().Where<ODataUserPreference>(i => i.OrganisationId == organisationId && i.ContactId == contactId).FirstOrDefault();
             if (theOdataUserPreference != null)
             {
-                var odataUserPreferenceItem = new ODataUserPreference()
+                return new ODataUserPreference()
                 {
                     Id = theOdataUserPreference.Id,
                     OrganisationId = theOdataUserPreference.OrganisationId,
@@ -151,7 +150,6 @@ namespace Bralario.Data.Concrete
                     IncludeWriteOffCredits = theOdataUserPreference.IncludeWriteOffCredits,
                     IncludeCancelledInvoices = theOdataUserPreference.IncludeCancelledInvoices,
                 };
-                return odataUserPreferenceItem;
             }
             return null;
         }

@@ -73,11 +73,10 @@ namespace Bralario.Data.Concrete
 
         public List<long> GetDistinctProjectIdsByDateRange(long organisationId, DateTime dateFrom, DateTime dateTo)
         {
-            var statusChanges = _context.ProjectStatusChange.Where(status =>
+            return _context.ProjectStatusChange.Where(status =>
                     status.OrganisationId == organisationId && status.CreatedDate >= dateFrom &&
                     status.CreatedDate <= dateTo)
                 .Select(status => status.ProjectId).Distinct().ToList();
-            return statusChanges;
         }
     }
 }

@@ -121,7 +121,7 @@ namespace Bralario.Data.Concrete
             if (entity != null)
             {
                 // Returns a new detached copy, so edits to it do not reach the tracked entity.
-                var item = new ProposalSuccessFactor()
+                return new ProposalSuccessFactor()
                 {
                     Id = entity.Id,
                     OrganisationId = entity.OrganisationId,
@@ -130,7 +130,6 @@ namespace Bralario.Data.Concrete
                     Factor = entity.Factor,
                     Decimal = entity.Decimal,
                 };
-                return item;
             }
             return null;
         }

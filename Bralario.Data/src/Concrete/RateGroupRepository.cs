@@ -109,9 +109,8 @@ namespace Bralario.Data.Concrete
 			var rates = _context.Rates.Where(r => r.OrganisationId == organisationId && rateIds.Contains(r.Id) == true);
 			// Keeps rate ids that have at least one active variation in the group; rates without
 			// one yield 0 and are dropped, relying on 0 never being a real rate id.
-			var finalList = rates.SelectMany(eachRate => _context.RateVariations.Where(rv => rv.RateId == eachRate.Id && rv.RateGroupId == rateGroupId && rv.IsActive == true).Take(1).DefaultIfEmpty(), (eachRate, eachVariation) => eachVariation == null ? 0 : eachVariation.RateId)
+			return rates.SelectMany(eachRate => _context.RateVariations.Where(rv => rv.RateId == eachRate.Id && rv.RateGroupId == rateGroupId && rv.IsActive == true).Take(1).DefaultIfEmpty(), (eachRate, eachVariation) => eachVariation == null ? 0 : eachVariation.RateId)
 				.Where(rId => rId != 0).ToList();
-			return finalList;
 		}
 
 

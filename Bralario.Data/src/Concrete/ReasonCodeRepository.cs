@@ -114,8 +114,7 @@ namespace Bralario.Data.Concrete
             {
                      _context.ReasonCodes.Where(t => t.OrganisationId == reasonCode.OrganisationId && t.IsDefault == true).ToList().ForEach(t => t.IsDefault = false);
             }
-            var newReasonCode = _context.ReasonCodes.Add(reasonCode);
-            return newReasonCode;
+            return _context.ReasonCodes.Add(reasonCode);
         }
 
         public ReasonCode Update(ReasonCode reasonCode)

@@ -238,14 +238,13 @@ namespace Bralario.Data.Concrete
             def.FilterGroups.Add(grp);
 
             // create report template
-            ReportTemplate rt = new ReportTemplate
+            return new ReportTemplate
             {
                 Id = -1,
                 Title = "Transaction WIP Report",
                 Description = "A transaction wip report",
                 Tags = "Trasnsaction,Values"
             };
-            return rt;
         }
     }
 }

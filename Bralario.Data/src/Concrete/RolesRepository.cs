@@ -99,7 +99,7 @@ namespace Bralario.Data.Concrete
       Role entity = _context.Roles.Where(i => i.OrganisationId == organisationId && i.Id == Id).FirstOrDefault();
       if (entity != null)
       {
-        var role = new Role
+        return new Role
         {
           Id = entity.Id,
           IsActive = entity.IsActive,
@@ -110,7 +110,6 @@ namespace Bralario.Data.Concrete
           IsContact = entity.IsContact,
           IsStaffDefault = entity.IsStaffDefault
         };
-        return role;
       }
 
       return null;
@@ -125,7 +124,7 @@ namespace Bralario.Data.Concrete
       Role entity = _context.Roles.Where(i => i.OrganisationId == organisationId && i.Name == name).FirstOrDefault();
       if (entity != null)
       {
-        var Role = new Role
+        return new Role
         {
           Id = entity.Id,
           IsActive = entity.IsActive,
@@ -135,7 +134,6 @@ namespace Bralario.Data.Concrete
           IsContact = entity.IsContact,
           IsStaffDefault = entity.IsStaffDefault,
         };
-        return Role;
       }
 
       return null;

@@ -35,8 +35,7 @@ namespace Bralario.Data.Concrete
             var result = _db.StaffOffices.FirstOrDefault(x => x.ContactId == contactId && x.IsDefault == true);
             if (result != null)
             {
-                var query = _db.Offices.Where(x => x.Id == result.OfficeId).FirstOrDefault();
-                return query;
+                return _db.Offices.Where(x => x.Id == result.OfficeId).FirstOrDefault();
             }
             return null;
         }

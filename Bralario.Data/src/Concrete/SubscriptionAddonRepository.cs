@@ -25,11 +25,10 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public SubscriptionAddon GetBySubscriptionIdAndTypeId(long subscriptionId, long typeId)
         {
-            var subs = this._db.SubscriptionAddons
+            return this._db.SubscriptionAddons
                 .Where(s => s.SubscriptionId == subscriptionId && s.SubscriptionAddonTypeId == typeId)
                 .Include(t => t.Subscription)
                 .FirstOrDefault();
-            return subs;
         }
 
         /// <summary>
@@ -37,11 +36,10 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public SubscriptionAddon GetBySubscriptionId(long subscriptionId)
         {
-            var subs = this._db.SubscriptionAddons
+            return this._db.SubscriptionAddons
                 .Where(s => s.SubscriptionId == subscriptionId)
                 .Include(t => t.SubscriptionAddonType)
                 .FirstOrDefault();
-            return subs;
         }
 
         /// <summary>

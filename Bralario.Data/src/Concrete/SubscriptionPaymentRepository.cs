@@ -57,8 +57,7 @@ namespace Bralario.Data.Concrete
 
         public SubscriptionPayment Get(long id)
         {
-            var subscriptionPayment = Context.SubscriptionPayments.Where(s => s.Id == id).SingleOrDefault();
-            return subscriptionPayment;
+            return Context.SubscriptionPayments.Where(s => s.Id == id).SingleOrDefault();
         }
 
 

@@ -607,9 +607,8 @@ namespace Bralario.Data.Concrete
         {
             // A task counts as new when it was created in the last three minutes, compared in UTC.
             var checkedTimeUTC = DateTime.UtcNow.AddMinutes(-3);
-            var tasks = Context.Tasks.Where(ts => ts.OrganisationId == organisationId).
+            return Context.Tasks.Where(ts => ts.OrganisationId == organisationId).
                 Where(ts => projectIds.Contains(ts.ProjectId) && ts.CreatedDate > checkedTimeUTC).Select(ts => ts.ProjectId).Distinct();
-            return tasks;
         }
 
         public void RemoveResourceEstimateFast(TaskResourceEstimatedProgress taskResourceEstimatedProgress)
@@ -749,7 +748,7 @@ namespace Bralario.Data.Concrete
 
             if (taskCriteria.DateRange != null)
             {
-                var queryable = _db.Tasks.Include(t => t.Stage).Include(t => t.Project).
+                return _db.Tasks.Include(t => t.Stage).Include(t => t.Project).
                 Where(t => t.OrganisationId == organisationId &&
                 t.Id != 0 &&
                 t.StartDate != null &&
@@ -763,7 +762,6 @@ namespace Bralario.Data.Concrete
                 t.Stage.StatusTypeId != (long)StatusType.Estimate &&
                 t.Stage.StatusTypeId != (long)StatusType.Bid &&
                 t.CompletedDate == null);
-                return queryable;
             }
             else
             {

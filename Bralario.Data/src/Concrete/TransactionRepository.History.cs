@@ -175,7 +175,7 @@ namespace Bralario.Data.Concrete
 					}
 				).ToList();
 
-			var mappedRecords = groupedResults.Select(eachResult => new TransactionEntryInvoiceVsChargable
+			return groupedResults.Select(eachResult => new TransactionEntryInvoiceVsChargable
 			{
 				Id = eachResult.Id,
 				InvoiceDate = eachResult.InvoiceDate == null ? DateTime.Now : eachResult.InvoiceDate.Value,
@@ -183,7 +183,6 @@ namespace Bralario.Data.Concrete
 				InvoiceValueTotal = eachResult.InvoiceValueTotal,
 				ValueTotal = eachResult.ValueTotal
 			}).ToList();
-			return mappedRecords;
 		}
 	}
 }

@@ -186,10 +186,9 @@ namespace Bralario.Data.Concrete
         {
             // Newest entries first; entries on the same date are ordered by creation time, newest
             // first.
-            var models =
+            return 
                 Context.Transactions.AsQueryable().Where(t => t.OrganisationId == organisationId && t.BillItemId == billItemId)
                     .OrderByDescending(t => t.Date).ThenByDescending(t => t.CreatedDate).ToList();
-            return models;
         }
         
         public IList<Transaction> GetAllForExport(long organisationId, DateTime fromDate, DateTime toDate)
@@ -225,8 +224,7 @@ namespace Bralario.Data.Concrete
             // Counts written entries dated within the last 60 days (UTC), not yet on an invoice
             // and created after the fixed cut-off date. The status value is a number, so
             // formatting it into the SQL text adds no user input.
-            var result = ((IDbContext)db).Database.SqlQuery<int>(string.Format("select count(*) from transactions where StatusId = {0} and  date > dateadd(day,-60,GETUTCDATE()) and InvoiceDate is null and CreatedDate > '2019-08-01'", (long)TransactionStatus.Written)).FirstOrDefault();
-            return result;
+            return ((IDbContext)db).Database.SqlQuery<int>(string.Format("select count(*) from transactions where StatusId = {0} and  date > dateadd(day,-60,GETUTCDATE()) and InvoiceDate is null and CreatedDate > '2019-08-01'", (long)TransactionStatus.Written)).FirstOrDefault();
         }
 
         public IList<Transaction> GetBalanceTransactionsByInvoiceAndStageId(long organisationId, long invoiceId, long stageId)

@@ -117,8 +117,7 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public TransmittalMethod Create(TransmittalMethod transmittalMethod)
         {
-            var newTransmittalMethod = _context.TransmittalMethods.Add(transmittalMethod);
-            return newTransmittalMethod;
+            return _context.TransmittalMethods.Add(transmittalMethod);
         }
 
         public TransmittalMethod Update(TransmittalMethod transmittalMethod)
