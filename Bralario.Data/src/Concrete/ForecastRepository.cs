@@ -1,4 +1,5 @@
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 using System;
@@ -152,8 +153,8 @@ namespace Bralario.Data.Concrete
             var monthNameAsc = this.Context.Forecasts
                 .Where(item => item.OrganisationId == organisationId
                             && item.Date >= fromDate
-                            && item.Stage.StatusTypeId != 50L
-                            && item.Stage.StatusTypeId != 60L)
+                            && item.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Complete
+                            && item.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Lost)
                 .Include(f => f.Stage)
                 .Select(line => new { line.Date, Amount = line.Amount * line.Stage.SuccessFactor })
                 .GroupBy(line => new { Date = SqlFunctions.DateAdd("month", SqlFunctions.DateDiff("month", DateTime.MinValue, line.Date), DateTime.MinValue) })

@@ -130,7 +130,7 @@ namespace Bralario.Data.Concrete
             // Stages with status type 50 or 60 are excluded from forecasting. This stays an
             // unexecuted query, so the Contains below becomes a subquery in the same database
             // round trip.
-            IQueryable<long> excludeStagesByType = _context.Stages.Where(s => s.OrganisationId == organisationId && (s.StatusTypeId == 50 || s.StatusTypeId == 60)).Select(s => s.Id);
+            IQueryable<long> excludeStagesByType = _context.Stages.Where(s => s.OrganisationId == organisationId && (s.StatusTypeId == (long)WellKnownConstants.StatusType.Complete || s.StatusTypeId == (long)WellKnownConstants.StatusType.Lost)).Select(s => s.Id);
 
             //only return rate variations that ended within the last 3 years
             int threeYearsAgo = DateTime.UtcNow.AddYears(-3).DateToInt();

@@ -107,7 +107,7 @@ namespace Bralario.Data.Concrete
 
 		public List<Stage> GetByProjectForResourcing(long organisationId, long projectId)
 		{
-			return _db.Stages.AsQueryable().Where(s => s.OrganisationId == organisationId && s.ProjectId == projectId && s.StartDate.HasValue && s.EndDate.HasValue && s.StatusTypeId != 50 && s.StatusTypeId != 60).ToList();
+			return _db.Stages.AsQueryable().Where(s => s.OrganisationId == organisationId && s.ProjectId == projectId && s.StartDate.HasValue && s.EndDate.HasValue && s.StatusTypeId != (long)WellKnownConstants.StatusType.Complete && s.StatusTypeId != (long)WellKnownConstants.StatusType.Lost).ToList();
 		}
 
 		public List<Stage> GetByProjectForMigration(long organisationId, long projectId)
@@ -459,7 +459,7 @@ namespace Bralario.Data.Concrete
 			var stages = _db.Stages.Where(s => s.OrganisationId == organisationId && s.ProjectId == projectId).ToList();
 			// Status and fee type filtering happens in memory after all of the project's stages
 			// are loaded.
-			stages = stages.Where(s => s.StatusTypeId == (long)WellKnownConstants.StatusType.InProgress || s.StatusTypeId == 30).ToList();
+			stages = stages.Where(s => s.StatusTypeId == (long)WellKnownConstants.StatusType.InProgress || s.StatusTypeId == (long)WellKnownConstants.StatusType.PendingInvoice).ToList();
 			stages = stages.Where(s => s.FeeTypeId != (long)WellKnownConstants.StageFeeType.BudgetOnly && s.FeeTypeId != FeeType.NonBillable).ToList();
 
 			var draftInvoiceStages = _db.InvoiceStages.Where(s =>
@@ -803,7 +803,7 @@ namespace Bralario.Data.Concrete
 						stage.CapValue = 0;
 						// For proposal or status type 50 stages, AgreedFee keeps its current value
 						// instead of following Fee.
-						if (stage.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal || stage.StatusTypeId == 50)
+						if (stage.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal || stage.StatusTypeId == (long)WellKnownConstants.StatusType.Complete)
 						{
 							// ignore
 						}
@@ -848,7 +848,7 @@ namespace Bralario.Data.Concrete
 						stage.ContractAmount = 0;
 						stage.ContractPercent = 0;
 						stage.CapValue = 0;
-						if (stage.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal || stage.StatusTypeId == 50)
+						if (stage.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal || stage.StatusTypeId == (long)WellKnownConstants.StatusType.Complete)
 						{
 							// ignore
 						}
@@ -889,8 +889,8 @@ namespace Bralario.Data.Concrete
 
 			// Indicate if Budgets will be auto generated after saving.
 			if (proj.StatusTypeId == (long)WellKnownConstants.StatusType.Proposal
-				|| proj.StatusTypeId == 50
-				|| proj.StatusTypeId == 60)
+				|| proj.StatusTypeId == (long)WellKnownConstants.StatusType.Complete
+				|| proj.StatusTypeId == (long)WellKnownConstants.StatusType.Lost)
 			{
 				// Determine if any stages are already associated with the Project.
 				// Override the Project record since any value assigned to the 

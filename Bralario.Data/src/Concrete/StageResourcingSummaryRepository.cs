@@ -181,8 +181,8 @@ namespace Bralario.Data.Concrete
                 .Where(rs =>
                     rs.OrganisationId == organisationId &&
                     rs.StageId == stageId &&
-                    rs.Stage.StatusTypeId != 50L &&
-                    rs.Stage.StatusTypeId != 60L)
+                    rs.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Complete &&
+                    rs.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Lost)
                 .GroupBy(rs => new { rs.StageResourcingSummaryId, rs.RateId })
                 .Select(g => new
                 {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
@@ -20,7 +21,7 @@ namespace Bralario.Data.Concrete
 				x => x.OrganisationId == organisationId
 					     && x.ProjectId == criteria.ProjectId
 					     && x.TransactionTypeId == balanceTransactionType
-					     && x.Stage.StatusTypeId != 60 && x.Stage.StatusTypeId != 50)
+					     && x.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Lost && x.Stage.StatusTypeId != (long)WellKnownConstants.StatusType.Complete)
 				 ;
 
 			if (!string.IsNullOrEmpty(criteria.Search))

@@ -270,20 +270,20 @@ namespace Bralario.Data.Concrete
 
             if (projectChanged)
             {
-                if (ps.StatusTypeId != 20 && ps.StatusTypeId != 10) throw new ValidationException(Strings.ProjectStatusXYZDoesNotAllowForNewTimesheets.FormatString(ps.Name));
+                if (ps.StatusTypeId != (long)WellKnownConstants.StatusType.InProgress && ps.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal) throw new ValidationException(Strings.ProjectStatusXYZDoesNotAllowForNewTimesheets.FormatString(ps.Name));
             }
             else
             {
-                if (ps.StatusTypeId != 20 && ps.StatusTypeId != 10 && ps.StatusTypeId != 30) throw new ValidationException(Strings.ProjectStatusXYZDoesNotAllowForEditTimesheets.FormatString(ps.Name));
+                if (ps.StatusTypeId != (long)WellKnownConstants.StatusType.InProgress && ps.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal && ps.StatusTypeId != (long)WellKnownConstants.StatusType.PendingInvoice) throw new ValidationException(Strings.ProjectStatusXYZDoesNotAllowForEditTimesheets.FormatString(ps.Name));
             }
 
             if (stageChanged)
             {
-                if (ss.StatusTypeId != 20 && ss.StatusTypeId != 10) throw new ValidationException(Strings.StageStatusXYZDoesNotAllowForNewTimesheets.FormatString(ss.Name));
+                if (ss.StatusTypeId != (long)WellKnownConstants.StatusType.InProgress && ss.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal) throw new ValidationException(Strings.StageStatusXYZDoesNotAllowForNewTimesheets.FormatString(ss.Name));
             }
             else
             {
-                if (ss.StatusTypeId != 20 && ss.StatusTypeId != 10 && ss.StatusTypeId != 30) throw new ValidationException(Strings.StageStatusXYZDoesNotAllowForEditTimesheets.FormatString(ss.Name));
+                if (ss.StatusTypeId != (long)WellKnownConstants.StatusType.InProgress && ss.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal && ss.StatusTypeId != (long)WellKnownConstants.StatusType.PendingInvoice) throw new ValidationException(Strings.StageStatusXYZDoesNotAllowForEditTimesheets.FormatString(ss.Name));
             }
 
             if (projectChanged || stageChanged)
@@ -536,8 +536,8 @@ namespace Bralario.Data.Concrete
             {
                 var ps = transaction.Project.Status;
                 var ss = transaction.Stage.Status;
-                if (ps.StatusTypeId != 20 && ps.StatusTypeId != 10 && ps.StatusTypeId != 30) { transaction.CanChange = false; transaction.CanChangeMessage = Strings.ProjectStatusXYZDoesNotAllowForEditTimesheets.FormatString(ps.Name); }
-                if (ss.StatusTypeId != 20 && ss.StatusTypeId != 10 && ss.StatusTypeId != 30) { transaction.CanChange = false; transaction.CanChangeMessage = Strings.StageStatusXYZDoesNotAllowForEditTimesheets.FormatString(ss.Name); }
+                if (ps.StatusTypeId != (long)WellKnownConstants.StatusType.InProgress && ps.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal && ps.StatusTypeId != (long)WellKnownConstants.StatusType.PendingInvoice) { transaction.CanChange = false; transaction.CanChangeMessage = Strings.ProjectStatusXYZDoesNotAllowForEditTimesheets.FormatString(ps.Name); }
+                if (ss.StatusTypeId != (long)WellKnownConstants.StatusType.InProgress && ss.StatusTypeId != (long)WellKnownConstants.StatusType.Proposal && ss.StatusTypeId != (long)WellKnownConstants.StatusType.PendingInvoice) { transaction.CanChange = false; transaction.CanChangeMessage = Strings.StageStatusXYZDoesNotAllowForEditTimesheets.FormatString(ss.Name); }
             }
 
             // Transactions with an ExternalId are never editable here.
