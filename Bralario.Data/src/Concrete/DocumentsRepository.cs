@@ -89,7 +89,7 @@ namespace Bralario.Data.Concrete
                 // Tag rows with ParentTypeId 5 belong to documents. A tag matches when its text
                 // contains any comma-separated entry, compared case-insensitively and ignoring
                 // surrounding spaces, so "red, blue" matches a tag "Dark Red".
-                var tags = _context.Tags.Where(a => a.ParentTypeId == 5 && documentIDs.Contains(a.ParentId) && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())));
+                var tags = _context.Tags.Where(a => a.ParentTypeId == (long)WellKnownConstants.TagParentType.Document && documentIDs.Contains(a.ParentId) && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())));
                 documentIDs = tags.Select(a => a.ParentId).ToArray();
 
                 // Documents with no matching tag drop out; a document with several matching tags

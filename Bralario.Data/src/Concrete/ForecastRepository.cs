@@ -237,7 +237,7 @@ namespace Bralario.Data.Concrete
             {
                 foreach (var stage in needDatesUpdate.Values)
                 {
-                    stage.ForecastDistributionTypeId = 1L;
+                    stage.ForecastDistributionTypeId = (long)ForecastDistributionType.RepeatTotalAmount;
                 }
             }
             else
@@ -254,7 +254,7 @@ namespace Bralario.Data.Concrete
                         Stage stage = needDatesUpdate[group.Key];
                         // Stages that have forecasts get type 2 and span from their first to last
                         // forecast date.
-                        stage.ForecastDistributionTypeId = 2L;
+                        stage.ForecastDistributionTypeId = (long)ForecastDistributionType.Custom;
 
                         List<Forecast> stageForecasts = group.OrderBy(f => f.Date).ToList();
                         stage.StartDate = stageForecasts.FirstOrDefault().Date;
@@ -287,7 +287,7 @@ namespace Bralario.Data.Concrete
                 {
                     foreach (var stage in needDatesUpdate.Values)
                     {
-                        stage.ForecastDistributionTypeId = 1L;
+                        stage.ForecastDistributionTypeId = (long)ForecastDistributionType.RepeatTotalAmount;
                     }
                 }
 

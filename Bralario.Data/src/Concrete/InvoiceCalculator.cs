@@ -59,13 +59,13 @@ namespace Bralario.Data.Concrete {
 
 					// Fee types 40 and 20 spread the original value instead of the current
 					// ValueTotal, both here and in proRataTransactions.
-					bool isRateBased = (invoiceStage.FeeTypeId == 40) || (invoiceStage.FeeTypeId == 20);
+					bool isRateBased = (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.ProfitTypeFee) || (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.TimeBasedFee);
 
 					List<ProrataLine> prorataLines = new List<ProrataLine>();
 
 					// Type 700 rows are prebill transactions; they are left out of the spread and,
 					// for final invoices, handled as the prebill ratio below.
-					List<IInvoiceTransactionCalculation> transactions = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId != 700 ).ToList();
+					List<IInvoiceTransactionCalculation> transactions = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId != WellKnownConstants.TransactionType.Balance ).ToList();
 					transactions.ForEach( t => {
 
 						decimal total = isRateBased ? t.DraftInvoiceOriginalValueTotal : t.ValueTotal;
@@ -458,16 +458,16 @@ namespace Bralario.Data.Concrete {
 		private void proRataTransactions(InvoiceCalculatorData data) {
 			data.InvoiceStages.Where( s => s.InvoiceId == data.Invoice.Id ).ToList().ForEach( invoiceStage => {
 
-				bool isRateBased = (invoiceStage.FeeTypeId == 40) || (invoiceStage.FeeTypeId == 20);
+				bool isRateBased = (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.ProfitTypeFee) || (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.TimeBasedFee);
 
 				List<ProrataLine> prorataLines = new List<ProrataLine>();
 				List<ProrataLine> prorataInvoiceLines = new List<ProrataLine>();
 
 		    	// the current invoice's stage transaction
-				List<IInvoiceTransactionCalculation> transactions = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId != 700 ).ToList();
+				List<IInvoiceTransactionCalculation> transactions = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId != WellKnownConstants.TransactionType.Balance ).ToList();
 
 				// the original invoice's prebilled transactions
-				List<IInvoiceTransactionCalculation> originalPeBillTransaction = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId == 700 && !t.PreBillOffset ).ToList();
+				List<IInvoiceTransactionCalculation> originalPeBillTransaction = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId == WellKnownConstants.TransactionType.Balance && !t.PreBillOffset ).ToList();
 
 				decimal originalPreBilledExTaxTotal = 0m;
 				decimal originalPreBilledNetInvoiceExTaxTotal = 0m;
@@ -479,7 +479,7 @@ namespace Bralario.Data.Concrete {
 				}
 
 				// the prebill offset transactions; their absolute value is taken as the prebilled amount being offset
-				List<IInvoiceTransactionCalculation> prebillOffsetTransaction = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId == 700 && t.PreBillOffset ).ToList();
+				List<IInvoiceTransactionCalculation> prebillOffsetTransaction = data.Transactions.Where( t => t.StageId == invoiceStage.StageId && t.TransactionTypeId == WellKnownConstants.TransactionType.Balance && t.PreBillOffset ).ToList();
 
 				decimal originalPreBilledExTaxTotalOffset = 0m;
 				decimal originalPreBilledNetInvoiceExTaxTotalOffset = 0m;

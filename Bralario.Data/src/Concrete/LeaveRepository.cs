@@ -141,7 +141,7 @@ namespace Bralario.Data.Concrete
                     // equal the StatusId exactly.
                     if (criteria.SelectedStatusOptionId.Value == 6)
                     {
-                        query = query.Where(x => x.StatusId == 5 || x.StatusId == 1);
+                        query = query.Where(x => x.StatusId == (long)WellKnownConstants.LeaveStatuses.Requested || x.StatusId == (long)WellKnownConstants.LeaveStatuses.Pending);
                     }
                     else
                     {
@@ -183,7 +183,7 @@ namespace Bralario.Data.Concrete
             List<Leave> leaveRecords = new List<Leave>();
             // Only statuses 1 and 5 are returned, the same pair as status option 6. Leave must
             // fall entirely within the dates, so a period overlapping either edge is excluded.
-            leaveRecords = Context.Leave.Where(x => x.OrganisationId == organisationId && x.StartDate >= startDate && x.EndDate <= endDate && staffIds.Contains(x.ContactId) && (x.StatusId == 1 || x.StatusId == 5)).ToList();
+            leaveRecords = Context.Leave.Where(x => x.OrganisationId == organisationId && x.StartDate >= startDate && x.EndDate <= endDate && staffIds.Contains(x.ContactId) && (x.StatusId == (long)WellKnownConstants.LeaveStatuses.Pending || x.StatusId == (long)WellKnownConstants.LeaveStatuses.Requested)).ToList();
             return leaveRecords;
         }
     }

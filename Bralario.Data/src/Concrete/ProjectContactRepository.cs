@@ -161,7 +161,7 @@ namespace Bralario.Data.Concrete
                 // loaded Project throws here.
                 var ProjectIds = loadedContacts.Select(a => a.Project.Id).ToArray();
 
-                var matchedTags = _db.Tags.Where(a => a.ParentTypeId == 2L && ProjectIds.Contains(a.ParentId) && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())));
+                var matchedTags = _db.Tags.Where(a => a.ParentTypeId == (long)WellKnownConstants.TagParentType.Project && ProjectIds.Contains(a.ParentId) && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim())));
                 ProjectIds = matchedTags.Select(a => a.ParentId).ToArray();
                 query = loadedContacts.Where(a => ProjectIds.Contains(a.ProjectId)).AsQueryable();
             }
@@ -422,7 +422,7 @@ namespace Bralario.Data.Concrete
                 Id = x.Contact.Id,
                 Name = x.Contact.Name,
                 UserName = x.Contact.UserName,
-                IsCompany = x.Contact.ContactTypeId == 20L,
+                IsCompany = x.Contact.ContactTypeId == (long)WellKnownConstants.ContactType.Company,
                 Role = x.ContactRole.Name,
                 Email = x.Contact.Email,
                 Salutation = x.Contact.Salutation.Name,

@@ -314,7 +314,7 @@ namespace Bralario.Data.Concrete
 		/// <returns>The new object</returns>
 		public ProjectStatus Create(long organisationId, Action<ProjectStatus> onCreating)
 		{
-			var projectStatus = new ProjectStatus { OrganisationId = organisationId, IsActive = true, StatusTypeId = 20, IsDefault = false };
+			var projectStatus = new ProjectStatus { OrganisationId = organisationId, IsActive = true, StatusTypeId = (long)WellKnownConstants.StatusType.InProgress, IsDefault = false };
 
 			onCreating(projectStatus);
 
