@@ -1008,7 +1008,7 @@ namespace Bralario.Data.Concrete
         public Rate GetLumpSum(long organisationId)
         {
             return Context.Rates.AsQueryable()
-                .Where(i => i.OrganisationId == organisationId && i.TypeId == 50)
+                .Where(i => i.OrganisationId == organisationId && i.TypeId == (long)WellKnownConstants.RateType.LumpSum)
                 .Include(r => r.Variations)
                 .FirstOrDefault();
         }
@@ -1016,7 +1016,7 @@ namespace Bralario.Data.Concrete
         public Rate GetForecastContingency(long organisationId)
         {
             return Context.Rates.AsQueryable()
-                .Where(i => i.OrganisationId == organisationId && i.TypeId == 51)
+                .Where(i => i.OrganisationId == organisationId && i.TypeId == (long)WellKnownConstants.RateType.FixedContingency)
                 .Include(r => r.Variations)
                 .FirstOrDefault();
         }
@@ -1620,7 +1620,7 @@ namespace Bralario.Data.Concrete
                 Units = units
             };
 
-            if (calculation.Rate.RateTypeId == 6 || calculation.Rate.RateTypeId == 30 || calculation.Rate.RateTypeId == 20)
+            if (calculation.Rate.RateTypeId == Infrastructure.RateTypes.CashExpense || calculation.Rate.RateTypeId == Infrastructure.RateTypes.BillCharge || calculation.Rate.RateTypeId == Infrastructure.RateTypes.BillExpense)
             {
                 // For these rate types the charge is the caller's cost plus the variation's markup
                 // percentage, rounded once per unit. For example, a cost of 40 with a markup of 10
@@ -1675,7 +1675,7 @@ namespace Bralario.Data.Concrete
                 Value = value
             };
 
-            if (calculation.Rate.RateTypeId == 6 || calculation.Rate.RateTypeId == 30 || calculation.Rate.RateTypeId == 20)
+            if (calculation.Rate.RateTypeId == Infrastructure.RateTypes.CashExpense || calculation.Rate.RateTypeId == Infrastructure.RateTypes.BillCharge || calculation.Rate.RateTypeId == Infrastructure.RateTypes.BillExpense)
             {
                 calculation.Units = units;
                 // This works the calculation backwards from a known total value. For example, a

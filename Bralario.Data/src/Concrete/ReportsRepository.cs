@@ -5,6 +5,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Data.SqlClient;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Abstract;
 using Bralario.Infrastructure.Concrete;
 using Bralario.L10n;
@@ -139,7 +140,7 @@ namespace Bralario.Data.Concrete
                 var reportIDs = reportCol.Select(a => a.Id).ToArray();
                 // ParentTypeId 10 picks tag rows that belong to reports.
                 var tags = _db.Tags.Where(a =>
-                    a.ParentTypeId == 10
+                    a.ParentTypeId == (long)WellKnownConstants.TagParentType.Reports
                     && reportIDs.Contains(a.ParentId)
                     && tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim()))
                 );
