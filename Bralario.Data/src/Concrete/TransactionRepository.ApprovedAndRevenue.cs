@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
 
@@ -54,7 +55,7 @@ namespace Bralario.Data.Concrete
             .Where(x => x.Date >= fromDate && x.Date <= toDate)
             .Where(x => x.Project.Name != "Internal")
             .Where(x => myProjectIds.Contains(x.ProjectId))
-            .Where(x => x.StatusId == 60L || x.StatusId == 50L || x.StatusId == 55L || x.StatusId == 20L)
+            .Where(x => x.StatusId == WellKnownConstants.TransactionStatus.Billed || x.StatusId == WellKnownConstants.TransactionStatus.CompleteAndWrittenOff || x.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice || x.StatusId == WellKnownConstants.TransactionStatus.Approved)
             .GroupBy(grp => System.Data.Entity.SqlServer.SqlFunctions.DateAdd("month", System.Data.Entity.SqlServer.SqlFunctions.DateDiff("month", System.DateTime.MinValue, grp.Date), System.DateTime.MinValue));
 
             // Grouping runs in SQL but the totals are summed in memory after ToList, so every

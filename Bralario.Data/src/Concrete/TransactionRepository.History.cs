@@ -150,7 +150,7 @@ namespace Bralario.Data.Concrete
 			}
 			var queryResults = Context.Transactions
 				.Where(t => t.OrganisationId == organisationId)
-				.Where(t => t.StatusId == 60)
+				.Where(t => t.StatusId == WellKnownConstants.TransactionStatus.Billed)
 				.Where(t => t.InvoiceDate >= fromDate && t.InvoiceDate <= toDate)
 				.Where(t => managerId == null || projectIds.Contains(t.ProjectId));
 

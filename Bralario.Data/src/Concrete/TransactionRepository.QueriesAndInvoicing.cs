@@ -22,7 +22,7 @@ namespace Bralario.Data.Concrete
         public IList<Transaction> GetAllWIPByProjectIdList(long organisationId, List<long> projectIds)
         {
             var source = Context.Transactions.AsQueryable()
-                .Where(t => t.OrganisationId == organisationId && (t.StatusId == 20L || t.StatusId == 55L));
+                .Where(t => t.OrganisationId == organisationId && (t.StatusId == WellKnownConstants.TransactionStatus.WIP || t.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice));
 
             if (projectIds.Count > 0)
             {
@@ -424,13 +424,13 @@ namespace Bralario.Data.Concrete
 
             if (onlyIncludeWip.HasValue && onlyIncludeWip.Value)
             {
-                query = query.Where(t => t.StatusId == 20L);
+                query = query.Where(t => t.StatusId == WellKnownConstants.TransactionStatus.WIP);
             }
             else
             {
                 // include those transactions in WIP status or Written Off on the invoice (because we might be keeping them during recalculation of draft invoices)
-                query = query.Where(t => (t.StatusId == 20L) ||
-                                         (t.StatusId == 55L && t.InvoiceId == invoiceId));
+                query = query.Where(t => (t.StatusId == WellKnownConstants.TransactionStatus.WIP) ||
+                                         (t.StatusId == WellKnownConstants.TransactionStatus.DraftInvoice && t.InvoiceId == invoiceId));
             }
 
 
@@ -551,7 +551,7 @@ namespace Bralario.Data.Concrete
             var transaction = new Transaction
             {
                 OrganisationId = organisationId,
-                StatusId = 60L,
+                StatusId = WellKnownConstants.TransactionStatus.Billed,
                 TransactionTypeId = 750,
                 IsActive = true,
                 ProjectId = project.Id,

@@ -360,7 +360,7 @@ namespace Bralario.Data.Concrete
 
             // Statuses 60 and 55 keep their existing invoice rate. For those statuses it is only
             // refreshed on office projects or internal stages.
-            if ((transaction.StatusId != 60 && transaction.StatusId != 55) || transaction.Project.IsOfficeProject || transaction.Stage.FeeTypeId == FeeType.NonBillable)
+            if ((transaction.StatusId != WellKnownConstants.TransactionStatus.Billed && transaction.StatusId != WellKnownConstants.TransactionStatus.DraftInvoice) || transaction.Project.IsOfficeProject || transaction.Stage.FeeTypeId == FeeType.NonBillable)
             {
                 transaction.InvoiceRateId = transaction.Rate.Id;
                 transaction.InvoiceRate = transaction.Rate;
