@@ -127,17 +127,16 @@ namespace Bralario.Data.Concrete
                 // Tag filtering loads every matching communication into memory first; ordering and
                 // paging below then run as LINQ to Objects.
                 List<Communication> res = response.ToList();
-                Int64[] ContactIds = res.Select(a => a.Id).ToArray();
+                Int64[] communicationIds = res.Select(a => a.Id).ToArray();
 
-               // ParentTypeId 3 marks tags that belong to communications; ContactIds here holds
-               // communication ids.
+               // ParentTypeId 3 marks tags that belong to communications.
                var tags= _context.Tags.Where(a => a.ParentTypeId == 3
-                            && ContactIds.Contains(a.ParentId) && (tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim()))));
-                ContactIds = tags.Select(a => a.ParentId).ToArray();
+                            && communicationIds.Contains(a.ParentId) && (tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim()))));
+                communicationIds = tags.Select(a => a.ParentId).ToArray();
 
-                var ContactResponse = res.Where(a => ContactIds.Contains(a.Id));
+                var taggedCommunications = res.Where(a => communicationIds.Contains(a.Id));
 
-                response = ContactResponse.AsQueryable();
+                response = taggedCommunications.AsQueryable();
 
             }
             if (!string.IsNullOrEmpty(criteria.OrderByField))

@@ -397,7 +397,7 @@ namespace Bralario.Data.Concrete
 
             query = query.OrderBy(x => x.TypeId).ThenBy(x => x.Name);
 
-            var dalySlice = query.Select((r) => new RateSummary()
+            var ratePage = query.Select((r) => new RateSummary()
             {
                 Id = r.Id,
                 Active = r.IsActive,
@@ -411,7 +411,7 @@ namespace Bralario.Data.Concrete
 
             // Fetch all the rates variations in one hit
 
-            var rateIds = dalySlice.Items.Select(r => r.Id).ToList();
+            var rateIds = ratePage.Items.Select(r => r.Id).ToList();
             // Variations are fetched only for the rates on this page, in one query. All later
             // matching is done in memory.
             var allRateVariations = Context.RateVariations.Where(v => v.OrganisationId == organisationId && rateIds.Contains(v.RateId) && v.IsDeleted == false).ToList();
@@ -424,7 +424,7 @@ namespace Bralario.Data.Concrete
             var stageIds = unitOfWork.Stages.GetAllForProject(organisationId, criteria.ProjectId).Select(s => s.Id).ToList();
             var financialControls = unitOfWork.FinancialControls.Current(organisationId);
 
-            foreach (var rate in dalySlice.Items)
+            foreach (var rate in ratePage.Items)
             {
                 // friendly rate type
                 var rateType = rateTypeRepository.GetById(rate.RateTypeId);
@@ -525,18 +525,18 @@ namespace Bralario.Data.Concrete
             // Add the "Active" flag for "Copy from Company rates" task option
             if (rateGroupId != 0)
             {
-                // Just use the existing data we have ("dalySlice")
-                List<long> groupRateIds = dalySlice.Items.Select(r => r.Id).ToList();
+                // Just use the existing data we have ("ratePage")
+                List<long> groupRateIds = ratePage.Items.Select(r => r.Id).ToList();
                 List<long> activeRatesForRateGroup = unitOfWork.RateGroups.GetActiveRateList(organisationId, rateGroupId, groupRateIds);
                 // ToList copies the list, but the items are the same RateSummary objects, so
                 // setting Active updates the page.
-                dalySlice.Items.ToList().ForEach((r) =>
+                ratePage.Items.ToList().ForEach((r) =>
                     {
                         r.Active = activeRatesForRateGroup.Contains(r.Id);
                     });
             }
 
-            return dalySlice;
+            return ratePage;
         }
 
         /// <summary>
@@ -582,15 +582,15 @@ namespace Bralario.Data.Concrete
                 {
                     var tagCol = criteria.Tags.Split(',');
                     var itemsAsList = query.ToList();
-                    var ContactIds = itemsAsList.Select(a => a.Id).ToArray();
-                    var cids = Context.Tags.Where(a => a.ParentTypeId == (long)TagParentType.Rates &&
-                            ContactIds.Contains(a.ParentId) &&
+                    var rateIds = itemsAsList.Select(a => a.Id).ToArray();
+                    var matchedTags = Context.Tags.Where(a => a.ParentTypeId == (long)TagParentType.Rates &&
+                            rateIds.Contains(a.ParentId) &&
                             tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim()))
                         );
-                    ContactIds = cids.Select(a => a.ParentId).ToArray();
+                    rateIds = matchedTags.Select(a => a.ParentId).ToArray();
                     // From here the query is LINQ to objects, so later Contains checks on
                     // CreatedBy and UpdatedBy are case-sensitive and a null field throws.
-                    query = itemsAsList.Where(a => ContactIds.Contains(a.Id)).AsQueryable();
+                    query = itemsAsList.Where(a => rateIds.Contains(a.Id)).AsQueryable();
                 }
 
                 if (!string.IsNullOrWhiteSpace(criteria.CreatedBy))
@@ -690,13 +690,13 @@ namespace Bralario.Data.Concrete
                 {
                     var tagCol = criteria.Tags.Split(',');
                     var itemsAsList = query.ToList();
-                    var ContactIds = itemsAsList.Select(a => a.Id).ToArray();
-                    var cids = Context.Tags.Where(a => a.ParentTypeId == (long)TagParentType.Rates &&
-                            ContactIds.Contains(a.ParentId) &&
+                    var rateIds = itemsAsList.Select(a => a.Id).ToArray();
+                    var matchedTags = Context.Tags.Where(a => a.ParentTypeId == (long)TagParentType.Rates &&
+                            rateIds.Contains(a.ParentId) &&
                             tagCol.Any(c => a.Text.ToLower().Trim().Contains(c.ToLower().Trim()))
                         );
-                    ContactIds = cids.Select(a => a.ParentId).ToArray();
-                    query = itemsAsList.Where(a => ContactIds.Contains(a.Id)).AsQueryable();
+                    rateIds = matchedTags.Select(a => a.ParentId).ToArray();
+                    query = itemsAsList.Where(a => rateIds.Contains(a.Id)).AsQueryable();
                 }
             }
 
@@ -714,7 +714,7 @@ namespace Bralario.Data.Concrete
             long rateGroupId;
             var query = GetFilteredQuery(organisationId, criteria, out rateGroupId);
 
-            var dalySlice = query.Select((r) => new RateSummary()
+            var ratePage = query.Select((r) => new RateSummary()
             {
                 Id = r.Id,
                 Active = r.IsActive,
@@ -728,7 +728,7 @@ namespace Bralario.Data.Concrete
 
             // Fetch all the rates variations in one hit
 
-            var rateIds = dalySlice.Items.Select(r => r.Id).ToList();
+            var rateIds = ratePage.Items.Select(r => r.Id).ToList();
             // The fetch is limited to the page's rates and non-deleted variations.
             var allRateVariations = Context.RateVariations.Where(v => v.OrganisationId == organisationId && v.IsDeleted == false && rateIds.Contains(v.RateId)).ToList();
 
@@ -737,7 +737,7 @@ namespace Bralario.Data.Concrete
             // calculate 'friendly' data
             var rateTypeRepository = new RateTypeRepository();
 
-            foreach (var rate in dalySlice.Items)
+            foreach (var rate in ratePage.Items)
             {
                 // friendly rate type
                 var rateType = rateTypeRepository.GetById(rate.RateTypeId);
@@ -827,16 +827,16 @@ namespace Bralario.Data.Concrete
             // flag.
             if (rateGroupId != 0)
             {
-                // Just use the existing data we have ("dalySlice")
-                List<long> rateIds2 = dalySlice.Items.Select(r => r.Id).ToList();
+                // Just use the existing data we have ("ratePage")
+                List<long> rateIds2 = ratePage.Items.Select(r => r.Id).ToList();
                 List<long> activeRatesForRateGroup = unitOfWork.RateGroups.GetActiveRateList(organisationId, rateGroupId, rateIds2);
-                dalySlice.Items.ToList().ForEach((r) =>
+                ratePage.Items.ToList().ForEach((r) =>
                 {
                     r.Active = activeRatesForRateGroup.Contains(r.Id);
                 });
             }
 
-            return dalySlice;
+            return ratePage;
         }
 
         public IList<Rate> All(long organisationId)
