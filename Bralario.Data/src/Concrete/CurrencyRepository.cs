@@ -292,10 +292,10 @@ namespace Bralario.Data.Concrete
         /// </summary>
         public bool IsUsed(long organisationId, long id)
         {
-            var result1 = _context.Invoices.AsQueryable().Where(s => s.OrganisationId == organisationId && s.CurrencyId == id).FirstOrDefault() != null;
-            var result2 = _context.Projects.AsQueryable().Where(s => s.OrganisationId == organisationId && s.CurrencyId == id).FirstOrDefault() != null;
+            var usedByInvoice = _context.Invoices.AsQueryable().Where(s => s.OrganisationId == organisationId && s.CurrencyId == id).FirstOrDefault() != null;
+            var usedByProject = _context.Projects.AsQueryable().Where(s => s.OrganisationId == organisationId && s.CurrencyId == id).FirstOrDefault() != null;
 
-            if (result1 || result2) { return true; }
+            if (usedByInvoice || usedByProject) { return true; }
 
             return false;
         }

@@ -65,9 +65,9 @@ namespace Bralario.Data.Concrete
 
             if (userEmails != null)
             {
-                var items2 = Context.DocumentShares.Include(o => o.Contact).Where(dc => dc.OrganisationId == organisationId && dc.DocumentId == documentId &&
+                var sharedWithUser = Context.DocumentShares.Include(o => o.Contact).Where(dc => dc.OrganisationId == organisationId && dc.DocumentId == documentId &&
                                                                                         userEmails.Any(email => dc.Contact.Email.Contains(email)));
-                result = items.Union(items2);
+                result = items.Union(sharedWithUser);
             }
 
             return result.FirstOrDefault();

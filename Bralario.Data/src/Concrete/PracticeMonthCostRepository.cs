@@ -63,15 +63,15 @@ namespace Bralario.Data.Concrete
         {
             practiceMonthlyCost.OrganisationId = organisationId;
 
-            var test = _context.PracticeMonthlyCosts.AsQueryable().Where(f => f.OrganisationId == organisationId
+            var existing = _context.PracticeMonthlyCosts.AsQueryable().Where(f => f.OrganisationId == organisationId
             && f.Year == practiceMonthlyCost.Year
             && f.Month == practiceMonthlyCost.Month)
                 .FirstOrDefault();
             // When a record already exists, only its Cost is copied across and the returned object
             // is the caller's instance, not the tracked one.
-            if (test != null)
+            if (existing != null)
             {
-                test.Cost = practiceMonthlyCost.Cost;
+                existing.Cost = practiceMonthlyCost.Cost;
             }
             else
             {

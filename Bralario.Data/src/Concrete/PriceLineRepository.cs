@@ -51,8 +51,8 @@ namespace Bralario.Data.Concrete {
             // ToList is taken before the loop, so the flags are set on a fixed snapshot of the
             // pair's lines.
             var PriceLines = Context.PriceLines.Where(a => a.ProductId == entity.ProductId && a.BillingCurrencyId == entity.BillingCurrencyId).ToList();
-            foreach ( var cth in PriceLines) {
-             cth.IsActive = false;
+            foreach ( var priceLine in PriceLines) {
+             priceLine.IsActive = false;
             }
         }
         /// <summary>

@@ -1428,8 +1428,8 @@ namespace Bralario.Data.Concrete
             {
                 return 19010101.IntToDate();
             }
-            var usage2 = invoicesOnly.Max(t => t.RateDate);
-            return usage2.Date;
+            var latestRateDate = invoicesOnly.Max(t => t.RateDate);
+            return latestRateDate.Date;
         }
 
         /// <summary>

@@ -870,7 +870,7 @@ namespace Bralario.Data.Concrete
         {
             var lines = new List<TaxRule>();
 
-            var cm27 = new TaxRule()
+            var hmrcRule = new TaxRule()
             {
                 OrganisationId = organisationId,
                 Code = "HMRC",
@@ -891,7 +891,7 @@ namespace Bralario.Data.Concrete
                 }
             };
 
-            lines.Add(cm27);
+            lines.Add(hmrcRule);
 
             lines.ForEach(t => { _context.TaxRules.Add(t); });
         }

@@ -55,9 +55,9 @@ namespace Bralario.Data.Concrete
         public void Onboard(long organisationId)
         {
             TraceLogger.LogTrace("OnBoarding - TimesheetTaskRepository.Onboard - step 1");
-            var tts = new List<TimesheetTask>();
-            tts.AddRange(getDefaultTimeseetTasks(organisationId));
-            tts.ForEach(c => { Context.TimesheetTasks.Add(c); });
+            var timesheetTasks = new List<TimesheetTask>();
+            timesheetTasks.AddRange(getDefaultTimeseetTasks(organisationId));
+            timesheetTasks.ForEach(c => { Context.TimesheetTasks.Add(c); });
 
             TraceLogger.LogTrace("OnBoarding - TimesheetTaskRepository.Onboard - step 2");
         }

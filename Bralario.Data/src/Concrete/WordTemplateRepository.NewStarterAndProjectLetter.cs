@@ -42,7 +42,7 @@ namespace Bralario.Data.Concrete
             // Every bookmark points at staffNewStarter through its navigation property and not
             // through a key. The template has no Id yet, so Entity Framework can link the rows
             // only through the object reference when both are saved together.
-            var dataaONstarter = new List<WordTemplateBookmark>
+            var newStarterBookmarks = new List<WordTemplateBookmark>
             {
                 new WordTemplateBookmark
                 {
@@ -158,7 +158,7 @@ namespace Bralario.Data.Concrete
 
             // The bookmarks are added before the template. The caller receives both, and each
             // bookmark already refers to staffNewStarter.
-            bookmarks.AddRange(dataaONstarter);
+            bookmarks.AddRange(newStarterBookmarks);
             templates.Add(staffNewStarter);
         }
 

@@ -27,7 +27,7 @@ namespace Bralario.Data.Concrete
             // local server time, not UTC. The bracketed tokens in DefaultName are stored as
             // literal text, to be replaced when a document is named. DefaultFolder starts with a
             // backslash, so it is a path under the project's folder root, not a bare folder name.
-            var temp = new WordTemplate
+            var template = new WordTemplate
             {
                 Name = L10n.Strings.ProposalSummaryForeignCurrencyFixedRate,
                 Description = L10n.Strings.ProposalSummaryDescriptionForeignCurrencyFixedRate,
@@ -54,7 +54,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "FEE_DETAILS_TABLE",
                 Source = @"FEE_DETAILS_TABLE",
                 Description = "Fee Details",
@@ -64,7 +64,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Current_Date",
                 Source = @"Current_Date",
                 Description = L10n.Strings.BookmarkCommonCurrentDate,
@@ -72,7 +72,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_ABN",
                 Source = @"Organisation_ABN",
                 Description = L10n.Strings.BookmarkCommonABN,
@@ -80,7 +80,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName,
@@ -88,7 +88,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "PROJECT_CONTACTS_TABLE",
                 Source = @"PROJECT_CONTACTS_TABLE",
                 Description = "Project Contacts",
@@ -96,7 +96,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "PROPOSAL_STAGES_TABLE",
                 Source = @"PROPOSAL_STAGES_TABLE",
                 Description = "Proposal Stage Details",
@@ -104,7 +104,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Address",
                 Source = @"Organisation_Address",
                 Description = L10n.Strings.BookmarkCommonAddress,
@@ -112,7 +112,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Email",
                 Source = @"Organisation_Email",
                 Description = L10n.Strings.BookmarkCommonEmail,
@@ -120,7 +120,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Phone",
                 Source = @"Organisation_Phone",
                 Description = L10n.Strings.BookmarkCommonPhone,
@@ -128,7 +128,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Website",
                 Source = @"Organisation_Website",
                 Description = L10n.Strings.BookmarkCommonWebsite,
@@ -139,7 +139,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_External_Name",
                 Source = "Project_Reference_Name",
                 Prefix = "Project",
@@ -148,7 +148,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Number",
                 Source = @"Project_Number",
                 Prefix = "Project",
@@ -157,7 +157,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Scope_of_Work",
                 Source = @"Project_Scope_Of_Work",
                 Prefix = "Project",
@@ -169,7 +169,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name2",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (2)",
@@ -177,7 +177,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name3",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (3)",
@@ -185,7 +185,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name4",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (4)",
@@ -196,7 +196,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Current_User_Job_Title",
                 Source = @"Current User|Job_Title",
                 Prefix = "Current User",
@@ -205,7 +205,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Current_User_Name",
                 Source = @"Current User|Name",
                 Prefix = "Current User",
@@ -214,7 +214,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name5",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (5)",
@@ -222,7 +222,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name6",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (6)",
@@ -230,7 +230,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name7",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (7)",
@@ -238,7 +238,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name8",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (8)",
@@ -246,7 +246,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Organisation_Name9",
                 Source = @"Organisation_Name",
                 Description = L10n.Strings.BookmarkCommonName + " (9)",
@@ -254,7 +254,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_External_Name2",
                 Source = @"Project_Reference_Name",
                 Prefix = "Project",
@@ -263,7 +263,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Number2",
                 Source = @"Project_Number",
                 Prefix = "Project",
@@ -274,7 +274,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "FEE_DETAILS_TABLE2",
                 Source = @"FEE_DETAILS_TABLE",
                 Description = "Fee Details (2)",
@@ -282,7 +282,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Address_1",
                 Source = @"Project_Site_Address_1",
                 Prefix = "Project",
@@ -291,7 +291,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Address_2",
                 Source = @"Project_Site_Address_2",
                 Prefix = "Project",
@@ -300,7 +300,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Country",
                 Source = @"Project_Site_Country",
                 Prefix = "Project",
@@ -309,7 +309,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Post_Code",
                 Source = @"Project_Site_Post_Code",
                 Prefix = "Project",
@@ -318,7 +318,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_State",
                 Source = @"Project_Site_State",
                 Prefix = "Project",
@@ -327,7 +327,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Town",
                 Source = @"Project_Site_Town",
                 Prefix = "Project",
@@ -338,7 +338,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Address_12",
                 Source = @"Project_Site_Address_1",
                 Prefix = "Project",
@@ -347,7 +347,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Address_22",
                 Source = @"Project_Site_Address_2",
                 Prefix = "Project",
@@ -356,7 +356,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Country2",
                 Source = @"Project_Site_Country",
                 Prefix = "Project",
@@ -365,7 +365,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Post_Code2",
                 Source = @"Project_Site_Post_Code",
                 Prefix = "Project",
@@ -374,7 +374,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_State2",
                 Source = @"Project_Site_State",
                 Prefix = "Project",
@@ -383,7 +383,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Site_Town2",
                 Source = @"Project_Site_Town",
                 Prefix = "Project",
@@ -395,7 +395,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Contact_Name",
                 Source = @"Proposal Contact|Name",
                 Prefix = "Proposal Contact",
@@ -404,7 +404,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Manager_Email",
                 Source = @"Project Manager|Email",
                 Prefix = "Project Manager",
@@ -413,7 +413,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Manager_Name",
                 Source = @"Project Manager|Name",
                 Prefix = "Project Manager",
@@ -422,7 +422,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Project_Manager_Phone",
                 Source = @"Project Manager|Phone",
                 Prefix = "Project Manager",
@@ -431,7 +431,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Address",
                 Source = @"Proposal_Address",
                 Prefix = "Proposal",
@@ -440,7 +440,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Attention_First_Name",
                 Source = @"Proposal Attention|First_Name",
                 Prefix = "Proposal Attention",
@@ -449,7 +449,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Attention_Name",
                 Source = @"Proposal Attention|Name",
                 Prefix = "Proposal Attention",
@@ -460,7 +460,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Contact_Name2",
                 Source = @"Proposal Contact|Name",
                 Prefix = "Proposal Contact",
@@ -469,7 +469,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Contact_Postal_Town",
                 Source = @"Proposal Contact|Postal_Town",
                 Prefix = "Proposal Contact",
@@ -478,7 +478,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Proposal_Contact_Name3",
                 Source = @"Proposal Contact|Name",
                 Prefix = "Proposal Contact",
@@ -489,7 +489,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Currency_Code",
                 Source = @"Currency_Code",
                 Description = "Currency Code",
@@ -503,7 +503,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Prj_Currency_Code_Foreign_Currency",
                 Source = @"Project_Currency_Code_Foreign_Currency",
                 Prefix = "Project",
@@ -512,7 +512,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Prj_Currency_Code_Foreign_Currency2",
                 Source = @"Project_Currency_Code_Foreign_Currency",
                 Prefix = "Project",
@@ -521,7 +521,7 @@ namespace Bralario.Data.Concrete
             wordTemplateBookmarks.Add(new WordTemplateBookmark
             {
                 OrganisationId = organisationId,
-                WordTemplate = temp,
+                WordTemplate = template,
                 Name = "Prj_Currency_Rate_Foreign_Currency",
                 Source = @"Project_Currency_Rate_Foreign_Currency",
                 Prefix = "Project",
@@ -534,7 +534,7 @@ namespace Bralario.Data.Concrete
             // The template is added last, after its bookmarks. Because every bookmark already
             // points at this template, the save inserts the template row first and then its
             // bookmarks.
-            templates.Add(temp);
+            templates.Add(template);
         }
         #endregion
     }
