@@ -1419,8 +1419,8 @@ namespace Bralario.Data.Concrete
                 retrievedData = retrievedData.Where(t => t.StageId == subProjectID).ToList();
             }
 
-            long invoiceStatusID = (long)TransactionStatus.Invoiced;
-            long draftInvoiceStatusId = (long)TransactionStatus.DraftInvoice;
+            long invoiceStatusID = TransactionStatus.Invoiced;
+            long draftInvoiceStatusId = TransactionStatus.DraftInvoice;
             var invoicesOnly = retrievedData.Where(t => t.StatusId == invoiceStatusID || t.StatusId == draftInvoiceStatusId).ToList();
             // With no invoiced or draft-invoiced transaction, this returns the 1901-01-01 sentinel
             // rather than throwing on Max.
@@ -1521,8 +1521,8 @@ namespace Bralario.Data.Concrete
                     .Where(t => t.OrganisationId == organisationId && (t.RateVariationId == variationId || t.InvoiceRateVariationId == variationId || t.CostRateVariationId == variationId))
                     .ToList();
 
-            long invoiceStatusID = (long)TransactionStatus.Invoiced;
-            long invoiceDraftstatusId = (long)TransactionStatus.DraftInvoice;
+            long invoiceStatusID = TransactionStatus.Invoiced;
+            long invoiceDraftstatusId = TransactionStatus.DraftInvoice;
             // Invoices are counted only through the charge or invoice variation. Cost-variation
             // links count as work in progress while not invoiced.
             var invoices = allUsage.Where(t => (t.RateVariationId == variationId || t.InvoiceRateVariationId == variationId) && (t.StatusId == invoiceStatusID || t.StatusId == invoiceDraftstatusId)).ToList();

@@ -282,16 +282,16 @@ namespace Bralario.Data.Concrete
                     {
                         // Prebill, invoice write-off and expense rows always show fixed text in
                         // place of a looked-up name.
-                        if (row.LongValue("Transactions.TransactionTypeId") == (long) TransactionType.Balance)
+                        if (row.LongValue("Transactions.TransactionTypeId") == TransactionType.Balance)
                         {
                             row["Transactions.Name"] = Strings.PrebillDescription;
                         }
                         else if (row.LongValue("Transactions.TransactionTypeId") ==
-                                 (long) TransactionType.InvoiceWriteOff)
+                                 TransactionType.InvoiceWriteOff)
                         {
                             row["Transactions.Name"] = Strings.InvoiceWriteOffTransactionDisplayDescription;
                         }
-                        else if (row.LongValue("Transactions.TransactionTypeId") == (long) TransactionType.OfficeExpense)
+                        else if (row.LongValue("Transactions.TransactionTypeId") == TransactionType.OfficeExpense)
                         {
                             row["Transactions.Name"] = Strings.OfficeExpense;
                         }
@@ -407,10 +407,10 @@ namespace Bralario.Data.Concrete
                 // Disbursements and claims both report CostIncTax. Every other transaction type
                 // reports 0.
                 column.PrepareValue = (row, configuration, t, tc) =>
-                    row.LongValue("Transactions.TransactionTypeId") == (long)TransactionType.OfficeExpense
+                    row.LongValue("Transactions.TransactionTypeId") == TransactionType.OfficeExpense
                         ? (object)row.DecimalValue("Transactions.CostIncTax")
                         : row.LongValue("Transactions.TransactionTypeId") ==
-                          (long)TransactionType.Cash
+                          TransactionType.Cash
                             ? (object)row.DecimalValue("Transactions.CostIncTax")
                             : 0;
 
@@ -424,7 +424,7 @@ namespace Bralario.Data.Concrete
                 {
                     // Only claim rows carry tax. For example, a CostIncTax of 115 with a Cost of
                     // 100 gives a ClaimTax of 15.
-                    if (row.LongValue("Transactions.TransactionTypeId") != (long)TransactionType.Cash)
+                    if (row.LongValue("Transactions.TransactionTypeId") != TransactionType.Cash)
                     {
                         return 0;
                     }
@@ -489,12 +489,12 @@ namespace Bralario.Data.Concrete
                 // the rate name or the note is empty.
                 column.PrepareValue = (r, c, t, tc) =>
                 {
-                    if (r.LongValue("Transactions.TransactionTypeId") == (long)TransactionType.Cash)
+                    if (r.LongValue("Transactions.TransactionTypeId") == TransactionType.Cash)
                     {
                         return r.StringValue("Transactions.Note");
                     }
 
-                    if (r.LongValue("Transactions.TransactionTypeId") == (long)TransactionType.OfficeExpense)
+                    if (r.LongValue("Transactions.TransactionTypeId") == TransactionType.OfficeExpense)
                     {
                         return (r.StringValue("Transactions.ClaimNote") + " (" +
                                 r.DecimalValue("Transactions.Value").ToString("C") + " @ " +

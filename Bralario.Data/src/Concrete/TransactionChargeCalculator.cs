@@ -16,7 +16,7 @@ namespace Bralario.Data.Concrete
 
         public void Calculate(ITransactionCharge transaction)
         {
-            if (transaction.TransactionTypeId == (long)TransactionType.Time)
+            if (transaction.TransactionTypeId == TransactionType.Time)
             {
                 transaction.RateValue = transaction.RateVariation_Value;
                 // The overtime factor scales the rate: factor 1.5 on a rate of 80 gives a value of
@@ -35,7 +35,7 @@ namespace Bralario.Data.Concrete
                 }
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Cash)
+            if (transaction.TransactionTypeId == TransactionType.Cash)
             {
                 transaction.Markup = transaction.RateVariation_Markup;
                 // Markup is a percentage of cost: cost 100 with markup 10 gives 110.00.
@@ -46,21 +46,21 @@ namespace Bralario.Data.Concrete
                 transaction.RateValue = transaction.ValueTotal;
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Travel) //List price
+            if (transaction.TransactionTypeId == TransactionType.Travel) //List price
             {
                 transaction.RateValue = transaction.RateVariation_Value;
                 transaction.Value = transaction.RateValue;
                 transaction.ValueTotal = Math.Round(transaction.Value * transaction.Units, 2, MidpointRounding.AwayFromZero);
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.OfficeExpense) //List price again
+            if (transaction.TransactionTypeId == TransactionType.OfficeExpense) //List price again
             {
                 transaction.RateValue = transaction.RateVariation_Value;
                 transaction.Value = transaction.RateValue;
                 transaction.ValueTotal = Math.Round(transaction.Value * transaction.Units, 2, MidpointRounding.AwayFromZero);
             }
 
-            if (transaction.TransactionTypeId == (long)TransactionType.Bill)
+            if (transaction.TransactionTypeId == TransactionType.Bill)
             {
                 transaction.Markup = transaction.RateVariation_Markup;
                 transaction.ValueTotal = Math.Round(transaction.Cost * (1 + (transaction.Markup / 100)), 2, MidpointRounding.AwayFromZero);

@@ -224,7 +224,7 @@ namespace Bralario.Data.Concrete
             // Counts written entries dated within the last 60 days (UTC), not yet on an invoice
             // and created after the fixed cut-off date. The status value is a number, so
             // formatting it into the SQL text adds no user input.
-            return ((IDbContext)db).Database.SqlQuery<int>(string.Format("select count(*) from transactions where StatusId = {0} and  date > dateadd(day,-60,GETUTCDATE()) and InvoiceDate is null and CreatedDate > '2019-08-01'", (long)TransactionStatus.Written)).FirstOrDefault();
+            return ((IDbContext)db).Database.SqlQuery<int>(string.Format("select count(*) from transactions where StatusId = {0} and  date > dateadd(day,-60,GETUTCDATE()) and InvoiceDate is null and CreatedDate > '2019-08-01'", TransactionStatus.Written)).FirstOrDefault();
         }
 
         public IList<Transaction> GetBalanceTransactionsByInvoiceAndStageId(long organisationId, long invoiceId, long stageId)
