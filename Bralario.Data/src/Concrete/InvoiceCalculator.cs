@@ -59,7 +59,7 @@ namespace Bralario.Data.Concrete {
 
 					// Fee types 40 and 20 spread the original value instead of the current
 					// ValueTotal, both here and in proRataTransactions.
-					bool isRateBased = (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.ProfitTypeFee) || (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.TimeBasedFee);
+					bool isRateBased = (invoiceStage.FeeTypeId == 40) || (invoiceStage.FeeTypeId == 20);
 
 					List<ProrataLine> prorataLines = new List<ProrataLine>();
 
@@ -458,7 +458,7 @@ namespace Bralario.Data.Concrete {
 		private void proRataTransactions(InvoiceCalculatorData data) {
 			data.InvoiceStages.Where( s => s.InvoiceId == data.Invoice.Id ).ToList().ForEach( invoiceStage => {
 
-				bool isRateBased = (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.ProfitTypeFee) || (invoiceStage.FeeTypeId == (long)WellKnownConstants.StageFeeType.TimeBasedFee);
+				bool isRateBased = (invoiceStage.FeeTypeId == 40) || (invoiceStage.FeeTypeId == 20);
 
 				List<ProrataLine> prorataLines = new List<ProrataLine>();
 				List<ProrataLine> prorataInvoiceLines = new List<ProrataLine>();

@@ -4,7 +4,6 @@ using System.Linq;
 using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Data.Abstract;
-using Bralario.Infrastructure;
 using Bralario.Infrastructure.Models;
 using Bralario.Resources;
 
@@ -1706,8 +1705,8 @@ namespace Bralario.Data.Concrete
                 Stage = s,
                 OrganisationId = organisationId,
                 IsSelected = true,
-                BudgetAmount = s.FeeTypeId == (long)WellKnownConstants.StageFeeType.TimeBasedFee ? 100 : 0,
-                IncludeBudget = s.FeeTypeId == (long)WellKnownConstants.StageFeeType.TimeBasedFee ? true : false
+                BudgetAmount = s.FeeTypeId == 20 ? 100 : 0,
+                IncludeBudget = s.FeeTypeId == 20 ? true : false
             }));
 
             var proposal = new Proposal
