@@ -828,8 +828,8 @@ namespace Bralario.Data.Concrete
             if (rateGroupId != 0)
             {
                 // Just use the existing data we have ("ratePage")
-                List<long> rateIds2 = ratePage.Items.Select(r => r.Id).ToList();
-                List<long> activeRatesForRateGroup = unitOfWork.RateGroups.GetActiveRateList(organisationId, rateGroupId, rateIds2);
+                List<long> groupRateIds = ratePage.Items.Select(r => r.Id).ToList();
+                List<long> activeRatesForRateGroup = unitOfWork.RateGroups.GetActiveRateList(organisationId, rateGroupId, groupRateIds);
                 ratePage.Items.ToList().ForEach((r) =>
                 {
                     r.Active = activeRatesForRateGroup.Contains(r.Id);

@@ -124,17 +124,17 @@ namespace Bralario.Data.Concrete
             // checks each supplied id against that list in memory. An id is reported as removed
             // when no such row carries it, including when its only rows have zero or negative
             // Units.
-            List<string> aux = query.Where(t => t.OrganisationId == organisationId && t.Units > 0).Select(s => s.GroupId).ToList();
+            List<string> timesheetGroupIds = query.Where(t => t.OrganisationId == organisationId && t.Units > 0).Select(s => s.GroupId).ToList();
             var removedTimesheetIds = new List<String>();
             // A null list gives an empty result. Duplicate ids in the input stay duplicated in the
             // output, and input order is kept.
             if (timesheetIds != null)
             {
-                foreach (var tranId in timesheetIds)
+                foreach (var timesheetId in timesheetIds)
                 {
 
-                    if (!aux.Contains(tranId))
-                        removedTimesheetIds.Add(tranId);
+                    if (!timesheetGroupIds.Contains(timesheetId))
+                        removedTimesheetIds.Add(timesheetId);
 
                 }
             }
