@@ -104,8 +104,7 @@ namespace Bralario.Business.Practice.Concrete
         {
             validate(taxLine);
             
-            // As with rule updates, organisationId is not passed on to the repository.
-            var result = _db.TaxLines.Update(taxLine);
+            var result = _db.TaxLines.Update(organisationId, taxLine);
             _db.SaveChanges();
 
             return result;

@@ -4,14 +4,14 @@ using Bralario.Models;
 namespace Bralario.Data.Abstract
 {
     /// <summary>
-    /// Contract for tax lines, scoped by organisation except Update, which takes only the line.
+    /// Contract for tax lines, scoped by organisation.
     /// </summary>
     public interface ITaxLineRepository
     {
         IList<TaxLine> All(long organisationId);
         TaxLine GetById(long organisationId, long Id);
         TaxLine Create(long organisationId, TaxLine taxLine);
-        TaxLine Update( TaxLine taxLine);
+        TaxLine Update(long organisationId, TaxLine taxLine);
         TaxLine Delete(long organisationId, long Id);
     }
 }

@@ -66,9 +66,9 @@ namespace Bralario.Data.Concrete
         }
 
 
-        public TaxLine Update(TaxLine taxLine)
+        public TaxLine Update(long organisationId, TaxLine taxLine)
         {
-            TaxLine savedTaxline = _context.TaxLines.SingleOrDefault(x => x.Id == taxLine.Id);
+            TaxLine savedTaxline = _context.TaxLines.SingleOrDefault(x => x.OrganisationId == organisationId && x.Id == taxLine.Id);
 
             if (savedTaxline == null)
                 throw new KeyNotFoundException(Strings.RecordNotFound);

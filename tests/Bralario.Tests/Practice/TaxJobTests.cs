@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
@@ -61,6 +62,27 @@ namespace Bralario.Tests.Practice
             var expected = refusal == "To" ? Strings.ToDateCannotBeBeforeFromDate : (string)typeof(Strings).GetProperty(refusal).GetValue(null);
             Assert.Contains(expected, Assert.Throws<ValidationException>(create).Message);
             Assert.Equal(1, PracticeDb.Read(db => db.TaxLines.Count(l => l.TaxRuleId == rule.Id)));
+        }
+
+        /// <summary>
+        /// Job: a tax line is updated only within the caller's organisation; the id of another
+        /// organisation's line is not found and that line stays as it is.
+        /// </summary>
+        [Fact]
+        public void UpdateTaxLine_ChangesOnlyALineOfTheOrganisation()
+        {
+            var org = PracticeDb.NewOrganisation("Tax lines", onboard: false).Id;
+            var other = PracticeDb.NewOrganisation("Other tax lines", onboard: false).Id;
+            Func<long, TaxRule> rule = o => new TaxRule { OrganisationId = o, Code = "GST", Description = "GST", TaxLines = new[] { new TaxLine { OrganisationId = o, Code = "G1", Description = "GST", Sequence = 1, Rate = 10, IsActive = true, From = new DateTime(2000, 1, 1) } }.ToList() };
+            var own = rule(org);
+            var foreign = rule(other);
+            PracticeDb.Add(own, foreign);
+            Func<TaxRule, TaxLine> changed = r => new TaxLine { Id = r.TaxLines.Single().Id, TaxRuleId = r.Id, Code = "G2", Description = "GST", Rate = 15, IsActive = true, From = new DateTime(2000, 1, 1) };
+
+            new PracticeKit().Resolve<ITaxService>().UpdateTaxLine(org, changed(own));
+            Assert.Throws<KeyNotFoundException>(() => new PracticeKit().Resolve<ITaxService>().UpdateTaxLine(org, changed(foreign)));
+
+            Assert.Equal(new[] { "G2", "G1" }, new[] { own, foreign }.Select(r => PracticeDb.Read(db => db.TaxLines.Single(l => l.TaxRuleId == r.Id).Code)));
         }
 
         /// <summary>
