@@ -34,7 +34,7 @@ namespace Bralario.Business.Practice.Abstract
         Report Delete(long organisationId, long id);
         Report Upsert(long organisationId, Report report);
         void UpdateRunCount(long organisationId, long id);
-        Report FindByLayoutId(string layoutId);
+        Report FindByLayoutId(long organisationId, string layoutId);
         /// <summary>
         /// Takes only an IReportCriteria, so any organisation scoping has to travel inside the
         /// criteria.

@@ -538,7 +538,7 @@ namespace Bralario.Business.Practice.Concrete
             return list;
         }
 
-        public Report FindByLayoutId(string layoutId) => this._unitOfWork.Reports.GetByLayoutId(layoutId);
+        public Report FindByLayoutId(long organisationId, string layoutId) => this._unitOfWork.Reports.GetByLayoutId(organisationId, layoutId);
 
         /// <summary>
         /// Remove starring a report

@@ -7,17 +7,14 @@ using System.Collections.Generic;
 namespace Bralario.Data.Abstract
 {
     /// <summary>
-    /// Reports scoped by organisation, except GetByLayoutId.
+    /// Reports scoped by organisation.
     /// </summary>
     public interface IReportsRepository
     {
         IPagingList<Report> GetPaged(long organisationId, FilterCriteria criteria);
         Report GetById(long organisationId, long id);
         IList<Report> All(long organisationId);
-        /// <summary>
-        /// The layout id is a string and is not scoped by organisation.
-        /// </summary>
-        Report GetByLayoutId(string layoutId);
+        Report GetByLayoutId(long organisationId, string layoutId);
         IList<Report> Get(long organisationId, FilterCriteria criteria);
         Report Create(long organisationId, Action<Report> onCreated);
         Report Update(long organisationId, long id, Action<Report> onUpdate);

@@ -41,9 +41,9 @@ namespace Bralario.Data.Concrete
             return Context.Reports.AsQueryable().Where(r => r.OrganisationId == organisationId).ToList();
         }
 
-        public Report GetByLayoutId(string layoutId)
+        public Report GetByLayoutId(long organisationId, string layoutId)
         {
-            return _db.Reports.Where(p => p.LayoutId == layoutId).Include(p => p.ReportRuns).Include(p => p.ReportShares).FirstOrDefault();
+            return _db.Reports.Where(p => p.OrganisationId == organisationId && p.LayoutId == layoutId).Include(p => p.ReportRuns).Include(p => p.ReportShares).FirstOrDefault();
         }
 
         public IPagingList<Report> GetPaged(long organisationId, FilterCriteria criteria)

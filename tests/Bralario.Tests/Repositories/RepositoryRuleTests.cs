@@ -102,6 +102,20 @@ namespace Bralario.Tests.Repositories
         }
 
         /// <summary>
+        /// A report is found by its layout within the organisation asked, where another
+        /// organisation's report has the same layout.
+        /// </summary>
+        [Fact]
+        public void ReportByLayout_IsTheOrganisationsOwn()
+        {
+            var layout = PracticeDb.Unique("layout");
+            var reports = new[] { PracticeDb.NewOrganisation(onboard: false).Id, PracticeDb.NewOrganisation(onboard: false).Id }.Select(o => new Report { OrganisationId = o, Title = "Fees", IsActive = true, LayoutId = layout }).ToArray();
+            PracticeDb.Add(reports);
+
+            Assert.Equal(reports.Select(r => r.Id), reports.Select(r => RepositoryKit.Work(w => w.Reports.GetByLayoutId(r.OrganisationId, layout).Id)));
+        }
+
+        /// <summary>
         /// Leave of a new practice's staff (Ann; Bob and the inactive Dan report to her; Cat),
         /// booked against a task of its project, and one of Ann's under another organisation.
         /// </summary>
