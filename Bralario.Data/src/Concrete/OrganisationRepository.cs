@@ -275,10 +275,12 @@ namespace Bralario.Data.Concrete
             };
 
             // The tenant filter is lifted so a user can poll the status of an organisation they
-            // are not yet scoped to. This method never turns it back on.
+            // are not yet scoped to, and put back as it was once the organisation is read.
+            var organisationsAccess = Context.GetAllowAllOrganisation();
             Context.ForceAllowAllOrganisations(true);
 
             var organisation = GetBySlug(slug);
+            Context.ForceAllowAllOrganisations(organisationsAccess);
 
             if (organisation != null)
             {

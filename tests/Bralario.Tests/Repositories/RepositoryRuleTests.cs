@@ -116,6 +116,18 @@ namespace Bralario.Tests.Repositories
         }
 
         /// <summary>
+        /// Polling the onboarding status of a slug not yet taken lifts the organisation restriction
+        /// for that lookup only: the unit of work's later queries are restricted again.
+        /// </summary>
+        [Fact]
+        public void OnboardingStatus_LeavesTheOrganisationRestrictionAsItWas()
+        {
+            var polled = RepositoryKit.Work(w => new object[] { w.Organisations.GetOnboardingStatus(PracticeDb.Unique("practice")).Status, w.ForceAllowAllOrganisations });
+
+            Assert.Equal(new object[] { "ORG-UNKNOWN", false }, polled);
+        }
+
+        /// <summary>
         /// Leave of a new practice's staff (Ann; Bob and the inactive Dan report to her; Cat),
         /// booked against a task of its project, and one of Ann's under another organisation.
         /// </summary>
