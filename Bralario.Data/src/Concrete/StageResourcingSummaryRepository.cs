@@ -23,10 +23,11 @@ namespace Bralario.Data.Concrete
         public StageResourcingSummary GetById(long organisationId, long id)
         {
             // The template filters are switched off so summaries belonging to template projects or
-            // stages can still be found by id.
+            // stages can still be found by id, and turned back on after the query for the later
+            // queries on the shared context.
             Context.DisableGlobalFilter("HideTemplateProjects");
             Context.DisableGlobalFilter("HideTemplateStages");
-            return Context.StageResourcingSummaries
+            var summary = Context.StageResourcingSummaries
                 .Where(eachLine =>
                     eachLine.Id == id
                     && eachLine.OrganisationId == organisationId)
@@ -34,6 +35,9 @@ namespace Bralario.Data.Concrete
                 .Include(eachLine => eachLine.Project)
                 .Include(eachLine => eachLine.Staff)
                 .FirstOrDefault();
+            Context.EnableGlobalFilter("HideTemplateProjects");
+            Context.EnableGlobalFilter("HideTemplateStages");
+            return summary;
         }
 
         /// <summary>

@@ -305,6 +305,31 @@ namespace Bralario.Tests.Repositories
         }
 
         /// <summary>
+        /// A stage's resourcing line is found by id with its stage; the unit of work's later
+        /// queries still hide template stages.
+        /// </summary>
+        [Fact]
+        public void StageResourcingSummaryById_LeavesTemplateStagesHidden()
+        {
+            var project = RepositoryKit.NewProject("Summaries");
+            var organisationId = project.OrganisationId;
+            var taxRuleId = PracticeDb.Read(db => db.TaxRules.First(t => t.OrganisationId == organisationId).Id);
+            var rateId = PracticeDb.Read(db => db.Rates.First(r => r.OrganisationId == organisationId).Id);
+            Func<string, bool, Stage> stage = (name, template) => new Stage { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, StatusId = project.StatusId, TaxRuleId = taxRuleId, Name = name, IsTemplate = template };
+            var summary = new StageResourcingSummary { OrganisationId = organisationId, ProjectId = project.Id, Stage = stage("Design", false), RateId = rateId, AllocatedHours = 10 };
+            RepositoryKit.AddAsGiven(summary, stage("Template", true));
+
+            using (var scope = PracticeDb.Scope())
+            {
+                var found = scope.Resolve<IDatabaseUnitOfWork>().StageResourcingSummaries.GetById(organisationId, summary.Id);
+                var stages = scope.Resolve<IPracticeDbContext>().Stages.Where(s => s.ProjectId == project.Id).Select(s => s.Name).ToList();
+
+                Assert.Equal("Design", found.Stage.Name);
+                Assert.DoesNotContain("Template", stages);
+            }
+        }
+
+        /// <summary>
         /// Estimates of a rate for the resourcing graph's dates: those starting, ending or running
         /// through the dates (hours 1, 2, 3), not one ending before them or one of another rate.
         /// </summary>
