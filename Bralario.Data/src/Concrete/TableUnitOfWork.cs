@@ -49,9 +49,11 @@ namespace Bralario.Data.Concrete
                 .Repository(t => new ApplicationAuditRepository(t))
                 .MapKey(o => TableKey.ParseOrCreate(o.Id, o.AuditType, RowKey.InverseTimeTick()));
 
-            Register<IApplicationAuditRepository, ApplicationAudit>("ApplicationAudit")
-               .Repository(t => new ApplicationAuditRepository(t))
-               .MapKey(o => TableKey.ParseOrCreate(o.Id, o.AuditType, RowKey.InverseTimeTick()));
+            // E-mails are built, not stored: no table name, so Resolve uses this constant factory.
+            // There is no practice context here; an organisation's saved templates are read
+            // through DatabaseUnitOfWork.EmailTemplates.
+            Register<IEmailTemplateRepository, EmailSend>(null)
+               .Repository(() => new EmailTemplateRepository(null));
 
             // The row key is the UTC calendar day as yyyyMMdd, an underscore, then a new Guid. Two
             // timers for the same user on the same day therefore get distinct keys. The day

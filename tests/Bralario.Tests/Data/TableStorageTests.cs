@@ -159,5 +159,18 @@ namespace Bralario.Tests.Data
 
             Assert.Single(tables.JobExceptions.All(1));
         }
+
+        /// <summary>
+        /// An e-mail is built through the table unit of work's e-mail templates: a plain e-mail
+        /// with its recipient, subject and message.
+        /// </summary>
+        [Fact]
+        public void EmailTemplates_BuildAPlainEmail()
+        {
+            var email = new TableUnitOfWork(null).EmailTemplates.SendGenericSimpleEmail("ann@practice.test", "Fees due", "Fees are due on Friday.");
+
+            Assert.Equal(new[] { "ann@practice.test", "Fees due" }, new[] { email.Email, email.Title });
+            Assert.Contains("Fees are due on Friday.", email.Content);
+        }
     }
 }
