@@ -571,7 +571,7 @@ namespace Bralario.Data.Concrete
 				transaction.GroupId = Guid.NewGuid().ToString();
 			}
 
-			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time && transaction.Overtime.Id != transaction.OvertimeId)
+			if (transaction.TransactionTypeId == WellKnownConstants.TransactionType.Time && (transaction.Overtime == null || transaction.Overtime.Id != transaction.OvertimeId))
 				transaction.Overtime = unitOfWork.Overtimes.GetById(organisationId, transaction.OvertimeId);
 
 			// Lock-date and settings checks run before validation and status checks, so a locked

@@ -5,6 +5,7 @@ using Bralario.Data.Abstract;
 using Bralario.Infrastructure;
 using Bralario.Infrastructure.Concrete;
 using Bralario.Infrastructure.Models;
+using Bralario.L10n;
 using Bralario.Models;
 using Bralario.Tests.Practice;
 using Bralario.Tests.Support;
@@ -268,6 +269,38 @@ namespace Bralario.Tests.Repositories
                 var recalculated = transactions.GetById(project.OrganisationId, bill.Id);
 
                 Assert.Equal(new[] { 0m, 0m, 100m, 100m }, new[] { recalculated.ActualCost, recalculated.StandardCost, recalculated.ActualCostTotal, recalculated.StandardCostTotal });
+            }
+        }
+
+        /// <summary>
+        /// Time entered in a practice that has no overtime is refused as needing an overtime.
+        /// </summary>
+        [Fact]
+        public void TimeInAPracticeWithNoOvertime_IsRefusedForItsOvertime()
+        {
+            var project = PracticeSetup.NewProject("No overtime", out var staff);
+            var stage = PracticeSetup.NewStage(project, PracticeSetup.NewStatus(project, "Current", 20));
+            var organisationId = project.OrganisationId;
+            var rateId = PracticeDb.Read(db => db.Rates.Where(r => r.OrganisationId == organisationId && r.TypeId == 1).Select(r => r.Id).First());
+            var task = new Task { OrganisationId = organisationId, ProjectId = project.Id, StageId = stage.Id, OfficeId = project.OfficeId, Name = "Drawings", Type = WellKnownConstants.TaskType.Task };
+            PracticeSetup.Add(task, new StaffOffice { OrganisationId = organisationId, ContactId = staff.Id, OfficeId = project.OfficeId.Value, IsDefault = true },
+                new StaffRate { OrganisationId = organisationId, ContactId = staff.Id, RateId = rateId, IsDefault = true });
+            PracticeDb.Change(db => db.Overtimes.Where(o => o.OrganisationId == organisationId).ToList().ForEach(o => db.Overtimes.Remove(o)));
+
+            using (var scope = PracticeDb.Scope())
+            {
+                var transactions = scope.Resolve<IDatabaseUnitOfWork>().Transactions;
+                var error = Assert.ThrowsAny<Exception>(() => transactions.Create(organisationId, t =>
+                {
+                    t.TransactionTypeId = (int)WellKnownConstants.TransactionType.Time;
+                    t.StaffId = staff.Id;
+                    t.ProjectId = project.Id;
+                    t.StageId = stage.Id;
+                    t.TaskId = task.Id;
+                    t.Units = 1;
+                }));
+
+                Assert.Equal(Strings.XYZIsRequired.FormatString(Strings.Overtime), error.Message);
             }
         }
 
