@@ -477,8 +477,6 @@ namespace Bralario.Data.Concrete
 				// PHASE_TAX and PHASE_CHARGE_INC_TAX instead of the complete-percent placeholders.
 				section = new WordTableSection(Strings.HourlyRates, Strings.Phase, "RATES_PHASE");
 
-				// The two Ids ending in FOREIGN_CURRENC are spelled as written here. Any template
-				// that uses them must match this exact spelling.
 				section.Bookmarks = new List<WordTableBookmark>
 			{
 				new WordTableBookmark { Id = "<PHASE_NAME>",							Text = Strings.BookmarkFeeDetailTablePhaseName },
@@ -496,8 +494,8 @@ namespace Bralario.Data.Concrete
 				new WordTableBookmark { Id = "<CURRENCY_SYMBOL_FOREIGN_CURRENCY>",	Text = Strings.BookmarkFeeDetailTableCurrencySymbolForeignCurrency },
 				new WordTableBookmark { Id = "<PHASE_CHARGE_FOREIGN_CURRENCY>",		Text = Strings.BookmarkFeeDetailTablePhaseChargeForeignCurrency },
 				new WordTableBookmark { Id = "<AGREED_FEE_FOREIGN_CURRENCY>",			Text = Strings.BookmarkFeeDetailTableAgreedFeeForeignCurrency },
-				new WordTableBookmark { Id = "<PHASE_TAX_FOREIGN_CURRENC>",			Text = Strings.BookmarkFeeDetailTablePhaseTaxForeignCurrency },
-				new WordTableBookmark { Id = "<PHASE_CHARGE_INC_TAX_FOREIGN_CURRENC>",Text = Strings.BookmarkFeeDetailTablePhaseChargeIncTaxForeignCurrency }
+				new WordTableBookmark { Id = "<PHASE_TAX_FOREIGN_CURRENCY>",			Text = Strings.BookmarkFeeDetailTablePhaseTaxForeignCurrency },
+				new WordTableBookmark { Id = "<PHASE_CHARGE_INC_TAX_FOREIGN_CURRENCY>",Text = Strings.BookmarkFeeDetailTablePhaseChargeIncTaxForeignCurrency }
 			};
 
 			// One row with only column 1 filled.

@@ -148,6 +148,20 @@ namespace Bralario.Tests.Data.Word
         }
 
         /// <summary>
+        /// An invoice's fee details layout on a project with phases: the hourly-rates phase offers
+        /// the foreign-currency phase tax fields under the names the capped phase offers.
+        /// </summary>
+        [Fact]
+        public void InvoiceFeeDetailsLayout_RatesPhaseOffersTheForeignCurrencyPhaseTaxFields()
+        {
+            var layout = new bookmarksForInvoice().GetTableLayout("FEE_DETAILS_TABLE", "FEE_DETAILS_TABLE", new SecurityMatrix { ProjectPhases = true });
+            var offered = layout.Sections.ToDictionary(s => s.SectionType, s => s.Bookmarks.Select(b => b.Id).Where(id => id.StartsWith("<PHASE_") && id.EndsWith("_FOREIGN_CURRENCY>")).ToList());
+
+            Assert.Equal(new[] { "<PHASE_CHARGE_FOREIGN_CURRENCY>", "<PHASE_TAX_FOREIGN_CURRENCY>", "<PHASE_CHARGE_INC_TAX_FOREIGN_CURRENCY>" }, offered["RATES_PHASE"]);
+            Assert.Empty(offered["RATES_PHASE"].Except(offered["CAPPED_PHASE"]));
+        }
+
+        /// <summary>
         /// An invoice's transaction table on a project with phases: within each transaction
         /// group, a phase with several entries gets its heading before them and one footer after
         /// the last.
