@@ -103,6 +103,13 @@ namespace Bralario.Data.Concrete
                             result.Value = office.Name;
                             break;
 
+                        // An office holds no trading name of its own, so it operates as its
+                        // organisation.
+                        case "Operating As":
+                            result.WasFound = true;
+                            result.Value = organisation.TradingAs;
+                            break;
+
                         case "ABN":
                             result.WasFound = true;
                             result.Value = office.ABN;

@@ -72,6 +72,25 @@ namespace Bralario.Tests.Data.Word
         }
 
         /// <summary>
+        /// A project letter's office fields: the project office's name, and the name it operates
+        /// as, which is its organisation's trading name.
+        /// </summary>
+        [Fact]
+        public void ProjectOffice_OfferedFieldsAreValued()
+        {
+            var practice = new Organisation { Name = "Bralario Architects", TradingAs = "Bralario Design" };
+            var project = new Project { Office = new Bralario.Models.Office { Name = "Newtown Studio" }, ProjectContacts = new List<ProjectContact>() };
+            var fields = new bookmarksForProject();
+            var offered = fields.Available(1, false).Where(b => b.Source == "Project Office|Name" || b.Source == "Project Office|Operating As").ToList();
+
+            var values = offered.Select(b => fields.GetBookmarkValue(practice, project, b, null, new SecurityMatrix(), new Dictionary<long, WordTable>(), null, null)).ToList();
+
+            Assert.Equal(new[] { "Project Office|Name", "Project Office|Operating As" }, offered.Select(b => b.Source));
+            Assert.All(values, v => Assert.True(v.WasFound));
+            Assert.Equal(new[] { "Newtown Studio", "Bralario Design" }, values.Select(v => v.Value));
+        }
+
+        /// <summary>
         /// A transmittal's distribution list table: the layout's header, then one details section
         /// per recipient other than the sender; a recipient who is a plain person (neither company
         /// nor staff) shows no contact name or email, only the personnel name.
