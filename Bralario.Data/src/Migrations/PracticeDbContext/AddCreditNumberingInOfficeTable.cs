@@ -28,6 +28,9 @@ namespace Bralario.Data.Migrations.PracticeDbContext
         public override void Up()
         {
             AddColumn("dbo.Offices", "CreditNumberingId", c => c.Long(nullable: false));
+            // Existing offices take their organisation's default credit numbering (else its first),
+            // as a new default office does, so that the key below holds.
+            Sql("UPDATE Offices SET CreditNumberingId = n.Id FROM Numberings n WHERE n.Id = (SELECT TOP 1 Id FROM Numberings WHERE OrganisationId = Offices.OrganisationId AND NumberingType = 'Credit' ORDER BY IsDefault DESC, Id)");
             CreateIndex("dbo.Offices", "CreditNumberingId");
             AddForeignKey("dbo.Offices", "CreditNumberingId", "dbo.Numberings", "Id");
         }

@@ -6,10 +6,12 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     {
         public override void Up()
         {
-            // Existing offices get 0 in these required columns, so the keys below fail unless
-            // Numberings holds Id 0 or Offices is empty.
+            // Existing offices take their organisation's default project and invoice numberings
+            // (else its first), as a new default office does, so that the keys below hold.
             AddColumn("dbo.Offices", "ProjectNumberingId", c => c.Long(nullable: false));
             AddColumn("dbo.Offices", "InvoiceNumberingId", c => c.Long(nullable: false));
+            Sql("UPDATE Offices SET ProjectNumberingId = n.Id FROM Numberings n WHERE n.Id = (SELECT TOP 1 Id FROM Numberings WHERE OrganisationId = Offices.OrganisationId AND NumberingType = 'Project' ORDER BY IsDefault DESC, Id)");
+            Sql("UPDATE Offices SET InvoiceNumberingId = n.Id FROM Numberings n WHERE n.Id = (SELECT TOP 1 Id FROM Numberings WHERE OrganisationId = Offices.OrganisationId AND NumberingType = 'Invoice' ORDER BY IsDefault DESC, Id)");
             CreateIndex("dbo.Offices", "ProjectNumberingId");
             CreateIndex("dbo.Offices", "InvoiceNumberingId");
             AddForeignKey("dbo.Offices", "InvoiceNumberingId", "dbo.Numberings", "Id");
