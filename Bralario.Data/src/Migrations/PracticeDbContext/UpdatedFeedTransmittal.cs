@@ -6,16 +6,16 @@ namespace Bralario.Data.Migrations.PracticeDbContext
     {
         public override void Up()
         {
-            // The new columns start without data from OrganisationsId. Existing rows must still
-            // satisfy both foreign keys added below.
+            // OrganisationId takes each row's OrganisationsId. ContactId starts without data, so
+            // existing rows must still satisfy its foreign key added below.
             AddColumn("dbo.Transmittals", "OrganisationId", c => c.Long(nullable: false));
             AddColumn("dbo.Transmittals", "ContactId", c => c.Long(nullable: false));
+            Sql("UPDATE Transmittals SET OrganisationId = OrganisationsId");
             CreateIndex("dbo.Transmittals", "OrganisationId");
             CreateIndex("dbo.Transmittals", "ContactId");
             AddForeignKey("dbo.Transmittals", "ContactId", "dbo.Contacts", "Id");
             AddForeignKey("dbo.Transmittals", "OrganisationId", "dbo.Organisations", "Id");
-            // OrganisationsId is dropped only after its replacement exists. Its values are never
-            // copied across.
+            // OrganisationsId is dropped only after its values are copied to OrganisationId.
             DropColumn("dbo.Transmittals", "OrganisationsId");
         }
         
