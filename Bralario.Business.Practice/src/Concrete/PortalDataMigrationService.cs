@@ -203,9 +203,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 if (eachChat.Chat.NoteLikes != null)
                 {
-                    // Each like is created with a reference to feedItem. The returned list is not
-                    // kept here.
-                    this.MapFeedItemLikes(projectId, feedItem, null, eachChat.Chat.NoteLikes.ToList());
+                    feedItem.FeedItemLikes = this.MapFeedItemLikes(projectId, feedItem, null, eachChat.Chat.NoteLikes.ToList());
                 }
 
                 if (eachChat.Chat.NoteLinks != null)
@@ -396,7 +394,7 @@ namespace Bralario.Business.Practice.Concrete
 
                 if (eachComment.Comment.NoteLikes != null)
                 {
-                    this.MapFeedItemLikes(projectId, feedItem, null, eachComment.Comment.NoteLikes.ToList());
+                    feedItem.FeedItemLikes = this.MapFeedItemLikes(projectId, feedItem, null, eachComment.Comment.NoteLikes.ToList());
                 }
 
                 if (eachComment.Comment.NoteDocuments != null)
@@ -589,7 +587,6 @@ namespace Bralario.Business.Practice.Concrete
 
                     if (eachShareSetReply.NoteLikes != null)
                     {
-                        // Here, unlike for items, the returned list is assigned to the reply.
                         feedItemReply.FeedItemReplyLikes = this.MapFeedItemLikes(projectId, null, feedItemReply, eachShareSetReply.NoteLikes.ToList());
                     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
@@ -54,6 +55,28 @@ namespace Bralario.Tests.Practice
             Assert.Equal(2, onProject.Count);
             var audits = kit.Resolve<ITableUnitOfWork>().CommunicationAudits.All(org, project.Id, created.Id);
             Assert.Contains(audits, a => a.Text.Contains("Communication " + created.Id + " was first added"));
+        }
+
+        /// <summary>
+        /// Job: moving a project's portal announcements and chats into its feed keeps each one's
+        /// likes on the feed item made from it.
+        /// </summary>
+        [Fact]
+        public void MigrateData_KeepsTheLikesOfAnnouncementsAndChats()
+        {
+            var kit = Kit(out var project, out var contacts, out _);
+            var org = project.OrganisationId;
+            var notes = new[] { new NoteLink { OrganisationId = org, PortalId = project.Id }, new NoteLink { OrganisationId = org, ChatId = project.Id } }.Select(link =>
+            {
+                var note = new Note { OrganisationId = org, ContactId = contacts[0], Text = "Roof drawings are up", IsActive = true, NoteLikes = new List<NoteLike> { new NoteLike { OrganisationId = org, ContactId = contacts[0] } } };
+                note.NoteLinks.Add(link);
+                return (object)note;
+            }).ToArray();
+            PracticeDb.Add(notes);
+
+            kit.Resolve<IPortalDataMigrationService>().MigrateData(org);
+
+            Assert.Equal(new[] { "Announcement", "Chat" }, PracticeDb.Read(db => db.FeedItemLikes.Where(l => l.ProjectId == project.Id).Select(l => l.FeedItem.Type).OrderBy(t => t).ToList()));
         }
 
         /// <summary>
