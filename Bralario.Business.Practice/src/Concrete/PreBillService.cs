@@ -85,11 +85,6 @@ namespace Bralario.Business.Practice.Concrete
 			{
 				wipTransactions = _unitOfWork.Transactions.GetMultipleById(organisationId, wipTransactionIds)
 					.OrderBy(x => x.Date).ThenBy(x => x.CreatedDate).ToList();
-
-				if(markupOption == (int)MarkupOption.RevenueAllocation && wipTransactions.Count > 0)
-				{
-					wipTransactions.RemoveAt(wipTransactions.Count - 1);
-				}
 			}
 
 			var wipTransactionsToUpdate = new List<Transaction>();

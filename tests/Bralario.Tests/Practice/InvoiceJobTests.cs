@@ -125,6 +125,24 @@ namespace Bralario.Tests.Practice
         }
 
         /// <summary>
+        /// Job: the work ticked for a pre-bill, with the markup allocated by revenue, all goes on
+        /// the draft's stage as pre-invoiced.
+        /// </summary>
+        [Fact]
+        public void AutoAssignWipToPreBill_AssignsEveryTickedEntry()
+        {
+            var kit = Kit(out var draft, out var wip);
+            var design = PracticeDb.Read(db => db.Stages.Single(s => s.Id == wip.StageId));
+            var ticked = new[] { 5, 12 }.Select(day => PracticeSetup.NewWork(design, 20, new DateTime(2024, 3, day), 100).Id).ToList();
+            var stageId = draft.InvoiceStages[0].Id;
+
+            kit.Resolve<IPreBillService>().AutoAssignWipToPreBill(draft.OrganisationId, draft.Id, stageId, 0, null, null, (int)Bralario.Business.Practice.Concrete.MarkupOption.RevenueAllocation, ticked);
+
+            var work = PracticeDb.Read(db => db.Transactions.Where(t => ticked.Contains(t.Id)).OrderBy(t => t.Date).Select(t => new { t.InvoiceStageId, t.StatusId }).ToList());
+            Assert.Equal(new[] { stageId + " 58", stageId + " 58" }, work.Select(t => t.InvoiceStageId + " " + t.StatusId));
+        }
+
+        /// <summary>
         /// Job: a supplier bill still open (status 2, as the bill job stores an unpaid bill) is
         /// deleted.
         /// </summary>
