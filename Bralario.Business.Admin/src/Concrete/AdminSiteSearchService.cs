@@ -112,9 +112,7 @@ namespace Bralario.Business.Admin.Concrete
             {
                 SearchMeta meta = GetMeta(metaItems, SearchTemplate.Payment, _itemsLimitTotal, true);
 
-                // This always asks for page 0 with the default page size, ignoring the meta's page
-                // and limit.
-                IPagingList<SubscriptionPayment> invoiceList = _db.SubscriptionPayments.GetPaged(0, new FilterCriteria { Search = search });
+                IPagingList<SubscriptionPayment> invoiceList = _db.SubscriptionPayments.GetPaged(0, new FilterCriteria { Search = search, Page = (Int32)meta.NextPage, PageSize = (Int32)meta.PageSize });
                 meta.Total = invoiceList.TotalItems;
                 meta.Page++;
 

@@ -155,6 +155,27 @@ namespace Bralario.Tests.Business
         }
 
         /// <summary>
+        /// The admin site search pages its payments by the meta: five a group in a combined
+        /// search, and a meta passed back for page 2 gives the rest.
+        /// </summary>
+        [Fact]
+        public void SiteSearch_PagesPaymentsByTheirMeta()
+        {
+            var sub = BizDb.Sub(BizDb.Currency(), ProductType.Professional, -20);
+            PracticeDb.Add(sub);
+            // Numbered as the month's invoices are (eight characters, then the sequence), below any date.
+            var number = "0" + new Random().Next(10000000).ToString("D7");
+            PracticeDb.Add(Enumerable.Range(1, 7).Select(i => (object)new SubscriptionPayment { SubscriptionId = sub.Id, InvoiceNumber = number + i.ToString("D5"), BillingCurrencyId = sub.BillingCurrencyId }).ToArray());
+            var service = new BizDb().Resolve<IAdminSiteSearchService>();
+
+            var first = service.GetAll(SearchType.All, number);
+            var second = service.GetAll(SearchType.Payments, number, new List<SearchMeta> { SearchMeta.ForDb(SearchTemplate.Payment, 2, 0, 5) });
+
+            Assert.Equal(new[] { "00001", "00002", "00003", "00004", "00005" }.Select(n => number + n), first.Items.Select(i => i.Text));
+            Assert.Equal(new[] { "00006", "00007" }.Select(n => number + n), second.Items.Select(i => i.Text));
+        }
+
+        /// <summary>
         /// Onboarding fills the organisation's lists (here numbering and tax rules), gives it a
         /// default office on the default numbering rules and marks it finished; an unknown
         /// organisation is refused.
