@@ -37,6 +37,8 @@ namespace Bralario.Business.Practice.Concrete
 
             try
             {
+                // A portal is a project's portal, so a link's PortalId is the project's id.
+                var portalNames = _db.Projects.All(organisationId).ToDictionary(x => x.Id, x => x.Name);
                 // Tags and comments are filtered per row, so a note with no tags or comments gets
                 // an empty string in that column.
                 var table = noteLinks.Select(x => new
@@ -49,7 +51,7 @@ namespace Bralario.Business.Practice.Concrete
                     ProjectNumber = x.Project == null ? "" : x.Project.Number,
                     StageName = x.Stage == null ? "" : x.Stage.Name,
                     TaskName = x.Task == null ? "" : x.Task.Name,
-                    PortalName = x.PortalId.HasValue ? x.Note.Text : "",
+                    PortalName = x.PortalId.HasValue && portalNames.ContainsKey(x.PortalId.Value) ? portalNames[x.PortalId.Value] : "",
                     ContactName = x.Contact == null ? "" : x.Contact.Name,
                     ChatContactName = x.ChatContact == null? "" : x.ChatContact.Name,
                     VisibilityType = x.Note.Display,

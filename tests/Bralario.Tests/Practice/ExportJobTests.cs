@@ -76,6 +76,24 @@ namespace Bralario.Tests.Practice
         }
 
         /// <summary>
+        /// Job: the notes sheet names the portal of a note posted on a project's portal by the
+        /// project's name.
+        /// </summary>
+        [Fact]
+        public void NotesSheet_NamesThePortalOfAPortalNote()
+        {
+            var org = PracticeSetupB.Organisation("Export").Id;
+            var project = PracticeSetupB.Project(org, "Harbour House");
+            var note = new Note { OrganisationId = org, ContactId = PracticeSetupB.Contact(org, "Client").Id, Text = "Roof drawings are up", IsActive = true };
+            note.NoteLinks.Add(new NoteLink { OrganisationId = org, PortalId = project.Id });
+            PracticeDb.Add(note);
+
+            var table = new PracticeKit().Resolve<NotesExportDataBuilderService>().GenerateData(org, "Notes").Single();
+
+            Assert.Equal("Harbour House", table.Rows.Cast<System.Data.DataRow>().Single()["PortalName"]);
+        }
+
+        /// <summary>
         /// Job: in the sandbox the sender sends nothing and keeps each message body as an HTML
         /// file of the notification set; a message without organisation or slug is dropped.
         /// </summary>
