@@ -322,8 +322,10 @@ namespace Bralario.Business.Practice.Concrete
                 catch (Exception ex)
                 {
                     // Any failure is kept on the payment instead of rethrown, so one bad payment
-                    // does not stop the others and the sync carries on.
+                    // does not stop the others and the sync carries on. Its unsaved changes are
+                    // discarded, so a later save neither retries nor stores the failed payment.
                     paymentItem.ValidationErrors.Add(ex.Message);
+                    _db.Reset();
                 }
                 // Failed payments are still returned, so the finished status can flag errors from
                 // their ValidationErrors.

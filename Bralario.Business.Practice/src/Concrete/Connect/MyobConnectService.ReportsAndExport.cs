@@ -236,6 +236,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
                 catch (Exception ex)
                 {
                     paymentItem.ValidationErrors.Add($"{ex.Message}");
+                    // The failed payment's unsaved changes go, so the next payment's save does not store it.
+                    _db.Reset();
                 }
 
                 PaymentsResult.Add(paymentItem);

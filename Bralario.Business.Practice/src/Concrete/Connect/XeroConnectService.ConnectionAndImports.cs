@@ -269,6 +269,8 @@ namespace Bralario.Business.Practice.Concrete.Connect
                     // Something's gone wrong... Note it against the payment but don't throw it - or all payments fail
                     payment.ValidationStatus = XeroValidationStatus.Error;
                     payment.Errors.Add(new XeroValidationError { Message = ex.Message });
+                    // The failed payment's unsaved changes go, so the next payment's save does not store it.
+                    _db.Reset();
                 }
 
                 // Every payment is returned whether it succeeded or failed, so callers can read
