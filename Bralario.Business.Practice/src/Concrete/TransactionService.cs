@@ -551,12 +551,13 @@ namespace Bralario.Business.Practice.Concrete
 
         public decimal GetUtilisationPercentByStaffId(long organisationId, long staffId, DateTime endMonth, DateTime firstMonth)
         {
-            // The result is cached under the current user's name, not under staffId. So a call for
-            // a different staff member can get back the caller's cached value until the key is
-            // cleared.
+            // The result is cached under the current user's name, not under staffId, so only the
+            // caller's own utilisation is cached; that of another staff member is worked out
+            // afresh.
             string cacheKey = string.Format("user_timesheet_utilisation_{0}", unitOfWork.CurrentUser.UserName);
+            var currentStaff = unitOfWork.Staff.Current(organisationId);
 
-            CacheDecimal result = ApplicationDataCache.GetOrAdd(cacheKey, () =>
+            CacheDecimal result = ApplicationDataCache.GetOrAddWithCachingCondition(cacheKey, currentStaff != null && currentStaff.Id == staffId, () =>
             {
                 var list = unitOfWork.Transactions.GetTimeByStaffId(organisationId, staffId, firstMonth, endMonth);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Bralario.Business.Practice.Abstract;
 using Bralario.Data.Abstract;
+using Bralario.Infrastructure;
 using Bralario.Models;
 using Bralario.Tests.Support;
 using Xunit;
@@ -43,6 +44,27 @@ namespace Bralario.Tests.Practice
             var history = PracticeDb.Read(db => db.StageStatusChange.Single(h => h.StageId == stage.Id));
             Assert.Equal(new[] { current.Id, 20L, next.Id, statusType }, new[] { history.FromStatusId, history.FromStatusTypeId, history.ToStatusId, history.ToStatusTypeId });
             Assert.Contains(kit.Resolve<ITableUnitOfWork>().ProjectAudits.All(project.OrganisationId, project.Id), a => a.Text.Contains("Design") && a.Text.Contains("New status"));
+        }
+
+        /// <summary>
+        /// Job: a staff member's utilisation over the months is that of their own time (time not
+        /// utilised counts against it), also when the caller's own was asked for just before.
+        /// </summary>
+        [Fact]
+        public void GetUtilisationPercentByStaffId_GivesTheStaffMemberAskedFor()
+        {
+            var project = PracticeSetup.NewProject("Utilisation", out var own);
+            var other = PracticeDb.NewStaff(project.OrganisationId, PracticeDb.Unique("other"), "Ben");
+            var stage = PracticeSetup.NewStage(project, PracticeSetup.NewStatus(project, "Current", 20));
+            void Time(Contact staff, bool utilised) => PracticeSetup.NewWork(stage, 20, new DateTime(2024, 3, 4), 120, t => { t.TransactionTypeId = 100; t.StaffId = staff.Id; t.IsUtilised = utilised; });
+            Time(own, true);
+            Time(other, true);
+            Time(other, false);
+            var kit = new PracticeKit();
+            ApplicationDataCache.Clear("user_timesheet_utilisation_" + kit.User.UserName);
+            var service = kit.Resolve<ITransactionService>();
+
+            Assert.Equal(new[] { 100m, 50m }, new[] { own.Id, other.Id }.Select(id => service.GetUtilisationPercentByStaffId(project.OrganisationId, id, new DateTime(2024, 3, 31), new DateTime(2024, 3, 1))));
         }
 
         /// <summary>
