@@ -780,13 +780,13 @@ namespace Bralario.Business.Practice.Concrete
                         newStageNames.Add(existingStage.Name);
                     }
 
-                    var bottomUpStageManager = UpdateStageCollection(organisationId, project, phase, objectAuditer, userFullName);
+                    var bottomUpStageManager = !phase.Delete && UpdateStageCollection(organisationId, project, phase, objectAuditer, userFullName);
                     if (!requireUpdateProject && bottomUpStageManager)
                         requireUpdateProject = bottomUpStageManager;
                 }
 
-                // A deleted phase still goes through UpdateStageCollection a second time, after
-                // the pass above, so that its stages are processed under the deletion.
+                // A deleted phase skips UpdateStageCollection in the pass above and goes through
+                // it here instead, so that its stages are processed once, under the deletion.
                 if (phase.Delete)
                 {
                     _db.Phases.Delete(organisationId, phase.Id, false);
