@@ -15,7 +15,7 @@ namespace Bralario.Models
 
         public long NextPage
         {
-            get { return Page; }
+            get { return Page + 1; }
         }
 
         public static SearchMeta ForDb(SearchTemplate template, long page, long total, long limit)

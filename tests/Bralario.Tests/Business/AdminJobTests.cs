@@ -156,7 +156,7 @@ namespace Bralario.Tests.Business
 
         /// <summary>
         /// The admin site search pages its payments by the meta: five a group in a combined
-        /// search, and a meta passed back for page 2 gives the rest.
+        /// search, and the meta passed back gives the rest.
         /// </summary>
         [Fact]
         public void SiteSearch_PagesPaymentsByTheirMeta()
@@ -169,7 +169,7 @@ namespace Bralario.Tests.Business
             var service = new BizDb().Resolve<IAdminSiteSearchService>();
 
             var first = service.GetAll(SearchType.All, number);
-            var second = service.GetAll(SearchType.Payments, number, new List<SearchMeta> { SearchMeta.ForDb(SearchTemplate.Payment, 2, 0, 5) });
+            var second = service.GetAll(SearchType.Payments, number, first.Meta);
 
             Assert.Equal(new[] { "00001", "00002", "00003", "00004", "00005" }.Select(n => number + n), first.Items.Select(i => i.Text));
             Assert.Equal(new[] { "00006", "00007" }.Select(n => number + n), second.Items.Select(i => i.Text));
