@@ -168,6 +168,9 @@ namespace Bralario.Tests.Infrastructure
         /// </summary>
         public int[] SetAtOnceThenClear(string prefix, int count)
         {
+            // Connects this domain's cache before the threads start, so that a slow first connect
+            // while they hold the thread pool cannot drop a key.
+            ApplicationDataCache.StartsWith(prefix);
             Parallel.For(0, count, new ParallelOptions { MaxDegreeOfParallelism = 8 }, i => ApplicationDataCache.SetMinutes(prefix + i, new CacheInt { Value = i }, 5));
             var listed = ApplicationDataCache.StartsWith(prefix).Count;
             ApplicationDataCache.ClearStartsWith(prefix);
