@@ -585,7 +585,7 @@ namespace Bralario.Data.Concrete
                     return result;
                 }
 
-                foreach (var tl in taxRule.TaxLines.Where(t => isInRange(t, date) && t.IsActive).ToList())
+                foreach (var tl in taxRule.TaxLines.Where(t => isInRange(t, date) && t.IsActive).OrderBy(t => t.Sequence).ToList())
                 {
                     switch (tl.Method)
                     {
@@ -748,7 +748,7 @@ namespace Bralario.Data.Concrete
                     return result;
                 }
 
-                foreach (var tl in taxRule.TaxLines.Where(t => isInRange(t, date) && t.IsActive).ToList())
+                foreach (var tl in taxRule.TaxLines.Where(t => isInRange(t, date) && t.IsActive).OrderBy(t => t.Sequence).ToList())
                 {
                     switch (tl.Method)
                     {

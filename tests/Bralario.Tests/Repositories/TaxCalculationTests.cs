@@ -73,5 +73,25 @@ namespace Bralario.Tests.Repositories
             Assert.Equal((decimal)tax, result.ValueTax);
             Assert.Equal(result.ValueExTax + result.ValueTax, result.ValueIncTax);
         }
+
+        /// <summary>
+        /// Job: tax taken out of an amount with tax runs the lines in sequence, as the tax put on
+        /// does, when they are stored out of it ("S5" stored before "P10").
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TaxTakenOut_RunsTheLinesInSequence(bool cached)
+        {
+            var organisationId = PracticeDb.NewOrganisation(onboard: false).Id;
+            var rule = new TaxRule { OrganisationId = organisationId, Code = "GST", Description = "Goods and services tax", TaxLines = new List<TaxLine> { Line("S5", 2), Line("P10", 1) } };
+            rule.TaxLines.ToList().ForEach(l => l.OrganisationId = organisationId);
+            PracticeDb.Add(rule);
+
+            var result = RepositoryKit.Work(w => cached ? w.TaxRules.CalculateFromValueIncTaxCached(organisationId, rule.Id, Day, 115.5m) : w.TaxRules.CalculateFromValueIncTax(organisationId, rule.Id, Day, 115.5m));
+
+            Assert.Equal(100m, result.ValueExTax);
+            Assert.Equal(15.5m, result.ValueTax);
+        }
     }
 }
