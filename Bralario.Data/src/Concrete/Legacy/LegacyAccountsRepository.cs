@@ -53,7 +53,7 @@ namespace Bralario.Data.Concrete.Legacy
             }
 
             // This fixed entry has no Id and CanMigrate false, and is always placed first, even
-            // when the query fails and the list is otherwise empty.
+            // when the list is otherwise empty.
             var zenvaDexControlAccount = new Account
                 {
                     Name = "ZenvaDex",
@@ -79,8 +79,7 @@ namespace Bralario.Data.Concrete.Legacy
             {
                 DataRow row = table.Rows[0];
                 // Without a database name or slug no schema or catalogue can be addressed, so this
-                // throws instead of returning null; null is kept for an unknown id or failed
-                // query.
+                // throws instead of returning null; null is kept for an unknown id.
                 if (string.IsNullOrEmpty(row.StringValue("dCloudDatabase")) || string.IsNullOrEmpty(row.StringValue("dSlug")))
                 {
                     throw new Exception("Unable to get legacy connection");
@@ -128,8 +127,8 @@ namespace Bralario.Data.Concrete.Legacy
                 {
                     cmd.Connection = cn;
                     cmd.CommandTimeout = AccountConnection.CONNECTION_TIMEOUT_SECONDS;
-                    // Any connection or query error is swallowed and reported as null, so callers
-                    // cannot tell a failure from no table.
+                    // A connection or query error is thrown, so callers can tell a failure from no
+                    // table.
                     try
                     {
                         DataSet ds = new DataSet();
@@ -140,9 +139,9 @@ namespace Bralario.Data.Concrete.Legacy
                             return ds.Tables[0];
                         }
                     }
-                    catch
+                    catch (Exception e)
                     {
-
+                        throw new Exception("Failed to read the legacy database: " + e.Message, e);
                     }
                 }
             }
