@@ -63,8 +63,7 @@ namespace Bralario.Business.Practice.Abstract
 		void Disconnect(OrganisationUser organisationUser);
 
 		/// <summary>
-		/// Items, terms, tax rates and tax codes are read with a session id; accounts use the
-		/// current context.
+		/// Items, terms, tax rates, tax codes and accounts are read with a session id.
 		/// </summary>
 		List<QboItem> GetAllQboItems(string SessionId);
 
@@ -74,13 +73,13 @@ namespace Bralario.Business.Practice.Abstract
 
 		List<QboTaxCode> GetAllQboTaxCodes(string SessionId);
 
-		List<QboAccount> GetAllQboAccounts();
+		List<QboAccount> GetAllQboAccounts(string SessionId);
 
-		List<QboAccount> GetAllQboPaymentAccounts();
+		List<QboAccount> GetAllQboPaymentAccounts(string SessionId);
 
-		List<QboAccount> GetAllQboRevenueAccounts();
+		List<QboAccount> GetAllQboRevenueAccounts(string SessionId);
 
-		List<QboAccount> GetAllQboExpenseAccounts();
+		List<QboAccount> GetAllQboExpenseAccounts(string SessionId);
 
 
 		List<ConnectSettingsOption> GetSourceForQboInvoices();

@@ -422,35 +422,33 @@ namespace Bralario.Business.Practice.Concrete
             });
         }
 
-        public List<QboAccount> GetAllQboAccounts()
+        public List<QboAccount> GetAllQboAccounts(string SessionId)
         {
-            // The account lists have no session prefix in their keys. Because of this,
-            // ClearQboDataInCache and Disconnect never remove them, and all sessions share them.
-            return ApplicationDataCache.GetOrAdd("QboConnectService.GetAllQboAccounts", () =>
+            return ApplicationDataCache.GetOrAdd(SessionId + "QboConnectService.GetAllQboAccounts", () =>
             {
                 return _Qbo.FetchAllAccounts();
             });
         }
 
-        public List<QboAccount> GetAllQboPaymentAccounts()
+        public List<QboAccount> GetAllQboPaymentAccounts(string SessionId)
         {
-            return ApplicationDataCache.GetOrAdd("QboConnectService.GetAllQboPaymentAccounts", () =>
+            return ApplicationDataCache.GetOrAdd(SessionId + "QboConnectService.GetAllQboPaymentAccounts", () =>
             {
                 return _Qbo.FetchAllPaymentAccounts();
             });
         }
 
-        public List<QboAccount> GetAllQboRevenueAccounts()
+        public List<QboAccount> GetAllQboRevenueAccounts(string SessionId)
         {
-            return ApplicationDataCache.GetOrAdd("QboConnectService.GetAllQboRevenueAccounts", () =>
+            return ApplicationDataCache.GetOrAdd(SessionId + "QboConnectService.GetAllQboRevenueAccounts", () =>
             {
                 return _Qbo.FetchAllRevenueAccounts();
             });
         }
 
-        public List<QboAccount> GetAllQboExpenseAccounts()
+        public List<QboAccount> GetAllQboExpenseAccounts(string SessionId)
         {
-            return ApplicationDataCache.GetOrAdd("QboConnectService.GetAllQboExpenseAccounts", () =>
+            return ApplicationDataCache.GetOrAdd(SessionId + "QboConnectService.GetAllQboExpenseAccounts", () =>
             {
                 return _Qbo.FetchAllExpenseAccounts();
             });

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -66,6 +67,39 @@ namespace Bralario.Tests.Accounts
                 var jo = found.Single(c => c.Name == "Jo Smith");
                 Assert.Equal(new object[] { "Jo", "Smith", "2 Ship St", "Nelson", "1 Bill St", "Auckland", "021 555", true }, new object[] { jo.FirstName, jo.LastName, jo.Address1, jo.Town, jo.BillingAddress1, jo.BillingTown, jo.Mobile, jo.IsClient });
                 Assert.All(company.Requests, r => Assert.Contains("WHERE DisplayName like '%T%'", HttpUtility.ParseQueryString(r.Query)["query"]));
+            }
+        }
+
+        /// <summary>
+        /// Job: each session's account lists are its own company's, cached for that session, and
+        /// a refresh of the session reads them again.
+        /// </summary>
+        [Fact]
+        public void GetAllQboAccounts_AreTheSessionsOwnCompanys()
+        {
+            var names = new Dictionary<string, string> { { "9130", "Cheque" }, { "9131", "Savings" } };
+            using (new LocalHttpServer(r =>
+            {
+                var query = HttpUtility.ParseQueryString(r.Query)["query"];
+                var rows = query.Contains("FROM Account") ? new JArray(JObject.FromObject(new { Id = "1", Name = names[r.Path.Contains("9131") ? "9131" : "9130"], AccountType = "Bank" })) : new JArray();
+                return IntegKit.Json(new JObject { { "QueryResponse", new JObject { { query.Contains("COUNT(*)") ? "totalCount" : Regex.Match(query, "(?i)FROM (\\w+)").Groups[1].Value, query.Contains("COUNT(*)") ? (JToken)rows.Count : rows } } } });
+            }, 18765))
+            {
+                var first = IntegKit.Db<IQboConnectService>(out var firstUser, 3, new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9130", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(60) });
+                var second = IntegKit.Db<IQboConnectService>(out var secondUser, 3, new RestProfile { OAuthAccessToken = "qbo-token", RefreshToken = "qbo-refresh", RealmId = "9131", ExpiresAtUtc = DateTime.UtcNow.AddMinutes(60) });
+                first.InitialiseUser(firstUser);
+                second.InitialiseUser(secondUser);
+                string firstSession = Guid.NewGuid().ToString(), secondSession = Guid.NewGuid().ToString();
+
+                Assert.Equal("Cheque", first.GetAllQboAccounts(firstSession).Single().AccountName);
+                Assert.Equal("Savings", second.GetAllQboAccounts(secondSession).Single().AccountName);
+                Assert.Equal("Savings", second.GetAllQboPaymentAccounts(secondSession).Single().AccountName);
+
+                names["9131"] = "Reserve";
+                second.RefreshQboData(secondSession);
+                var again = AccountsKit.Resolve<IQboConnectService>(secondUser);
+                again.InitialiseUser(secondUser);
+                Assert.Equal("Reserve", again.GetAllQboAccounts(secondSession).Single().AccountName);
             }
         }
     }
