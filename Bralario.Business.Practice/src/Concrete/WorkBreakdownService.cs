@@ -1148,12 +1148,12 @@ namespace Bralario.Business.Practice.Concrete
                 }
 
                 // Any change to the completed date, including clearing it, forces an EVM
-                // recalculation and 100% progress unless the status type is 50.
+                // recalculation; a date set forces 100% progress unless the status type is 50.
                 if (wbExistingStage.CompletedDate != stage.CompletedDate)
                 {
                     stage.ForceEVMRecalculation = true;
 
-                    if (stage.StatusTypeId != 50)
+                    if (stage.CompletedDate != null && stage.StatusTypeId != 50)
                     {
                         stage.EstimatedProgress = 100.00M;
                     }
