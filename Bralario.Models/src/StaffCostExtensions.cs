@@ -123,14 +123,14 @@ namespace Bralario.Models
 		}
 
 		/// <summary>
-		/// Recovers Cost from an existing ActualCost. When the adjustment or the overhead factor is
-		/// zero, Cost equals ActualCost. This divides by rate times adjustment, which differs from
-		/// the loading used in Calculate.
+		/// Recovers Cost from an existing ActualCost, the inverse of the Calculate loading: 70 at
+		/// rate 1.8 and adjustment 50 gives 70 / 1.4 = 50. When the adjustment or that loading is
+		/// zero, Cost equals ActualCost.
 		/// </summary>
 		public static void CalculateFromActualCostForImportedTransactions(this StaffCost staffCost, FinancialControl financialControls, decimal overtimeFactor)
 		{
 			staffCost.OverheadRate = financialControls.OverheadFactor;
-			decimal overheads = staffCost.OverheadAdjustment == 0m ? 0m : staffCost.OverheadRate * (staffCost.OverheadAdjustment / 100m);
+			decimal overheads = staffCost.OverheadAdjustment == 0m ? 0m : 1m + (staffCost.OverheadRate - 1m) * (staffCost.OverheadAdjustment / 100m);
 			decimal _cost = overheads == 0m ? staffCost.ActualCost : staffCost.ActualCost / overheads;
 
 			staffCost.Cost = Math.Round(_cost, 2, MidpointRounding.AwayFromZero);

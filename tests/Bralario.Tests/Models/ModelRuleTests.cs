@@ -110,5 +110,20 @@ namespace Bralario.Tests.Models
             Assert.Equal(new[] { 100m, 100m, 50m }, lines.Select(l => l.Percent).ToArray());
             Assert.Equal(new[] { 40m, 40m, 20m }, lines.Select(l => l.Hours).ToArray());
         }
+
+        /// <summary>
+        /// An imported transaction's cost per hour is its actual cost without the overhead loading
+        /// that Calculate adds: cost + cost * (rate - 1) * adjustment / 100.
+        /// </summary>
+        [Theory]
+        [InlineData(50, 70, 50)]
+        [InlineData(100, 90, 50)]
+        [InlineData(0, 70, 70)]
+        public void StaffCost_ImportedActualCostLosesTheOverheadLoading(decimal adjustment, decimal actualCost, decimal cost)
+        {
+            var staffCost = new StaffCost { OverheadAdjustment = adjustment, ActualCost = actualCost };
+            staffCost.CalculateFromActualCostForImportedTransactions(new FinancialControl { OverheadFactor = 1.8m, TargetProfit = 25 }, 1m);
+            Assert.Equal(cost, staffCost.Cost);
+        }
     }
 }
