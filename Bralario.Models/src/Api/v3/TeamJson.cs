@@ -57,6 +57,12 @@
                     StaffCount = model.StaffCount
                 };
 
+                if (cultureInfo == null)
+                {
+                    // Without a culture the leave tooltip dates use the en-AU short date pattern.
+                    cultureInfo = new CultureInfo("en-AU");
+                }
+
                 if (model.TeamStaff != null && model.TeamStaff.Count > 0 && IsTeamStaffIncluded)
                 {
                     var teamStaffs = new List<Team.TeamStaffJson>();
@@ -71,8 +77,6 @@
                             var nextLeave = staffNextUnavailability.FirstOrDefault(l => l.ContactId == staff.ContactId);
                             if (nextLeave != null)
                             {
-                                // Unlike the stage summary, no culture default exists here, so
-                                // leave data with a null culture throws.
                                 nextUnavailabilityToolTip = nextLeave.StartDate.ToString(cultureInfo.DateTimeFormat.ShortDatePattern) + " - " + nextLeave.EndDate.ToString(cultureInfo.DateTimeFormat.ShortDatePattern);
                             }
                         }
