@@ -112,6 +112,16 @@ namespace Bralario.Tests.Models
         }
 
         /// <summary>
+        /// A numbering setup sent back by the client keeps the display option chosen.
+        /// </summary>
+        [Fact]
+        public void NumberingJson_CopiesTheDisplayOptionBack()
+        {
+            var json = NumberingJson.CopyToJson(new Numbering { Prefix = "INV", DisplayOption = "PrefixAndNumber" });
+            Assert.Equal("PrefixAndNumber", NumberingJson.CopyFromJson(json).DisplayOption);
+        }
+
+        /// <summary>
         /// An imported transaction's cost per hour is its actual cost without the overhead loading
         /// that Calculate adds: cost + cost * (rate - 1) * adjustment / 100.
         /// </summary>

@@ -37,8 +37,7 @@ namespace Bralario.Models.Api.v3
 		}
 
 		/// <summary>
-		/// DisplayOption is not copied back, so a model built here keeps its default for that
-		/// field. Throws if json is null.
+		/// Throws if json is null; every field is copied straight back.
 		/// </summary>
 		public static Numbering CopyFromJson(NumberingJson json)
 		{
@@ -51,7 +50,8 @@ namespace Bralario.Models.Api.v3
 				StartFrom = json.StartFrom,
 				IsActive = json.IsActive,
 				IsDefault = json.IsDefault,
-				NumberingType = json.NumberingType
+				NumberingType = json.NumberingType,
+				DisplayOption = json.DisplayOption
 			};
 		}
 	}
