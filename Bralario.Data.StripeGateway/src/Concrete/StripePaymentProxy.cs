@@ -142,8 +142,9 @@ namespace Bralario.Data.StripeGateway.Concrete
                         {
                             option.Source = customer.TokenID;
 
-                            // The token is also set as the default payment method for invoices.
-                            option.InvoiceSettings.DefaultPaymentMethod = customer.TokenID;
+                            // The token's card becomes the default source; the invoice default
+                            // payment method is cleared so that card is the one used.
+                            option.InvoiceSettings.DefaultPaymentMethod = "";
                         }
                     }
 

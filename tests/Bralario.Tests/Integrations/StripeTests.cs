@@ -108,6 +108,26 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
+        /// A new card token for an existing customer goes as its card source (the service refuses
+        /// a token as a payment method id) and clears the invoice default, so that card is used.
+        /// </summary>
+        [Fact]
+        public void UpdateCustomer_SendsANewCardTokenAsTheSource()
+        {
+            const string answer = "{\"id\":\"cus_9\",\"object\":\"customer\",\"sources\":{\"object\":\"list\",\"data\":[{\"id\":\"card_2\",\"object\":\"card\",\"customer\":\"cus_9\",\"last4\":\"1881\",\"exp_month\":5,\"exp_year\":2031}]}}";
+            using (var stripe = new LocalHttpServer(r => r.Method == "POST" && (Form(r)["invoice_settings[default_payment_method]"] ?? "").StartsWith("tok_")
+                ? IntegKit.Json("{\"error\":{\"type\":\"invalid_request_error\",\"message\":\"No such PaymentMethod: 'tok_1'\"}}", 400)
+                : IntegKit.Json(answer), 18764))
+            {
+                var result = Proxy().UpdateCustomer(new Customer { Id = "cus_9", Email = "ann@x.test", Description = "Acme", TokenID = "tok_1" });
+
+                Assert.Equal("1881", result.Item2.Last4);
+                var saved = Form(stripe.Sent("POST", "/v1/customers/cus_9").Single());
+                Assert.Equal(new[] { "tok_1", "" }, new[] { saved["source"], saved["invoice_settings[default_payment_method]"] });
+            }
+        }
+
+        /// <summary>
         /// Job: paid payouts from a date are read page after page, each with its charges and their
         /// fees (tax fees added up).
         /// </summary>
