@@ -405,7 +405,7 @@ namespace Bralario.Data.Xero_Net.Concrete
                 if (_expenses == null)
                 {
                     // Expenses, invoices and credit notes start as empty lists, not loaded lists.
-                    // They are filled only by the Fetch…FromDate methods, AllXeroInvoices, or the
+                    // They are filled only by the Fetch…FromDate and FetchAll… methods, or the
                     // Add methods.
                     _expenses = new List<Xero.Api.Core.Model.Invoice>();
                 }
@@ -1167,10 +1167,10 @@ namespace Bralario.Data.Xero_Net.Concrete
         {
             // Loads from the service only while the cache is empty. Once anything is cached,
             // including records added during this run, the cache is returned as it is.
-            if (this.Invoices.Count() == 0)
-                this.Invoices = AllXeroInvoices();
+            if (this.Expenses.Count() == 0)
+                this.Expenses = AllXeroExpenses();
 
-            return this.Invoices.Select(i => XeroInvoice.ConvertFromModel(i)).ToList();
+            return this.Expenses.Select(i => XeroInvoice.ConvertFromModel(i)).ToList();
         }
 
         public List<XeroInvoice> FetchInvoicesFromDate(DateTime DateFrom)

@@ -170,6 +170,22 @@ namespace Bralario.Tests.Accounts
         }
 
         /// <summary>
+        /// Job: all expenses are the organisation's bills, read once and kept, not its sales
+        /// invoices.
+        /// </summary>
+        [Fact]
+        public void FetchAllExpenses_ReadsTheBills()
+        {
+            object Invoice(string number, string type) => new { InvoiceID = Guid.NewGuid(), InvoiceNumber = number, Type = type, Status = "AUTHORISED", Date = "2024-03-06T00:00:00", Contact = new { Name = "Acme" } };
+            xero.Add("Invoices", new[] { Invoice("INV-1", "ACCREC"), Invoice("BILL-1", "ACCPAY"), Invoice("BILL-2", "ACCPAY") });
+            var provider = Provider();
+
+            Assert.Equal(new[] { "BILL-1", "BILL-2" }, provider.FetchAllExpenses().Select(i => i.Number).OrderBy(n => n));
+            Assert.Equal(new[] { "BILL-1", "BILL-2" }, provider.FetchAllExpenses().Select(i => i.Number).OrderBy(n => n));
+            Assert.Equal("Type == \"ACCPAY\"", HttpUtility.ParseQueryString(xero.Server.Sent("GET", "/api.xro/2.0/Invoices").Single().Query)["where"]);
+        }
+
+        /// <summary>
         /// Job: contacts marked Add are created 50 a batch and those marked Update changed; each
         /// comes back with the organisation's answer, a refused one with its validation error.
         /// </summary>
