@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 using Bralario.Business.Admin.Abstract;
 using Bralario.Business.Common.Concrete;
@@ -45,12 +46,12 @@ namespace Bralario.Business.Admin.Concrete
         }
 
         /// <summary>
-        /// Only the single add-on returned for the subscription is checked; the name comparison
-        /// ignores case.
+        /// Every add-on of the subscription is checked; the name comparison ignores case.
         /// </summary>
         public bool HasAddon(long subscriptionId, string subscriptionAddonTypeName)
         {
-            var subscriptionAddOn = _subscriptionAddonRepository.GetBySubscriptionId(subscriptionId);
+            var subscriptionAddOn = Context.SubscriptionAddons.Include(a => a.SubscriptionAddonType).Where(a => a.SubscriptionId == subscriptionId).ToList()
+                .FirstOrDefault(a => string.Compare(subscriptionAddonTypeName, a.SubscriptionAddonType.Name, StringComparison.OrdinalIgnoreCase) == 0);
             if (subscriptionAddOn == null)
             {
                 return false;

@@ -176,6 +176,23 @@ namespace Bralario.Tests.Business
         }
 
         /// <summary>
+        /// A subscription with two add-ons has each of them (the name in any case) and not a
+        /// third type.
+        /// </summary>
+        [Fact]
+        public void HasAddon_FindsEachAddonOfTheSubscription()
+        {
+            var sub = BizDb.Sub(BizDb.Currency(), ProductType.Professional, -20);
+            PracticeDb.Add(sub);
+            var names = new[] { PracticeDb.Unique("Reports"), PracticeDb.Unique("Portal"), PracticeDb.Unique("Api") };
+            PracticeDb.Add(names.Take(2).Select(n => (object)new SubscriptionAddon { SubscriptionId = sub.Id, SubscriptionAddonType = new SubscriptionAddonType { Name = n } }).ToArray());
+            PracticeDb.Add(new SubscriptionAddonType { Name = names[2] });
+            var service = new BizDb().Resolve<ISubscriptionAddonService>();
+
+            Assert.Equal(new[] { true, true, false }, names.Select(n => service.HasAddon(sub.Id, n.ToUpper())));
+        }
+
+        /// <summary>
         /// Onboarding fills the organisation's lists (here numbering and tax rules), gives it a
         /// default office on the default numbering rules and marks it finished; an unknown
         /// organisation is refused.
