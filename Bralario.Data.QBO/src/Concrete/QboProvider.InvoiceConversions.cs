@@ -25,8 +25,8 @@ namespace Bralario.Data.QBO.Concrete
     public partial class QboProvider : IStdConnectProvider, IConnectProvider<StdConnectInvoice, StdConnectCredit, StdConnectInvoiceLineItem, StdConnectItem, StdConnectContact, StdConnectPayment, StdConnectTaxCode, QboPaymentLineItem, QboValidationError, StdConnectAccount, StdConnectClass, StdConnectBill, QboBillLine, StdConnectSupplier, CustomerPaymentJournal>
     {
         /// <summary>
-        /// Each delete is sent with a Customer built only from given and family name. No Id or
-        /// SyncToken is set on it. An empty list does nothing.
+        /// Each delete is sent with a Customer built from the contact's Id and SyncToken and its
+        /// given and family name. An empty list does nothing.
         /// </summary>
         public void DeleteContact(List<StdConnectContact> ContactsToDelete)
         {
@@ -34,6 +34,8 @@ namespace Bralario.Data.QBO.Concrete
             {
                 var customer = new Customer()
                 {
+                    Id = contact.QboId,
+                    SyncToken = contact.SyncToken,
                     GivenName = contact.FirstName,
                     FamilyName = contact.LastName
                 };

@@ -42,6 +42,17 @@ namespace Bralario.Tests.Integrations
                     var answer = query.Contains("COUNT(*)") ? (JToken)rows.Count : JArray.FromObject(page.Success ? rows.Skip(int.Parse(page.Groups[1].Value) - 1).Take(int.Parse(page.Groups[2].Value)) : rows);
                     return IntegKit.Json(new JObject { { "QueryResponse", new JObject { { query.Contains("COUNT(*)") ? "totalCount" : table, answer } } } });
                 }
+                if (r.Query.Contains("operation=delete"))
+                {
+                    var sent = JObject.Parse(r.Body);
+                    var row = tables["Customer"].FirstOrDefault(c => (string)JObject.FromObject(c)["Id"] == (string)sent["Id"] && (string)JObject.FromObject(c)["SyncToken"] == (string)sent["SyncToken"]);
+                    if (row == null)
+                    {
+                        return IntegKit.Json(new { Fault = new { type = "ValidationFault", Error = new[] { new { Message = "Object Not Found", Detail = "Object Not Found : Something you're trying to use has been made inactive or is not found.", code = "610" } } } }, 400);
+                    }
+                    tables["Customer"].Remove(row);
+                    return IntegKit.Json(new { Customer = new { Id = (string)sent["Id"], status = "Deleted" } });
+                }
                 var answers = new JArray();
                 foreach (JObject item in JObject.Parse(r.Body)["BatchItemRequest"])
                 {
@@ -122,6 +133,23 @@ namespace Bralario.Tests.Integrations
                 Assert.Equal(new[] { "0-19 create", "20-20 create", "0-0 update" }, batches.Select(b => b.First()["bId"] + "-" + b.Last()["bId"] + " " + b[0]["operation"]));
                 var update = batches[2][0]["Customer"];
                 Assert.Equal(new[] { "58", "3", "True", "e@x.test" }, new[] { (string)update["Id"], (string)update["SyncToken"], (string)update["sparse"], (string)update["PrimaryEmailAddr"]["Address"] });
+            }
+        }
+
+        /// <summary>
+        /// Job: a contact read from the company is deleted there by its id and sync token.
+        /// </summary>
+        [Fact]
+        public void DeleteContact_RemovesTheCustomerByItsIdAndSyncToken()
+        {
+            tables["Customer"] = new List<object> { new { Id = "58", DisplayName = "Acme", SyncToken = "3" }, new { Id = "59", DisplayName = "Other", SyncToken = "0" } };
+            using (Company())
+            {
+                var qbo = Provider();
+
+                qbo.DeleteContact(qbo.FetchAllCustomers().Where(c => c.QboId == "58").ToList());
+
+                Assert.Equal(new[] { "59" }, tables["Customer"].Select(c => (string)JObject.FromObject(c)["Id"]));
             }
         }
 
