@@ -132,12 +132,11 @@ namespace Bralario.Data.QBO.Concrete
 
                 // When the invoice isn't found, add it to the list for future reference
                 ipInvoice = FindInvoice(queryString).FirstOrDefault();
-                // If the service returns nothing, null is added to QboInvoices and then passed to
-                // InvoiceToQboInvoice.
-                QboInvoices.Add(ipInvoice);
+                // If the service returns nothing, nothing is cached and null is returned.
+                if (ipInvoice != null) QboInvoices.Add(ipInvoice);
             }
 
-            return InvoiceToQboInvoice(ipInvoice);
+            return ipInvoice == null ? null : InvoiceToQboInvoice(ipInvoice);
         }
 
         public List<StdConnectInvoice> FetchInvoicesFromDate(DateTime DateFrom)

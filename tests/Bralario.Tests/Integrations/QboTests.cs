@@ -59,7 +59,7 @@ namespace Bralario.Tests.Integrations
                     var entity = item.Properties().Single(p => p.Name != "bId" && p.Name != "operation");
                     var name = (string)(entity.Value["DisplayName"] ?? entity.Value["DocNumber"]);
                     var stored = (JObject)entity.Value.DeepClone();
-                    stored["Id"] = stored["Id"] ?? "n" + item["bId"];
+                    stored["Id"] = string.IsNullOrEmpty((string)stored["Id"]) ? "n" + item["bId"] : stored["Id"];
                     answers.Add(name.StartsWith("BAD")
                         ? new JObject { { "bId", item["bId"] }, { "Fault", JObject.FromObject(new { type = "ValidationFault", Error = new[] { new { Message = "Duplicate Name Exists Error", Detail = "The name supplied already exists: " + name, code = "6240" } } }) } }
                         : new JObject { { "bId", item["bId"] }, { entity.Name, stored } });
@@ -150,6 +150,29 @@ namespace Bralario.Tests.Integrations
                 qbo.DeleteContact(qbo.FetchAllCustomers().Where(c => c.QboId == "58").ToList());
 
                 Assert.Equal(new[] { "59" }, tables["Customer"].Select(c => (string)JObject.FromObject(c)["Id"]));
+            }
+        }
+
+        /// <summary>
+        /// Job: a payment for an invoice the company no longer has comes back stored, or refused
+        /// with the service's detail, without an invoice number.
+        /// </summary>
+        [Theory]
+        [InlineData("PAY-1", "n0", null)]
+        [InlineData("BAD-1", "", "The name supplied already exists: BAD-1")]
+        public void AddPayment_ForAnInvoiceTheCompanyLacksComesBackWithoutItsNumber(string number, string id, string error)
+        {
+            tables["Customer"] = new List<object> { new { Id = "58", DisplayName = "Acme" } };
+            tables["PaymentMethod"] = new List<object> { new { Id = "1", Name = "Cash" } };
+            using (Company())
+            {
+                var payment = new StdConnectPayment { DocNumber = number, InvoiceNumber = "INV-7", InvoiceDate = new DateTime(2024, 3, 6), QboInvoiceId = "130", QboCustomer = new StdConnectContact { DisplayName = "Acme" }, PaymentMethod = new StdConnectPaymentMethod { Name = "Cash" }, TxnDate = new DateTime(2024, 3, 8), TotalAmt = 50 };
+                payment.LineItems = new List<QboPaymentLineItem> { new QboPaymentLineItem { Amount = 50 } };
+
+                var stored = Provider().AddPayment(payment);
+
+                Assert.Equal(new[] { id, number, null }, new[] { stored.QboId, stored.DocNumber, stored.InvoiceNumber });
+                Assert.Equal(error, stored.ValidationErrors.SingleOrDefault()?.Message);
             }
         }
 
