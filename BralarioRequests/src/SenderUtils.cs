@@ -12,8 +12,9 @@ namespace BralarioRequests
     public class SenderUtils
     {
         /// <summary>
-        /// Overall limit in seconds for PostRequestAndPullResponseList (240 s = 4 min). Single HTTP
-        /// calls have no timeout, so one hung call can run past it.
+        /// Overall limit in seconds for PostRequestAndPullResponseList (240 s = 4 min), and for
+        /// PullResponseList's wait on the pages after the first. Single HTTP calls have no timeout,
+        /// so one hung call can run past it.
         /// </summary>
         private static long TIMEOUT_SEC = 240;
 
@@ -127,16 +128,19 @@ namespace BralarioRequests
             Console.Out.WriteLine( "before pull responselist " + DateTime.Now.ToString( "yyyy.MM.dd HH:mm:ss:ffff" ) );
             List<T> responseElems = new List<T>();
             ResponsResultToSender result = null;
+            DateTime startTime = DateTime.UtcNow;
             do
             {
-                // Pages are read until one carries IsLastPage. A null Payload returns null instead
-                // of the pages gathered so far, which PostRequestAndPullResponseList takes as
-                // "nothing yet, poll again".
+                // Pages are read until one carries IsLastPage. A null Payload before the first page
+                // returns null, which PostRequestAndPullResponseList takes as "nothing yet, poll
+                // again"; after it, the pull is repeated, as the pages taken are no longer queued.
                 result = this.PullResponse( identifier, originalRequestId );
 
                 //no more 'jobs'
-                if ( result.Payload == null )
+                if ( result.Payload == null && responseElems.Count == 0 )
                     return null;
+                if ( result.Payload == null && ( DateTime.UtcNow - startTime ).TotalSeconds >= TIMEOUT_SEC )
+                    throw new TimeoutException( "PullResponseList Timout after " + ( DateTime.UtcNow - startTime ).TotalSeconds.ToString() );
 
                 if ( result.Payload != null )
                 {
@@ -145,7 +149,7 @@ namespace BralarioRequests
                     List<T> res = JsonConvert.DeserializeObject<List<T>>( result.Payload );
                     responseElems.AddRange( res );
                 }
-            } while ( result.Payload != null && !result.IsLastPage );
+            } while ( !result.IsLastPage );
             Console.Out.WriteLine( "after pull responselist " + DateTime.Now.ToString( "yyyy.MM.dd HH:mm:ss:ffff" ) + " payload " + ( responseElems.Count > 0 ).ToString() );
             return responseElems;
         }

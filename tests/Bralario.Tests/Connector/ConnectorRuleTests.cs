@@ -92,6 +92,36 @@ namespace Bralario.Tests.Connector
         }
 
         /// <summary>
+        /// A page that comes late, after the sender has taken the first, is waited for; the pages
+        /// already taken are kept.
+        /// </summary>
+        [Fact]
+        public void PullResponseList_WaitsForALatePageAndKeepsThePagesTaken()
+        {
+            var broker = ConnectorKit.StartBroker();
+            try
+            {
+                var sender = new SenderUtils(broker.Url);
+                var agent = new AgentUtils(broker.Url);
+                var asked = sender.PostRequest("late", "{}");
+                var id = agent.PullRequest("late").OriginalRequestId;
+                agent.PostResponse("late", id, "[0,1]", false);
+                var last = System.Threading.Tasks.Task.Run(() =>
+                {
+                    System.Threading.Thread.Sleep(3000);
+                    agent.PostResponse("late", id, "[2,3]", true);
+                });
+
+                Assert.Equal(Enumerable.Range(0, 4), sender.PullResponseList<int>("late", asked.OriginalRequestId));
+                last.Wait();
+            }
+            finally
+            {
+                broker.Stop();
+            }
+        }
+
+        /// <summary>
         /// An empty answer is still sent as one last page, so the sender gets an empty list, not null.
         /// </summary>
         [Fact]
