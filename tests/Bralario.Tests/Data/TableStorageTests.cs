@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Bralario.Data.Concrete;
+using Bralario.Infrastructure.Concrete;
 using Bralario.Models;
+using Microsoft.WindowsAzure.Storage;
+using Microsoft.WindowsAzure.Storage.Table;
 using Xunit;
 
 namespace Bralario.Tests.Data
@@ -33,6 +37,32 @@ namespace Bralario.Tests.Data
             Assert.Equal(new[] { "Fee changed", "Project created" }, audits.Select(a => a.Text));
             Assert.Equal("Bob Ray", audits[0].UserFullname);
             Assert.All(audits, a => Assert.Equal(1, a.ProjectId));
+        }
+
+        /// <summary>
+        /// A page of a partition skips the rows before it and takes no more than asked for.
+        /// </summary>
+        [Fact]
+        public void PartitionPage_SkipsAndTakesTheRowsAskedFor()
+        {
+            var tables = new TableUnitOfWork(null);
+            foreach (var text in new[] { "First", "Second", "Third", "Fourth" })
+            {
+                tables.ProjectAudits.Add(Org, 3, "ann", "Ann Lee", text);
+            }
+            var table = CloudStorageAccount.Parse("UseDevelopmentStorage=true").CreateCloudTableClient().GetTableReference("ProjectAudits");
+
+            Assert.Equal(new[] { "Third", "Second" }, new PagedProjectAudits(table).Page(Org, 3, 1, 2).Select(a => a.Text));
+        }
+
+        private class PagedProjectAudits : ProjectAuditRepository
+        {
+            public PagedProjectAudits(CloudTable table) : base(table) { }
+
+            public IList<ProjectAudit> Page(long organisationId, long projectId, int skip, int take)
+            {
+                return Query(PartitionKey.Combine(organisationId, projectId), skip, take).ToList();
+            }
         }
 
         /// <summary>

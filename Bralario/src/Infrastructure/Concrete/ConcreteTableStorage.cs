@@ -335,7 +335,9 @@ namespace Bralario.Infrastructure.Concrete
             filter = DomainQuery.Where(filter, TableQuery.GenerateFilterCondition("PartitionKey", "eq", partitionKey));
             return new DomainQuery<T>(Table)
             {
-                Filter = filter
+                Filter = filter,
+                Skip = skip,
+                Take = take
             };
         }
 

@@ -62,11 +62,20 @@ namespace Bralario.Infrastructure.Concrete
         public string Filter { get; set; }
 
         /// <summary>
+        /// A page of the rows, as a list call reads them: the first Skip rows are passed over and
+        /// at most Take are kept.
+        /// </summary>
+        public int Skip { get; set; }
+        public int? Take { get; set; }
+
+        /// <summary>
         /// Follows continuation tokens until storage returns none or count items are held, so without
         /// count the whole filtered result is loaded into memory.
         /// </summary>
         public IList<T> ConvertToList(int? count = null)
         {
+            count = Take.HasValue ? Math.Min(count ?? Take.Value, Take.Value) : count;
+            var skip = Skip;
             var query = new TableQuery().Where(Filter);
             if (count.HasValue)
             {
@@ -86,6 +95,11 @@ namespace Bralario.Infrastructure.Concrete
                     if (count.HasValue && list.Count >= count.Value)
                     {
                         break;
+                    }
+                    if (skip > 0)
+                    {
+                        skip--;
+                        continue;
                     }
                     list.Add(entity);
                 }
