@@ -216,5 +216,16 @@ namespace Bralario.Tests.Infrastructure
         {
             Assert.Equal(label, amount.ToShortFormat());
         }
+
+        /// <summary>
+        /// Logging an error to abort on throws that error on to the caller.
+        /// </summary>
+        [Fact]
+        public void LogErrorAndThrowException_ThrowsTheLoggedError()
+        {
+            var error = new InvalidOperationException("save refused");
+
+            Assert.Same(error, Assert.Throws<InvalidOperationException>(() => new LoggerProvider().LogErrorAndThrowException(error)));
+        }
     }
 }

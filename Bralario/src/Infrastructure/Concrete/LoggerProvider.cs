@@ -6,7 +6,8 @@ namespace Bralario.Infrastructure.Concrete
 
     /// <summary>
     /// Passes the current organisation, URL and user with every TraceLogger call. Each method
-    /// swallows any exception, so logging never throws into the caller.
+    /// swallows any exception, so logging never throws into the caller; only
+    /// LogErrorAndThrowException throws, the exception it is given.
     /// </summary>
     public class LoggerProvider : ILoggerProvider
     {
@@ -175,8 +176,8 @@ namespace Bralario.Infrastructure.Concrete
         }
 
         /// <summary>
-        /// The empty catch also absorbs anything TraceLogger throws here, so this method always
-        /// returns normally.
+        /// The given exception is thrown on to the caller once logged; the catch absorbs only
+        /// anything else TraceLogger throws here.
         /// </summary>
         public void LogErrorAndThrowException(Exception ex)
         {
@@ -184,7 +185,7 @@ namespace Bralario.Infrastructure.Concrete
             {
                 TraceLogger.LogErrorAndThrowException(ex, GetTraceLoggerInformation());
             }
-            catch { }
+            catch (Exception thrown) when (thrown != ex) { }
         }
 
 
