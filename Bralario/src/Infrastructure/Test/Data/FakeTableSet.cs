@@ -12,10 +12,9 @@ namespace Bralario.Infrastructure.Test.Data
     public class FakeTableSet<T> : ITableSet<T> where T : ITableEntity, new()
     {
         /// <summary>
-        /// Static field, so every FakeTableSet of the same T shares one list for the life of the
-        /// process.
+        /// Each FakeTableSet holds its own list, so one test's items do not reach another's.
         /// </summary>
-        private static List<T> _items;
+        private List<T> _items;
 
         public FakeTableSet()
         {
@@ -26,8 +25,7 @@ namespace Bralario.Infrastructure.Test.Data
         }
 
         /// <summary>
-        /// The seed collection is copied only when no instance of this T has been built yet; later
-        /// seeds are ignored.
+        /// The seed collection is copied into this set's own list.
         /// </summary>
         public FakeTableSet(IEnumerable<T> initCollection)
         {
