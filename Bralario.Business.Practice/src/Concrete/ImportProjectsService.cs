@@ -613,8 +613,8 @@ namespace Bralario.Business.Practice.Concrete
         }
 
         /// <summary>
-        /// A named rate group must exist by description. RateGroupId is then set to 0 whatever was
-        /// matched.
+        /// A named rate group must exist by description. RateGroupId is then set to the matched
+        /// group, or 0 when none is named.
         /// </summary>
         private void AssignRateGroup(ImportProjectRow row, List<RateGroup> rateGroups)
         {
@@ -629,7 +629,7 @@ namespace Bralario.Business.Practice.Concrete
                 return;
             }
 
-            row.RateGroupId = 0;
+            row.RateGroupId = matchingRateGroup?.Id ?? 0;
         }
 
         /// <summary>

@@ -195,5 +195,26 @@ namespace Bralario.Tests.Practice
             var row = kit.Resolve<IImportsRepository>().GetAll<ImportProjectRow>(org, staff.Id, jobId, ImportProjectsService.JobType).Single();
             Assert.Equal(new DateTime(2024, 4, 3), row.ParsedStartDate);
         }
+
+        /// <summary>
+        /// Job: parsing a projects sheet gives a row that names an existing rate group, in any
+        /// case, that group.
+        /// </summary>
+        [Fact]
+        public void CreateImportJob_GivesARowTheRateGroupItNames()
+        {
+            var kit = Kit(out var org, out var staff);
+            var group = new RateGroup { OrganisationId = org, Description = "Harbour Rates", IsActive = true };
+            PracticeSetup.Add(group);
+            var sheet = new DataTable();
+            sheet.Columns.Add(Strings.ImportProjectColumn_Name);
+            sheet.Columns.Add(Strings.ImportProjectColumn_RateGroup);
+            sheet.Rows.Add("Harbour House", "harbour rates");
+
+            var jobId = kit.Resolve<IImportProjectsService>().CreateJob(org, staff.Id, sheet);
+
+            Assert.Equal(group.Id, kit.Resolve<IImportsRepository>().GetAll<ImportProjectRow>(org, staff.Id, jobId, ImportProjectsService.JobType).Single().RateGroupId);
+        }
+
     }
 }
