@@ -617,18 +617,17 @@ namespace Bralario.Business.Practice.Concrete
                 .Where(a => ProjectIds.Contains(a.Id)).ToList();
         }
 
-        string organisationTimesheetProjectsCacheKey(long organisationId)
+        string organisationTimesheetProjectsCacheKey(long organisationId, bool includeOffice)
         {
             // The organisation id appears twice; any code that clears this entry has to build the
             // key the same way.
-            return $"organisation{organisationId}_timesheetProjects_{organisationId}";
+            return $"organisation{organisationId}_timesheetProjects_{organisationId}_{includeOffice}";
         }
 
         public List<UserOrganisationProject> FindProjectsForNewTransactions(long organisationId, bool includeOffice)
         {
-            // The cached list is kept per organisation only, so the first call decides whether
-            // office projects are included for later calls until the entry is cleared.
-            return ApplicationDataCache.GetOrAdd(organisationTimesheetProjectsCacheKey(organisationId), () => _db.Projects.FindProjectsForNewTransactions(organisationId, includeOffice));
+            // The cached list is kept per organisation and per includeOffice value.
+            return ApplicationDataCache.GetOrAdd(organisationTimesheetProjectsCacheKey(organisationId, includeOffice), () => _db.Projects.FindProjectsForNewTransactions(organisationId, includeOffice));
         }
 
     }

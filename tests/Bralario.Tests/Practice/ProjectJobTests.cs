@@ -216,5 +216,21 @@ namespace Bralario.Tests.Practice
             Assert.Equal(group.Id, kit.Resolve<IImportsRepository>().GetAll<ImportProjectRow>(org, staff.Id, jobId, ImportProjectsService.JobType).Single().RateGroupId);
         }
 
+        /// <summary>
+        /// Job: the projects open to new time list the organisation's office projects only when
+        /// asked, also after a call for the list without them.
+        /// </summary>
+        [Fact]
+        public void FindProjectsForNewTransactions_ListsOfficeProjectsOnlyWhenAsked()
+        {
+            var kit = Kit(out var org, out _);
+            var service = kit.Resolve<IProjectsService>();
+            service.Create(new Project { OrganisationId = org, Name = "Harbour House" }, false);
+            service.Create(new Project { OrganisationId = org, Name = "Studio", IsOfficeProject = true }, false);
+
+            var lists = new[] { false, true }.Select(office => service.FindProjectsForNewTransactions(org, office).Select(p => p.Name).ToArray()).ToArray();
+
+            Assert.Equal(new[] { new[] { "Harbour House" }, new[] { "Studio", "Harbour House" } }, lists);
+        }
     }
 }
