@@ -147,14 +147,13 @@ namespace Bralario.Business.Practice.Concrete
                     {
                         if (project.EnablePhases)
                         {
-                            // With phases enabled, a task gets the same "phase.stage" number as
-                            // its stage and no task position. Without phases, the number includes
-                            // the phase position even though stage numbers then omit it.
-                            task.Number = phase.Number.ToString() + "." + stage.Position.ToString();
+                            // A task is numbered after its stage ("phase.stage" with phases,
+                            // "stage" without), followed by its own position.
+                            task.Number = phase.Number.ToString() + "." + stage.Position.ToString() + "." + task.Position.ToString();
                         }
                         else
                         {
-                            task.Number = phase.Number.ToString() + "." + stage.Position.ToString() + "." + task.Position.ToString();
+                            task.Number = stage.Position.ToString() + "." + task.Position.ToString();
                         }
                     });
                 });
