@@ -835,7 +835,7 @@ namespace Bralario.Identity.Concrete
             this._context.SaveChanges();
 
             // Find if this demo user has already any primary email link
-            var hasPrimary = allLogins.Where(s => s.IsPrimary).FirstOrDefault() != null;
+            var hasPrimary = allLogins.Where(s => s.IsPrimary && emails.Contains(s.ClaimEmail)).FirstOrDefault() != null;
 
             // Add new demo user's email links that are not yet found in the database.
             var existingEmails = allLogins.Select(s => s.ClaimEmail).ToList();

@@ -206,6 +206,20 @@ namespace Bralario.Tests.Identity
         }
 
         /// <summary>
+        /// Job: a demo user's e-mails become the list given; when the primary one is dropped, the
+        /// first new one becomes primary.
+        /// </summary>
+        [Fact]
+        public void DemoEmails_GiveANewPrimaryWhenThePrimaryIsDropped()
+        {
+            db.AnnAndBob();
+
+            IdentityKit.Manager().UpdateDemoEmailLinks(db.Name("ann"), new[] { "ann@office.test", "ann@new.test" }.Select(db.Email).ToList());
+
+            Assert.Equal(new[] { "ann@new.test" }, db.Logins("ann").Where(l => l.Value.IsPrimary).Select(l => l.Key));
+        }
+
+        /// <summary>
         /// Job: the users saved within a time span are listed, once for each of their logins.
         /// </summary>
         [Fact]
