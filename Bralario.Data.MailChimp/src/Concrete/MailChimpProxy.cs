@@ -135,8 +135,7 @@ namespace Bralario.Data.MailChimp.Concrete
                 request.AddQueryParameter("before_last_changed", toDate.ToString("yyyy-MM-ddTHH:mm:ssK"));
 
                 var response = restClient.Execute<List>(request);
-                // A failed page leaves totalItems as it was, so the first page failing ends the
-                // loop and later failures skip that page.
+                // A failed page fails the whole read, so no partial list is taken as complete.
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     totalItems = response.Data.total_items;
@@ -155,6 +154,10 @@ namespace Bralario.Data.MailChimp.Concrete
                         }
                         members.Add(member);
                     }
+                }
+                else
+                {
+                    throw new Exception("Get members failed with status code " + response.StatusCode, response.ErrorException);
                 }
                 offset += count;
             } while (totalItems > offset);
@@ -195,8 +198,7 @@ namespace Bralario.Data.MailChimp.Concrete
                 request.AddQueryParameter("before_last_changed", toDate.ToString("yyyy-MM-ddTHH:mm:ssK"));
 
                 var response = restClient.Execute<List>(request);
-                // A non-OK page is skipped without error; if it is the first page nothing is
-                // returned.
+                // A non-OK page fails the whole read, so no partial list is taken as complete.
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     totalItems = response.Data.total_items;
@@ -216,6 +218,10 @@ namespace Bralario.Data.MailChimp.Concrete
                         members.Add(member);
                     }
 
+                }
+                else
+                {
+                    throw new Exception("Get members failed with status code " + response.StatusCode, response.ErrorException);
                 }
                 offset += count;
             } while (totalItems > offset);

@@ -100,6 +100,20 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
+        /// A page that fails (here the second) fails the read, rather than giving what came before.
+        /// </summary>
+        [Fact]
+        public void GetMailChimpUpdates_FailsWhenAPageFails()
+        {
+            using (new LocalHttpServer(r => r.Query.Contains("offset=0")
+                ? IntegKit.Json(new { total_items = 150, members = new[] { new { email_address = "m0@x.test", status = "subscribed" } } })
+                : IntegKit.Json(new { status = 500 }, 500), 18763))
+            {
+                Assert.ThrowsAny<Exception>(() => IntegKit.Resolve<IMailChimpProxy>().GetMailChimpUpdates(new DateTime(2024, 1, 1), new DateTime(2024, 2, 1)));
+            }
+        }
+
+        /// <summary>
         /// Unsubscribing patches only the status; a refused call gives null.
         /// </summary>
         [Theory]
