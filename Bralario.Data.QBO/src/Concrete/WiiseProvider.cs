@@ -530,10 +530,11 @@ namespace Bralario.Data.QBO.Concrete
 		public List<StdConnectAccount> FetchAllPaymentAccounts()
 		{
 			string[] accType = { QboAccountTypeEnum.Bank.ToString() } ;
-			return Accounts.Select(x => new StdConnectAccount()
+			return Accounts.Where(a => accType.Contains(a.Category)).Select(x => new StdConnectAccount()
 			{
 				QboId = x.Id,
-				AccountName = x.DisplayName
+				AccountName = x.DisplayName,
+				AccountType = (QboAccountTypeEnum)Enum.Parse(typeof(QboAccountTypeEnum), x.Category, true)
 			}).OrderBy(a => a.AccountName).ToList();
 		}
 		public List<StdConnectAccount> FetchAllRevenueAccounts()

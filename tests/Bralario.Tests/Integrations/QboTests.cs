@@ -244,6 +244,24 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
+        /// Job: 014's WiiseProvider, its company on the same port (ida:BaseUrlWiise), gives the bank
+        /// accounts as payment accounts, with their type, so the bank lookup finds one.
+        /// </summary>
+        [Fact]
+        public void Wiise_PaymentAccountsAreTheBankAccounts()
+        {
+            var accounts = new[] { new { id = "w1", number = "1100", displayName = "Sales", category = "Income" }, new { id = "w2", number = "1200", displayName = "Cheque", category = "Bank" } };
+            using (new LocalHttpServer(r => IntegKit.Json(new { value = accounts }), 18765))
+            {
+                var wiise = IntegKit.Db<IWiiseProvider>(out user, 5, new RestProfile { OAuthAccessToken = "wiise-token", RemoteCompanyIdentifier = "c1" });
+                wiise.InitialiseUser(user);
+
+                Assert.Equal("w2", wiise.GetPaymentAccount());
+                Assert.Equal(new[] { "1200 - Cheque" }, wiise.FetchAllPaymentAccounts().Select(a => a.AccountName));
+            }
+        }
+
+        /// <summary>
         /// Job: connecting starts at the sign-in address with the client id, the accounting scope
         /// and the program's callback; disconnecting revokes the refresh token and deletes the
         /// user's stored profile. (Storing a new or refreshed token also writes the profile into
