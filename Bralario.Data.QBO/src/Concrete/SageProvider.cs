@@ -840,8 +840,10 @@ namespace Bralario.Data.QBO.Concrete
         #endregion
         #region MissingRestProfile
         /// <summary>
-        /// This sends one request to the broker and returns its list unchanged. A null startDate or
-        /// endDate is passed through as is, and _identifier must already be set.
+        /// This sends one request to the broker and returns its list unchanged, unless an entry
+        /// carries the connector's error for a read it could not make: that is thrown, as
+        /// GetQboCompanyInfo throws the company info Error. A null startDate or endDate is passed
+        /// through as is, and _identifier must already be set.
         /// </summary>
         private List<T> FetchSageObjects<T>(SageRequestedData requestData , DateTime? startDate , DateTime? endDate)
         {
@@ -855,7 +857,13 @@ namespace Bralario.Data.QBO.Concrete
                 EndDate = endDate
             };
 
-            return sender.PostRequestAndPullResponseList<T>(_identifier, theRequest.ToJson());
+            List<T> theResult = sender.PostRequestAndPullResponseList<T>(_identifier, theRequest.ToJson());
+            var failed = theResult.OfType<StdConnectValidationErrors<QboValidationError>>().FirstOrDefault(r => r.AnyValidationErrors);
+            if (failed != null)
+            {
+                throw new Exception(failed.ValidationErrors.First().Message);
+            }
+            return theResult;
 
         }
         public StdConnectItem AddLineItems(StdConnectItem item)

@@ -15,7 +15,8 @@ namespace Bralario.Tests.Connector
     {
         /// <summary>
         /// Job 3: with credentials the company refuses, a company info request comes back as the
-        /// handler's error entry, a list request as an empty list, and the service keeps polling.
+        /// handler's error entry, a contacts request as a contact carrying the error, and the
+        /// service keeps polling.
         /// </summary>
         [Fact]
         public void ServiceRun_WithBadCredentials_AnswersWithTheErrorAndKeepsPolling()
@@ -28,7 +29,7 @@ namespace Bralario.Tests.Connector
                 {
                     var info = ConnectorKit.Ask<StdConnectCompanyInfo>(broker, SageRequestedData.GetSageCompanyInfo).Single();
                     Assert.Contains("Could not connect", info.Error);
-                    Assert.Empty(ConnectorKit.Ask<StdConnectContact>(broker, SageRequestedData.GetSageCustomers));
+                    Assert.Contains("Could not connect", ConnectorKit.Ask<StdConnectContact>(broker, SageRequestedData.GetSageCustomers).Single().ValidationErrors.First().Message);
                     Assert.Contains("Could not connect", ConnectorKit.Ask<StdConnectCompanyInfo>(broker, SageRequestedData.GetSageCompanyInfo).Single().Error);
                     Assert.True(connector.Stop(), connector.Printed);
                 }

@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Bralario.Connect.OnPremise;
 using Bralario.Data.QBO.Abstract;
 using Bralario.Data.QBO.Concrete;
 using Bralario.Data.QBO.Entities;
 using Bralario.Tests.Connector;
+using BralarioRequests;
 using SynergyBroker;
 using Xunit;
 
@@ -69,6 +74,24 @@ namespace Bralario.Tests.Integrations
             var invoice = sage.FetchInvoicesFromDateRange(new DateTime(2024, 1, 1), new DateTime(2024, 6, 30)).Single();
             Assert.Equal(new object[] { "INV-0001", 1200m }, new object[] { invoice.InvoiceNumber, invoice.InvoiceTotal });
             Assert.Equal(120m, sage.FetchCreditsFromDate(new DateTime(2024, 1, 1)).Single(c => c.InvoiceDate < new DateTime(2024, 7, 1)).InvoiceTotal);
+        }
+
+        /// <summary>
+        /// Job: a connection whose connector cannot open its company: the reads fail with the
+        /// connector's error instead of coming back empty.
+        /// </summary>
+        [Fact]
+        public void Fetch_WhenTheConnectorCannotOpenTheCompany_FailsWithItsError()
+        {
+            var id = Guid.NewGuid().ToString();
+            var sage = IntegKit.Db<ISageProvider>(out var user, 3, new RestProfile { ConnectionGuid = Guid.Parse(id) });
+            sage.InitialiseUser(user);
+            var agent = new AgentUtils("http://127.0.0.1:18760/");
+            var handler = new SageHandler("Accounts", "manager", "letmein", Path.Combine(Path.GetTempPath(), "no-such-company"), SageVersion.SV_26);
+            Action answerOne = () => { var request = agent.PullRequest(id); while (request.Payload == null) { Thread.Sleep(50); request = agent.PullRequest(id); } handler.DealWithRequest(id, agent, request); };
+
+            Task.Run(answerOne);
+            Assert.Contains("no-such-company", Assert.Throws<Exception>(() => sage.FetchAllCustomers()).Message);
         }
 
         /// <summary>

@@ -70,9 +70,9 @@ namespace Bralario.Connect.OnPremise
             {
                 case SageRequestedData.StdConnectContact:
                     List<StdConnectContact> stdConnectContacts = new List<StdConnectContact>();
-                    // A read that throws is only logged, and the empty list made above is posted.
-                    // The cloud side therefore gets the same answer for a failed read as for a
-                    // company with no contacts.
+                    // A read that throws is logged and answered with one contact whose validation
+                    // error carries the exception message, as company info carries its Error, so
+                    // the cloud side can tell it from a company with no contacts.
                     using (var sageProxy = new SageOnPremiseProxy())
                     {
                         try
@@ -83,6 +83,7 @@ namespace Bralario.Connect.OnPremise
                         catch (Exception e)
                         {
                             Logger.Error("Caught exception " + e + " stack trace " + e.StackTrace);
+                            stdConnectContacts.Add(new StdConnectContact { ValidationErrors = { e.Message } });
                         }
                     }
 #pragma warning disable CS0618 // Type or member is obsolete
