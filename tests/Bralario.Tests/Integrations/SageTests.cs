@@ -92,6 +92,8 @@ namespace Bralario.Tests.Integrations
 
             Task.Run(answerOne);
             Assert.Contains("no-such-company", Assert.Throws<Exception>(() => sage.FetchAllCustomers()).Message);
+            Task.Run(answerOne);
+            Assert.Contains("no-such-company", Assert.Throws<Exception>(() => sage.FetchInvoicesFromDate(new DateTime(2024, 1, 1))).Message);
         }
 
         /// <summary>

@@ -107,6 +107,8 @@ namespace Bralario.Connect.OnPremise
                         catch (Exception e)
                         {
                             Logger.Error("Caught exception " + e + " stack trace " + e.StackTrace);
+                            // Answered as for contacts: one invoice carrying the error.
+                            stdConnectInvoices.Add(new StdConnectInvoice { ValidationErrors = { e.Message } });
                         }
                     }
 #pragma warning disable CS0618 // Type or member is obsolete
@@ -351,8 +353,7 @@ namespace Bralario.Connect.OnPremise
                         try
                         {
                             Connect(sageProxy);
-                            // If this read fails, an empty list is posted, just as for invoices
-                            // and payments.
+                            // If this read fails, an empty list is posted, just as for payments.
                             stdConnectCredits = sageProxy.GetCredits(sageRequest.StartDate, sageRequest.EndDate);
                         }
                         catch (Exception e)
