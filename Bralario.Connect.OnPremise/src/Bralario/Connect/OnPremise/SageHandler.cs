@@ -130,6 +130,7 @@ namespace Bralario.Connect.OnPremise
                         catch (Exception e)
                         {
                             Logger.Error("Caught exception " + e + " stack trace " + e.StackTrace);
+                            stdConnectPayments.Add(new StdConnectPayment { ValidationErrors = { e.Message } });
                         }
                     }
 #pragma warning disable CS0618 // Type or member is obsolete
@@ -353,12 +354,14 @@ namespace Bralario.Connect.OnPremise
                         try
                         {
                             Connect(sageProxy);
-                            // If this read fails, an empty list is posted, just as for payments.
+                            // If this read fails, one credit carrying the error is posted, as for
+                            // contacts.
                             stdConnectCredits = sageProxy.GetCredits(sageRequest.StartDate, sageRequest.EndDate);
                         }
                         catch (Exception e)
                         {
                             Logger.Error("Caught exception " + e + " stack trace " + e.StackTrace);
+                            stdConnectCredits.Add(new StdConnectCredit { ValidationErrors = { e.Message } });
                         }
                     }
 #pragma warning disable CS0618 // Type or member is obsolete
@@ -401,6 +404,7 @@ namespace Bralario.Connect.OnPremise
                         catch (Exception e)
                         {
                             Logger.Error("Caught exception " + e + " stack trace " + e.StackTrace);
+                            stdConnectSuppliers.Add(new StdConnectSupplier { ValidationErrors = { e.Message } });
                         }
                     }
 #pragma warning disable CS0618 // Type or member is obsolete
@@ -481,6 +485,7 @@ namespace Bralario.Connect.OnPremise
                         catch (Exception e)
                         {
                             Logger.Error("Caught exception " + e + " stack trace " + e.StackTrace);
+                            stdConnectItems.Add(new StdConnectItem { ValidationErrors = { e.Message } });
                         }
                     }
 #pragma warning disable CS0618 // Type or member is obsolete
