@@ -275,9 +275,9 @@ namespace Bralario.Data.QBO.Concrete
                     faultedList.Add(i.ToString());
                 }
 
-                // Exceptions from Execute are swallowed. Whatever item responses the batch holds
-                // afterwards are returned, so per-item faults reach the caller through
-                // ResponseType rather than as an exception.
+                // A failure of the whole batch leaves no item responses, so it is thrown on to the
+                // caller. Per-item faults reach the caller through ResponseType rather than as an
+                // exception.
                 try
                 {
                     Batch.Execute();
@@ -285,10 +285,11 @@ namespace Bralario.Data.QBO.Concrete
                 }
                 catch (Intuit.Ipp.Exception.ValidationException)
                 {
+                    throw;
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
                 return Batch.IntuitBatchItemResponses;
             }

@@ -53,6 +53,10 @@ namespace Bralario.Tests.Integrations
                     tables["Customer"].Remove(row);
                     return IntegKit.Json(new { Customer = new { Id = (string)sent["Id"], status = "Deleted" } });
                 }
+                if (r.Body.Contains("DOWN"))
+                {
+                    return new LocalHttpServer.Answer { Status = 503, ContentType = "text/plain", Body = "Service Unavailable" };
+                }
                 var answers = new JArray();
                 foreach (JObject item in JObject.Parse(r.Body)["BatchItemRequest"])
                 {
@@ -200,6 +204,22 @@ namespace Bralario.Tests.Integrations
                 Assert.Equal(new object[] { true, "USD", "$" }, new object[] { stored.IsForeignCurrency, stored.ForeignCurrencyCode, stored.ForeignCurrencySymbol });
                 var sent = JObject.Parse(company.Sent("POST", "/batch").Single().Body)["BatchItemRequest"][0]["Invoice"];
                 Assert.Equal(new[] { "58", "7", "5", "USD", "1.25" }, new[] { (string)sent["CustomerRef"]["value"], (string)sent["Line"][0]["SalesItemLineDetail"]["ItemRef"]["value"], (string)sent["Line"][0]["SalesItemLineDetail"]["TaxCodeRef"]["value"], (string)sent["CurrencyRef"]["value"], ((decimal)sent["ExchangeRate"]).ToString("0.00") });
+            }
+        }
+
+        /// <summary>
+        /// Job: bills go in batches of 20; a batch the service does not take at all (here it is
+        /// unavailable) fails the export rather than leaving out its bills and pairing the rest
+        /// with other bills' Synergy ids.
+        /// </summary>
+        [Fact]
+        public void AddBill_FailsWhenAWholeBatchFails()
+        {
+            using (Company())
+            {
+                var bills = Enumerable.Range(0, 21).Select(i => new StdConnectBill { SynergyBillId = i, SynergyBillNumber = (i == 0 ? "DOWN-" : "B-") + i, TxnDate = new DateTime(2024, 3, 6), Supplier = new StdConnectSupplier { DisplayName = "Acme" } }).ToList();
+
+                Assert.Throws<Intuit.Ipp.Exception.IdsException>(() => Provider().AddBill(bills));
             }
         }
 
