@@ -231,7 +231,7 @@ namespace Bralario.Data.QBO.Concrete
 
             if (Payment.Line != null)
             {
-                Payment.Line.ToList().ForEach(line =>
+                Payment.Line.OrderBy(l => l.LinkedTxn.FirstOrDefault()?.TxnType == "CreditMemo").ToList().ForEach(line =>
                 {
                     string strDocNo = string.Empty;
                     string strInvoiceId = string.Empty;
@@ -283,8 +283,8 @@ namespace Bralario.Data.QBO.Concrete
                                             // The credit is netted off the invoice line already in
                                             // result. Example: invoice line of 100 then credit
                                             // line of 30 leaves TotalAmt and SourceAmountIncTax at
-                                            // 70. This only works when the invoice line comes
-                                            // before the credit line in Payment.Line.
+                                            // 70. Credit lines are taken after the invoice
+                                            // lines, wherever they stand in Payment.Line.
                                             item.TotalAmt = item.TotalAmt - line.Amount;
                                             item.SourceAmountIncTax = item.SourceAmountIncTax - line.Amount;
 

@@ -243,6 +243,24 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
+        /// Job: a payment that applies a credit note to its original invoice is read as one payment
+        /// of that invoice, net of the credit, also when the credit line comes first.
+        /// </summary>
+        [Fact]
+        public void FetchPaymentsFromDate_NetsACreditLineListedBeforeItsInvoice()
+        {
+            tables["Invoice"] = new List<object> { new { Id = "130", DocNumber = "INV-7" } };
+            tables["Payment"] = new List<object> { JObject.Parse("{'Id':'9','Line':[{'Amount':30,'LinkedTxn':[{'TxnId':'77','TxnType':'CreditMemo'}]},{'Amount':100,'LinkedTxn':[{'TxnId':'130','TxnType':'Invoice'}]}]}") };
+            using (Company())
+            {
+                var credits = new List<StdConnectCredit> { new StdConnectCredit { QboId = "77", StatementMemo = "Original invoice #INV-7" } };
+                var payment = Provider().FetchPaymentsFromDate(new DateTime(2024, 3, 1), credits).Single();
+
+                Assert.Equal(new object[] { "INV-7", 70m }, new object[] { payment.InvoiceNumber, payment.TotalAmt });
+            }
+        }
+
+        /// <summary>
         /// Job: the accounts are read and sorted by name; bank and fixed asset accounts count as
         /// payment accounts, income as revenue, expense, other expense and cost of sales as expense.
         /// </summary>
