@@ -264,6 +264,7 @@ namespace Bralario.Data.QBO.Concrete
                 return GetQueryService<Invoice>().ExecuteIdsQuery(retryHandler.GetCountQuery("Payment") + " " + whereString, QueryOperationType.select).Count();
             });
             List<StdConnectPayment> lPayments = new List<StdConnectPayment>();
+            QboPayments = new List<Payment>();
             retryHandler.QueryAllData("Get all Payment from date", (page) =>
             {
                 // The credits list is passed through to each page, so every payment can be matched
@@ -332,9 +333,9 @@ namespace Bralario.Data.QBO.Concrete
                 testPmt.AddRange(PaymentToQboPayments(qboPayment, qboInvoices, credits));
             }
 
-            // Only the payments of the last page are kept, because this method runs once per page
-            // and replaces the list each time.
-            QboPayments = payments.ToList();
+            // This method runs once per page, so each page's payments are added to the list that
+            // FetchPaymentsFromDate starts empty.
+            QboPayments.AddRange(payments);
 
             return testPmt;
         }

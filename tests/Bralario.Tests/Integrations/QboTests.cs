@@ -261,6 +261,24 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
+        /// Job: the payments from a date are read page by page, and the provider keeps the
+        /// payments of every page.
+        /// </summary>
+        [Fact]
+        public void FetchPaymentsFromDate_KeepsThePaymentsOfEveryPage()
+        {
+            tables["Invoice"] = new List<object> { new { Id = "130", DocNumber = "INV-7" } };
+            tables["Payment"] = Enumerable.Range(1, 1001).Select(i => (object)new { Id = i.ToString(), Line = new[] { new { Amount = 1, LinkedTxn = new[] { new { TxnId = "130", TxnType = "Invoice" } } } } }).ToList();
+            using (Company())
+            {
+                var qbo = Provider();
+                qbo.FetchPaymentsFromDate(new DateTime(2024, 3, 1));
+
+                Assert.Equal(1001, ((QboProvider)qbo).QboPayments.Count);
+            }
+        }
+
+        /// <summary>
         /// Job: the accounts are read and sorted by name; bank and fixed asset accounts count as
         /// payment accounts, income as revenue, expense, other expense and cost of sales as expense.
         /// </summary>
