@@ -269,9 +269,12 @@ namespace Bralario.Data.QBO.Concrete
             {
                 // The credits list is passed through to each page, so every payment can be matched
                 // against the credits fetched before.
+                var fetched = QboPayments.Count;
                 var payments = FindPayments("SELECT * FROM Payment " + whereString + " " + retryHandler.GetPagingQuery(page), credits);
                 lPayments.AddRange(payments);
-                return payments.Count;
+                // A payment gives one record per linked line or none, so the page's size is the
+                // number of payments it added to QboPayments.
+                return QboPayments.Count - fetched;
             });
             return lPayments;
         }

@@ -261,20 +261,21 @@ namespace Bralario.Tests.Integrations
         }
 
         /// <summary>
-        /// Job: the payments from a date are read page by page, and the provider keeps the
-        /// payments of every page.
+        /// Job: the payments from a date are read page by page, one record per invoice a payment
+        /// settles, and the provider keeps the payments of every page.
         /// </summary>
         [Fact]
-        public void FetchPaymentsFromDate_KeepsThePaymentsOfEveryPage()
+        public void FetchPaymentsFromDate_ReadsAndKeepsThePaymentsOfEveryPage()
         {
             tables["Invoice"] = new List<object> { new { Id = "130", DocNumber = "INV-7" } };
-            tables["Payment"] = Enumerable.Range(1, 1001).Select(i => (object)new { Id = i.ToString(), Line = new[] { new { Amount = 1, LinkedTxn = new[] { new { TxnId = "130", TxnType = "Invoice" } } } } }).ToList();
+            var line = new { Amount = 1, LinkedTxn = new[] { new { TxnId = "130", TxnType = "Invoice" } } };
+            tables["Payment"] = Enumerable.Range(1, 1001).Select(i => (object)new { Id = i.ToString(), Line = new[] { line, line } }).ToList();
             using (Company())
             {
                 var qbo = Provider();
-                qbo.FetchPaymentsFromDate(new DateTime(2024, 3, 1));
+                var payments = qbo.FetchPaymentsFromDate(new DateTime(2024, 3, 1));
 
-                Assert.Equal(1001, ((QboProvider)qbo).QboPayments.Count);
+                Assert.Equal(new[] { 2002, 1001 }, new[] { payments.Count, ((QboProvider)qbo).QboPayments.Count });
             }
         }
 
