@@ -21,8 +21,8 @@ namespace Bralario.Data.Concrete
             )
         {
             // Each estimate line is joined to every calendar date it spans, clipped to the
-            // requested range. Lost and Closed stages, lines with no hours per day and weekend
-            // days (DATEPART weekday 1 and 7) are left out.
+            // requested range. Lost and Closed stages, template stages, lines with no hours per day
+            // and weekend days (DATEPART weekday 1 and 7) are left out.
             var details = from eachLine in Context.ResourcingEstimates
                           from eachDate in Context.DateDimensions
                           where
@@ -34,6 +34,7 @@ namespace Bralario.Data.Concrete
                            && eachDate.Date <= endDate
                            && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Lost
                            && eachLine.Stage.StatusTypeId != (long)Infrastructure.WellKnownConstants.StatusType.Closed
+                           && eachLine.Stage.IsTemplate == false
                            && eachLine.StaffHoursPerDay != null
                            && System.Data.Entity.SqlServer.SqlFunctions.DatePart("weekday", eachDate.Date) != 1
                            && System.Data.Entity.SqlServer.SqlFunctions.DatePart("weekday", eachDate.Date) != 7

@@ -387,5 +387,28 @@ namespace Bralario.Tests.Repositories
 
             Assert.Equal(new[] { 1m, 2m, 3m }, listed.Select(e => e.Hours).OrderBy(h => h));
         }
+
+        /// <summary>
+        /// A staff member's day-by-day allocations leave out estimates on template stages, as the
+        /// utilisation does.
+        /// </summary>
+        [Fact]
+        public void DayWiseAllocations_LeaveOutTemplateStages()
+        {
+            var project = RepositoryKit.NewProject("Day wise");
+            var organisationId = project.OrganisationId;
+            var taxRuleId = PracticeDb.Read(db => db.TaxRules.First(t => t.OrganisationId == organisationId).Id);
+            var rateId = PracticeDb.Read(db => db.Rates.First(r => r.OrganisationId == organisationId).Id);
+            var staff = PracticeDb.NewStaff(organisationId, PracticeDb.Unique("cat"), "Cat");
+            var monday = new DateTime(2024, 3, 4);
+            if (!PracticeDb.Read(db => db.DateDimensions.Any(d => d.Date == monday))) PracticeDb.Add(new DateDimension { Date = monday, DateInt = monday.DateToInt(), Year = 2024, Month = 3, Day = 4 });
+            Func<string, bool, ResourcingEstimate> estimate = (name, template) => new ResourcingEstimate { OrganisationId = organisationId, ProjectId = project.Id, RateId = rateId, StaffId = staff.Id, StaffHoursPerDay = 4, StaffPercent = 0.5m, Hours = 4, StartDate = monday, EndDate = monday,
+                Stage = new Stage { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, StatusId = project.StatusId, TaxRuleId = taxRuleId, Name = name, IsTemplate = template } };
+            RepositoryKit.AddAsGiven(estimate("Design", false), estimate("Template", true));
+
+            var days = RepositoryKit.Work(w => w.ResourcingEstimates.GetDayWise(organisationId, staff.Id, monday, monday));
+
+            Assert.Equal("Design", string.Join(",", days.Select(d => d.StageName)));
+        }
     }
 }
