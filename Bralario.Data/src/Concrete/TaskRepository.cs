@@ -505,9 +505,9 @@ namespace Bralario.Data.Concrete
 
         public IPagingList<Task> MyTasks(FilterCriteria criteria, long organisationId, long? projectId, long staffId) 
         {
-            // Only tasks with an end date are listed, ordered by end date and then id. The staffId
-            // argument does not filter the result.
-            var queryable = _db.Tasks.Where(t => t.OrganisationId == organisationId && t.EndDate != null);
+            // Only the staff member's tasks with an end date are listed, ordered by end date and
+            // then id.
+            var queryable = _db.Tasks.Where(t => t.OrganisationId == organisationId && t.EndDate != null && t.TaskRateStaffs.Any(s => s.ContactId == staffId));
             if (projectId.GetValueOrDefault(0) > 0)
             {
                 queryable = queryable.Where(t => t.ProjectId == projectId);

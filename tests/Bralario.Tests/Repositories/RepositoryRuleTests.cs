@@ -410,5 +410,26 @@ namespace Bralario.Tests.Repositories
 
             Assert.Equal("Design", string.Join(",", days.Select(d => d.StageName)));
         }
+
+        /// <summary>
+        /// A staff member's tasks are those with their rate lines, not every task of the organisation.
+        /// </summary>
+        [Fact]
+        public void MyTasks_AreTheStaffMembersOwn()
+        {
+            var project = RepositoryKit.NewProject("My tasks");
+            var organisationId = project.OrganisationId;
+            var taxRuleId = PracticeDb.Read(db => db.TaxRules.First(t => t.OrganisationId == organisationId).Id);
+            var rateId = PracticeDb.Read(db => db.Rates.First(r => r.OrganisationId == organisationId).Id);
+            var staff = PracticeDb.NewStaff(organisationId, PracticeDb.Unique("bob"), "Bob");
+            var stage = new Stage { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, StatusId = project.StatusId, TaxRuleId = taxRuleId, Name = "Design" };
+            Func<string, Task> task = name => new Task { OrganisationId = organisationId, ProjectId = project.Id, OfficeId = project.OfficeId, Stage = stage, Name = name, Type = WellKnownConstants.TaskType.Task, EndDate = new DateTime(2024, 3, 1) };
+            var drawings = task("Drawings");
+            RepositoryKit.AddAsGiven(drawings, task("Survey"), new TaskRateStaff { OrganisationId = organisationId, Stage = stage, Task = drawings, RateId = rateId, ContactId = staff.Id });
+
+            var listed = RepositoryKit.Work(w => w.Tasks.MyTasks(new FilterCriteria { Page = 1, PageSize = 10 }, organisationId, null, staff.Id));
+
+            Assert.Equal("Drawings", string.Join(",", listed.Items.Select(t => t.Name)));
+        }
     }
 }
