@@ -811,9 +811,9 @@ namespace Bralario.Data.Concrete
 
                             }
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
-
+                            throw new Exception("Failed to load the user's organisations: " + e.Message, e);
                         }
                     }
                 }
