@@ -1058,9 +1058,9 @@ namespace Bralario.Data.Concrete
 
                             }
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
-
+                            throw new Exception("Failed to load the user's active organisations: " + e.Message, e);
                         }
                     }
                 }
