@@ -50,16 +50,8 @@ namespace Bralario.Business.Admin.Concrete
         /// </summary>
         public bool HasAddon(long subscriptionId, string subscriptionAddonTypeName)
         {
-            var subscriptionAddOn = Context.SubscriptionAddons.Include(a => a.SubscriptionAddonType).Where(a => a.SubscriptionId == subscriptionId).ToList()
-                .FirstOrDefault(a => string.Compare(subscriptionAddonTypeName, a.SubscriptionAddonType.Name, StringComparison.OrdinalIgnoreCase) == 0);
-            if (subscriptionAddOn == null)
-            {
-                return false;
-            }
-            else
-            {
-                return string.Compare(subscriptionAddonTypeName, subscriptionAddOn.SubscriptionAddonType.Name, StringComparison.OrdinalIgnoreCase) == 0;
-            }
+            return Context.SubscriptionAddons.Include(a => a.SubscriptionAddonType).Where(a => a.SubscriptionId == subscriptionId).ToList()
+                .Any(a => string.Compare(subscriptionAddonTypeName, a.SubscriptionAddonType.Name, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         /// <summary>

@@ -278,19 +278,7 @@ namespace Bralario.Data.QBO.Concrete
                 // A failure of the whole batch leaves no item responses, so it is thrown on to the
                 // caller. Per-item faults reach the caller through ResponseType rather than as an
                 // exception.
-                try
-                {
-                    Batch.Execute();
-
-                }
-                catch (Intuit.Ipp.Exception.ValidationException)
-                {
-                    throw;
-                }
-                catch (Exception)
-                {
-                    throw;
-                }
+                Batch.Execute();
                 return Batch.IntuitBatchItemResponses;
             }
             // Returns null for an empty list. The callers only reach this method with a non-empty

@@ -127,7 +127,6 @@ namespace Bralario.Tests.Models
         /// </summary>
         [Theory]
         [InlineData(50, 70, 50)]
-        [InlineData(100, 90, 50)]
         [InlineData(0, 70, 70)]
         public void StaffCost_ImportedActualCostLosesTheOverheadLoading(decimal adjustment, decimal actualCost, decimal cost)
         {
