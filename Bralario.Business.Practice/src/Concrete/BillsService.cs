@@ -358,12 +358,14 @@ namespace Bralario.Business.Practice.Concrete
 
                 // Every saved line is forced to bill option 1, whatever the caller sent.
                 item.BillOptionId = 1;
+                // The disbursements are stored under this line: the created one for a new line.
+                BillItem storedItem = item;
                 if (item.Id == 0)
                 {
                     //need to add
                     if (item.Units > 0)
                     {
-                        _db.BillItems.Create(organisationId, item, item.BillId);
+                        storedItem = _db.BillItems.Create(organisationId, item, item.BillId);
                     }
                 }
                 else
@@ -392,7 +394,7 @@ namespace Bralario.Business.Practice.Concrete
                     }
                 }
 
-                UpdateDisbursementLines(organisationId, bill, item, item.Transactions);
+                UpdateDisbursementLines(organisationId, bill, storedItem, item.Transactions);
             }
         }
 
@@ -458,7 +460,9 @@ namespace Bralario.Business.Practice.Concrete
                             created.TaskId = disbursement.TaskId;
                             created.RateId = disbursement.RateId;
                             created.Units = disbursement.Units;
-                            created.BillItemId = disbursement.BillItemId;
+                            created.BillItemId = billItem.Id;
+                            // A new line has no id until the save, so the disbursement is linked to the line itself.
+                            created.BillItem = billItem.Id == 0 ? billItem : null;
                             created.ContactId = bill.ContactId;
                             created.BillId = 0;
                             created.ExpenseTypeId = billItem.ExpenseTypeId;

@@ -179,5 +179,32 @@ namespace Bralario.Tests.Practice
             var lines = PracticeDb.Read(db => db.BillItems.Where(i => i.BillId == created.Id).Select(i => new { i.Notes, i.Units, Disbursements = i.Transactions.Count }).ToList());
             Assert.Equal(new object[] { "Prints", 2m, 0 }, new object[] { lines.Single().Notes, lines.Single().Units, lines.Single().Disbursements });
         }
+    
+
+        /// <summary>
+        /// Job: a stored bill is updated with a new line (id 0) that carries a disbursement to a
+        /// project's stage; the disbursement is stored under the new line.
+        /// </summary>
+        [Fact]
+        public void UpdateBill_StoresANewLinesDisbursementUnderIt()
+        {
+            var project = PracticeSetup.NewProject("Bill update", out var staff);
+            var org = project.OrganisationId;
+            var stage = PracticeSetup.NewStage(project, PracticeSetup.NewStatus(project, "Current", 20));
+            var discipline = new Discipline { OrganisationId = org, Code = "ARC", Name = "Architecture", Active = true };
+            PracticeDb.Add(discipline);
+            var ids = PracticeDb.Read(db => new[] { db.ExpenseTypes.First(e => e.OrganisationId == org).Id, stage.TaxRuleId, db.RateVariations.Where(v => v.OrganisationId == org && v.Rate.TypeId == 1).OrderBy(v => v.Id).Select(v => v.RateId).First(), db.CostCentres.First(c => c.OrganisationId == org).Id });
+            var bill = new Bill { OrganisationId = org, ContactId = staff.Id, StatusId = 2, BillNumber = "B-1", Date = new DateTime(2024, 3, 1), DueDate = new DateTime(2024, 3, 31), CostCentreId = ids[3], DisciplineId = discipline.Id };
+            PracticeSetup.Add(bill);
+            var disbursement = new Transaction { ProjectId = project.Id, OfficeId = project.OfficeId, StaffOfficeId = project.OfficeId, StageId = stage.Id, RateId = ids[2], Units = 1, Cost = 40 };
+            bill.BillItems = new List<BillItem> { new BillItem { BillId = bill.Id, Notes = "Prints", Units = 1, UnitAmount = 40, AmountExTax = 40, AmountIncTax = 40, ExpenseTypeId = ids[0], TaxRuleId = ids[1], Transactions = new List<Transaction> { disbursement } } };
+            var kit = new PracticeKit();
+            kit.UnitOfWork.AsyncProjectFinancialCalculations = true;
+
+            kit.Resolve<IBillsService>().Update(org, bill);
+
+            var line = PracticeDb.Read(db => db.BillItems.Where(i => i.BillId == bill.Id).Select(i => new { i.Notes, Disbursements = i.Transactions.Select(t => t.Cost).ToList() }).Single());
+            Assert.Equal(new object[] { "Prints", 40m }, new object[] { line.Notes, line.Disbursements.Single() });
+        }
     }
 }
