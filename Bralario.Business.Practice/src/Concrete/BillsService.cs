@@ -106,8 +106,7 @@ namespace Bralario.Business.Practice.Concrete
 
         public long GetBillCount(BillsCriteria criteria)
         {
-            _db.Bills.GetBillCount(criteria);
-            return 0;
+            return _db.Bills.GetBillCount(criteria);
         }
 
         private void MarkPurchaseOrderItem(long organisationId, long id, bool billed = false)

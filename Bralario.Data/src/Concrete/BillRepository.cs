@@ -257,8 +257,8 @@ namespace Bralario.Data.Concrete
 
             long count = 0;
 
-            // ContextType must be non-null here. Any type other than "contact" returns 0.
-            switch (criteria.ContextType.ToString())
+            // Any type other than "contact", or none, returns 0.
+            switch (criteria.ContextType?.ToString())
             {
                 case "contact":
                     count = (from a in basequery where a.ContactId == criteria.ContextId select a).Count();

@@ -160,6 +160,22 @@ namespace Bralario.Tests.Practice
         }
 
         /// <summary>
+        /// Job: the bill count of a contact counts that contact's bills; criteria without a
+        /// context type count none.
+        /// </summary>
+        [Fact]
+        public void GetBillCount_CountsAContactsBills()
+        {
+            var organisation = PracticeDb.NewOrganisation("Bill count", false);
+            var supplier = PracticeSetupB.Contact(organisation.Id, "Supplier");
+            PracticeSetup.Add(new Bill { OrganisationId = organisation.Id, ContactId = supplier.Id, StatusId = 2, BillNumber = "B-1" });
+            var bills = new PracticeKit().Resolve<IBillsService>();
+
+            Assert.Equal(1, bills.GetBillCount(new BillsCriteria { OrganisationId = organisation.Id, ContextType = "contact", ContextId = supplier.Id }));
+            Assert.Equal(0, bills.GetBillCount(new BillsCriteria { OrganisationId = organisation.Id }));
+        }
+
+        /// <summary>
         /// Job: a supplier's bill whose line comes without a disbursement list (null, as a form
         /// may send it) is stored with its line and no disbursements.
         /// </summary>
