@@ -1305,8 +1305,14 @@ namespace Bralario.Data.Xero_Net.Concrete
                             Trace.TraceInformation(string.Format("Created {0} expenses", itemsAdded.Count()));
                         });
                     }
-                    catch (Xero.Api.Infrastructure.Exceptions.ValidationException) { }
-                    catch (Exception) { }
+                    catch (Xero.Api.Infrastructure.Exceptions.ValidationException e1)
+                    {
+                        lRetVal.AddRange(this.BatchErrorExpenses(xExpensesAdd, XERO_UPDATE_PAGE_SIZE, i, string.Join(",", e1.ValidationErrors.Select(x => x.Message))));
+                    }
+                    catch (Exception e3)
+                    {
+                        lRetVal.AddRange(this.BatchErrorExpenses(xExpensesAdd, XERO_UPDATE_PAGE_SIZE, i, e3.Message));
+                    }
                 }
 
                 Trace.TraceInformation(string.Format("Finished creating {0} expenses", xExpensesAddCount));

@@ -214,14 +214,16 @@ namespace Bralario.Tests.Accounts
         [Theory]
         [InlineData("Contacts")]
         [InlineData("Invoices")]
+        [InlineData("Expenses")]
         public void AFailedBatch_KeepsTheBatchesBeforeIt(string collection)
         {
             var names = Enumerable.Range(1, 60).Select(i => i == 55 ? "CRASH 55" : "N-" + i).ToList();
             var provider = Provider();
+            var invoices = names.Select(n => new XeroInvoice { Number = n, Contact = new XeroContact { Name = "Acme" } });
 
             var result = collection == "Contacts"
                 ? provider.AddContact(names.Select(n => new XeroContact { Name = n, Action = "Add" })).Select(c => Tuple.Create(c.Name, c.Errors)).ToList()
-                : provider.AddInvoices(names.Select(n => new XeroInvoice { Number = n, Contact = new XeroContact { Name = "Acme" } })).Select(i => Tuple.Create(i.Number, i.Errors)).ToList();
+                : (collection == "Invoices" ? provider.AddInvoices(invoices) : provider.AddExpenses(invoices)).Select(i => Tuple.Create(i.Number, i.Errors)).ToList();
 
             Assert.Equal(names, result.Select(r => r.Item1));
             Assert.All(result.Take(50), r => Assert.Empty(r.Item2));
