@@ -1186,10 +1186,10 @@ namespace Bralario.Business.Practice.Concrete
                 else
                 {
                     var taskDurationInDays = Math.Round(CalcNumberOfDaysBetweenInc(templateTask.StartDate.Value.Date, templateTask.EndDate.Value.Date) * scaleFactor);
-                    // Unlike stages, the scaled duration is added to the start without taking a
-                    // day off. Example: a 2-day task with factor 1.0 starting on the 5th ends on
-                    // the 7th. The end is then clamped to the new stage's end.
-                    newEndDate = newStartDate.AddDays(taskDurationInDays);
+                    // As for stages, the end is inclusive, so one day is taken off the scaled
+                    // duration. Example: a 2-day task with factor 1.0 starting on the 5th ends on
+                    // the 6th. The end is then clamped to the new stage's end.
+                    newEndDate = newStartDate.AddDays(taskDurationInDays - 1);
                 }
                 DateTime stageEndDate = targetStage.EndDate.Value.EnforceLocalTimeAsUTC(org.TimeZoneId);
                 if (newEndDate > stageEndDate)
