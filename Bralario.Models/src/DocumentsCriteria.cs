@@ -21,6 +21,7 @@ namespace Bralario.Models
         public long OrganisationId { get; set; }
         public long? ProjectId { get; set; }
         public bool SearchAll { get; set; }
+        public long? SecurityStaffId { get; set; }
         public string SetName { get; set; }
         public bool ShowImagesOnly { get; set; }
         public long? StaffId { get; set; }

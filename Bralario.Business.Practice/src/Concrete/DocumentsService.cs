@@ -1014,15 +1014,15 @@ namespace Bralario.Business.Practice.Concrete
 
         public IPagingList<Document> GetPagedDocuments(DocumentsCriteria criteria)
         {
-            var pagedDocuments = _db.Documents.GetPaged(criteria);
-
             // Non-admin users viewing staff documents only see items in folders tied to that staff
-            // member. The total is then recounted from this page only.
+            // member; the repository leaves out the others before paging, so the total counts
+            // only these.
             if (criteria.StaffId.HasValue && _securityService.FindForOrganisationByIdForCurrentUser(criteria.OrganisationId).BaseAccessLevel < (int)WellKnownConstants.SecurityLevel.ADMIN_USER)
             {
-                List<Document> docs = pagedDocuments.Items.Where(d => d.Folder != null && d.Folder.SecurityStaffId == criteria.StaffId).ToList();
-                pagedDocuments = new PagingList<Document>(docs.Count, pagedDocuments.CurrentPage, pagedDocuments.PageSize, docs);
+                criteria.SecurityStaffId = criteria.StaffId;
             }
+
+            var pagedDocuments = _db.Documents.GetPaged(criteria);
 
             Contact loggedInUserContact = _db.Contacts.GetContactByUserName(criteria.OrganisationId, _db.CurrentUser.UserName);
             string rootFolderName = _documentsAndFoldersService.GetRootFolder(criteria.OrganisationId, criteria.ProjectId, criteria.ContactId, criteria.StaffId);

@@ -149,6 +149,10 @@ namespace Bralario.Data.Concrete
 
 			documentsQuery = ApplyFilter(documentsQuery, criteria);
 
+			// Only documents in folders tied to this staff member, before paging so the total counts them alone.
+			if (criteria.SecurityStaffId != null)
+				documentsQuery = documentsQuery.Where(d => d.Folder != null && d.Folder.SecurityStaffId == criteria.SecurityStaffId);
+
 
 			// Only field names in the known list are used for ordering; anything else falls back
 			// to ordering by name.
